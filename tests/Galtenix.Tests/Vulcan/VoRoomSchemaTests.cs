@@ -10,7 +10,7 @@ namespace Galtenix.Tests.Vulcan
     // reads it; each runs the caller's compiled SQL text on the domain schema.
     public class VoRoomSchemaTests
     {
-        private const string Seed =
+        internal const string Seed =
             "INSERT INTO project (id, name) VALUES ('P1', 'Alpha');" +
             "INSERT INTO room_function_structure (id, project_id, no, name) VALUES (1, 'P1', '1', 'Floor'), (2, 'P1', '2', 'Wing');" +
             "INSERT INTO sqm_name (name) VALUES ('Storage');" +

@@ -29,6 +29,7 @@ namespace Torvoza.Galtenix
             aListViewColumWidth = new __Array(new __Usual[] { 10, 15, 25, 10, 10, 15, 25, 10, 0, 0 });
             aListViewColumType = new __Array(new __Usual[] { "C", "C", "C", "C", "C", "C", "C", "C", "N", "N" });
             BuildListView();
+            oListView.ContextMenu = new RuleRunWindowMenu(new __Array(new __Usual[0]), new __Usual((object)oProject), 2, 3);
         }
 
         protected Torvoza.Galtenix.Classes.Project oProject;
@@ -316,14 +317,13 @@ namespace Torvoza.Galtenix
             {
                 oEvent = args[0];
             }
-            // Item ids above 2048 with a hyper label are taken as equipment-list entries, whose
-            // Cargo holds the EquipmentListType; every other command falls through to the base
+            // Item ids above 2048 with a hyper label named ...LISTTYPE are equipment-list entries,
+            // whose Cargo holds the EquipmentListType; every other command falls through to the base
             // handler below.
             if (Rt.IVarGet(__Usual.ToObject(oEvent), "ItemId") > (__Usual)2048 && !Rt.Empty(Rt.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")))
             {
                 ListViewItem oItem = this.GetSelectedItem();
                 object oHyperLabel = __Usual.ToObject(Rt.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
-                EquipmentListType listType = (EquipmentListType)__Usual.ToObject(Rt.IVarGet(oHyperLabel, "Cargo"));
                 int nRoomID = (int)Rt.Val((string)oItem.GetText((__Usual)new __Symbol("ROOM_ID")));
                 // The accepted symbols end in LISTTYPE while the items are built with
                 // MULTIPLEEQUIPMENTLISTS and EDITEQUIPMENTINEQUIPENTROOM, so the match rests on
@@ -331,6 +331,7 @@ namespace Torvoza.Galtenix
                 // anything.
                 if (Rt.IVarGet(oHyperLabel, "NameSym") == (__Usual)new __Symbol("MULTIPLEEQUIPMENTLISTSLISTTYPE") || Rt.IVarGet(oHyperLabel, "NameSym") == (__Usual)new __Symbol("EDITEQUIPMENTINEQUIPENTROOMLISTTYPE"))
                 {
+                    EquipmentListType listType = (EquipmentListType)__Usual.ToObject(Rt.IVarGet(oHyperLabel, "Cargo"));
                     this.OpenRoomArticleQuantityWindow(nRoomID, listType);
                 }
             }
