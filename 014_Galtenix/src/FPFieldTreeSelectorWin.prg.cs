@@ -13,12 +13,13 @@ public class FPFieldTreeSelectorWin : Vo.ProjectLibrary.LevelItemTreeWindow
 {
 	/// <summary>
 	/// VO's Init(oTopWindow, oProject) as FunctionProgramTopWindow makes its tree pane: the top window it hands
-	/// filters, adds, removals and prints on to.
+	/// filters, adds, removals and prints on to; its tree view gets the context menu MenuInit fills.
 	/// </summary>
 	public FPFieldTreeSelectorWin(params Vulcan.__Usual[] args) : base(args)
 	{
 		oTopWindow = args.Length > 0 ? __Usual.ToObject(args[0]) as FunctionProgramTopWindow : null;
 		oProject = args.Length > 1 ? (Project)__Usual.ToObject(args[1]) : null;
+		oTreeView.ContextMenu = new FPTreeContextMenu(oProject, 2);
 	}
 
     private const uint HKEY_CURRENT_USER = 0x80000001;

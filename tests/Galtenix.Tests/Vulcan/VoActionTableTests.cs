@@ -55,7 +55,7 @@ namespace Galtenix.Tests.Vulcan
         }
 
         // The upper-case names of the methods the type and its bases in the same assembly declare.
-        static HashSet<string> MethodNames(string assembly, string typeName)
+        internal static HashSet<string> MethodNames(string assembly, string typeName)
         {
             using (var pe = new PEReader(File.OpenRead(Assembly.Load(assembly).Location)))
             {
