@@ -3388,7 +3388,8 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
     SELECT true $$ LANGUAGE sql;
 
 -- The occurrences a tender, a tender group (its items' groups and those below it), an agreement or an order (or
--- addition order) covers in a project, or those of a room ('room'), of an item in rooms ('article-only-room') or of all
+-- addition order) covers in a project, or those of a room ('room', with its template's rows, as article_occurence's, for
+-- a list it takes from the template: type 2), of an item in rooms ('article-only-room') or of all
 -- rooms ('all-only-room'), with their planned, tendered, agreed, ordered and received quantities: the order
 -- quantities are those of the order asked for, or of all orders, the agreement quantities those of the agreement
 -- asked for, or summed over all agreements (an occurrence agreed in several shows the lowest agreement and offered
@@ -3399,10 +3400,10 @@ CREATE FUNCTION generate_lifetimecost(offered_article integer, years integer) RE
 -- rooms (was_planned_room is NULL, as no table records a former planned room); planned_quantity_net and _gross are the
 -- planned net and gross quantity, NULL for an occurrence made in an agreement or addition order. The form with an item list (Room,
 -- AbstractRoom) keeps the occurrences of that list. What RoomArticleOccurrence.Load reads besides: in_procurement is whether
--- a tender holds it, planned_comment its comment, planned_no_subarticle the count of its sub-item occurrences, table_name
--- where the row is kept as the VO names it ('article_sub_article' for a sub-item's occurrence, 'article_room_quantity' for
--- one with a quantity row), sub_parent_article_func_no its parent's item number; was_planned_quantity is NULL as
--- was_planned_room is.
+-- a tender holds it, planned_comment its comment, planned_no_subarticle the count of its sub-item occurrences (a template
+-- row's: of its item's sub-items), table_name where the row is kept as the VO names it ('article_sub_article' for a
+-- sub-item's occurrence, 'article_room_quantity' for one with a quantity row, 'article_std_room_quantity' for a template
+-- row), sub_parent_article_func_no its parent's item number; was_planned_quantity is NULL as was_planned_room is.
 CREATE TYPE purchase_occurrence_row AS (id integer, occurrence_id integer, room_id integer, article_id integer, quantity_id integer, equipment_list_type_id integer,
                owner text, tender_id integer, agreement_id integer, offered_article_id integer, gross_quantity integer, existing_quantity integer,
                net_quantity integer, tender_quantity integer, tender_quantity_option integer, agreement_quantity integer,
@@ -3453,7 +3454,14 @@ CREATE FUNCTION purchase_occurrence(kind text, item integer, project text) RETUR
         WHEN 'room-with-moved' THEN item IN (o.room_id, ao.room_id, ad.room_id) OR EXISTS (SELECT 1 FROM order_occurrence oo WHERE oo.occurrence_id = o.occurrence_id AND oo.room_id = item)
         WHEN 'article-only-room' THEN o.article_id = item AND o.room_id IS NOT NULL
         WHEN 'all-only-room' THEN o.room_id IS NOT NULL
-        ELSE false END $$;
+        ELSE false END
+    UNION ALL
+    SELECT NULL, NULL, e.room_id, s.article_id, s.quantity_id, s.equipment_list_type_id, s.owner, NULL, NULL, NULL, s.quantity, 0, s.quantity,
+           NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, NULL, NULL, s.priority, NULL, NULL, e.room_id, NULL, NULL, NULL, NULL, s.quantity,
+           s.quantity, false, s.comment, (SELECT count(*)::integer FROM article_sub_article sub WHERE sub.parent_id = s.article_id), NULL,
+           'article_std_room_quantity', NULL, 0, NULL
+    FROM article_std_room_quantity s JOIN room_equipment_type e ON e.standard_room_id = s.room_id AND e.equipment_list_type_id = s.equipment_list_type_id
+    WHERE kind = 'room' AND e.room_id = item AND e.type = 2 $$;
 CREATE FUNCTION purchase_occurrence(kind text, item integer, list integer, project text) RETURNS SETOF purchase_occurrence_row LANGUAGE sql STABLE AS $$
     SELECT * FROM purchase_occurrence(kind, item, project) WHERE equipment_list_type_id = list $$;
 
@@ -4218,11 +4226,12 @@ CREATE TRIGGER article_std_room_quantity_version AFTER INSERT OR UPDATE OR DELET
 -- rooms, 'article-only-stdroom' its rows in room templates, 'all-only-stdroom' every template row. gross is the
 -- quantity, net the quantity less what exists; the prices are those quantities times the item's price; status is the
 -- room's list status (room_equipment_type); table_name tells where a row is kept. A template row has no project, no
--- existing quantity and no sub-item parent; no_subarticle is whether the item has no sub-items.
+-- existing quantity and no sub-item parent; no_subarticle counts an occurrence's sub-item occurrences (as
+-- purchase_occurrence's planned_no_subarticle), a template row's item's sub-items.
 CREATE TYPE article_occurence_row AS (room_id integer, room_func_no text, name text, article_id integer, article_func_no text,
                article_name text, quantity_id integer, quantity integer, gross integer, net integer, existing_quantity integer,
                real_existing_quantity integer, priority text, status text, table_name text, equipment_list_type_id integer,
-               project_id text, owner text, to_tender boolean, comment text, responsibility text, no_subarticle boolean,
+               project_id text, owner text, to_tender boolean, comment text, responsibility text, no_subarticle integer,
                gross_price numeric, net_price numeric, sub_article_parent_id integer, article_sub_category_id integer,
                occurrence_id integer);
 CREATE FUNCTION article_occurence(kind text, item integer) RETURNS SETOF article_occurence_row LANGUAGE sql STABLE AS $$
@@ -4230,7 +4239,7 @@ CREATE FUNCTION article_occurence(kind text, item integer) RETURNS SETOF article
            COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0), o.existing_quantity, o.real_existing_quantity, o.priority,
            room_equipment_type(o.room_id, o.equipment_list_type_id), 'article_room_quantity'::text, o.equipment_list_type_id, o.project_id,
            o.owner, o.to_tender, o.comment, o.responsibility,
-           NOT EXISTS (SELECT 1 FROM article_sub_article s WHERE s.parent_id = o.article_id),
+           (SELECT count(*)::integer FROM occurrence s WHERE s.parent_occurrence_id = o.occurrence_id),
            (o.quantity * a.price)::numeric, ((COALESCE(o.quantity, 0) - COALESCE(o.existing_quantity, 0)) * a.price)::numeric,
            (SELECT p.article_id FROM occurrence p WHERE p.occurrence_id = o.parent_occurrence_id), o.article_sub_category_id, o.occurrence_id
     FROM occurrence o JOIN room r ON r.id = o.room_id LEFT JOIN article a ON a.article_id = o.article_id
@@ -4244,7 +4253,7 @@ CREATE FUNCTION article_occurence(kind text, item integer) RETURNS SETOF article
            a.name, s.quantity_id, s.quantity, s.quantity, s.quantity, 0, 0, s.priority,
            CASE WHEN r.id IS NOT NULL THEN room_equipment_type(r.id, s.equipment_list_type_id) END, 'article_std_room_quantity'::text,
            s.equipment_list_type_id, (SELECT l.project_id FROM room_function_structure l WHERE l.id = r.level), s.owner, false, s.comment,
-           NULL::text, NOT EXISTS (SELECT 1 FROM article_sub_article sub WHERE sub.parent_id = s.article_id),
+           NULL::text, (SELECT count(*)::integer FROM article_sub_article sub WHERE sub.parent_id = s.article_id),
            (s.quantity * a.price)::numeric, (s.quantity * a.price)::numeric, NULL::integer, NULL::integer, NULL::integer
     FROM article_std_room_quantity s
     JOIN standard_room t ON t.id = s.room_id

@@ -1,15 +1,19 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Galtenix.Tests.DataTemplates;
 using Torvoza.Galtenix.Library;
+using Vo.Library;
+using Vulcan;
 using Xunit;
 using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
     // Issue 55: what the VO classes read by name from their rows and the ids and splits of item rows, through the
-    // callers' compiled texts: a room's equipment list, a template item added, a split in a copy, the data type list.
+    // callers' compiled texts: a room's equipment list, a template item added, a split in a copy, the data type list;
+    // issue 60: a template's rows' sub-item counts, a room's list taken from its template.
     public class VoOccurrenceRowsTests
     {
         private const string Seed =
@@ -79,6 +83,44 @@ namespace Galtenix.Tests.Vulcan
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, splitOut, new[] { bed, 1, 0 }));
                 var beds = "SELECT count(*)::integer AS n FROM occurrence WHERE room_id = ? AND article_id = 60";
                 Assert.Equal((2, 1), ((int)Rows(vo, beds, room).Single()["n"], (int)Rows(vo, beds, 50).Single()["n"]));
+            });
+        }
+
+        [Fact]
+        public void A_templates_item_rows_give_their_sub_item_count()
+        {
+            var chair = "INSERT INTO article (article_id, article_func_no, name) VALUES (62, '102', 'Chair');" +
+                "INSERT INTO article_sub_article (parent_id, sub_id) VALUES (60, 61);" +
+                "INSERT INTO article_std_room_quantity (room_id, article_id, quantity, equipment_list_type_id) VALUES (90, 62, 1, 7);";
+            WithConnection("vo_occurrence_rows_", Seed + chair, (vo, _) =>
+            {
+                // StandardRoom.GetArticleOccurrences with sub-items and no list type, each row's count as it compares it.
+                var parts = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.StandardRoom", "GetArticleOccurrences", (m, il, i) => true);
+                var sql = string.Concat(new[] { "SELECT a.*", " FROM ", "article_occurence(?,?)", " o JOIN", " ORDER" }.Select(p => parts.Single(t => t.StartsWith(p))));
+                var query = new SQLQuery(vo, sql, new __Array(new __Usual[] { "room", 90 }), false);
+                var counts = new List<string>();
+                for (; !query.EOF; query.Skip(1))
+                {
+                    counts.Add(query.FieldGetByName("article_func_no").ToString() + ":" + (query.FieldGetByName("no_subarticle") > 0 ? query.FieldGetByName("no_subarticle").ToString() : "-"));
+                }
+
+                Assert.Equal(new[] { "100:1", "102:-" }, counts);
+            });
+        }
+
+        [Fact]
+        public void A_rooms_list_taken_from_its_template_gives_the_templates_rows()
+        {
+            WithConnection("vo_occurrence_rows_", Seed + "INSERT INTO room (id, room_func_no, name, level) VALUES (51, '1.02', 'Ward 2', 1);" +
+                "INSERT INTO room_equipment_type (type, standard_room_id, room_id, equipment_list_type_id) VALUES (2, 90, 51, 7);", (vo, _) =>
+            {
+                // Room.GetArticleOccurrences for list 7, as in the first test but with the list type's function form.
+                var parts = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.Room", "GetArticleOccurrences", (m, il, i) => true);
+                var list = string.Concat(parts.SkipWhile(t => !t.StartsWith("SELECT a.*")).TakeWhile(t => !t.StartsWith(" ORDER")).Where(t => t.Length > 20 && !t.Contains("(?, ?, ?)")))
+                    + parts.Single(t => t.StartsWith(" ORDER"));
+                var bed = Rows(vo, list, "room", 51, 7, "P1").Single();
+                var template = Rows(vo, "SELECT quantity_id FROM article_std_room_quantity WHERE room_id = 90").Single()["quantity_id"];
+                Assert.Equal(("article_std_room_quantity", 2, template, 3, 60), ((string)bed["table_name"], (int)bed["equipment_type_code"], bed["quantity_id"], (int)bed["gross_quantity"], (int)bed["article_id"]));
             });
         }
 
