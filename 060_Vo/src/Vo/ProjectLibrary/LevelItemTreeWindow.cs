@@ -13,7 +13,14 @@ namespace Vo.ProjectLibrary
 {
     public class LevelItemTreeWindow : Vo.Library.TreeWindow
     {
-        public LevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args) { }
+        /// <summary>VO's Init (owner, project): the tree view's menu, which MenuInit fills from the selected item.</summary>
+        public LevelItemTreeWindow(params Vulcan.__Usual[] args) : base(args)
+        {
+            if (args.Length > 1 && __Usual.ToObject(args[1]) is Torvoza.Galtenix.Classes.Project oOwnerProject)
+            {
+                oTreeView.ContextMenu = __Usual.op_Implicit(new DynamicMenu(oOwnerProject, 1));
+            }
+        }
 
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected __Array aBuildFactories;
