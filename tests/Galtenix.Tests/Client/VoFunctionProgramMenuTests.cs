@@ -22,9 +22,7 @@ namespace Galtenix.Tests.Client
         {
             Assert.Contains("FPFieldTreeSelectorWin", CompiledCode.Constructed("Galtenix", "galteNix2.FunctionProgramTopWindow", ".ctor"));
             Assert.Contains("FPTreeContextMenu", CompiledCode.Constructed("Galtenix", ".FPFieldTreeSelectorWin", ".ctor"));
-            var calls = new List<string>();
-            CompiledCode.Scan("Galtenix", ".FPFieldTreeSelectorWin", ".ctor", (md, il, i) => calls.Add(CompiledCode.CalledName(md, il, i)));
-            Assert.Contains(".set_ContextMenu", calls);
+            Assert.Contains(".set_ContextMenu", CompiledCode.Calls("Galtenix", ".FPFieldTreeSelectorWin", ".ctor"));
 
             // MenuInit's entries: the method names (symbols) it adds and the action ids it appends (ldc.i4).
             var symbols = CompiledCode.Strings("Galtenix", ".FPFieldTreeSelectorWin", "MenuInit", (md, il, i) => il[i + 5] == 0x73 && il[i + 9] == 0x0A &&

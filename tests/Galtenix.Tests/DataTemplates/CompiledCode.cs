@@ -56,11 +56,20 @@ namespace Galtenix.Tests.DataTemplates
         }
 
         /// <summary>
-        /// "Type.Method" of the call (0x28) or callvirt (0x6F) at the offset; null where there is none.
+        /// "Type.Method" of the call (0x28) or callvirt (0x6F) at the offset; null where there is none, or where the
+        /// bytes there hold no method token of the assembly's tables.
         /// </summary>
         public static string CalledName(MetadataReader metadata, byte[] il, int offset)
         {
             if (offset + 4 >= il.Length || (il[offset] != 0x28 && il[offset] != 0x6F))
+            {
+                return null;
+            }
+
+            // A call takes a method definition (table 0x06), member reference (0x0A) or method specification (0x2B).
+            var row = BitConverter.ToInt32(il, offset + 1) & 0xFFFFFF;
+            var table = il[offset + 4] == 0x06 ? TableIndex.MethodDef : il[offset + 4] == 0x0A ? TableIndex.MemberRef : TableIndex.MethodSpec;
+            if (il[offset + 4] != (byte)table || row == 0 || row > metadata.GetTableRowCount(table))
             {
                 return null;
             }
@@ -76,6 +85,14 @@ namespace Galtenix.Tests.DataTemplates
                 default:
                     return string.Empty;
             }
+        }
+
+        /// <summary>The methods (as CalledName names them) a method calls, in IL order.</summary>
+        public static List<string> Calls(string assemblyName, string typeName, string methodName)
+        {
+            var calls = new List<string>();
+            Scan(assemblyName, typeName, methodName, (metadata, il, i) => calls.Add(CalledName(metadata, il, i)));
+            return calls;
         }
 
         /// <summary>The types (short names) whose constructors a method calls by newobj (0x73), in IL order.</summary>

@@ -46,8 +46,7 @@ namespace Galtenix.Tests.Vulcan
                 var row = Rows(vo, Sql("Order", "get_Occurrences", "SELECT a.article_func_no"), 40, "P1").Single();
                 Assert.Equal(("100", 3L, 2L), ((string)row["article_func_no"], (long)row["quantity"], (long)row["individual_count"]));
                 Assert.DoesNotContain("level_id", row.Keys);
-                var loads = new System.Collections.Generic.List<string>();
-                CompiledCode.Scan("CsLibrary", "Torvoza.Galtenix.Classes.TenderArticle", ".ctor", (md, il, i) => loads.Add(CompiledCode.CalledName(md, il, i)));
+                var loads = CompiledCode.Calls("CsLibrary", "Torvoza.Galtenix.Classes.TenderArticle", ".ctor");
                 Assert.Equal(new[] { "TenderArticle.LoadPartly", "TenderArticle.LoadPartly" }, loads.Where(n => n?.Contains("Load") == true));
             }, "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id, tender_id, quantity, tender_quantity) VALUES (80, 'P1', 50, 60, 10, 2, 2), (81, 'P1', 51, 60, 10, 1, 1);");
         }
