@@ -129,11 +129,11 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
         public override bool IsPropertyReadOnly(IDisplayablePropertyDefinition definition)
         {
-            // While the quantity proxies are shown, every other property reports editable here.
-            // The rights and lock checks below are never reached.
-            if (showReadOnlyQuantityProperties)
+            // While the quantity proxies are shown, they report read-only here.
+            // Every other property goes through the rights and lock checks below.
+            if (showReadOnlyQuantityProperties && (definition.Equals(quantityPropertyProxy) || definition.Equals(existingQuantityPropertyProxy)))
             {
-                return definition.Equals(quantityPropertyProxy) || definition.Equals(existingQuantityPropertyProxy);
+                return true;
             }
 
             if (definition.Equals(responsibilityDropdownAttribute))
