@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes
                     "present_value(oa.offered_article_id) AS present_value " +
 					
 					", (SELECT count(*) FROM article_individual ai, addition_order_occurrence poo WHERE ai.occurrence_id=poo.occurrence_id AND "+
-                        " ai.tender_id=oa.tender_id AND poo.offered_article_id=oa.offered_article_id) AS individual_count " +
+                        " ai.tender_id=oa.tender_id AND poo.offered_article_id=oa.offered_article_id) AS consignation_count " +
 					"	, (SELECT count(*)  " +
 					"	FROM  addition_order_occurrence sub_ooc " +
 					"	LEFT JOIN article_individual ai USING (occurrence_id) " +
