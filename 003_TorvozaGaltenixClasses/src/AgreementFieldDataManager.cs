@@ -161,6 +161,10 @@ namespace Torvoza.Galtenix.Classes
 			
 			set
 			{
+				if ((object)value != (object)this.oItem)
+				{
+					this.lHasChanged = true;
+				}
 				this.oItem = value;
 			}
 		}
