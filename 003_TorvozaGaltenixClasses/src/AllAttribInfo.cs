@@ -320,7 +320,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				oValue = oCustomImportAttribute;
 			}
-			else if (cFormatType == "CP" || cFormatType == "C" || cFormatType == "P" || cFormatType == "N" || cFormatType == "L" || cFormatType == "D" || cFormatType == "DT")
+			else if (cFormatType == "CP" || cFormatType == "C" || cFormatType == "P" || cFormatType == "N" || cFormatType == "I" || cFormatType == "L" || cFormatType == "D" || cFormatType == "DT")
 			{
 				oValue = new SimpleImportAttribute(cName, symVarAccess, cFormatType, oProject, (__Array) null);
 			}
