@@ -133,6 +133,12 @@ lSetFollowupBy = true;
         if (lDeleted)
         {
             lDeleted = false;
+            lHasChanged = false;
+            lSetComment = false;
+            lSetFollowup = false;
+            lSetFollowupBy = false;
+            lSetFollowupDeadline = false;
+            lSetStatus = false;
             // If nothing was saved as received, no rows exist to delete. Clearing lDeleted is then
             // the whole save.
             if (!lReceived)
