@@ -358,8 +358,8 @@ namespace Torvoza.Galtenix.Classes
                 }
                 /// <summary>
                 /// Setting true on an item that was not received schedules an INSERT. Setting false
-                /// on a received item schedules the DELETE of its row. Setting the current value
-                /// again does nothing, so no pending state is undone by it.
+                /// on a received item schedules the DELETE of its row. Setting the stored value
+                /// again cancels any pending INSERT or DELETE.
                 /// </summary>
                 public virtual bool Received
             {
@@ -371,7 +371,9 @@ namespace Torvoza.Galtenix.Classes
                 {
                 if (value == lReceived)
                 {
-                    // NOP resultatløs
+                    // Back to the stored state: nothing is pending.
+                    lNew = false;
+                    lDeleted = false;
                 }
                 else
                 {
