@@ -464,6 +464,7 @@ namespace Torvoza.Galtenix.Classes {
 			oMStream = new MemoryStream(aImageData.Length);
 
 			oMStream.Write(aImageData, 0, aImageData.Length);
+			oMStream.Position = 0;
 			// then into a bitmap:
 
 			Bitmap oBitmap = null;
