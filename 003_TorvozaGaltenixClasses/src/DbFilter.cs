@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes
         /// Adds one grouped condition that matches when any field in aAttributes matches. The
         /// conditions are built in a temporary filter and joined with OR, then added as a single
         /// entry, so the outer filter still ANDs it with the rest. If uVal1 is neither string, date
-        /// nor logical, an empty "()" entry is still added.
+        /// nor logical, no entry is added.
         /// </summary>
         public virtual void Add(Vulcan.__Usual uVal1, Vulcan.__Usual uVal2, Vulcan.__Array aAttributes, bool lExact)
         {
@@ -75,8 +75,11 @@ namespace Torvoza.Galtenix.Classes
             }
             // Parameters are merged in the same order as the conditions were built, keeping
             // placeholders and values aligned.
-            aParams = global::Library.Functions.ArrayMerge(aParams, oFilter.GetParams());
-            aWhere = global::Library.Functions.ArrayMerge(aWhere, new Vulcan.__Array(new Vulcan.__Usual[] { oFilter.GetWhereClauseOR() }));
+            if (!VulcanRTFuncs.Functions.Empty(oFilter.aWhere))
+            {
+                aParams = global::Library.Functions.ArrayMerge(aParams, oFilter.GetParams());
+                aWhere = global::Library.Functions.ArrayMerge(aWhere, new Vulcan.__Array(new Vulcan.__Usual[] { oFilter.GetWhereClauseOR() }));
+            }
         }
 
         /// <summary>
