@@ -235,8 +235,11 @@ protected virtual QueryInfo GetSaveInsert(params Vulcan.__Usual[] a)
 
 public virtual QueryInfo GetSaveQueryInfo()
 {
-	// A record that is not yet stored is always inserted, even when its value is empty. A stored
+	// A record that is not yet stored is inserted, even when its value is empty, unless it is
+	// marked deleted, in which case there is nothing to write. A stored
 	// record whose value is empty is deleted instead of updated.
+	if (lNew && lDeleted)
+		return null;
 	if (lNew)
 		return GetSaveInsert();
 	else if (VulcanRTFuncs.Functions.Empty(uVal) || lDeleted)

@@ -510,6 +510,11 @@ namespace Torvoza.Galtenix.Classes
                         if (oData.HasChanged || oData.IsNew || oData.IsDeleted)
                         {
                             qi = oData.GetSaveQueryInfo();
+                            // A new value that is marked deleted gives no query: nothing to write.
+                            if (qi == null)
+                            {
+                                continue;
+                            }
 
                             // Build query
                             sbSaveQuery.Append(qi.Query);
