@@ -66,7 +66,7 @@ public virtual ExportConfiguration CreateCopy()
 	oExportConfiguration.Description = this.Description;
 	oExportConfiguration.Shared = this.Shared;
 	oExportConfiguration.Filter = this.Filter;
-	if (this.UseTemplateFile)
+	if (this.UseTemplateFile || this.HasTemplateFile)
 	{
 		oExportConfiguration.DataStartCell = this.DataStartCell;
 		// Reading TemplateFile queries the database when the blob is not yet loaded.
