@@ -443,19 +443,20 @@ namespace Torvoza.Galtenix.Classes
 
             // Keep only the entries that are no longer new
             __Array aRemaining = new __Array(new __Usual[0]);
-            // Runs over every entry, including skipped or filtered ones. Values still new are
-            // dropped, and any entry left empty is dropped too.
+            // Runs over every entry. Values still new are dropped only from entries that were
+            // saved without any failure, and any entry left empty is dropped too.
             for (uint ii = 1; ii <= nLen; ii++)
             {
                 __Array aEntry = (__Array)aDynamicFieldData.__GetElement(new int[] { (int)ii - 1 });
                 // Index 1 is the data array, and index 0 (used below) is the flag number.
                 __Array aData = (__Array)aEntry.__GetElement(new int[] { 1 });
+                bool lSaved = lSuccess && !SkipSavingFlag((string)aEntry.__GetElement(new int[] { 0 })) && (RT.Empty((__Usual)cFlagNo) || aEntry.__GetElement(new int[] { 0 }) == (__Usual)cFlagNo);
                 uint nData = RT.ALen(aData);
                 __Array aKept = new __Array(new __Usual[0]);
                 for (uint jj = 1; jj <= nData; jj++)
                 {
                     DynamicFieldData oData = ItemAt(aData, jj);
-                    if (!oData.IsNew)
+                    if (!oData.IsNew || !lSaved)
                     {
                         RT.AAdd(aKept, new __Usual((object)oData));
                     }
