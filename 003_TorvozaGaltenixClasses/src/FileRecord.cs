@@ -229,8 +229,8 @@ namespace Torvoza.Galtenix.Classes
 					InfoBox oInfo = new InfoBox(__Usual._NIL, Languages.Language.GetLang("LANG_FILE_EXISTS"), StringMerge(Languages.Language.GetLang("LANG_OVERWRITE_FILE"), cNewFileName));
 
 					oInfo.TYPE = 4;
-					// Result 3 is taken as the user declining the overwrite.
-					if (oInfo.Show() == 3)
+					// Result 7 (IDNO) is taken as the user declining the overwrite.
+					if (oInfo.Show() == 7)
 					{
 						return false;
 					}
