@@ -40,8 +40,8 @@ namespace Torvoza.Galtenix.Classes
 			AAdd(aColumn,oChild);
 			
 			// Position is set from the length after the add, so the first child in a column gets
-			// 2, not 1.
-			oChild.Position = (int) ALen(aColumn) + 1;
+			// 1.
+			oChild.Position = (int) ALen(aColumn);
 			
 			return;
         }
