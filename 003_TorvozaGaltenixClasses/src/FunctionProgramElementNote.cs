@@ -88,6 +88,10 @@ namespace Torvoza.Galtenix.Classes
 					{
 						lDeleted = true;
 					}
+					else
+					{
+						lDeleted = false;
+					}
 				}
 			}
 		}
