@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix.Classes
 			// gives "13".
 			if (nCount > 0) // We found allready an exsisting combination
 			{
-				oSQLQuery = new SQLQuery(oProject.Connection,"SELECT COALESCE(MAX(group_no)::integer+1,10)::text AS group_no FROM "+oManager.GroupRelation+" WHERE flag_no=?",new __Array(new __Usual[] {cNewFlag}),false);
+				oSQLQuery = new SQLQuery(oProject.Connection,"SELECT COALESCE(MAX(group_no::integer)+1,10)::text AS group_no FROM "+oManager.GroupRelation+" WHERE flag_no=?",new __Array(new __Usual[] {cNewFlag}),false);
 				if (!(oSQLQuery.Success))
 				{
 					oSQLQuery.Close();
