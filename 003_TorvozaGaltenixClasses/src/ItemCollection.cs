@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes
 				oItem = (DBItem)__Usual.ToObject( this.aItems.__GetElement( i - 1 ) );
 				// The && does not short-circuit the call: every item is saved even after an
 				// earlier failure.
-				lSuccess = lSuccess && (bool)(oItem.Save());
+				lSuccess = (bool)(oItem.Save()) && lSuccess;
 				if ( i == 1 )
 				{
 					cSQL = cSQL + oItem.ID.ToString();
