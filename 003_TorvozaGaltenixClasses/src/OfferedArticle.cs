@@ -869,6 +869,7 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
                     return false;
                 }
                 this.nID = (int)global::Library.Functions.FromDBToInt(oQuery.FieldGet(1));
+                oQuery.Close();
 
                 // Parameter order must match the column list of the INSERT one to one. An empty
                 // currency is stored as the preference value.
