@@ -324,9 +324,9 @@ namespace Torvoza.Galtenix.Classes
 			
 				oQuery = new SQLQuery(oProject.Connection, "INSERT INTO price_correction (id, offered_article_id, comment, value, currency) VALUES (?,?,?,?,?)", new __Array(new __Usual[] { this.nID, this.oOfferedArticle.ID, cComment, nValue, cCurrency }), new __Array(new __Usual[] { false, false, true, false, false }));
 			
-				// lNew is cleared before the insert's result is checked, so a failed insert is
-				// retried as an UPDATE on the next Save, not as an INSERT.
-				lNew 			= false;
+				// lNew is cleared only when the insert succeeded, so a failed insert is
+				// retried as an INSERT on the next Save.
+				lNew 			= !oQuery.Success;
 			}
 			else if (lDeleted)
 			{
@@ -393,9 +393,9 @@ namespace Torvoza.Galtenix.Classes
 			lResult     = oSQLQuery.Success;
 			oSQLQuery.Close();
 			
-			// lNew is cleared even when the insert failed, so a second Save call returns true
-			// without retrying.
-			this.lNew = false;
+			// lNew is cleared only when the insert succeeded, so a second Save call retries
+			// a failed insert.
+			this.lNew = !lResult;
 			return lResult;
 		}
 		
