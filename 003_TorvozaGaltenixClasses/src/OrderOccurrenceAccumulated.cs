@@ -91,7 +91,7 @@ namespace Torvoza.Galtenix.Classes
 					"LEFT JOIN article a ON a.article_id=p.article_id " +
 					"LEFT JOIN tender_article ta ON p.article_id = ta.article_id " +
 					"AND p.tender_id = ta.tender_id " +
-					"AND oa.offered_article_id =? " +
+					"WHERE oa.offered_article_id =? " +
 					"GROUP BY a.article_func_no, a.bim_id, " +
 					"ta.price, ta.name, ta.lifetime, ta.lifetime_comment,ta.note,ta.progress_comment, " +
 					"ta.conclusion ,ta.article_id, oa.offered_article_id, oa.supplier_id, oa.manufacturer_id, " +
