@@ -272,7 +272,7 @@ namespace Torvoza.Galtenix.Classes
 				this.FromStandardRoom = true;
 				cStatus = global::Library.Functions.AppendTextWithComma( cStatus, Languages.Language.GetLang( "LANG_FROM_STD_ROM" ) );
 				 // A standard-room row stays editable only for list type code 3.
-				 this.Editable =  this.EquipmenListTypeCode == 3;
+				 this.Editable =  this.Editable && this.EquipmenListTypeCode == 3;
 			}
 			else if ( cArticleAssignmentTable == "article_sub_article" )
 			{
@@ -402,8 +402,8 @@ namespace Torvoza.Galtenix.Classes
 			this.StatusIndex = 1;
 			// Status indexes are checked from the furthest step back: fully consigned 10, partly
 			// consigned 11, added order 6, ordered 5, agreement 4, tender 2, and planned 1 by
-			// default. Equal counts, including zero orders with zero consignations, give 10.
-			if ( global::Library.Functions.FromDBToInt( oQuery.FieldGetByName( "order_count" ) ) == global::Library.Functions.FromDBToInt( oQuery.FieldGetByName( "consignation_count" ) ) )
+			// default. Equal counts give 10 only when there is at least one order.
+			if ( global::Library.Functions.FromDBToInt( oQuery.FieldGetByName( "order_count" ) ) > 0 && global::Library.Functions.FromDBToInt( oQuery.FieldGetByName( "order_count" ) ) == global::Library.Functions.FromDBToInt( oQuery.FieldGetByName( "consignation_count" ) ) )
 			{
 				this.StatusIndex = 10;
 			}
@@ -442,7 +442,7 @@ namespace Torvoza.Galtenix.Classes
 		
 		private bool DoSave(bool lSaveOccurrenceData)
 		{
-			bool lSaveData = default(bool);
+			bool lSaveData = true;
 			// Read-only standard-room rows and sub-article rows never write their quantity rows.
 			// Only the swapped article and the extra field data may be saved here.
 			if (  ! Editable ? FromStandardRoom || SubArticle : false )
