@@ -905,9 +905,8 @@ namespace Torvoza.Galtenix.Classes
 				}
 				else
 				{
-					// Without rooms, the gross area falls back to the programmed net area, so the
-					// planner gross value is not used here.
-					result = this.ProgrammedNetArea;
+					// Without rooms, the gross area is the planner gross area entered on the level.
+					result = this.nFunctionPlannerGrossArea;
 				}
 				return (decimal)result;
 			}
