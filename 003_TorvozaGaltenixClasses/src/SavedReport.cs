@@ -121,9 +121,12 @@ namespace Torvoza.Galtenix.Classes
                     cUsername, cQueryText, cQuery });
 
                 qS = new Vo.Library.SQLQuery(oProject.Connection, "INSERT INTO report_saved(id, report_id, name, description, type, username, query_text, query) VALUES (?,?,?,?,?,?,?,?)", aValues, true);
-                // lNew is cleared before the INSERT result is checked, so a failed insert is not
+                // lNew is cleared only when the INSERT succeeds, so a failed insert is
                 // retried as an insert on the next Save.
-                lNew = false;
+                if (qS.Success)
+                {
+                    lNew = false;
+                }
             }
             else if (lHasChanged)
             {
