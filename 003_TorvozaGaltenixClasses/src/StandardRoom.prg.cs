@@ -759,7 +759,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // equipment_list_type_id is not in this UPDATE, so changing EquipmentListTypeId on
                 // an existing template is not stored by this call.
-                oQuery = new SQLQuery(this.oProject.Connection, "UPDATE standard_room SET name=?, description=?, programmed_sqm=?, template_type=?, room_func_no=?, room_note=? WHERE id=?", new __Array(new __Usual[] { cName, cDescription, nProgrammedSqm, cTemplateType, cRoomFunctionNumber, cNote, nID }), new __Array(new __Usual[] { true, true, false, true, false, true, false }));
+                oQuery = new SQLQuery(this.oProject.Connection, "UPDATE standard_room SET name=?, description=?, programmed_sqm=?, template_type=?, room_func_no=?, room_note=? WHERE id=?", new __Array(new __Usual[] { cName, cDescription, nProgrammedSqm, cTemplateType, cRoomFunctionNumber, cNote, nID }), new __Array(new __Usual[] { true, true, false, true, true, true, false }));
                 if (!oQuery.Success)
                 {
                     oQuery.Close();
