@@ -335,7 +335,7 @@ public class TdbFileRecord : FileRecord
         // file with no folders is not kept, and the result is whatever the delete reported.
         if (this.lFolderHasChanged && VulcanRTFuncs.Functions.ALen(this.aFoldersIn) == 0u)
         {
-            base.Delete();
+            this.Delete();
             return !this.lDeletedFailed;
         }
         if (this.lDeletedFailed)
@@ -544,7 +544,11 @@ public class TdbFileRecord : FileRecord
             this.aFolders = this.aFoldersIn;
             this.aFoldersIn = null;
         }
-        this.lItemsHasChanged = false;
+        if (this.lItemsHasChanged)
+        {
+            this.lItemsHasChanged = false;
+            this.aTdbItems = this.aTdbItemsIn;
+        }
         this.oProject.Connection.Commit();
         this.oProject.Connection.EndTransaction();
         return true;
@@ -556,6 +560,10 @@ public class TdbFileRecord : FileRecord
         {
             // Reading TdbItems marks the items as changed, so the next Save runs the item diff
             // even if nothing was assigned.
+            if (!this.lItemsHasChanged)
+            {
+                this.aTdbItemsIn = this.aTdbItems;
+            }
             this.lItemsHasChanged = true;
             __Array aTdbItems = this.aTdbItems;
             return aTdbItems;
