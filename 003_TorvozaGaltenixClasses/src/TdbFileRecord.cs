@@ -346,9 +346,9 @@ namespace Torvoza.Galtenix.Classes
             if (lFolderHasChanged && VulcanRTFuncs.Functions.ALen(aFoldersIn) == 0)
             {
                 base.Delete();
-                // Returns lDeletedFailed, so true here means the delete failed and false means it
-                // went through, the reverse of every other return in Save.
-                return lDeletedFailed;
+                // Returns true when the delete went through and false when it failed, like every
+                // other return in Save.
+                return !lDeletedFailed;
             }
             else if (lDeletedFailed)
             {
@@ -526,8 +526,13 @@ namespace Torvoza.Galtenix.Classes
                 this.aFolders = this.aFoldersIn;
                 this.aFoldersIn = null;
             }
-            // aTdbItems is not replaced with aTdbItemsIn here, so it keeps the links from the last
-            // LoadMaps.
+            // After a successful item save the incoming list becomes the current one, so the next
+            // diff starts from what was written.
+            if (this.lItemsHasChanged)
+            {
+                this.aTdbItems = this.aTdbItemsIn;
+                this.aTdbItemsIn = null;
+            }
             this.lItemsHasChanged = false;
 
             this.oProject.Connection.Commit();
@@ -539,8 +544,12 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                // Reading TdbItems marks the item links as changed even when nothing is assigned,
-                // so a later Save walks the item diff against aTdbItemsIn.
+                // Reading TdbItems marks the item links as changed; when nothing is assigned the
+                // current links are staged, so a later Save finds no difference.
+                if (this.aTdbItemsIn == null)
+                {
+                    this.aTdbItemsIn = this.aTdbItems;
+                }
                 this.lItemsHasChanged = true;
                 __Array aRet = aTdbItems;
                 return aRet;
