@@ -19,10 +19,12 @@ namespace Torvoza.Galtenix.Classes
 			string cExtraSelect = "";
 			string cExtraWhere = "";
 			int nLimitToSysClass = 0;
+			int nLimitToFileFolder = 0;
 
 			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 			{
 				nLimitToSysClass = oCreateItemsForLI.LimitToSystemClassification;
+				nLimitToFileFolder = oCreateItemsForLI.LimitToFileFolder;
 			}
 
 			//First do for Components
@@ -38,7 +40,7 @@ namespace Torvoza.Galtenix.Classes
 				// here.
 				cExtraSelect += @" JOIN tdb_component_file_count(?, ?) file_count ON (file_count.item_id = comp.id) ";
 				Functions.AAdd(aExtraParams, oProject.Number);
-				Functions.AAdd(aExtraParams, oCreateItemsForLI.LimitToFileFolder);
+				Functions.AAdd(aExtraParams, nLimitToFileFolder);
 			}
 
 			Functions.AAdd(aExtraParams, oProject.Number);
@@ -67,7 +69,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				cExtraSelect += @" JOIN tdb_system_file_count(?, ?) file_count ON (file_count.item_id = sys.id) ";
 				Functions.AAdd(aExtraParams, oProject.Number);
-				Functions.AAdd(aExtraParams, oCreateItemsForLI.LimitToFileFolder);
+				Functions.AAdd(aExtraParams, nLimitToFileFolder);
 			}
 
 			Functions.AAdd(aExtraParams, oProject.Number);
