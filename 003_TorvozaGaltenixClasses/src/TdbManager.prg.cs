@@ -1752,7 +1752,8 @@ public class TdbManager : OldManager {
           cSql = cSql + " ORDER BY system_number ";
 
           // Parameter order matches the SQL: from, left-from, project number, where.
-          a = oRes.FromParams;
+          a = new Vulcan.__Array();
+          global::Library.Functions.AAppend(a, oRes.FromParams);
           global::Library.Functions.AAppend(a, oRes.LeftFromParams);
           VulcanRTFuncs.Functions.AAdd(a, (Vulcan.__Usual)oProject.Number);
           global::Library.Functions.AAppend(a, oRes.WhereParams);
