@@ -99,6 +99,7 @@ namespace Torvoza.Galtenix.Classes
 						AddComponent(oComp);
 						oQuery.Skip(1);
 					}
+					oQuery.Close();
 				}
 				aRet = aComponents;
 				return aRet;
