@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Classes
 			Functions.DebugOutput(oQuery.RowCount);
 			Functions.DebugOutput("SELECT tem.criteria, tem.weight, em.value, em.comment, oa.offered_article_id FROM offered_article oa LEFT JOIN tender_article_evaluation_matrix_criteria tem ON (oa.tender_id=tem.tender_id AND oa.article_id = tem.article_id) LEFT JOIN evaluation_matrix em ON (tem.tender_id=em.tender_id and tem.article_id=em.article_id and tem.criteria=em.criteria AND em.offered_article=oa.offered_article_id) WHERE tem.article_id=? AND tem.tender_id=? AND oa.part_of IS NULL ORDER BY oa.offered_article_id, tem.criteria");
 			// Each matching offered article's LoadEvaluationMatrixValues is relied on to advance
-			// the query; no Skip is done here.
+			// the query; only an unmatched row is skipped here.
 			while (! oQuery.EOF)
 			{
 				nOfferedArticleId = Functions.FromDBToInt(oQuery.FieldGetByName("offered_article_id"));
@@ -81,7 +81,8 @@ namespace Torvoza.Galtenix.Classes
 				{
 					// Error, offered article not found. Should not have happened.
 					Functions.DebugOutput("ERROR: unable to find offeredarticle for item. offered_article_id, articleid, tenderid: ", nOfferedArticleId, this.nID, this.oTender.ID);
-					// This continue does not Skip, so the loop stays on the same row.
+					// The unmatched row is skipped before continuing.
+					oQuery.Skip();
 					continue;
 				}
 				var oOfferedArticle = (OfferedArticle) __Usual.ToObject(aOfferedArticlesArray.__GetElement(nOAIndex - 1));
