@@ -289,7 +289,7 @@ namespace Torvoza.Galtenix.Classes
 						+ " , sum(ps.order_count) as order_count, sum(ps.consignation_count) as consignation_count, count(received_quantity) as received_quantity, oa.offered_article_id"
 						+" FROM articles_below_tender_group(?) At(article_id int4) "
 						+ " FULL JOIN purchase_occurrence('tender-group', ?, ?) ps USING (article_id) "
-						+ "JOIN  article a USING (article_id) "
+						+ "LEFT JOIN  article a USING (article_id) "
 						+ "LEFT JOIN offered_article oa ON (oa.offered_article_id = ps.offered_article_id AND a.article_id IS NULL)  "
 						+ "LEFT JOIN article a2 ON (oa.article_id=a2.article_id) "
 						+ "LEFT JOIN (SELECT DISTINCT article_id, tender_id FROM offered_article) as oa2 ON (ps.article_id=oa2.article_id AND oa2.tender_id=ps.tender_id)  "
