@@ -336,11 +336,18 @@ namespace Torvoza.Galtenix.Classes
 					);
 			}
 			nAddOrderedInRoomID = (global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("addition_order_room")));
-			// Any nonzero addition room is treated as the occurs-in room, without comparing ids.
-			// So the addition quantity is always shown here when the room is set.
+			// The addition quantity is shown here only when the addition room is the occurs-in room.
 			if(nAddOrderedInRoomID == 0)
 			 {
 				
+			} 
+			else
+			
+			if(nAddOrderedInRoomID
+				!= ((global::Torvoza.Galtenix.Classes.DBRecord)oOccursInRoom).ID)
+			{
+				oAddOrderedInRoom = new global::Torvoza.Galtenix.Classes.Room(nAddOrderedInRoomID, oProject
+					, (global::Vo.Library.SQLQuery)null, false);
 			} 
 			else {
 				oAddOrderedInRoom = oOccursInRoom;
