@@ -277,8 +277,9 @@ namespace Torvoza.Galtenix.Classes
 			{
 				if (!global::Library.Functions.StrEquals( this.cClassificationReference, value ))
 				{
-					// Unlike Description, this setter raises a property change but does not set
-					// the changed flag.
+					// Like Description, this setter sets the changed flag; it also raises a
+					// property change.
+					this.lHasChanged = true;
 					this.cClassificationReference = value;
 					this.OnPropertyChanged("ClassificationReference");
 				}	
