@@ -67,8 +67,14 @@ namespace Torvoza.Galtenix.Classes
 				// Only owner is flagged true in the second array, matching its position among the
 				// four parameters.
 				oQuery = new SQLQuery(oProject.Connection, "UPDATE tender_occurrence SET quantity=?, quantity_option=?, owner=? WHERE occurrence_id=?", new __Array(new __Usual[] { nQuantity, nQuantityOption, cOwner, nID }), new __Array(new __Usual[] { false, false, true, false }));
-				// The change flag is cleared without checking the query result, so a failed update
-				// is not retried on the next save.
+				bool lSuccess = oQuery.Success;
+				oQuery.Close();
+				if (!lSuccess)
+				{
+					return false;
+				}
+				// The change flag is cleared only after a successful update, so a failed update
+				// is retried on the next save.
 				lHasChanged = false;
 			}
 
