@@ -33,8 +33,10 @@ namespace SYVARO.ExcelExport.Attributes
                 case AttributeDataType.Time:
                     {
                         // Numeric types pass through double, so an integer 5 comes out as 5 and
-                        // the text is formatted in the current culture. A DBNull would make the
-                        // conversion throw.
+                        // the text is formatted in the current culture. A DBNull gives empty
+                        // text.
+                        if (values.IsNull("numeric_data"))
+                            return string.Empty;
                         return Convert.ToDouble(values["numeric_data"].ToString()).ToString();
                     }
 
