@@ -67,7 +67,7 @@ namespace SYVARO.ExcelExport
                 // unchanged.
                 if (!wrapper.SheetExists(source.Page.SheetName))
                 {
-                    ApplyHeaderFormat(wrapper, source.Page, excelColumns, source.Page.StartingRow, 1);
+                    ApplyHeaderFormat(wrapper, source.Page, excelColumns, source.Page.StartingRow, source.Page.StartingColumn > 0 ? source.Page.StartingColumn : 1);
                     source.Page.StartingRow += 1;
                 }
 
@@ -102,13 +102,13 @@ namespace SYVARO.ExcelExport
                         exportPage.StartingColumn = realColumnIndex + 1;
                     }
 
-                    // The trailing run is measured against excelColumns.Count + 1, which lines up
-                    // with sheet columns only when the page starts at column 1.
-                    if (exportPage != null && exportPage.StartingColumn < (excelColumns.Count + 1))
+                    // The trailing run is measured against the page's starting column plus
+                    // excelColumns.Count, the first sheet column past the exported range.
+                    if (exportPage != null && exportPage.StartingColumn < (source.Page.StartingColumn + excelColumns.Count))
                     {
-                        // Example: 10 columns with the next run starting at 8 give 10 - 8 + 1 = 3
-                        // columns.
-                        int numberOfColumns = excelColumns.Count - exportPage.StartingColumn + 1;
+                        // Example: a page at column 1 with 10 columns and the next run starting
+                        // at 8 give 1 + 10 - 8 = 3 columns.
+                        int numberOfColumns = source.Page.StartingColumn + excelColumns.Count - exportPage.StartingColumn;
                         partialExcelExportPages.Add(new PartialExcelExportPage(exportPage, numberOfColumns));
                     }
 
@@ -271,10 +271,10 @@ namespace SYVARO.ExcelExport
                         {
                             for (int row = 0; row < totalRows; row++)
                             {
-                                // IndexOfFirstColumnInRange picks the run's slice out of the full
-                                // row buffer, so the formula columns between runs are never
-                                // written.
-                                value[row, column] = values[row, partialPage.IndexOfFirstColumnInRange + column];
+                                // IndexOfFirstColumnInRange, less the page's own column offset,
+                                // picks the run's slice out of the full row buffer, so the formula
+                                // columns between runs are never written.
+                                value[row, column] = values[row, partialPage.IndexOfFirstColumnInRange - (columnOffset - 1) + column];
                             }
                         }
 
