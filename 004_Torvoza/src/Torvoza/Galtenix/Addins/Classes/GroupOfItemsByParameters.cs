@@ -88,10 +88,12 @@ namespace Torvoza.Galtenix.Addins.Classes
 						.Append(new string(' ', padding))
 						.Append(value);
 
-					// The padding computed for this cell is written before the next value, so
-					// trailing space is added only between cells. For example, a cell size of 6
-					// and value "ab" put 4 spaces before the following value.
+					// The padding computed for this cell is written before the next value, after
+					// the separating space, so trailing space is added only between cells. For
+					// example, a cell size of 6 and value "ab" put 1 + 4 spaces before the
+					// following value.
 					padding = (padString && innerCellSize > value.Length) ? innerCellSize - value.Length : 0;
+					separator = " ";
 				}
 
 				// A width of 0 leaves the text unpadded. Example: quantity 3, countCellSize 4,
