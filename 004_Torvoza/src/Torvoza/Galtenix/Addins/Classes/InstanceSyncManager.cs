@@ -67,9 +67,9 @@ namespace Torvoza.Galtenix.Addins.Classes
 
                 return matchedArticleOccurrences;
             }
-            // With no groups nothing can match, so every database occurrence is reported unmatched
-            // while no external instance is, even when some were passed in.
-            unmatchedExternalItems = new TExternalInstance[]{};
+            // With no groups nothing can match, so every database occurrence and every external
+            // instance is reported unmatched.
+            unmatchedExternalItems = externalInstances;
             unmatchedDbItems = dbOccurrences;
             return new MatchedGroupOfInstances<TExternalInstance, RoomArticleOccurrence>[] {};
         }
