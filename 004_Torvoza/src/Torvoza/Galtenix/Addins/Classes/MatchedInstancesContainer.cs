@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
@@ -108,7 +109,8 @@ namespace Torvoza.Galtenix.Addins.Classes
         public IEnumerable<IRoomArticleOccurrence> NotLinkedOccurrences => MatchedRooms.SelectMany(roomContent =>
             roomContent.MatchedArticlesContent.SelectMany(
                 articleContent => articleContent.MatchedGroupsOfInstances.Where(
-                    matchedOccurrence => matchedOccurrence.GroupsOfExternalItems.Any(
+                    matchedOccurrence => !ReferenceEquals(null, matchedOccurrence.GaltenixItem) &&
+                        matchedOccurrence.GroupsOfExternalItems.Any(
                         groupOfInstances => groupOfInstances.NotLinkedInstances.Any()))
                         .Select(matchedOccurrence => matchedOccurrence.GaltenixItem)));
 
@@ -191,7 +193,7 @@ namespace Torvoza.Galtenix.Addins.Classes
         public int ExcessiveInstancesCount => MatchedRooms.Sum(roomContent =>
             roomContent.MatchedArticlesContent.Sum(
                 articleContent => articleContent.MatchedGroupsOfInstances.Sum(
-                    occurrenceContent => occurrenceContent.InstancesSurplus)));
+                    occurrenceContent => Math.Max(0, occurrenceContent.InstancesSurplus))));
 
         #endregion Properties
 
