@@ -46,9 +46,13 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
         public bool Equals(ExternalItemParameterWrapper other)
         {
-            // Two wrappers are equal only when both the attribute and the captured value match; a
-            // null captured value makes this comparison throw.
-            return attributeDefinition.Equals(other.attributeDefinition) && value.Equals(other.value);
+            // Two wrappers are equal only when both the attribute and the captured value match; two
+            // null captured values are treated as matching.
+            if (ReferenceEquals(other, null))
+            {
+                return false;
+            }
+            return attributeDefinition.Equals(other.attributeDefinition) && Equals(value, other.value);
         }
 
         public override string ToString()
