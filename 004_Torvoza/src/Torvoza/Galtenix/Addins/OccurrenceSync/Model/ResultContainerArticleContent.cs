@@ -118,8 +118,10 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         {
             get
             {
+                // One planned quantity per distinct occurrence of a row; an occurrence with several
+                // results counts once.
                 var planned = SyncedItems
-                    .Select(res => res.PlannedQuantity).ToList();
+                    .SelectMany(res => res.ResultContainers.Select(c => c.GaltenixItem).Distinct().Select(o => res.PlannedQuantity)).ToList();
                 // Lists the distinct sorted model labels in quotes, then the key attribute value
                 // taken from the first model article, e.g. "A", "B" (Key = "42").
                 var articlesAggregated = ArticlesInModel.Any()
@@ -169,7 +171,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         public IEnumerable<AggregatedResultContainer> SyncedPartially => Aggregated(stateHolder.SyncedItems.Where(c => filter(c.Status)));
 
         /// <summary>Колличество синхронизированных внешних элементов.</summary>
-        public int SyncedPartiallyExternalItemsCount => SyncedPartially.Sum(res => res.ModelItems.Count());
+        public int SyncedPartiallyExternalItemsCount => SyncedPartially.Sum(res => res.ResultContainers.SelectMany(c => c.ModelItems).Distinct().Count());
 
         /// <summary>
         /// Checks every result, whatever the filter, and the worst severity wins: Error, then
