@@ -80,11 +80,12 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 		{
 			get
 			{
-				// Equal quantities produce no change. The item is updated even when it is not
-				// editable.
+				// Equal quantities produce no change, and an editable item with no instances left is
+				// deleted instead. The item is updated even when it is not editable.
 				if (!syncOptions.HasFlag(SyncOccurrencesModes.UpdateQuantityGaltenix)
 				    || origin.GaltenixItem == null
-				    || origin.GaltenixItem.GrossQuantity == origin.GroupsOfExternalItems.Sum())
+				    || origin.GaltenixItem.GrossQuantity == origin.GroupsOfExternalItems.Sum()
+				    || (origin.GaltenixItem.IsEditable && !origin.GroupsOfExternalItems.Any()))
 					return Enumerable.Empty<QuantityChange>();
 				IEnumerable<QuantityChange> e =
 					new[]
