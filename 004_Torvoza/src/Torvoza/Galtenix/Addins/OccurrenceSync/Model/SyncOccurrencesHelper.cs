@@ -189,9 +189,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             // checked first, and with neither the quantity is written back unchanged.
             var newQuantity = matchedOccurrence.InstancesSurplus > 0 ? occurrence.GrossQuantity + matchedOccurrence.InstancesSurplus :
                 matchedOccurrence.InstancesShortage > 0 ? occurrence.GrossQuantity - matchedOccurrence.InstancesShortage : occurrence.GrossQuantity;
-            // The real existing quantity is passed back as it is, so only the gross quantity
+            // The planned existing quantity is passed back as it is, so only the gross quantity
             // changes.
-            return storage.ChangeQuantity(occurrence, newQuantity, occurrence.RealExistingQuantity);
+            return storage.ChangeQuantity(occurrence, newQuantity, occurrence.PlannedExistingQuantity);
         }
 
 
