@@ -162,9 +162,14 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
         {
             get
             {
-                // The getter ignores the stored value and follows SynchronizeNotLinked; the setter
-                // only persists, so what is written never shows up in this property.
-                return this.SynchronizeNotLinked;
+                // Null means not read yet; the stored value is loaded from the registry on first get,
+                // and a missing value counts as true, as for SynchronizeNotLinked.
+                if (!this.linkMatchedInstances.HasValue)
+                {
+                    this.linkMatchedInstances = Registry.ReadBooleanDefaultTrue(this.RegKeyLinkMatched);
+                }
+
+                return (bool) this.linkMatchedInstances;
             }
             set
             {
