@@ -393,7 +393,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
         /// shortage, appear here.
         /// </summary>
         public IEnumerable<IMatchedGroupOfInstances<TExternalInstance, IAmPlannedOccurrence>> ToBeUpdatedOccurrences => MatchResult?.MatchedGroupsOfInstances
-                .Where(matchedOccurrence => !Options.ResolveConflictsRandomly || !matchedOccurrence.IsAmbiguous)
+                .Where(matchedOccurrence => Options.ResolveConflictsRandomly || !matchedOccurrence.IsAmbiguous)
                 .Where((occurrenceContent) => occurrenceContent.GaltenixItem != null)
                 .Where((matchedOccurrence) => matchedOccurrence.InstancesSurplus > 0 || matchedOccurrence.InstancesShortage > 0)
             ?? Enumerable.Empty<IMatchedGroupOfInstances<TExternalInstance, IAmPlannedOccurrence>>();
