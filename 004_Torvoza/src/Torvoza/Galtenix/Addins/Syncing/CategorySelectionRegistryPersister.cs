@@ -38,9 +38,9 @@ namespace Torvoza.Galtenix.Addins.Syncing
         {
             var label = this.registryProvider.ReadString(this.keyGenerator.GenerateKeyFor(categoryGroup));
 
-            // label.Equals throws if ReadString returns null; a label that matches no option
+            // A missing label or a label that matches no option
             // returns null, which falls back to the default.
-            return categoryGroup.Options.FirstOrDefault(o => label.Equals(o.Name));
+            return categoryGroup.Options.FirstOrDefault(o => label != null && label.Equals(o.Name));
         }
     }
 }
