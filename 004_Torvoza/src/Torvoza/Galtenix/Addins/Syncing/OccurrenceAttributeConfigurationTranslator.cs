@@ -55,12 +55,15 @@ namespace Torvoza.Galtenix.Addins.Syncing
                     .ToList();
 
             // Type fields build the same "dyn_article_" key as instance fields, so a field number
-            // present in both caches makes Add throw a duplicate-key error.
+            // present in both caches keeps the instance entry.
             foreach (var field in allTypeFields)
             {
+                var typeKey = string.Format("dyn_article_{0}{1}{2}{3}", field.FlagNo, field.GroupNo,
+                    field.GroupElementNo, field.FieldNo);
+                if (translator.ContainsKey(typeKey))
+                    continue;
                 translator.Add(
-                    string.Format("dyn_article_{0}{1}{2}{3}", field.FlagNo, field.GroupNo,
-                        field.GroupElementNo, field.FieldNo),
+                    typeKey,
                     string.Format("article_id_dyn_article_{0}{1}{2}{3}", field.FlagNo, field.GroupNo,
                         field.GroupElementNo,
                         field.FieldNo));
