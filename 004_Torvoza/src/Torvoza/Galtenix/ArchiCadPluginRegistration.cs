@@ -142,6 +142,12 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
 
         foreach (ArchiCadInstanceInfo archiCadVersionInfo in frameworkGroup)
         {
+          if (archiCadVersionInfo.AddOnFiles.Count == 0)
+          {
+            errorDescription = string.Format("The source add-on file for {0} does not exist.", archiCadVersionInfo.FullName);
+            continue;
+          }
+
           FileInfo sourceDllFile = new FileInfo(archiCadVersionInfo.AddOnFiles[0].FilePath);
           string sourceLibraryFile = System.IO.Path.Combine(Environment.CurrentDirectory, OriginalDllFileName);
           string sourceTlbFile = System.IO.Path.Combine(Environment.CurrentDirectory, OriginalTlbFileName);
@@ -284,10 +290,9 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
 
       // Each delete is chained with " && ", so the first failing DEL stops the rest and is seen as
       // a non-zero exit code.
-      string command = "/C " + validInstances
+      string command = "/C " + string.Join(" && ", validInstances
         .SelectMany(inst => inst.AddOnFiles.Select(f => System.IO.Path.Combine(inst.Path, f.FileName)))
-        .Select(path => string.Format("DEL /F \"{0}\"", path))
-        .Aggregate((previous, next) => previous + " && " + next);
+        .Select(path => string.Format("DEL /F \"{0}\"", path)));
 
       var startInfo = new ProcessStartInfo
         {
@@ -383,6 +388,10 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
       {
         installRoot += "64";
       }
+      else if (!force64Bit && Environment.Is64BitProcess && installRoot.EndsWith("64", StringComparison.Ordinal))
+      {
+        installRoot = installRoot.Substring(0, installRoot.Length - 2);
+      }
 
       return System.IO.Path.Combine(installRoot, versionFolder);
     }
@@ -432,7 +441,7 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
         this.Version = version;
         string addOnFileName = string.Format(this.Is64BitPlatform ? OriginalApx64FileName : OriginalApx32FileName, version);
         // IgnoreNulls drops the entry when the source .apx is not in the source folder, leaving
-        // AddOnFiles empty; Register still reads index 0 of this list.
+        // AddOnFiles empty; Register skips such an instance.
         this.AddOnFiles = new List<SourceFileInfo> { SourceFileInfo.GetInstance(encryptionTool, addOnFileName) }.IgnoreNulls().ToList();
       }
 
