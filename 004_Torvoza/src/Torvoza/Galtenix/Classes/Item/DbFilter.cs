@@ -219,7 +219,7 @@ namespace Torvoza.Galtenix.Classes.Item
                 retVal.attributeParameters.Add("filter{0}".FormatWith(i++), val);
             }
 
-            retVal.query = "{0} IN ({1})".FormatWith(def.SelectAttrib, string.Join(", ", retVal.attributeParameters.Select(p => ":" + p.Key)));
+            retVal.query = retVal.attributeParameters.Count == 0 ? "1 = 0" : "{0} IN ({1})".FormatWith(def.SelectAttrib, string.Join(", ", retVal.attributeParameters.Select(p => ":" + p.Key)));
             return retVal;
         }
 
@@ -350,7 +350,7 @@ namespace Torvoza.Galtenix.Classes.Item
                 var paramName = "filter{0}".FormatWith(attribCount + i);
                 addedQueryOriginal = Regex.Replace(addedQueryOriginal, ":filter{0}\\b".FormatWith(i), ":" + paramName);
                 this.attributeParameters.Add(paramName, attrib.Value);
-                this.attributes.Add(attrib);
+                this.attributes.Insert(attribCount, attrib);
             }
 
             if (filter.queryParameters != null)
