@@ -488,9 +488,12 @@ namespace Torvoza.Galtenix.Classes.Item
                     IsNew = false;
                 }
 
-                foreach (var attribute in attributesToSetAsSaved)
+                if (saveSuccess)
                 {
-                    attribute.SetValueIsSaved();
+                    foreach (var attribute in attributesToSetAsSaved)
+                    {
+                        attribute.SetValueIsSaved();
+                    }
                 }
 
             }
