@@ -30,11 +30,14 @@ namespace Torvoza.Galtenix.Classes
 
         public IList<T> Items<T>() where T : DbParametricItem, new()
         {
-            // Fast path without the lock; the check is repeated inside the lock so that two
+            // Fast path for a cached type; the check is repeated inside the loading lock so that two
             // threads cannot both load and add the same type.
-            if (cache.ContainsKey(typeof(T)))
+            lock (cache)
             {
-                return (IList<T>)cache[typeof(T)];
+                if (cache.ContainsKey(typeof(T)))
+                {
+                    return (IList<T>)cache[typeof(T)];
+                }
             }
 
             IList<T> items;
@@ -76,9 +79,14 @@ namespace Torvoza.Galtenix.Classes
         {
             Type t = typeof(T);
 
-            if (cache.ContainsKey(t))
+            bool removed;
+            lock (cache)
             {
-                cache.Remove(t);
+                removed = cache.Remove(t);
+            }
+
+            if (removed)
+            {
                 Mediator.Instance.For<T>().RemoveHandlersFor(this);
                 ItemsCacheCleared.Fire(typeof(T));
             }
@@ -90,7 +98,10 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public void Clear()
         {
-            cache.Clear();
+            lock (cache)
+            {
+                cache.Clear();
+            }
         }
     }
 }
