@@ -260,12 +260,13 @@ namespace Torvoza.Galtenix.Classes
             switch (fieldValueType)
             {
                 case "l":
+                case "L":
                     dbValueTableForDynamicData = "logical_data";
                     attributeDataType = AttributeDataType.Bool;
                     break;
                 case "N":
                     dbValueTableForDynamicData = "numeric_data";
-                    attributeDataType = AttributeDataType.Int;
+                    attributeDataType = AttributeDataType.Decimal;
                     break;
                 case "X":
                     dbValueTableForDynamicData = "text_data";
