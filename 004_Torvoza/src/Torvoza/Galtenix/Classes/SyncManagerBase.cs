@@ -680,12 +680,12 @@ namespace Torvoza.Galtenix.Classes
                 try
                 {
                     // Area attributes are summed across the group; for example, 12.5 and 7.5 give
-                    // 20. Each value is unboxed as decimal. Other types take the first element's
-                    // value only.
+                    // 20. Each value is converted to decimal, a null counting as zero. Other types
+                    // take the first element's value only.
                     if (externalItems != null && element.GaltenixAttributeDefinition.AttributeType.UnitType ==
                         Classes.Item.AttributeUnitType.Area)
                     {
-                        var sum = externalItemsArray.Sum(e => (decimal) e.GetElementValue(element.ExternalAttributeDefinition));
+                        var sum = externalItemsArray.Sum(e => Convert.ToDecimal(e.GetElementValue(element.ExternalAttributeDefinition)));
                         galtenixAttribute.Value = sum;
                     }
                     else
