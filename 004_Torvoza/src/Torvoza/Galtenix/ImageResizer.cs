@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 
 namespace Torvoza.Galtenix
@@ -42,8 +43,8 @@ namespace Torvoza.Galtenix
 
                 ext = ext == ".png" ? ".png" : ".jpg";
                 tempFileName = Utils.TempFile(ext);
-                // Save without a format argument picks it from the bitmap, not from the extension.
-                image.Save(tempFileName);
+                // The format is passed explicitly so the data matches the extension.
+                image.Save(tempFileName, ext == ".png" ? ImageFormat.Png : ImageFormat.Jpeg);
                 image.Dispose();
 
                 return true;
