@@ -22,9 +22,9 @@ namespace Torvoza.Galtenix.Library
                                soltaDex.edmiContext.edmiDefineServerContextOptions.ORDINARY_SIGN_ON);
 
             Workspace emdWorkspace;
-            // The existence check uses SelectWorkSpace but the lookup uses TargetWorkSpace, so the
-            // two need to match for the lookup to find the entry.
-            if (!emdServer.WorkspacesList.ContainsKey(parms.SelectWorkSpace))
+            // The existence check and the lookup both use TargetWorkSpace, so the
+            // lookup finds the entry that the check saw.
+            if (!emdServer.WorkspacesList.ContainsKey(parms.TargetWorkSpace))
             {
                 emdWorkspace = emdServer.CreateWorkspace(parms.TargetWorkSpace);
             }
