@@ -1073,7 +1073,13 @@ namespace Torvoza.Galtenix.Library
                 fromCell = ColumnAddressFromNumber(fromCol) + row;
                 toCell = ColumnAddressFromNumber(toCol) + row;
                 Ex.Range xlRange = (Ex.Range)worksheet.get_Range(fromCell, toCell);
-                object[,] values = (object[,])xlRange.get_Value(Type.Missing);
+                object rawValue = xlRange.get_Value(Type.Missing);
+                if (!(rawValue is object[,]))
+                {
+                    // A single-cell range makes Excel return a scalar and not an array.
+                    return new object[] { rawValue };
+                }
+                object[,] values = (object[,])rawValue;
                 cell = new object[values.GetLength(1)];
                 for (int i = 0; i < cell.Length; i++)
                 {
