@@ -34,15 +34,16 @@ namespace Torvoza.Galtenix.MVVM.Multithreading
 			// running action is not interrupted.
 			this.canceller.Cancel();
 			this.canceller = new CancellationTokenSource();
+			var token = this.canceller.Token;
 
 			var task = this.CreateTask(action);
 
 			// The UI action and the cleanup run whether the action faulted or not, because the
 			// continuations in between carry no OnlyOnFaulted filter.
 			task.ContinueWith(t => { t.ReportException(dispatcherContext); }, TaskContinuationOptions.OnlyOnFaulted)
-				.ContinueWith(t => dispatcherContext.Invoke(uiAction))
+				.ContinueWith(t => dispatcherContext.Invoke(() => { if (!token.IsCancellationRequested) uiAction(); }))
 				.ContinueWith(t => { t.ReportException(dispatcherContext); }, TaskContinuationOptions.OnlyOnFaulted)
-				.ContinueWith(t => dispatcherContext.Invoke(cleanUp));
+				.ContinueWith(t => dispatcherContext.Invoke(() => { if (!token.IsCancellationRequested) cleanUp(); }));
 		}
 
 		public void Cancel()
