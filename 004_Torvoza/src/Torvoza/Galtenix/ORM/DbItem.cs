@@ -160,7 +160,7 @@ namespace Torvoza.Galtenix.ORM
                 result = Executer.ExecuteNonQuery(cmd, parameters);
             }
 
-            if (attributesSaved != null)
+            if (result && attributesSaved != null)
             {
                 attributesSaved.ForEach(a => a.SetValueIsSaved());
             }
