@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.SQL {
 
 		public ISqlServerInfo ServerInfo => this;
 
-		public bool Connected => this.npgsqlConnection == null ? true : this.npgsqlConnection.State == ConnectionState.Open;
+		public bool Connected => this.npgsqlConnection == null ? false : this.npgsqlConnection.State == ConnectionState.Open;
 
 		public IsolationLevel TransactionIsolationLevel {
 			// Falls back to ReadCommitted until a level is set.
