@@ -119,11 +119,14 @@ namespace Torvoza.Galtenix.SYVARO.MapperSettings
             if (articleIds.Count == 0 && occurrencesArray.Count() == 1)
                 return new List<Product>() {occurrencesArray.First().Product};
 
+            // Several items that all lack an article share no product list either.
+            if (articleIds.Count == 0)
+                return null;
+
             var productMapper = DbItemMapperBuilder.Create<Product>();
             DbAttributeDefinition articleIdAttribute =
                 DbItemMapperManager.GetInstance<Product>().GetProperty<int>(x => x.ArticleId);
-            // Reached with articleIds empty only when several items all lack an article; First
-            // then throws.
+            // articleIds is never empty here, so First always has a value.
             return productMapper.GetItemsDefaultAttributes(new DbFilter(new DbFilterAttribute(articleIdAttribute,
                 articleIds.First())));
         }
