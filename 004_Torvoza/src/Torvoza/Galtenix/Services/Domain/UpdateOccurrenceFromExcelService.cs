@@ -320,6 +320,10 @@ namespace Torvoza.Galtenix.Services.Domain {
 						var errorMessage = "'" + columnName + "' " + Language.Language.GetLang("LANG_COULD_NOT_FIND_PROPERTY");
 						return new OccurrenceServiceResult(kvp.CellId, errorMessage);
 					}
+					if (permissionService.IsPropertyReadOnly(occurrence, propDef, ProjectBase.CurrentInstance.CurrentUser))
+					{
+						return new OccurrenceServiceResult(kvp.CellId, "'" + propDef.Label + "' " + Language.Language.GetLang("LANG_CAN_NOT_UPDATE_PROPERTY"));
+					}
 					Maybe<IImportAttribute> maybeImportAttribute = occurrenceImportAttributesFactory.Get(propDef);
 					if (!maybeImportAttribute.HasValue)
 					{
