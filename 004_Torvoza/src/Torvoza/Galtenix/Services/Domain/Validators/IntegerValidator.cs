@@ -35,14 +35,14 @@ namespace Torvoza.Galtenix.Services.Domain.Validators
         {
             try
             {
-                // Values out of Int32 range throw OverflowException, which is not caught; a
+                // Values out of Int32 range or of a non-convertible type are reported as invalid; a
                 // fractional number such as 2.5 rounds to 2 and passes, while the string "2.5"
                 // fails.
                 Convert.ToInt32(value);
                 
                 return ValidationResult.ValidResult;
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is InvalidCastException)
             {
                 return new ValidationResult(false,
                     $"'{property.Label}' {Language.GetLang("LANG_VALUE")} '{value}' {Language.GetLang("LANG_VALUE_IS_INVALID")}");
