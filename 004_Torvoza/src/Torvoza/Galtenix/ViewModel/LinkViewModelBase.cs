@@ -99,8 +99,8 @@ namespace Torvoza.Galtenix.ViewModel
                     this.OnPropertyChanged("SelectedLevel");
                     // Commands are only re-queried after the new level is stored and the list
                     // refreshed, so their can-execute checks see the current selection and items.
-                    this.LinkCommand.RaiseCanExecuteChanged();
-                    this.NewCommand.RaiseCanExecuteChanged();
+                    if (null != this.LinkCommand) this.LinkCommand.RaiseCanExecuteChanged();
+                    if (null != this.NewCommand) this.NewCommand.RaiseCanExecuteChanged();
 
                 }
             }
