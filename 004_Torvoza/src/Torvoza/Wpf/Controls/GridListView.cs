@@ -214,7 +214,7 @@ namespace Torvoza.Wpf.Controls
                         int newPos = Math.Min(def.CurrentPosition - 1, gridView.Columns.Count - 1);
 
                         // get current column position and compare it with previous position of column definition
-                        if (currentPos + 1 != def.CurrentPosition && newPos > 0)
+                        if (currentPos + 1 != def.CurrentPosition && newPos >= 0)
                         {
                             // posiition has changed,  move
                             gridView.Columns.Move(currentPos, newPos);
@@ -486,12 +486,13 @@ namespace Torvoza.Wpf.Controls
             if (wnd != null)
             {
                 // need to save the columns...
+                wnd.Closed -= this.WindowClosed;
                 wnd.Closed += this.WindowClosed;
             }
 
             // The initial sort is applied here rather than at construction. The headers need to be
             // in the visual tree so the adorner layer exists for the glyph.
-            if (CurrentSortColumn != null)
+            if (CurrentSortColumn != null && currentSorts.Count == 0)
             {
                 SetSort(CurrentSortColumn);
             }
