@@ -333,10 +333,9 @@ namespace Torvoza.Wpf.Controls.RichTextControl
             get
             {
                 string htmlString = Provider.Export(RichTextBox.Document);
-                // The exported fragment is XML-encoded before being wrapped, so callers get the
-                // fragment as escaped text inside a minimal html/body shell rather than as nested
-                // markup. Reading this back through the setter hands that whole string to the HTML
-                // importer.
+                // XmlEncode only rewrites named entities as numeric ones, so callers get the
+                // fragment as nested markup inside a minimal html/body shell. Reading this back
+                // through the setter hands that whole string to the HTML importer.
                 return "<html><body>{0}</body></html>".FormatWith(Torvoza.Galtenix.Utils.XmlEncode(htmlString));
             }
             set
