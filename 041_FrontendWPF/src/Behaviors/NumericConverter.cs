@@ -84,7 +84,7 @@ namespace Frontend.WPF.Behaviors
                 {
                     // Пытаемся преобразовать пришедший текст
                     res = int.Parse(numericString);
-                    result = res;
+                    result = System.Convert.ChangeType(res, targetType.UnderlyingSystemType, CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -101,7 +101,7 @@ namespace Frontend.WPF.Behaviors
                 {
                     // Пытаемся преобразовать пришедший текст
                     res =double.Parse(numericString);
-                    result = res;
+                    result = System.Convert.ChangeType(res, targetType.UnderlyingSystemType, CultureInfo.InvariantCulture);
                 }
                 catch
                 {
