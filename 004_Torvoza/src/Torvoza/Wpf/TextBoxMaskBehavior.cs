@@ -216,13 +216,13 @@ namespace Torvoza.Wpf
         /// </summary>
         private static void MaskChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-             if (e.OldValue is TextBox)
+             if (d is TextBox)
             {
-                (e.OldValue as TextBox).PreviewTextInput -= TextBox_PreviewTextInput;
-                (e.OldValue as TextBox).TextChanged -= TextBox_TextChanged;
-                (e.OldValue as TextBox).PreviewKeyDown -= TextBox_PreviewKeyDown;
-                (e.OldValue as TextBox).GotKeyboardFocus -= _TextBox_GotKeyboardFocus;
-                DataObject.RemovePastingHandler((e.OldValue as TextBox), TextBoxPastingEventHandler);
+                (d as TextBox).PreviewTextInput -= TextBox_PreviewTextInput;
+                (d as TextBox).TextChanged -= TextBox_TextChanged;
+                (d as TextBox).PreviewKeyDown -= TextBox_PreviewKeyDown;
+                (d as TextBox).GotKeyboardFocus -= _TextBox_GotKeyboardFocus;
+                DataObject.RemovePastingHandler((d as TextBox), TextBoxPastingEventHandler);
             }
 
             if (!(d is TextBox))
@@ -234,8 +234,8 @@ namespace Torvoza.Wpf
                 return;
             }
 
-            // Handlers are attached only when the new mask is not the empty string.
-            if (string.Empty != (string)e.NewValue)
+            // Handlers are attached only when the new mask is neither null nor the empty string.
+            if (!string.IsNullOrEmpty((string)e.NewValue))
             {
                 tb.PreviewTextInput += TextBox_PreviewTextInput;
                 tb.TextChanged += TextBox_TextChanged;
@@ -936,12 +936,12 @@ namespace Torvoza.Wpf
             {
                 case ValueTypes.Integer:
                     {
-                        // int.Parse uses the integer style, so group separators, a decimal point
-                        // or overflow make the text empty.
+                        // int.Parse accepts group separators and a zero fraction, as RunMask does;
+                        // other text or overflow makes the text empty.
                         try
                         {
                             //пробуем конвертировать в целое число
-                            value = ValidateLimits(min, max, int.Parse(value), vt).ToString();
+                            value = ValidateLimits(min, max, int.Parse(value, NumberStyles.Any, CultureInfo.CurrentCulture), vt).ToString();
                             return value;
                         }
                         catch
