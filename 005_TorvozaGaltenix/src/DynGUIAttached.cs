@@ -172,9 +172,15 @@ namespace Torvoza.Galtenix
 
             if (dynGuiAttached.Items == null || !dynGuiAttached.Items.Any())
             {
-                // Draw returns early without a WindowCache, so this needs a view model from an
-                // earlier draw.
-                dynGuiAttached.dynUiViewModel.Disable();
+                // Draw returns early without a WindowCache, so there may be no view model yet.
+                if (dynGuiAttached.dynUiViewModel != null)
+                {
+                    dynGuiAttached.dynUiViewModel.Disable();
+                }
+            }
+            else if (dynGuiAttached.WindowCache != null && dynGuiAttached.FieldDataManagers != null)
+            {
+                ItemsPropertyChanged(dependencyObject, new DependencyPropertyChangedEventArgs(ItemsProperty, dynGuiAttached.Items, dynGuiAttached.Items));
             }
         }
 
@@ -186,7 +192,10 @@ namespace Torvoza.Galtenix
             // An empty or null item list disables the current view instead of redrawing it.
             if (items == null || !items.Any())
             {
-                dynGuiAttached.dynUiViewModel.Disable();
+                if (dynGuiAttached.dynUiViewModel != null)
+                {
+                    dynGuiAttached.dynUiViewModel.Disable();
+                }
                 return;
             }
 
@@ -236,6 +245,11 @@ namespace Torvoza.Galtenix
         {
             var dynGuiAttached = (DynGuiAttached)dependencyObject;
             var viewFilter = (IViewFilter)args.NewValue;
+
+            if (dynGuiAttached.dynUiViewModel == null)
+            {
+                return;
+            }
 
             if (viewFilter != null)
             {
@@ -403,7 +417,7 @@ namespace Torvoza.Galtenix
             var dynGuiAttached = (DynGuiControl)dependencyObject;
             dynGuiAttached.Draw();
 
-            if (dynGuiAttached.Items == null || !dynGuiAttached.Items.Any())
+            if ((dynGuiAttached.Items == null || !dynGuiAttached.Items.Any()) && dynGuiAttached.dynUiViewModel != null)
             {
                 dynGuiAttached.dynUiViewModel.Disable();
             }
@@ -416,7 +430,15 @@ namespace Torvoza.Galtenix
 
             if (items == null || !items.Any())
             {
-                dynGuiAttached.dynUiViewModel.Disable();
+                if (dynGuiAttached.dynUiViewModel != null)
+                {
+                    dynGuiAttached.dynUiViewModel.Disable();
+                }
+                return;
+            }
+
+            if (dynGuiAttached.dynUiViewModel == null)
+            {
                 return;
             }
 
@@ -462,6 +484,11 @@ namespace Torvoza.Galtenix
         {
             var dynGuiAttached = (DynGuiControl)dependencyObject;
             var viewFilter = (IViewFilter)args.NewValue;
+
+            if (dynGuiAttached.dynUiViewModel == null)
+            {
+                return;
+            }
 
             if (viewFilter != null)
             {
