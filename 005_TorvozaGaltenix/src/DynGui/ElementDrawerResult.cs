@@ -54,15 +54,16 @@ namespace Torvoza.Galtenix.DynGui
 			if (drawerResult == null) return;
 			var element = drawerResult.DataElement;
 			var control = element.Control;
-			// IndexOf yields -1 when the control is not a direct child of FieldsPanel, which makes
-			// the insert below throw; an index of 0 does the same.
-			var index = FieldsPanel.Children.IndexOf(control);
+			// The control's own panel is FieldsPanel, or the dock panel inside it when the label is
+			// stacked above the fields; the asterisk goes directly before the control there.
+			var panel = (Panel)control.Parent;
+			var index = panel.Children.IndexOf(control);
 			var asteriskBlock = new TextBlock
 			{
 				Text = "*",
 				Foreground = Brushes.Red
 			};
-			FieldsPanel.Children.Insert(index - 1, asteriskBlock);
+			panel.Children.Insert(index, asteriskBlock);
 			drawerResult.MarkElements.Add(asteriskBlock);
 		}
 
@@ -76,7 +77,7 @@ namespace Torvoza.Galtenix.DynGui
 			{
 				foreach (var markElement in drawerResult.MarkElements)
 				{
-					FieldsPanel.Children.Remove(markElement);
+					(markElement.Parent as Panel)?.Children.Remove(markElement);
 				}
 			}
 		}
