@@ -75,6 +75,12 @@ namespace Torvoza.Galtenix.DynGui
 
         public void Load()
         {
+            if (this.managers.Count == 0)
+            {
+                this.dynUIViewModel.Disable();
+                return;
+            }
+
             if (this.managers.Count > 1)
             {
                 this.dynUIViewModel.FlagViewModels.ForEach(this.LoadMultiEditMode);
