@@ -89,7 +89,10 @@ namespace Torvoza.Galtenix.DynGui
                     fieldDrawerResult.LableElements.Add(labelElement);
                 }
 
-                guiElements.Add(dataElement);
+                if (dataElement != null)
+                {
+                    guiElements.Add(dataElement);
+                }
                 fieldDrawerResult.DataElement = dataElement;
 
                 if (fieldCache.LabelShow == 2)
