@@ -67,9 +67,9 @@ namespace DynGUI
 
 		private void DrawColumns()
 		{
-			// PosColumn is treated as 1-based, so the largest value is the column count; Max
-			// throws when the flag has no groups.
-			int val = groups.Max(g => g.PosColumn);
+			// PosColumn is treated as 1-based, so the largest value is the column count; a flag
+			// with no groups gets no columns.
+			int val = groups.Count == 0 ? 0 : groups.Max(g => g.PosColumn);
 			Grid grid = new Grid();
 			Window.Content = grid;
 			for (int i = 0; i < val; i++)
