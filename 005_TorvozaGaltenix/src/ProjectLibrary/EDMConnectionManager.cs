@@ -726,12 +726,18 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 throw new EdmManagerException(string.Format(Language.GetLang("LANG_MODEL_WITH_SAME_NAME_ALREADY_EXISTS"), model));
             }
 
-            // CreateModel changes the current repository and model, so both are restored before
-            // checking errors. The check then reads the error state left after the restore.
+            // CreateModel changes the current repository and model, so both are restored after
+            // checking errors. The check reads the error state left by CreateModel.
             expressDataManager.CreateModel(workspaceName, modelName, DEFAULTSCHEMA);
-            expressDataManager.Repository = previousWorkspace;
-            expressDataManager.Model = previousModel;
-            this.CheckForErrors(expressDataManager);
+            try
+            {
+                this.CheckForErrors(expressDataManager);
+            }
+            finally
+            {
+                expressDataManager.Repository = previousWorkspace;
+                expressDataManager.Model = previousModel;
+            }
             return true;
         }
 
@@ -775,11 +781,12 @@ namespace Torvoza.Galtenix.ProjectLibrary
             }
 
             // ----------------- Delete 3d viewer model of model ------------
-            if (Directory.Exists(this.GetLocal3DModelFilePath()))
+            string viewerModelPath = Path.Combine(new EDMLocalModelConnectionParameters(this.project).DbPath, "local", worksspaceName, modelName);
+            if (Directory.Exists(viewerModelPath))
             {
                 try
                 {
-                    Directory.Delete(this.GetLocal3DModelFilePath(), true);
+                    Directory.Delete(viewerModelPath, true);
                 }
                 catch (IOException iExc)
                 {
