@@ -89,6 +89,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       { "IfcSpace",     "IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''{1}''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''{0}''')].NominalValue" },
       { "IfcSystem",    "IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''{1}''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''{0}''')].NominalValue" },
       { "IfcProduct",   "IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''{1}''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''{0}''')].NominalValue" },
+      { "IfcTask",      "IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''{1}''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''{0}''')].NominalValue" },
       { "IfcTypeProduct",   "HasPropertySets[xpfIndex('Name=''{1}''')].HasProperties[xpfIndex('Name=''{0}''')].NominalValue" }, // they are directly in psetDef
     };
 
