@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Settings.Model
                             // Array values become comma-joined text, for example {1,2} gives
                             // "1,2".
                             resultValues.Add(rest.GetType().IsArray ?
-                                string.Join(",", (object[])rest) :
+                                string.Join(",", ((Array)rest).Cast<object>()) :
                                 rest.ToString());
                         }
                     }
