@@ -182,8 +182,18 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 				return;
 			}
 
-			// Elements created here are not subscribed to Changed, unlike those built by Rollback.
-			this.Elements = msg2.SelectedAttributes.Select(a => new ListBoxValue(a));
+			// Elements created here are subscribed to Changed, like those built by Rollback.
+			this.Elements = msg2.SelectedAttributes.Select(a =>
+			{
+				var result = new ListBoxValue(a);
+				result.Value.Changed += () =>
+				{
+					this.Refresh();
+					this.InvokeChanged();
+				};
+
+				return result;
+			}).ToList();
 			this.Refresh();
 		}
 
