@@ -155,9 +155,9 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 		private string GetValueFromDescription()
 		{
 			string result = string.Empty;
-			// Uses the last em dash while Rollback splits on the first; the two agree only when
-			// the description holds at most one dash.
-			int dashIdx = this.Description.LastIndexOf(Constants.EM_DASH);
+			// Uses the first em dash, as Rollback does, so the two agree for any number of
+			// dashes in the description.
+			int dashIdx = this.Description.IndexOf(Constants.EM_DASH);
 
 			if (dashIdx == -1)
 			{
