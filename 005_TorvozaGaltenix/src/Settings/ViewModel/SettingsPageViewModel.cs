@@ -136,9 +136,10 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                         break;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     success = false;
+                    Error(ex.Message);
                     break;
                 }
             }
