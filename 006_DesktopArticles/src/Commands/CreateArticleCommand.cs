@@ -85,7 +85,7 @@ namespace Desktop.Articles.Commands {
             var dialog = new PropertyDialog { Title = title };
             var dialogViewModel = (PropertyDialogViewModel)dialog.DataContext;
 
-            Article newArticle = new Article { Level = level, Responsibility = level.Responsibility ?? settings.WritableResponsibilitiesForCurrentUser.First() };
+            Article newArticle = new Article { Level = level, Responsibility = level.Responsibility ?? settings.WritableResponsibilitiesForCurrentUser.FirstOrDefault() };
             // The level's responsibility is kept only if the user may write to it. Otherwise the
             // first responsibility the user can write is used, which is null when there is none.
             if (level.Responsibility != null && this.userPermission.HasResponsibilityPermission(level.Responsibility.Code, PermissionLevel.Write)) {
