@@ -115,9 +115,8 @@ namespace Desktop.Articles.ViewModels
                 var articleMapper = new ArticleMapper();
                 var groupSizeAttributeDefinition = articleMapper.GetChildrenCountAttributeDefinition();
 
-                // The loop returns true at the first article that is not a group, so articles
-                // after it are not checked; the result therefore depends on the order of the
-                // selection.
+                // Every selected article is checked; an article that is not a group moves on to
+                // the next one.
                 foreach (var selectedArticle  in selectedArticles)
                 {
                     if (selectedArticle.ParentId > 0)
@@ -136,7 +135,7 @@ namespace Desktop.Articles.ViewModels
                         // If all other articles also follows the same rules as this
                         // article (wasn's dropped above) then all articles can be
                         // dragged, thus it can be dragged.
-                        return true;
+                        continue;
                     }
 
                     // The children count attribute is added to the loaded attributes in
@@ -348,8 +347,10 @@ namespace Desktop.Articles.ViewModels
             SelectionEventHandler.RemoveAllHandlersFor<TenderGroup>();
             SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(PopulateListByType);
 
-            // The Product and Occurrence selection handlers, the focus, filter, highlight and
-            // occurrence events stay subscribed after this method.
+            // The scope handlers (Product and Occurrence selection, focus, highlight and
+            // occurrence events) are dropped above and by the base class; the filter manager is
+            // outside the scope.
+            filterConditionManager.ArticleFilterChanged -= OnArticleFilterChanged;
             Messenger.GlobalMessenger.UnsubscribeFrom<RefreshArticlesEvent>(this);
         }
 
@@ -542,6 +543,7 @@ namespace Desktop.Articles.ViewModels
                 })
                 .Case<ClassificationType>(() =>
                 {
+                    lastRefreshedByClassificationType = null;
                     OnClassificationTypeSelected(Scope.For<ClassificationType>().Selection.Get());
                 })
                 .CaseDefault(() => { })
@@ -672,10 +674,9 @@ namespace Desktop.Articles.ViewModels
             var selectedType = selectedTypes.FirstOrDefault();
             Notify(() => ContextMenuItems);
 
-            // Reselecting the classification type that last filtered the list returns early,
-            // before the null check, so a null selection is also ignored when the stored type is
-            // still null.
-            if (object.Equals(lastRefreshedByClassificationType, selectedType))
+            // Reselecting the classification type that last filtered the list, while the list is
+            // still filtered by type, returns early before the null check.
+            if (LastRefreshedBy == typeof(ClassificationType) && object.Equals(lastRefreshedByClassificationType, selectedType))
             {
                 return;
             }
