@@ -20,9 +20,9 @@ namespace Desktop.Common.AttributeConfiguration
                 // column collapses instead of throwing. A parameter that is not a string throws on
                 // the cast.
                 Int32.TryParse((string)parameter, out number);
-                return number;
+                return (double)number;
             }
-            return 0;
+            return 0d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
