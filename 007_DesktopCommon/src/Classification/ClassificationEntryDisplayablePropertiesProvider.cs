@@ -42,17 +42,17 @@ namespace Desktop.Common.Classification
 
             // The systems, articles and due date properties appear only for classification types
             // that support them.
-            if (!Item.ClassificationType.IsSystemClassification)
+            if (!(Item.ClassificationType?.IsSystemClassification ?? false))
             {
                 enumerable = enumerable.Where(x => x.StringId != "no_systems");
             }
 
-            if (!Item.ClassificationType.IsItemClassification)
+            if (!(Item.ClassificationType?.IsItemClassification ?? false))
             {
                 enumerable = enumerable.Where(x => x.StringId != "no_articles");
             }
 
-            if (!Item.ClassificationType.HasDueDate)
+            if (!(Item.ClassificationType?.HasDueDate ?? false))
             {
                 enumerable = enumerable.Where(x => x.StringId != "due_date");
             }
