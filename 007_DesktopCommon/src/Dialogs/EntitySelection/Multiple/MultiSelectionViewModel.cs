@@ -83,7 +83,6 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple
             Selection.Load(configuration.ListParameters, configuration.DefaultSelection, configuration.MultiSelectionInSelectionView);
             
             this.Selectors.AddToList += OnAddToSelection;
-            Selectors.AddToList += OnAddToSelection;
             this.Selectors.SelectionChanged += OnSelectionChanged;
 
             // Detailed changes feed the sources so that chosen items disappear from them and
