@@ -52,9 +52,9 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithDropdown
                 messageBoxService.Inform(CreateNoDropdownOptionsMessage(config.DropdownConfiguration.Label), Language.GetLang("LANG_NO_EXISTING_FILTER"));
                 return;
             }
-            // This is worked out before the view model is created; the first option is passed as
-            // the fallback, not the configured DefaultOption.
-            var defaultDropdownSelection = GetDefaultDropdownSelection(config.DefaultSelection.ToList(), config.DropdownConfiguration.AllOptions.FirstOrDefault());
+            // This is worked out before the view model is created; the configured DefaultOption is passed as
+            // the fallback, or the first option when none is configured.
+            var defaultDropdownSelection = GetDefaultDropdownSelection(config.DefaultSelection.ToList(), config.DropdownConfiguration.DefaultOption ?? config.DropdownConfiguration.AllOptions.FirstOrDefault());
             var viewModel = selectionDialogFactory.Create();
 
             // The same default selection also seeds the right-hand list.
