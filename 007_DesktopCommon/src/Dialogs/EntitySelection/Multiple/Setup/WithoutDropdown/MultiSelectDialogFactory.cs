@@ -28,8 +28,9 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown
         private readonly IInjectionFactory<IListExporter> listExporterFactory;
         private readonly ISearchTermToDbFilterConverter searchTermToDbFilterConverter;
         /// <summary>
-        /// Starts empty and is replaced whenever the search list raises ContextFilterChanged; it is
-        /// read only when the search configuration has no SearchFilterFactory.
+        /// Starts empty for each dialog and is replaced whenever the search list raises
+        /// ContextFilterChanged; it is read only when the search configuration has no
+        /// SearchFilterFactory.
         /// </summary>
         private DbFilter searchContextFilter = DbFilter.Empty;
 
@@ -87,6 +88,7 @@ namespace Desktop.Common.Dialogs.EntitySelection.Multiple.Setup.WithoutDropdown
         protected List<IInnerSelectorViewModel<TEntity>> CreateSelectors(TConfig config)
         {
             var selectors = new List<IInnerSelectorViewModel<TEntity>>();
+            searchContextFilter = DbFilter.Empty;
             if (config.FlatListConfiguration != null)
             {
                 selectors.Add(new InnerListViewModel<TEntity>(CreateLeftSideSelectorParameters(config),
