@@ -68,9 +68,9 @@ namespace Desktop.Common.Dialogs.SelectArticleAndSystem.Systems
         public Domain.System SelectedSystem
         {
             get { return selectedSystem; }
-            // The setter is private, so the selection only ever comes from the default chosen in
-            // the constructor.
-            private set
+            // The selection starts from the default chosen in the constructor, and the view can
+            // change it.
+            set
             {
                 // When the current value is null the values are treated as different. Setting null
                 // again therefore still raises a notification.
