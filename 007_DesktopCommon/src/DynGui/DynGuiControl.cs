@@ -129,6 +129,11 @@ namespace Desktop.Common.DynGui
             {
                 dynGuiControl.dynUiViewModel?.Disable();
             }
+            else if (dynGuiControl.dynUiViewModel != null)
+            {
+                ItemsPropertyChanged(dynGuiControl,
+                    new DependencyPropertyChangedEventArgs(ItemsProperty, dynGuiControl.Items, dynGuiControl.Items));
+            }
         }
         
         private static void ItemsPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
@@ -139,18 +144,23 @@ namespace Desktop.Common.DynGui
             // A null or empty list disables the screen rather than clearing it.
             if (items == null || !items.Any())
             {
-                dynGuiControl.dynUiViewModel.Disable();
+                dynGuiControl.dynUiViewModel?.Disable();
             }
             else
             {
                 // Multi-edit mode is fixed when the view model is built, so crossing between one
                 // and several records needs a redraw. For example, going from [3] to [3, 4]
                 // rebuilds the screen.
-                if ((dynGuiControl.dynUiViewModel.MultiEditMode && (items.Count <= 1)) || 
-                    (!dynGuiControl.dynUiViewModel.MultiEditMode && (items.Count > 1)) ||
-                    dynGuiControl.dynUiViewModel == null)
+                if (dynGuiControl.dynUiViewModel == null ||
+                    (dynGuiControl.dynUiViewModel.MultiEditMode && (items.Count <= 1)) || 
+                    (!dynGuiControl.dynUiViewModel.MultiEditMode && (items.Count > 1)))
                 {
                     dynGuiControl.Draw();
+                }
+
+                if (dynGuiControl.dynUiViewModel == null)
+                {
+                    return;
                 }
 
                 if (dynGuiControl.dynUiViewModel.IsDisabled)
@@ -190,11 +200,11 @@ namespace Desktop.Common.DynGui
             var viewFilter = (IViewFilter) args.NewValue;
             if (viewFilter != null)
             {
-                dynGuiControl.dynUiViewModel.ApplyViewFilter(viewFilter);
+                dynGuiControl.dynUiViewModel?.ApplyViewFilter(viewFilter);
             }
             else
             {
-                dynGuiControl.dynUiViewModel.ClearViewFilter();
+                dynGuiControl.dynUiViewModel?.ClearViewFilter();
             }
         }
 
