@@ -156,7 +156,7 @@ namespace Desktop.Common.DynGui
             // A null or empty list disables the screen rather than clearing it.
             if (items == null || !items.Any())
             {
-                dynGuiControl.dynUiViewModel.Disable();
+                dynGuiControl.dynUiViewModel?.Disable();
             }
             else
             {
@@ -210,11 +210,11 @@ namespace Desktop.Common.DynGui
             var viewFilter = (IViewFilter) args.NewValue;
             if (viewFilter != null)
             {
-                dynGuiControl.dynUiViewModel.ApplyViewFilter(viewFilter);
+                dynGuiControl.dynUiViewModel?.ApplyViewFilter(viewFilter);
             }
             else
             {
-                dynGuiControl.dynUiViewModel.ClearViewFilter();
+                dynGuiControl.dynUiViewModel?.ClearViewFilter();
             }
         }
 
