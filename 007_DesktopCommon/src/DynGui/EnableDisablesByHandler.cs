@@ -50,9 +50,8 @@ namespace Desktop.Common.DynGui
 
                     if (disableByControl != null)
                     {
-                        // Starts disabled until the first Checked event fires, whatever the
-                        // checkbox's initial state.
-                        e.Control.IsEnabled = false;
+                        // Starts enabled only when the checkbox is already ticked.
+                        e.Control.IsEnabled = ((CheckBox)disableByControl.Control).IsChecked ?? false;
 
                         var self = e;
                         ((CheckBox)disableByControl.Control).Checked += (object sender, RoutedEventArgs args) =>
