@@ -240,7 +240,12 @@ namespace Desktop.Common.DynGui
                             continue;
                         }
 
-                        // Add throws if the first manager returns two entries with the same id.
+                        // Only the first entry for an id is kept, as in single edit.
+                        if (fieldIdAndFieldDataMapping.ContainsKey(fieldId))
+                        {
+                            continue;
+                        }
+
                         fieldIdAndFieldDataMapping.Add(fieldId, d);
                         fieldIdAndValueMapping.Add(fieldId, d.ValueAsObject);
                     }
