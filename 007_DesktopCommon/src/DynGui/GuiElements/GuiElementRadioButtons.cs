@@ -18,6 +18,8 @@ namespace Desktop.Common.DynGui.GuiElements
 	{
 		private readonly List<RadioButton> buttons = new List<RadioButton>();
 
+		private Button clearButton;
+
 		public GuiElementRadioButtons(IFieldDefinition fieldDefinition) : base(fieldDefinition)
 		{
 			var panel = new StackPanel();
@@ -64,13 +66,18 @@ namespace Desktop.Common.DynGui.GuiElements
 				button.SetResourceReference(Button.StyleProperty, "RemoveSelectionButton");
 				button.Click += this.ClearSelection;
 				panel.Children.Add(button);
+				this.clearButton = button;
 			}
 		}
 
 		protected override void SetReadOnly(bool value)
 		{
-			// The clear button is not in the list, so it stays enabled on read-only fields.
+			// The clear button is not in the list, so it is handled separately.
 			this.buttons.ForEach(b => b.IsEnabled = !value);
+			if (this.clearButton != null)
+			{
+				this.clearButton.IsEnabled = !value;
+			}
 		}
 
 		private void ClearSelection(object sender, RoutedEventArgs args)
