@@ -62,12 +62,26 @@ namespace Desktop.Common.ExcelExport.Commands
             // The sheet event fires before its data sources so handlers know the sheet first.
             this.pageCopied.Fire(newPage);
 
+            var copies = new List<KeyValuePair<ExcelExportDataSource, ExcelExportDataSource>>();
             // Materialised with ToList before saving new data sources.
             foreach (var clonedDataSource in getDataSources(pageInClipboard).ToList())
             {
                 var newDataSource = CopyDataSource(clonedDataSource, newPage);
 
-                this.dataSourceCopied.Fire(newDataSource);
+                copies.Add(new KeyValuePair<ExcelExportDataSource, ExcelExportDataSource>(clonedDataSource, newDataSource));
+            }
+
+            var dsService = persisterFactory.Get<ExcelExportDataSource>();
+            foreach (var copy in copies)
+            {
+                var referenced = copies.FirstOrDefault(c => c.Key.Id == copy.Value.ReferenceDataSourceId);
+                if (referenced.Value != null)
+                {
+                    copy.Value.ReferenceDataSourceId = referenced.Value.Id;
+                    dsService.Save(copy.Value);
+                }
+
+                this.dataSourceCopied.Fire(copy.Value);
             }
         }
 
