@@ -110,7 +110,7 @@ namespace Desktop.Common.ExcelExport.ViewModels
 			}
 			set
 			{
-				FormatExample = value;
+				Notify(() => FormatExample);
 
 				if (Changed != null)
 				{
