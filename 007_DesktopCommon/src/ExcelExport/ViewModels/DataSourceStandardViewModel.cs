@@ -79,8 +79,9 @@ namespace Desktop.Common.ExcelExport.ViewModels
         {
             get
             {
-                // Save needs unsaved changes and a non-empty name.
-                return this.IsDirty && !string.IsNullOrEmpty(this.Edit.Name);
+                // Save needs built filter and column pages, unsaved changes and a non-empty name.
+                return this.Where != null && this.Select != null
+                    && this.IsDirty && !string.IsNullOrEmpty(this.Edit.Name);
             }
         }
 
@@ -191,7 +192,7 @@ namespace Desktop.Common.ExcelExport.ViewModels
 
         private void OnDataSourceChanging(OperationInfo info)
         {
-            var columns = this.Select.GetColumns();
+            var columns = this.Select != null ? this.Select.GetColumns() : null;
 
             // A warning is shown only when columns exist; if the user declines, the change of data
             // source is cancelled.
