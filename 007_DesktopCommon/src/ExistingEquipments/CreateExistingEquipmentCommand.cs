@@ -107,7 +107,9 @@ namespace Desktop.Common.ExistingEquipments
             // The selection is read after the dialog closes, so it reflects the state at
             // confirmation, not at the moment the command was opened.
             var article = this.Scope.For<Article>().Selection.Get().FirstOrDefault();
-            var occurrence = this.Scope.For<Occurrence>().Selection.Get().FirstOrDefault();
+            var selectedOccurrences = this.Scope.For<Occurrence>().Selection.Get();
+            var occurrence = selectedOccurrences.FirstOrDefault(i => i.QuantityId != null && i.NetQuantity > 0)
+                             ?? selectedOccurrences.FirstOrDefault();
 
             // An occurrence without a quantity is not used as a link; the code then falls back to
             // the selected article.
