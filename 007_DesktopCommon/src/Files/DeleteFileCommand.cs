@@ -49,8 +49,8 @@ namespace Desktop.Common.Files
 
 		protected override void ExecuteCore(object parameter)
 		{
-			// The selection is copied once so that the confirmation text, the loop and the After
-			// event all see the same files.
+			// The selection is copied once so that the confirmation text and the loop see the same
+			// files; the After event gets only the files that were deleted.
 			var selection = this.Scope.For<File>().Selection.Get().ToList();
 			var message = this.GetMessage(selection);
 
@@ -60,38 +60,40 @@ namespace Desktop.Common.Files
 			}
 
 			var fileDeleter = this.fileDeleter.Value;
+			var deletedFiles = new List<File>();
 
 			foreach (var file in selection)
 			{
 				// A base File has no table name; the loop stops at that file, and files deleted
-				// before it are not reported through the After event.
+				// before it are still reported through the After event.
 				var tableName = this.GetFileTableName(file);
 				if (string.IsNullOrEmpty(tableName))
 				{
 					this.messageBoxService.Stop(string.Format(Language.GetLang("LANG_ERROR_DELETING_FILE"), file.Name), Language.GetLang("LANG_DELETE"));
-					return;
+					break;
 				}
 
 				try
 				{
-					// A false result stops the loop without firing the After event, so earlier
-					// deletions in the same run are not announced.
+					// A false result stops the loop; earlier deletions in the same run are still
+					// announced through the After event.
 					var deleted = fileDeleter.Delete(file.Id, tableName);
 					if (!deleted)
 					{
 						this.messageBoxService.Stop(string.Format(Language.GetLang("LANG_ERROR_DELETING_FILE"), file.Name), Language.GetLang("LANG_DELETE"));
-						return;
+						break;
 					}
+					deletedFiles.Add(file);
 				}
 				catch (Exception e)
 				{
-					// An exception is shown but the loop goes on, and the failed file is still
-					// passed to the After event below.
+					// An exception is shown and the loop goes on; the failed file is not passed to
+					// the After event below.
 					errorPresenter.PresentError(Language.GetLang("LANG_DELETE"), string.Format(Language.GetLang("LANG_ERROR_DELETING_FILE"), file.Name), e.Message);
 				}
 			}
 
-			this.Scope.For<File>().Delete.After.Fire(selection);
+			this.Scope.For<File>().Delete.After.Fire(deletedFiles);
 		}
 
 		protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()
