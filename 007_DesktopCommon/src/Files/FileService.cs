@@ -465,11 +465,10 @@ internal class FileService : IFileService
             if (persister.SaveFileToStorage(fileProgress))
             {
                 lastFileAdded = persister.SaveToDb();
-            }
 
-            // The add event is raised with the original file object, not the retyped or saved one,
-            // and it fires even when saving failed.
-            marshal.MarshallMethod(() => scope.For<File>().Add.FireAfter(file), DispatcherPriority.Send);
+                // The add event is raised with the saved file, and only when saving succeeded.
+                marshal.MarshallMethod(() => scope.For<File>().Add.FireAfter(lastFileAdded), DispatcherPriority.Send);
+            }
         }
 
         // Always true; failures of single files do not change the result.
