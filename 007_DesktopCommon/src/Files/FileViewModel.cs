@@ -76,8 +76,8 @@ namespace Desktop.Common.Files
         private Editable<string> fileDescription;
 
         /// <summary>
-        /// The "will be converted" notice applies to an unassigned file that has no related
-        /// entities yet.
+        /// The "will be converted" notice applies to a typed file that has no related entities
+        /// left: saved so, it becomes an unassigned file.
         /// </summary>
         public bool ShowWillBeConverted
         {
