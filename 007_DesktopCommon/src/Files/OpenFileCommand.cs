@@ -26,13 +26,14 @@ namespace Desktop.Common.Files
 		protected override bool CanExecuteCore(object parameter)
 		{
 			var selection = this.Scope.For<File>().Selection.Get();
-			// Enabled only for exactly one saved, readable file.
+			// Enabled only for exactly one saved file, and only when the file to open (the parameter,
+			// else the selected one) is readable.
 			if (selection.Count != 1 || selection.First().IsNew)
 			{
 				return false;
 			}
 
-			return selection.First().CanBeRead(this.user);
+			return (parameter as File ?? selection.First()).CanBeRead(this.user);
 		}
 
 		protected override void ExecuteCore(object parameter)
