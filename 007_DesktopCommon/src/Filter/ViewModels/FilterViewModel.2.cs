@@ -31,7 +31,16 @@ namespace Desktop.Common.Filter.ViewModels
         public SimpleFilterViewModel<TItem> Simple { get; private set; }
         public ComplexFilterViewModel<TItem> Complex { get; private set; }
         public FilterPreviewViewModel<TItem> Preview { get; private set; }
-        public TabItem CurrentTab { get; set; }
+        private TabItem currentTab;
+        public TabItem CurrentTab
+        {
+            get { return currentTab; }
+            set
+            {
+                currentTab = value;
+                Notify(() => CanOk);
+            }
+        }
         public IEnumerable<TabItem> Tabs { get; set; }
 
         /// <summary>
