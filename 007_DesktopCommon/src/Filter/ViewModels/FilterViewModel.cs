@@ -162,7 +162,7 @@ namespace Desktop.Common.Filter.ViewModels
 
         public bool IsValueVisible => SelectedOperator == null || SelectedOperator.RequireValue;
 
-        public bool IsOperatorEnabled => AttributeVM?.SelectedAttribute != null || IsReadOnly;
+        public bool IsOperatorEnabled => AttributeVM?.SelectedAttribute != null && !IsReadOnly;
 
         public DbFilterFactory GetDbFilterFactory(Type filterEntityType)
         {
