@@ -57,13 +57,15 @@ namespace Desktop.Common.Filter.ViewModels
         }
 
         /// <summary>
-        /// The fresh group does not get the only-level flag or the dirty handler that the
-        /// constructor and loading set up.
+        /// The fresh group keeps the read-only mode and gets the dirty handler that loading sets
+        /// up.
         /// </summary>
         public void Clear()
         {
             Group = new FilterGroupViewModel<TItem>(new FilterGroupView());
+            Group.IsReadOnly = isReadOnly;
             Group.Changed += OnFilterChanged;
+            Group.Changed += () => { IsDirty = true; };
             Notify(() => Group);
         }
 
