@@ -101,7 +101,9 @@ namespace Desktop.Common.Filter.ViewModels
             // Builds a new group rather than emptying the old one, so bindings get a fresh object
             // through the Group notification.
             Group = new FilterGroupViewModel(mapper, entityTypes, definitionBuilder, itemPropertyMapperFactory, valueSelectorFactory);
+            Group.IsReadOnly = isReadOnly;
             Group.Changed += OnFilterChanged;
+            Group.Changed += () => IsDirty = true;
             Notify(() => Group);
         }
 
