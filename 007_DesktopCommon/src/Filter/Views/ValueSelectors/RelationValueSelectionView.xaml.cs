@@ -45,9 +45,9 @@ namespace Desktop.Common.Filter.Views.ValueSelectors
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Forwards the view model's change event to this view's ValueChanged. A handler is
-            // added on every DataContext change and none is ever removed, and ViewModel is read
+            // added on every change to a non-null DataContext and none is ever removed, and ViewModel is read
             // from the new DataContext.
-            ViewModel.ValueChanged += () => { ValueChanged?.Fire(); };
+            if (ViewModel != null) ViewModel.ValueChanged += () => { ValueChanged?.Fire(); };
         }
     }
 }
