@@ -12,8 +12,8 @@ using Languages;
 namespace Desktop.Common.Firms.Commands
 {
     /// <summary>
-    /// Deletes the selected firms after a confirmation, and is enabled only while the first
-    /// selected firm has no child firms.
+    /// Deletes the selected firms after a confirmation, and is enabled only while none of the
+    /// selected firms has child firms.
     /// </summary>
     public class DeleteFirmCommand : DesktopCommand
     {
@@ -47,7 +47,8 @@ namespace Desktop.Common.Firms.Commands
 
         protected override bool CanExecuteCore(object parameter)
         {
-            var firm = Scope.For<Firm>().Selection.Get().FirstOrDefault();
+            var firms = Scope.For<Firm>().Selection.Get();
+            var firm = firms.FirstOrDefault();
 
             if (firm == null || !UserHasPermission)
             {
@@ -57,12 +58,19 @@ namespace Desktop.Common.Firms.Commands
             // Builds a filter on the ParentFirm foreign key equal to this firm's Id. If any firm
             // matches, that firm still points here as its parent, and the delete is blocked.
             var firmReferenceResolver = DbItemMapperManager.GetInstance<Firm>();
-            var filterOnParent = new DbFilterAttribute(firmReferenceResolver.GetRelation<Firm>(x => x.ParentFirm)
-                .ForeignKeyDefinition, firm.Id);
+            // Every selected firm is checked for children.
+            foreach (var selectedFirm in firms)
+            {
+                var filterOnParent = new DbFilterAttribute(firmReferenceResolver.GetRelation<Firm>(x => x.ParentFirm)
+                    .ForeignKeyDefinition, selectedFirm.Id);
 
-            // Only the first selected firm is checked for children; the other selected firms are
-            // deleted without this test.
-            return !firmBuilder.GetItemsDefaultAttributes(new DbFilter(filterOnParent)).Any();
+                if (firmBuilder.GetItemsDefaultAttributes(new DbFilter(filterOnParent)).Any())
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         protected override void ExecuteCore(object parameter)
