@@ -100,6 +100,7 @@ namespace Desktop.Common.Images.Commands
                         fileNames.ForEach(
                             fileName =>
                                 {
+                                    var uploadedCount = 0;
                                     entitiesIds.ForEach(
                                         entityId =>
                                             {
@@ -108,6 +109,8 @@ namespace Desktop.Common.Images.Commands
                                                     entityId,
                                                     image =>
                                                         {
+                                                            uploadedCount++;
+
                                                             // Each uploaded image is announced first and then
                                                             // selected, once per file and entity pair.
                                                             this.Scope.For<Domain.Image>().Add.Fire(image);
@@ -116,8 +119,11 @@ namespace Desktop.Common.Images.Commands
                                                     this.sqlExecuter);
                                             });
                                     // A name leaves the list only after its loop over every
-                                    // selected entity has returned.
-                                    remainingFiles.Remove(fileName);
+                                    // selected entity has returned and at least one upload succeeded.
+                                    if (uploadedCount > 0)
+                                    {
+                                        remainingFiles.Remove(fileName);
+                                    }
                                 });
                     });
             // Any name still in the list was not handled, and all such names are listed one per
