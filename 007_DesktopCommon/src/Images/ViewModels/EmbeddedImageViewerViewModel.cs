@@ -70,7 +70,7 @@ namespace Desktop.Common.Images.ViewModels
             CurrentImage = image;
             // GetImage runs in the background; the completion callback publishes the selection and
             // converts the data on the UI thread.
-            asyncHelper.Async(View, GetImage, () => UiRefreshAction(image));
+            asyncHelper.Async(View, () => GetImage(image), () => UiRefreshAction(image));
             // A fresh converter per selection keeps an earlier picture's error from showing for
             // this one.
             converter = new ImageConverter();
@@ -78,13 +78,15 @@ namespace Desktop.Common.Images.ViewModels
 
         private void UiRefreshAction(Domain.Image image)
         {
+            if (!ReferenceEquals(image, CurrentImage))
+                return;
             scope.For<Domain.Image>().Selection.Set(image);
             Refresh();
         }
 
-        private void GetImage()
+        private void GetImage(Domain.Image image)
         {
-            if (CurrentImage == null)
+            if (image == null)
             {
                 Image = null;
                 return;
@@ -92,9 +94,9 @@ namespace Desktop.Common.Images.ViewModels
 
             // Picture data is loaded only on first view and kept on the picture, so later
             // selections reuse it.
-            if (CurrentImage.Data == null)
+            if (image.Data == null)
             {
-                CurrentImage.Data = ImageServiceResolver.Instance.GetServiceFor(CurrentImage.GetType(), dbItemMapperBuilderFactory).SelectImageData(CurrentImage.Id, sqlExecuter);
+                image.Data = ImageServiceResolver.Instance.GetServiceFor(image.GetType(), dbItemMapperBuilderFactory).SelectImageData(image.Id, sqlExecuter);
             }
 
         }
