@@ -33,14 +33,14 @@ namespace Desktop.Common.Images.ViewModels
 
         public double Width
         {
-            // Math.Max makes these a minimum, not a maximum: a 500x400 picture gets a 1024x768
-            // window, a 2000 px wide one gets 2000.
-            get { return Math.Max(MaxWidth, image.Width); }
+            // Math.Min makes these a maximum: a 500x400 picture gets a 500x400
+            // window, a 2000 px wide one gets 1024.
+            get { return Math.Min(MaxWidth, image.Width); }
         }
 
         public double Height
         {
-            get { return Math.Max(MaxHeight, image.Height); }
+            get { return Math.Min(MaxHeight, image.Height); }
         }
 
         void OnViewClosed(object sender, EventArgs e)
