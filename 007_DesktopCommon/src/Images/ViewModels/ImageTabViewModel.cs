@@ -13,6 +13,7 @@ namespace Desktop.Common.Images.ViewModels
 public class ImageTabViewModel : ViewModelBase<ImageTabView>, ICustomTabContent
 {
 	private readonly Func<ImagePaneViewModel> imagePaneFactory;
+	private bool paneUnloaded;
 
 	public ImageTabViewModel(Mediator scope, Func<ImagePaneViewModel> imagePaneFactory, ICommandFactory commandFactory) : base(new ImageTabView())
 	{
@@ -79,12 +80,18 @@ public class ImageTabViewModel : ViewModelBase<ImageTabView>, ICustomTabContent
 			ImagePaneViewModel = imagePaneFactory();
 			ImagePaneViewModel.Load();
 		}
+		else if (paneUnloaded)
+		{
+			ImagePaneViewModel.Load();
+		}
+		paneUnloaded = false;
 	}
 
 	public void Unload()
 	{
-		// Unload keeps the pane instance, so a later Load does not recreate or reload it.
+		// Unload keeps the pane instance, so a later Load reloads it instead of recreating it.
 		ImagePaneViewModel?.Unload();
+		paneUnloaded = ImagePaneViewModel != null;
 	}
 }
 }
