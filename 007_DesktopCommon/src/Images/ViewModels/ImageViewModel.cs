@@ -109,6 +109,11 @@ namespace Desktop.Common.Images.ViewModels
 
         private void UiRefreshAction(Image image)
         {
+            if (!ReferenceEquals(image, this.CurrentImage))
+            {
+                return;
+            }
+
             this.scope.For<Image>().Selection.Set(image);
             this.Refresh();
         }
