@@ -55,6 +55,8 @@ namespace Desktop.Common.Images.ViewModels
         /// </summary>
         private IList<Image> images = new List<Image>();
 
+        private int imageLoadRequest;
+
         #endregion
 
         #region Constructors and Destructors
@@ -224,6 +226,15 @@ namespace Desktop.Common.Images.ViewModels
         {
             if (obj.Type == FileDroppingEventType.File)
             {
+                // A dropped folder or a missing path has no length to check and can't be read, so
+                // the drop is cancelled, as the image pane does.
+                if (obj.Files.Any(@file => !File.Exists(@file)))
+                {
+                    this.messageBoxService.Show(Language.GetLang("LANG_FILE_NOT_FOUND"), Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    obj.CancelEvent = true;
+                    return;
+                }
+
                 // Stops after the first message so the user sees one dialog, not one for each
                 // oversized file.
                 foreach (var filePath in obj.Files.Where(@file => new FileInfo(@file).Length > FilesizeThreshold))
@@ -362,14 +373,25 @@ namespace Desktop.Common.Images.ViewModels
 
                 // The metadata load runs off the UI thread. The UI update runs in the completion
                 // callback so this.images is already replaced when SetImage reads it.
+                var request = ++this.imageLoadRequest;
+                IList<Image> loaded = null;
                 this.asyncHelper.Async(
                     this.View,
                     () =>
                         {
-                            this.images = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                            loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
                                 .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
                         },
-                    () => this.UpdateOnArticleChanged(entities));
+                    () =>
+                        {
+                            if (request != this.imageLoadRequest)
+                            {
+                                return;
+                            }
+
+                            this.images = loaded;
+                            this.UpdateOnArticleChanged(entities);
+                        });
             }
             else
             {
@@ -388,14 +410,25 @@ namespace Desktop.Common.Images.ViewModels
             {
                 var entity = entities.First();
 
+                var request = ++this.imageLoadRequest;
+                IList<Image> loaded = null;
                 this.asyncHelper.Async(
                     this.View,
                     () =>
                     {
-                        this.images = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                        loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
                             .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
                     },
-                    () => this.UpdateOnOccurrenceChanged(entities));
+                    () =>
+                    {
+                        if (request != this.imageLoadRequest)
+                        {
+                            return;
+                        }
+
+                        this.images = loaded;
+                        this.UpdateOnOccurrenceChanged(entities);
+                    });
             }
             else
             {
@@ -414,14 +447,25 @@ namespace Desktop.Common.Images.ViewModels
             {
                 var entity = entities.First();
 
+                var request = ++this.imageLoadRequest;
+                IList<Image> loaded = null;
                 this.asyncHelper.Async(
                     this.View,
                     () =>
                     {
-                        this.images = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                        loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
                             .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
                     },
-                    () => this.UpdateOnProductChanged(entities));
+                    () =>
+                    {
+                        if (request != this.imageLoadRequest)
+                        {
+                            return;
+                        }
+
+                        this.images = loaded;
+                        this.UpdateOnProductChanged(entities);
+                    });
             }
             else
             {
