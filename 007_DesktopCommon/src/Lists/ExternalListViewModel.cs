@@ -342,8 +342,8 @@ namespace Desktop.Common.Lists
                 this.bgTask = this.CreateTaskForGettingExternalItems();
             }
             // Once any fetch has been started, every later page waits for the external items
-            // before it is matched and shown, even if this page's own task returned null.
-            if (!this.isBackgroundTaskCreated)
+            // before it is matched and shown, unless no fetch is pending for it.
+            if (!this.isBackgroundTaskCreated || this.bgTask == null)
             {
                 base.CollectionPageLoaded(addedItems);
                 return;
@@ -352,9 +352,12 @@ namespace Desktop.Common.Lists
                 task =>
                 {
                     // Runs on the UI thread through the captured synchronization context;
-                    // task.Result is already complete here, and if the fetch faulted this throws
-                    // inside the continuation and the page is never handed to the base list.
-                    this.UpdateMatch(addedItems, task.Result);
+                    // task.Result is already complete here, and if the fetch faulted the page is
+                    // handed to the base list without matching.
+                    if (task.Exception == null && !task.IsCanceled)
+                    {
+                        this.UpdateMatch(addedItems, task.Result);
+                    }
                     base.CollectionPageLoaded(addedItems);
                     this.bgTask = null;
                 }, TaskScheduler.FromCurrentSynchronizationContext());
