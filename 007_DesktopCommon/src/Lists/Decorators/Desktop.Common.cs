@@ -6,6 +6,7 @@ namespace Desktop.Common.Lists.Saver
     public interface IRegistryKeyProxy
     {
         void DeleteSubKey(string subKey);
+        void DeleteValue(string name, bool throwOnMissingValue);
         void SetValueMultiString(string name, object value);
         IEnumerable<string> GetValueMultiString(string name);
         string GetStringValue(string tag);

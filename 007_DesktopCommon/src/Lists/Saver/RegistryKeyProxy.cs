@@ -26,6 +26,11 @@ namespace Desktop.Common.Lists.Saver
             actualKey.DeleteSubKey(subKey);
         }
 
+        public void DeleteValue(string name, bool throwOnMissingValue)
+        {
+            actualKey.DeleteValue(name, throwOnMissingValue);
+        }
+
         public IEnumerable<string> GetValueMultiString(string name)
         {
             // Missing values, or values of another kind, come back as an empty sequence rather
