@@ -174,7 +174,7 @@ namespace Desktop.Common.Lists.Saver
             // The column's 1-based default position is its index in the stored layout or the
             // system defaults. A column not listed there is only turned from fixed into optional
             // and keeps its position and width.
-            var defColumnIndex = currentSettings.IndexOf(x => x.Item1 == column.StringId);
+            var defColumnIndex = currentSettings.IndexOf(x => x.Item1 == column.StringId || (column.HasObjectPath && x.Item1 == column.ObjectPath + "." + column.StringId));
             if (defColumnIndex >= 0)
             {
                 var defColumn = currentSettings[defColumnIndex];
