@@ -135,8 +135,8 @@ namespace Desktop.Common.Lists.Saver
       public void DeleteColumnsAndWidth(string tag)
       {
          var key = registryProxy.GetRegistryKey(tag);
-         key.DeleteSubKey(ColumnsKeyName);
-         key.DeleteSubKey(WidthsKeyName);
+         key.DeleteValue(ColumnsKeyName, false);
+         key.DeleteValue(WidthsKeyName, false);
       }
 
       /// <summary>
@@ -145,8 +145,8 @@ namespace Desktop.Common.Lists.Saver
       public void Delete(string tag)
       {
          var key = registryProxy.GetRegistryKey(tag);
-         key.DeleteSubKey(ColumnsKeyName);
-         key.DeleteSubKey(WidthsKeyName);
+         key.DeleteValue(ColumnsKeyName, false);
+         key.DeleteValue(WidthsKeyName, false);
       }
 
       private string FormatColumnDefinition(IGridListViewColumnDefinition definition)
