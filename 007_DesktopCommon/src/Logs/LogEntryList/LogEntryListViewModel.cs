@@ -42,6 +42,7 @@ namespace Desktop.Common.Logs.LogEntryList
         readonly IColumnBuilder columnBuilder;
         readonly ITitleGenerationRules titleGenerationRules;
         IColumnManager columnDefinitions;
+        object currentLoad = new object();
 
         public IColumnManager ColumnDefinitions
         {
@@ -228,6 +229,7 @@ namespace Desktop.Common.Logs.LogEntryList
         {
             // An empty selection list resets the title to show nothing selected.
             TitleController.UpdateSelectionTitleBasedOn( new List<Article>() );
+            currentLoad = new object();
             LogEntries.Clear();
         }
 
@@ -241,11 +243,17 @@ namespace Desktop.Common.Logs.LogEntryList
                 return;
             }
             IList<LogEntryListEntryViewModel> entries = null;
+            object load = currentLoad;
             // The query and the wrapping into rows run in the background. The rows are added in
             // the completion callback, after entries has been assigned.
             loader.Async( View, () => {
                 entries = getLogAction().Select( e => new LogEntryListEntryViewModel( e ) ).AsList();
-            }, () => LogEntries.AddRangeUnique( entries ) );
+            }, () => {
+                if ( load == currentLoad )
+                {
+                    LogEntries.AddRangeUnique( entries );
+                }
+            } );
         }
 
         void GetColumnDefinitions()
