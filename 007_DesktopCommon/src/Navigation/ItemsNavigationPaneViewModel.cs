@@ -70,14 +70,14 @@ namespace Desktop.Common.Navigation
 
             set
             {
-                // The old pane is unloaded and its selection preserved and then cleared before the
-                // new pane takes over, so global selection events stop reaching it.
+                // The old pane's selection is preserved and then cleared, and the pane is unloaded
+                // before the new pane takes over, so global selection events stop reaching it.
                 var oldSelection = selectedNavigationPane;
                 if (oldSelection.HasValue)
                 {
+                    PreserveTabSelection(oldSelection.Value);
                     oldSelection.Value.Unload();
                     oldSelection.Value.IsSelected = false;
-                    PreserveTabSelection(oldSelection.Value);
                 }
 
                 // Assigning null leaves no pane selected, which later makes
@@ -186,7 +186,9 @@ namespace Desktop.Common.Navigation
             if (notifyCollectionChangedEventArgs.Action == NotifyCollectionChangedAction.Reset
                 || notifyCollectionChangedEventArgs.Action == NotifyCollectionChangedAction.Remove)
             {
-                if (notifyCollectionChangedEventArgs.OldItems.Cast<IPaneViewModel>().Contains(SelectedNavigationPane))
+                if (notifyCollectionChangedEventArgs.OldItems == null
+                    ? !NavigationPanes.Contains(SelectedNavigationPane)
+                    : notifyCollectionChangedEventArgs.OldItems.Cast<IPaneViewModel>().Contains(SelectedNavigationPane))
                 {
                     SelectedNavigationPane.IsSelected = false;
                     SelectedNavigationPane.Unload();
