@@ -102,6 +102,9 @@ namespace Desktop.Common.Navigation
 
         public void ForceReload()
         {
+            // What Unload detached through OnUnload is attached again, as on a Loaded event.
+            if (!IsLoaded)
+                OnLoad();
             PopulateTreeView(CreateTreeViewConfiguration());
         }
 
@@ -111,6 +114,7 @@ namespace Desktop.Common.Navigation
             if (!IsLoaded)
                 return;
             GetTreeViewViewModel().Unload();
+            OnUnload();
             IsLoaded = false;
         }
 
