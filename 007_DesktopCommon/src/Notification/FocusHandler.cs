@@ -89,7 +89,7 @@ namespace Desktop.Common.Notification
 
             focusedEntityType = itemType;
             focusedPaneViewModelType = Mediator.GetPaneViewModelType(itemType);
-            Changed.Fire(focusedEntityType, focusedPaneViewModelType);
+            Changed.Fire(focusedEntityType, focusedPaneViewModelType, source);
             PrintTraceFocusChangedLine();
         }
 
