@@ -331,10 +331,10 @@ namespace Desktop.Common.Notification
             // items.
             RaiseChanged((x) =>
             {
+                // Copied first so setting works even when newSelection is a view over the selection.
+                var items = newSelection.ToList();
                 selection.Clear();
-                // If newSelection is the live selection or a wrapper over it, Clear empties it
-                // before the copy and the result is empty.
-                newSelection.ForEach(y => selection.Add(y));
+                items.ForEach(y => selection.Add(y));
                 return true;
             });
         }
@@ -344,8 +344,9 @@ namespace Desktop.Common.Notification
         {
             RaiseChanged((x) =>
             {
+                var items = newSelection.ToList();
                 selection.Clear();
-                newSelection.ForEach(y => selection.Add(y));
+                items.ForEach(y => selection.Add(y));
                 return true;
             }, source);
         }
