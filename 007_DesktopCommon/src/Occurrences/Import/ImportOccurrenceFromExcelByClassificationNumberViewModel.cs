@@ -91,9 +91,8 @@ namespace Desktop.Common.Occurrences.Import
             this.itemCache = itemCache;
             this.equipmentListService = equipmentListService;
             // The classification system comes from a database preference looked up with a null
-            // default. If the preference is absent, calling ToString on the result fails while the
-            // view model is being built.
-            ClassificationSystem = dbPreferenceService.GetDatabasePreference(this.classificationPreference, null).ToString();
+            // default. If the preference is absent, the classification system is left null.
+            ClassificationSystem = dbPreferenceService.GetDatabasePreference(this.classificationPreference, null)?.ToString();
             // Rows are keyed by classification number for plain imports too, not only for updates.
             // That is why the key row is always marked mandatory.
             UseUpdateKeyAlsoForImport = true;
