@@ -246,6 +246,11 @@ namespace Desktop.Common.Occurrences
             occurrenceListFilterConditionManager.OccurrenceFilterChanged += OnOccurrenceFilterChanged;
         }
 
+        private void OnFocusChangedWithNoSelectionChange(Type type)
+        {
+            PopulateListByType(type, false);
+        }
+
         protected override void OnUnsubscribeFromEvents()
         {
             base.OnUnsubscribeFromEvents();
@@ -263,10 +268,12 @@ namespace Desktop.Common.Occurrences
             SelectionEventHandler.RemoveAllHandlersFor<Product>();
 
             Scope.Focus.Changed -= OnFocusedChange;
-            // This removes a new lambda, not the one added in SubscribeToSelectionChanges. Whether
-            // anything is actually removed depends on how RemoveHandler compares delegates.
+            // This removes the same method that was added in SubscribeToSelectionChanges.
             SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(
-                ev => PopulateListByType(ev, false));
+                OnFocusChangedWithNoSelectionChange);
+
+            Scope.For<Article>().Edit.After -= OnArticleSelected;
+            occurrenceListFilterConditionManager.OccurrenceFilterChanged -= OnOccurrenceFilterChanged;
 
             Messenger.GlobalMessenger.UnsubscribeFrom<RefreshOccurrencesEvent>(this);
         }
@@ -328,7 +335,7 @@ namespace Desktop.Common.Occurrences
         private void SubscribeToParentEntityChanges()
         {
             // OnArticleChanged
-            Scope.For<Article>().Edit.After += (articles) => { OnArticleSelected(articles); };
+            Scope.For<Article>().Edit.After += OnArticleSelected;
         }
 
         private void SubscribeToSelectionChanges()
@@ -342,7 +349,7 @@ namespace Desktop.Common.Occurrences
             SelectionEventHandler.Add<ProjectEntity>(OnProjectSelected);
             // Focus moving to another pane without a new selection repopulates from that pane's
             // entity type. The reload is skipped if this list was already filled from that type.
-            SelectionEventHandler.FocusChangedWithNoSelectionChange += ev => PopulateListByType(ev, false);
+            SelectionEventHandler.FocusChangedWithNoSelectionChange += OnFocusChangedWithNoSelectionChange;
             // Product selection does not reload the list. It only highlights the rows whose
             // Product foreign key matches a selected product's Id. A missing key converts to the
             // default int value, zero.
