@@ -184,8 +184,11 @@ namespace Desktop.Common.Occurrences.Providers
             var alternativeArticlesCount = providers.Select(p => p.Item.ArticleId).Distinct().Count();
             if (alternativeArticlesCount > 1)
             {
+                triggerHasChangesNotifications = false;
+                ProductViewModels.Clear();
                 SelectedProductViewModel = originalSelectedProductViewModel = viewModelFactory.CreateEmpty();
-                // Added without clearing, so a repeated Populate on this branch appends another
+                triggerHasChangesNotifications = true;
+                // The list is cleared first, so a repeated Populate on this branch keeps a single
                 // empty entry.
                 ProductViewModels.Add(selectedProductViewModel);
             }
@@ -218,16 +221,16 @@ namespace Desktop.Common.Occurrences.Providers
 
         public bool Save()
         {
-            // Taken as the new baseline before saving, so HasChanges reports false afterwards.
-            originalSelectedProductViewModel = SelectedProductViewModel; //reset the modified state
-
             if (!SelectedProductViewModel.IsEmpty && SelectedProductViewModel.Product.IsModified)
-                productPersister.Save(selectedProductViewModel.Product);
+                if (!productPersister.Save(selectedProductViewModel.Product)) return false;
 
             // Filters on IsModified, so occurrences whose product was not reassigned are not
             // written.
             var modifiedOccurrences = providers.Select(p => p.Item).Where(o => o.IsModified);
-            occurrencePersister.Save(modifiedOccurrences);
+            if (!occurrencePersister.Save(modifiedOccurrences)) return false;
+
+            // Taken as the new baseline after saving, so HasChanges reports false afterwards.
+            originalSelectedProductViewModel = SelectedProductViewModel; //reset the modified state
             return true;
         }
 
