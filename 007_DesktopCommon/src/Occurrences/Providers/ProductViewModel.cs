@@ -196,9 +196,22 @@ namespace Desktop.Common.Occurrences.Providers
             // Only set when present, so null firms neither publish events nor dereference a null
             // firm.
             if (product.Supplier != null) Supplier = product.Supplier;
+            else
+            {
+                SupplierName = string.Empty;
+                ClearSupplierCommand.RaiseCanExecuteChanged();
+            }
             if (product.Manufacturer != null) Manufacturer = product.Manufacturer;
+            else
+            {
+                ManufacturerName = string.Empty;
+                ClearManufacturerCommand.RaiseCanExecuteChanged();
+            }
 
             Notify(() => CanModifyProduct);
+            Notify("ProductName");
+            Notify("ProductModelName");
+            Notify(() => Title);
         }
 
         public MessageBoxResult AskUserForConfirmationIfNecessary()
