@@ -38,7 +38,7 @@ namespace Desktop.Common.Products.Commands
 
             // CanExecute depends on both focus and selection. Both refresh hooks are needed, or
             // the command's enabled state goes stale.
-            this.RefreshCanExecuteWhenSelectionChange<Occurrence>();
+            this.RefreshCanExecuteWhenSelectionChange<Product>();
             this.RefreshCanExecuteWhenFocusChange();
         }
 
