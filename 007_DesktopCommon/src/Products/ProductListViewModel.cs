@@ -150,8 +150,7 @@ namespace Desktop.Common.Products
 			SelectionEventHandler.RemoveAllHandlersFor<ClassificationEntry>();
 			SelectionEventHandler.RemoveAllHandlersFor<Firm>();
 			SelectionEventHandler.RemoveAllHandlersFor<ProjectEntity>();
-			// Occurrence handlers are not removed here, unlike the other selection types
-			// subscribed above.
+			SelectionEventHandler.RemoveAllHandlersFor<Occurrence>();
 			SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(PopulateListByType);
 			productListFilterConditionManager.ProductFilterChanged -= OnProductFilterChanged;
 		}
