@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Save()
         {
-            // Only a new room is written; after the first Save lNew is false, so later calls
+            // Only a new room is written; after a successful Save lNew is false, so later calls
             // return true without running anything, and entries queued after that are never sent.
             if(!this.lNew)
             {
@@ -90,8 +90,8 @@ namespace Torvoza.Galtenix.Classes
 
             bool nReturn = qRoom.Success;
             qRoom.Close();
-            // Cleared even when the query failed, so a second Save will not retry the insert.
-            this.lNew = false;
+            // Cleared only when the query succeeded, so a second Save retries a failed insert.
+            this.lNew = !nReturn;
             return nReturn;
         }
 
