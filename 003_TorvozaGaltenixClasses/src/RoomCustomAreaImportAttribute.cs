@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 			if (VulcanRTFuncs.Functions.IsString(u1) && this.IsStringNumeric((string)u1))
 			{
-				u1 = float.Parse((string)u1);
+				u1 = double.Parse((string)u1);
 			}
             if (VulcanRTFuncs.Functions.IsNumeric(u1))
             {
