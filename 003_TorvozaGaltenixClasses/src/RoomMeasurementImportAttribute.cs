@@ -24,10 +24,10 @@ namespace Torvoza.Galtenix.Classes {
 			if (IsNil(uWorkValue)) {
 				uWorkValue = 0;
 			}
-			// Numeric strings are parsed with float.Parse, which follows the current culture's
+			// Numeric strings are parsed with double.Parse, which follows the current culture's
 			// decimal separator.
 			if (IsString(uWorkValue) && IsStringNumeric((string) uWorkValue)) {
-				uWorkValue = float.Parse((string) uWorkValue);
+				uWorkValue = double.Parse((string) uWorkValue);
 			}
 			if (!IsNumeric(uWorkValue)) {
 				oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + AsString(uWorkValue));
