@@ -1587,7 +1587,7 @@ namespace Torvoza.Galtenix.Classes
 				+ cWhere;
 			cQuery += " ORDER BY system_number ";
 			// Same bind order as the text: FROM part, LEFT FROM part, project number, WHERE part.
-			Vulcan.__Array aParams = oRes.FromParams;
+			Vulcan.__Array aParams = VulcanRTFuncs.Functions.AClone(oRes.FromParams);
 			global::Library.Functions.AAppend(aParams, oRes.LeftFromParams);
 			VulcanRTFuncs.Functions.AAdd(aParams, (Vulcan.__Usual)oProject.Number);
 			global::Library.Functions.AAppend(aParams, oRes.WhereParams);
