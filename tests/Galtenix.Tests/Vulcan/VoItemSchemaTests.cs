@@ -52,6 +52,20 @@ namespace Galtenix.Tests.Vulcan
         }
 
         [Fact]
+        public void An_orders_offered_article_loads_its_own_totals_only()
+        {
+            WithDatabase(vo =>
+            {
+                // OrderOccurrenceAccumulated.Load without a query, for the second offered article of order 40.
+                var row = Rows(vo, Sql("OrderOccurrenceAccumulated", "Load", "SELECT a.article_func_no"), 40, "P1", 71).Single();
+                Assert.Equal((71, "200", 4L), ((int)row["offered_article_id"], (string)row["article_func_no"], (long)row["quantity"]));
+            }, "INSERT INTO article (article_id, article_func_no, name) VALUES (61, '200', 'Chair');" +
+               "INSERT INTO offered_article (offered_article_id, tender_id, supplier_id, article_id) VALUES (71, 10, 20, 61);" +
+               "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id, tender_id, quantity, tender_quantity) VALUES (80, 'P1', 50, 60, 10, 2, 2), (81, 'P1', 51, 60, 10, 1, 1), (82, 'P1', 50, 61, 10, 4, 4);" +
+               "INSERT INTO agreement_occurrence VALUES (82, 30, 10, 71, 50, 4, 0, NULL); INSERT INTO order_occurrence VALUES (82, 40, 30, 10, 4);");
+        }
+
+        [Fact]
         public void An_item_is_saved_and_loaded_with_its_child_number_and_created_time()
         {
             WithDatabase(vo =>
