@@ -37,7 +37,9 @@ namespace Integration.Office.ExcelExport.Attributes
                 case AttributeDataType.Money:
                 case AttributeDataType.Counter:
                     // Numbers are parsed with the current culture and written invariant, e.g.
-                    // "1,5" under a comma culture becomes "1.5".
+                    // "1,5" under a comma culture becomes "1.5". A DBNull gives empty text.
+                    if (values.IsNull("numeric_data"))
+                        return string.Empty;
                     return Convert.ToDouble(values["numeric_data"].ToString()).ToString(CultureInfo.InvariantCulture);
                 case AttributeDataType.Logical:
                     // Only "t" in any case counts as true; any other value, including empty, gives
