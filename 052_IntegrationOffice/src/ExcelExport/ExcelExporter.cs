@@ -125,10 +125,10 @@ namespace Integration.Office.ExcelExport
 
 					// Each skipped formula column moves StartingColumn one further right than the
 					// data it holds, so partialPages.Count is subtracted to compare against the
-					// data column count plus one.
-					if(exportingPage != null && (exportingPage.StartingColumn - partialPages.Count) < columns.Count + 1)
+					// page's starting column plus the data column count.
+					if(exportingPage != null && (exportingPage.StartingColumn - partialPages.Count) < source.Page.StartingColumn + columns.Count)
 					{
-						int numberOfColumns = (columns.Count + 1) - (exportingPage.StartingColumn - partialPages.Count);
+						int numberOfColumns = (source.Page.StartingColumn + columns.Count) - (exportingPage.StartingColumn - partialPages.Count);
 						partialPages.Add(new PartialExcelExportPage(exportingPage, numberOfColumns));
 					}
 					numberOfRows = ExportData(wrapper, source, exportingToTemplateFile, columns.ToList(), chunkCountLoaded, currentChunkChanged, partialPages);
@@ -261,9 +261,10 @@ namespace Integration.Office.ExcelExport
 								for(var rowIndex = 0; rowIndex < numberOfRows; rowIndex++)
 								{
 									// Partial pages come from a list that skips one formula column
-									// before each later page, so subtracting pageIndex turns the
-									// sheet-based index back into a position in result.
-									partialResult[rowIndex, columnIndexWPage] = result[rowIndex, (partialPage.IndexOfFirstColumnInRange - pageIndex) + columnIndexWPage];
+									// before each later page, so subtracting pageIndex and the
+									// page's own column offset turns the sheet-based index back
+									// into a position in result.
+									partialResult[rowIndex, columnIndexWPage] = result[rowIndex, (partialPage.IndexOfFirstColumnInRange - pageIndex - (startingColumn - 1)) + columnIndexWPage];
 								}
 							}
 
