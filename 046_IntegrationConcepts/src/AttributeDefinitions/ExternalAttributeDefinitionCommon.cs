@@ -40,9 +40,14 @@ namespace Integration.Concepts.AttributeDefinitions
 
         public bool Equals(IExternalAttributeDefinition other)
         {
-            // Throws if either StringId is null or other is null; Equals(object) is not
-            // overridden, so it still uses reference equality.
+            // Throws if either StringId is null or other is null.
             return this.StringId.Equals(other.StringId);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && this.Equals(other);
         }
 
         public override int GetHashCode()
