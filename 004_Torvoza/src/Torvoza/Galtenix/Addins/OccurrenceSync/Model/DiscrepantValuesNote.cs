@@ -113,9 +113,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
                     string valueString = externalItemParameter.ToString();
 
-                    // The padding left by the previous cell is written before the next one, so the
-                    // last cell has no trailing spaces. Example: width 10 and a 6-character cell
-                    // pads the next cell with 4 spaces.
+                    // The padding left by the previous cell is written before the next one, after
+                    // the separating space, so the last cell has no trailing spaces. Example: width
+                    // 10 and a 6-character cell put 1 + 4 spaces before the next cell.
                     remainingBuilder
                         .Append(separator)
                         .Append(new string(' ', remainingLength))
@@ -124,6 +124,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                     remainingLength = !DisablePadding && columnWidth > valueString.Length
                         ? columnWidth - valueString.Length
                         : 0;
+                    separator = " ";
                 }
 
                 // The quantity is right-aligned and the label left-aligned, so rows read as "  3
