@@ -79,8 +79,8 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 return matchedArticleOccurrences;
             }
 
-            // With no groups, every database item counts as unmatched, but no external item does.
-            unmatchedExternalItems = Enumerable.Empty<TExternalInstance>();
+            // With no groups, every database item and every external item counts as unmatched.
+            unmatchedExternalItems = externalItemsAsList;
             unmatchedDbItems = dbItemsAsList;
             return Enumerable.Empty<MatchedGroupOfInstances<TExternalInstance, TArticleOccurrence>>();
         }
