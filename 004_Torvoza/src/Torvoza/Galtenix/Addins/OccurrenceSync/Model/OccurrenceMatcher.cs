@@ -102,9 +102,9 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 return matchedArticleOccurrences;
             }
 
-            // no matching
-            unmatchedExternalItems = Enumerable.Empty<TModeledInstance>();
-            // With no groups to search, every database occurrence is reported as unmatched.
+            // no matching: with no groups to search, every external instance and every database
+            // occurrence is reported as unmatched.
+            unmatchedExternalItems = unmodeledInstanceList;
             unmatchedDbItems = sourceDbItemsList;
             // No groups means no matched results.
             return Enumerable.Empty<MatchedGroupOfInstances<TModeledInstance, IAmPlannedOccurrence>>();//no matchings
