@@ -103,8 +103,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
         /// <summary>
         /// An occurrence is listed once if any of its groups has at least one unlinked instance.
-        /// Groups without a planned occurrence contribute a null entry here, since this query does
-        /// not filter on GaltenixItem.
+        /// Groups without a planned occurrence are left out.
         /// </summary>
         public IEnumerable<IAmPlannedOccurrence> NotLinkedOccurrences
         {
@@ -113,7 +112,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 .SelectMany(
                     roomContent => roomContent.MatchedArticlesContent.SelectMany(
                         articleContent => articleContent.MatchedGroupsOfInstances.Where(
-                            matchedOccurrence => matchedOccurrence.GroupsOfExternalItems.Any(
+                            matchedOccurrence => matchedOccurrence.GaltenixItem != null && matchedOccurrence.GroupsOfExternalItems.Any(
                                 groupOfInstances => groupOfInstances.NotLinkedInstances.Any()
                                 )
                             ).Select(
@@ -240,7 +239,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
         /// <summary>
         /// Sums each matched group's surplus of instances over what was planned, across all rooms
-        /// and articles.
+        /// and articles; a group short of instances adds nothing.
         /// </summary>
         public int ExcessiveInstancesCount
         {
@@ -248,7 +247,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 MatchedRooms.Sum(
                     roomContent => roomContent.MatchedArticlesContent.Sum(
                         articleContent => articleContent.MatchedGroupsOfInstances.Sum(
-                            occurrenceContent => occurrenceContent.InstancesSurplus
+                            occurrenceContent => Math.Max(0, occurrenceContent.InstancesSurplus)
                             )
                         )
                 );
