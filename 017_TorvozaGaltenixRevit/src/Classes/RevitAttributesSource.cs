@@ -51,6 +51,12 @@ namespace Torvoza.Galtenix.Revit.Classes
             return StringId.Equals(other.StringId);
         }
 
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && Equals(other);
+        }
+
         public override string ToString()
         {
             return string.Format("{0}. StrId: '{1}', GroupLabel '{2}' Label: '{3}'", GetType().Name, StringId, GroupLabel, Label);
