@@ -173,7 +173,11 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 
             public bool Equals(ExternalItemParameterWrapper other)
             {
-                return attributeDefinition.Equals(other.attributeDefinition) && value.Equals(other.value);
+                if (ReferenceEquals(other, null))
+                {
+                    return false;
+                }
+                return attributeDefinition.Equals(other.attributeDefinition) && Equals(value, other.value);
             }
 
             public override string ToString()
