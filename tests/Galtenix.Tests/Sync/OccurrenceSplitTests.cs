@@ -138,6 +138,10 @@ namespace Galtenix.Tests.Sync
             var tooMany = new Occurrence(6);
             Assert.True(helper.UpdateQuantity(match(tooMany, new[] { 2 })));
             Assert.Equal(2, storage.Quantities[tooMany].Item1);
+            // Only the gross quantity changes: the planned existing quantity is written back as it is.
+            var withExisting = new Occurrence(2, existing: 1, realExisting: 2);
+            Assert.True(helper.UpdateQuantity(match(withExisting, new[] { 3 })));
+            Assert.Equal(Tuple.Create(3, 1), storage.Quantities[withExisting]);
         }
 
         /// <summary>A model instance of a category, as the add-ins' instances are.</summary>
@@ -228,6 +232,26 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(new[] { twoPlanned, threePlanned, notModelled }, model.Synced);
             Assert.Equal(1 + 3 + 1, storage.Links.Count);
             Assert.DoesNotContain(storage.Links, link => link.Item2.Id == "s0");
+        }
+
+        // The sync screen's count of instances a model update deletes: a surplus on one occurrence is not
+        // cancelled by a shortage on another, and a group with no occurrence goes whole.
+        [Fact]
+        public void The_surplus_of_instances_counts_each_occurrence_apart()
+        {
+            var content = new MatchedArticleInstancesContainer<Door, ModelElement>(
+                new LinkedItemBase<ModelElement, global::Domain.Article> { GaltenixItem = new global::Domain.Article(), ExternalElement = new ModelElement("type", "D-1") },
+                new IMatchedGroupOfInstances<Door, IAmPlannedOccurrence>[]
+                {
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(new Occurrence(2), new[] { Doors("s", 3) }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(new Occurrence(3), new[] { Doors("t", 1) }),
+                    new MatchedGroupOfInstances<Door, IAmPlannedOccurrence>(new[] { Doors("m", 2) }),
+                });
+            var result = new MatchedInstancesContainer<Door, ModelElement, ModelElement>(new[] { new MatchedInstancesInRoomContainer<Door, ModelElement, ModelElement>(
+                new LinkedItemBase<ModelElement, global::Domain.AbstractRoom> { GaltenixItem = new global::Domain.Room(), ExternalElement = new ModelElement("r", "1.01") },
+                new MatchedInstancesByArticleContainer<Door, ModelElement>(new[] { content })) });
+
+            Assert.Equal(1 + 2, result.ExcessiveInstancesCount);
         }
 
         // R8/A4 in the plan's direction: occurrences take the instance counts where they may (on an
