@@ -402,9 +402,9 @@ namespace Torvoza.Galtenix.Addins.Classes {
 					if (externalItems != null) {
 						if (element.GaltenixAttributeDefinition.AttributeType.UnitType == AttributeUnitType.Area) {
 							// Area values from several elements are summed. For example, 12.5 and
-							// 7.5 give 20. Each value must unbox as decimal, or the cast throws
-							// and is wrapped below.
-							externalElementValue = externalItemsArray.Sum(e => (decimal)e.GetElementValue(element.ExternalAttributeDefinition));
+							// 7.5 give 20. Each value is converted to decimal, a null counting as
+							// zero.
+							externalElementValue = externalItemsArray.Sum(e => Convert.ToDecimal(e.GetElementValue(element.ExternalAttributeDefinition)));
 						} else {
 							var models = externalItemsArray.Select(e => e.GetElementValue(element.ExternalAttributeDefinition)).Distinct().ToList();
 							// Differing values are joined only to show them, for example "A, B".
