@@ -34,9 +34,13 @@ namespace Integration.Excel
 
                 var endString = ColumnAddressFromNumber(toCol) + row;
 
-                // Assumes fromCol < toCol; a one-cell range returns a scalar, not an array, and
-                // this cast would fail.
                 var sheetRange = worksheet.Range[startString, endString].Value;
+
+                // A one-cell range (fromCol == toCol) returns a scalar, not an array.
+                if (!(sheetRange is object[,]))
+                {
+                    return new object[] { sheetRange };
+                }
 
                 // A multi-cell Range.Value comes back as a 1-based two-dimensional array, so the
                 // single row is index 1 and columns start at 1.
