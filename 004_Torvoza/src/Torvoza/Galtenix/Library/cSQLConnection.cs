@@ -21,10 +21,9 @@ namespace Torvoza.Galtenix.Library
         {
             get
             {
-                // With no connection object yet this reports true, so callers are not blocked
-                // before the first connect.
+                // With no connection object yet this reports false.
                 if (npgsqlConnection == null)
-                    return true;
+                    return false;
                 else
                     return npgsqlConnection.State == ConnectionState.Open;
             }
