@@ -31,12 +31,12 @@ namespace Infrastructure.Data
 		// Public
 		public bool Connected
 		{
-			// Reports true before any connect attempt has created a connection.
+			// Reports false before any connect attempt has created a connection.
 			get
 			{
 				if (npgsqlConnection == null)
 				{
-					return true;
+					return false;
 				}
 				return npgsqlConnection.State == ConnectionState.Open;
 			}
