@@ -381,7 +381,7 @@ namespace Frontend.WPF.Behaviors
         /// <param name="e">DependencyPropertyChangedEventArgs</param>
         private static void MaskChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var oldTextBox = e.OldValue as TextBox;
+            var oldTextBox = d as TextBox;
             if (oldTextBox != null)
             {
                 oldTextBox.PreviewTextInput -= TextBox_PreviewTextInput;
@@ -398,8 +398,8 @@ namespace Frontend.WPF.Behaviors
                 return;
             }
 
-            // A null new value also passes this test, because string.Empty is not equal to null.
-            if (string.Empty != (string) e.NewValue)
+            // Handlers are attached only when the new mask is neither null nor the empty string.
+            if (!string.IsNullOrEmpty((string) e.NewValue))
             {
                 // These handlers do all editing themselves. Each one marks its event handled, so
                 // the TextBox never inserts or deletes text on its own.
@@ -821,7 +821,7 @@ namespace Frontend.WPF.Behaviors
         private static void ValidateTextBox(TextBox textBox)
         {
             // Without a mask the text is left as it is.
-            if (string.Empty != GetMask(textBox))
+            if (!string.IsNullOrEmpty(GetMask(textBox)))
             {
                 var sValue = ValidateValue(
                         GetValueType(textBox),
@@ -1113,9 +1113,9 @@ namespace Frontend.WPF.Behaviors
                 case ValueTypes.Integer:
 
                     int num;
-                    // int.TryParse uses the current culture and integer styles only, so text with
-                    // group or decimal separators, such as "1,234", falls back to the default.
-                    if (!int.TryParse(value, out num))
+                    // int.TryParse accepts group separators and a zero fraction, as RunMask does, so
+                    // "1,234" gives 1234; other text falls back to the default.
+                    if (!int.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out num))
                     {
                         return defaultValue;
                     }
