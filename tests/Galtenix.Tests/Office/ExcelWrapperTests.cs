@@ -95,12 +95,29 @@ namespace Galtenix.Tests.Office
                 Assert.Equal(3, excel.GetUsedRows());
                 Assert.Equal(2, excel.GetUsedCols());
                 Assert.Equal(new object[] { "R1", 12.5 }, excel.ReadOneRow(2, 1, 2));
+                Assert.Equal(new object[] { "R1" }, excel.ReadOneRow(2, 1, 1));
                 var rows = excel.ReadMultipleRows(1, 2, 2, 3);
                 Assert.Equal("R2", rows[2, 1]);
                 Assert.Null(rows[2, 2]);
                 Assert.Empty(excel.ReadOneRow(0, 1, 2));
                 Assert.False(excel.SetActiveSheet("Doors"));
             }
+        }
+
+        [Fact]
+        public void The_core_wrapper_reads_a_row_of_one_column()
+        {
+            var path = Path.Combine(dir, "one-column.xlsx");
+            using (var wb = new XLWorkbook())
+            {
+                wb.AddWorksheet("Rooms").Cell("A2").Value = "R1";
+                wb.SaveAs(path);
+            }
+
+            var excel = new Torvoza.Galtenix.Library.ExcelWrapperBase { AllowUserControl = false };
+            Assert.True(excel.SetFilePathToOpen(path, true));
+            excel.StartExcel();
+            Assert.Equal(new object[] { "R1" }, excel.ReadOneRow(2, 1, 1));
         }
 
         [Fact]
