@@ -71,6 +71,12 @@ namespace Desktop.Common.DynGui
 
         public void Load()
         {
+            if (this.managers.Count == 0)
+            {
+                this.dynUIViewModel.Disable();
+                return;
+            }
+
             if (this.managers.Count > 1)
             {
                 // Navigation marks are only computed for a single record; in multi-edit they are
