@@ -242,7 +242,8 @@ namespace Torvoza.Galtenix.DynGui
                     foreach (var fieldData in data)
                     {
                         string fieldId = fieldData.FieldNo + fieldData.GroupElementNo + fieldData.GroupNo + fieldData.FlagNo;
-                        if (fieldsInFlag.ContainsKey(fieldId))
+                        // Only the first entry for an id is kept, as in single edit.
+                        if (fieldsInFlag.ContainsKey(fieldId) && !fieldsInFlagByFieldNoGroupElementNoGroupNoFlagNo.ContainsKey(fieldId))
                         {
                             fieldsInFlagByFieldNoGroupElementNoGroupNoFlagNo.Add(fieldId, fieldData);
                             values.Add(fieldId, fieldData.ValueAsObject);
@@ -336,8 +337,9 @@ namespace Torvoza.Galtenix.DynGui
 
             elements.ForEach(Reset);
             var fieldsInFlag = elements.GroupBy(e => e.FieldDefinition).ToDictionary(g => g.Key.Id, g => g.FirstOrDefault());
-            var data = manager.GetAsArray(flagDef.No).ObjectArrayToList<DynamicFieldData>();
-            // ToDictionary throws if two records share the same concatenated key.
+            // Only the first record for each concatenated key is kept, so the ToDictionary below
+            // cannot throw on a repeated key.
+            var data = manager.GetAsArray(flagDef.No).ObjectArrayToList<DynamicFieldData>().GroupBy(d => d.FieldNo + d.GroupElementNo + d.GroupNo + d.FlagNo).Select(g => g.First()).ToList();
             var dataByTrueId = data.ToDictionary(d => d.FieldNo + d.GroupElementNo + d.GroupNo + d.FlagNo, d => d);
 
             foreach (var fieldData in data)
