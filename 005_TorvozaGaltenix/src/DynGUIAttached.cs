@@ -421,6 +421,10 @@ namespace Torvoza.Galtenix
             {
                 dynGuiAttached.dynUiViewModel.Disable();
             }
+            else if (dynGuiAttached.WindowCache != null && dynGuiAttached.FieldDataManagers != null)
+            {
+                ItemsPropertyChanged(dependencyObject, new DependencyPropertyChangedEventArgs(ItemsProperty, dynGuiAttached.Items, dynGuiAttached.Items));
+            }
         }
 
         private static void ItemsPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
