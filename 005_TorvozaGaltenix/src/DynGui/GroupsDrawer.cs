@@ -54,8 +54,9 @@ namespace Torvoza.Galtenix.DynGui
         private List<GroupDrawerResult> DrawColumns(ContentControl window)
         {
             // PosColumn is 1-based, so its highest value is the column count. For example, groups
-            // in columns 1 and 3 give three columns, and the middle one stays empty.
-            int maxColumnCount = groups.Max(g => g.PosColumn);
+            // in columns 1 and 3 give three columns, and the middle one stays empty; a flag with
+            // no groups gets no columns.
+            int maxColumnCount = groups.Count == 0 ? 0 : groups.Max(g => g.PosColumn);
             Grid columnGrid = new Grid();
             window.Content = columnGrid;
             for (int i = 0; i < maxColumnCount; i++)
