@@ -105,9 +105,9 @@ namespace SYVARO.Articles.Commands
             PropertyDialog dialog = new PropertyDialog { Title = dialogTitle };
             var viewmodel = (PropertyDialogViewModel)dialog.DataContext;
 
-            // Starts with the first responsibility the current user may write; First throws if the
-            // user has none.
-            Article editArticle = new Article() { Level = selectedLevel, Responsibility = settings.WritableResponsibilitiesForCurrentUser.First() };
+            // Starts with the first responsibility the current user may write, or none if the user
+            // has none.
+            Article editArticle = new Article() { Level = selectedLevel, Responsibility = settings.WritableResponsibilitiesForCurrentUser.FirstOrDefault() };
             var mapper = Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Article>();
             var articlePropertyValidator = new Articles.Dialogs.AddItem.ArticlePropertyDialogValidator(mapper, DbItemMapperManager.GetInstance<Article>());
 
