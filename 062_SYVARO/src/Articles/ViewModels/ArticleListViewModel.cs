@@ -112,10 +112,10 @@ namespace SYVARO.Articles.ViewModels
                     // are never split.
                     if (selectedItem.ParentId > 0 && selectedItems.FirstOrDefault(x => x.Id == selectedItem.ParentId) == null)
                         return false;
-                    // This returns true for the whole selection as soon as one item lacks the
-                    // children count attribute, so the items after it are not checked.
+                    // An item that lacks the children count attribute is not a group, so the
+                    // check moves on to the next item.
                     if (!selectedItem.HasAttribute(childrenAttributeDefintion))
-                        return true;
+                        continue;
 
                     // The children count comes from the attribute that GetAttributeDefinitions
                     // adds to every load. Without it, this branch is never reached.
