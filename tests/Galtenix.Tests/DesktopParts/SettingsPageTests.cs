@@ -5,6 +5,7 @@ using System.Linq;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
+using Torvoza.Galtenix.Settings.ViewModel.EditWidgets;
 using Xunit;
 using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 
@@ -61,6 +62,14 @@ namespace Galtenix.Tests.DesktopParts
                 CSQLQuery.ExecuteNoneQuery($"DROP SCHEMA {schema} CASCADE");
                 cSQLConnection.Current.Close();
             }
+        }
+
+        [Fact]
+        public void A_checked_choice_whose_name_holds_a_dash_saves_its_code_alone()
+        {
+            // Multi-select choices read "code \u2014 name", as the dialog builds them; this name holds a dash itself.
+            var choice = new ListBoxValue("EL \u2014 Electrical \u2014 low voltage", true);
+            Assert.Equal("EL", choice.Data);
         }
     }
 }

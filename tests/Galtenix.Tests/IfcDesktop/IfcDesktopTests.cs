@@ -9,6 +9,7 @@ using Integration.Concepts.Model;
 using Infrastructure.ORM;
 using Integration.Concepts;
 using Integration.IFCImport.Systems.ClassificationSuggestions;
+using Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager;
 using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
@@ -108,6 +109,15 @@ namespace Galtenix.Tests.IfcDesktop
             Assert.Same(configuration, seen[0].Key);
             Assert.True(seen[0].Value);
             Assert.True(new IfcConfigurationViewModel().IsSeparator);
+        }
+
+        [Fact]
+        public void A_maintenance_attribute_read_from_a_property_set_shows_its_set_and_property()
+        {
+            // The IFC configuration manager's Midafen maintenance group maps to IfcTask.
+            var path = new ExpressQueryViewModel("IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''Pset_Maintenance''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''Interval''')].NominalValue", "IfcTask");
+
+            Assert.Equal("Pset_Maintenance.Interval", path.Shortcut);
         }
 
         // Test input: a configuration as the Ifc configuration manager hands it to the menu.
