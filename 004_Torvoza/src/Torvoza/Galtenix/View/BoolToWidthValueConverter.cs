@@ -18,10 +18,10 @@ namespace Torvoza.Galtenix.View
                     var result = 0;
                     // The cast throws if the parameter is not a string or null.
                     int.TryParse((string)parameter, out result);
-                    return result;
+                    return (double)result;
                 }
             }
-            return 0;
+            return 0d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
