@@ -43,16 +43,16 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
             // Definitions without a label are hidden from the pane.
             IList<AttributeDefinition> propertyDefinitions = mapper.GetAllProperties().Where(def => !string.IsNullOrEmpty(def.Label)).ToList();
 
-            // Assumes ClassificationType is set; the Label getter allows null, this method does
-            // not.
-            if (!Item.ClassificationType.IsSystemClassification)
+            // An entry without a classification type shows neither field, as the Label getter
+            // also allows a missing type.
+            if (!(Item.ClassificationType?.IsSystemClassification ?? false))
             {
                 // The systems field only applies to system classifications, and the articles field
                 // only to item classifications.
                 propertyDefinitions = propertyDefinitions.Where(x => x.StringId != "no_systems").ToList();
             }
 
-            if (!Item.ClassificationType.IsItemClassification)
+            if (!(Item.ClassificationType?.IsItemClassification ?? false))
             {
                 propertyDefinitions = propertyDefinitions.Where(x => x.StringId != "no_articles").ToList();
             }
