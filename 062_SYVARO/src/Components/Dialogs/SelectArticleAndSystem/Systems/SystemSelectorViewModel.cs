@@ -83,7 +83,7 @@ namespace SYVARO.Components.Dialogs.SelectArticleAndSystem.Systems
         public Domain.System SelectedSystem
         {
             get { return selectedSystem; }
-            private set
+            set
             {
                 // When the current value is null this always reports a change, so setting null
                 // again still notifies.
