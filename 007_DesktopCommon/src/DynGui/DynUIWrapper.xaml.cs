@@ -145,6 +145,11 @@ namespace Desktop.Common.DynGui
             {
                 dynGuiControl.dynUiViewModel?.Disable();
             }
+            else if (dynGuiControl.dynUiViewModel != null)
+            {
+                ItemsPropertyChanged(dynGuiControl,
+                    new DependencyPropertyChangedEventArgs(ItemsProperty, dynGuiControl.Items, dynGuiControl.Items));
+            }
         }
 
         private static void ItemsPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
@@ -161,7 +166,7 @@ namespace Desktop.Common.DynGui
             else
             {
                 // Nothing has been drawn yet, for example while WindowCache is unset, so there is
-                // nothing to bind the data to.
+                // nothing to bind the data to; drawing later binds it.
                 if (dynGuiControl.dynUiViewModel == null)
                 {
                     return;
