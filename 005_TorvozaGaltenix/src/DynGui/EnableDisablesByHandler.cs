@@ -31,7 +31,8 @@ namespace Torvoza.Galtenix.DynGui
 				if (string.IsNullOrEmpty(key) || !elementMap.ContainsKey(key)) continue;
 				var logicElement = elementMap[key].FirstOrDefault(e => e is GuiElementLogic);
 				if (logicElement == null) continue;
-				element.Control.IsEnabled = false;
+				// Starts enabled only when the checkbox is already ticked.
+				element.Control.IsEnabled = ((CheckBox)logicElement.Control).IsChecked ?? false;
 				var el = element;
 
 				var checkBox = (CheckBox)logicElement.Control;
