@@ -52,8 +52,8 @@ namespace Desktop.Reports.ExcelExport.ViewModels
 
         public bool CanSave
         {
-            // Saving needs both unsaved changes and a non-empty name.
-            get { return IsDirty && !string.IsNullOrEmpty(Edit.Name); }
+            // Saving needs built filter and column pages, unsaved changes and a non-empty name.
+            get { return Configure.Where != null && Configure.Select != null && IsDirty && !string.IsNullOrEmpty(Edit.Name); }
         }
 
         public bool IsDirty
@@ -131,7 +131,7 @@ namespace Desktop.Reports.ExcelExport.ViewModels
 
         private void OnDataSourceChanging(OperationInfo info)
         {
-            var columns = Configure.Select.GetColumns();
+            var columns = Configure.Select?.GetColumns();
             // Confirmation is asked only when the current source already has columns; declining
             // cancels the switch through info.Cancel.
             if (columns != null && columns.Any() && !AskForBool(Languages.Language.GetLang("LANG_DATA_SOURCE_CHANGING_WARNING")))
