@@ -157,9 +157,22 @@ namespace Domain.Services.ExcelExports
             // Position.
             toExport.Pages.Add(page);
 
+            var copies = new List<KeyValuePair<ExcelExportDataSource, ExcelExportDataSource>>();
             foreach (var dataSource in original.DataSources.ToList())
             {
-                CopyDataSource(dataSource, page);
+                copies.Add(new KeyValuePair<ExcelExportDataSource, ExcelExportDataSource>(dataSource, CopyDataSource(dataSource, page)));
+            }
+
+            // A copied data source that refers to another data source of the same page refers to
+            // that one's copy.
+            foreach (var copy in copies)
+            {
+                var referenced = copies.FirstOrDefault(c => c.Key.Id == copy.Value.ReferenceDataSourceId);
+                if (referenced.Value != null)
+                {
+                    copy.Value.ReferenceDataSourceId = referenced.Value.Id;
+                    persisterFactory.Get<ExcelExportDataSource>().Save(copy.Value);
+                }
             }
 
             return page;
