@@ -274,15 +274,13 @@ namespace SYVARO.Files.Services
                 // uses its result, so this call must finish first.
                 marshal.MarshallMethod(() => lastFileAdded = PrepareSaveFile(file, fileData), DispatcherPriority.Send);
                 var filePersister = new FilePersisterService(lastFileAdded, fileData, preferences);
-                // A failed storage upload skips the database save but still fires the Add
-                // notification for the file.
+                // A failed storage upload skips the database save and the Add notification.
                 if (filePersister.SaveFileToStorage(fileProgress))
                 {
                     lastFileAdded = filePersister.SaveToDb();
+                    // The notification carries the saved file returned by SaveToDb.
+                    marshal.MarshallMethod(() => { scope.For<File>().Add.Fire(new[] { lastFileAdded }); }, DispatcherPriority.Send);
                 }
-                // The notification carries the original file object, not the re-typed one returned
-                // by PrepareSaveFile or SaveToDb.
-                marshal.MarshallMethod(() => { scope.For<File>().Add.Fire(new[] { file }); }, DispatcherPriority.Send);
             }
             return true;
         }
