@@ -26,9 +26,9 @@ namespace SYVARO.Files.Commands
         {
             var selection = Scope.For<File>().Selection.Get().ToList();
             
-            // Open only for exactly one saved file that the user may read; new files have nothing
-            // stored to open.
-            return selection.Count == 1 && !selection.First().IsNew && selection.First().CanBeRead(user);
+            // Open only for exactly one saved file and when the user may read the file that
+            // Execute opens; new files have nothing stored to open.
+            return selection.Count == 1 && !selection.First().IsNew && (parameter as Domain.File ?? selection.First()).CanBeRead(user);
         }
 
         public override void Execute(object parameter)
