@@ -1,11 +1,14 @@
 using System.Linq;
+using Desktop.Common.Classification;
 using Desktop.Common.Property.Model;
+using Domain;
 using Domain.DynGui;
 using Frontend.Controls.WPF.Property;
 using Infrastructure;
 using Infrastructure.DynGUI;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
+using Infrastructure.ORM.Property.Mapper;
 using Infrastructure.Property.Model;
 using Xunit;
 
@@ -51,6 +54,24 @@ namespace Galtenix.Tests.DesktopCommon
             var note = elements[4].Fields.Single();
             Assert.Equal(FieldDataType.MultiLineText, note.Type);
             Assert.Equal(3, note.Height);
+        }
+
+        // D9: a classification entry's type is optional (type_id may be empty); the pane of an entry
+        // without one opens, without the due date that only some types ask for.
+        [Fact]
+        public void AClassificationEntryWithoutATypeShowsItsPaneWithoutTheDueDate()
+        {
+            // The property mappers are the ones the program registers at start, over the domain's
+            // item mappers.
+            Galtenix.Tests.Infrastructure.TestMappers.Register();
+            var mappers = ItemPropertyMapperFactory.CreateNew();
+            new DomainPropertyMapperRegistration().RegisterWithItemPropertyMapperFactory(mappers);
+            var provider = new ClassificationEntryDisplayablePropertiesProvider(null, null, null, mappers);
+            provider.Load(new ClassificationEntry { Code = "300", Name = "Building" });
+
+            var rows = provider.GetDisplayablePropertyDefinitions().OfType<AttributeDefinition>().Select(d => d.StringId).ToList();
+            Assert.Contains("name", rows);
+            Assert.DoesNotContain("due_date", rows);
         }
 
         private static DbValueAttributeDefinition Attribute(string column, AttributeDataType dataType)
