@@ -35,17 +35,24 @@ namespace SYVARO.Firms.Commands
 
 		public override bool CanExecute(object parameter)
 		{
-			var firm = Scope.For<Firm>().Selection.Get().FirstOrDefault();
+			var firms = Scope.For<Firm>().Selection.Get();
+			var firm = firms.FirstOrDefault();
 			if (firm == null || !UserHasPermission)
 				return false;
 
 			// A firm that is still the ParentFirm of another firm cannot be deleted; this queries
-			// for firms whose parent key equals the selected firm's Id.
+			// for firms whose parent key equals a selected firm's Id, for every selected firm.
 			var factory = new DbItemMapperBuilder<Firm>();
-			var filter = new DbFilterAttribute(DbItemMapperManager.GetInstance<Firm>().GetRelation<Firm>(x => x.ParentFirm).ForeignKeyDefinition, firm.Id);
-			// Deletion is allowed only when that query returns no rows. This runs a database query
-			// on every CanExecute evaluation.
-			return !factory.GetItemsDefaultAttributes(new DbFilter(filter)).Any();
+			foreach (var selectedFirm in firms)
+			{
+				var filter = new DbFilterAttribute(DbItemMapperManager.GetInstance<Firm>().GetRelation<Firm>(x => x.ParentFirm).ForeignKeyDefinition, selectedFirm.Id);
+				// Deletion is allowed only when no query returns rows. This runs the queries on
+				// every CanExecute evaluation.
+				if (factory.GetItemsDefaultAttributes(new DbFilter(filter)).Any())
+					return false;
+			}
+
+			return true;
 		}
 
 		public override void Execute(object parameter)
