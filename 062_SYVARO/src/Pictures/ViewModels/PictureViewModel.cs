@@ -74,6 +74,9 @@ namespace SYVARO.Pictures.ViewModels
 
         private void UiRefreshAction(PictureInfo pictureInfo)
         {
+            // A load that a later selection overtook publishes and shows nothing.
+            if (!ReferenceEquals(pictureInfo, CurrentPicture))
+                return;
             scope.For<PictureInfo>().Selection.Set(pictureInfo);
             Refresh();
         }
