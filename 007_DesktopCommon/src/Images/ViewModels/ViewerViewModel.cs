@@ -47,12 +47,12 @@ namespace Desktop.Common.Images.ViewModels
         }
 
         /// <summary>
-        /// Never less than 1024 (768 for Height). A 500-pixel-wide image reports 1024; a 2000-pixel
-        /// one reports 2000.
+        /// Never more than 1024 (768 for Height). A 500-pixel-wide image reports 500; a 2000-pixel
+        /// one reports 1024.
         /// </summary>
-        public double Width => Math.Max(MaxWidth, this.image.Width);
+        public double Width => Math.Min(MaxWidth, this.image.Width);
 
-        public double Height => Math.Max(MaxHeight, this.image.Height);
+        public double Height => Math.Min(MaxHeight, this.image.Height);
 
         /// <summary>
         /// A weak event, so subscribers need not unsubscribe to be collected.
