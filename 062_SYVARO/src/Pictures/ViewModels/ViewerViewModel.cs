@@ -38,25 +38,24 @@ namespace SYVARO.Pictures.ViewModels
         }
 
         /// <summary>
-        /// Math.Max makes 1024 a lower bound, not a cap: a 640-wide image gives 1024, a 2000-wide
-        /// image gives 2000.
+        /// Math.Min makes 1024 a cap: a 640-wide image gives 640, a 2000-wide image gives 1024.
         /// </summary>
         public double Width
         {
             get
             {
-                return Math.Max(MaxWidth, image.Width);
+                return Math.Min(MaxWidth, image.Width);
             }
         }
 
         /// <summary>
-        /// Same rule for height: 768 is a floor, and taller images keep their own height.
+        /// Same rule for height: 768 is a cap, and lower images keep their own height.
         /// </summary>
         public double Height
         {
             get
             {
-                return Math.Max(MaxHeight, image.Height);
+                return Math.Min(MaxHeight, image.Height);
             }
         }
 
