@@ -46,6 +46,7 @@ namespace Desktop.Common.Images.ViewModels
         /// </summary>
         private const int FilesizeThreshold = 31457280; //30MB
         private IList<Domain.Image> images = new List<Domain.Image>();
+        private int imageLoadRequest;
 
         public ImagePaneViewModel(Mediator scope, ISqlExecuter sqlExecuter, IUserPermission userPermissions,
             IMessageBoxService messageBoxService, IAsyncHelper asyncHelper, IPerspectiveModule currentPerspective,
@@ -371,9 +372,17 @@ namespace Desktop.Common.Images.ViewModels
             {
                 var entity = entityList.First();
                 // Metadata is fetched in the background; the list replacement and UI update run in
-                // the completion callback.
-                asyncHelper.Async(View, () => images = ImageUploadServiceResolver.Instance.GetServiceFor(entity.GetType(), dbItemMapperBuilderFactory).GetImagesMetadataByEntity(entity, sqlExecuter, entity.CanManipulateImage(userPermissions)),
-                    () => UpdateOnEntityChanged((entityList)));
+                // the completion callback, unless a later load has started since.
+                var request = ++imageLoadRequest;
+                IList<Domain.Image> loaded = null;
+                asyncHelper.Async(View, () => loaded = ImageUploadServiceResolver.Instance.GetServiceFor(entity.GetType(), dbItemMapperBuilderFactory).GetImagesMetadataByEntity(entity, sqlExecuter, entity.CanManipulateImage(userPermissions)),
+                    () =>
+                    {
+                        if (request != imageLoadRequest)
+                            return;
+                        images = loaded;
+                        UpdateOnEntityChanged((entityList));
+                    });
             }
             else
             {
