@@ -26,6 +26,7 @@ namespace SYVARO.Pictures.ViewModels
         private bool noSelection = true;
 
         private IList<PictureInfo> pictures = new List<PictureInfo>();
+        private int pictureLoadRequest;
 
         public Visibility NoSelectionVisibility
         {
@@ -214,13 +215,21 @@ namespace SYVARO.Pictures.ViewModels
             if (articles.Count == 1)
             {
                 var list = articles.ToList();
-                // Pictures are loaded off the UI thread and the panes are updated only in the
-                // completion callback, after the list is replaced.
+                // Pictures are loaded off the UI thread; the list is replaced and the panes are
+                // updated only in the completion callback of the latest load.
+                var request = ++pictureLoadRequest;
+                IList<PictureInfo> loaded = null;
                 new AsyncController().Async(View, () =>
                 {
                     var loader = new ArticlePictureLoader(list.First().Id, null);
-                    pictures = loader.GetPictures().ToList();
-                }, () => UpdateOnArticleChanged(list));
+                    loaded = loader.GetPictures().ToList();
+                }, () =>
+                {
+                    if (request != pictureLoadRequest)
+                        return;
+                    pictures = loaded;
+                    UpdateOnArticleChanged(list);
+                });
             }
             else
             {
