@@ -67,13 +67,15 @@ namespace Desktop.Common.Filter.ViewModels
 
         /// <summary>
         /// Replaces the group with a fresh one. The new group's parts are not flagged as the only
-        /// level, unlike the group made in the constructor, and nothing marks the filter dirty.
-        /// Listeners rebind through the Group notification.
+        /// level, unlike the group made in the constructor; it keeps the read-only mode, and its
+        /// edits mark the filter dirty. Listeners rebind through the Group notification.
         /// </summary>
         public void Clear()
         {
             Group = new FilterGroupEntityViewModel<TItem>(new FilterGroupView(), entityTypes, definitionBuilder);
+            Group.IsReadOnly = isReadOnly;
             Group.Changed += OnFilterChanged;
+            Group.Changed += () => { IsDirty = true; };
             Notify(() => Group);
         }
 
