@@ -117,7 +117,8 @@ namespace Galtenix.Tests.Domain
         }
 
         // D12 (007 DeleteFirmCommand): a firm is renamed through its persister; a firm that is another's parent
-        // can't be deleted, a firm without children is deleted as the command deletes its selection.
+        // can't be deleted, also when it is not the first of the selected firms; a firm without children is deleted
+        // as the command deletes its selection.
         [Fact]
         public void A_firm_is_renamed_and_only_a_firm_without_children_is_deleted()
         {
@@ -130,6 +131,8 @@ namespace Galtenix.Tests.Domain
             var delete = new DeleteFirmCommand(scope, user, kernel.Get<DbItemBuilder<Firm>>(), db.Executer);
 
             scope.For<Firm>().Selection.Set(parent);
+            Assert.False(delete.CanExecute(null));
+            scope.For<Firm>().Selection.Set(new[] { child, parent });
             Assert.False(delete.CanExecute(null));
             scope.For<Firm>().Selection.Set(child);
             Assert.True(delete.CanExecute(null));
