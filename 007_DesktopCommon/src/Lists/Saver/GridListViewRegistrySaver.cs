@@ -141,8 +141,8 @@ namespace Desktop.Common.Lists.Saver
         public void Delete(string tag)
         {
             var rootKey = registryProxy.GetRegistryKey(tag);
-            rootKey.DeleteSubKey(ColumnsKeyName);
-            rootKey.DeleteSubKey(WidthsKeyName);
+            rootKey.DeleteValue(ColumnsKeyName, false);
+            rootKey.DeleteValue(WidthsKeyName, false);
         }
     }
 }
