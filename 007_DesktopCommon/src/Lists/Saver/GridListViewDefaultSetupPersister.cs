@@ -205,9 +205,8 @@ namespace Desktop.Common.Lists.Saver
 			{
 				return;
 			}
-			// Matches only the bare StringId, unlike LoadColumnsAndWidth, so prefixed ids saved
-			// with an ObjectPath are not found here.
-			var index = defaultSettings.IndexOf(x => x.Item1 == column.StringId);
+			// Matches the bare StringId or the ObjectPath-prefixed form, as LoadColumnsAndWidth does.
+			var index = defaultSettings.IndexOf(x => x.Item1 == column.StringId || (column.HasObjectPath && x.Item1 == column.ObjectPath + "." + column.StringId));
 			if (index >= 0)
 			{
 				var defaultColumn = defaultSettings[index];
