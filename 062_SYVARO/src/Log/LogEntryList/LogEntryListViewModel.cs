@@ -55,6 +55,8 @@ namespace SYVARO.Log.LogEntryList
 
         private readonly ITitleGenerationRules titleGenerationRules;
 
+        private object currentLoad = new object();
+
         /// <summary>
         /// Initializes a new instance of the <see cref="LogEntryListViewModel"/> class.
         /// </summary>
@@ -375,6 +377,7 @@ namespace SYVARO.Log.LogEntryList
             // The title is reset with an empty list. The Article type argument only satisfies the
             // generic call.
             this.TitleController.UpdateSelectionTitleBasedOn<Article>(new List<Article>());
+            this.currentLoad = new object();
             this.LogEntries.Clear();
         }
 
@@ -397,13 +400,20 @@ namespace SYVARO.Log.LogEntryList
                 return;
             }
 
-            // The fetch and the AddRangeUnique fill run through the loader, bound to this view.
-            // The completion callback does nothing because the collection raises its own change
-            // notifications.
+            // The fetch runs through the loader, bound to this view. The completion callback adds
+            // the rows only if no later clear or load has started since.
+            IList<LogEntryListEntryViewModel> entries = null;
+            object load = this.currentLoad;
             this.loader.Async(
                 this.View,
-                () => this.LogEntries.AddRangeUnique(getLogAction().Select(e => new LogEntryListEntryViewModel(e))),
-                () => { });
+                () => entries = getLogAction().Select(e => new LogEntryListEntryViewModel(e)).ToList(),
+                () =>
+                {
+                    if (load == this.currentLoad)
+                    {
+                        this.LogEntries.AddRangeUnique(entries);
+                    }
+                });
         }
 
         /// <summary>
