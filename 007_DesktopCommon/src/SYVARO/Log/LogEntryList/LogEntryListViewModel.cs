@@ -34,6 +34,7 @@ namespace SYVARO.Log.LogEntryList
         private readonly IProject project;
         private readonly IAsyncHelper loader;
         private readonly IDynWindowCacheProvider dynCacheProvider;
+        private object currentLoad = new object();
 
 
         public LogEntryListViewModel(Mediator scope, ISqlExecuter executer, IProject project, IAsyncHelper asyncHelper, IDynWindowCacheProvider dynCacheProvider) : base(new LogEntryListView(), scope)
@@ -266,6 +267,7 @@ namespace SYVARO.Log.LogEntryList
         {
             // An empty list resets the title to show no selection; the element type is irrelevant.
             TitleController.UpdateTitleBasedOn(new List<Article>());
+            currentLoad = new object();
             LogEntries.Clear();
         }
 
@@ -279,11 +281,13 @@ namespace SYVARO.Log.LogEntryList
             if (!IsPaneVisible)
                 return;
 
-            // The query runs off the UI thread. AddRangeUnique skips entries already present,
-            // which guards against overlapping loads adding duplicates.
+            // The query runs off the UI thread. The rows are added afterwards only if no later
+            // clear or load has started since.
+            IList<LogEntryListEntryViewModel> entries = null;
+            object load = currentLoad;
             loader.Async(View,
-                () => LogEntries.AddRangeUnique(getLogAction.Invoke().Select(e => new LogEntryListEntryViewModel(e))),
-                () => { });
+                () => entries = getLogAction.Invoke().Select(e => new LogEntryListEntryViewModel(e)).ToList(),
+                () => { if (load == currentLoad) LogEntries.AddRangeUnique(entries); });
         }
 
 
