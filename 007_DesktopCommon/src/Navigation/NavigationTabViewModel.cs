@@ -39,11 +39,12 @@ namespace Desktop.Common.Navigation
                 var oldTab = selectedNavigationTab;
                 if (oldTab != null)
                 {
-                    oldTab.Unload();
-                    oldTab.IsSelected = false;
-                    // Kept before it is cleared: a lazy tree tab restores it when shown again.
+                    // Kept before it is cleared and the tab unloaded: a lazy tree tab restores it
+                    // when shown again.
                     oldTab.PreserveSelection();
                     oldTab.ClearSelection();
+                    oldTab.Unload();
+                    oldTab.IsSelected = false;
                 }
 
                 selectedNavigationTab = value;
