@@ -74,7 +74,7 @@ namespace Frontend.Infrastructure.Notification {
             var paneViewModelType = Mediator.GetPaneViewModelType(entityType);
 
             this.PushFocusChange(paneViewModelType, entityType);
-            this.FireChangedEvent(this.GetFocusedPaneViewModelType(), this.GetFocusedEntityType());
+            this.FireChangedEvent(this.GetFocusedPaneViewModelType(), this.GetFocusedEntityType(), sender);
         }
 
         public void Set(Type focusedPaneViewModelType, Type focusedEntityType, object sender) {
@@ -87,7 +87,6 @@ namespace Frontend.Infrastructure.Notification {
             var entityType = focusedEntityType;
 
             this.PushFocusChange(paneViewModelType, entityType);
-            // Only this overload forwards sender to the listeners.
             this.FireChangedEvent(this.GetFocusedPaneViewModelType(), this.GetFocusedEntityType(), sender);
         }
 
