@@ -180,6 +180,7 @@ namespace SYVARO.Occurrences.ViewModels
             // SubscribeToSelectionChanges if the handler list compares delegates by method and
             // target, which holds for the same lambda in the same instance.
             SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(e => PopulateListByType(e, false));
+            Scope.For<Article>().Edit.After -= OnArticleSelected;
         }
 
         protected override void OnShown()
