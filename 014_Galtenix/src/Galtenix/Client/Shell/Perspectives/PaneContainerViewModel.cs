@@ -71,7 +71,7 @@ namespace Galtenix.Client.Shell.Perspectives
         private void OnPreviewClose(StateChangeEventArgs obj)
         {
             // Setting Handled cancels the close whenever the view model refuses to close.
-            obj.Handled = !this.ViewModel.TryClose(CanAbort.Yes);
+            obj.Handled = !this.ViewModel.TryClose(CanAbort.No);
         }
         
         /// <summary>
