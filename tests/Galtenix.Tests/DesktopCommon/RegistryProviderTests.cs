@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Desktop.Common.Lists.Saver;
 using Desktop.Common.Registry;
 using Domain;
 using Xunit;
@@ -20,6 +21,14 @@ namespace Galtenix.Tests.DesktopCommon
             public string DatabaseName => "testdb";
             public string ServerName => "testserver";
             public string Constructor => "Test";
+        }
+
+        private sealed class ListKeys : IRegistryProxy
+        {
+            public string Root { get; } = @"Software\galtenix\Tests\" + Guid.NewGuid().ToString("N");
+
+            public IRegistryKeyProxy GetRegistryKey(string tag) =>
+                new RegistryKeyProxy(Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Root + @"\listwindows\" + tag));
         }
 
         [Fact]
@@ -64,6 +73,29 @@ namespace Galtenix.Tests.DesktopCommon
             Assert.True(path.HasValue);
             Assert.Equal(new[] { "HKEY_CURRENT_USER", "Software", "galtenix" }, path.Value.StartingFromRoot.Take(3).Select(p => p.RegistryKey));
             Assert.Empty(new RegistryProvider(new Project()).GetKeyValueNames(path.Value));
+        }
+
+        // A list's column layout is kept per user as two values under the list's key; resetting
+        // it removes both, so the list shows its default columns again.
+        [Fact]
+        public void Resetting_a_saved_list_layout_removes_its_columns_and_widths()
+        {
+            var keys = new ListKeys();
+            var persister = new ListSettingsRegistryPersister(keys);
+            try
+            {
+                var key = keys.GetRegistryKey("Rooms");
+                key.SetValueMultiString(ListSettingsRegistryPersister.ColumnsKeyName, new[] { "number", "name" });
+                key.SetValueMultiString(ListSettingsRegistryPersister.WidthsKeyName, new[] { "80", "140" });
+                Assert.Equal(new[] { 80, 140 }, persister.LoadDefaults("Rooms").Select(c => c.Width));
+
+                persister.DeleteColumnsAndWidth("Rooms");
+                Assert.Empty(persister.LoadDefaults("Rooms"));
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(keys.Root, false);
+            }
         }
     }
 }
