@@ -23,12 +23,14 @@ namespace Torvoza.Galtenix.Classes
 
 		/// <summary>
 		/// New records insert, deleted records delete, all others update; a record both new and
-		/// deleted still inserts.
+		/// deleted writes nothing.
 		/// </summary>
 		public override QueryInfo GetSaveQueryInfo()
 		{
 			QueryInfo oQI;
-			if (this.lNew)
+			if (this.lNew && this.lDeleted)
+				oQI = null;
+			else if (this.lNew)
 				oQI = this.GetSaveInsert();
 			else if (this.lDeleted)
 				oQI = this.GetSaveDelete();
