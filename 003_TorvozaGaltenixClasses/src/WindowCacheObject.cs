@@ -22,8 +22,8 @@ namespace Torvoza.Galtenix.Classes {
         public abstract global::Torvoza.Galtenix.Classes.WindowCacheObject NewChild();
         
         /// <summary>
-        /// Appends and then sets the position to the new count + 1. For example, appending to 2
-        /// children gives a count of 3 and position 4. Setting Position also flags the parent for
+        /// Appends and then sets the position to the new count. For example, appending to 2
+        /// children gives a count of 3 and position 3. Setting Position also flags the parent for
         /// sorting.
         /// </summary>
         [CLSCompliant(false)]
@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes {
             
             aChildren = this.Children;
             Functions.AAdd(aChildren, oChild);
-            oChild.Position = (int)Functions.ALen(aChildren)+1;
+            oChild.Position = (int)Functions.ALen(aChildren);
 
             // No return value
         }
