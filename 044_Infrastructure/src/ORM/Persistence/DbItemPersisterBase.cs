@@ -75,7 +75,7 @@ namespace Infrastructure.ORM.Persistence
 		/// <summary>
 		/// Appends a RETURNING clause when the relation has database-generated attributes, and
 		/// loads their values back into the item. Persisted attributes are marked as persisted
-		/// whether or not the command succeeded.
+		/// only when the save succeeded.
 		/// </summary>
 		internal bool DoPersistAndLoadReturning(
 			TDbItem item,
@@ -117,8 +117,9 @@ namespace Infrastructure.ORM.Persistence
 			else
 				result = SqlExecuter.ExecuteNonQuery(cmd, parameters);
 
-			foreach (var pAdef in persistedAttributes)
-				pAdef.ValuePersisted(item);
+			if (result)
+				foreach (var pAdef in persistedAttributes)
+					pAdef.ValuePersisted(item);
 			return result;
 		}
 
