@@ -86,6 +86,22 @@ namespace Galtenix.Tests.Infrastructure
         }
 
         [Fact]
+        public void A_failed_update_keeps_the_changes_for_the_next_save()
+        {
+            Insert(2, "cm", 1, 0.01m);
+            var loaded = Builder.Filter(f => f.Where(x => x.Id).IsEqualTo(2)).Get().Single();
+
+            // A cleared symbol fails the update (the column is NOT NULL), so the new base type is not written either.
+            loaded.BaseTypeId = 5;
+            loaded.Symbol = null;
+            Assert.False(Persister.Save(loaded));
+            loaded.Symbol = "centimetre";
+            Assert.True(Persister.Save(loaded));
+
+            Assert.Equal(5, db.Scalar("SELECT base_type_id FROM data_type WHERE id = 2"));
+        }
+
+        [Fact]
         public void Filters_combine_their_conditions_and_sorting_orders_the_result()
         {
             Insert(1, "m", 1, 1m);

@@ -39,5 +39,26 @@ namespace Galtenix.Tests.Vulcan
                     Assert.Equal((null, 3), (occurrence["tender_id"] as int?, (int)occurrence["quantity"]));
                 });
         }
+
+        [Fact]
+        public void An_addition_orders_article_loaded_by_itself_reads_its_counts_from_its_own_query()
+        {
+            WithConnection("vo_purchase_occ_",
+                "INSERT INTO project (id, name) VALUES ('P1', 'Alpha');" +
+                "INSERT INTO tender (tender_id, name, project_id) VALUES (10, 'Beds', 'P1');" +
+                "INSERT INTO offered_article (offered_article_id, tender_id, article_id, price) VALUES (70, 10, 60, 50);" +
+                "INSERT INTO occurrence (occurrence_id, project_id, room_id, article_id) VALUES (80, 'P1', 50, 60);" +
+                "INSERT INTO addition_order_occurrence VALUES (80, 41, 30, 10, 70, 50, 2, NULL);" +
+                "INSERT INTO article_individual (individual_id, no, occurrence_id, tender_id) VALUES (90, '1', 80, 10), (91, '2', 80, 10);" +
+                "INSERT INTO consignation_equipment (occurrence_id, individual_id, quantity) VALUES (80, 90, 1);",
+                (vo, _) =>
+                {
+                    // AdditionOrderOccurrenceAccumulated.Load without a query: its own query (tender, agreement,
+                    // order, offered article), then quantity and the counts by name: 2 ordered, 2 units, 1 received.
+                    var load = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.AdditionOrderOccurrenceAccumulated", "Load", (m, il, i) => true);
+                    var row = Rows(vo, load.Single(t => t.StartsWith("SELECT")), 10, 30, 41, 70).Single();
+                    Assert.Equal(new[] { 2L, 2L, 2L, 1L }, load.Where(t => !t.StartsWith("SELECT")).Select(name => (long)row[name]));
+                });
+        }
     }
 }
