@@ -145,6 +145,11 @@ namespace Desktop.Common.DynGui
             {
                 dynGuiControl.dynUiViewModel?.Disable();
             }
+            else if (dynGuiControl.dynUiViewModel != null)
+            {
+                ItemsPropertyChanged(dynGuiControl,
+                    new DependencyPropertyChangedEventArgs(ItemsProperty, dynGuiControl.Items, dynGuiControl.Items));
+            }
         }
 
         private static void ItemsPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
@@ -156,12 +161,12 @@ namespace Desktop.Common.DynGui
             // A null or empty list disables the screen rather than clearing it.
             if (items == null || !items.Any())
             {
-                dynGuiControl.dynUiViewModel.Disable();
+                dynGuiControl.dynUiViewModel?.Disable();
             }
             else
             {
                 // Nothing has been drawn yet, for example while WindowCache is unset, so there is
-                // nothing to bind the data to.
+                // nothing to bind the data to; drawing later binds it.
                 if (dynGuiControl.dynUiViewModel == null)
                 {
                     return;
@@ -210,11 +215,11 @@ namespace Desktop.Common.DynGui
             var viewFilter = (IViewFilter) args.NewValue;
             if (viewFilter != null)
             {
-                dynGuiControl.dynUiViewModel.ApplyViewFilter(viewFilter);
+                dynGuiControl.dynUiViewModel?.ApplyViewFilter(viewFilter);
             }
             else
             {
-                dynGuiControl.dynUiViewModel.ClearViewFilter();
+                dynGuiControl.dynUiViewModel?.ClearViewFilter();
             }
         }
 

@@ -71,6 +71,12 @@ namespace Desktop.Common.DynGui
 
         public void Load()
         {
+            if (this.managers.Count == 0)
+            {
+                this.dynUIViewModel.Disable();
+                return;
+            }
+
             if (this.managers.Count > 1)
             {
                 // Navigation marks are only computed for a single record; in multi-edit they are
@@ -240,7 +246,12 @@ namespace Desktop.Common.DynGui
                             continue;
                         }
 
-                        // Add throws if the first manager returns two entries with the same id.
+                        // Only the first entry for an id is kept, as in single edit.
+                        if (fieldIdAndFieldDataMapping.ContainsKey(fieldId))
+                        {
+                            continue;
+                        }
+
                         fieldIdAndFieldDataMapping.Add(fieldId, d);
                         fieldIdAndValueMapping.Add(fieldId, d.ValueAsObject);
                     }
