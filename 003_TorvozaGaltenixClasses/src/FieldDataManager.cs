@@ -407,6 +407,12 @@ namespace Torvoza.Galtenix.Classes
             return Save(string.Empty);
         }
 
+        /// <summary>Whether Save(cFlagNo) saves the entry of flag uEntryFlagNo (see Save).</summary>
+        private bool SavesFlag(__Usual uEntryFlagNo, string cFlagNo)
+        {
+            return !SkipSavingFlag((string)uEntryFlagNo) && (RT.Empty((__Usual)cFlagNo) || uEntryFlagNo == (__Usual)cFlagNo);
+        }
+
         /// <summary>
         /// An empty cFlagNo saves every flag, otherwise only the matching one. Flags that
         /// SkipSavingFlag rejects are never saved.
@@ -422,12 +428,7 @@ namespace Torvoza.Galtenix.Classes
             uint nLen = RT.ALen(aDynamicFieldData);
             for (uint ii = 1; ii <= nLen; ii++)
             {
-                string cEntryFlagNo = (string)FlagNoAt(aDynamicFieldData, ii);
-                if (SkipSavingFlag(cEntryFlagNo))
-                {
-                    continue;
-                }
-                if (RT.Empty((__Usual)cFlagNo) || FlagNoAt(aDynamicFieldData, ii) == (__Usual)cFlagNo)
+                if (SavesFlag(FlagNoAt(aDynamicFieldData, ii), cFlagNo))
                 {
                     __Array aData = DataAt(aDynamicFieldData, ii);
                     uint nData = RT.ALen(aData);
@@ -450,7 +451,7 @@ namespace Torvoza.Galtenix.Classes
                 __Array aEntry = (__Array)aDynamicFieldData.__GetElement(new int[] { (int)ii - 1 });
                 // Index 1 is the data array, and index 0 (used below) is the flag number.
                 __Array aData = (__Array)aEntry.__GetElement(new int[] { 1 });
-                bool lSaved = lSuccess && !SkipSavingFlag((string)aEntry.__GetElement(new int[] { 0 })) && (RT.Empty((__Usual)cFlagNo) || aEntry.__GetElement(new int[] { 0 }) == (__Usual)cFlagNo);
+                bool lSaved = lSuccess && SavesFlag(FlagNoAt(aDynamicFieldData, ii), cFlagNo);
                 uint nData = RT.ALen(aData);
                 __Array aKept = new __Array(new __Usual[0]);
                 for (uint jj = 1; jj <= nData; jj++)
