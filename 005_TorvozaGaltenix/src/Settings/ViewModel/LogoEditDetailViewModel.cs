@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
         private void Reload()
         {
             const string query = "SELECT image_small, image_small2, image_large, image_large_print FROM project WHERE id = '{0}'";
-            using (var reader = CSQLQuery.ExecuteQuery(string.Format(query, projectId.Replace("'", "''"))))
+            using (var reader = CSQLQuery.ExecuteQuery(string.Format(query, Infrastructure.Data.DBUtil.EscapeString(projectId))))
             {
                 while (!reader.EOF)
                 {

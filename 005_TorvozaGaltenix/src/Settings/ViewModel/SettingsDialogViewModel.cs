@@ -225,7 +225,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
             // among the room preferences. A blank value is allowed; more than 5 characters is
             // rejected.
             return CreateSubMenu(Language.GetLang("LANG_PREFERENCES"), () => new SettingsGeneralViewModel(new SettingsGeneralView(), executer, "rooms")
-                .WithExtraColumn((ExtraColumn)new ExtraColumn("project", "room_prefix", $"id = '{projectId.Replace("'", "''")}'", "LANG_ROOM_PREFIX",
+                .WithExtraColumn((ExtraColumn)new ExtraColumn("project", "room_prefix", $"id = '{Infrastructure.Data.DBUtil.EscapeString(projectId)}'", "LANG_ROOM_PREFIX",
                         "LANG_ROOM_PREFIX_HELP_TEXT", DbType.String).ValidateFor(x => (!string.IsNullOrWhiteSpace(x) && x.Length > 5) ? Language.GetLang("LANG_VALUE_TO_LONG_ERROR") : string.Empty)));
         }
 
@@ -245,10 +245,10 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                     {
                         new SettingsColumn("project_id").Key().Hidden().Default(() => projectId),
                         new SettingsColumn("no", DbType.Int32).ReadOnly().AsPosition("project_id")
-                                                              .Default(DefaultPositionLambda("room_function_structure_name", "no", $"WHERE project_id = '{projectId.Replace("'", "''")}'")).Key(),
+                                                              .Default(DefaultPositionLambda("room_function_structure_name", "no", $"WHERE project_id = '{Infrastructure.Data.DBUtil.EscapeString(projectId)}'")).Key(),
                         new SettingsColumn("name").Key(),
                     },
-                    $"WHERE room_function_structure_name.project_id = '{projectId.Replace("'", "''")}'",
+                    $"WHERE room_function_structure_name.project_id = '{Infrastructure.Data.DBUtil.EscapeString(projectId)}'",
                     "no"
                 ).HelpText("LANG_ROOM_FUNCTIONSTRUCTURE_TABLE_HELP_TEXT")
             );
@@ -1055,7 +1055,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
         /// </summary>
         SettingsPageViewModel ProjectPage(string tableName, IEnumerable<ISettingsColumn> colunms)
         {
-            var table = new SettingsTable(executer, tableName, colunms, $"WHERE project_id = '{projectId.Replace("'", "''")}'");
+            var table = new SettingsTable(executer, tableName, colunms, $"WHERE project_id = '{Infrastructure.Data.DBUtil.EscapeString(projectId)}'");
             return new SettingsPageViewModel(new SettingsPageView(), table, new ProjectInsertPersister(table, projectId), new ProjectUpdatePersister(table, projectId), new ProjectDeletePersister(table, projectId));
         }
 
