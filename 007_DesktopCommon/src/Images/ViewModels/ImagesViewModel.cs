@@ -373,25 +373,10 @@ namespace Desktop.Common.Images.ViewModels
 
                 // The metadata load runs off the UI thread. The UI update runs in the completion
                 // callback so this.images is already replaced when SetImage reads it.
-                var request = ++this.imageLoadRequest;
-                IList<Image> loaded = null;
-                this.asyncHelper.Async(
-                    this.View,
-                    () =>
-                        {
-                            loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
-                                .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
-                        },
-                    () =>
-                        {
-                            if (request != this.imageLoadRequest)
-                            {
-                                return;
-                            }
-
-                            this.images = loaded;
-                            this.UpdateOnArticleChanged(entities);
-                        });
+                this.LoadImagesThen(
+                    () => ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                        .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions)),
+                    () => this.UpdateOnArticleChanged(entities));
             }
             else
             {
@@ -410,25 +395,10 @@ namespace Desktop.Common.Images.ViewModels
             {
                 var entity = entities.First();
 
-                var request = ++this.imageLoadRequest;
-                IList<Image> loaded = null;
-                this.asyncHelper.Async(
-                    this.View,
-                    () =>
-                    {
-                        loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
-                            .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
-                    },
-                    () =>
-                    {
-                        if (request != this.imageLoadRequest)
-                        {
-                            return;
-                        }
-
-                        this.images = loaded;
-                        this.UpdateOnOccurrenceChanged(entities);
-                    });
+                this.LoadImagesThen(
+                    () => ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                        .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions)),
+                    () => this.UpdateOnOccurrenceChanged(entities));
             }
             else
             {
@@ -447,16 +417,29 @@ namespace Desktop.Common.Images.ViewModels
             {
                 var entity = entities.First();
 
-                var request = ++this.imageLoadRequest;
-                IList<Image> loaded = null;
-                this.asyncHelper.Async(
-                    this.View,
-                    () =>
-                    {
-                        loaded = ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
-                            .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions));
-                    },
-                    () =>
+                this.LoadImagesThen(
+                    () => ImageServiceResolver.Instance.GetServiceFor(entity.GetType())
+                        .SelectImagesMetadata(entity.Id, this.sqlExecuter, entity.CanManipulateImage(this.userPermissions)),
+                    () => this.UpdateOnProductChanged(entities));
+            }
+            else
+            {
+                this.UpdateOnProductChanged(entities);
+            }
+        }
+
+        /// <summary>
+        /// Loads the images' metadata off the UI thread; the completion replaces this.images and
+        /// runs update only for the latest load, so an earlier, slower load can't overwrite it.
+        /// </summary>
+        private void LoadImagesThen(Func<IList<Image>> selectMetadata, Action update)
+        {
+            var request = ++this.imageLoadRequest;
+            IList<Image> loaded = null;
+            this.asyncHelper.Async(
+                this.View,
+                () => { loaded = selectMetadata(); },
+                () =>
                     {
                         if (request != this.imageLoadRequest)
                         {
@@ -464,13 +447,8 @@ namespace Desktop.Common.Images.ViewModels
                         }
 
                         this.images = loaded;
-                        this.UpdateOnProductChanged(entities);
+                        update();
                     });
-            }
-            else
-            {
-                this.UpdateOnProductChanged(entities);
-            }
         }
 
         private void UpdateOnArticleChanged(IList<Article> entities)
