@@ -121,7 +121,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 // One planned quantity per distinct occurrence of a row; an occurrence with several
                 // results counts once.
                 var planned = SyncedItems
-                    .SelectMany(res => res.ResultContainers.Select(c => c.GaltenixItem).Distinct().Select(o => res.PlannedQuantity)).ToList();
+                    .SelectMany(res => Enumerable.Repeat(res.PlannedQuantity, res.ResultContainers.Select(c => c.GaltenixItem).Distinct().Count())).ToList();
                 // Lists the distinct sorted model labels in quotes, then the key attribute value
                 // taken from the first model article, e.g. "A", "B" (Key = "42").
                 var articlesAggregated = ArticlesInModel.Any()
