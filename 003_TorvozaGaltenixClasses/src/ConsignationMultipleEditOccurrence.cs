@@ -133,12 +133,7 @@ lSetFollowupBy = true;
         if (lDeleted)
         {
             lDeleted = false;
-            lHasChanged = false;
-            lSetComment = false;
-            lSetFollowup = false;
-            lSetFollowupBy = false;
-            lSetFollowupDeadline = false;
-            lSetStatus = false;
+            ClearPendingEdits();
             // If nothing was saved as received, no rows exist to delete. Clearing lDeleted is then
             // the whole save.
             if (!lReceived)
@@ -254,12 +249,7 @@ lSetFollowupBy = true;
                 oQuery = new Vo.Library.SQLQuery(oProject.Connection, cQuery, global::Library.Functions.ArrayMerge(aSqlQueryParam, aItemRestrictionQueryPart), global::Library.Functions.ArrayMerge(aParamLog, aParam));
                 // The flags are cleared before the result is known, so a failed UPDATE is not
                 // tried again by the next Save.
-                lHasChanged = false;
-                lSetComment = false;
-                lSetFollowup = false;
-                lSetFollowupBy = false;
-                lSetFollowupDeadline = false;
-                lSetStatus = false;
+                ClearPendingEdits();
                 lReceived = true;
             }
             else
@@ -273,6 +263,19 @@ lSetFollowupBy = true;
         oQuery.Close();
         lRetVal = lSuccess;
         return lRetVal;
+    }
+
+    /// <summary>
+    /// Clears the changed flag and the flags of the pending field edits.
+    /// </summary>
+    private void ClearPendingEdits()
+    {
+        lHasChanged = false;
+        lSetComment = false;
+        lSetFollowup = false;
+        lSetFollowupBy = false;
+        lSetFollowupDeadline = false;
+        lSetStatus = false;
     }
 
     /// <summary>
