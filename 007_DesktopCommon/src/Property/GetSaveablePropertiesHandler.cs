@@ -26,8 +26,8 @@ namespace Desktop.Common.Property
             var itemHandler = propertiesProviders.First();
             var canSaveHandler = itemHandler as ICanSaveProperty;
             // This is the complement of GetSaveableProperties; with no ICanSaveProperty handler,
-            // the same full list is returned here too.
-            return canSaveHandler == null ? properties : properties.Where(p => !canSaveHandler.CanSaveProperty(p)).ToList();
+            // every property is saveable, so an empty list is returned here.
+            return canSaveHandler == null ? new List<PropertyViewModel>() : properties.Where(p => !canSaveHandler.CanSaveProperty(p)).ToList();
         }
     }
 }
