@@ -42,9 +42,9 @@ namespace Desktop.Common.Property.PropertyChangedActions
             {
                 (TargetDefinition as IRefreshValueOptions)?.RefreshValueOptions(new T[1]);
                 target.Reset();
-                // First throws if the user has no writable responsibility.
-                var responsibility = writableResponsibilitiesForCurrentUser().First();
-                target.Value = responsibility;
+                // The target stays reset if the user has no writable responsibility.
+                var responsibility = writableResponsibilitiesForCurrentUser().FirstOrDefault();
+                if (responsibility != null) target.Value = responsibility;
             }
         }
 
