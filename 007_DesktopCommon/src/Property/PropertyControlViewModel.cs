@@ -275,6 +275,10 @@ namespace Desktop.Common.Property
             this.Notify(() => SubHeader);
             this.Notify(() => SaveButtonLabel);
             this.Notify(() => UndoButtonLabel);
+            this.Notify(() => ReadOnlyImageVisibility);
+            this.Notify(() => UnlockImageVisibility);
+            this.Notify(() => IconVisible);
+            this.Notify(() => Icon);
 
             // The view models are rebuilt on every load. Each one is bound to the current items
             // and shares the panel's messenger, so change events reach this view model.
