@@ -63,9 +63,13 @@ namespace Desktop.Common.Property
             }
 
             CurrentlyDisplayedType = focusedEntityType;
-            // Properties is not switched here; the swap happens when the new view model raises
+            // Properties is not switched here for a new view model; the swap happens when it raises
             // OnSelectionHandled.
             LogicalSelection = GetPropertiesViewModel();
+            if (LogicalSelection == null)
+            {
+                UpdatePanelToMatchLogicalSelection();
+            }
             Notify(() => Title);
         }
 
