@@ -11,7 +11,7 @@ namespace Desktop.Common.Property.Providers
 	/// Shows a property editor for the first item selected in the pane for T, and turns its add and
 	/// save actions into mediator add and edit steps.
 	/// </summary>
-	public class CustomDisplayablePropertyTypeViewModel<T> : PropertyTypeViewModel<T>
+	public class CustomDisplayablePropertyTypeViewModel<T> : PropertyTypeViewModel<T> where T : class
     {
         private readonly ICustomDisplayablePropertiesProvider displayablePropertiesProvider;
 
