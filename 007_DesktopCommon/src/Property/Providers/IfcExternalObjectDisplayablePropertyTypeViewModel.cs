@@ -77,8 +77,8 @@ namespace Desktop.Common.Property.Providers
                         RaiseSelectionHandled();
                     });
             // The loading adorner is placed on the external item panel view. If that panel is not
-            // shown, this lookup yields nothing and the dereference fails.
-            var adornerTarget = CurrentModule.Views.GetIfShown(typeof(ExternalItemPropertyPanelViewModel)).ViewModel.View;
+            // shown, this lookup yields nothing and no adorner target is passed.
+            var adornerTarget = CurrentModule.Views.GetIfShown(typeof(ExternalItemPropertyPanelViewModel))?.ViewModel?.View;
             asyncHelper.Async(adornerTarget, fetchData, updateUI);
         }
         /// <summary>
