@@ -117,9 +117,8 @@ namespace Desktop.Common.Registry
             public static readonly Key MidafenDefaultLayout = new Key("tidadefaultlayout");
 
             /// <summary>
-            /// Must be set before anything first touches Key. The static fields below read it when
-            /// they are initialized, so a later assignment does not change ReportFavorites or
-            /// ReportRecentlyUsed.
+            /// Must be set before ReportFavorites or ReportRecentlyUsed is read. Those read it on
+            /// each access, so a later assignment changes the keys they return.
             /// </summary>
             public static string ProjectRegistryKeyPrefix { get; set; }
             
@@ -144,8 +143,8 @@ namespace Desktop.Common.Registry
             /// <summary>
             /// Here the project prefix is used as the registry path, not as a name prefix.
             /// </summary>
-            public static readonly Key ReportFavorites = new Key("report_favorites", false, Registry.Key.ProjectRegistryKeyPrefix);
-            public static readonly Key ReportRecentlyUsed = new Key("report_Recently_used", false, Registry.Key.ProjectRegistryKeyPrefix);
+            public static Key ReportFavorites => new Key("report_favorites", false, Registry.Key.ProjectRegistryKeyPrefix);
+            public static Key ReportRecentlyUsed => new Key("report_Recently_used", false, Registry.Key.ProjectRegistryKeyPrefix);
 
             /// <summary>
             /// These connection values live under the ODBC data source key and have no plug-in
