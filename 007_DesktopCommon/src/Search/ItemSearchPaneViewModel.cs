@@ -67,7 +67,7 @@ namespace Desktop.Common.Search
             // here, so the scope keeps this view model alive.
             this.scope.For<ISearch>().Add.After += OnSearchAdded;
             this.scope.For<ISearch>().Edit.After += OnSearchChanged;
-            this.scope.For<ISearch>().Delete.After += LoadSavedSearches;
+            this.scope.For<ISearch>().Delete.After += OnSearchDeleted;
             this.scope.For<ISearch>().Selection.Changed.After += OnSearchSelectionChanged;
             this.scope.For<Article>().Selection.Changed.After += OnArticleSelectionChanged;
             this.scope.For<ArticleLevel>().Selection.Changed.After += OnArticleLevelSelectionChanged;
@@ -226,6 +226,11 @@ namespace Desktop.Common.Search
         private void OnSearchAdded(IList<ISearch> searches)
         {
             this.LoadSavedSearches(searches);
+        }
+
+        private void OnSearchDeleted(IList<ISearch> deletedSearches)
+        {
+            this.LoadSavedSearches(this.selectedSavedSearch != null ? new[] { this.selectedSavedSearch } : null);
         }
 
         private void OnSearchChanged(IList<ISearch> changedSearches)
