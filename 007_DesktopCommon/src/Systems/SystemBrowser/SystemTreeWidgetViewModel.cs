@@ -118,7 +118,7 @@ namespace Desktop.Common.Systems.SystemBrowser
                     }
                     else if (articleLevel != null)
                     {
-                        occurrences = manager.GetOccurrencesForArticleAndArticleLevel(articleList, articleLevel);
+                        occurrences = manager.GetOccurrencesForArticleAndArticleLevel(articleList, articleLevel, limit);
                         TotalNumberOfOccurrencesOrSystems = manager.GetOccurrencesForArticleAndArticleLevelCount(articleList, articleLevel);
                     }
                     else

@@ -15,7 +15,7 @@ namespace Domain.Systems
 
         IEnumerable<OccurrenceOrSystem> GetChildren(OccurrenceOrSystem parent);
 
-        IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndArticleLevel(IEnumerable<Article> articles, ArticleLevel articleLevel);
+        IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndArticleLevel(IEnumerable<Article> articles, ArticleLevel articleLevel, int limit = 0);
         int GetOccurrencesForArticleAndArticleLevelCount(IEnumerable<Article> articles, ArticleLevel articleLevel);
 
         IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndClassificationEntry(IEnumerable<Article> articles, ClassificationEntry classificationEntry, int limit = 0);

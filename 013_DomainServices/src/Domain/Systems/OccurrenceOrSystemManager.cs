@@ -110,7 +110,7 @@ namespace Domain.Systems
             return this.GetOccurrencesCount(filter);
         }
 
-        public IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndArticleLevel(IEnumerable<Article> articles, ArticleLevel articleLevel)
+        public IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndArticleLevel(IEnumerable<Article> articles, ArticleLevel articleLevel, int limit = 0)
         {
             var articlesList = articles.AsList();
             // An empty article list returns nothing without querying the database.
@@ -123,7 +123,7 @@ namespace Domain.Systems
 
             var filter = articleFilter.And(articleLevel.SystemComponentsFilter);
             // A limit of 0 is passed through unchanged here and in the other calls.
-            return this.GetOccurrences(filter).AsList();
+            return this.GetOccurrences(filter, limit).AsList();
         }
 
         public IEnumerable<OccurrenceOrSystem> GetOccurrencesForArticleAndClassificationEntry(IEnumerable<Article> articles, ClassificationEntry classificationEntry, int limit = 0)
