@@ -36,7 +36,7 @@ namespace Desktop.Common.Uri
 
             var executable = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, BinaryFileName);
             // "%1" is quoted so that a link containing spaces reaches the app as one argument.
-            Registry.SetValue(UriRegisterBase + CommandPath, string.Empty, executable + " \"%1\"", RegistryValueKind.String);
+            Registry.SetValue(UriRegisterBase + CommandPath, string.Empty, "\"" + executable + "\" \"%1\"", RegistryValueKind.String);
 
             // ",1" selects the icon at index 1 inside the executable.
             Registry.SetValue(UriRegisterBase + DefaultIcon, string.Empty, executable + ",1", RegistryValueKind.String);
