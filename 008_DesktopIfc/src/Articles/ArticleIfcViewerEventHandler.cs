@@ -86,6 +86,7 @@ namespace Desktop.Ifc.Articles
 
         protected override void OnUnsubscribeFromEvents()
         {
+            this.ExternalDataSourceRegistry.ConnectionChanged -= this.ExternalDataSourceRegistryConnectionChanged;
             this.TearDownEventSubscription();
         }
 
