@@ -67,6 +67,7 @@ namespace Desktop.Ifc.Rooms
 
 		protected override void OnUnsubscribeFromEvents()
 		{
+			ExternalDataSourceRegistry.ConnectionChanged -= ExternalDataSourceRegistryConnectionChanged;
 			TearDownEventSubscription();
 		}
 
@@ -198,9 +199,14 @@ namespace Desktop.Ifc.Rooms
 
 		private void OnExternalRoomCollectionSelected(IList<Desktop.Rooms.Area.RoomLevels.ExternalRoomCollection> selection)
 		{
-			// Throws on an empty selection; this handler is hooked directly to Changed.After,
+			// Returns on an empty selection; this handler is hooked directly to Changed.After,
 			// without the shared selection wrapper.
-			var level = selection.First();
+			var level = selection.FirstOrDefault();
+			if (level == null)
+			{
+				return;
+			}
+
 			NavigationHandler.SetViewType(IfcViewerNavigationHandler.ViewType.Spaces);
 
 			// Only rooms from the IFC model carry a GlobalId; other external rooms are skipped.
