@@ -85,8 +85,8 @@ namespace Desktop.Reports.Commands
                     Language.GetLang("LANG_SELECT_ROOMS"),
                     selectedRooms =>
                     {
-                        // The key used on confirm differs from the one used when restoring saved
-                        // values, so both keys must stay in step with ButtonValueFactory.
+                        // The key used on confirm is also used when restoring saved values, so
+                        // both places must stay in step with ButtonValueFactory.
                         IButtonValue value = buttonValueFactory.GetButtonValue("ChooseRoomItemWithEquipmentFuncNos", selectedRooms);
                         button.SetCommandResult(value);
                     },
@@ -132,7 +132,7 @@ namespace Desktop.Reports.Commands
                 .ToList();
             // Stores the loaded rooms on the button so a later call returns them directly instead
             // of querying again.
-            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemFuncNos", items);
+            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemWithEquipmentFuncNos", items);
             button.SetCommandResult(buttonValue);
             return items;
         }
