@@ -80,7 +80,7 @@ namespace Desktop.Reports.Commands
                     Language.GetLang("LANG_SELECT_ROOMS"),
                     selectedRooms =>
                     {
-                        // The key used on confirm differs from the one used when restoring saved
+                        // The key used on confirm matches the one used when restoring saved
                         // values, so both keys must stay in step with ButtonValueFactory.
                         IButtonValue value = buttonValueFactory.GetButtonValue("ChooseRoomItemWithRFPFuncNos", selectedRooms);
                         button.SetCommandResult(value);
@@ -127,7 +127,7 @@ namespace Desktop.Reports.Commands
                 .ToList();
             // Stores the loaded rooms on the button so a later call returns them directly instead
             // of querying again.
-            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemFuncNos", items);
+            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemWithRFPFuncNos", items);
             button.SetCommandResult(buttonValue);
             return items;
         }
