@@ -112,6 +112,7 @@ namespace Desktop.Reports.Commands
                         // A comma always resets the quoted flag, even when the token was empty and
                         // nothing is added.
                         currentTokenQuoted = false;
+                        whiteSpaceAfterToken = string.Empty;
                         if (!currentToken.IsNullOrEmpty())
                         {
                             result.Add(currentToken);
