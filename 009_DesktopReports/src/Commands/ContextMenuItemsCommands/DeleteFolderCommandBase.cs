@@ -33,7 +33,7 @@ namespace Desktop.Reports.Commands.ContextMenuItemsCommands
         }
 
         /// <summary>
-        /// A null parameter counts as valid here, but ExecuteCore assumes a non-null tree item.
+        /// Only a non-null tree item counts as valid, as ExecuteCore assumes one.
         /// </summary>
         protected override bool CanExecuteCore(object parameter)
         {
@@ -74,7 +74,7 @@ namespace Desktop.Reports.Commands.ContextMenuItemsCommands
 
         private bool HasValidSelection(object parameter)
         {
-            return parameter == null || parameter is ProjectReportLevelViewModelBase;
+            return parameter is ProjectReportLevelViewModelBase;
         }
 
         private bool IsEmptyFolder(ReportLevelViewModel reportLevelViewModel)
