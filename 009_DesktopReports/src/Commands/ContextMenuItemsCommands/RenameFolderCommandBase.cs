@@ -45,7 +45,7 @@ namespace Desktop.Reports.Commands.ContextMenuItemsCommands
         protected override void ExecuteCore(object parameter)
         {
             var selection = (ProjectReportLevelViewModelBase) parameter;
-            if (selection.CanRename)
+            if (selection != null && selection.CanRename)
             {
                 selection.OnRenamed += handler.OnFinishedRenaming;
                 selection.RenameMode = true;
