@@ -17,7 +17,7 @@ namespace Desktop.Reports.CustomSources
             // offered_article_id is mapped twice: once as a raw integer value and once as the key
             // of the Product relation below.
             Value("offered_article_id").WithAttributeType(new AttributeType(AttributeStorageType.Value, AttributeDataType.Integer));
-            Value("field_name").WithLabelConstant("LANG_FIELD").AsReadOnly().WithAttributeType(new AttributeType(AttributeStorageType.Value, AttributeDataType.Integer));
+            Value("field_name").WithLabelConstant("LANG_FIELD").AsReadOnly().WithAttributeType(AttributeDataType.String);
             Value("agreement_data").WithLabelConstant("LANG_AGREEMENT").AsReadOnly().WithAttributeType(AttributeDataType.String);
             Value("tender_data").WithLabelConstant("LANG_TENDER").AsReadOnly().WithAttributeType(AttributeDataType.String);
             Value("article_data").WithLabelConstant("LANG_ARTICLE").AsReadOnly().WithAttributeType(AttributeDataType.String);
