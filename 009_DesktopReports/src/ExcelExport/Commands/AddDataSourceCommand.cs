@@ -52,7 +52,8 @@ namespace Desktop.Reports.ExcelExport.Commands
             var excelPagePersister = this.persisterFactory.Get<ExcelExportPage>();
             var excelDataSourcePersister = this.persisterFactory.Get<ExcelExportDataSource>();
 
-            var currentExcelPage = this.Scope.For<ExcelExportPage>().Selection.Get().FirstOrDefault();
+            var currentExcelPage = this.Scope.For<ExcelExportPage>().Selection.Get().FirstOrDefault()
+                ?? this.Scope.For<ExcelExportDataSource>().Selection.Get().FirstOrDefault()?.Page;
             if (currentExcelPage == null) return;
 
             // A new sheet is saved first so that it has an identity the new data source can
