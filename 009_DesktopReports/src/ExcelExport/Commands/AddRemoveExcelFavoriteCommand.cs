@@ -57,14 +57,15 @@ namespace Desktop.Reports.ExcelExport.Commands
         {
             var excelExportFavorite = Scope.For<ExcelExportFavorite>().Selection.Get().FirstOrDefault();
             // A selected favourite entry forces removal even if IsPressed is false.
-            if (IsPressed || excelExportFavorite != null)
+            var remove = IsPressed || excelExportFavorite != null;
+            if (remove)
                 removeExcelFavoriteCommand.Execute(parameter);
             else
                 addExcelFavoriteCommand.Execute(parameter);
 
-            // Toggled without checking whether the inner command succeeded, so a failed add or
+            // Set from the branch taken without checking whether the inner command succeeded, so a failed add or
             // remove leaves IsPressed out of step with the repository.
-            IsPressed = !IsPressed;
+            IsPressed = !remove;
             OnPropertyChanged(nameof(IsPressed));
         }
     }
