@@ -99,10 +99,13 @@ namespace Desktop.Reports.ExcelExport
                 propertyMapper.GetProperty<ExistingEquipmentStatus>(x => x.Status))));
             excelColumns.Add(new ExcelColumn(builder.GetAttributeDescriptorForAttributeDefinition(
                 propertyMapper.GetProperty<string>(x => x.Comment))));
-            // This equipment price column is added with no permission check, unlike the article
-            // price above.
-            excelColumns.Add(new ExcelColumn(builder.GetAttributeDescriptorForAttributeDefinition(
-                propertyMapper.GetProperty<decimal>(x => x.Price))));
+            // This equipment price column, like the article price above, only appears when the
+            // user may see prices.
+            if (userPermission.CanSeePrice)
+            {
+                excelColumns.Add(new ExcelColumn(builder.GetAttributeDescriptorForAttributeDefinition(
+                    propertyMapper.GetProperty<decimal>(x => x.Price))));
+            }
             
            
             // Only the definitions are stored; the ExcelColumn wrappers are dropped after this
