@@ -222,8 +222,10 @@ namespace Desktop.Reports.ExcelExport.ViewModels
 		public void RefreshList()
 		{
 			// A new collection is created instead of notifying the old one, so bindings rebind.
-			// The handlers attached in the constructor stay on the old instance.
+			// The handler attached in the constructor moves to the new instance.
+			Columns.CollectionChanged -= SelectedColumnsOnCollectionChanged;
 			Columns = new ObservableCollection<IExcelColumn>(Columns.ToList());
+			Columns.CollectionChanged += SelectedColumnsOnCollectionChanged;
 			Notify(() => Columns);
 		}
 
