@@ -115,8 +115,8 @@ namespace Desktop.Reports.ExcelExport.ViewModels
         protected override void OnSubscribeToEvents()
         {
             base.OnSubscribeToEvents();
-            // Refresh is attached to the selection's Changed.After event, but only the two
-            // messenger subscriptions are removed when unsubscribing.
+            // Refresh is attached to the selection's Changed.After event and is removed again,
+            // together with the two messenger subscriptions, when unsubscribing.
             scope.For<ExcelExportDataSource>().Selection.Changed.After += Refresh;
             Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.SubscribeTo<ItemChangedEvent>(DataSourceChanged);
             Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.SubscribeTo<FilterChangedEvent>(FilterChanged);
@@ -125,6 +125,7 @@ namespace Desktop.Reports.ExcelExport.ViewModels
         protected override void OnUnsubscribeFromEvents()
         {
             base.OnUnsubscribeFromEvents();
+            scope.For<ExcelExportDataSource>().Selection.Changed.After -= Refresh;
             Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.UnsubscribeFrom<ItemChangedEvent>(this);
             Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.UnsubscribeFrom<FilterChangedEvent>(this);
         }
