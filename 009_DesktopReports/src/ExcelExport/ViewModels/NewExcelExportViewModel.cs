@@ -26,7 +26,7 @@ namespace Desktop.Reports.ExcelExport.ViewModels
     {
       get
       {
-        if (DataSource.TargetType == null)
+        if (DataSource?.TargetType == null)
           return null;
         // First throws if the source's type is missing from Types.
         return Types.First(x => x.Item1 == DataSource.TargetType);
