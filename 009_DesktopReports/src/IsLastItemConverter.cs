@@ -21,6 +21,11 @@ namespace Desktop.Reports
             // IndexFromContainer gives -1 for an item not yet generated, so such an item counts as
             // not last.
             var itemsControl = ItemsControl.ItemsControlFromItemContainer(item);
+            if (itemsControl == null)
+            {
+                return false;
+            }
+
             return itemsControl.ItemContainerGenerator.IndexFromContainer(item) == itemsControl.Items.Count - 1;
         }
 
