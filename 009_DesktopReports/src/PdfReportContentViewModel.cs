@@ -253,6 +253,7 @@ namespace Desktop.Reports
                 Status = GetUpdatedStatus();
                 FieldDataManagers.Clear();
                 VOItems?.Clear();
+                GenerateReportCommand.RaiseCanExecuteChanged();
 
                 Refresh();
 
@@ -344,6 +345,10 @@ namespace Desktop.Reports
 
         private void OnSaveReport()
         {
+            if (session == null)
+            {
+                return;
+            }
             SaveReport(session);
         }
 
