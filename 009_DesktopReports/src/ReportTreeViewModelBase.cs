@@ -358,6 +358,7 @@ namespace Desktop.Reports
 
                 case ExcelExportViewModel excelExportViewModel:
                     scope.For<ReportFavorite>().Selection.Clear();
+                    scope.For<ExcelExportFavorite>().Selection.Clear();
                     scope.For<Report>().Selection.Clear();
                     scope.For<Domain.ExcelExport>().Selection.Set(excelExportViewModel.ExcelExport);
                     scope.Focus.Set<ReportSelectionViewModel, Domain.ExcelExport>();
@@ -371,6 +372,7 @@ namespace Desktop.Reports
                     break;
 
                 case ExcelFavoriteViewModel favoriteViewModel:
+                    scope.For<ReportFavorite>().Selection.Clear();
                     scope.For<Report>().Selection.Clear();
                     scope.For<ExcelExportFavorite>().Selection.Set(favoriteViewModel.ExcelFavorite);
                     scope.For<Domain.ExcelExport>().Selection.Set(favoriteViewModel.ExcelExport);
