@@ -71,11 +71,17 @@ namespace Desktop.Reports.Toolbar.ToolbarCommands
             // changed together, or the button would show one action and run the other.
             if (IsPressed ||
                 (currentFavorite != null && pdfReport != null && currentFavorite.ReportId == pdfReport.Id))
+            {
                 ((CommandBase) removePdfFavoriteCommand).Execute(parameter);
-            else ((CommandBase) addPdfFavoriteCommand).Execute(parameter);
-            // Flips the state after either path, even if the delegated command did nothing.
+                IsPressed = false;
+            }
+            else
+            {
+                ((CommandBase) addPdfFavoriteCommand).Execute(parameter);
+                IsPressed = true;
+            }
+            // Sets the state from the path taken, even if the delegated command did nothing.
             // Raising the notification lets the button redraw as pressed or unpressed.
-            IsPressed = !IsPressed;
             OnPropertyChanged("IsPressed");
         }
     }
