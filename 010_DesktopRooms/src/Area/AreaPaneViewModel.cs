@@ -112,7 +112,7 @@ namespace Desktop.Rooms.Area
         }
 
         /// <summary>
-        /// Focus.Changed is subscribed to but not removed here, and the child lists are told to
+        /// Focus.Changed is removed here as well, and the child lists are told to
         /// unsubscribe as well.
         /// </summary>
         protected override void OnUnsubscribeFromEvents()
@@ -122,6 +122,7 @@ namespace Desktop.Rooms.Area
             Scope.For<RoomGroupType>().Selection.Changed.After -= OnRoomGroupTypeSelectionChanged;
             Scope.For<RoomGroup>().Selection.Changed.After -= OnRoomGroupSelectionChanged;
             Scope.For<RoomLevel>().Selection.Changed.After -= OnRoomLevelSelectionChanged;
+            Scope.Focus.Changed -= OnFocusChanged;
             RoomGroupList.InternalUnsubscribeFromEvents();
             RoomLevelList.InternalUnsubscribeFromEvents();
         }
