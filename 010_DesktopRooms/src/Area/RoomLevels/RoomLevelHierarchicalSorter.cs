@@ -53,14 +53,14 @@ namespace Desktop.Rooms.Area.RoomLevels
             var xLevel = (RoomLevelRowViewModelBase)x;
             var yLevel = (RoomLevelRowViewModelBase)y;
 
-            // An ancestor always sorts before its descendants in ascending order.
+            // An ancestor always sorts before its descendants in either direction.
             if (IsFirstParentOfLast(xLevel, yLevel))
             {
-                return CorrectOrderForDirection(-1);
+                return -1;
             }
             if (IsFirstParentOfLast(yLevel, xLevel))
             {
-                return CorrectOrderForDirection(+1);
+                return +1;
             }
             // Sort strings are split on "#", "¤" and "|", yet parents are found by joining with
             // "|" only, so ancestor lookups rely on "|" being the separator between levels.
