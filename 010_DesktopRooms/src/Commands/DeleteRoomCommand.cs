@@ -126,9 +126,8 @@ namespace Desktop.Rooms.Commands
 				return;
 			}
 
-			// The lambda ignores the single room and deletes the whole selection through the
-			// service.
-			this.Scope.For<Room>().Delete.Execute(rooms, room => this.roomDeletionService.DeleteRooms(rooms));
+			// ExecuteMany hands the whole selection to the service once.
+			this.Scope.For<Room>().Delete.ExecuteMany(rooms, selection => this.roomDeletionService.DeleteRooms(selection));
 		}
 	}
 }
