@@ -37,9 +37,8 @@ namespace Desktop.Rooms.Commands
 
         protected RoomTemplate GetRoomTemplate()
         {
-            // Uses the first selected room only; if that room has no template this returns null
-            // even when CanExecute was true through another room.
-            var room = Scope.For<Room>().Selection.Get().First();
+            // Uses the first selected room that has a template; returns null if none has one.
+            var room = Scope.For<Room>().Selection.Get().FirstOrDefault(i => i.RdsTemplateId > 0);
 
             if (room != null)
             {
