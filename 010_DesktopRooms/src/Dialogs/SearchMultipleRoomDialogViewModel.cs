@@ -147,6 +147,7 @@ namespace Desktop.Rooms.Dialogs
 																listExporterFactory);
 
 			Search.EntitiesSelected += OnRoomsSelectionChanged;
+			selectedRooms = null;
 
 			Notify(() => Search);
 			Notify(() => CanOk);
