@@ -36,7 +36,7 @@ namespace Desktop.Rooms.EquipmentList.Rooms
             this.CreateUniqueCommand = new DelegateCommand(o =>
             {
                 RunTransition(uniqueCommand);
-            }, o => standardCommand.CanExecute(o));
+            }, o => uniqueCommand.CanExecute(o));
 
             this.CreateFromTemplateCommand = new DelegateCommand(o =>
             {
