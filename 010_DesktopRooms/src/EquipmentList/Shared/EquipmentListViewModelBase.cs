@@ -62,6 +62,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 		private ReadOnlyObservableCollection<IOccurrenceViewModel<TOccurrenceType>> occurrences;
 		private bool occurrenceListDirty;
 		private bool isOccurrenceListPopulating;
+		private bool saveCancelled;
 
 		#endregion
 
@@ -290,7 +291,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 			if (dropTarget is EquipmentListCategoryGroup)
 				category = (EquipmentListCategoryGroup) dropTarget;
 
-			if (category != null)
+			if (category != null && source != null)
 				MoveOccurrenceToCategory(source, category);
 		}
 
@@ -300,8 +301,10 @@ namespace Desktop.Rooms.EquipmentList.Shared
 
 		public void Save()
 		{
+			saveCancelled = false;
 			PerformSave();
-			Reload(ConfirmSaving.No);
+			if (!saveCancelled)
+				Reload(ConfirmSaving.No);
 		}
 
 		#endregion
@@ -666,14 +669,17 @@ namespace Desktop.Rooms.EquipmentList.Shared
 		private void Reload(ConfirmSaving confirmSaving = ConfirmSaving.Yes)
 		{
 			// With confirmSaving.Yes and pending changes the user chooses: Yes saves first, No
-			// drops the edits by rebuilding, Cancel leaves the list untouched. Save itself passes
+			// drops the edits by rebuilding, Cancel (or a cancelled save) leaves the list untouched. Save itself passes
 			// No so the reload after a save does not ask again.
 			if (HasChanges() && confirmSaving == ConfirmSaving.Yes)
 			{
 				MessageBoxResult result = PromptUserToSave(MessageBoxButton.YesNoCancel);
 				if (result == MessageBoxResult.Yes)
+				{
 					Save();
-
+					if (saveCancelled)
+						return;
+				}
 				else if (result == MessageBoxResult.Cancel)
 					return;
 			}
@@ -689,6 +695,9 @@ namespace Desktop.Rooms.EquipmentList.Shared
 				internalOccurrences.Clear();
 				internalOccurrences.AddRangeUnique(CreateOccurrenceListForRoom().ToList());
 			});
+
+			addedOccurrences.Clear();
+			deletedOccurrences.Clear();
 
 			// Rows whose entity no longer exists after the rebuild drop out of the selection
 			// without an error.
@@ -714,7 +723,10 @@ namespace Desktop.Rooms.EquipmentList.Shared
 				{
 					changeListStarted = StartLoggingToTemporaryChangeList();
 					if (!changeListStarted)
+					{
+						saveCancelled = true;
 						return;
+					}
 				}
 
 				DeselectUnsavedOccurrences();
