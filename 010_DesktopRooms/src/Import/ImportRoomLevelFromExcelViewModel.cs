@@ -110,8 +110,9 @@ namespace Desktop.Rooms.Import
             var importSession = new RoomLevelImportSession(RoomLevelImportUtils.GetRoomFunctionStructureNames(this.itemCache, project.Id), builder);
             // The importing flag is set here because the session is created before any option
             // change event fires.
-            UpdateImportSessionIsImporting(importSession);
-            return new RoomLevelImportSessionViewModel(importSession);
+            var importSessionVm = new RoomLevelImportSessionViewModel(importSession);
+            UpdateImportSessionIsImporting(importSessionVm);
+            return importSessionVm;
         }
 
         protected override void OnSelectedImportOptionChanged()
