@@ -156,7 +156,7 @@ namespace Desktop.Rooms.Occurrences
 
             SelectionEventHandler.Add<Room>(OnRoomSelectionChanged);
             SelectionEventHandler.Add<RoomLevel>(OnRoomLevelSelectionChanged);
-            SelectionEventHandler.FocusChangedWithNoSelectionChange += type => PopulateListByType(type, false);
+            SelectionEventHandler.FocusChangedWithNoSelectionChange += OnFocusChangedWithNoSelectionChange;
 
             Scope.For<Occurrence>().Edit.After += AfterOccurrencesEdited;
             Scope.For<Room>().Edit.After += OnRoomsEdited;
@@ -174,9 +174,8 @@ namespace Desktop.Rooms.Occurrences
             SelectionEventHandler.RemoveAllHandlersFor<Room>();
             SelectionEventHandler.RemoveAllHandlersFor<RoomLevel>();
             SelectionEventHandler.RemoveAllHandlersFor<Occurrence>();
-            // This removes a new lambda instance rather than the one added in OnSubscribeToEvents,
-            // so it does not refer to the same delegate object that was subscribed.
-            SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(type => PopulateListByType(type, false));
+            // This removes the same method that was added in OnSubscribeToEvents.
+            SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(OnFocusChangedWithNoSelectionChange);
 
             Scope.For<Occurrence>().Edit.After -= AfterOccurrencesEdited;
             Scope.For<Room>().Edit.After -= OnRoomsEdited;
@@ -338,6 +337,11 @@ namespace Desktop.Rooms.Occurrences
         private void OnRefreshOccurrencesEvent(RefreshOccurrencesEvent e)
         {
             PopulateListByType(currentlyDisplayedType, true);
+        }
+
+        private void OnFocusChangedWithNoSelectionChange(Type type)
+        {
+            PopulateListByType(type, false);
         }
     }
 
