@@ -106,9 +106,8 @@ namespace Desktop.Rooms.RDS.Commands
                 stdRoomId = ((GenericRoom)rooms[0]).RdsTemplateId.GetValueOrDefault();
             }
 
-            // The lambda passes the captured rooms list to CreateStandardRDS instead of the
-            // targetRooms argument it receives.
-            this.Scope.For<Room>().Edit.ExecuteMany(rooms, targetRooms => this.rdsService.Value.CreateStandardRDS(stdRoomId, rooms));
+            // The lambda passes the targetRooms argument it receives to CreateStandardRDS.
+            this.Scope.For<Room>().Edit.ExecuteMany(rooms, targetRooms => this.rdsService.Value.CreateStandardRDS(stdRoomId, targetRooms));
         }
     }
 }
