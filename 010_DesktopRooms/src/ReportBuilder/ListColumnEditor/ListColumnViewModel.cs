@@ -80,8 +80,8 @@ namespace Desktop.Rooms.ReportBuilder.ListColumnEditor
         public bool UseRemainingWidth { get; set; }
 
         /// <summary>
-        /// The remaining-width flag is only ever set, never cleared. A field that had it keeps it
-        /// even when a fixed width is chosen.
+        /// The remaining-width flag is written back as chosen. A field that had it loses it
+        /// when a fixed width is chosen.
         /// </summary>
         public IReportField GetReportField()
         {
@@ -93,6 +93,7 @@ namespace Desktop.Rooms.ReportBuilder.ListColumnEditor
             }
             else
             {
+                field.UseRemainingWidth = false;
                 field.Width = new UnitValue(Width, Unit);
             }
 
