@@ -210,7 +210,7 @@ namespace Desktop.Rooms.RoomDialog
 
 		public bool Delete(IOccurrenceViewModel<Occurrence> occurrence)
 		{
-			occurrence.IsDeleted = false;
+			occurrence.IsDeleted = true;
 			return occurrencePersister.Delete(occurrence.Item);
 		}
 
