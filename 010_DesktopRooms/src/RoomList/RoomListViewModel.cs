@@ -176,9 +176,9 @@ namespace Desktop.Rooms.RoomList
 
             var programmedArea = roomList.Sum(r => r.ProgramArea);
             var designedArea = roomList.Sum(r => r.DesignedArea);
-            // The unboxing cast requires the gross area value to be a boxed decimal. A null or any
-            // other numeric type throws here instead of being treated as zero.
-            var grossArea = roomList.Sum(r => (decimal)r.GetValue(grossAreaDefinition));
+            // The gross area value is converted to decimal from any numeric type; a null value
+            // counts as zero.
+            var grossArea = roomList.Sum(r => Convert.ToDecimal(r.GetValue(grossAreaDefinition)));
 
             var returnDictionary = new System.Collections.Generic.Dictionary<string, string>();
 
