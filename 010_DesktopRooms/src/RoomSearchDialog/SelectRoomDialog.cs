@@ -66,11 +66,18 @@ namespace Desktop.Rooms.RoomSearchDialog
                     cb.SetDefaultColumn(x => x.Number);
                 })
                 .FilterBy((searchTerm, sortDescription, attributesToLoad) =>
-                        DbItemBuilder<Room>.CreateInternal(new RoomMapper(), sqlExecuter).GetItems(attributesToLoad,
-                            new DbFilter(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.RoomFunctionNumber), "ILIKE", "%" + searchTerm + "%"))
+                {
+                    var searchFilter = new DbFilter(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.RoomFunctionNumber), "ILIKE", "%" + searchTerm + "%"))
                                 .Or(new DbFilter(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Name), "ILIKE", "%" + searchTerm + "%")))
-                                .Or(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Number), "ILIKE", "%" + searchTerm + "%")), 0,
-                            0, sortDescription.ToOrderByCollection()));
+                                .Or(new DbFilterAttribute(Frontend.Infrastructure.LegacyItemPropertyMapperFactory.Create<Room>().GetDbProperty(x => x.Number), "ILIKE", "%" + searchTerm + "%"));
+                    if (optionalRoomFilter != null)
+                    {
+                        searchFilter = searchFilter.And(optionalRoomFilter);
+                    }
+                    return DbItemBuilder<Room>.CreateInternal(new RoomMapper(), sqlExecuter).GetItems(attributesToLoad,
+                            searchFilter, 0,
+                            0, sortDescription.ToOrderByCollection());
+                });
                         
             // Starts with an empty limit; RoomSingle replaces it with limitTo afterwards.
             roomParam.Children.LimitTo(new List<Room>());
