@@ -102,22 +102,25 @@ namespace Desktop.Rooms.RoomTemplateList
         protected override void OnEdited(IEnumerable<RoomTemplate> editedItems)
         {
             base.OnEdited(editedItems);
-            // Only the first edited item decides whether a reload is needed. First throws if
-            // editedItems is empty.
-            var first = editedItems.First();
-            bool existsInGrid = Items.Any(vm => vm.Item.Id == first.Id);
-            bool belongs = ItemBelongsInThisList(first);
+            // Every edited item is checked, and the first one that needs a reload triggers it.
+            foreach (var edited in editedItems)
+            {
+                bool existsInGrid = Items.Any(vm => vm.Item.Id == edited.Id);
+                bool belongs = ItemBelongsInThisList(edited);
 
-            // An edit can change a template's type or equipment list so that it leaves or enters
-            // this filtered list. A full reload handles both directions; edits within the same
-            // list rely on the base update.
-            if (existsInGrid && !belongs)
-            {
-                ReloadAll();
-            }
-            else if (!existsInGrid && belongs)
-            {
-                ReloadAll();
+                // An edit can change a template's type or equipment list so that it leaves or enters
+                // this filtered list. A full reload handles both directions; edits within the same
+                // list rely on the base update.
+                if (existsInGrid && !belongs)
+                {
+                    ReloadAll();
+                    return;
+                }
+                else if (!existsInGrid && belongs)
+                {
+                    ReloadAll();
+                    return;
+                }
             }
         }
 
@@ -149,9 +152,8 @@ namespace Desktop.Rooms.RoomTemplateList
         protected override void OnUnsubscribeFromEvents()
         {
             base.OnUnsubscribeFromEvents();
-            // This removes the handler from Selection.Changed, while IsPaneVisible attaches it to
-            // Selection.Highlight.
-            Scope.For<RoomTemplate>().Selection.Changed.After.RemoveHandler(OpenRoomTemplate);
+            // This removes the handler from Selection.Highlight, where IsPaneVisible attaches it.
+            Scope.For<RoomTemplate>().Selection.Highlight.After.RemoveHandler(OpenRoomTemplate);
 
             GlobalMessenger.UnsubscribeFrom<RefreshRoomTemplatesEvent>(this);
         }
