@@ -63,10 +63,13 @@ namespace Desktop.Rooms.RoomTemplates.Commands
                 var selectedRoomTemplateItem = selectedRoomTemplate.First();
 
                 string errorMessage;
-                // A failed CanCopyItems only shows a warning; execution continues to the
-                // confirmation and may still copy.
+                // A failed CanCopyItems shows a warning and stops before the confirmation and
+                // the copy.
                 if (!copyItemsService.Value.CanCopyItems(fromRoom, selectedRoomTemplate, equipmentListType.Id, out errorMessage))
+                {
                     messageBoxService.Warn(errorMessage, Language.GetLang("LANG_WARNING"));
+                    return;
+                }
 
                 if (!messageBoxService.Confirm(string.Format(Language.GetLang("LANG_CHANGE_EQUIPMENT_TO_SAME_AS_ROOM_WARNING"), fromRoom.RoomFunctionNumber), Language.GetLang("LANG_COPY_EQUIPMENT_FROM_ROOM")))
                     return;
