@@ -76,10 +76,11 @@ namespace Desktop.Rooms.RoomTemplates
 
         public bool Delete(IOccurrenceViewModel<TemplateOccurrence> occurrence)
         {
-            // IsDeleted is set to false, not true, before the persister runs; the view model flag
-            // does not follow the persister's result.
-            occurrence.IsDeleted = false;
-            return this.occurrencePersister.Delete(occurrence.Item);
+            // IsDeleted is set after the persister runs; the view model flag follows the
+            // persister's result.
+            var deleted = this.occurrencePersister.Delete(occurrence.Item);
+            occurrence.IsDeleted = deleted;
+            return deleted;
         }
 
         public IEnumerable<IOccurrenceViewModel<TemplateOccurrence>> GetAllForRoom(
