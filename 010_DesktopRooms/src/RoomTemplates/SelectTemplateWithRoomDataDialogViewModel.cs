@@ -32,6 +32,7 @@ namespace Desktop.Rooms.RoomTemplates
         private string searchText;
         private PreloadedItemsListViewModel<RoomTemplate> roomTemplateList;
         private object selectedTemplateType;
+        private RoomTemplate scopeRoomTemplate;
 
         public SelectTemplateWithRoomDataDialogViewModel(Mediator scope,
             Lazy<IDbItemBuilderFactory> builderFactory,
@@ -147,9 +148,9 @@ namespace Desktop.Rooms.RoomTemplates
 
         public IList<RoomTemplate> SearchFunction(SortDescriptionCollection sortDescription, DbFilter filter)
         {
-            // Keeps the template that is currently selected out of the list. SelectedRoomTemplate
-            // must not be null here, or reading its Id throws.
-            var skipFilter = DbFilter.For<RoomTemplate>(f => f.Where(roomTemplate => roomTemplate.Id).IsNotEqualTo(SelectedRoomTemplate.Id));
+            // Keeps the template that was selected in scope out of the list. It must not be null
+            // here, or reading its Id throws.
+            var skipFilter = DbFilter.For<RoomTemplate>(f => f.Where(roomTemplate => roomTemplate.Id).IsNotEqualTo(scopeRoomTemplate.Id));
             // SelectedTemplateType holds the TemplateType that was chosen in the dropdown, so this
             // cast depends on Init having set it first.
             var typeFilter = ((TemplateType) SelectedTemplateType).TemplateFilter;
@@ -168,9 +169,10 @@ namespace Desktop.Rooms.RoomTemplates
 
         private void Init()
         {
-            // Runs before the list is built, because SearchFunction reads SelectedRoomTemplate on
+            // Runs before the list is built, because SearchFunction reads the scope template on
             // every refresh.
             SelectedRoomTemplate = scope.For<RoomTemplate>().Selection.Get().FirstOrDefault();
+            scopeRoomTemplate = SelectedRoomTemplate;
             var listParameters = new ListParameters<RoomTemplate>(builderFactory.Value)
                 .SortBy(roomTemplate => roomTemplate.RoomFunctionNumber)
                 .DefaultColumns(columnBuilder =>
