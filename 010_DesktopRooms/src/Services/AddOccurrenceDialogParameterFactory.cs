@@ -144,7 +144,7 @@ namespace Desktop.Rooms.Services
             {
                 var articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)));
                 articleParams= GetArticleParams(articleLevelMapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(equipmentListType.Responsibilities, PermissionLevel.Write),
-                                                 articlesFilter);
+                                                 articlesFilter.And(ArticleFilters.ArticleCanAddToRoomFilter));
             }
 
             return articleParams;
