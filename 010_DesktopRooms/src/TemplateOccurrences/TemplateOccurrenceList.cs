@@ -141,7 +141,7 @@ namespace Desktop.Rooms.TemplateOccurrences
 			SelectionEventHandler.Add<RoomTemplate>(OnRoomTemplateSelectionChanged);
 			// A focus change that keeps the same selection can still switch which entity type
 			// drives this list.
-			SelectionEventHandler.FocusChangedWithNoSelectionChange += type => PopulateListByType(type, false);
+			SelectionEventHandler.FocusChangedWithNoSelectionChange += OnFocusChangedWithNoSelectionChange;
 			Scope.For<TemplateOccurrence>().Edit.After += AfterTemplateOccurrencesEdited;
 			messenger.SubscribeTo<ShowSubArticlesChangedEvent>(OnShowSubArticlesChanged);
 			// The global refresh forces a reload even though the displayed type has not changed.
@@ -153,10 +153,16 @@ namespace Desktop.Rooms.TemplateOccurrences
 			base.OnUnsubscribeFromEvents();
 			SelectionEventHandler.RemoveAllHandlersFor<RoomTemplate>();
 			SelectionEventHandler.RemoveAllHandlersFor<TemplateOccurrence>();
-			// Removal is passed a new lambda here, not the instance that was added.
-			SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(type => PopulateListByType(type, false));
+			// Removal is passed the same method that was added.
+			SelectionEventHandler.FocusChangedWithNoSelectionChange.RemoveHandler(OnFocusChangedWithNoSelectionChange);
 			Scope.For<TemplateOccurrence>().Edit.After -= AfterTemplateOccurrencesEdited;
 			messenger.UnsubscribeFrom<ShowSubArticlesChangedEvent>(this);
+			Messenger.GlobalMessenger.UnsubscribeFrom<RefreshOccurrencesEvent>(this);
+		}
+
+		private void OnFocusChangedWithNoSelectionChange(Type type)
+		{
+			PopulateListByType(type, false);
 		}
 
 		protected override IEnumerable<TemplateOccurrenceViewModel> CreateViewModels(IEnumerable<TemplateOccurrence> items)
