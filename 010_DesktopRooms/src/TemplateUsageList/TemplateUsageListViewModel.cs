@@ -109,8 +109,8 @@ namespace Desktop.Rooms.TemplateUsageList
     {
       base.OnSubscribeToEvents();
       SelectionEventHandler.Add<RoomTemplate>(OnRoomTemplateSelected);
-      // This highlight handler is never removed on unsubscribe, so it still counts toward the
-      // subscriber check in OpenRoom.
+      // This highlight handler is removed again on unsubscribe, so it counts toward the
+      // subscriber check in OpenRoom only while subscribed.
       Scope.For<Room>().Selection.Highlight.After += OpenRoom;
     }
 
@@ -120,6 +120,7 @@ namespace Desktop.Rooms.TemplateUsageList
       // Removes every RoomTemplate selection handler held by this handler set, including those
       // added by the base class.
       SelectionEventHandler.RemoveAllHandlersFor<RoomTemplate>();
+      Scope.For<Room>().Selection.Highlight.After -= OpenRoom;
     }
 
     protected override void SetInitialDefaultColumns(IColumnBuilder<Room> columnBuilder)
