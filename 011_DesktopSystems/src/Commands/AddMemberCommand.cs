@@ -135,7 +135,7 @@ namespace Desktop.Systems.Commands {
         /// <summary>
         /// Requires system write rights, at least one assigned limited responsibility, and a
         /// selected occurrence or system list that is non-empty and fully writable. The occurrence
-        /// and system lists are checked independently of focus.
+        /// or system list is checked according to which of them has focus.
         /// </summary>
         private bool HasSufficientPermissions() {
             var selectedOccurrences = Scope.For<Occurrence>().Selection.Get();
@@ -146,7 +146,10 @@ namespace Desktop.Systems.Commands {
             bool isValidSystemSelection = selectedSystems.Any() &&
                                           selectedSystems.All(system => !system.IsReadOnly(userPermission));
             bool isLimitedResponsibilityAssigned = currentUser.LimitedResponsibilities.Any();
-            return hasWritePermission && (isValidOccurrenceSelection || isValidSystemSelection) &&
+            Type focusedType = Scope.Focus.GetFocusedEntityType();
+            return hasWritePermission &&
+                   ((focusedType == typeof (Occurrence) && isValidOccurrenceSelection) ||
+                    (focusedType == typeof (Domain.System) && isValidSystemSelection)) &&
                    isLimitedResponsibilityAssigned;
         }
 
