@@ -195,9 +195,13 @@ namespace Desktop.Systems.Commands
                         articleAndSystemDialog.SystemSelector.NewSystemName,
                         this.project.Id);
 
-                // Components are still created even if this save failed; the failure only
-                // suppresses the refresh afterwards.
+                // Stops before creating components so they are never attached to a system that was
+                // not stored.
                 systemSaveSuccessful = this.SaveChanges(selectedSystem);
+                if (!systemSaveSuccessful)
+                {
+                    return;
+                }
             }
 
             var occurrences = this.componentFactory.CreateComponentsFromArticles(
