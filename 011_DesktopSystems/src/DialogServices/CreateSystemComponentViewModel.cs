@@ -252,7 +252,7 @@ namespace Desktop.Systems.DialogServices
 
         private bool CanSave()
         {
-            return propertyViewModel != null && this.propertyViewModel.CanSave();
+            return selectedArticle != null && propertyViewModel != null && this.propertyViewModel.CanSave();
         }
 
 
