@@ -38,13 +38,13 @@ namespace Desktop.Systems.Lists
             var matchingParents = Enumerable.Empty<ComponentViewModel>();
             SystemOccurrenceMap properMembership = null;
             // Every membership is checked and the last one with a matching parent wins.
-            // matchingParents is lazy and captures the loop variable, so it is evaluated again
-            // below.
+            // matchingParents keeps the parents found for that membership.
             foreach (var membership in memberships)
             {
-                matchingParents = listVm.Items.Where(o => membership.GetValue(systemProp) != null && (int)membership.GetValue(systemProp) == o.Item.Id);
-                if (!matchingParents.IsNullOrEmpty())
+                var candidates = listVm.Items.Where(o => membership.GetValue(systemProp) != null && (int)membership.GetValue(systemProp) == o.Item.Id).ToList();
+                if (!candidates.IsNullOrEmpty())
                 {
+                    matchingParents = candidates;
                     properMembership = membership;
                 }
             }
@@ -75,10 +75,10 @@ namespace Desktop.Systems.Lists
 
                 var newViewModel = viewModelFactory.CreateViewModel(item, parent, properMembership);
 
-                // The new row is inserted at the parent's index, which places it before the parent
-                // row.
+                // The new row is inserted right after the parent's index, which places it beneath
+                // the parent row.
                 var parentIndex = listVm.Items.IndexOf(parent);
-                listVm.Items.Insert(parentIndex, newViewModel);
+                listVm.Items.Insert(parentIndex + 1, newViewModel);
 
                 listVm.ScrollIntoView(newViewModel);
             }
