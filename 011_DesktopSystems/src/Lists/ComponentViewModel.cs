@@ -51,7 +51,7 @@ namespace Desktop.Systems.Lists
 
         /// <summary>
         /// The membership object id is prefixed so the same occurrence shown under two systems gets
-        /// two distinct row ids, e.g. "12" + "7" gives "127"; ids are concatenated without a
+        /// two distinct row ids, e.g. "12" + "7" gives "12:7"; the membership id is followed by a
         /// separator.
         /// </summary>
         public string UniqueRowId
@@ -118,7 +118,7 @@ namespace Desktop.Systems.Lists
             // Depth is one more than the parent's, so nested rows indent by level; a null parent
             // makes this a root.
             Depth = parent == null ? 0 : parent.Depth + 1;
-            membershipIdentifier = membership.GetObjectId().ToString();
+            membershipIdentifier = membership.GetObjectId().ToString() + ":";
 
             FontWeight = (Item.IsSystemComponent) ? FontWeights.Bold : FontWeights.Normal;
         }
