@@ -241,11 +241,11 @@ namespace Desktop.Systems.SelectComponent
             ComponentList.AllowColumnSorting = false;
 
             ComponentList.SelectionChanged += (list) => OkCommand.RaiseCanExecuteChanged();
-            // Double-click runs OK directly; OkCommand.Execute is called without checking CanOk
-            // first.
+            // Double-click runs OK directly when CanOk allows it.
             ComponentList.OnDoubleClickEvent += (items) =>
             {
-                OkCommand.Execute(null);
+                if (CanOk(null))
+                    OkCommand.Execute(null);
             };
 
             Notify(() => DialogTitle);
