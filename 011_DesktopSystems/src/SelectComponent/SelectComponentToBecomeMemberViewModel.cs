@@ -175,7 +175,7 @@ namespace Desktop.Systems.SelectComponent
                         // with an empty search text.
                         var filter = new DbFilter(new DbFilterAttribute(mapper.GetDbProperty(x => x.Id), "!=", component.Id));
 
-                        filter = filter.And(DbFilter.For<Occurrence>(w => w.Where(x => x.UserPermission).IsLessThan(PermissionLevel.Edit)));
+                        filter = filter.And(DbFilter.For<Occurrence>(w => w.Where(x => x.UserPermission).IsEqualOrLessThan(PermissionLevel.Edit)));
 
                         // Empty or null search text applies only the base restrictions.
                         if (string.IsNullOrEmpty(searchText))
