@@ -23,9 +23,8 @@ namespace Domain
         /// </summary>
         public ArticleResponsibilityClassificationMapMapper() : base ("article_responsibility_classification_map")
         {
-            // The integer type id is declared with the Char attribute type, while the entry id is
-            // declared Integer.
-            Value("classification_type_id").BindTo(x => x.ClassificationTypeId).WithAttributeType(AttributeDataType.Char);
+            // The integer type id and the entry id are both declared Integer.
+            Value("classification_type_id").BindTo(x => x.ClassificationTypeId).WithAttributeType(AttributeDataType.Integer);
             Value("classification_entry_id").BindTo(x => x.ClassificationEntryId).WithAttributeType(AttributeDataType.Integer);
             Value("responsibility").BindTo(x => x.Responsibility).WithAttributeType(new AttributeType(AttributeStorageType.Standard, AttributeDataType.Char));
         }
