@@ -8,8 +8,8 @@ namespace Domain
 	{
 		public DeliveryOccurrenceStatusMapper() : base("consignation_equipment_status_option")
 		{
-			// The column is typed as IntId while it is bound to the string Name.
-			Value("status").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.Default, AttributeDataType.IntId)).WithLabelConstant("LANG_NAME");
+			// The column is typed as String as it is bound to the string Name.
+			Value("status").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.Default, AttributeDataType.String)).WithLabelConstant("LANG_NAME");
 		}
 	}
 }
