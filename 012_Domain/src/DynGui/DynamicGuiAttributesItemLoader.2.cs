@@ -69,6 +69,8 @@ namespace Domain.DynGui
             var preparedAttributes = customAttributesToLoadList.OfType<RelatedDbAttributeDefinitionProxy>().
                 Where(r => r.IsDynGui() && r.GetDynGuiFieldDefinition() is FieldCache).
                 Select(a => (a, (FieldCache) a.GetDynGuiFieldDefinition())).ToList();
+            if (!preparedAttributes.Any())
+                return;
             var dynDataBuilder = builderFactory.Get<TDynData>();
             var keyProperty = dynDataTItemKeySelector != null
                 ? dynDataBuilder.Mapper.GetProperty(dynDataTItemKeySelector)
@@ -83,16 +85,16 @@ namespace Domain.DynGui
                     $"(flag_no, group_no, group_element_no, field_no) IN({string.Join(",", preparedAttributes.Select(p => p.Item2).Select(f => $@"('{EscapeSqlLiteral(f.FlagNo)}','{EscapeSqlLiteral(f.GroupNo)}','{EscapeSqlLiteral(f.GroupElementNo)}','{EscapeSqlLiteral(f.FieldNo)}')"))})");
             filter.And(keysFilter);
             var dynAttributes = dynDataBuilder.Filter(filter).Get().ToList();
-            var attributesDict = new Dictionary<string, TDynData>(StringComparer.Ordinal);
+            var attributesDict = new Dictionary<((string, string, string, string), string), TDynData>();
             foreach (var dynAttribute in dynAttributes)
             {
-                // This id has the form "flagNo groupNo groupElementNo fieldNo-itemKey" with no
-                // separators inside the key part. It must be built the same way as the lookup id
+                // This id is a tuple of the four field key parts and the item key, each kept
+                // separate. It must be built the same way as the lookup id
                 // below or rows will not match. Dictionary.Add throws on a duplicate id, so each
                 // field may have at most one row per item.
-                var key = $"{dynAttribute.FlagNo}{dynAttribute.GroupNo}{dynAttribute.GroupElementNo}{dynAttribute.FieldNo}";
+                var key = ($"{dynAttribute.FlagNo}", $"{dynAttribute.GroupNo}", $"{dynAttribute.GroupElementNo}", $"{dynAttribute.FieldNo}");
                 var key2 = dynAttribute.GetValue(keyProperty);
-                var id = $"{key}-{key2}";
+                var id = (key, $"{key2}");
                 attributesDict.Add(id, dynAttribute);
             }
 
@@ -102,9 +104,9 @@ namespace Domain.DynGui
             {
                 foreach (var attr in preparedAttributes)
                 {
-                    var attributeKey = $"{attr.Item2.FlagNo}{attr.Item2.GroupNo}{attr.Item2.GroupElementNo}{attr.Item2.FieldNo}";
+                    var attributeKey = ($"{attr.Item2.FlagNo}", $"{attr.Item2.GroupNo}", $"{attr.Item2.GroupElementNo}", $"{attr.Item2.FieldNo}");
                     var itemKey = itemsKeySelector(item);
-                    var id = $"{attributeKey}-{itemKey}";
+                    var id = (attributeKey, $"{itemKey}");
 
                     var attribute = attr.a;
                     if (attributesDict.TryGetValue(id, out var dynData))
