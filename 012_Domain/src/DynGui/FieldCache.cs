@@ -97,9 +97,9 @@ namespace Domain.DynGui
 		{
 			get
 			{
-				// Returns a fresh array, so callers cannot alter the stored list. It throws if
+				// Returns a fresh array, so callers cannot alter the stored list. It returns null if
 				// dataEnum is null.
-				return this.dataEnum.ToArray();
+				return this.dataEnum?.ToArray();
 			}
 			set
 			{
