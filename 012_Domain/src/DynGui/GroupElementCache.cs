@@ -231,6 +231,7 @@ namespace Domain.DynGui
             this.HelpText = element.HelpText;
             this.Template = element.Template;
             this.ElementType = element.ElementType;
+            this.OwnerAlignment = element.OwnerAlignment;
             // Maps each source field to its copy for lookups while copying.
             var oldFieldNewFieldMap = new Dictionary<FieldCache, FieldCache>();
             foreach (FieldCache child in element.Children.AsList())
