@@ -20,7 +20,7 @@ namespace Domain.DynGui
         public static NumericElementDefaultValues GetDefaults(IFieldDefinition fieldDefinition)
         {
             
-                string guiText = fieldDefinition.GuiText;
+                string guiText = fieldDefinition.GuiText ?? string.Empty;
                 int endOfDecimals, numberOfDigits;
                 // Both patterns are tried, but the integer match wins when present.
                 var matchInt = Regex.Match(guiText, INTPATTERN);
