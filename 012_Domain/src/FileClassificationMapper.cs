@@ -117,12 +117,12 @@ namespace Domain
 		/// </summary>
 		private static DbSelectAttributeDefinition GetCountSelectAttribute(string stringId, string queryPart)
 		{
-			// The recursive part starts from every classification and follows child links, so each
-			// (id, parent_id) pair of the whole tree appears; filtering on parent_id = alias.id
-			// then keeps only direct children. Example: tree 1 > 2 > 3 counts classifications 1
-			// and 2 for node 1, not 3.
+			// The recursive part starts from every classification and follows child links, carrying
+			// the ancestor down, so each (id, ancestor) pair of the whole tree appears; filtering on
+			// parent_id = alias.id then keeps every descendant. Example: tree 1 > 2 > 3 counts
+			// classifications 1, 2 and 3 for node 1.
 			var recursiveTableDefinition = "(SELECT COUNT(*) FROM {0} fcm WHERE classification_id IN (SELECT id from (WITH RECURSIVE classification(id, parent_id) AS (SELECT fc2.id, fc2.parent_id FROM file_classification fc2 ";
-			recursiveTableDefinition += "UNION ALL select fc.id, fc.parent_id FROM file_classification fc, classification c WHERE fc.parent_id = c.id) SELECT id, parent_id from classification) rce_table where parent_id = {1}.id) OR classification_id = {1}.id)";
+			recursiveTableDefinition += "UNION ALL select fc.id, c.parent_id FROM file_classification fc, classification c WHERE fc.parent_id = c.id) SELECT id, parent_id from classification) rce_table where parent_id = {1}.id) OR classification_id = {1}.id)";
 			// {0} is the map source and {1} the outer table alias, substituted with string.Format,
 			// so the braces in this text must stay single.
 			return new DbContextSelectAttributeDefinitionBuilder<FileClassification>(stringId, alias => string.Format(recursiveTableDefinition, queryPart, alias), TableName)
