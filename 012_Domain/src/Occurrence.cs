@@ -84,12 +84,12 @@ namespace Domain
         roomEquipmentType = value;
         // Room and list type are copied only when at least one is set; a non-null value with both
         // null leaves the previous Room and type unchanged. If only Room is set,
-        // value.EquipmentListType.Id throws.
+        // the list type id becomes 0.
         if (roomEquipmentType != null && (roomEquipmentType.Room != null || roomEquipmentType.EquipmentListType != null))
         {
           Room = value.Room;
           EquipmentListType = value.EquipmentListType;
-          EquipmentListTypeId = value.EquipmentListType.Id;
+          EquipmentListTypeId = value.EquipmentListType?.Id ?? 0;
         }
         else if (roomEquipmentType == null)
         {
