@@ -45,8 +45,8 @@ namespace Domain
         {
             get
             {
-                // This lookup is not filtered by project, unlike RoomFunctionStructureNames.
-                var mainFunctionStructureName = itemCache.Items<RoomFunctionStructureName>().FirstOrDefault(n => n.Position == 1);
+                // This lookup is filtered by project, like RoomFunctionStructureNames.
+                var mainFunctionStructureName = itemCache.Items<RoomFunctionStructureName>().FirstOrDefault(n => n.ProjectId == project.Id && n.Position == 1);
 
                 return mainFunctionStructureName == null ? Language.GetLang("LANG_ROOM_LEVEL") : mainFunctionStructureName.Name;
             }
