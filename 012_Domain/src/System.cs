@@ -80,14 +80,14 @@ namespace Domain
         protected override object ObjectId => Id;
 
         /// <summary>
-        /// A higher PermissionLevel value means fewer rights, so anything above ReadOnly makes the
+        /// A higher PermissionLevel value means fewer rights, so ReadOnly or anything above it makes the
         /// system read-only. With a system component, its related-data lock also makes the system
         /// read-only.
         /// </summary>
         public bool IsReadOnly(IUserPermission user)
         {
-            if (SystemComponent == null) return user.SystemRights > PermissionLevel.ReadOnly;
-            return SystemComponent.IsRelatedDataReadOnly || user.SystemRights > PermissionLevel.ReadOnly;
+            if (SystemComponent == null) return user.SystemRights >= PermissionLevel.ReadOnly;
+            return SystemComponent.IsRelatedDataReadOnly || user.SystemRights >= PermissionLevel.ReadOnly;
         }
     }
 }
