@@ -32,7 +32,7 @@ namespace Domain
         public virtual IViewFilter CreateCopy()
         {
             // Unlike RdsViewFilter, the copy shares the same element list instance.
-            return new ViewFilter(Name, FilterElements);
+            return new ViewFilter(Name, FilterElements) { FilteredFlagNumbers = FilteredFlagNumbers?.ToList() };
         }
 
         /// <summary>
