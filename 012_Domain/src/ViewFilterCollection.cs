@@ -19,8 +19,7 @@ namespace Domain
         public bool ContainsViewFilters => viewFilters.Any();
 
         /// <summary>
-        /// Built lazily and cached; AddViewFilter clears the cache, but ReplaceFilterElements does
-        /// not.
+        /// Built lazily and cached; AddViewFilter and ReplaceFilterElements clear the cache.
         /// </summary>
         public IList<IViewFilterElement> FilterElements
         {
@@ -67,7 +66,7 @@ namespace Domain
 
         public IViewFilter CreateCopy()
         {
-            var filterCopy = new ViewFilterCollection {Name = Name};
+            var filterCopy = new ViewFilterCollection {Name = Name, filteredFlagNumbers = filteredFlagNumbers.ToList()};
             // The copy holds the same filter instances, not copies of them.
             viewFilters.ForEach(vf => filterCopy.AddViewFilter(vf));
             return filterCopy;
@@ -112,6 +111,7 @@ namespace Domain
 
             // Gives every contained filter the same element sequence.
             viewFilters.ForEach(vf => vf.ReplaceFilterElements(filterElements));
+            viewFilterElements = null;
         }
 
         private string GenerateName()
