@@ -237,11 +237,11 @@ namespace Domain.Services
 
             foreach (var abstractOccurrence in occurrences)
             {
-                var occurrence = (Occurrence)abstractOccurrence;
+                var occurrence = abstractOccurrence as Occurrence;
                 // A sub-occurrence offers the siblings under its original article's parent, or
                 // under that article itself when it has no parent, plus the original article. An
                 // ordinary occurrence offers the parents and children of its current article.
-                var sqlFilter = occurrence.IsSubOccurrence
+                var sqlFilter = occurrence != null && occurrence.IsSubOccurrence
                     ? $@"article_id IN (SELECT child_id FROM article_children WHERE parent_id = (SELECT COALESCE(parent_id, article_id) FROM article WHERE article_id=get_original_article_id({ occurrence.Id }))) OR article_id = get_original_article_id({ occurrence.Id })"
                     : $"article_id IN (SELECT parent_id FROM article_children WHERE child_id = {abstractOccurrence.Article.Id} UNION SELECT child_id FROM article_children WHERE parent_id = {abstractOccurrence.Article.Id})";
 
