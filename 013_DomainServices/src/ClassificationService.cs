@@ -74,9 +74,9 @@ namespace Domain.Services
             List<ClassificationEntry> sorceEntries =
                 selectedItems.Select(item => resolver.GetExtraRelatedItem<TSourceEntity, ClassificationEntry>(item, classificationType.Id)).ToList();
             var firstEntry = sorceEntries.First();
-            // Null entries are skipped here, so items without a status next to items with one pass
-            // this check when firstEntry has a value.
-            if (sorceEntries.Any(entry => entry != null && !entry.Equals(firstEntry)))
+            // Null entries count as a status of their own, so items without a status next to items
+            // with one fail this check.
+            if (sorceEntries.Any(entry => !Equals(entry, firstEntry)))
             {
                 //if the items have different current status than we cannot change the status of all of them
                 return MakeList();
