@@ -28,8 +28,12 @@ namespace Domain.Services.EquipmentLists
 
         public bool RoomsHasAnyEquipmentLists(IEnumerable<Room> rooms)
         {
-            // Room ids are joined straight into the SQL text. An empty room set gives "IN ()",
-            // which the database will reject.
+            // Room ids are joined straight into the SQL text. An empty room set has no lists,
+            // so it returns false without a query.
+            if (!rooms.Any())
+            {
+                return false;
+            }
             var roomIds = string.Join(",", rooms.Select(r => r.Id));
 
             var i = sqlExecuter.ExecuteScalar<int>("select count(*) from room_equipment_type where room_id IN (" + roomIds + ");");
@@ -117,13 +121,13 @@ namespace Domain.Services.EquipmentLists
 
         /// <summary>
         /// Only pairs that exist in room_equipment_type are deleted, so absent lists do not reach
-        /// delete_equipment. Empty rooms or types give "IN ()".
+        /// delete_equipment. Empty rooms or types give "IN (NULL)", which matches nothing.
         /// </summary>
         public bool DeleteIfExists(IEnumerable<Room> rooms, IEnumerable<EquipmentListType> types)
         {
             InvalidateRoomEquipmentList(rooms);
-            var roomIds = string.Join(",", rooms.Select(i => i.Id));
-            var typesIds = string.Join(",", types.Select(i => i.Id));
+            var roomIds = string.Join(",", rooms.Select(i => i.Id.ToString()).DefaultIfEmpty("NULL"));
+            var typesIds = string.Join(",", types.Select(i => i.Id.ToString()).DefaultIfEmpty("NULL"));
             return sqlExecuter.ExecuteNonQuery("SELECT delete_equipment(room_id, equipment_list_type_id) from room_equipment_type WHERE room_id IN (" + roomIds + ") AND equipment_list_type_id IN (" + typesIds + ")");
         }
 
@@ -173,8 +177,8 @@ namespace Domain.Services.EquipmentLists
 
         public int GetFirstEquipmentListsContainingArticle(int roomId, int articleId)
         {
-            // Grouping by elt.id with LIMIT 1 and no ORDER BY does not pick the lowest position.
-            // The row returned is whichever the database yields first.
+            // Grouping by elt.id and ordering by the lowest position, LIMIT 1 picks the list
+            // with the lowest position.
             const string sqlstm =
                 "SELECT elt.id AS equipment_list_type_id, min(elt.position) " +
                 "FROM occurrence o " +
@@ -182,6 +186,7 @@ namespace Domain.Services.EquipmentLists
                 "WHERE o.room_id = :room_id " +
                     "AND o.article_id = :article_id " +
                 "GROUP BY elt.id " +
+                "ORDER BY min(elt.position) " +
                 "LIMIT 1;";
             var sqlArgs = new ParamDictionary { { "room_id", roomId }, { "article_id", articleId } };
             // -1 means the article has no occurrence in the room. A null list id from the left
