@@ -264,7 +264,7 @@ namespace Domain.Services.ExcelExports
 
             // The Pages list is rebuilt from the database, which replaces any unsaved page changes
             // held in memory.
-            export.Pages = pages.Where(p => p.ExcelExportId == export.Id).AsListOrEmpty();
+            export.Pages = pages.Where(p => p.ExcelExportId == export.Id).OrderBy(p => p.Position).AsListOrEmpty();
             export.IsEditable = exportPermissionService.CanEditExport(export, user, permission);
             foreach (var page in export.Pages)
             {
