@@ -155,7 +155,7 @@ namespace Domain.Services.File
 
             var filter = GetFilesRecursiveFilterForTableFor(ce, "article");
 
-            return articleFileBuilder.GetItems(attributeDefinitions.ToList(), filter).ToList().Cast<Domain.File>();
+            return articleFileBuilder.GetItems(attributeDefinitions.ToList(), filter).Cast<Domain.File>().ToList();
         }
 
         public IList<Domain.File> GetOccurrenceFilesFor(FileClassification ce)
@@ -172,7 +172,7 @@ namespace Domain.Services.File
 
             var filter = GetFilesRecursiveFilterForTableFor(ce, "occurrence");
 
-            return occurrenceFileBuilder.GetItems(attributeDefinitions.ToList(), filter).ToList().Cast<Domain.File>();
+            return occurrenceFileBuilder.GetItems(attributeDefinitions.ToList(), filter).Cast<Domain.File>().ToList();
         }
 
         public IList<Domain.File> GetProductFilesFor(FileClassification ce)
@@ -190,7 +190,7 @@ namespace Domain.Services.File
             // Product files live under the "offered_article" table prefix, not "product".
             var filter = GetFilesRecursiveFilterForTableFor(ce, "offered_article");
 
-            return productFileBuilder.GetItems(attributeDefinitions.ToList(), filter).ToList().Cast<Domain.File>();
+            return productFileBuilder.GetItems(attributeDefinitions.ToList(), filter).Cast<Domain.File>().ToList();
         }
 
         public IList<Domain.File> GetProjectFilesFor(FileClassification ce)
@@ -207,7 +207,7 @@ namespace Domain.Services.File
 
             var filter = GetFilesRecursiveFilterForTableFor(ce, "project");
 
-            return projectFileBuilder.GetItems(attributeDefinitions.ToList(), filter).ToList().Cast<Domain.File>();
+            return projectFileBuilder.GetItems(attributeDefinitions.ToList(), filter).Cast<Domain.File>().ToList();
         }
 
         public IList<Domain.File> GetSystemFilesFor(FileClassification ce)
@@ -224,7 +224,7 @@ namespace Domain.Services.File
 
             var filter = GetFilesRecursiveFilterForTableFor(ce, "system");
 
-            return systemFileBuilder.GetItems(attributeDefinitions.ToList(), filter).ToList().Cast<Domain.File>();
+            return systemFileBuilder.GetItems(attributeDefinitions.ToList(), filter).Cast<Domain.File>().ToList();
         }
 
         public DbSelectAttributeDefinition GetArticleFileCountAttribute()
