@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml;
@@ -182,8 +183,14 @@ namespace Domain.Services.Filter.Serialization
                         return 0.0;
                     }
 
-                    // double.Parse uses the current culture, while ToString in SerializeValue
-                    // wrote the value with the culture in effect at that time.
+                    // SerializeValue writes numbers with the invariant culture; values saved
+                    // earlier with another culture fall back to the current culture.
+                    double number;
+                    if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    {
+                        return number;
+                    }
+
                     return double.Parse(value);
 
                 case AttributeDataType.Date:
@@ -241,6 +248,11 @@ namespace Domain.Services.Filter.Serialization
                     if (relationValue != null)
                     {
                         return string.Join(",", relationValue.Cast<object>());
+                    }
+
+                    if (dataType == AttributeDataType.Double || dataType == AttributeDataType.Price)
+                    {
+                        return Convert.ToString(value, CultureInfo.InvariantCulture);
                     }
 
                     return value.ToString();
