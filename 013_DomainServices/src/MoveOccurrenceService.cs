@@ -191,6 +191,8 @@ namespace Domain.Services
             // responsibility, and it must be one of the list's responsibilities.
             if (equipmentListType.Responsibilities.Any() && !occurrences.All(o =>
                 {
+                    if (o.Article == null)
+                        return false;
                     var responsibilityOfOccurrence = o.Article.GetValueOfForeignKey(a => a.Responsibility);
                     return responsibilityOfOccurrence != null && equipmentListType.Responsibilities.Contains(responsibilityOfOccurrence);
                 }))
