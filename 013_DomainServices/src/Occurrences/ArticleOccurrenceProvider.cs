@@ -25,9 +25,8 @@ namespace Domain.Services.Occurrences
 
         public IEnumerable<int> GetArticleIdsWithOccurrencesInRoom(IEnumerable<Article> articles)
         {
-            // There is no room condition in the filter. The result holds the article id of every
-            // occurrence in the project, with repeats.
-            return occurrenceMapperBuilder.GetItems(OccurrencesOfArticlesFilter(articles)).Select(o => o.Article.Id);
+            // Only occurrences placed in a room are kept, and each article id is returned once.
+            return GetOccurrencesWithRoomFor(articles).Where(o => o.Room != null).Select(o => o.Article.Id).Distinct();
         }
 
         /// <summary>
@@ -45,13 +44,13 @@ namespace Domain.Services.Occurrences
 
         public int GetOccurrencesMemberOfSystemCountFor(IEnumerable<Article> articles)
         {
-            // Counts join rows, so an occurrence in two systems counts twice. No project condition
-            // is applied, and the ids are written into the SQL text.
+            // Counts each occurrence of the current project once, however many systems it belongs
+            // to. The ids are written into the SQL text; the project id is a parameter.
             var query = string.Format(
-                @"SELECT COUNT(*) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.article_id IN ({0});",
+                @"SELECT COUNT(DISTINCT o.occurrence_id) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.article_id IN ({0}) AND o.project_id = :projectId;",
                 string.Join(",", articles.Select(a => a.Id))
                 );
-            var result = executer.ExecuteQuery(query, null);
+            var result = executer.ExecuteQuery(query, new ParamDictionary { { "projectId", project.Id } });
             // -1 means the query failed or returned no row, which keeps it apart from a real zero
             // count.
             if (!result.Success || result.EOF) return -1;
