@@ -163,7 +163,7 @@ WITH rds_types_cross_functions AS (
         AND rfs.project_id = :projectId
 ),
 rooms_count_pr_root_level_and_rds_type AS (
-    SELECT r.rfp_type::int, fs.id as root_function, COUNT(*)
+    SELECT r.rfp_type::int, fs.id as root_function, COUNT(DISTINCT r.id)
     FROM room r, room_function_structure fs 
     LEFT JOIN room_function_structure_tree_helper th ON (fs.id = th.parent_id) 
     WHERE (r.level = fs.id or r.level = th.child_id) 
@@ -203,7 +203,7 @@ WITH list_types_cross_type AS (
            AND rfs.project_id = :projectId
 ), 
 rooms_with_root_level AS ( 
-    SELECT r.id  AS room_id, fs.id AS root_function 
+    SELECT DISTINCT r.id  AS room_id, fs.id AS root_function 
     FROM room r, room_function_structure fs 
     LEFT JOIN room_function_structure_tree_helper th ON ( fs.id = th.parent_id) 
     WHERE ( r.level = fs.id OR r.level = th.child_id) 
