@@ -35,12 +35,9 @@ namespace Domain.Services
             // set cycle in Save; setting or clearing a value is applied directly.
             if (oldValue != null && value != null)
             {
-                // The first queued value for a definition is kept; later changes in the same round
-                // only reach the article through SetSubValue.
-                if (!subsAttributesUpdated.ContainsKey(definition))
-                {
-                    subsAttributesUpdated.Add(definition, valueAndType);
-                }
+                // The latest queued value for a definition is kept, so Save restores the most
+                // recent change of the round.
+                subsAttributesUpdated[definition] = valueAndType;
             }
             SetSubValue(article, definition, valueAndType);
         }
