@@ -31,6 +31,10 @@ namespace Domain.Services.Systems
 			// Builds "(systemId, occurrenceId)" pairs joined by commas; an empty occurrences list
 			// leaves VALUES empty.
 			occurrences.ForEach(o => values = values.Concatenate($"({system.Id}, {o.Id})", ","));
+			if (string.IsNullOrEmpty(values))
+			{
+				return true;
+			}
 			string sql = "INSERT INTO system_occurrence_map (system_id, occurrence_id) VALUES " + values;
 			bool returnValue = this.executer.ExecuteNonQuery(sql);
 			// An occurrence that already has a primary system keeps it; only occurrences without
