@@ -128,8 +128,8 @@ namespace Domain.Services.Systems
                                                                      })
                                                 .Build();
 
-            // In PostgreSQL, NULL sorts first in a descending order, so rows with no score may
-            // come ahead of scored rows.
+            // The ORM sorts a descending order with NULLS LAST, so rows with no score come after
+            // scored rows.
             var orderBy = new OrderByCollection {new OrderByDescription(attributeDef, OrderByDirection.Desc), new OrderByDescription(classNumberDef, OrderByDirection.Asc), new OrderByDescription(numberDef, OrderByDirection.Asc)};
 
             return builderFactory.Get<Article>().Filter(queryFilter).WithAttributes(ensureLoadedAttributes)
