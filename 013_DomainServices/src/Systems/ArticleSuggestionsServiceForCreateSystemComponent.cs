@@ -38,11 +38,13 @@ namespace Domain.Services.Systems
             // classification-based suggestions are never made.
             var sysClassCode = itemCache.Items<ClassificationType>().FirstOrDefault(t => t.IsItemSystemNumberGivingClassification);
             // Without a number-giving type there is no code column to sort by, so only the level
-            // filter and article number order apply, and no permission filter is added.
+            // and permission filters and article number order apply.
             if (sysClassCode == null)
             {
                 // NumberGiving not configured, simple filter
-                return articleBuilder.Filter(w => w.Where(a => a.Level).IsEqualTo(forArticleLevel))
+                return articleBuilder.Filter(w => w.Where(a => a.UserPermission)
+                        .IsEqualOrLessThan(PermissionLevel.Limited)
+                        .And(a => a.Level).IsEqualTo(forArticleLevel))
                     .SortBy(x =>
                     {
                         x.OrderBy(a => a.Number);
