@@ -47,7 +47,7 @@ namespace Domain.Services.Systems
                             with articles_of_classification as (
                                 select a.article_id from article_classification a 
                                 join article_classification for_base ON (for_base.classification_entry_id = a.classification_entry_id and for_base.classification_type_id = a.classification_type_id)
-                                join occurrence for_base_occ ON (for_base_occ.article_id = for_base.article_id and for_base.classification_type_id = 1)
+                                join occurrence for_base_occ ON (for_base_occ.article_id = for_base.article_id and for_base.classification_type_id = :classificationTypeId)
                                 where for_base_occ.occurrence_id = :baseOccurrenceId
                                 ),
                             existing_member_articles as (
@@ -61,6 +61,7 @@ namespace Domain.Services.Systems
                             select article_id from existing_member_articles",
                     new ParamDictionary {
                         { "baseOccurrenceId", forSystemComponent.Id },
+                        { "classificationTypeId", classification.Id },
                     })),
                 filterNotOnExistingSystemComponent);
 
