@@ -36,9 +36,13 @@ namespace Domain.Services.Systems
         public IEnumerable<Occurrence> GetSuggestionFromUsage(string searchQuery, IEnumerable<Occurrence> forOccurrences, DbFilter applyFilter, IEnumerable<IAttributeDefinition> ensureLoadedAttributes)
         {
             // Distinct keeps each article id once in the IN list, so two occurrences of the same
-            // article add no duplicate entry. If forOccurrences is empty, the list becomes "IN
-            // ()", which PostgreSQL rejects.
-            var occurrenceArticleIds = forOccurrences.Select(o => o.ArticleId).Distinct();
+            // article add no duplicate entry. If forOccurrences is empty, there is nothing to
+            // match and no query is run.
+            var occurrenceArticleIds = forOccurrences.Select(o => o.ArticleId).Distinct().ToList();
+            if (occurrenceArticleIds.Count == 0)
+            {
+                return Enumerable.Empty<Occurrence>();
+            }
 
             // The subquery picks base components of every system that has a member occurrence of
             // one of these articles. The base component itself is what gets suggested, not the
