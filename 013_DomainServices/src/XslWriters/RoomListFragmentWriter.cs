@@ -105,9 +105,9 @@ namespace Domain.Services.XslWriters
             headerNode.AppendChild(headerBlock);
 
             var node = CreateXslNode("xsl:value-of");
-            // The label becomes an XPath string literal in single quotes. A label that contains an
-            // apostrophe ends the literal early.
-            AddAttribute("select", "\'" + field.Label + "\'", node);
+            // The label becomes an XPath string literal. Apostrophes and quotes in the label are
+            // kept as part of the text.
+            AddAttribute("select", ToXPathLiteral(field.Label), node);
             headerBlock.AppendChild(node);
 
             headerRowNode.AppendChild(headerNode);
@@ -148,10 +148,20 @@ namespace Domain.Services.XslWriters
             headerNode.AppendChild(headerBlock);
 
             var node = CreateXslNode("xsl:value-of");
-            AddAttribute("select", "\'" + field.Label + "\'", node);
+            AddAttribute("select", ToXPathLiteral(field.Label), node);
             headerBlock.AppendChild(node);
 
             headerRowNode.AppendChild(headerNode);
+        }
+
+        private static string ToXPathLiteral(string value)
+        {
+            value = value ?? string.Empty;
+            if (!value.Contains("'"))
+                return "'" + value + "'";
+            if (!value.Contains("\""))
+                return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "', \"'\", '") + "')";
         }
 
         private void WriteEntryForNumberField(IReportField field, XmlNode entryTemplateNode)
