@@ -196,6 +196,14 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 		// hyperlabel's cargo.
 		if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")), "NameSym") == new __Symbol("OAALTERNATIVES"))
 		{
+			if (this.oAgreement.Locked)
+			{
+				Library.Functions.InformationBox(Language.GetLang("LANG_AGREEMENT_IS_LOCKED"), Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"), this);
+				return base.MenuCommand(new __Usual[]
+				{
+					oEvent
+				});
+			}
 			this.Pointer = new Pointer(new __Usual[]
 			{
 				PointerHourGlass
@@ -209,7 +217,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 			{
 				AgreementOccurrence agreementOccurrence = (AgreementOccurrence)__Usual.ToObject(selectedDBRecords.__GetElement(i - 1));
 				// All selected placements are switched to the same alternative and each is saved
-				// on its own. This step does not check the lock.
+				// on its own. The lock is checked before this loop.
 				agreementOccurrence.OfferedArticle = (OfferedArticle)__Usual.ToObject(hyperLabelWithCargo.Cargo);
 				agreementOccurrence.Save();
 			}
