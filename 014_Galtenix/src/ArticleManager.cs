@@ -446,7 +446,7 @@ public class ArticleManager : NewManager {
 	
 	public virtual bool UpdateLevelInDB(string cParentItem, string cName, string cNumber) {
 		bool lResult = default(bool);
-		Vo.Library.SQLQuery oq = (Vo.Library.SQLQuery)(new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)(this.oProject)).Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new Vulcan.__Array(new Vulcan.__Usual[] {
+		Vo.Library.SQLQuery oq = (Vo.Library.SQLQuery)(new Vo.Library.SQLQuery(((Torvoza.Galtenix.Classes.ProjectBase)(this.oProject)).Connection, "UPDATE article_func_structure SET no = ?, name = ? WHERE level_id = ?", new Vulcan.__Array(new Vulcan.__Usual[] {
 						cNumber,
 						cName,
 						cParentItem}), Vulcan.__Usual._NIL));
