@@ -62,11 +62,11 @@ public abstract class FileImportDialog : DialogWithProgressWindow
 			}
 			else
 			{
-				// The extension is upper-cased so it matches an upper-case list such as
-				// ".JPG;.PNG"; it is found by substring search in the list, and an empty list
+				// The extension and the list are both upper-cased so matching ignores case,
+				// like ".jpg;.png"; it is found by substring search in the list, and an empty list
 				// accepts every file.
 				cExtentionToCheck = Functions.Upper(System.IO.Path.GetExtension(cFilenameToCheck));
-				if (Functions.InStr(cExtentionToCheck, cFileExtentions) || cFileExtentions == "")
+				if (Functions.InStr(cExtentionToCheck, Functions.Upper(cFileExtentions)) || cFileExtentions == "")
 				{
 					// Results are appended to the caller's array, so one array collects the files
 					// of every recursion level.
