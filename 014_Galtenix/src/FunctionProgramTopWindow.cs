@@ -494,6 +494,8 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 		else
 		{
 			Library.Functions.DebugOutput("ERROR: Unknown item in load - aborting load", __Usual.op_Implicit(oItem));
+			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+			Pointer = __Usual.op_Implicit(new Pointer(6));
 			return false;
 		}
 		oFM.Item = oItem;
