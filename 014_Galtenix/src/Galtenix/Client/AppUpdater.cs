@@ -115,6 +115,7 @@ namespace Galtenix.Client
             // already existed matters.
             var blockerName = $@"galteNixUpdateBlocker_{GaltenixInfo.BuildConfig()}";
             bool createdNew;
+            RemoveUpdateBlocker();
             checkForUpdatesBlocker = new EventWaitHandle(false, EventResetMode.AutoReset, blockerName, out createdNew);
             if (!createdNew && Enabled)
             {
