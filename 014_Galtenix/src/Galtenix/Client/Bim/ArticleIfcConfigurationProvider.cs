@@ -73,7 +73,7 @@ namespace Galtenix.Client.Bim
 		private IList<IAttributeConfigurationPersisted> LoadValidConfigurations(IAttributeConfigurationBuilderWrite builder, IExternalAttributeManager attributeManager)
 		{
 			var baseConfigurations = builder.AllConfigurations(attributeManager);
-			return !builder.TryGetAllValidConfigurations(attributeManager, out var validConfigurations, baseConfigurations) ? null : validConfigurations;
+			return !builder.TryGetAllValidConfigurations(attributeManager, out var validConfigurations, baseConfigurations) ? new List<IAttributeConfigurationPersisted>() : validConfigurations;
 		}
 	}
 }
