@@ -85,7 +85,7 @@ namespace Galtenix.Client.Bim
 			try
 			{
 				var model = IfcObjectStore.NewModel(expressionFilePath, GetWriteContext());
-				ViewerModelFileGeneration.Create(ViewerModelFileGenerationStatus.Idle);
+				Messenger.GlobalMessenger.Publish(ViewerModelFileGeneration.Create(ViewerModelFileGenerationStatus.Idle));
 				return new IfcFileOpenResult(model);
 			}
 			catch (FileNotFoundException ex)
