@@ -79,12 +79,12 @@ namespace Galtenix.Client.Bim
         }
 
         /// <summary>
-        /// Returns null when validation fails, and then the Where call above throws.
+        /// Returns an empty list when validation fails.
         /// </summary>
         private IList<IAttributeConfigurationPersisted> LoadValidConfigurations(IAttributeConfigurationBuilderWrite builder, IExternalAttributeManager attributeManager)
         {
             var allValidConfigs = builder.AllConfigurations(attributeManager);
-            return builder.TryGetAllValidConfigurations(attributeManager, out allValidConfigs, allValidConfigs) ? allValidConfigs : null;
+            return builder.TryGetAllValidConfigurations(attributeManager, out allValidConfigs, allValidConfigs) ? allValidConfigs : new List<IAttributeConfigurationPersisted>();
         }
     }
 }
