@@ -77,12 +77,12 @@ namespace Galtenix.Client.Bim
         }
 
         /// <summary>
-        /// Gives null if validation fails, which makes the caller's Where throw.
+        /// Gives an empty list if validation fails.
         /// </summary>
         private IList<IAttributeConfigurationPersisted> LoadValidConfigurations(IAttributeConfigurationBuilderWrite builder, IExternalAttributeManager attributeManager)
         {
             var allValidConfigs = builder.AllConfigurations(attributeManager);
-            return builder.TryGetAllValidConfigurations(attributeManager, out allValidConfigs, allValidConfigs) ? allValidConfigs : null;
+            return builder.TryGetAllValidConfigurations(attributeManager, out allValidConfigs, allValidConfigs) ? allValidConfigs : new List<IAttributeConfigurationPersisted>();
         }
     }
 }
