@@ -31,7 +31,7 @@ namespace Galtenix.Client
                 string output;
                 return Run("c", out output);
             }
-            catch (FileNotFoundException)
+            catch (Exception e) when (e is FileNotFoundException || e is System.ComponentModel.Win32Exception)
             {
                 // ReSharper disable once LocalizableElement
                 Trace.WriteLine("Revit Deregistration: FAILED. RevitPluginInstaller.dll does not exist");
