@@ -21,6 +21,8 @@ namespace Galtenix.Client.Shell.FunctionProgram
 
         private TreeViewWidgetViewModel tree;
 
+        private TreeViewWidgetViewModel selectionSubscribedTree;
+
         public FunctionProgramTreeViewModel(Desktop.Common.Views.TreeView view, ProjectEntity rootNode, IAsyncHelper asyncHelper, RoomLevelMapperBuilder builder) : base(view)
         {
             this.rootNode = rootNode;
@@ -137,7 +139,11 @@ namespace Galtenix.Client.Shell.FunctionProgram
             IsLoaded = true;
 
             // Selection handling starts only once a source has arrived.
-            tree.SelectionChanged += OnSelectionChanged;
+            if (selectionSubscribedTree != tree)
+            {
+                tree.SelectionChanged += OnSelectionChanged;
+                selectionSubscribedTree = tree;
+            }
 
             // Selects the root and calls the handler directly, so Owner shows the project level
             // right after loading.
