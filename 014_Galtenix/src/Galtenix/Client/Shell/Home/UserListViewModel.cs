@@ -75,6 +75,7 @@ namespace Galtenix.Client.Shell.Home
             }
             else
             {
+                lock (userCollectionLock)
                 foreach (UserActivity userActivity in userActivities)
                 {
                     string username = userActivity.UserName;
