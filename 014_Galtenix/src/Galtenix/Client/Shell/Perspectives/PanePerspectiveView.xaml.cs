@@ -308,6 +308,7 @@ namespace Galtenix.Client.Shell.Perspectives
         {
             foreach (var v in e.Panes)
             {
+                e.Handled = false;
                 ((PaneContainerView) v).PreviewClose(e);
                 if (!e.Handled)
                 {
