@@ -191,7 +191,7 @@ namespace JrxmlUI
 				}
 				// The name is the key used by Edit, so inserting a duplicate name makes later
 				// edits of that name find more than one row.
-				CSQLQuery cSQLQuery = new SQLQuery(oProject.Connection, new StringBuilder("INSERT INTO ").Append(cTypeTable).Append(" (type, default_type, user_view) VALUES (?,?,?)").ToString(), new __Array(new __Usual[3]
+				SQLQuery cSQLQuery = new SQLQuery(oProject.Connection, new StringBuilder("INSERT INTO ").Append(cTypeTable).Append(" (type, default_type, user_view) VALUES (?,?,?)").ToString(), new __Array(new __Usual[3]
 				{
 					text,
 					lValue,
