@@ -48,6 +48,7 @@ namespace JrxmlUI
 			bool result;
 			if (Functions.Empty(__Usual.op_Implicit(oRoom)))
 			{
+				this.oRoom = null;
 				oMLE.TextValue = "";
 				result = false;
 			}
