@@ -278,11 +278,12 @@ public class PurchaseExcelExportImportManager
 
 				// If this supplier already has a main offered article (alternative_to IS NULL) for
 				// this article number in the tender, the sheet row is saved as a new alternative
-				// to it. oRef is not changed in that branch.
+				// to it. oRef then points to that main offered article.
 				if (((CSQLQuery)oSQLQuery).RowCount > 0)
 				{
 					oOfferedArticle = new OfferedArticle((int)oSQLQuery.FieldGetByName("offered_article_id"), oProject, oOffer, (Article)oArticle);
 					oOfferedArticle.Load(oSQLQuery);
+					oRef = oOfferedArticle;
 					oOfferedArticle = oOfferedArticle.AddAlternative();
 				}
 				else
