@@ -130,6 +130,7 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
                 VulcanRTFuncs.Functions.AAdd(aReqs, oReq);
                 oQuery.Skip(1);
             }
+            oQuery.Close();
             // Each target is loaded after the cursor loop has finished. A requirement's target is
             // its level when one is set, otherwise its room.
             uint nI1 = 1;
