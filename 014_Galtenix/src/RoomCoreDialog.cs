@@ -440,6 +440,9 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
                 ((ListBox)oDCF_room_name).CurrentItem = cRoomName;
             }
 
+            cCurrentNameForDescription = "";
+            UpdateDescription((Room)this.Item, RT.AllTrim(cRoomName), true);
+
             if (!RT.Empty(cDescription))
             {
                 if (((ProjectBase)oProject).AppData.GetPreferenceValueAsLogic("disable-edit-roomname-description"))
