@@ -331,9 +331,9 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog
         }
         if (lHasAtLeastLimitedEquipmentRights)
         {
-            // The || short-circuits here as well: when the room data sheet template changed, the
-            // item list templates of this row are not checked.
-            lTemplatesChanged = lTemplatesChanged || CheckTemplateItemListAttributes(oRoom, aRowData, oLogger);
+            // The item list templates of this row are checked even when the room data sheet
+            // template changed.
+            lTemplatesChanged = CheckTemplateItemListAttributes(oRoom, aRowData, oLogger) || lTemplatesChanged;
         }
         // The row is counted once whether only fields, only templates, or both changed.
         if (!lSavedNoChange && lTemplatesChanged)
@@ -433,9 +433,8 @@ public class RoomExcelUpdaterDialog : ExcelUpdaterDialog
         {
             if (attrib.IncludeInImport)
             {
-                // The || short-circuits: after one list type creates a relation, the remaining
-                // list types of the row are not checked.
-                hasRelationBeenCreated = hasRelationBeenCreated || CheckTemplateItemListAttribute(attrib, oRoom, aRowData, oLogger);
+                // Every list type of the row is checked, even after one has created a relation.
+                hasRelationBeenCreated = CheckTemplateItemListAttribute(attrib, oRoom, aRowData, oLogger) || hasRelationBeenCreated;
             }
         }
         return hasRelationBeenCreated;
