@@ -26,11 +26,13 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         string cText = "";
         string cNames = "";
         uint nIndex = 0U;
-        // With no zone passed in, the zone shown as the current level is used; otherwise oZone
-        // stays empty and its Name and ZoneTypeName are still read below.
+        // With no zone passed in, the zone shown as the current level is used; otherwise nothing
+        // is assigned.
         if (Functions.Empty(oZone)) {
             if (Functions.IsInstanceOfUsual(this.oCurrentLevel, "ZONE")) {
                 oZone = ((Zone)this.oCurrentLevel);
+            } else {
+                return;
             }
         }
         if (Functions.Empty(aRooms)) {
