@@ -183,18 +183,20 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		{
 			Vulcan.__Array aList = aItems;
 			uint i=0;
+			bool lFirstRoom = true;
 			uint nCount = VulcanRTFuncs.Functions.ALen(aList);
 			// An empty list runs no report.
 			if(nCount==0)
 				return;
 			location += "&room-number=";
 			// Builds a comma-separated list of room function numbers for the listed rooms, e.g.
-			// "&room-number=101,102". The separator depends on the item's position in the list.
+			// "&room-number=101,102". A comma goes before every room after the first one added.
 			for (i = 1u; i <= nCount; i++)
 			{
 				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(aList.__GetElement((int)i - 1), "ROOM")) {
 					Room room = (Room)Vulcan.__Usual.ToObject(aList.__GetElement((int)i - 1));					 
-					location += (i>1 ? "," : "")+room.RoomFunctionNumber;
+					location += (lFirstRoom ? "" : ",")+room.RoomFunctionNumber;
+					lFirstRoom = false;
 				}
 			}
 		}
