@@ -114,9 +114,11 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 {
                     oMenu.EnableItem(MENU_REQFROMPROV);
                 }
-                // This call reads oRoom.RFPType even when oRoom is null, although the line above
-                // checks it.
-                EnableRFPMenuSection(oMenu, oRoom.RFPType);
+                // This call reads oRoom.RFPType only when a room is selected.
+                if (oRoom != null)
+                {
+                    EnableRFPMenuSection(oMenu, oRoom.RFPType);
+                }
                 oMenu.EnableItem(MENU_CREATE_RFP_ROOM);
             }
             else if (SelectedCount > 1)
@@ -178,7 +180,10 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 {
                     oMenu.EnableItem(MENU_SURFACE_TREATMENT_REQFROMPROV);
                 }
-                EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
+                if (oRoom != null)
+                {
+                    EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
+                }
             }
             else if (SelectedCount > 1)
             {
