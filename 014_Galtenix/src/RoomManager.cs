@@ -1058,9 +1058,10 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                         if (!toRoom.ID.Equals(room.ID))
                         {
                             Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "SELECT create_rfp_same_as_room(?, ?)", new __Array(new __Usual[] { toRoom.ID, room.ID }), false);
-                            // A failure on the last room never prompts the user. That room is
-                            // still reloaded and counted, and the method returns true.
-                            if (!query.Success && (i < aLen))
+                            // A failure prompts the user on every room, including the last. A
+                            // failed room is neither reloaded nor counted.
+                            bool lOk = query.Success;
+                            if (!lOk)
                             {
                                 if (!Library.Functions.OkCancelBox($"{Lang.GetLang("LANG_ERROR")}: {toRoom.RoomFunctionNumber}", Lang.GetLang("LANG_ERROR_OK_TO_CONTINUE_CANCEL_TO_ABORT"), oWin))
                                 {
@@ -1071,15 +1072,18 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
                                 }
                             }
                             query.Close();
-                            toRoom.Load(null);
-                            // Clearing lZonesLoaded forces the zones to be read again after the
-                            // specification has been replaced.
-                            toRoom.lZonesLoaded = false;
-                            nCopied++;
+                            if (lOk)
+                            {
+                                toRoom.Load(null);
+                                // Clearing lZonesLoaded forces the zones to be read again after the
+                                // specification has been replaced.
+                                toRoom.lZonesLoaded = false;
+                                nCopied++;
+                            }
                         }
                         i += 1;
                     }
-                    result = true;
+                    result = (nCopied != 0);
                 }
             }
         }
