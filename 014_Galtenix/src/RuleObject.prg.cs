@@ -264,6 +264,11 @@ using Torvoza.Galtenix.Language;
 			this.oArticleField.GroupElement.Group.Flag.FlagNo, this.oArticleField.GroupElement.Group.GroupNo,
 			this.oArticleField.GroupElement.GroupElementNo, this.oArticleField.FieldNo, this.lCountDown, this.cOperator,
 			this.nSeverity), new __Array(false, false, false, false, false, false, false, false, false, true, false));
+	if (!oSQLlQuery.Success)
+	{
+		oSQLlQuery.Close();
+		throw new ApplicationException("Error in query - unable to save rule object");
+	}
 	oSQLlQuery.Close();
 	return;
 
