@@ -292,6 +292,10 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 			// The id advances only for rooms that reached this point. Rows that were skipped or
 			// failed do not use up an id.
 			nCurrentId = checked(nCurrentId + 1);
+			if (!VulcanRTFuncs.Functions.Empty(cFunctionNo) && !oAllRoomsByCode.ContainsKey(cFunctionNo))
+			{
+				oAllRoomsByCode.Add(cFunctionNo, standardRoom);
+			}
 		}
 		else
 		{
