@@ -198,7 +198,7 @@ public class StandardRoomSelectorDialog : ListSelectorDialog {
 
             cQuery = "SELECT id, room_func_no, name, programmed_sqm FROM standard_room " +
                      " WHERE template_type IS NULL ";
-            if (oEquipmentListTypes != null) {
+            if (oEquipmentListTypes != null && oEquipmentListTypes.Count > 0 && (!lShowStandardRooms || this.oProject.IsEnableEquipmentTemplates)) {
                 cQuery += " OR (template_type = 'E' AND equipment_list_type_id = ?)";
                 aParams = new Array(oEquipmentListTypes[0].Id);
             }
