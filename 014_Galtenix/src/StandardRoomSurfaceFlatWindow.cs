@@ -77,10 +77,9 @@ public partial class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow
         // Lets the dialog paint before the blocking save starts.
         VulcanVOGUIClasses.Functions.ApplicationExec(1);
 
-        base.Save();
+        if (!base.Save()) { oPD.EndDialog(0); return false; };
         oRoom.GetLastChangedRoomSurfaceTreatment();
-        // Reloads so the window shows the saved state; the result is not checked and Save always
-        // returns true.
+        // Reloads so the window shows the saved state; the reload result is not checked.
         Load(oRoom, false);
 
         // Closed only after the reload, so it covers the whole operation.
