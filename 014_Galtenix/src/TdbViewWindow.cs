@@ -1371,7 +1371,10 @@ public override unsafe Vulcan.__Usual Notify(params Vulcan.__Usual[] args )
 		else {
 			// Leaving for another tab remembers the current detail tab, so it can be restored on
 			// return.
-			this.oLastCompSysTabWin = this.oTabWindow;
+			if ((System.Object)this.oTabWindow != (System.Object)this.oStandardComponentTabWindow)
+			{
+				this.oLastCompSysTabWin = this.oTabWindow;
+			}
 		}
 		
 		if (uExtra == (Vulcan.__Usual)new Vulcan.__Symbol("STANDARDCOMPONENTS"))
