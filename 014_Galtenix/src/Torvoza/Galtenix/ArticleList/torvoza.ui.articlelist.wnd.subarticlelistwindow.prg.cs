@@ -55,13 +55,13 @@ namespace Torvoza.Galtenix.ArticleList
                 uItem = a[0];
             }
             SubArticleOccurrence oItem = (SubArticleOccurrence)Union.ToObject(uItem);
-            // NIL is returned when there is no row or no containing article. Otherwise the row is
-            // described by the containing article's number.
-            if (oItem == null || ((Occurrence)oItem).OccursIn == null)
+            // NIL is returned when there is no row or no sub-article. Otherwise the row is
+            // described by the sub-article's number.
+            if (oItem == null || ((Occurrence)oItem).Item == null)
             {
                 return Union._NIL;
             }
-            MC.Article oArticle = (MC.Article)(object)((Occurrence)oItem).OccursIn;
+            MC.Article oArticle = (MC.Article)(object)((Occurrence)oItem).Item;
             return Union.op_Implicit((object)new DBRecordListItemDesc(new Union[]
             {
                 (Union)oArticle.ArticleNumber,
