@@ -39,6 +39,7 @@ public class ZoneTreeView : LevelItemTreeWindow
             {
                 var oLvlItem = (LevelItem)Usual.ToObject(aZones.__GetElement((int)i - 1));
                 oLvlItem.IfcObject=null;
+                UpdateLevelItem(oLvlItem);
             }
         }
 
