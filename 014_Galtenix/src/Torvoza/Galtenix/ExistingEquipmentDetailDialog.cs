@@ -247,7 +247,7 @@ namespace Torvoza.Galtenix
 				((Vulcan.VO.Control)this.oGERoom.ClearButton).Disable();
 			}
 
-			if (!lReadRespEquipment)
+			if (!lReadRespEquipment && !this.lWithCheckBoxes)
 			{
 				((Vulcan.VO.Control)this.oGEArticleSpec.SelectButton).Disable();
 			}
