@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Library;
@@ -41,6 +42,7 @@ namespace Torvoza.Galtenix.Importer
             // Read once before the loop, so the same description is used for every uploaded file.
             string comment = oGEComment.Control.TextValue;
             bool deleteExisting = oGEDeleteExisting.Value;
+            var clearedArticles = new HashSet<Article>();
 
 
             uint nFiles = oFilesArray.ALen();
@@ -87,8 +89,8 @@ namespace Torvoza.Galtenix.Importer
                     // Read before any deletion. The same-name search below uses this list.
                     var existingFiles = oArticle.GetFiles();
 
-                    // Runs for every file and every matched article, not just once per article.
-                    if (deleteExisting)
+                    // Runs only once per article in a run.
+                    if (deleteExisting && clearedArticles.Add(oArticle))
                     {
                         for (var nFile = 1; nFile <= existingFiles.ALen(); nFile++)
                         {
