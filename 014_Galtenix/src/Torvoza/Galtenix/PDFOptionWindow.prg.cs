@@ -205,10 +205,10 @@ namespace Torvoza.Galtenix
             // preference is on.
             if (oProject.AppData.GetPreferenceValueAsLogic("custom-rendering-server"))
             {
-                aOutputFormats.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "DOCX", "docx" }) }));
-                aOutputFormats.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "HTML", "html" }) }));
-                aOutputFormats.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "PPTX", "pptx" }) }));
-                aOutputFormats.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "WordML", "wordml" }) }));
+                aOutputFormats.Add(new __Array(new __Usual[] { "DOCX", "docx" }));
+                aOutputFormats.Add(new __Array(new __Usual[] { "HTML", "html" }));
+                aOutputFormats.Add(new __Array(new __Usual[] { "PPTX", "pptx" }));
+                aOutputFormats.Add(new __Array(new __Usual[] { "WordML", "wordml" }));
             }
             
             oGUIElementFixedText = new GUIElementFixedText(Language.Language.GetLang("LANG_OUTPUT_FORMAT"));
