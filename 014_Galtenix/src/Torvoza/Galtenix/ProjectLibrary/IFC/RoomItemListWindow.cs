@@ -79,7 +79,7 @@ using Language = Torvoza.Galtenix.Language;
 					{
 						// Each attribute is shown as "type.name" in the dropdown.
 						attr = (IfcConfigurationAttribute)__Usual.ToObject(func);
-						return attr.AttributeType + "." + attr.AttributeName;
+						return new __Array(attr.AttributeType + "." + attr.AttributeName, __Usual.op_Implicit(attr));
 					}));
 
 
