@@ -573,8 +573,8 @@ namespace Torvoza.Galtenix
                         }
                         else
                         {
-                            // Text that cannot be parsed gives -1; it is logged, yet the row goes
-                            // on and still stores -1 as the quantity.
+                            // Text that cannot be parsed gives -1, which is logged and fails the
+                            // row.
                             nQuantity = -1;
                         }
 
@@ -583,6 +583,8 @@ namespace Torvoza.Galtenix
                     if (nQuantity < 0)
                     {
                         oLogger.LogErr(String.Format(Language.Language.GetLang("LANG_QUANTITY_IS_INVALID"), cNewValue));
+                        result = false;
+                        return result;
                     }
 
                     // With the type-unique preference enabled, a quantity above one marks the
@@ -698,7 +700,7 @@ namespace Torvoza.Galtenix
                             // The raw cell text keeps its case as the new supplier name, while the
                             // map key is upper-cased, so "acme" and "ACME" resolve to one
                             // supplier.
-                            rSupplierInfo = this.CreateNewSupplier((string)aRowData.__GetElement(oAttribute.DataColInRow - 1));
+                            rSupplierInfo = this.CreateNewSupplier(Functions.AsString(aRowData.__GetElement(oAttribute.DataColInRow - 1)));
                         }
 
                         if (lSystem)
@@ -741,7 +743,7 @@ namespace Torvoza.Galtenix
                         }
                         else
                         {
-                            rSupplierInfo = this.CreateNewSupplier((string)aRowData.__GetElement(oAttribute.DataColInRow - 1));
+                            rSupplierInfo = this.CreateNewSupplier(Functions.AsString(aRowData.__GetElement(oAttribute.DataColInRow - 1)));
                         }
 
 
