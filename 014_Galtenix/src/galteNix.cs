@@ -283,6 +283,9 @@ public class UserAdminWindow : ListWindow {
         dialogArgs[8] = (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[0]);
         Vo.Library._DialogWindow dialog = new Vo.Library._DialogWindow(dialogArgs);
         ((Vulcan.VO.DialogWindow)dialog).Show(new Vulcan.__Usual[0]);
+        if (((Vulcan.VO.DialogWindow)dialog).Result != (Vulcan.__Usual)1) {
+            return ;
+        }
         Vulcan.__Array values = dialog.Values;
         // The username is lowercased before the empty check and before the lookup and insert, so
         // the same lowercased name is stored in users and compared against pg_user.
