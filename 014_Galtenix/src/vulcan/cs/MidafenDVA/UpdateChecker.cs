@@ -66,13 +66,13 @@ namespace vulcan.cs.MidafenDVA
             }
             else
             {
-                // After a cancellation the code still goes on to check UpdateAvailable.
+                // After a cancellation the code does not go on to check UpdateAvailable.
                 if (e.Cancelled)
                 {
                     System.Windows.MessageBox.Show("The update was cancelled.");
                 }
                 // Ask the user if they would like to update the application now.
-                if (e.UpdateAvailable)
+                else if (e.UpdateAvailable)
                 {
                     sizeofUpdate = e.UpdateSizeBytes;
                     try
