@@ -39,9 +39,9 @@ namespace Torvoza.Galtenix.ArchiCAD
         {
             lock (pendingActions)
             {
-                // Only one queued action runs per context entry; the others wait for later
-                // entries.
-                if (pendingActions.Any())
+                // Every action queued before this context entry runs now; actions queued while
+                // they run wait for later entries.
+                for (var count = pendingActions.Count; count > 0 && pendingActions.Any(); count--)
                     pendingActions.Dequeue().Invoke();
             }
         }
