@@ -23,5 +23,16 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             // Throws if other or Index is null.
             return Index.Equals(other.Index);
         }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as ModelItemFilter;
+            return other != null && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return Index != null ? Index.GetHashCode() : 0;
+        }
     }
 }
