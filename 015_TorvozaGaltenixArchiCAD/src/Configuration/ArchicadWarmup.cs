@@ -20,17 +20,24 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 
 		private static void PreLoadAttributeConfigurationData()
 		{
-			// No exceptions are caught here. A failure in any Preload stops the remaining ones,
+			// Exceptions are caught and the warmup is skipped. A failure in any Preload stops the remaining ones,
 			// and that happens on a thread-pool thread.
 			ThreadPool.QueueUserWorkItem(s =>
 			{
-				var cache = ProjectBase.CurrentInstance.Cache;
-				cache.Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
-				cache.Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
-				cache.Preload<Domain.RoomCoreField>();
-				cache.Preload<Domain.RoomGroupType>();
-				cache.Preload<Domain.RoomGroup>();
-				cache.Preload<Domain.RoomMeasurementField>();
+				try
+				{
+					var cache = ProjectBase.CurrentInstance.Cache;
+					cache.Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
+					cache.Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
+					cache.Preload<Domain.RoomCoreField>();
+					cache.Preload<Domain.RoomGroupType>();
+					cache.Preload<Domain.RoomGroup>();
+					cache.Preload<Domain.RoomMeasurementField>();
+				}
+				catch (System.Exception)
+				{
+					// Warmup is optional; data is loaded on demand later.
+				}
 			});
 		}
 	}
