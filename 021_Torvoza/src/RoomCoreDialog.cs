@@ -430,6 +430,8 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                         ((Vulcan.VO.ListBox)this.oDCF_room_name).CurrentItemNo = (int)((Vulcan.VO.BaseListBox)this.oDCF_room_name).FindItem(new Vulcan.__Usual[] {sRoomName});
                     }
                 }
+                this.cCurrentNameForDescription = "";
+                this.UpdateDescription((Room)this.Item, VulcanRTFuncs.Functions.AllTrim(sRoomName), true);
                 if (!(VulcanRTFuncs.Functions.Empty(sDescription)))
                 {
                     // The description is written through TextValue when editing of descriptions is
