@@ -694,6 +694,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         Vo.Library.SQLQuery oSQLQuery;
         if (RT.Empty(ToUsual(oZone)) && RT.IsInstanceOfUsual(ToUsual(oCurrentLevel), "ZONE"))
             oZone = (Torvoza.Galtenix.Classes.Zone)(object)oCurrentLevel;
+        if (RT.Empty(ToUsual(oZone)))
+            return;
         if (RT.Empty((__Usual)aRooms))
         {
             //Velg rom
