@@ -1266,12 +1266,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             // In search results, the report gets the shown rooms as a comma-joined list of
             // function numbers. Non-room entries are skipped.
             cParams += "&room-number=";
+            bool lFirstRoom = true;
             for (uint i = 1; i <= nCount; i++)
             {
                 if (RT.IsInstanceOfUsual(aList.__GetElement(checked((int)i - 1)), "ROOM"))
                 {
                     oRoom = (Torvoza.Galtenix.Classes.Room)ElementAt(aList, i);
-                    cParams += (i > 1 ? "," : "") + oRoom.RoomFunctionNumber;
+                    cParams += (lFirstRoom ? "" : ",") + oRoom.RoomFunctionNumber;
+                    lFirstRoom = false;
                 }
             }
         }
