@@ -266,7 +266,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             {
                 if (!RT.Empty(ToUsual(oRoom)) && oRoom.RFPType > 1)
                     oMenu.EnableItem(1267);
-                EnableRFPMenuSection(oMenu, oRoom.RFPType);
+                if (!RT.Empty(ToUsual(oRoom)))
+                    EnableRFPMenuSection(oMenu, oRoom.RFPType);
                 oMenu.EnableItem(1038);
             }
             else if (SelectedCount > 1)
@@ -311,7 +312,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             {
                 if (!RT.Empty(ToUsual(oRoom)) && oRoom.RoomSurfaceTreatmentType > 1)
                     oMenu.EnableItem(1269);
-                EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
+                if (!RT.Empty(ToUsual(oRoom)))
+                    EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
             }
             else if (SelectedCount > 1)
             {
