@@ -933,10 +933,11 @@ public override LevelItem BuildLevelTree(params __Usual[] p)
             }
 
             var oQ = new Vo.Library.SQLQuery(oProject.Connection, "SELECT create_rfp_same_as_room(?, ?)", new Array(new __Usual[] { oRoom.ID, oFrom.ID }), false);
+            bool lOk = oQ.Success;
             {
-                // An error on the last room shows no prompt, because there is nothing left to
-                // continue with. The loop then goes on, and the method returns true anyway.
-                if (!oQ.Success && i < nToRooms)
+                // An error prompts on every room, including the last; a failed room is neither
+                // reloaded nor counted.
+                if (!lOk)
                 {
                     if (!Library.Functions.OkCancelBox(Languages.Language.GetLang("LANG_ERROR") + ": " + oRoom.RoomFunctionNumber, Languages.Language.GetLang("LANG_ERROR_OK_TO_CONTINUE_CANCEL_TO_ABORT"), oWin))
                     {
@@ -948,6 +949,10 @@ public override LevelItem BuildLevelTree(params __Usual[] p)
                 }
                 oQ.Close();
             }
+            if (!lOk)
+            {
+                continue;
+            }
 
             oRoom.Load();
 
@@ -957,7 +962,7 @@ public override LevelItem BuildLevelTree(params __Usual[] p)
             nCount += 1;
         }
 
-        result = true;
+        result = nCount != 0;
 
         return result;
     }
