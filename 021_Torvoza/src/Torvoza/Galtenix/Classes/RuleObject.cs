@@ -273,6 +273,11 @@ namespace Torvoza.Galtenix.Classes
                 this.cOperator,
                 this.nSeverity),
                 new __Array(false, false, false, false, false, false, false, false, false, true, false));
+            if (!oQuery.Success)
+            {
+                oQuery.Close();
+                throw new System.ApplicationException("Error in query - unable to save rule object");
+            }
 
             oQuery.Close();
         }
