@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using Vulcan;
 using Vulcan.VO;
 using System.Windows;
@@ -72,6 +73,7 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 		string[] splitChars = new[] { (string)oGESplitChar.Control.TextValue };
 		string Comment = (string)oGEComment.Control.TextValue;
 		bool deleteExisting = (bool)oGEDeleteExisting.Value;
+		HashSet<int> usedArticles = new HashSet<int>();
 
 		uint aFilesLen = aFiles.Length;
 		oPrg = ShowProgress(true, (int)aFilesLen);
@@ -105,9 +107,8 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 				FileRecord oFileObject;
 				var aOldFiles = oArticle.GetFiles();
 
-				// Unlike the image importer, no per-run set is kept here. A second file matching
-				// the same article deletes the file uploaded for the first one.
-				if (deleteExisting) {
+				// As in the image importer, an article's files are deleted only once per run.
+				if (deleteExisting && usedArticles.Add(oArticle.ID)) {
 					foreach (__Usual u in aOldFiles) {
 						var f = (FileRecord)__Usual.ToObject(u);
 						f.Delete();
