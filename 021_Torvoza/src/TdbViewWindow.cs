@@ -597,8 +597,9 @@ public class TdbViewWindow : SplitWinWithDragAndDrop
             else
             {
                 // On leaving for another tab the current detail window is remembered, so that it
-                // can be restored on return.
-                oLastCompSysTabWin = oTabWindow;
+                // can be restored on return; the standard-component tab is not one of them.
+                if ((object)oTabWindow != (object)oStandardComponentTabWindow)
+                    oLastCompSysTabWin = oTabWindow;
             }
 
             if (uExtra == (Vulcan.__Usual)new Vulcan.__Symbol("STANDARDCOMPONENTS"))
