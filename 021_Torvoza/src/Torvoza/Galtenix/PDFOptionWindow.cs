@@ -125,10 +125,10 @@ namespace Torvoza.Galtenix
 			// preference is on.
 			if (oProject.AppData.GetPreferenceValueAsLogic("custom-rendering-server"))
 			{
-				aFormatCtrlMap.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "DOCX", "docx" }) }));
-				aFormatCtrlMap.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "HTML", "html" }) }));
-				aFormatCtrlMap.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "PPTX", "pptx" }) }));
-				aFormatCtrlMap.Add(new __Array(new __Usual[] { new __Array(new __Usual[] { "WordML", "wordml" }) }));
+				aFormatCtrlMap.Add(new __Array(new __Usual[] { "DOCX", "docx" }));
+				aFormatCtrlMap.Add(new __Array(new __Usual[] { "HTML", "html" }));
+				aFormatCtrlMap.Add(new __Array(new __Usual[] { "PPTX", "pptx" }));
+				aFormatCtrlMap.Add(new __Array(new __Usual[] { "WordML", "wordml" }));
 			}
 			FieldCache oFieldCacheFormat;
 			oFixedText = new GUIElementFixedText(Language.GetLang("LANG_OUTPUT_FORMAT"));
