@@ -369,11 +369,12 @@ namespace Torvoza.Galtenix
 						}
 					}
 
-					// An invalid quantity is only logged. Processing of the row continues, and the
-					// value is still assigned below.
+					// An invalid quantity is logged and fails the row.
 					if (number1 < 0)
 					{
 						oLogger.LogErr(string.Format(Language.GetLang("LANG_QUANTITY_IS_INVALID"), input));
+						retVal = false;
+						return retVal;
 					}
 
 					// When type uniqueness is enabled in the project, a quantity above 1 marks the
@@ -486,7 +487,7 @@ namespace Torvoza.Galtenix
 						}
 						else
 						{
-							curSup = @base.CreateNewSupplier((string)aRowData.__GetElement(curAttrib.DataColInRow - 1));
+							curSup = @base.CreateNewSupplier(AsString(aRowData.__GetElement(curAttrib.DataColInRow - 1)));
 						}
 
 						if (isSystem)
@@ -531,7 +532,7 @@ namespace Torvoza.Galtenix
 						}
 						else
 						{
-							curSup = @base.CreateNewSupplier((string)aRowData.__GetElement(curAttrib.DataColInRow - 1));
+							curSup = @base.CreateNewSupplier(AsString(aRowData.__GetElement(curAttrib.DataColInRow - 1)));
 						}
 
 						if (isSystem)
