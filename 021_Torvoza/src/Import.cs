@@ -61,13 +61,12 @@ public class UpdateChecker
         }
         else
         {
-            // Being cancelled does not stop execution, which still goes on to test
-            // UpdateAvailable.
+            // After a cancellation UpdateAvailable is not read.
             if (e.Cancelled)
             {
                 System.Windows.MessageBox.Show("The update was cancelled.");
             }
-            if (e.UpdateAvailable)
+            else if (e.UpdateAvailable)
             {
                 // The size is stored for later use, but nothing shown here reads it.
                 this.sizeofUpdate = e.UpdateSizeBytes;
