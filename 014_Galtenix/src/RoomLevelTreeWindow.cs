@@ -842,6 +842,7 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 // zone array unlinks every room level. A level matches a zone when its FullNo
                 // equals the zone name; if several match, the last one is kept.
                 oLevel.IfcObject = null;
+                this.UpdateLevelItem(oLevel);
 
                 for (j = 1; j <= aZonesLen; j = j + 1)
                 {
