@@ -176,7 +176,7 @@ public class ExistingEquipmentDetailDialog : Vo.ProjectLibrary.MultipleDBItemDet
 			((Vulcan.VO.Control) this.oGERoom.SelectButton).Disable();
 			((Vulcan.VO.Control) this.oGERoom.ClearButton).Disable();
 		}
-		if (!lCanEditSpec)
+		if (!lCanEditSpec && !this.lWithCheckBoxes)
 		{
 			((Vulcan.VO.Control) this.oGEArticleSpec.SelectButton).Disable();
 		}
