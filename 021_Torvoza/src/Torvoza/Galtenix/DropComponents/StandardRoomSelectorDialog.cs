@@ -215,7 +215,7 @@ public override void FillListView(SQLQuery oQuery)
    if (oRB.Value==1)
    {
       sQuery="SELECT id, room_func_no, name, programmed_sqm FROM standard_room  WHERE template_type IS NULL ";
-      if (oEquipmentListTypes!=null)
+      if (oEquipmentListTypes!=null && oEquipmentListTypes.Count>0 && (!lShowStandardRooms || oProject.IsEnableEquipmentTemplates))
       {
 	     sQuery=sQuery+" OR (template_type = 'E' AND equipment_list_type_id = ?)";
          lst=new ListVar( new UsualVar[] { oEquipmentListTypes[0].Id });
