@@ -148,9 +148,11 @@ namespace Desktop.Rooms.Dialogs
 
 			Search.TEntitySelectionChanged += OnRoomSelectionChanged;
 			Search.TEntitySelectionConfirmed += OnAddToList;
+			selectedRoom = null;
 
 			Notify(() => Search);
 			Notify(() => CanOk);
+			Notify(() => Title);
 		}
 
 		/// <summary>
