@@ -179,6 +179,12 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
         // placement is moved to that article.
         if (Functions.IVarGet(__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")), "NameSym") == (__Usual)new __Symbol("OAALTERNATIVES"))
         {
+            if(oAgreement.Locked)
+            {
+                Library.Functions.InformationBox(Languages.Language.GetLang("LANG_AGREEMENT_IS_LOCKED"), 
+                Languages.Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"), this);
+                return base.MenuCommand(oEvent);
+            }
             Library.Functions.ShowWaitCursor();
 
             var oHL = (Vo.Library.HyperLabelWithCargo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
