@@ -477,7 +477,7 @@ public class ArticleManager : Torvoza.Galtenix.Classes.NewManager
 	{
 		Vo.Library.SQLQuery oQuery = null;
 
-		oQuery = new Vo.Library.SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new __Array(cNumber, cName, cParentItem), (__Usual)__Usual._NIL);
+		oQuery = new Vo.Library.SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ? WHERE level_id = ?", new __Array(cNumber, cName, cParentItem), (__Usual)__Usual._NIL);
 		bool lSuccess = oQuery.Success;
 		oQuery.Close();
 
