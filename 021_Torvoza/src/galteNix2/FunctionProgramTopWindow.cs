@@ -554,7 +554,8 @@ namespace galteNix2
 							(__Usual)"ERROR: Unknown item in load - aborting load",
 							__Usual.op_Implicit(oItem)
 						});
-						// Returning here leaves the wait cursor on and the window locked.
+						VulcanVOWin32APILibrary.Functions.LockWindowUpdate((void*)((UIntPtr)0u));
+						Library.Functions.ShowNormalCursor();
 						result = false;
 						return result;
 					}
