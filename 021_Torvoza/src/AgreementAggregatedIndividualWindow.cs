@@ -83,17 +83,17 @@ this.aListViewColumFields = new Vulcan.__Array(new Vulcan.__Usual[] {
 (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
 (Vulcan.__Usual)2, 
 (Vulcan.__Usual)new Vulcan.__Symbol("OFFEREDARTICLE"), 
+(Vulcan.__Usual)"Name"
+}), 
+(Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
+(Vulcan.__Usual)2, 
+(Vulcan.__Usual)new Vulcan.__Symbol("OFFEREDARTICLE"), 
 (Vulcan.__Usual)"BudgetGroup"
 }), 
 (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
 (Vulcan.__Usual)2, 
 (Vulcan.__Usual)new Vulcan.__Symbol("OFFEREDARTICLE"), 
 (Vulcan.__Usual)"Responsibility"
-}), 
-(Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
-(Vulcan.__Usual)2, 
-(Vulcan.__Usual)new Vulcan.__Symbol("OFFEREDARTICLE"), 
-(Vulcan.__Usual)"Name"
 }), 
 (Vulcan.__Usual)"Quantity", 
 (Vulcan.__Usual)"QuantityOption", 
