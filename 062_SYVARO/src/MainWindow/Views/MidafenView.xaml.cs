@@ -148,6 +148,7 @@ namespace SYVARO.MainWindow.Views {
         /// </summary>
         private void DockingControlPreviewClose(object sender, StateChangeEventArgs e) {
             foreach (var radPane in e.Panes) {
+                e.Handled = false;
                 // Call PreviewClose on the pane itself for temporary views
                 ((PaneContainerView)radPane).PreviewClose(e);
                 // If pane is no longer temporary (or was never) then our factory should
