@@ -53,9 +53,10 @@ public partial class RoomYellowNoteWindow : YellowLabelWindow
         
     {
         
-        // An empty room clears the text but keeps the previous oRoom reference.
+        // An empty room clears the text and the previous oRoom reference.
         if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oRoom)))
         {
+            this.oRoom = null;
             this.oMLE.TextValue = "";
             return false;
         }
