@@ -164,6 +164,7 @@ namespace renraVo
 
                 oSQLQuery.Skip(1);
             }
+            oSQLQuery.Close();
 
             // This is a second pass after the result set has been read. It loads each
             // requirement's target level, or else its target room. ALen counts from 1 while
