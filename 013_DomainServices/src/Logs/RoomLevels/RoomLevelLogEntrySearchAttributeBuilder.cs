@@ -48,7 +48,7 @@ namespace Domain.Services.Logs.RoomLevels
             foreach (var attributeDefinition in attributeDefinitions)
             {
                 var ad = adb.GetAttributeDescriptorForAttributeDefinition(attributeDefinition);
-                if (attributeDefinition != null)
+                if (attributeDefinition != null && ad != null)
                     ads.Add(ad);
             }
             return ads;
