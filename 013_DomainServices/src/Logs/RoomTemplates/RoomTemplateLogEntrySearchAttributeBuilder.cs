@@ -49,7 +49,7 @@ namespace Domain.Services.Logs.RoomTemplates
             foreach (var attributeDefinition in attributeDefinitions)
             {
                 var ad = adb.GetAttributeDescriptorForAttributeDefinition(attributeDefinition);
-                if (attributeDefinition != null)
+                if (attributeDefinition != null && ad != null)
                     ads.Add(ad);
             }
             return ads;
