@@ -26,9 +26,8 @@ namespace Domain.Services
 
 		public IEnumerable<int> GetArticleIdsWithOccurrencesInRoom(IProject project, IEnumerable<Article> articles)
 		{
-			// Yields one id per matching occurrence, so an article placed three times appears
-			// three times; callers wanting distinct ids must dedupe.
-			return occurrenceMapperBuilder.GetItems(OccurrencesOfArticlesFilter(project, articles)).Select(o => o.Article.Id);
+			// Only occurrences placed in a room are kept, and each article id is returned once.
+			return occurrenceMapperBuilder.GetItems(OccurrencesOfArticlesFilter(project, articles)).Where(o => o.RoomId > 0).Select(o => o.Article.Id).Distinct();
 		}
 
 		public int GetOccurrencesRootInSystemCountFor(IProject project, IEnumerable<Article> articles)
@@ -51,22 +50,21 @@ namespace Domain.Services
 		public int GetOccurrencesMemberOfSystemCountFor(IEnumerable<Article> articles)
 		{
 			// The ids are joined straight into the IN list. An empty sequence gives "IN ()", which
-			// PostgreSQL-style SQL rejects, so callers must pass at least one article. One
-			// occurrence in two systems counts twice because of the join. The project is not
-			// filtered here.
-			var sql = $"SELECT COUNT(*) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.article_id IN ({String.Join(",", articles.Select(a => a.Id))});";
+			// PostgreSQL-style SQL rejects, so callers must pass at least one article. An
+			// occurrence in two systems counts once. The project is not filtered here.
+			var sql = $"SELECT COUNT(DISTINCT o.occurrence_id) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.article_id IN ({String.Join(",", articles.Select(a => a.Id))});";
 			var result = executer.ExecuteScalar<int?>(sql);
 
-			// COUNT(*) yields a number whenever the query runs, so -1 only appears if the executer
+			// COUNT yields a number whenever the query runs, so -1 only appears if the executer
 			// returns null.
 			return result ?? -1;
 		}
 
 		public int GetOccurrencesMemberOfSystemCountFor(IEnumerable<Room> rooms)
 		{
-			// Same rules as the article overload: non-empty input required, one count per system
-			// membership, no project filter.
-			var sql = $"SELECT COUNT(*) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.room_id IN ({String.Join(",", rooms.Select(r => r.Id))});";
+			// Same rules as the article overload: non-empty input required, one count per
+			// occurrence, no project filter.
+			var sql = $"SELECT COUNT(DISTINCT o.occurrence_id) AS count FROM occurrence o INNER JOIN system_occurrence_map som ON o.occurrence_id = som.occurrence_id WHERE o.room_id IN ({String.Join(",", rooms.Select(r => r.Id))});";
 			var result = executer.ExecuteScalar<int?>(sql);
 
 			return result ?? -1;
