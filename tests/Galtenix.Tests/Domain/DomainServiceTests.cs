@@ -436,6 +436,39 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1m, figures["LANG_WEB_SUMMARY_ARTICLE_COUNT"]);
         }
 
+        // D4 home view's status summaries: a room on a root level that has sublevels counts once for its data
+        // sheet's status and once among the rooms without an item list.
+        [Fact]
+        public void The_status_summaries_count_a_room_on_a_root_level_with_sublevels_once()
+        {
+            var building = services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Building" });
+            services.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor", ParentId = building.Id });
+            services.Save(new RoomLevel { ProjectId = "1", Number = "2", Name = "Roof", ParentId = building.Id });
+            var hall = services.Save(new Room { RoomLevelId = building.Id, Number = "001", Name = "Hall" });
+            services.Run($"UPDATE room SET rfp_type = 1 WHERE id = {hall.Id}; INSERT INTO equipment_list_type (name, position) VALUES ('FF&E', 1);");
+            services.Kernel.Bind<IUserPermission>().ToConstant(new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                new UserDataReader(services.Get<global::Infrastructure.Data.ISqlExecuter>()), null));
+            var reports = services.Get<global::Domain.Services.Reports.ISummaryReports>();
+
+            Assert.Equal(1, reports.GetRdsStatusSummary().Single(s => s.Status == EquipmentStatus.Unique).NumberOfRooms);
+            Assert.Equal(1, reports.GetEquipmentListUsageStatus().Single(s => s.Status == EquipmentStatus.NotCreated).NumberOfRooms);
+        }
+
+        // D27 room template finishes (062 SwapArticleContextMenuItem): a template occurrence's item is offered its
+        // parent and child items to swap to.
+        [Fact]
+        public void A_template_occurrences_item_is_offered_its_parent_to_swap_to()
+        {
+            var table = services.Save(new Article { Name = "Table" });
+            var leg = services.Save(new Article { Name = "Leg" });
+            services.Run($"INSERT INTO article_sub_article (parent_id, sub_id) VALUES ({table.Id}, {leg.Id}); UPDATE article SET article_func_no = name");
+            var item = services.Get<IDbItemBuilder<Article>>().GetItem(leg.Id);
+
+            var suggestions = services.Get<IArticleSwapper>().GetSuggestions(new AbstractOccurrence[] { new TemplateOccurrence { Article = item } });
+
+            Assert.Equal(new[] { "Table" }, suggestions.Select(a => a.Name));
+        }
+
         // D30/D32 (IFC sync and import): storing an occurrence's IFC GUIDs replaces the ones it had, and a
         // GUID another occurrence held moves to the one it is stored for (one occurrence per GUID).
         [Fact]
