@@ -91,7 +91,11 @@ namespace Desktop.Systems.SelectComponent
             // Only the first selected row drives the system picker; with several rows selected the
             // rest are ignored for rule and system list.
             SystemComponentList.SelectionChanged += list => OnOccurrenceSelectionChanged(list.FirstOrDefault());
-            SystemComponentList.OnDoubleClickEvent += items => OkCommand.Execute(null);
+            SystemComponentList.OnDoubleClickEvent += items =>
+            {
+                if (CanOk(null))
+                    OkCommand.Execute(null);
+            };
 
             Notify(() => DialogTitle);
 
