@@ -25,9 +25,17 @@ namespace Torvoza.Galtenix.Classes
         }
         public bool Equals(ModelItemFilter other)
         {
-            // other must not be null, and Index must not be null either. GetHashCode is not
-            // overridden, so hashed collections do not use this equality.
+            // other must not be null, and Index must not be null either.
             return Index.Equals(other.Index);
+        }
+        public override bool Equals(object obj)
+        {
+            var other = obj as ModelItemFilter;
+            return other != null && Equals(other);
+        }
+        public override int GetHashCode()
+        {
+            return Index != null ? Index.GetHashCode() : 0;
         }
     }
 }
