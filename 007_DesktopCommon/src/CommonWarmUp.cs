@@ -22,21 +22,21 @@ namespace Desktop.Common
         {
             // Mappers and cache entities are each queued again from this work item, so the two
             // preloads still run in parallel.
-            ThreadPool.QueueUserWorkItem(s =>
+            ThreadPool.QueueUserWorkItem(Safely(s =>
             {
                 PreloadMappers();
                 PreloadCacheEntites(s);
-            });
+            }));
         }
 
         public static void PreloadMappers()
         {
-            ThreadPool.QueueUserWorkItem(LoadMappers);
+            ThreadPool.QueueUserWorkItem(Safely(LoadMappers));
         }
 
         public static void PreloadCacheEntities()
         {
-            ThreadPool.QueueUserWorkItem(PreloadCacheEntites);
+            ThreadPool.QueueUserWorkItem(Safely(PreloadCacheEntites));
         }
 
         /// <summary>
@@ -137,6 +137,24 @@ namespace Desktop.Common
 
             // files
             cache.Preload<FileClassification>();
+        }
+
+        /// <summary>
+        /// A failed preload is skipped, as the data is loaded on demand later; an exception left
+        /// on a thread-pool thread would end the whole process.
+        /// </summary>
+        private static WaitCallback Safely(WaitCallback preload)
+        {
+            return s =>
+            {
+                try
+                {
+                    preload(s);
+                }
+                catch (Exception)
+                {
+                }
+            };
         }
     }
 }
