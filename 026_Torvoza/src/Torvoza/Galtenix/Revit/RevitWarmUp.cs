@@ -23,11 +23,18 @@ namespace Torvoza.Galtenix.Revit
         private static void PreLoadAttributeConfigurationData()
         {
             // Preloading runs on a thread-pool thread so that login returns without waiting;
-            // nothing waits for it or observes its exceptions.
+            // nothing waits for it, and a failure skips the warmup.
             ThreadPool.QueueUserWorkItem(s =>
             {
-                ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
-                ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
+                try
+                {
+                    ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
+                    ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
+                }
+                catch (System.Exception)
+                {
+                    // Warmup is optional; data is loaded on demand later.
+                }
             });
         }
 
