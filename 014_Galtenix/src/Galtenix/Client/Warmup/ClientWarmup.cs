@@ -83,17 +83,24 @@ namespace Galtenix.Client.Warmup
 
         private static void PreloadUserData(object state)
         {
-            var user = Container.Instance.Get<IUser>();
-            // When no user is resolved, nothing is preloaded.
-            if (user == null)
-                return;
-
-            user.PreloadUserData();
-            // The filter is fetched only for users who can read rooms, or for admins. Its result
-            // is discarded; the call only loads it early.
-            if (user.RoomRights.HasReadPermission() || user.IsAdmin)
+            try
             {
-                Container.Instance.Get<Domain.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
+                var user = Container.Instance.Get<IUser>();
+                // When no user is resolved, nothing is preloaded.
+                if (user == null)
+                    return;
+
+                user.PreloadUserData();
+                // The filter is fetched only for users who can read rooms, or for admins. Its result
+                // is discarded; the call only loads it early.
+                if (user.RoomRights.HasReadPermission() || user.IsAdmin)
+                {
+                    Container.Instance.Get<Domain.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
+                }
+            }
+            catch (Exception)
+            {
+                // Warmup is optional; data is loaded on demand later.
             }
         }
     }
