@@ -48,8 +48,8 @@ namespace SYVARO.Systems.Commands
 
         public override bool CanExecute(object parameter)
         {
-            // The permission check runs before the selection check. Unlike Execute, it considers
-            // the occurrence and system selections at once, whatever the focus.
+            // The permission check runs before the selection check. Like Execute, it checks the
+            // selection of the focused type.
             return HasSufficientPermissions() && HasValidSelection();
         }
 
@@ -107,7 +107,8 @@ namespace SYVARO.Systems.Commands
             // rights.
             var hasSufficientResponsibility = currentUser.LimitedResponsibilities.Any();
 
-            return hasWriteRights && (occurrenceDataWriteAccess || systemDataWriteAccess) && hasSufficientResponsibility;
+            var type = Scope.Focus.GetFocusedEntityType();
+            return hasWriteRights && ((type == typeof(Occurrence) && occurrenceDataWriteAccess) || (type == typeof(Domain.System) && systemDataWriteAccess)) && hasSufficientResponsibility;
         }
 
         private void SelectComponent(Domain.System system)
