@@ -59,6 +59,23 @@ namespace Galtenix.Tests.ArchiCAD
             Assert.Empty(host.Favorites);
         }
 
+        // The add-in's own context (ArchiCADContext, reached through the subscriber the host calls) runs every
+        // piece of host work asked for before the host's next entry.
+        [Fact]
+        public void Favourites_asked_for_before_the_host_enters_the_context_are_all_made_on_its_next_entry()
+        {
+            var context = (IArchiCADContextProxy)typeof(ArchiCADContextSubscriber).Assembly
+                .GetType("Torvoza.Galtenix.ArchiCAD.ArchiCADContext", true).GetProperty("Proxy").GetValue(null);
+            var subscriber = new ArchiCADContextSubscriber();
+            var favorites = new FavoriteService(host, context, host, host);
+
+            favorites.CreateFavoriteFor(new Article { Number = "A-4" }, Chair(), f => { });
+            favorites.CreateFavoriteFor(new Article { Number = "A-5" }, Chair(), f => { });
+            subscriber.NotifyContextEntry();
+
+            Assert.Equal(new[] { "A-4", "A-5" }, host.Favorites.Select(f => f.Name));
+        }
+
         private sealed class FavoriteHost : ICanGetFavorites, IArchiCADContextProxy, ICanCreateFavoriteFromInstance, ICanDeleteFavorite
         {
             private readonly Queue<Action> pending = new Queue<Action>();
