@@ -1,11 +1,13 @@
 using System.ComponentModel;
 using System.Linq;
 using Desktop.Common;
+using Desktop.Systems.Commands;
 using Desktop.Systems.Lists;
 using Domain;
 using Domain.Services;
 using Domain.Services.Systems;
 using Galtenix.Tests.Domain;
+using Infrastructure.Data;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
@@ -56,6 +58,27 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.Single(provider.GetMemberships(systems, onlyFour));
                 Assert.Empty(provider.GetSystems(Enumerable.Empty<Occurrence>()));
                 Assert.Empty(provider.GetMemberships(Enumerable.Empty<global::Domain.System>(), null));
+            }
+        }
+
+        // D11 add member: the rights are those of the focused list's selection, the one the command adds to.
+        [Fact]
+        public void Add_member_from_the_system_list_needs_a_system_the_user_may_change()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                    new UserDataReader(kernel.Get<ISqlExecuter>()), null);
+                var scope = new global::Frontend.Infrastructure.Notification.Mediator("systems");
+                var command = new AddMemberCommand(scope, null, null, user, kernel.Get<IProject>(), null, null, null, null);
+                var readOnlyComponent = new Occurrence { Id = 3, UserPermission = PermissionLevel.Read };
+                scope.For<Occurrence>().Selection.Set(new[] { new Occurrence { Id = 2, UserPermission = PermissionLevel.Write } });
+                scope.For<global::Domain.System>().Selection.Set(new[] { new global::Domain.System { Id = 1, SystemComponent = readOnlyComponent } });
+
+                scope.Focus.Set<SystemComponentsListTests, global::Domain.System>();
+                Assert.False(command.CanExecute(null));
+                scope.Focus.Set<SystemComponentsListTests, Occurrence>();
+                Assert.True(command.CanExecute(null));
             }
         }
     }
