@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Infrastructure.Extensions;
 
 namespace Domain
@@ -27,7 +28,7 @@ namespace Domain
         {
             var elements = new List<IViewFilterElement>();
             elements.AddRange(FilterElements);
-            return new RdsViewFilter(Name, elements, DefaultView, UserView);
+            return new RdsViewFilter(Name, elements, DefaultView, UserView) { FilteredFlagNumbers = FilteredFlagNumbers?.ToList() };
         }
     }
 }
