@@ -64,6 +64,7 @@ namespace Torvoza.Galtenix.Classes {
                 this.cHelpText = oGroupElementCache.HelpText;
                 this.cTemplate = oGroupElementCache.Template;
                 this.oElementType = oGroupElementCache.ElementType;
+                this.nOwnerAlignment = oGroupElementCache.OwnerAlignment;
                 
                 // We need to be able to link the calculated field with its source.
                 // We need to first copy all the main fields to them.
