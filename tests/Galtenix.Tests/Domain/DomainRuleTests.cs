@@ -70,6 +70,35 @@ namespace Galtenix.Tests.Domain
             Assert.False(PermissionLevel.Limited.IsReadOnly());
         }
 
+        // D11: a user with read-only system rights can't edit a system.
+        [Fact]
+        public void A_system_is_read_only_to_a_user_with_read_rights()
+        {
+            var reader = new User("reader", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 3, true, false, new System.Security.SecureString(), null, null);
+
+            Assert.True(new global::Domain.System().IsReadOnly(reader));
+        }
+
+        // The room data view filters: replaced elements show at once, and a copy hides the flags
+        // the original excludes.
+        [Fact]
+        public void View_filters_show_replaced_elements_and_copies_keep_the_excluded_flags()
+        {
+            var wall = new RdsViewFilterElement { FlagNumber = "10", GroupNumber = "10", GroupElementNumber = "10" };
+            var floor = new RdsViewFilterElement { FlagNumber = "11", GroupNumber = "10", GroupElementNumber = "10" };
+            var filters = new ViewFilterCollection();
+            filters.AddViewFilter(new RdsViewFilter("Walls", new[] { wall }, false, false));
+            Assert.Same(wall, Assert.Single(filters.FilterElements));
+            filters.ReplaceFilterElements(new[] { floor });
+            Assert.Same(floor, Assert.Single(filters.FilterElements));
+
+            filters.FilteredFlagNumbers = new[] { "11" };
+            Assert.False(filters.CreateCopy().IsElementIncluded(floor));
+            Assert.False(filters.IsElementIncluded(floor));
+            Assert.False(new ViewFilter("Floors", new[] { floor }) { FilteredFlagNumbers = new[] { "11" } }.CreateCopy().IsElementIncluded(floor));
+            Assert.False(new RdsViewFilter("Floors", new[] { floor }, false, false) { FilteredFlagNumbers = new[] { "11" } }.CreateCopy().IsElementIncluded(floor));
+        }
+
         [Fact]
         public void Stored_rights_become_levels_unset_takes_the_default_and_unknown_means_none()
         {

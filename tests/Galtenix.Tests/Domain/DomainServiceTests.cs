@@ -277,6 +277,17 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(RDSStatus.Unique, meeting.RdsType);
         }
 
+        // Deliveries: a received unit's status is read by its stored name.
+        [Fact]
+        public void A_deliverys_status_is_read_by_its_name()
+        {
+            services.Run("INSERT INTO consignation_equipment_status_option (status, position) VALUES ('Received', 1); INSERT INTO consignation_view (individual_id, occurrence_id, status) VALUES (1, 2, 'Received')");
+
+            var delivery = services.Get<IDbItemBuilder<DeliveryOccurrence>>().Including(d => d.Status).Get().Single();
+
+            Assert.Equal("Received", delivery.Status.Name);
+        }
+
         // D10: the existing equipment reused for an occurrence is the equipment registered for
         // the same item, room and quantity row; an occurrence without a quantity row has none.
         [Fact]

@@ -69,5 +69,28 @@ namespace Galtenix.Tests.Domain
             Assert.True(service.Delete(parent.Subclassifications.Single()));
             Assert.Equal(2L, services.Scalar("SELECT count(*) FROM file_classification"));
         }
+
+        // The document pickers count a classification's documents with those of every
+        // subclassification below it.
+        [Fact]
+        public void A_classifications_document_count_includes_its_deeper_subclassifications()
+        {
+            var service = services.Get<IFileClassificationService>();
+            var drawings = service.CreateNew(null);
+            drawings.Name = "Drawings";
+            Assert.True(service.Save(drawings));
+            var plans = service.CreateNew(drawings);
+            plans.Name = "Plans";
+            Assert.True(service.Save(plans));
+            var details = service.CreateNew(plans);
+            details.Name = "Details";
+            Assert.True(service.Save(details));
+            services.Run($"INSERT INTO file_classification_map (fileid, classification_id) VALUES (1, {details.Id})");
+            var count = FileClassificationMapper.GetFileCountAttribute();
+
+            var top = services.Get<IDbItemBuilder<FileClassification>>().WithAttributes(count).Get().Single(c => c.Id == drawings.Id);
+
+            Assert.Equal(1, System.Convert.ToInt32(top.GetValue(count)));
+        }
     }
 }
