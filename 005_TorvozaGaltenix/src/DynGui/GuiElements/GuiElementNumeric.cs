@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.DynGui.GuiElements
             int preciseionAfterComma;
             int totalPrecision;
 
-            string charLine = field.GuiChar;
+            string charLine = field.GuiChar ?? string.Empty;
 
             // "{n}" with n from 3 to 9 sets n total digits with 2 decimals. "{n,m}" sets n total
             // digits and m decimals. Anything else gives 7 and 2. For example, "{5,1}" gives 5
