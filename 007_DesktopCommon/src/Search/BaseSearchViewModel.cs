@@ -271,10 +271,10 @@ namespace Desktop.Common.Search
             }
         }
 
-        /// <summary>As the older search pane: the list is read again with the deleted searches as the current ones, so the selection is cleared.</summary>
+        /// <summary>As the older search pane: the list is read again and the selected search stays selected unless it was deleted.</summary>
         private void OnSearchDeleted(IList<ISearch> searches)
         {
-            LoadSavedSearches(searches);
+            LoadSavedSearches(new[] { selectedSavedSearch });
         }
 
         private void AdvancedSearch(object parameter)
