@@ -4,6 +4,7 @@ using Desktop.Common.Property.Model;
 using Domain;
 using Domain.DynGui;
 using Frontend.Controls.WPF.Property;
+using Frontend.WPF.Property;
 using Infrastructure;
 using Infrastructure.DynGUI;
 using Infrastructure.ORM;
@@ -72,6 +73,36 @@ namespace Galtenix.Tests.DesktopCommon
             var rows = provider.GetDisplayablePropertyDefinitions().OfType<AttributeDefinition>().Select(d => d.StringId).ToList();
             Assert.Contains("name", rows);
             Assert.DoesNotContain("due_date", rows);
+        }
+
+        // A product's "own responsibility" box, checked by a user who may write no responsibility:
+        // the responsibility is cleared, and the property change goes through without an error.
+        [Fact]
+        public void CheckingOwnResponsibilityWithNoWritableResponsibilityClearsIt()
+        {
+            var type = typeof(global::Desktop.Common.Property.GetSaveablePropertiesHandler).Assembly
+                .GetType("Desktop.Common.Property.PropertyChangedActions.UpdateResponsibilityOnCheckbogalmeZad`1").MakeGenericType(typeof(Product));
+            var action = (IPropertyChangedAction)System.Activator.CreateInstance(type, null, null,
+                new System.Func<System.Collections.Generic.IList<Responsibility>>(() => new Responsibility[0]));
+            var target = new Field { Current = new Responsibility { Code = "EL" } };
+
+            action.SourceChanged(new Field { Current = true }, target, new IProperty[0], false, true);
+
+            Assert.Null(target.Current);
+        }
+
+        private sealed class Field : IProperty
+        {
+            public object Current;
+            public object Value { get => Current; set => Current = value; }
+            public void Reset() => Current = null;
+            public IDisplayablePropertyDefinition Definition => null;
+            public bool HasChanged => false;
+            public bool IsReadOnly => false;
+            public System.Collections.ObjectModel.ObservableCollection<object> DataEnumCollection => null;
+            public void RefreshReadOnly() { }
+            public void MultiEditStateChanged() { }
+            public void LostFocus() { }
         }
 
         private static DbValueAttributeDefinition Attribute(string column, AttributeDataType dataType)
