@@ -195,7 +195,11 @@ namespace Desktop.Rooms.RoomTemplates
             // template and no longer the one taken from scope. An empty selection leaves it as it
             // was.
             RoomTemplateList.SelectionChanged += list => OnTemplateSelectionChanged(list.FirstOrDefault());
-            RoomTemplateList.OnDoubleClickEvent += items => OkCommand.Execute(null);
+            RoomTemplateList.OnDoubleClickEvent += items =>
+            {
+                if (CanOk(null))
+                    OkCommand.Execute(null);
+            };
             Notify(() => DialogTitle);
             // This first load happens only after the list, the dropdown and the type are all set.
             RoomTemplateList.UpdateFromSource();
