@@ -266,7 +266,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             {
                 if (!RT.Empty(ToUsual(oRoom)) && oRoom.RFPType > 1)
                     oMenu.EnableItem(1267);
-                EnableRFPMenuSection(oMenu, oRoom.RFPType);
+                if (!RT.Empty(ToUsual(oRoom)))
+                    EnableRFPMenuSection(oMenu, oRoom.RFPType);
                 oMenu.EnableItem(1038);
             }
             else if (SelectedCount > 1)
@@ -311,7 +312,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             {
                 if (!RT.Empty(ToUsual(oRoom)) && oRoom.RoomSurfaceTreatmentType > 1)
                     oMenu.EnableItem(1269);
-                EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
+                if (!RT.Empty(ToUsual(oRoom)))
+                    EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
             }
             else if (SelectedCount > 1)
             {
@@ -694,6 +696,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         Vo.Library.SQLQuery oSQLQuery;
         if (RT.Empty(ToUsual(oZone)) && RT.IsInstanceOfUsual(ToUsual(oCurrentLevel), "ZONE"))
             oZone = (Torvoza.Galtenix.Classes.Zone)(object)oCurrentLevel;
+        if (RT.Empty(ToUsual(oZone)))
+            return;
         if (RT.Empty((__Usual)aRooms))
         {
             //Velg rom
@@ -1264,12 +1268,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             // In search results, the report gets the shown rooms as a comma-joined list of
             // function numbers. Non-room entries are skipped.
             cParams += "&room-number=";
+            bool lFirstRoom = true;
             for (uint i = 1; i <= nCount; i++)
             {
                 if (RT.IsInstanceOfUsual(aList.__GetElement(checked((int)i - 1)), "ROOM"))
                 {
                     oRoom = (Torvoza.Galtenix.Classes.Room)ElementAt(aList, i);
-                    cParams += (i > 1 ? "," : "") + oRoom.RoomFunctionNumber;
+                    cParams += (lFirstRoom ? "" : ",") + oRoom.RoomFunctionNumber;
+                    lFirstRoom = false;
                 }
             }
         }
