@@ -143,7 +143,7 @@ namespace Desktop.Common
         /// A failed preload is skipped, as the data is loaded on demand later; an exception left
         /// on a thread-pool thread would end the whole process.
         /// </summary>
-        private static WaitCallback Safely(WaitCallback preload)
+        public static WaitCallback Safely(WaitCallback preload)
         {
             return s =>
             {

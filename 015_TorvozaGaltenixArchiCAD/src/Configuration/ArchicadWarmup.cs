@@ -22,23 +22,16 @@ namespace Torvoza.Galtenix.ArchiCAD.Configuration
 		{
 			// Exceptions are caught and the warmup is skipped. A failure in any Preload stops the remaining ones,
 			// and that happens on a thread-pool thread.
-			ThreadPool.QueueUserWorkItem(s =>
+			ThreadPool.QueueUserWorkItem(CommonWarmUp.Safely(s =>
 			{
-				try
-				{
-					var cache = ProjectBase.CurrentInstance.Cache;
-					cache.Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
-					cache.Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
-					cache.Preload<Domain.RoomCoreField>();
-					cache.Preload<Domain.RoomGroupType>();
-					cache.Preload<Domain.RoomGroup>();
-					cache.Preload<Domain.RoomMeasurementField>();
-				}
-				catch (System.Exception)
-				{
-					// Warmup is optional; data is loaded on demand later.
-				}
-			});
+				var cache = ProjectBase.CurrentInstance.Cache;
+				cache.Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
+				cache.Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
+				cache.Preload<Domain.RoomCoreField>();
+				cache.Preload<Domain.RoomGroupType>();
+				cache.Preload<Domain.RoomGroup>();
+				cache.Preload<Domain.RoomMeasurementField>();
+			}));
 		}
 	}
 }

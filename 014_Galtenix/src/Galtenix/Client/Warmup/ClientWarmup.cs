@@ -44,7 +44,7 @@ namespace Galtenix.Client.Warmup
         /// </summary>
         public static void PostLogin()
         {
-            ThreadPool.QueueUserWorkItem(PreloadUserData);
+            ThreadPool.QueueUserWorkItem(CommonWarmUp.Safely(PreloadUserData));
             CommonWarmUp.PreloadMappersAndCache();
         }
 
@@ -83,24 +83,17 @@ namespace Galtenix.Client.Warmup
 
         private static void PreloadUserData(object state)
         {
-            try
-            {
-                var user = Container.Instance.Get<IUser>();
-                // When no user is resolved, nothing is preloaded.
-                if (user == null)
-                    return;
+            var user = Container.Instance.Get<IUser>();
+            // When no user is resolved, nothing is preloaded.
+            if (user == null)
+                return;
 
-                user.PreloadUserData();
-                // The filter is fetched only for users who can read rooms, or for admins. Its result
-                // is discarded; the call only loads it early.
-                if (user.RoomRights.HasReadPermission() || user.IsAdmin)
-                {
-                    Container.Instance.Get<Domain.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
-                }
-            }
-            catch (Exception)
+            user.PreloadUserData();
+            // The filter is fetched only for users who can read rooms, or for admins. Its result
+            // is discarded; the call only loads it early.
+            if (user.RoomRights.HasReadPermission() || user.IsAdmin)
             {
-                // Warmup is optional; data is loaded on demand later.
+                Container.Instance.Get<Domain.IRoomRdsViewFilterManager>().GetCurrentViewFilter();
             }
         }
     }

@@ -24,18 +24,11 @@ namespace Torvoza.Galtenix.Revit
         {
             // Preloading runs on a thread-pool thread so that login returns without waiting;
             // nothing waits for it, and a failure skips the warmup.
-            ThreadPool.QueueUserWorkItem(s =>
+            ThreadPool.QueueUserWorkItem(CommonWarmUp.Safely(s =>
             {
-                try
-                {
-                    ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
-                    ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
-                }
-                catch (System.Exception)
-                {
-                    // Warmup is optional; data is loaded on demand later.
-                }
-            });
+                ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfiguration>();
+                ((ItemCacheBase)ProjectBase.CurrentInstance.Cache).Preload<Integration.Concepts.Configurations.AttributeConfigurationElement>();
+            }));
         }
 
         #endregion Methods
