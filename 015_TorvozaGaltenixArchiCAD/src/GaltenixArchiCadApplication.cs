@@ -77,7 +77,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 
         public ApplicationType ApplicationType => ApplicationType.Plugin;
 
-        public Dispatcher Dispatcher => Dispatcher.CurrentDispatcher;
+        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         public object FindResource(object resourceKey)
         {
