@@ -588,13 +588,17 @@ namespace Torvoza.Galtenix.ArchiCAD
 				return;
 			}
 
-			// A faulted host is not closed or cleared here, so it stays stored, and the next Start
-			// skips opening it because its state is no longer Created.
+			// A faulted host cannot be closed, so it is aborted instead; either way it is cleared
+			// so the next Start builds a new one.
 			if (wcfServiceHost.State != CommunicationState.Faulted)
 			{
 				wcfServiceHost.Close();
-				wcfServiceHost = null;
 			}
+			else
+			{
+				wcfServiceHost.Abort();
+			}
+			wcfServiceHost = null;
 		}
 
 		public bool StartLoggingToChangeList(out bool loggingStarted, out string errMsg)
