@@ -8,6 +8,7 @@ using Frontend.WPF.Icons;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Property.Mapper;
+using Infrastructure.ORM.Persistence;
 using Desktop.Common;
 using Desktop.Common.Commands;
 using Desktop.Common.Managers;
@@ -30,6 +31,7 @@ using Language = Languages.Language;
 public class AcLinkedArticleDisplayablePropertiesProvider : LinkedArticleDisplayablePropertiesProvider
 {
     private readonly ILinkedArticleSaver saver;
+    private readonly IDbItemPersister<Article> persister;
 
     public AcLinkedArticleDisplayablePropertiesProvider(
         Mediator scope,
@@ -48,7 +50,8 @@ public class AcLinkedArticleDisplayablePropertiesProvider : LinkedArticleDisplay
         ISyncDirectionIconFactory syncDirectionIconFactory,
         ArticlePropertyPanelCommandProvider commandProvider,
         ILinkedArticleSaver saver,
-        ILinkInstanceCommand linkInstanceListener) : base(
+        ILinkInstanceCommand linkInstanceListener,
+        IDbItemPersister<Article> persister) : base(
         scope,
         iconHelper,
         articlePropertyMapper,
@@ -66,6 +69,7 @@ public class AcLinkedArticleDisplayablePropertiesProvider : LinkedArticleDisplay
         linkInstanceListener)
     {
         this.saver = saver;
+        this.persister = persister;
 
         Buttons.Add(new ToolbarDropdownButtonViewModel(Language.GetLang("LANG_OPEN"), "GaltenixClientIcon", string.Empty, scope, commandProvider));
     }
@@ -76,18 +80,23 @@ public class AcLinkedArticleDisplayablePropertiesProvider : LinkedArticleDisplay
     public override string SubTitle { get; }
 
     /// <summary>
-    /// Only model objects are accepted; the base save must succeed before syncing back through the
-    /// saver, so a failed base save writes nothing further.
+    /// A missing external item is rejected; the base save must succeed before the item is written,
+    /// so a failed base save writes nothing further. A favorite takes no attribute values, so its
+    /// item is only saved (unless read-only); a model object is synced back through the saver.
     /// </summary>
     public override bool Save()
     {
-        if (ExternalItem is not ACObjectItem)
+        if (ExternalItem is null)
         {
             return false;
         }
         if (base.Save() == false)
         {
             return false;
+        }
+        if (ExternalItem is not ACObjectItem)
+        {
+            return IsReadOnly || persister.Save(Item);
         }
         return saver.Save(Item, ExternalItem, Config);
     }
