@@ -263,7 +263,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             // linked-item exclusion below reads it.
             selectedAtts.AddUnique(keyDefinition);
             DbItemsOnSelectedLevel = GetItemsByFilter(selectedAtts, filter).Cast<DbParametricItem>().ToList();
-            if (DbItemsOnSelectedLevel.Any() && LinkedDbItems != null && LinkedDbItems.Count > 0)
+            if (HideLinkedGaltenixItems && DbItemsOnSelectedLevel.Any() && LinkedDbItems != null && LinkedDbItems.Count > 0)
             {
                 // Items whose key is already matched to a model element are removed from the list.
                 DbItemsOnSelectedLevel =
