@@ -368,7 +368,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                                 // Each placement runs in its own transaction and prompts the user
                                 // for a point. The idx + 1 in the prompt makes the text count from
                                 // 1, as in "occurrence 1/3".
-                                success &= transactionProvider.ExecuteInTransaction($"Place missing object ({vm.Article.NumberAndName})", () =>
+                                bool placed = transactionProvider.ExecuteInTransaction($"Place missing object ({vm.Article.NumberAndName})", () =>
                                                                                                                                            {
                                                                                                                                                string msg;
                                                                                                                                                return createInstanceMethod.CreateInstanceFromFavorite(vm.Favorite.Name, vm.ZoneItem.Id, $"Click a point inside the room to place {vm.Article.NumberAndName} occurrence {idx + 1}/{missingCount}", out msg);
@@ -377,7 +377,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                                 // The first failed or cancelled placement stops the placements for
                                 // this row only; later selected rows are still processed. The
                                 // success flag stays false from then on.
-                                if(!success)
+                                success &= placed;
+                                if(!placed)
                                 {
                                     break;
                                 }
@@ -857,8 +858,8 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             List<ACElementInfo> objects = this.callbackHandler.GetObjectsInRoom(room.ExternalElement, this.ArticleAttributeConfiguration.ExternalAttributeKeyDefinition.StringId).ToList();
 
             // Objects without a key value are grouped by name, and keyed objects are grouped by
-            // key value. A whitespace-only key counts as missing in this group, but is still
-            // grouped by value in the keyed pass below, so such objects appear in both.
+            // key value. A whitespace-only key counts as missing, so such objects are grouped by
+            // name only.
             foreach(var group in objects.Where(e => !e.IsKeyParamDefined || string.IsNullOrWhiteSpace(e.KeyParamValue)).GroupBy(e => e.Name))
             {
                 var equipmentViewModel = new EquipmentViewModel(this, room.GaltenixItem, room.ExternalElement, group.Select(oi => new ACObjectItem(oi)), this.fakeAggregateOccurrenceItemPropertyMapper, new ACObjectItem(group.First()))
@@ -868,7 +869,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                 equippedRoom.Add(equipmentViewModel);
             }
 
-            foreach(var group in objects.Where(oi => oi.IsKeyParamDefined && !string.IsNullOrEmpty(oi.KeyParamValue)).GroupBy(oi => oi.KeyParamValue))
+            foreach(var group in objects.Where(oi => oi.IsKeyParamDefined && !string.IsNullOrWhiteSpace(oi.KeyParamValue)).GroupBy(oi => oi.KeyParamValue))
             {
                 var equipmentViewModel = new EquipmentViewModel(this, room.GaltenixItem, room.ExternalElement, group.Select(oi => new ACObjectItem(oi)), this.fakeAggregateOccurrenceItemPropertyMapper, new ACObjectItem(group.First()))
                 {
