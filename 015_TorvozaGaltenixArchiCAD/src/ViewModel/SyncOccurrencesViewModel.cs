@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             AcExternalInstanceAttributeManager instanceAttributeManager, ACCallbackHandler callbackHandler, PlannedArticleStorageProxyFactory plannedArticleStorageProxyFactory,
             Func<IAttributeConfiguration, IPlannedOccurrenceStorageInModel> getOccurrenceServiceProviderInModel, Func<IAttributeConfiguration, LoadOccurrencesFilter, IStorageAnyOccurrence> getOccurrenceServiceProvider, 
             Func<IAttributeConfiguration, bool, IAddonOccurrenceSyncer<ACObjectItem>> getOccurrenceSyncer, IColumnBuilder<Occurrence> occurrenceColumnBuilder, IColumnBuilder<Occurrence> linkedItemsColumnBuilder, IColumnBuilder externalColumnBuilder, Lazy<IAttributeConfigurationEditViewModelFactory> configEditorViewModelFactory, Func<IAttributeConfigurationExtended, ICanMatchOccurrences<ACObjectItem>> getOccurrenceMatcher)
-                : base(articleAttributeManager, articleAttributeManager, roomAttributeManager, getOccurrenceServiceProvider, getOccurrenceServiceProviderInModel)
+                : base(instanceAttributeManager, articleAttributeManager, roomAttributeManager, getOccurrenceServiceProvider, getOccurrenceServiceProviderInModel)
         {
             this.callbackHandler = callbackHandler;
             this.plannedArticleStorageProxyFactory = plannedArticleStorageProxyFactory;
