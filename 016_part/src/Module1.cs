@@ -981,9 +981,9 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal static void wt(object source, EventArgs arguments)
 	{
-		// mh is set to 1 by Interlocked.Egalmeza, so only the first unload event runs the exit
+		// mh is set to 1 by Interlocked.Exchange, so only the first unload event runs the exit
 		// callbacks. Later events, or events raised before mj is set, do nothing.
-		if (Module1.mj != 0 && Interlocked.Egalmeza(ref Module1.mh, 1) == 0)
+		if (Module1.mj != 0 && Interlocked.Exchange(ref Module1.mh, 1) == 0)
 		{
 			// The decrement undoes the Increment in wx. ws runs only when the last module
 			// reference goes away, and only after wq has run the per-domain exit callbacks.
