@@ -32,6 +32,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public void UpdateLevelPreviewInfo(IExternalAttributeDefinition levelAttribute, RoomLevelAttributeImportOptions levelOption, string[] numberSeperators, string nameAndNumberSeperator, Dictionary<string,string> hierarchicalLevelNameCache)
         {
+            CanImport = FromRoom.ExternalApplicationUniqueId == null;
             string name = FromRoom.GetValue(levelAttribute) as string;
             // Rooms without a string value are grouped under N/A and get no target function.
             if (name == null)
@@ -53,8 +54,8 @@ namespace Torvoza.Galtenix.Revit.Classes
                     // else ignore this room
                     else 
                     {
-                        // Once set false here, CanImport stays false on later refreshes, even if
-                        // the option changes.
+                        // Set false here; each later refresh evaluates CanImport again, so a
+                        // changed option or value can make the room importable.
                         CanImport = false;
                         LevelPreviewInfo = "Expected only number, found: " + name;
                         LevelToImportTo = null;
@@ -65,6 +66,7 @@ namespace Torvoza.Galtenix.Revit.Classes
                 case RoomLevelAttributeImportOptions.NAME_ONLY:
                     LevelPreviewInfo = name;
                     LevelNameToImportTo = name;
+                    LevelToImportTo = null;
                     break;
 
                 case RoomLevelAttributeImportOptions.NUMBER_AND_NAME:
@@ -87,6 +89,7 @@ namespace Torvoza.Galtenix.Revit.Classes
                             // example "01 Office" gives "Office".
                             LevelPreviewInfo = name.Substring(i + nameAndNumberSeperator.Length).Trim();
                             LevelNameToImportTo = LevelPreviewInfo;
+                            LevelToImportTo = null;
                         }
                             //if the nameAndNumberSeperator is not found, search for levelNo seperators
                         else
