@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             }
 
             // Instances pour lesquelles il n'y a pas de match avec l'article (qui existe tout de meme dans le modele) (instances sans occurrence)
-            var instancesOfUnmatchedArticles = articleResult.AllOnlyExternalApplication.Where(articleInModel => instancesWithoutArticle.Any(instance => instance.RevitElement.Symbol.Equals(articleInModel.RevitElement))).Select(articleInModel => new InstancesGroupedByArticle<RevitInstance, RevitArticle>(new[] { articleInModel }, instancesWithoutArticle.Where(instance => instance.RevitElement.Symbol.Equals(articleInModel.RevitElement)))).ToList();
+            var instancesOfUnmatchedArticles = articleResult.AllOnlyExternalApplication.Where(articleInModel => instancesWithoutArticle.Any(instance => typeComparer.Equals(instance.RevitElement.Symbol, articleInModel.RevitElement))).Select(articleInModel => new InstancesGroupedByArticle<RevitInstance, RevitArticle>(new[] { articleInModel }, instancesWithoutArticle.Where(instance => typeComparer.Equals(instance.RevitElement.Symbol, articleInModel.RevitElement)))).ToList();
 
             // Occurrences left over whose article exists only in the database are grouped by
             // article id; occurrences without an article id are never grouped.
