@@ -38,6 +38,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 		{
 			StringId = stringId;
 			Label = stringId;
+			builtInParameter = BuiltInParameter.INVALID;
 			GroupLabel = LabelUtils.GetLabelFor(parameterGroup);
 			IsReadOnly = isReadOnly;
 		}
