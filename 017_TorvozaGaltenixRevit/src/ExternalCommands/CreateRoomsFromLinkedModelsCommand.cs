@@ -127,8 +127,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                             }
 
                             Level upperLimitLevel = null;
-                            // An upper limit on the same level as the base is left unset, which
-                            // avoids a second level lookup and prompt.
+                            // An upper limit on the same level as the base reuses the base level,
+                            // which avoids a second level lookup and prompt.
                             if (linkedRoom.UpperLimit != null && linkedRoom.UpperLimit.Name != levelInLinkedRoom.Name)
                             {
                                 upperLimitLevel = GetCorrespondingLevel(linkedRoom.UpperLimit, string.Format("Upper limit for Room '{0}'", linkedRoom.Name));
@@ -138,6 +138,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                     addRoomsFailed++;
                                     continue;
                                 }
+                            }
+                            else if (linkedRoom.UpperLimit != null)
+                            {
+                                upperLimitLevel = correspondingLevel;
                             }
 
                             LocationPoint linkedPoint = linkedRoom.Location as LocationPoint;
@@ -151,8 +155,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                             if (existingRooms.ContainsKey(roomIdValue))
                             {
                                 List<Room> roomsInCurrentModel = existingRooms[roomIdValue];
-                                // An empty key can match here as well, because
-                                // GetRoomKeyDictionaryList does not filter empty values.
+                                // Empty keys never reach this match, because
+                                // GetUniqueRoomKeyDictionary skips empty values.
                                 if (roomsInCurrentModel.Count == 1)
                                 {
                                     // There's a matching room in the current model; move this room
@@ -180,7 +184,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                 copiedRoom = data.Document.Create.NewRoom(correspondingLevel, loc);
                                 
                                 if (copiedRoom != null)
+                                {
                                     newRoomsCount++;
+                                    existingRooms.Add(roomIdValue, new List<Room>() { copiedRoom });
+                                }
                             }
 
                             // A null here comes from a failed move or create, a skipped level
@@ -255,7 +262,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
         /// <summary>
         /// Copies the number, name, key value and offsets from the linked room. The upper limit is
-        /// changed only when a distinct upper-limit level was resolved.
+        /// changed only when an upper-limit level was resolved.
         /// </summary>
         private void UpdateRoomParams(Room roomToUpdate, Room roomInLinkedModel, Level upperLimitLevel, IExternalAttributeDefinition keyAttribute)
         {
@@ -440,7 +447,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             {
                 string keyAttribValue = Convert.ToString(RevitUtils.GetElementValue(doc, room, keyAttrib));
 
-                if (duplicatesRoomIds.Contains(keyAttribValue))
+                if (string.IsNullOrEmpty(keyAttribValue))
+                {
+                    duplicateRoomsCount++;
+                }
+                else if (duplicatesRoomIds.Contains(keyAttribValue))
                 {
                     duplicateRoomsCount++;
                 }
