@@ -76,6 +76,8 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 						case "101":
 							errMsg = @"Room function depth is higher than max allowed functions. A system administrator could define the function structure from the administration module.";
 							return false;
+						default:
+							throw;
 					}
 				}
 				else
