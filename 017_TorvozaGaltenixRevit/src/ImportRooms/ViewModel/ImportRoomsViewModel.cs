@@ -256,6 +256,10 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
                     MessageBox.Show(string.Format("No rooms were imported. The reason is:\n\n{0}", failReason), "Aborting", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
+
+		        // Regenerate runs inside the try block, so an exception from it rolls back both
+		        // transactions.
+		        dataSource.Regenerate();
 		    }
 		    catch (Exception)
 		    {
@@ -264,13 +268,18 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
                 throw;
 		    }
 
-		    // Regenerate runs after the try block, so an exception from it or from Commit leaves
-		    // the database transaction open, not rolled back.
-		    dataSource.Regenerate();
-
 		    // Revit is committed first and the database only after it succeeds. A failed Revit
 		    // commit rolls back the database, so neither side keeps a partial import.
-		    var commited = dataSource.Commit();
+		    bool commited;
+		    try
+		    {
+		        commited = dataSource.Commit();
+		    }
+		    catch (Exception)
+		    {
+		        nonRevitTransaction.Rollback();
+		        throw;
+		    }
 
             if (commited)
             {
