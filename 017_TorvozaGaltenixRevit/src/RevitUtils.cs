@@ -594,7 +594,7 @@ namespace Torvoza.Galtenix.Revit
                             decimal val;
                             if (!decimal.TryParse(str, out val))
 	                        {
-		                        string[] words = str.Split();
+		                        string[] words = (str ?? "").Split();
                                 if (words.Length > 0 && decimal.TryParse(words[0], NumberStyles.Any, CultureInfo.InvariantCulture, out val))
 		                        {
     			                    value = val;
