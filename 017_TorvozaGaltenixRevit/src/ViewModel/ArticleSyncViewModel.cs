@@ -518,7 +518,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			// so a type claimed by a one-candidate article is removed from every other list before
 			// articles with several candidates are tried. Articles with no candidates come last
 			// and only add a log line.
-			foreach (var item in symbolsMatchedToArticles.Where(match => match.Value.Any()).OrderBy(match => match.Value.Count).Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())))
+			foreach (var item in symbolsMatchedToArticles.Where(match => match.Value.Any()).OrderBy(match => match.Value.Count).Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())).ToList())
 			{
 				ProgressValue += 1;
 				OnPropertyChanged("ProgressValue");
