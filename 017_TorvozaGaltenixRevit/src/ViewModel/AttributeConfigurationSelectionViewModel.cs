@@ -421,8 +421,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             }
 
             // Raised for every category because the one edited is not tracked.
-            // AreaAttributeConfigs is not in this list.
+            // AreaAttributeConfigs is included in this list.
             OnPropertyChanged("RoomAttributeConfigs");
+            OnPropertyChanged("AreaAttributeConfigs");
             OnPropertyChanged("StandardRoomAttributeConfigs");
             OnPropertyChanged("SpaceAttributeConfigs");
             OnPropertyChanged("StandardSpaceAttributeConfigs");
