@@ -898,8 +898,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
                 
                 AttributeConfiguration ac;
-                // There is no null check here, unlike the instance and article selection; a dialog
-                // with nothing chosen throws.
+                // A dialog closed with nothing chosen leaves the current configuration as it is.
+                if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE
+                    ? viewmodel.SpaceAttributeConfigs.SelectedConfiguration == null
+                    : viewmodel.RoomAttributeConfigs.SelectedConfiguration == null)
+                    return;
                 if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
                 	ac = viewmodel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
                 else
@@ -928,6 +931,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
 
                 AttributeConfiguration ac;
+                if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE
+                    ? viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration == null
+                    : viewmodel.StandardRoomAttributeConfigs.SelectedConfiguration == null)
+                    return;
                 if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
                     ac = viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
                 else
