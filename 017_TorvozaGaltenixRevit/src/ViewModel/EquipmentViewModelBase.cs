@@ -57,11 +57,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // ModelCountTotal counts every instance passed in, linked documents included, so
             // repeated calls add up.
             ModelCountTotal += instancesArr.Length;
-            InstanceIdsInCurrentDocument.AddRangeUnique(instancesArr.Where(instance => Equals(instance.Document, currentDocument)).Select(i => i.UniqueId).ToList());
-            // This adds the whole current-document list, not just this call's instances, so a
-            // second call counts earlier instances again. Example: two calls with 2 and then 3
-            // local instances give 2 + 5 = 7.
-            ModelCountCurrentModel += InstanceIdsInCurrentDocument.Count;
+            var localInstanceIds = instancesArr.Where(instance => Equals(instance.Document, currentDocument)).Select(i => i.UniqueId).ToList();
+            InstanceIdsInCurrentDocument.AddRangeUnique(localInstanceIds);
+            // This adds only this call's current-document instances. Example: two calls with 2
+            // and then 3 local instances give 2 + 3 = 5.
+            ModelCountCurrentModel += localInstanceIds.Count;
             FamilySymbolIds.AddRangeUnique(instancesArr.Select(instance => instance.Symbol.UniqueId));
             FamilySymbolIdsInCurrentDocument.AddRangeUnique(instancesArr.Select(instance => instance.Symbol)
                 .Where(symbol => Equals(symbol.Document, currentDocument)).Select(symbol => symbol.UniqueId));
