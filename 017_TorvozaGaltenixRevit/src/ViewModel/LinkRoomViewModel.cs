@@ -329,8 +329,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     return;
                 }
                 // This refreshes unplacedRevitRooms for the duplicate check below. Template links
-                // fill the template map instead, so the check below still reads the room map
-                // filled by the last room refresh.
+                // fill the template map instead, and the check below reads the map that matches
+                // the linked item.
                 GetPlacedRevitRooms(data);
             }
             else if (SelectedGaltenixItem is StandardRoom)
@@ -365,12 +365,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // elements. A match means the schedule already holds an unplaced element for this
                 // item.
                 var galteNixNumber = SelectedGaltenixItem.GetAttribute(config.GaltenixAttributeKeyDefinition).StrValue;
-                // UnplacedRevitRoom contains rooms for this configuration
-                if (unplacedRevitRooms.ContainsKey(galteNixNumber))
+                // The unplaced map is the one filled for this configuration
+                var unplacedMap = SelectedGaltenixItem is StandardRoom ? unplacedRevitStandardRooms : unplacedRevitRooms;
+                if (unplacedMap.ContainsKey(galteNixNumber))
                 {
                     string type = element is Mechanical.Space ? "space" : "room";
                     TaskDialog confirmReplaceDialog = new TaskDialog("Unplaced {0} exists in the schedule".FormatWith(type));
-                    var revitElementToReplace = (SpatialElement)data.Document.GetElement(new ElementId(unplacedRevitRooms[galteNixNumber]));
+                    var revitElementToReplace = (SpatialElement)data.Document.GetElement(new ElementId(unplacedMap[galteNixNumber]));
                     confirmReplaceDialog.MainInstruction = "{2} '{0}' (id {1}) exists in the schedule, but is not placed.".FormatWith(revitElementToReplace.Name, galteNixNumber, type.ToTitleCase());
                     confirmReplaceDialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink1, "Replace the existing {0} with the new".FormatWith(type));
                     confirmReplaceDialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink2, "Keep the existing {0}"
@@ -490,6 +491,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             else if (revitElement == null)
             {
                 currentRevitElementId = null;
+                currentLinkedRoom = null;
+                CurrentLinkInformation = string.Empty;
+                OnPropertyChanged("CurrentLinkInformation");
+                UnlinkCommand.RaiseCanExecuteChanged();
                 DialogTitle = "No room selected";
                 ProgressText = "Select a room, space or area to link";
                 SelectedObjectType = SelectedObjectTypes.None;
