@@ -124,10 +124,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// <param name="doc">The document.</param>
         public void Save(Document doc)
         {
-            // Without a document nothing at all is saved, including registry and database
-            // preferences, and the window stays open.
-            if (doc == null)
-                return;
+            // Without a document only the project information is skipped; registry and database
+            // preferences are still saved and the window closes.
+            if (doc != null)
+            {
 
             RevitExternalProjectInformationAttributeManager projInfoMan = new RevitExternalProjectInformationAttributeManager(new RevitIdelingCommandData(doc));
 
@@ -147,6 +147,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // Committed even if the start failed; RevitUtils.CommitWithChecks is left to handle
             // that case.
             RevitUtils.CommitWithChecks(t, doc);
+            }
 
             Registry.WriteInt(Torvoza.Galtenix.Classes.Registry.Key.ExportImageSize, ImageSize);
             Registry.WriteBoolean(Torvoza.Galtenix.Classes.Registry.Key.RoomBoudingBoxExport, UseBoundingBoxRoomExport);
