@@ -158,6 +158,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			Equipment.Clear();
 
 			currentRevitRoomId = room.Id.IntegerValue;
+			CurrentUniqueRoom = null;
+			CurrentStandardRoom = null;
+			OnPropertyChanged("WindowTitle");
 
 			if (!SetRoomConfigurations(data, room)) return;
 
