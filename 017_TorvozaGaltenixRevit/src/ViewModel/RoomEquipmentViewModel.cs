@@ -283,6 +283,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         }
         private void HideInstances()
         {
+            if (MatchedOccurrences == null || UnmatchedInstances == null)
+                return;
             InnerItems.ForEach(i => ContextMethodsProvider.HideInnerItem(i));
         }
 
@@ -467,8 +469,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                 if (attrConfig == null)
                                 {
                                     TaskDialog.Show("Invalid instances configuration", "Invalid instances configuration is selected. Please make sure that a valid configuration exists and is selected.");
-                                    // If the configuration is invalid, this returns while the
-                                    // started transaction is still open.
+                                    // If the configuration is invalid, the started transaction
+                                    // is rolled back before returning.
+                                    transaction.RollBack();
                                     return;
                                 }
                                 RevitUtilsExtensions.CreateInstanceSharedParameters(new[] { attrConfig.KeyAttributeDefinition }, externalInstance.Category, doc);
@@ -484,6 +487,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                         CommonButtons = TaskDialogCommonButtons.Close,
                                         MainIcon = TaskDialogIcon.TaskDialogIconWarning
                                     }.Show();
+                                    transaction.RollBack();
                                     return;
                                 }
 
@@ -549,6 +553,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 if (attrConfig == null)
                 {
                     TaskDialog.Show("Invalid instances configuration", "Invalid instances configuration is selected. Please make sure that a valid configuration exists and is selected.");
+                    transaction.RollBack();
                     return;
                 }
                 var syncManager = new InstanceSyncManager(attrConfig);

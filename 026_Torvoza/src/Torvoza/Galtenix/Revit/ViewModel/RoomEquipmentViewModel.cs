@@ -705,6 +705,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                         if (article == null)
                         {
+                            transaction.RollBack();
                             TaskDialog.Show(Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
                             return;
                         }
@@ -811,6 +812,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                 if (article == null)
                 {
+                    transaction.RollBack();
                     TaskDialog.Show(Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
                     return;
                 }
