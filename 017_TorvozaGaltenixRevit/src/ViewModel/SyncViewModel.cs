@@ -779,7 +779,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         /// </summary>
         private void CancelSynchronize(object param)
         {
-            SaveOptions();
+            if (selectedSyncType != null)
+            {
+                SaveOptions();
+            }
+
             IsCanceled = true;
             Close();
         }
