@@ -259,7 +259,11 @@ namespace Torvoza.Galtenix.Revit
                 ui.ActiveUIDocument.Selection.Elements.Clear();
                 RevitIdelingCommandData commandData = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
                 var roomConfig = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(commandData);
-                // roomConfig is not null-checked here as it is in the other two methods.
+                if (roomConfig == null)
+                {
+                    TaskDialog.Show("galteNix Revit Plugin", "Unable to find a room configuration");
+                    return;
+                }
                 var room = CSProject.CurrentInstance.RoomBuilder.GetItemsByCondition("id", "=", roomId, roomConfig.AllGaltenixAttributes).FirstOrDefault();
                 if (room == null)
                 {
