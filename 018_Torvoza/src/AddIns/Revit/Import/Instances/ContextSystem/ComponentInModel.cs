@@ -28,7 +28,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem
             var disciplineIndicators = new Dictionary<Discipline, Predicate<MEPModel>>
             {
                 {Discipline.Electrical, mepModel => mepModel is ElectricalEquipment || mepModel is LightingDevice || mepModel is LightingFixture},
-                {Discipline.Architecture, mepModel => mepModel is MechanicalEquipment || mepModel is MechanicalFitting},
+                {Discipline.Mechanical, mepModel => mepModel is MechanicalEquipment || mepModel is MechanicalFitting},
                 {Discipline.Undefined, mepModel => false}
             };
 
