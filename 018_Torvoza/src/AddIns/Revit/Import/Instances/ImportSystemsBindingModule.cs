@@ -66,10 +66,12 @@ namespace AddIns.Revit.Import.Instances
 
         private static PlannedOccurrencesLoader occurrenceLoader;
 
+        private static object occurrenceLoaderProject;
+
         /// <summary>
         /// A request carrying "additionalOccurrenceAttributes" always builds a new loader and
         /// replaces the static one; other requests reuse the static loader, creating it only when
-        /// none exists yet.
+        /// none exists yet or the current project has changed.
         /// </summary>
         private static PlannedOccurrencesLoader GetPlannedOccurrenceLoader(IContext context)
         {
@@ -89,14 +91,16 @@ namespace AddIns.Revit.Import.Instances
                 // The static field outlives the selection scope, so later requests without the
                 // parameter get this loader with its extra attributes.
                 occurrenceLoader = _occurrenceLoader;
+                occurrenceLoaderProject = project;
                 return _occurrenceLoader;
             }
             else
             {
-                // Once set, the cached loader keeps the project read at its creation, even if
-                // ProjectBase.CurrentInstance changes later.
-                if (occurrenceLoader == null)
+                // The cached loader is rebuilt when ProjectBase.CurrentInstance differs from the
+                // project it was created for.
+                if (occurrenceLoader == null || !Equals(occurrenceLoaderProject, project))
                 {
+                    occurrenceLoaderProject = project;
                     occurrenceLoader = new PlannedOccurrencesLoader(
                         SystemComponentsScenario.OccurrenceConfig,
                         context.Kernel.Get<ICanCreateModelNameFilter>(context.Parameters.ToArray()),
