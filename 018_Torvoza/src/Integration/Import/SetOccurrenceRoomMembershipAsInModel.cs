@@ -14,12 +14,12 @@ namespace Integration.Import {
         public PlannedRoomId RoomId { get; set; }
 
         /// <summary>
-        /// Joins ids with ", "; for example, a, b and c give "a, b, c". Aggregate throws on an
-        /// empty list, and a null list throws too.
+        /// Joins ids with ", "; for example, a, b and c give "a, b, c". An empty list gives an
+        /// empty string, and a null list throws.
         /// </summary>
         public override string ToString() {
             return
-                $"{nameof(SetOccurrenceRoomMembershipAsInModel)} [ModelledComponentIds: {ModelledComponentIds.Aggregate((sum, next) => sum + ", " + next)}, OccurrenceId: {OccurrenceId}, RoomId: {RoomId}]";
+                $"{nameof(SetOccurrenceRoomMembershipAsInModel)} [ModelledComponentIds: {string.Join(", ", ModelledComponentIds)}, OccurrenceId: {OccurrenceId}, RoomId: {RoomId}]";
         }
     }
 }
