@@ -102,10 +102,10 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Material
         #region Constructor
 
         public MaterialVolumeAttributeDefinition(global::Galtenix.UnitConversion.IRevitUnitConverter revitUnitConverter)
-            : base("material_volume", Language.GetLang("LANG_VOLUME"))
+            : base("material_volume", global::Torvoza.Galtenix.Language.Language.GetLang("LANG_VOLUME"))
         {
             this.revitUnitConverter = revitUnitConverter;
-            LabelDescription = Language.GetLang("LANG_VOLUME_SUM_OF_THE_MATERIAL_FOR_ALL_ELEMENTS_IN_THE_CURRENT_MODEL");
+            LabelDescription = global::Torvoza.Galtenix.Language.Language.GetLang("LANG_VOLUME_SUM_OF_THE_MATERIAL_FOR_ALL_ELEMENTS_IN_THE_CURRENT_MODEL");
         }
 
         #endregion
