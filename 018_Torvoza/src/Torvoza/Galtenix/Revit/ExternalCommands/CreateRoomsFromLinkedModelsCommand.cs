@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 									// With exactly one match the room is moved and its attributes
 									// copied; with duplicates createdOrMovedRoom stays null, so
 									// the room is counted as skipped below.
-									if (currentRoomList.Count == 1)
+									if (currentRoomList.Count == 1 && !roomsProcessed.ContainsKey(roomInLinkedModelKey))
 									{
 										// Move the room, the move function checks if it's at the
 										// right level and moves it eventually
@@ -221,7 +221,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 											createdOrMovedRoom = roomToMove;
 
 									}
-									else if (warnDuplicateExistingRooms)
+									else if (currentRoomList.Count > 1 && warnDuplicateExistingRooms)
 									{
 										TaskDialog duplicateRoomInCurrentModel = new TaskDialog(Language.GetLang("LANG_SKIPPING_DUPLICATE_ROOM"));
 										duplicateRoomInCurrentModel.MainInstruction = Language.GetLang("LANG_X_ROOMS_WITH_SAME_ID_X_IN_CURRENT_MODEL").FormatWith(currentRoomList.Count, roomInLinkedModelKey);
@@ -256,20 +256,20 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								}
 								else
 								{
-									// Add a new room in the correct level
-									createdOrMovedRoom = data.Document.Create.NewRoom(correspondingLevel, location);
-									if (createdOrMovedRoom != null)
+									// Another room with the same id, in a different Link, has been already processed
+									if (roomsProcessed.ContainsKey(roomInLinkedModelKey))
 									{
-										// Another room with the same id, in a different Link, has been already processed
-										if (roomsProcessed.ContainsKey(roomInLinkedModelKey))
+										if (warnDuplicateProcessed)
 										{
-											if (warnDuplicateProcessed)
-											{
-												WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelKey, roomKeyRevitParameter, roomAttributeConfiguration, roomInLinkedModel);
-											}
-											hasSameKeyInOtherLinkedRooms = true;
+											WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelKey, roomKeyRevitParameter, roomAttributeConfiguration, roomInLinkedModel);
 										}
-										else if (!roomsProcessed.ContainsKey(roomInLinkedModelKey))
+										hasSameKeyInOtherLinkedRooms = true;
+									}
+									else
+									{
+										// Add a new room in the correct level
+										createdOrMovedRoom = data.Document.Create.NewRoom(correspondingLevel, location);
+										if (createdOrMovedRoom != null)
 										{
 											roomsAdded++;
 											roomsProcessed.Add(roomInLinkedModelKey, createdOrMovedRoom);
