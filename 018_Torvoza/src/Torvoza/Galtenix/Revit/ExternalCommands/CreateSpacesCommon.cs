@@ -250,7 +250,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                         // An existing space without a point location is never
                                         // moved or updated. It still ends up in processedRooms
                                         // below, so it is not offered for deletion.
-                                        if (existingRoomLctPoint != null)
+                                        if (existingRoomLctPoint != null && !processedRooms.ContainsKey(galtenixRoomId))
                                         {
                                             // If the locations are not the same, then move the room.
                                             if (Math.Abs(existingRoomLctPoint.Point.X - location3d.U) > TOLERANCE || Math.Abs(existingRoomLctPoint.Point.Y - location3d.V) > TOLERANCE)
@@ -315,11 +315,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                     // A key that exists in several links is created only once.
                                     // Later duplicates find the first created space through
                                     // processedRooms only. existingRooms is filled once before the
-                                    // loop, so these duplicates come back here and create further
-                                    // spaces, which get no parameters.
-                                    addedSpace = data.Document.Create.NewSpace(correspondingLevel, location3d);
+                                    // loop, so these duplicates come back here and are skipped
+                                    // without creating a further space.
+                                    addedSpace = processedRooms.ContainsKey(galtenixRoomId) ? null : data.Document.Create.NewSpace(correspondingLevel, location3d);
 
-                                    if (addedSpace != null)
+                                    if (addedSpace != null || processedRooms.ContainsKey(galtenixRoomId))
                                     {
                                         if (processedRooms.ContainsKey(galtenixRoomId))
                                         {
@@ -335,8 +335,6 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                         else if (!processedRooms.ContainsKey(galtenixRoomId))
                                         {
                                             // Only the first occurrence of a key counts as new.
-                                            // Spaces created for later duplicates are not included
-                                            // in this count.
                                             countNewRooms++;
                                             processedRooms.Add(galtenixRoomId, addedSpace);
                                         }
