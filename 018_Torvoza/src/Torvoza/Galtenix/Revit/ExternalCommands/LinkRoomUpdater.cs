@@ -188,9 +188,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 var revitSpatialElement = new RevitSpatialElement(revitRoom);
                 var relatedRevitElement = default(List<RevitSpatialElement>);
 
-                // Read-only room rights select the first dialog, which offers the options that
-                // update galteNix; other users get the schedule-only dialog.
-                var viewerRight = (ProjectBase.CurrentInstance.CurrentUser.RoomRights == ProjectTypeRightValue.READONLY);
+                // Room rights other than read-only select the first dialog, which offers the options
+                // that update galteNix; read-only users get the schedule-only dialog.
+                var viewerRight = (ProjectBase.CurrentInstance.CurrentUser.RoomRights != ProjectTypeRightValue.READONLY);
 
                 if (GaltenixRevitPlugin.Plugin.TrackChangesRunning)
                 {
