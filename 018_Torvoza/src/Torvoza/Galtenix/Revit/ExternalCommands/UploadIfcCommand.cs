@@ -175,8 +175,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
                 // Both streams are redirected, so they must be drained or the child can block on a
                 // full pipe; the wait loop below only runs after both reads reach end of stream.
+                var errorTask = itemSyncProcess.StandardError.ReadToEndAsync();
                 string output = itemSyncProcess.StandardOutput.ReadToEnd();
-                string error = itemSyncProcess.StandardError.ReadToEnd();
+                string error = errorTask.Result;
 
                 // Pumps WPF messages while waiting so the progress dialog keeps repainting.
                 while (!itemSyncProcess.HasExited)
