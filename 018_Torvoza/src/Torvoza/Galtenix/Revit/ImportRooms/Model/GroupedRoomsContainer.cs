@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 											  group room
 												  by room.LevelReferences[levelOfNesting].Number
 												  into groupOfRooms
-												  select new GroupOfRoomsByLevel(groupOfRooms.Select(r => r.LevelReferences[levelOfNesting].Name).FirstOrDefault(name => !String.IsNullOrWhiteSpace(name)) ?? string.Empty, groupOfRooms.Key, groupOfRooms, parentNode);
+												  select new GroupOfRoomsByLevel(groupOfRooms.Key, groupOfRooms.Select(r => r.LevelReferences[levelOfNesting].Name).FirstOrDefault(name => !String.IsNullOrWhiteSpace(name)) ?? string.Empty, groupOfRooms, parentNode);
 
 				return groupedRoomsByRoomLevel;
 			}
