@@ -61,26 +61,26 @@ namespace Torvoza.Galtenix.Revit {
 
         public static ICollection<Element> GetAllTags(Document doc, View view) {
             List<Element> result = new List<Element>();
-            var roomsFilter = new List<ElementFilter> { new ElementCategoryFilter(BuiltInCategory.OST_RoomTags), new ElementClassFilter(typeof(FamilyInstance)) };
-            var collector = new FilteredElementCollector(doc);
+            var roomsFilter = new List<ElementFilter> { new ElementCategoryFilter(BuiltInCategory.OST_RoomTags), new ElementClassFilter(typeof(SpatialElementTag)) };
+            var collector = view != null && view.Id != null ? new FilteredElementCollector(doc, view.Id) : new FilteredElementCollector(doc);
             FilteredElementCollector roomTagCollector = collector.WherePasses(new LogicalAndFilter(roomsFilter));
-            if(view != null) roomTagCollector = view.Id == null ? roomTagCollector.WhereElementIsNotViewIndependent() : roomTagCollector.WhereElementIsViewIndependent();
+            if(view != null) roomTagCollector = roomTagCollector.WhereElementIsNotViewIndependent();
             result.AddRange(roomTagCollector);
             
-            var spaceFilters = new List<ElementFilter> { new ElementCategoryFilter(BuiltInCategory.OST_MEPSpaceTags), new ElementClassFilter(typeof(FamilyInstance)) };
-            collector = new FilteredElementCollector(doc);
+            var spaceFilters = new List<ElementFilter> { new ElementCategoryFilter(BuiltInCategory.OST_MEPSpaceTags), new ElementClassFilter(typeof(SpatialElementTag)) };
+            collector = view != null && view.Id != null ? new FilteredElementCollector(doc, view.Id) : new FilteredElementCollector(doc);
             FilteredElementCollector spaceTagCollector = collector.WherePasses(new LogicalAndFilter(spaceFilters));
-            if (view != null) spaceTagCollector = view.Id == null ? spaceTagCollector.WhereElementIsNotViewIndependent() : spaceTagCollector.WhereElementIsViewIndependent();
+            if (view != null) spaceTagCollector = spaceTagCollector.WhereElementIsNotViewIndependent();
             result.AddRange(spaceTagCollector);
 
             // The area tag category is looked up first, so documents without it just skip area
             // tags.
             Category areaTags = doc.Settings.Categories.get_Item(BuiltInCategory.OST_AreaTags);
             if(areaTags != null) {
-                var areaTagsFilter = new List<ElementFilter> {new ElementCategoryFilter(BuiltInCategory.OST_AreaTags), new ElementClassFilter(typeof (FamilyInstance))};
-                collector = new FilteredElementCollector(doc);
+                var areaTagsFilter = new List<ElementFilter> {new ElementCategoryFilter(BuiltInCategory.OST_AreaTags), new ElementClassFilter(typeof (SpatialElementTag))};
+                collector = view != null && view.Id != null ? new FilteredElementCollector(doc, view.Id) : new FilteredElementCollector(doc);
                 FilteredElementCollector areaTagCollector = collector.WherePasses(new LogicalAndFilter(areaTagsFilter));
-                if(view != null) areaTagCollector = view.Id == null ? areaTagCollector.WhereElementIsNotViewIndependent() : areaTagCollector.WhereElementIsViewIndependent();
+                if(view != null) areaTagCollector = areaTagCollector.WhereElementIsNotViewIndependent();
                 result.AddRange(areaTagCollector);
             }
             return result;
@@ -465,7 +465,7 @@ namespace Torvoza.Galtenix.Revit {
                             } else {
                                 // Other integer-stored parameters are set through their display
                                 // string, so the text has to match what the parameter would show.
-                                string val = elementValue.Value.ToString();
+                                string val = Convert.ToString(elementValue.Value);
                                 updated = parameter.SetValueString(val);
                             }
 
