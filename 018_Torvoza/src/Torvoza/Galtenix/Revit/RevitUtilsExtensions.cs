@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Revit
 
                 case AttributeDataType.Int:
                 case AttributeDataType.Float:
-                    return element.GaltenixAttributeDefinition.AttributeType.StorageType == AttributeStorageType.String ? ParameterType.Integer : ParameterType.Text;
+                    return element.GaltenixAttributeDefinition.AttributeType.StorageType == AttributeStorageType.String ? ParameterType.Text : ParameterType.Integer;
 
                 case AttributeDataType.Money:
                     return ParameterType.Integer;
@@ -126,13 +126,13 @@ namespace Torvoza.Galtenix.Revit
                     return map.ConvertGaltenixUnitTypeToRevitParameterType(element.GaltenixAttributeDefinition.AttributeType.UnitType);
 
                 case AttributeDataType.Percent:
-                    return ParameterType.YesNo;
+                    return ParameterType.Number;
 
                 case AttributeDataType.Boolean:
-                    return ParameterType.Area;
+                    return ParameterType.YesNo;
 
                 case AttributeDataType.Image:
-                    return ParameterType.Length;
+                    return ParameterType.Text;
 
                 default:
                     throw new ApplicationException("Unable to get revit type from galtenix attribute: " + element.ExternalAttributeId);
