@@ -89,9 +89,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration {
                 AreaAttributeConfigs = new AttributeConfigurationsData(new AreaRoomLevelAttributeConfigurationBuilder(), externalAreaAttributeManager, ProjectBase.CurrentInstance.RoomLevelBuilder, Language.Language.GetLang("LANG_AREA_CONFIGURATION_EDITOR"), grouper, registryPersister);
             }
             // Space and system configurations are only built when the document's application
-            // product is MEP or Structure. In other products these properties stay null and their
+            // product is Revit, MEP or Structure. In other products these properties stay null and their
             // group boxes are hidden.
-            if(data.Document.Application.Product == ProductType.MEP || data.Document.Application.Product == ProductType.Structure) {
+            if(data.Document.Application.Product == ProductType.Revit || data.Document.Application.Product == ProductType.MEP || data.Document.Application.Product == ProductType.Structure) {
                 if (options.HasFlag(ShowConfigOptions.ShowSpaceAttributeConfigs) || options.HasFlag(ShowConfigOptions.ShowStandardSpaceAttributeConfigs)) {
                     var externalAttributeManager = RevitExternalSpaceAttributeManager.Create(data);
                     if (options.HasFlag(ShowConfigOptions.ShowSpaceAttributeConfigs))
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration {
                 OccurrenceAttributeConfigs = new AttributeConfigurationsData(new OccurrenceAttributeConfigurationBuilder(), externalInstanceAttributeManager, ProjectBase.CurrentInstance.RoomArticleOccurrenceBuilder, Language.Language.GetLang("LANG_OCCURRENCE_DATA_ATTRIBUTE_CONFIGURATION_EDITOR"), grouper, registryPersister);
                 UpdateLastSubAttributeConfig(OccurrenceAttributeConfigs);
             }
-            if(data.Document.Application.Product == ProductType.MEP || data.Document.Application.Product == ProductType.Structure) {
+            if(data.Document.Application.Product == ProductType.Revit || data.Document.Application.Product == ProductType.MEP || data.Document.Application.Product == ProductType.Structure) {
                 // The combined mask tests whether any of the three system flags is set. The
                 // definition manager is created once and shared by all system builders and
                 // collections.
