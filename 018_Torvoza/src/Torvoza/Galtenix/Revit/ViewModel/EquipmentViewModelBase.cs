@@ -108,9 +108,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             this.RevitFamilyLable = "{0}: {1}".FormatWith(modelledItem.CategoryName, modelledItem.FamilyName);
             this.RevitTypeLable = modelledItem.Name;
 
-            // GetKeyValue is invoked without a null check, so this call fails when the constructor
-            // got a null delegate.
-            var keyValueString = this.GetKeyValue.Invoke(modelledItem).Take(elemValue => elemValue.StringValue).Else(() => string.Empty);
+            // A null GetKeyValue delegate from the constructor gives an empty key value.
+            var keyValueString = this.GetKeyValue == null ? string.Empty : this.GetKeyValue.Invoke(modelledItem).Take(elemValue => elemValue.StringValue).Else(() => string.Empty);
 
             // The key value is appended only when it adds text. Name "Desk" with key "Desk 2"
             // stays "Desk", but key "K12" gives "Desk (K12)".
