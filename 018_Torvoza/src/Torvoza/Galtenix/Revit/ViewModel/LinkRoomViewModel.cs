@@ -448,14 +448,15 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // elements. If one matches, the link would leave two elements with the same id, so
                 // the user is asked first.
                 var id = ((DbParametricItem)this.SelectedGaltenixItem).GetAttribute(roomAttributeConfig.GaltenixAttributeKeyDefinition).StrValue;
-                if (this.unplacedRevitRooms.ContainsKey(id))
+                var unplacedRooms = (this.SelectedGaltenixItem is StandardRoom) ? this.unplacedRevitStandardRooms : this.unplacedRevitRooms;
+                if (unplacedRooms.ContainsKey(id))
                 {
                     var roomType = (revitRoom is Space) ?
                                         GetLang("LANG_SPACE_LOW_CASE") : GetLang("LANG_ROOM_LOW_CASE");
                     var dialog = new TaskDialog(GetLang("LANG_UNPLACED_EXISTS_IN_THE_SCHEDULE").FormatWith(roomType));
                     // The stored element id belongs to the first unplaced element found with this
                     // key.
-                    var element = (SpatialElement)data.Document.GetElement(new ElementId(this.unplacedRevitRooms[id]));
+                    var element = (SpatialElement)data.Document.GetElement(new ElementId(unplacedRooms[id]));
                     dialog.MainInstruction = string.Format(
                                 GetLang("LANG_EXISTS_IN_THE_SCHEDULE_BUT_IT_IS_NOT_PLACED"),
                                 element.Name,
@@ -593,11 +594,15 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 return;
             }
 
-            // The selection was cleared. The state is reset to no element and no object type, and
+            // The selection was cleared. The state is reset to no element, no link and no object type, and
             // the lists are kept as they are.
             if (revitElement == null)
             {
                 this.currentRevitElementId = null;
+                this.currentLinkedRoom = null;
+                this.CurrentLinkInformation = string.Empty;
+                this.OnPropertyChanged("CurrentLinkInformation");
+                this.UnlinkCommand.RaiseCanExecuteChanged();
                 this.DialogTitle = GetLang("LANG_NO_ROOM_SELECTED");
                 this.ProgressText = GetLang("LANG_SELECT_A_ROOM_SPACE_OR_AREA_TO_LINK");
                 this.SelectedObjectType = SelectedObjectTypes.None;
