@@ -119,6 +119,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			// because it needs the active UI document.
 			this.RefreshCommand = new RevitDelegateCommand(p =>
 				{
+					GaltenixRevitPlugin.CancelAllTasks(this);
 					this.Equipment.Clear();
 					Action<UIApplication> action = o => this.Run(new RevitIdelingCommandData(o.ActiveUIDocument.Document), o.ActiveUIDocument.Selection);
 					GaltenixRevitPlugin.EnqueueOneTimeTask(action, this, Torvoza.Galtenix.Language.Language.GetLang("LANG_UPDATING"));
