@@ -1047,10 +1047,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             {
                 Registry.WriteString(Registry.Key.RevitRoomFilter, selectedRevitObjectFilter.Label);
             }
-            Registry.WriteString(selectedSyncType.RegistryFilterValueKey, GaltenixFilter);
-            // An empty string is stored when no field is chosen, which the lookup at load then
-            // fails to match.
-            Registry.WriteString(selectedSyncType.RegistryFilterFieldKey, selectedRoomAttribute != null ? selectedRoomAttribute.StringId : string.Empty);
+            if (selectedSyncType != null)
+            {
+                Registry.WriteString(selectedSyncType.RegistryFilterValueKey, GaltenixFilter);
+                // An empty string is stored when no field is chosen, which the lookup at load then
+                // fails to match.
+                Registry.WriteString(selectedSyncType.RegistryFilterFieldKey, selectedRoomAttribute != null ? selectedRoomAttribute.StringId : string.Empty);
+            }
 
             var addRoom = Add;
             var deleteRoom = Delete;
@@ -1069,7 +1072,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Registry.WriteBoolean(Registry.Key.DoNotDeleteImageViews, DoNotDeleteViews);
             Registry.WriteBoolean(Registry.Key.ClearGaltenix, ClearGaltenix);
             Registry.WriteBoolean(Registry.Key.ClearRevit, ClearRevit);
-            Registry.WriteString(Registry.Key.GaltenixItemType, selectedSyncType.SyncTypeLabel);
+            if (selectedSyncType != null)
+            {
+                Registry.WriteString(Registry.Key.GaltenixItemType, selectedSyncType.SyncTypeLabel);
+            }
             Registry.WriteBoolean(Registry.Key.OnlyPrimaryDesignOption, OnlyPrimaryDesignOption);
         }
 
