@@ -263,8 +263,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             this.AttributeConfigurationName = attributeConfigurationName;
             this.options = options;
-            // Elevation views are not loaded from the options here, so the dialog opens with the
-            // value left from its last use, not the saved one.
+            // Elevation views are loaded from the options like the other view choices, so the
+            // dialog opens with the saved value.
+            this.UploadExistingElevationViews = options.UploadExistingElevationViews;
             this.UploadExisting3DViews = options.UploadExisting3DViews;
             this.UploadExisting2DViews = options.UploadExisting2DViews;
             this.DeleteExistingImages = options.DeleteExistingImagesInDb;
