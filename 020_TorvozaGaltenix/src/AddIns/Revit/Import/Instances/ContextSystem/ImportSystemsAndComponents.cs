@@ -90,7 +90,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
 				resolveItemId);
 
 			var dbOccurrencePersister =
-				new DbItemPersister<Occurrence>((ISqlExecuter)null);
+				new DbItemPersister<Occurrence>(sqlExecuter);
 			var eqmntListTypeService = new EquipmentListTypeService(sqlExecuter, ProjectBase.CurrentInstance.Cache);
 			var eqmntListManager = new EquipmentListService(ProjectBase.CurrentInstance.Cache, sqlExecuter);
 			var occurrenceRoomService = new OccurrenceRoomService(eqmntListManager, dbOccurrencePersister);
