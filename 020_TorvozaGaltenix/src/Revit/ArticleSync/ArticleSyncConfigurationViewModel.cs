@@ -405,11 +405,17 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
             // sync executes.
             Hide();
 
-            // If the callback throws, isHandlingCommand stays true and the OK command remains
-            // disabled.
-            okCallback?.Invoke();
-            isHandlingCommand = false;
-            OKCommand.RaiseCanExecuteChanged();
+            // isHandlingCommand is reset even if the callback throws, so the OK command is
+            // enabled again.
+            try
+            {
+                okCallback?.Invoke();
+            }
+            finally
+            {
+                isHandlingCommand = false;
+                OKCommand.RaiseCanExecuteChanged();
+            }
         }
 
         private void Cancel(object sender)
