@@ -885,7 +885,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 			// Items with no candidates come last, only so that a failure line is logged for each
 			// of them.
 			foreach (var match in symbolsMatchedToArticles.Where(match => match.Value.Any()).OrderBy(match => match.Value.Count)
-				.Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any()))) {
+				.Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())).ToList()) {
 				Progress.AdvanceProgress();
 				var articleKeyValue = articleKeyValues[match.Key];
 				Progress.AppendLog(Language.Language.GetLang("LANG_SEARCHING_FOR_FAMILY_WITH").FormatWith(vm.SelectedRevitAttribute.Label, articleKeyValue));
@@ -964,13 +964,12 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 				OnPropertyChanged("SelectedFamilySymbol");
 			}
 
-			// The item is added to the bound collection, and then the field is replaced without
-			// notification, so the UI keeps the first collection.
+			// The bound collection is cleared and then holds only the stored item.
 			if (SelectedArticleId != 0) {
 				var firstArticle = articles.FirstOrDefault(a => a.Id == SelectedArticleId);
 				if (firstArticle != null) {
+					selectedArticles.Clear();
 					selectedArticles.Add(firstArticle);
-					selectedArticles = new ObservableCollection<Article> { firstArticle };
 				}
 			}
 		}
