@@ -127,6 +127,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
             // Read before any deletion so it can serve as the baseline for the difference.
             double wallArea = wall.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble();
             double totalArea;
+            var subTransactionRan = false;
             
             // A full temporary transaction only works when no transaction is open. If one is
             // already open, as inside a transactional attribute update, the same work runs in a
@@ -158,8 +159,13 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
                         }
                     }
                     doc.Regenerate();
+                    subTransactionRan = true;
                     return wall.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble();
                 }, doc, out totalArea);
+                if (!subTransactionRan)
+                {
+                    totalArea = wallArea;
+                }
             }
 
             return totalArea - wallArea;
