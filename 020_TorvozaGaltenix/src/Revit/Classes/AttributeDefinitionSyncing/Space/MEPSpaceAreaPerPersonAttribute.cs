@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
       theSpace.AreaperPerson = System.Convert.ToDouble(value.Value);
       // This converted value overwrites the raw one set on the line before, so only the converted
       // value remains.
-      theSpace.AreaperPerson = System.Convert.ToDouble(actualElementValue);
+      theSpace.AreaperPerson = System.Convert.ToDouble(actualElementValue.Value);
       return true;
     }
   }
