@@ -20,8 +20,6 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
       var valueAsBool = System.Convert.ToBoolean(value.Value);
       var valueAsInt = valueAsBool ? 1 : 0;
       var theSpace = (Autodesk.Revit.DB.Mechanical.Space)toObject;
-      // Auto numbering is turned off before the occupied flag is set.
-      theSpace.get_Parameter(BuiltInParameter.SPACE_AUTO_NUMBERED).Set(0);
       // The parameter stores the flag as an integer, 1 for occupied and 0 for not.
       theSpace.get_Parameter(BuiltInParameter.SPACE_COUNTS_AS_OCCUPIED_OR_UNOCCUPIED).Set(valueAsInt);
       return true;
