@@ -159,10 +159,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             using (Process p = process)
             {
                 p.Start();
-                // Stdout is read to the end before stderr. A helper that fills the stderr pipe
-                // first could block while stdout never closes.
+                // Stderr is read in the background while stdout is read to the end, so neither
+                // pipe can fill up and block the helper.
+                var errorTask = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
-                string error = p.StandardError.ReadToEnd();
+                string error = errorTask.Result;
                 // ReadToEnd returns only when the stream closes, so this loop normally exits at
                 // once. It also pumps WPF messages so the progress window can repaint.
                 while (!p.HasExited)
