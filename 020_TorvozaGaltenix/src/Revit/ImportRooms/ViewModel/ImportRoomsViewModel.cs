@@ -214,11 +214,11 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
                 allRevitRooms = allRevitRooms.Where(r => r.Location != null);
             }
 
-            // Elements outside any design option have a null DesignOption, so this filter also
-            // excludes them, not just secondary options.
+            // Elements outside any design option have a null DesignOption and are kept; only
+            // secondary options are excluded.
             if (OnlyPrimaryDesignOption)
             {
-                allRevitRooms = allRevitRooms.Where(r => r.DesignOption != null && r.DesignOption.IsPrimary);
+                allRevitRooms = allRevitRooms.Where(r => r.DesignOption == null || r.DesignOption.IsPrimary);
             }
 
             SyncMatchResult<RevitSpatialElement, Domain.Room> syncManager =
