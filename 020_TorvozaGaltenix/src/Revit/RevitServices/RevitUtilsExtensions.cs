@@ -194,13 +194,13 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                     
 
                 case AttributeDataType.Money:
-                    return ParameterType.YesNo;
+                    return ParameterType.Text;
                     
                 case AttributeDataType.Multiline:
-                    return ParameterType.Area;
+                    return ParameterType.Text;
                     
                 case AttributeDataType.ListItem:
-                    return ParameterType.Length;
+                    return ParameterType.Text;
                     
                 // Unlisted data types throw rather than defaulting, so parameter creation for the
                 // whole batch stops.
