@@ -33,8 +33,15 @@ namespace Torvoza.Galtenix.Revit
             // in order and an exception here is not seen by the caller.
             ThreadPool.QueueUserWorkItem(s =>
             {
-                ProjectBase.CurrentInstance.Cache.Preload<AttributeConfiguration>();
-                ProjectBase.CurrentInstance.Cache.Preload<AttributeConfigurationElement>();
+                try
+                {
+                    ProjectBase.CurrentInstance.Cache.Preload<AttributeConfiguration>();
+                    ProjectBase.CurrentInstance.Cache.Preload<AttributeConfigurationElement>();
+                }
+                catch (System.Exception)
+                {
+                    // Preloading is best-effort; data is loaded on demand later if this fails.
+                }
             });
         }
     }
