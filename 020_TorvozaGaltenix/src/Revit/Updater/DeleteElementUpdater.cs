@@ -132,10 +132,14 @@ namespace Torvoza.Galtenix.Revit.Updater
                 Language.GetLang("LANG_DELETE_FROM_SCHEDULE_INSTRUCTION").FormatWith(updatedElement.Label));
             td.CommonButtons = TaskDialogCommonButtons.None;
             // Only CommandLink1 and CommandLink3 are added, so this CommandLink2 branch is never
-            // reached and no option deletes the element.
-            if (td.Show() == TaskDialogResult.CommandLink2)
+            // reached; CommandLink3 deletes the element.
+            var result = td.Show();
+            if (result == TaskDialogResult.CommandLink2)
                 new RevitSpatialElementSyncManager<TDbItem>(updatedElement.Config)
                     .ClearValues(updatedElement.SpatialElement);
+            else if (result == TaskDialogResult.CommandLink3)
+                RevitUtils.DeleteIfExists(updatedElement.CommandData.Document,
+                    updatedElement.SpatialElement.RevitElement.Id);
         }
 
         /// <summary>
