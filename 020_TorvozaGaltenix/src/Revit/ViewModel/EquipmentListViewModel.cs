@@ -1154,8 +1154,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 var viewModel = new AttributeConfigurationSelectionViewModel(data, showConfigOptions, this.grouper, this.categorySelectionRegistryPersister.Value, this.attributeConfigurationFactory.Value, GaltenixAppModel.CurrentInstance.CurrentUser, this.configEditorViewModelFactory, GaltenixAppModel.CurrentInstance.Cache);
 
                 DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewModel);
-                var config = this.StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE ? viewModel.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration : viewModel.StandardRoomAttributeConfigs.SelectedConfiguration.Configuration;
-                if (!ReferenceEquals(this.StandardRoomAttributeConfiguration, config))
+                var config = this.StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE ? viewModel.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration : viewModel.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration;
+                if (config != null && !ReferenceEquals(this.StandardRoomAttributeConfiguration, config))
                 {
                     this.StandardRoomAttributeConfiguration = config;
                     OnPropertyChanged("StandardRoomAttributeConfiguration");
