@@ -214,9 +214,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         private void SaveAutoLoginInformation(RevitExternalProjectInformationAttributeManager manager)
         {
-            // Takes its values from the current project connection; it throws if no project is
-            // open.
+            // Takes its values from the current project connection; it does nothing if no project
+            // is open.
             var projectInstance = ProjectBase.CurrentInstance;
+            if (projectInstance == null)
+            {
+                return;
+            }
             manager.Server = projectInstance.Connection.Host;
             manager.Database = projectInstance.Connection.Database;
             manager.ProjectId = projectInstance.Id;
