@@ -509,6 +509,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         if (instanceAttributesConfiguration == null)
                         {
                             TaskDialog.Show(Language.Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
+                            transaction.RollBack();
                             return;
                         }
                         var instanceAttributeDefinitions = new[] { instanceAttributesConfiguration.KeyAttributeDefinition };
@@ -525,6 +526,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                 CommonButtons = TaskDialogCommonButtons.Close,
                                 MainIcon = TaskDialogIcon.TaskDialogIconWarning
                             }.Show();
+                            transaction.RollBack();
                             return;
                         }
                         if (RevitUtils.CommitWithChecks(transaction, doc) != TransactionStatus.Committed)
