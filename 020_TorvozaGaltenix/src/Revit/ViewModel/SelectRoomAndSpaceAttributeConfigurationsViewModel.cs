@@ -111,9 +111,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
 
-            // Assumes the dialog always leaves a selected configuration; a null
-            // SelectedConfiguration throws here. Cancelling still overwrites the current choice
-            // with whatever the dialog holds.
+            // The dialog's selection is taken however it was closed; without a selected
+            // configuration the current choice is kept.
+            if (viewModel.RoomAttributeConfigs.SelectedConfiguration == null)
+                return;
             RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
             // The name property is computed, so it has to be notified by hand after the backing
             // configuration changes.
@@ -134,8 +135,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
 
-            // Same assumption as the room branch: the space list must have a selection once the
-            // dialog closes.
+            // Same handling as the room branch: the current choice is kept without a selection.
+            if (viewModel.SpaceAttributeConfigs?.SelectedConfiguration == null)
+                return;
             SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
             OnPropertyChanged("SpaceAttributeConfigurationName");
             RefreshMatches();
