@@ -84,8 +84,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 ProjectBase.CurrentInstance.Cache);
 
             DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Throws if the dialog closes without a selected room configuration.
-            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+            // Keeps the current configuration if the dialog closes without a selected room configuration.
+            var selected = viewModel.RoomAttributeConfigs.SelectedConfiguration;
+            if (selected == null)
+                return;
+            RoomAttributeConfiguration = selected.Configuration;
             OnPropertyChanged("RoomAttributeConfigurationName");
         }
         #endregion
