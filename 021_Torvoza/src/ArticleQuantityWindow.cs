@@ -92,6 +92,10 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		ArticleOccurrence oOccOfArt;
 
 		oOccOfArt = (ArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
+		if (Empty(oOccOfArt))
+		{
+			return;
+		}
 		oArtOfItem = oOccOfArt.Article;
 		if (! Empty(__Usual.op_Implicit(oArtOfItem)))
 		{
@@ -230,6 +234,10 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		ArticleOccurrence oOcc;
 
 		oOcc = (ArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
+		if (Empty(oOcc))
+		{
+			return;
+		}
 		// The selected occurrence gets the new article; NOADD updates the existing list row
 		// without adding a new one.
 		oOcc.Article = oArticle;
@@ -666,8 +674,8 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		Array oOccurrences;
 
 		oOccurrences = OccurrenceObjects;
-		// Only the first pending change prompts; Yes saves, No closes without saving, Cancel keeps
-		// the window open.
+		// Only the first pending change prompts; Yes saves, No closes without saving, Cancel or a
+		// failed save keeps the window open.
 		for (int wI = 0; wI < ALen(oOccurrences); wI++)
 		{
 			oOccurrence = (Occurrence)Usual.ToObject(oOccurrences.__GetElement(wI));
@@ -677,7 +685,10 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 
 				if (wSave == YES)
 				{
-					Save();
+					if (! Save())
+					{
+						return false;
+					}
 				}
 				else if (wSave == CANCEL)
 				{
@@ -793,11 +804,10 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			}
 		}
 		// The list is reloaded even after a failure, so entries saved before the break show their
-		// stored state. The method returns true on every path past the change check, including
-		// when a save failed.
+		// stored state. The method returns false when a save or removal failed.
 		FillData(oItem);
 		Library.Functions.ShowNormalCursor();
-		return true;
+		return lSuccess;
 
 	}
 	
