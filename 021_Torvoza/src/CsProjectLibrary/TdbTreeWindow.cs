@@ -26,7 +26,12 @@ namespace CsProjectLibrary
 		public override void Add(int nType)
 		{
 			// Code
-			Torvoza.Galtenix.Classes.TdbLevelItem oLevelItem = (Torvoza.Galtenix.Classes.TdbLevelItem)Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Usual.ToObject(this.oTreeView.GetSelectedItem()), "Value"));
+			object oSelected = Usual.ToObject(this.oTreeView.GetSelectedItem());
+			if (oSelected == null)
+			{
+				return;
+			}
+			Torvoza.Galtenix.Classes.TdbLevelItem oLevelItem = (Torvoza.Galtenix.Classes.TdbLevelItem)Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(oSelected, "Value"));
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oLevelItem)))
 			{
 				Torvoza.Galtenix.Classes.LevelItemFactory oFac = oLevelItem.Factory;
