@@ -225,6 +225,9 @@ public virtual void ArticleFieldChoosen(params __Usual[] args) {
                 if (IsInstanceOf(__Usual.ToObject(xValue), "FIELDCACHE")) {
                     oArticleField = (FieldCache) __Usual.ToObject(xValue);
                 }
+                if (oArticleField == null) {
+                    return;
+                }
                 oDCF_article_field.TextValue = oArticleField.FieldGroupName;
                 // The rule controls are set up only once both sides have a field, so picking the
                 // first side alone leaves them disabled.
@@ -377,6 +380,9 @@ public virtual void RFPFieldChoosen(params __Usual[] args) {
             if (!(Empty(xValue)) && IsObject(xValue)) {
                 if (IsInstanceOf(__Usual.ToObject(xValue), "FIELDCACHE")) {
                     oRFPField = (FieldCache) __Usual.ToObject(xValue);
+                }
+                if (oRFPField == null) {
+                    return;
                 }
                 oDCF_rfp_field.TextValue = oRFPField.FieldGroupName;
                 if (!(Empty(oArticleField))) {
