@@ -21,6 +21,7 @@ public class PurchaseExcelExportImportManager
 	/// reply exports without a template.
 	/// </summary>
 	private const int ReplyOkay = 1;
+	private const int ReplyCancel = 2;
 	private const int ReplyYes = 6;
 
 	protected Torvoza.Galtenix.Classes.Project oProject;
@@ -42,7 +43,7 @@ public class PurchaseExcelExportImportManager
 
 	/// <summary>
 	/// Writes the tender's articles, with summed quantities, to a new sheet or a chosen template.
-	/// It returns true when the user picks ReplyOkay, even though nothing is written.
+	/// It returns true when the user picks ReplyCancel, even though nothing is written.
 	/// </summary>
 	public virtual bool ExportTenderArticles(Torvoza.Galtenix.Classes.Tender oTender)
 	{
@@ -64,9 +65,9 @@ public class PurchaseExcelExportImportManager
 		oReplyBox = new TextBox(__Usual._NIL, (__Usual)Language.GetLang("LANG_USE_OF_TEMPLATE"), (__Usual)Language.GetLang("LANG_USE_OF_TEMPLATE_DESC"), (__Usual)3);
 		nReply = (int)oReplyBox.Show();
 
-		// ReplyOkay skips the export entirely. ReplyYes asks for a template; any other reply
+		// ReplyCancel skips the export entirely. ReplyYes asks for a template; any other reply
 		// leaves cPath empty so ExcelWriter starts without a template.
-		if (nReply == ReplyOkay)
+		if (nReply == ReplyCancel)
 		{
 			return true;
 		}
@@ -292,6 +293,7 @@ public class PurchaseExcelExportImportManager
 						oOfferedArticleQuery.Close();
 						lSuccess = false;
 						lMayBeAlternative = false;
+						continue;
 					}
 
 					// If the supplier already has a base (non-alternative) offer for this article,
