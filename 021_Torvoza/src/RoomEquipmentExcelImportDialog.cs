@@ -753,9 +753,9 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
         SetMandatoryAttributeStatus(OPTION_ARTICLE_BIM_ID, lImport && this.cSelectedArticleIDOption == OPTION_ARTICLE_BIM_ID, true);
         SetMandatoryAttributeStatus(OPTION_ARTICLE_NAME, lImport && this.cSelectedArticleIDOption == OPTION_ARTICLE_NAME, true);
         SetMandatoryAttributeStatus(OPTION_ARTICLE_NUMBER, lImport && this.cSelectedArticleIDOption == OPTION_ARTICLE_NUMBER, true);
-        // The equipment-list column is made mandatory only for import-only mode here.
+        // The equipment-list column is mandatory only when the list is read from the sheet.
         // SelectedEquipmentListOptionChanged sets it again from the dialog choice.
-        SetMandatoryAttributeStatus(Language.GetLang("LANG_EQUIPMENT_LIST"), cSelectedOption == OPTION_IMPORT, true);
+        SetMandatoryAttributeStatus(Language.GetLang("LANG_EQUIPMENT_LIST"), Library.Functions.StrEquals(this.cSelectedEquipmentListOption, string.Empty), true);
     }
 
     public override Vulcan.__Usual EndDialog(params Vulcan.__Usual[] uParams)
