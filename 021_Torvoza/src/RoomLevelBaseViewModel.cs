@@ -65,8 +65,8 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel {
     }
 
     /// <summary>
-    /// Forwards area-data changes under the same property names for binding. A designed gross
-    /// change also raises DiffDesignedGrossProgrammedGrossArea because that value depends on it.
+    /// Forwards area-data changes under the same property names for binding. An area change also
+    /// raises the differences that depend on it.
     /// Names not listed are ignored.
     /// </summary>
     protected virtual void AreaDataPropertyChanged(object oSender, System.ComponentModel.PropertyChangedEventArgs e) {
@@ -77,6 +77,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel {
             OnPropertyChanged("DesignedGrossNetFactor");
         } else if (e.PropertyName == "DesignedNetArea") {
             OnPropertyChanged("DesignedNetArea");
+            OnPropertyChanged("DiffDesignedNetProgrammedNetArea");
         } else if (e.PropertyName == "FunctionPlannerGrossArea") {
             OnPropertyChanged("FunctionPlannerGrossArea");
         } else if (e.PropertyName == "FunctionPlannerGrossNetFactor") {
@@ -85,10 +86,13 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel {
             OnPropertyChanged("FunctionPlannerNetArea");
         } else if (e.PropertyName == "ProgrammedGrossArea") {
             OnPropertyChanged("ProgrammedGrossArea");
+            OnPropertyChanged("DiffDesignedGrossProgrammedGrossArea");
         } else if (e.PropertyName == "ProgrammedGrossNetFactor") {
             OnPropertyChanged("ProgrammedGrossNetFactor");
         } else if (e.PropertyName == "ProgrammedNetArea") {
             OnPropertyChanged("ProgrammedNetArea");
+            OnPropertyChanged("DiffDesignedNetProgrammedNetArea");
+            OnPropertyChanged("DiffBimProgrammedNetArea");
         }
     }
 }
