@@ -317,7 +317,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 
 		__Usual RETVAL = default(__Usual);
 		// Items of any event are added to the list only when the event is ADD; UPDATESELECTED is
-		// handled only when the list window is empty or no object item is given.
+		// handled only when a list window is attached and no object item is given.
 		if (Functions.Empty(__Usual.op_Implicit(this.oListWindow)) == false && (Functions.Empty(oItem) == false && Functions.IsObject(oItem)))
 		{
 			if (sEvent == unchecked((__Symbol) "ADD"))
@@ -325,7 +325,7 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 				this.oListWindow._UpdateItem((DBRecord) __Usual.ToObject(oItem), unchecked((__Symbol) "ADD"));
 			}
 		}
-		else if (sEvent == unchecked((__Symbol) "UPDATESELECTED"))
+		else if (sEvent == unchecked((__Symbol) "UPDATESELECTED") && Functions.Empty(this.oListWindow) == false)
 		{
 			this.oListWindow.UpdateSelectedItems();
 		}
@@ -413,14 +413,14 @@ public class RoomTabWindow : Vo.ProjectLibrary.DbItemTabWindow
 			}
 			lLoggingStarted = true;
 		}
-		// A failed base save rolls back any logging it started, yet still returns true.
+		// A failed base save rolls back any logging it started and returns false.
 		if (base.Save() == false)
 		{
 			if (lLoggingStarted)
 			{
 				oChangeList.RollbackLogToChangeList();
 			}
-			RETVAL = (bool) (true);
+			RETVAL = (bool) (false);
 		}
 		else if (lLoggingStarted)
 		{
