@@ -202,10 +202,9 @@ public class RoomViewWindow : SplitWinWithDragAndDrop
 				}
 			 else {
 				object oSpace = __Usual.ToObject(aRoomsOrSpaces.__GetElement(n-1));
-				// For a non-room element the gross figure is overwritten with that element's
-				// ACTUALSQM instead of added, so with two spaces of 10 and 15 the gross shows 15
-				// while actual shows 25.
-				nGrossSqm = (double)VulcanRTFuncs.Functions.IVarGet(oSpace,"ACTUALSQM");
+				// For a non-room element both the gross and the actual figures add that element's
+				// ACTUALSQM.
+				nGrossSqm = (double)((__Usual)nGrossSqm + VulcanRTFuncs.Functions.IVarGet(oSpace,"ACTUALSQM"));
 				nActualSqm = (__VOFloat)((__Usual)nActualSqm + VulcanRTFuncs.Functions.IVarGet(oSpace,"ACTUALSQM"));}}
 		// Print info
 		if(showSelectedLabel) {
