@@ -83,7 +83,8 @@ public virtual __Array SelectedLevels
 		__Array aLI = new __Array(new __Usual[0]);
 		// Starts the leaf collection at the tree's TOPITEM node.
 		TreeViewItem oItem = (TreeViewItem)__Usual.ToObject(oTreeView.GetItemAttributes(new __Symbol("TOPITEM")));
-		GetChildren(oItem, aLI);
+		if (!Functions.Empty(oItem) && !Functions.Empty(oItem.FirstChild))
+			GetChildren(oItem, aLI);
 
 		return aLI;
 	}
