@@ -25,7 +25,10 @@ public class StandardRoomCoreWindow : Vo.ProjectLibrary.DBItemDetailWindow
             // not asked a second time.
             if (Library.Functions.YesNoBox(Languages.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Languages.Language.GetLang("LANG_DATA_CHANGED_DESC"), this))
             {
-                this.Save(new __Usual[0]);
+                if (!this.Save(new __Usual[0]))
+                {
+                    return;
+                }
                 this.lHasChanged = false;
             }
         }
