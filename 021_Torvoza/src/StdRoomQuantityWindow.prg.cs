@@ -234,7 +234,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     {
         Vulcan.__Usual oItem = a != null && a.Length > 0 ? a[0] : default(Vulcan.__Usual);
 
-        return base.FillDataSavingFirst(oItem);
+        return FillDataSavingFirst(oItem);
     }
     public override bool FillDataSavingFirst(__Usual xItem)
     {
