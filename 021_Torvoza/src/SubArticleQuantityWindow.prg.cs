@@ -193,7 +193,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 		oSAOccurrence = (SubArticleOccurrence)oItemsListWindow.GetSelectedDBRecord();
 		// A missing selection returns false without opening the dialog. The dialog's own result is
 		// not passed back: true only means it was shown.
-		if (oSAOccurrence == null || !oProject.User.HasResponsibilityPermission(oSAOccurrence.Article.Responsibility, 2))
+		if (oSAOccurrence == null || oSAOccurrence.Article == null || !oProject.User.HasResponsibilityPermission(oSAOccurrence.Article.Responsibility, 2))
 		{
 			lRet = false;
 		}
@@ -346,7 +346,10 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 				// answer falls through and discards the pending changes.
 				if (i == 1)
 				{
-					Save();
+					if (!Save())
+					{
+						return false;
+					}
 				}
 				else if (i == 3)
 				{
