@@ -503,6 +503,7 @@ public class TdbMaintenance : DBItem
             return;
         }
         cUsedFor = (string)oQuery.FieldGet(1);
+        oQuery.Close();
         return;
     }
     
