@@ -131,6 +131,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
 	public virtual bool Load(DBItem oItem, bool lSavingFirst)
 	{
 		if(VulcanRTFuncs.Functions.Empty(new __Usual(oItem))) {
+			this.oMaitenance = null;
 			this.Items = new __Array(new __Usual[0]);
 			return true;
 		}
