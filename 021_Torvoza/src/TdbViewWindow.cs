@@ -484,9 +484,11 @@ public class TdbViewWindow : SplitWinWithDragAndDrop
                 {
                     // The image is hidden while the tree handles the drag and shown again
                     // afterwards, so that the tree can redraw without leaving traces of the image.
-                    oDragImageList.DragLeave();
+                    if ((oDragImageList != null))
+                        oDragImageList.DragLeave();
                     oNavWindow.MouseDrag(oEvt, aDragObjects);
-                    oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvt), "Position"), Vulcan.__Usual.op_Implicit((object)this));
+                    if ((oDragImageList != null))
+                        oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvt), "Position"), Vulcan.__Usual.op_Implicit((object)this));
                 }
                 else
                 {
