@@ -99,6 +99,7 @@ namespace Torvoza.Galtenix.Actipro
                     oLogRecordManager.BuildLogRecord(oToDo, tableName, aLogData);
                     oToDo.Skip(1);
                 }
+                oToDo.Close();
 		
                 oLogWin.Items = aLogData;
             }			
