@@ -384,7 +384,7 @@ namespace Torvoza.Galtenix.Classes
                         Language.GetLang("LANG_CODE"),
                         cRoomID));
 
-                    return false;
+                    return true;
                 }
 
                 if (oAllRooms.ContainsKey(cRoomID))
