@@ -191,8 +191,8 @@ namespace Torvoza.Galtenix
 		{
 			OfferedArticle oOA;
 			oOA = ( OfferedArticle )__Usual.ToObject( xin );
-			// Unsaved changes are handled before navigating. Returning true still lets the
-			// navigation go on even when the close is refused.
+			// Unsaved changes are handled before navigating. Returning false stops the
+			// navigation when the close is refused.
 			if (( (bool)QueryClose() ))
 			{
 				oDetailWindow.Load( oOA, false );
@@ -200,8 +200,9 @@ namespace Torvoza.Galtenix
 				oLifetimeCostListWindow.Load(oOA);
 				oSubComponentsListWindow.Load(oOA);
 				DisableEnableToolBarItems();
+				return true;
 			}
-			return true;
+			return false;
 		}
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{  })]
 		public virtual void Paste(params @__Usual[] ptrArgs)
