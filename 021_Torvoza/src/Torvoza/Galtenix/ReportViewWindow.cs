@@ -152,9 +152,9 @@ namespace Torvoza.Galtenix
                 }
                 else
                 {
-                    // Cancelling a new export reloads its configuration, discarding any edits. The
+                    // Cancelling an existing export reloads its configuration, discarding any edits. The
                     // wizard is then rebuilt from the reloaded filter and included columns.
-                    if (lIsNew)
+                    if (!lIsNew)
                     {
                         Torvoza.Galtenix.Excel.ExcelExportWizard oExportWizard = null;
                         Torvoza.Galtenix.Classes.Excel.ExportConfiguration oConfiguration = oExport.ExportConfiguration;
