@@ -135,6 +135,7 @@ namespace Torvoza.RoomClient
             {
                 this.nBimArea = value;
                 OnPropertyChanged("BimArea");
+                OnPropertyChanged("DiffBimProgrammedNetArea");
             }
             get { return this.nBimArea; }
         }
@@ -177,8 +178,9 @@ namespace Torvoza.RoomClient
             {
                 this.nDesignedNetArea = value;
                 OnPropertyChanged("DesignedNetArea");
-                // Only the difference is refreshed here, so bindings to DesignedGrossNetFactor are
-                // not notified when the net area changes.
+                // The factor and the difference are computed from this area, so bindings to them
+                // are refreshed here as well.
+                OnPropertyChanged("DesignedGrossNetFactor");
                 OnPropertyChanged("DiffDesignedNetProgrammedNetArea");
             }
             get { return this.nDesignedNetArea; }
@@ -227,9 +229,9 @@ namespace Torvoza.RoomClient
             set
             {
                 this.nProgrammedGrossArea = value;
-                // Nothing raises a change event for DiffDesignedGrossProgrammedGrossArea here, so
-                // it refreshes only when DesignedGrossArea is set.
+                // The difference is computed from this area, so it is refreshed here as well.
                 OnPropertyChanged("ProgrammedGrossArea");
+                OnPropertyChanged("DiffDesignedGrossProgrammedGrossArea");
             }
             get { return this.nProgrammedGrossArea; }
         }
@@ -240,8 +242,11 @@ namespace Torvoza.RoomClient
             {
                 this.nProgrammedNetArea = value;
                 // The differences that use the programmed net area, and
-                // FunctionPlannerGrossNetFactor, are not refreshed by this setter.
+                // FunctionPlannerGrossNetFactor, are refreshed by this setter as well.
                 OnPropertyChanged("ProgrammedNetArea");
+                OnPropertyChanged("DiffBimProgrammedNetArea");
+                OnPropertyChanged("DiffDesignedNetProgrammedNetArea");
+                OnPropertyChanged("FunctionPlannerGrossNetFactor");
             }
             get { return this.nProgrammedNetArea; }
         }
