@@ -52,7 +52,7 @@ namespace Vo.ProjectLibrary
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oValueSum)) && 
 				!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oValueSum.Control)) && 
 				!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oValueOption)) && 
-				!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oValueOption))
+				!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(oValueBuy))
 			)
 			{
 				// Only edits to the purchase or option field recompute the sum; editing the sum
