@@ -127,7 +127,7 @@ namespace Vo.ProjectLibrary
             if (!Functions.Empty(oMenuInitEvent))
             {
                 global::Vo.ProjectLibrary._Menu oMenu = (global::Vo.ProjectLibrary._Menu)(Vulcan.__Usual.ToObject(Functions.IVarGet(Vulcan.__Usual.ToObject(oMenuInitEvent), "Menu")));
-                // For any other selection, item 1076 keeps its current state.
+                // For any other selection, item 1076 is disabled.
                 if (Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit(GetSelectedDBRecord()), "ROOMARTICLEOCCURRENCE"))
                 {
                     global::Torvoza.Galtenix.Classes.RoomArticleOccurrence RoomArticleOccurrence = (global::Torvoza.Galtenix.Classes.RoomArticleOccurrence)(GetSelectedDBRecord());
@@ -145,6 +145,13 @@ namespace Vo.ProjectLibrary
                                 (Vulcan.__Usual)1076
                             });
                     }
+                }
+                else
+                {
+                    oMenu.DisableItem(new Vulcan.__Usual[]
+                        {
+                            (Vulcan.__Usual)1076
+                        });
                 }
             }
             r = Vulcan.__Usual._NIL;
