@@ -218,6 +218,11 @@ namespace Vo.ProjectLibrary
             for (uint nIdx = (uint)1; (nIdx <= VulcanRTFuncs.Functions.ALen(oItems)); nIdx++)
             {
                 TenderOccurrence oPO = (TenderOccurrence)__Usual.ToObject(oItems.__GetElement((int)(nIdx - 1)));
+                if (oPO.TenderArticle.Tender.Locked)
+                {
+                    global::Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
+                    return;
+                }
 
                 // Ordered and optional quantities trade places, e.g. Quantity 4 and QuantityOption
                 // 1 become 1 and 4; running it twice restores them.
