@@ -40,7 +40,7 @@ namespace renraVo
 
         public override void AddImage(params __Usual[] a)
         {
-            base.AddImage();
+            base.AddImage(a);
             this._UpdateImageStatusInTree();
         }
 
