@@ -388,6 +388,7 @@ namespace renraVo
                 // This advances the cursor one row. Without it the loop would never reach EOF.
                 oSQLQuery.Skip(1);
             }
+            oSQLQuery.Close();
             // Totals are summed only after every query row has been applied, so the summary row
             // reflects the filled-in zone values.
             oZoneTypeVM.SumData();
