@@ -204,11 +204,11 @@ namespace Evrevel.Enterprise.Math
 
         public void Scale(float sx, float sy, float sz)
         {
-            // In the identity case, the zero test means Scale(0, 0, 0) leaves the matrix as
-            // identity. A single zero component alongside a nonzero one is still written.
+            // In the identity case, the unit test means Scale(1, 1, 1) leaves the matrix as
+            // identity. Any other component, zero included, is written.
             if (flag == IDENTITY)
             {
-                if (sx != 0 || sy != 0 || sz != 0)
+                if (sx != 1.0f || sy != 1.0f || sz != 1.0f)
                 {
                     // Scale our identity matrix and set the flag to OTHER
                     elements[a00] = sx;
