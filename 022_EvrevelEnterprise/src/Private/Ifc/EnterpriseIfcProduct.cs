@@ -177,8 +177,8 @@ namespace Evrevel.Enterprise.Private.Ifc
                 FloatVectorTableAttribute screenExtentsTableAttribute = (FloatVectorTableAttribute)GetAttribute("ExtentsInScreenCoordinates");
                 if (screenExtentsTableAttribute != null)
                 {
-                    // Only the first vector is used; the second corner is a zero vector.
-                    screenExtents = new AABB(screenExtentsTableAttribute.GetValue()[0], new Vec3());
+                    // Entry 0 is passed as the first corner and entry 1 as the second.
+                    screenExtents = new AABB(screenExtentsTableAttribute.GetValue()[0], screenExtentsTableAttribute.GetValue()[1]);
                 }
                 return screenExtents;
             }
