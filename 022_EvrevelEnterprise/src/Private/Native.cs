@@ -190,10 +190,10 @@ namespace Evrevel.Enterprise.Private
 		[DllImport(_dllName, CallingConvention=CallingConvention.Cdecl)]
 		internal static extern void Enterprise_SetMemoryCanUse(IntPtr application, int percent);
 		/// <summary>
-		/// This bool has no MarshalAs on its return, so it marshals as a four-byte Win32 BOOL,
-		/// unlike the one-byte returns elsewhere.
+		/// This bool return is marshalled as one byte, like the one-byte returns elsewhere.
 		/// </summary>
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]
+		[return: MarshalAs(UnmanagedType.U1)]
 		internal static extern bool Enterprise_GetAntiAliasingEnabled(IntPtr application);
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]
 		internal static extern void Enterprise_SetAntiAliasingEnabled(IntPtr application, bool enable);
