@@ -171,6 +171,10 @@ namespace Evrevel.Enterprise.Private.Parametric
                 else
                     control.RegisterInstance(browserPtr);
                 }
+                else if (release)
+                {
+                    executionContext.Dispose();
+                }
             }
 
             executionContext = model;
@@ -342,8 +346,7 @@ namespace Evrevel.Enterprise.Private.Parametric
             }
             else
             {
-                // On failure the current instance is closed, not a separate one.
-                Native.Enterprise_Close(enterpriseInstance.VerifiedPtr);
+                // On failure the current instance stays open because the browser and model still use it.
             }
 
             return null;
