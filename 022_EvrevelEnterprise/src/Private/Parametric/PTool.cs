@@ -117,8 +117,8 @@ namespace Evrevel.Enterprise.Private.Parametric
 		private System.Windows.Forms.MethodInvoker _acceptCallback = null;
 
 		/// <summary>
-		/// Every add re-registers the native callback, and every remove clears it even when other
-		/// handlers remain. After that, the remaining handlers no longer fire.
+		/// Every add re-registers the native callback, and the native callback is cleared only
+		/// when the last handler is removed.
 		/// </summary>
 		public event System.Windows.Forms.MethodInvoker Accept
 		{
@@ -129,8 +129,11 @@ namespace Evrevel.Enterprise.Private.Parametric
 			}
 			remove
 			{
-				_SetAcceptCallback(false);
 				_acceptEvent -= value;
+				if (_acceptEvent == null)
+				{
+					_SetAcceptCallback(false);
+				}
 			}
 		}
 
@@ -170,8 +173,11 @@ namespace Evrevel.Enterprise.Private.Parametric
 			}
 			remove
 			{
-				_SetCancelCallback(false);
 				_cancelEvent -= value;
+				if (_cancelEvent == null)
+				{
+					_SetCancelCallback(false);
+				}
 			}
 		}
 
