@@ -1235,11 +1235,11 @@ namespace VulcanVOWin32APILibrary
 		
 		
 		/// <summary>
-		/// Keeps the low 20 bits of x (mask 0xFFFFF). For example, 0x12345678 gives 0x45678.
+		/// Keeps the low 24 bits of x (mask 0xFFFFFF). For example, 0x12345678 gives 0x345678.
 		/// </summary>
 		public static UInt32 MEVT_EVENTPARM(UInt32 x)
 		{
-			UInt32 RetCode = x & 1048575U;
+			UInt32 RetCode = x & 16777215U;
 			return RetCode;
 		}
 		
