@@ -271,7 +271,7 @@ namespace Evrevel.Enterprise.Manager.Geometry {
             }
 
             // update contents file
-            AppendToContents(GeometryBinIO.HeaderSize, GeometryBinIO.HeaderSize * (_exportGeometryId - 1), GeometryExporter.HeaderBufNum);
+            AppendToContents(GeometryBinIO.HeaderSize, (uint)HeaderWriter.BaseStream.Length - GeometryBinIO.HeaderSize, GeometryExporter.HeaderBufNum);
 
             Clock.Stop();
 
@@ -327,7 +327,7 @@ namespace Evrevel.Enterprise.Manager.Geometry {
                     // Only the matrix is written for this instance, so only the matrix offset
                     // advances. Coordinates, normals and the other blocks still belong to the
                     // referenced geometry.
-                    GlobalHeader.matrix.offset += refHeader.matrix.size;
+                    GlobalHeader.matrix.offset += (uint)header.matrix.size;
                 } else {
                     // Without a stored header for this source and type, nothing has been written
                     // yet and no id is consumed.
@@ -396,7 +396,7 @@ namespace Evrevel.Enterprise.Manager.Geometry {
             }
 
             // update contents file
-            AppendToContents(GeometryBinIO.HeaderSize, GeometryBinIO.HeaderSize * (_exportGeometryId - 1), GeometryExporter.HeaderBufNum);
+            AppendToContents(GeometryBinIO.HeaderSize, (uint)HeaderWriter.BaseStream.Length - GeometryBinIO.HeaderSize, GeometryExporter.HeaderBufNum);
 
             Clock.Stop();
 
