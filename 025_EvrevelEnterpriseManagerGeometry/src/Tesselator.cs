@@ -85,7 +85,7 @@ namespace Evrevel.Enterprise.Manager.Geometry
             // the payload starts there, so a header of N marshalled bytes puts coordinates at N -
             // 6.
             header.coordOffset = (uint)(Marshal.SizeOf(typeof(GeometryHeader_2_2_0_10)) - 6);
-            header.normalCount = (uint)((Normal)geometry.Normal).Vector.Count;
+            header.normalCount = (uint)(geometry.Normal != null ? ((Normal)geometry.Normal).Vector.Count : 0);
             // Blocks are packed back to back: coordinates, normals, texture parameters, indices.
             // With 4 points and a header offset of H, normals start at H + 4 * 3 * 4 = H + 48.
             header.normalOffset = (uint)header.coordOffset + header.coordCount * 3 * (uint)Marshal.SizeOf(typeof(float));
