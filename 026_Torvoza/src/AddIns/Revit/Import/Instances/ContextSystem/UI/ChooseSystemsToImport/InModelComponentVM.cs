@@ -34,6 +34,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport {
           // Unchecking clears every child, which also stops each child reporting itself as
           // checked.
           LstSystems.ForEach(s => s.SetTo(false));
+          SelectionChanged.Fire(this);
         }
       }
     }
