@@ -78,6 +78,12 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
         {
             InModelSystemsAggregate component = this.rootNodes.FirstOrDefault(node => node.Systems.Any(s => s.Data.Id == system.Id));
 
+            if (component == null && system.BaseComponent.HasValue)
+            {
+                component = this.rootNodes.FirstOrDefault(node =>
+                    node.BaseCmpMaybe.Take(x => x.Data.Id == system.BaseComponent.Value.Id).Else(() => false));
+            }
+
             if (component == null)
             {
                 // Grouping precedence: the system's own base component, then the planned
