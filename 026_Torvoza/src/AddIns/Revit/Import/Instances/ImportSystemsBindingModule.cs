@@ -35,10 +35,14 @@ namespace AddIns.Revit.Import.Instances
   public class ImportSystemsBindingModule : NinjectModule
   {
     /// <summary>
-    /// Static cache shared across all kernels and scopes; once set, the plain factory path returns
-    /// it even after the scope ends.
+    /// Static cache shared across all kernels; the plain factory path returns it only while the
+    /// selection scope and project it was built for are still current.
     /// </summary>
     private static PlannedOccurrencesLoader occurrenceLoader;
+
+    private static object occurrenceLoaderScope;
+
+    private static object occurrenceLoaderProject;
 
     private static readonly Func<IContext, object> SelectionScope = x => Scenarios.SelectionChangeScope;
 
@@ -84,6 +88,8 @@ namespace AddIns.Revit.Import.Instances
       var additionalAttrProvider = context.Parameters.FirstOrDefault(p => p.Name == "additionalOccurrenceAttributes");
       if (additionalAttrProvider != null)
       {
+        occurrenceLoaderScope = Scenarios.SelectionChangeScope;
+        occurrenceLoaderProject = currtProjExplicitly;
         return  
           occurrenceLoader = new PlannedOccurrencesLoader(
             SystemComponentsScenario.OccurrenceConfig, 
@@ -97,8 +103,15 @@ namespace AddIns.Revit.Import.Instances
             AdditionalAttributes = (IEnumerable<AttributeDefinition>)additionalAttrProvider.GetValue(context, context.Request.Target)
           };
       }
-      // Without the parameter, the first loader built is reused for every later request, whatever
-      // parameters those requests pass.
+      // Without the parameter, the first loader built in the current scope and project is reused for
+      // every later request there, whatever parameters those requests pass.
+      if (!ReferenceEquals(occurrenceLoaderScope, Scenarios.SelectionChangeScope) ||
+          !ReferenceEquals(occurrenceLoaderProject, currtProjExplicitly))
+      {
+        occurrenceLoader = null;
+        occurrenceLoaderScope = Scenarios.SelectionChangeScope;
+        occurrenceLoaderProject = currtProjExplicitly;
+      }
       return occurrenceLoader ?? (occurrenceLoader =
         new PlannedOccurrencesLoader(
           SystemComponentsScenario.OccurrenceConfig,
