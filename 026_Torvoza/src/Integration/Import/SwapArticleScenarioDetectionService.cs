@@ -46,16 +46,17 @@ namespace Integration.Import
             var relatedModelledArticles = this.modelledArticlesRepository.GetRelatedTo(relatedModelledInstances.Select(i => i.Id));
             var relatedPlannedArticles = this.plannedArticlesRepository.GetLinkedTo(relatedModelledArticles.Select(mai => mai.Item.Id));
 
-            // When the links lead to more than one distinct planned article, there is no single
+            // When the links lead to no or more than one distinct planned article, there is no single
             // swap target, so Empty is returned.
-            if (relatedPlannedArticles.Distinct().Count() > 1)
+            var relatedPlannedArticleIds = relatedPlannedArticles.Select(pa => pa.Item.Id).Distinct().ToList();
+            if (relatedPlannedArticleIds.Count != 1)
             {
                 // scenario ignored
                 return PlannedArticleId.Empty;
             }
 
             // found it!
-            return relatedPlannedArticles.Single().Item.Id;
+            return relatedPlannedArticleIds.Single();
         }
 
         /// <summary>
