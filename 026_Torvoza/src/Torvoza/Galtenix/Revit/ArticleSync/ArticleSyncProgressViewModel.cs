@@ -154,12 +154,13 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         }
 
         /// <summary>
-        /// SubProgressValue is not reset here, so a second range adds to the previous total unless
-        /// the caller resets it.
+        /// SubProgressValue is reset here, so each new range starts counting from zero.
         /// </summary>
         public void SetProgressRange(int range)
         {
             SubProgressMaxValue = range;
+            SubProgressValue = 0;
+            Notify(() => SubProgressValue);
 
             ShowSubProgressBar = true;
 
