@@ -592,6 +592,11 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       foreach(var article in articles)
       {
         ArticleFile articleFile = GetFileForArticle(article, files);
+        if(articleFile == null)
+        {
+          Progress.AppendLogLine("No families found to import for " + article.NumberAndName);
+          continue;
+        }
 
         IEnumerable<Element> symbols;
         using(var t = data.Document.InitializeAutoTransaction("Import Family for " + article.Label + " from galteNix"))
@@ -1147,6 +1152,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
           .Filter(w => w.Where(a => a.ToBeModeled).IsTrue())
           .WithAttributes(attributesToLoad)
           .Get()
+          .Where(a => articles.Any(x => x.Id == a.Id))
           .ToList();
       }
 
@@ -1267,11 +1273,10 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         var selected = articles.FirstOrDefault(a => a.Id == SelectedArticleId);
         if(selected != null)
         {
+          // The bound collection is kept, so the CollectionChanged handler from the constructor
+          // stays attached, and it is left holding only this article.
+          selectedArticles.Clear();
           selectedArticles.Add(selected);
-          // The article is added to the bound collection first, and then the field is replaced
-          // without raising a change notice. The CollectionChanged handler from the constructor
-          // stays on the old collection.
-          selectedArticles = new ObservableCollection<Domain.Article> { selected };
         }
       }
     }
