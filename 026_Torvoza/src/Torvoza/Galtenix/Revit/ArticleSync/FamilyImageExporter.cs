@@ -83,10 +83,12 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 				}
 
                 var doc = fs.Family.Document.EditFamily(fs.Family);
+				Transaction transaction = null;
+				try
+				{
 
                 var views = RevitUtils.GetViewInfos(doc, options.GetViewTypes());
 
-				Transaction transaction = null;
 				// The generated 3D view exists only inside this transaction and is rolled back
 				// after export, so the family document is left unchanged.
 				if (options.GenerateNew3DView)
@@ -108,6 +110,12 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
 				// Null when no 3D view was generated.
 				transaction?.RollBack();
+				}
+				finally
+				{
+					transaction?.Dispose();
+					doc.Close(false);
+				}
 			}
 		}
 
