@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
             var fi = toObject as FamilyInstance;
             if (fi != null && fi.Host != null)
             {
-                RevitUtils.SetElementValue(fi.Host, value, attribute);
+                return RevitUtils.SetElementValue(fi.Host, value, attribute);
             }
 
             return true;
