@@ -126,10 +126,14 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing
             }
 
             Parameter parameter;
-            if (BuiltInParameter != BuiltInParameter.INVALID)
+            if (BuiltInParameter != BuiltInParameter.INVALID && BuiltInParameter != 0)
             {
                 parameterId = new ElementId(BuiltInParameter);
                 parameter = element.get_Parameter(BuiltInParameter);
+                if (parameter == null)
+                {
+                    return null;
+                }
             }
             else
             {
