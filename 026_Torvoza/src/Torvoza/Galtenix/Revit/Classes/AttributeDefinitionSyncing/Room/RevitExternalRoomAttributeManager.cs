@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 			attributeDefinitions.Add(new RevitExternalAttributeDefinitionWithRequestType(BuiltInParameter.ROOM_HEIGHT, BuiltInParameterGroup.PG_GEOMETRY, true, GetElementValueRequestType(AttributeDataType.Length, preferenceManager.GetCurrentLengthUnitType())));
 			attributeDefinitions.Add(new RevitExternalAttributeDefinition(BuiltInParameter.ROOM_FINISH_FLOOR, BuiltInParameterGroup.PG_IDENTITY_DATA, false));
 			attributeDefinitions.Add(new RevitExternalAttributeDefinition(BuiltInParameter.ROOM_NUMBER, BuiltInParameterGroup.PG_IDENTITY_DATA, false));
-			attributeDefinitions.Add(new RevitExternalAttributeDefinitionWithRequestType(BuiltInParameter.ROOM_VOLUME, BuiltInParameterGroup.PG_GEOMETRY, true, GetElementValueRequestType(AttributeDataType.Area, preferenceManager.GetCurrentVolumeUnitType())));
+			attributeDefinitions.Add(new RevitExternalAttributeDefinitionWithRequestType(BuiltInParameter.ROOM_VOLUME, BuiltInParameterGroup.PG_GEOMETRY, true, GetElementValueRequestType(AttributeDataType.Numeric, preferenceManager.GetCurrentVolumeUnitType())));
 			attributeDefinitions.Add(new RevitExternalAttributeDefinition(BuiltInParameter.ROOM_NAME, BuiltInParameterGroup.PG_IDENTITY_DATA, false));
 			attributeDefinitions.Add(new RevitExternalAttributeDefinition(BuiltInParameter.ROOM_FINISH_CEILING, BuiltInParameterGroup.PG_IDENTITY_DATA, false));
 			attributeDefinitions.Add(new ModelNameAttribute());
@@ -167,7 +167,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 									.Where(x2 => x2.Definition.Name == nestedProperty.Definition.Name)
 									.Select(np => RevitUtils.GetElementPropertyValue(element.Document, np, Maybe<IGetElementValueRequestType>.Nothing))
 									.DefaultIfEmpty(new ElementValue(null))
-									.First();
+									.First() ?? new ElementValue(null);
 
 								return elementValueResult;
 							});
