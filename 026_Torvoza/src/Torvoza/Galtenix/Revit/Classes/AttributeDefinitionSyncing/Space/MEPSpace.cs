@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
             // The parameter stores an integer, so the flag is written as 1 or 0.
             int occupiableValueInt = occupiableValue ? 1 : 0;
             Autodesk.Revit.DB.Mechanical.Space mechanicalSpace = (Autodesk.Revit.DB.Mechanical.Space)toObject;
-            mechanicalSpace.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.ROOM_OCCUPIABLE).Set(0);
+            mechanicalSpace.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.ROOM_OCCUPIABLE).Set(occupiableValueInt);
             mechanicalSpace.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.ROOM_OCCUPIABLE_HISTORY).Set(occupiableValueInt);
             return true;
         }
