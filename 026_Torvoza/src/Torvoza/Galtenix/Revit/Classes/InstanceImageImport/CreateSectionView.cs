@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
             var depthOfInstanceBox = (instanceBox.Max - instanceBox.Min).Y;
 
             var transform = instance.GetTransform();
-            var xVec = transform.OfVector(instance.FacingOrientation);
+            var xVec = instance.FacingOrientation;
             var yVec = XYZ.BasisZ;
 
             // Section X follows the instance's facing direction, Y is world up and Z is their
@@ -81,8 +81,8 @@ namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 
             // Width spans the depth plus Offset each side; height runs from the box bottom to its
             // top plus Offset; depth runs from 0 back to the view point distance.
-            var max = new XYZ(depthOfInstanceBox / 2 + this.Offset, instanceBox.Max.Z + this.Offset, 0);
-            var min = new XYZ(-depthOfInstanceBox / 2 - this.Offset, instanceBox.Min.Z, -viewPointDistance);
+            var max = new XYZ(depthOfInstanceBox / 2 + this.Offset, instanceBox.Max.Z - transform.Origin.Z + this.Offset, 0);
+            var min = new XYZ(-depthOfInstanceBox / 2 - this.Offset, instanceBox.Min.Z - transform.Origin.Z, -viewPointDistance);
 
             var sectionBox = new BoundingBoxXYZ()
             {
