@@ -116,24 +116,14 @@ namespace Torvoza.Galtenix.Revit.Classes.InstanceImageImport
 
             string[] fileNames = System.IO.Directory.GetFiles(exportFolderPath);
 
-            // Files are matched to views by the view name appearing in the exported filename.
+            // Files are matched to views by the view name appearing in the exported filename; a view
+            // whose name is not found is retried with dots in its name replaced by dashes.
             var foundFiles = viewInfoContainers.Select(x => new Output()
                 {
                     ViewId = x.ViewId,
                     FileName = fileNames.FirstOrDefault(fileName => fileName.Contains(x.ViewName))
+                        ?? fileNames.FirstOrDefault(fileName => fileName.Contains(x.ViewName.Replace(".", "-")))
                 }).Where(x => x.FileName != null).ToList();
-
-            
-            // If nothing matched, matching is retried with dots in the view name replaced by
-            // dashes. The retry runs only when no file matched at all.
-            if (!foundFiles.Any())
-            {
-                foundFiles = viewInfoContainers.Select(x => new Output()
-                {
-                    ViewId = x.ViewId,
-                    FileName = fileNames.FirstOrDefault(fileName => fileName.Contains(x.ViewName.Replace(".", "-")))
-                }).Where(x => x.FileName != null).ToList();
-            }
 
             return foundFiles;
         }
