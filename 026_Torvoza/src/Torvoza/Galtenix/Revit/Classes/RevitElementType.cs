@@ -94,12 +94,12 @@ namespace Torvoza.Galtenix.Revit.Classes
         }
 
         /// <summary>
-        /// Returns the element's own id, not its category id. Falls back to the invalid id value
-        /// when there is no element.
+        /// Returns the id of the element's category. Falls back to the invalid id value
+        /// when there is no element or no category.
         /// </summary>
         public int CategoryId
         {
-            get { return RevitElement?.Id?.IntegerValue ?? ElementId.InvalidElementId.IntegerValue; }
+            get { return RevitElement?.Category?.Id?.IntegerValue ?? ElementId.InvalidElementId.IntegerValue; }
         }
     }
 }
