@@ -39,13 +39,13 @@ namespace Torvoza.Galtenix.Revit.Classes
                                          (!string.IsNullOrWhiteSpace(system.LoadName) ? string.Format(" ({0})", system.LoadName) : string.Empty));
                 }
 
-                // Other systems use the duct system type parameter. This throws when the parameter
-                // is missing, for example on a system that has no such parameter.
+                // Other systems use the duct system type parameter. When the parameter
+                // is missing, for example on a system that has no such parameter, it reads as empty.
                 var classificationParameter = native.get_Parameter(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM);
 
                 return string.Format("{0} ({1}): {2}",
                                      native.Category.Name,
-                                     classificationParameter.AsString(),
+                                     classificationParameter != null ? classificationParameter.AsString() : string.Empty,
                                      native.Name);
             }
         }
