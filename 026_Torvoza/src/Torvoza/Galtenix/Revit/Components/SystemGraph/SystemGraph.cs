@@ -176,7 +176,8 @@ namespace Torvoza.Galtenix.Revit.Components.SystemGraph
                 {
                     // Base equipment is skipped, so sub-circuits are only looked up from
                     // terminals.
-                    foreach (var c in Components.Where(c => c.Classification != ComponentClassification.BaseEquipment))
+                    foreach (var c in Components.Where(c => c.Classification != ComponentClassification.BaseEquipment &&
+                        (system.BaseEquipment == null || c.ElementId.IntegerValue != system.BaseEquipment.Id.IntegerValue)))
                         AppendNestedSystems(c, options);
                 }
             }
