@@ -2,6 +2,7 @@
 // parameters and types of a family document, kept in memory.
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Autodesk.Revit.DB {
@@ -68,6 +69,16 @@ namespace Autodesk.Revit.DB {
         public void Set(FamilyParameter p, double value) { Store(p, value); }
         public void Set(FamilyParameter p, int value) { Store(p, value); }
         public void Set(FamilyParameter p, ElementId value) { Store(p, value); }
+
+        /// <summary>A number parameter takes its value from text, as the host's own value string.</summary>
+        public void SetValueString(FamilyParameter p, string value) {
+            if (p.StorageType == StorageType.Double && double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out var d))
+                Store(p, d);
+            else if (p.StorageType == StorageType.Integer && int.TryParse(value, NumberStyles.Integer, CultureInfo.CurrentCulture, out var i))
+                Store(p, i);
+            else
+                throw new Autodesk.Revit.Exceptions.ArgumentException("The value string can't be set to this parameter.");
+        }
 
         private void Store(FamilyParameter p, object value) {
             if (!document.IsModifiable)

@@ -379,8 +379,11 @@ namespace Torvoza.Galtenix.Revit.Classes
 			{
 				return false;
 			}
-			// The value is always written as a string, whatever the parameter's storage type.
-			manager.Set(param, value.StringValue);
+			// Text parameters take the string as is; numeric parameters parse it as a value string.
+			if (param.StorageType == StorageType.String)
+				manager.Set(param, value.StringValue);
+			else
+				manager.SetValueString(param, value.StringValue);
 			return true;
 		}
 
