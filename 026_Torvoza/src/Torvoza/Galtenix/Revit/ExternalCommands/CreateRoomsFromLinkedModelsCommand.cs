@@ -118,9 +118,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 				RevitUtilsExtensions.CreateInstanceSharedParameters(attributeConfiguration.Elements.Where(a => a.ExternalAttributeDefinition == null || !a.ExternalAttributeDefinition.IsReadOnly), RevitExternalRoomAttributeManager.Create(data).Category, data.Document);
 
-				// Unlike the filter above, this dereferences each definition without a null check,
-				// so every element must have an external attribute definition here.
-				var allAttributes = attributeConfiguration.Elements.Select(e => e.ExternalAttributeDefinition).Where(a => !a.IsReadOnly).ToList();
+				// Like the filter above, elements without an external attribute definition are
+				// left out here.
+				var allAttributes = attributeConfiguration.Elements.Select(e => e.ExternalAttributeDefinition).Where(a => a != null && !a.IsReadOnly).ToList();
 
 				// Get a collection of the rooms in this model
 				var roomIdsInCurrentModel = roomKeys.GetDictionaryList<Room>(data.Document, secondaryKeyAttribute, useImportConfiguration);
@@ -209,7 +209,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										continue;
 									}
 
-									if (u.Count == 1)
+									if (u.Count == 1 && !keyIdsCreated.ContainsKey(keyValue))
 									{
 
 										// If no duplicates found
@@ -225,7 +225,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 											newRoom = existingRoom;
 										}
 									}
-									else if (warnDuplicateExistingRooms)
+									else if (u.Count > 1 && warnDuplicateExistingRooms)
 									{
 										var dialog = new TaskDialog(Language.GetLang("LANG_SKIPPING_DUPLICATE_ROOM"))
 										{
@@ -242,8 +242,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										warnDuplicateExistingRooms = !dialog.WasVerificationChecked();
 									}
 
-									// The room may already have been moved or recreated above
-									// before it is marked as ignored here.
+									// A key already handled from an earlier link or instance is
+									// not moved above and is marked as ignored here.
 									if (keyIdsCreated.ContainsKey(keyValue))
 									{
 
