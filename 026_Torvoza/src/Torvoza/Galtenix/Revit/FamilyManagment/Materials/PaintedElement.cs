@@ -54,6 +54,11 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment.Materials
                 // Default options are used; geometry comes back null for elements that have none.
                 var geometryElement = threeDele.get_Geometry(new Options());
 
+                if (geometryElement == null)
+                {
+                    continue;
+                }
+
                 var resolveGeometryElement = ResolveGeometryElement(geometryElement, threeDele, doc);
 
                 returnlist.AddRange(resolveGeometryElement);
@@ -106,7 +111,7 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment.Materials
                 var geoInst = geomObj as GeometryInstance;
                 var instGeomEle = geoInst.GetSymbolGeometry();
                 var symbol = geoInst.Symbol;
-                list.AddRange(ResolveGeometryObject(instGeomEle, symbol, doc));
+                list.AddRange(ResolveGeometryElement(instGeomEle, symbol, doc));
             }
 
             return list;
