@@ -32,7 +32,9 @@ namespace Torvoza.Galtenix.Revit.FamilyManagment {
             var allInstances = new FilteredElementCollector(doc).WhereElementIsNotElementType();
 
             var systemFamilies = allInstances.Where(element => element.GetTypeId() == oldType.Id).Select(type => type.Id).AsList();
-            Element.ChangeTypeId(doc, systemFamilies, newType.Id);
+            if (systemFamilies.Count > 0) {
+                Element.ChangeTypeId(doc, systemFamilies, newType.Id);
+            }
 
             return systemFamilies.Count;
         }
