@@ -130,15 +130,14 @@ namespace Torvoza.Galtenix.Revit
 			FullProductInfo = $"{application.ControlledApplication.VersionName} {application.ControlledApplication.VersionBuild}";
 			ProductType = application.ControlledApplication.Product;
 			// Called lazily when an exception is reported, so it reflects the project that is
-			// current at that moment. Note that CurrentInstance.Connection is dereferenced without
-			// a null guard, unlike the other members.
+			// current at that moment. Every member is read with a null guard.
 			Desktop.Common.ReportException.GetReporterInformation = () => new Infrastructure.Integration.ExceptionReporterInformation
 			{
 				ServerName = ProjectBase.CurrentInstance?.ServerName,
 				DatabaseName = ProjectBase.CurrentInstance?.DatabaseName,
 				Email = ProjectBase.CurrentInstance?.CurrentUser?.Email,
 				FullName = ProjectBase.CurrentInstance?.CurrentUser?.FullName,
-				ServerVersion = string.Format("PostgreSQL Version: {0}", ProjectBase.CurrentInstance.Connection?.ServerInfo?.ServerVersion),
+				ServerVersion = string.Format("PostgreSQL Version: {0}", ProjectBase.CurrentInstance?.Connection?.ServerInfo?.ServerVersion),
 				UserPermissions = ProjectBase.CurrentInstance?.CurrentUser?.PermissionsToString,
 				ExtraEnvironmentInfo = FullProductInfo
 			};
