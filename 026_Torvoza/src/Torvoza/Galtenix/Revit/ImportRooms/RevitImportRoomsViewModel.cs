@@ -144,11 +144,11 @@ namespace Torvoza.Galtenix.Revit.ImportRooms
             if (OnlyPlaced)
                 revitMissingRooms = revitMissingRooms.Where(r => r.Location != null);
             
-            // Elements with no design option are also dropped, not only those in secondary
-            // options.
+            // Elements with no design option are kept; only those in secondary options are
+            // dropped.
             if (OnlyPrimaryDesignOption)
-                revitMissingRooms = revitMissingRooms.Where(r => r.DesignOption != null
-                                                             && r.DesignOption.IsPrimary);
+                revitMissingRooms = revitMissingRooms.Where(r => r.DesignOption == null
+                                                             || r.DesignOption.IsPrimary);
             
             var syncData = new RevitSpatialElementSyncManager<Room>(AttributeConfiguration);
             var result = syncData.SyncMatch(rooms, revitMissingRooms, commandData);
