@@ -204,11 +204,18 @@ namespace Torvoza.Galtenix.Revit
                         overlay.SetValue(Canvas.RightProperty, 0.0);
                         overlay.SetValue(Canvas.BottomProperty, 0.0);
                         Canvas iconCanvas = (Canvas)icon.Child;
-                        // The overlay is added to the canvas of the resource object itself. The
-                        // change is not made to a copy.
+                        // The overlay is added to the canvas of the resource object itself and
+                        // removed again once the bitmap has been rendered.
                         iconCanvas.Children.Add(overlay);
 
-                        returnValue = RenderViewBoxToBitmap(icon, width, height);
+                        try
+                        {
+                            returnValue = RenderViewBoxToBitmap(icon, width, height);
+                        }
+                        finally
+                        {
+                            iconCanvas.Children.Remove(overlay);
+                        }
                     }
                 }
                 , System.Windows.Threading.DispatcherPriority.Send);
