@@ -269,10 +269,9 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             if (instance is FamilyInstance)
             {
               // apply room directionality
-              var eqmntToRoomTrans = ((FamilyInstance) instance).GetTransform();
-              // The facing orientation is turned by the instance's own transform before the facing
+              // The facing orientation is moved into the room document before the facing
               // test.
-              var facingVector = eqmntToRoomTrans.OfVector(((FamilyInstance) instance).FacingOrientation);
+              var facingVector = toRoomDoc.OfVector(((FamilyInstance) instance).FacingOrientation);
               return TestEqmntFacingRoom(room, cCanonicalFallbackPoint, facingVector, toRoomDoc.BasisZ);
             }
 
@@ -317,8 +316,7 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             if (instance is FamilyInstance)
             {
               // apply room directionality
-              var eqmntToRoomTrans = ((FamilyInstance) instance).GetTransform();
-              var facingVector = eqmntToRoomTrans.OfVector(((FamilyInstance) instance).FacingOrientation);
+              var facingVector = toRoomDoc.OfVector(((FamilyInstance) instance).FacingOrientation);
               return TestEqmntFacingRoom(sElement, tCanonicalFallbackPoint, facingVector, toRoomDoc.BasisZ);
             }
 
