@@ -196,8 +196,8 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                 case AttributeDataType.Decimal:
                     return element.GaltenixAttributeDefinition.AttributeType.StorageType ==
                            AttributeStorageType.Text
-                               ? ParameterType.Integer
-                               : ParameterType.Text;
+                               ? ParameterType.Text
+                               : ParameterType.Integer;
                 case AttributeDataType.Boolean:
                     return ParameterType.Integer;
                 case AttributeDataType.Area:
@@ -211,9 +211,9 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                 case AttributeDataType.SingleFile:
                     return ParameterType.YesNo;
                 case AttributeDataType.DateTime:
-                    return ParameterType.Area;
+                    return ParameterType.Text;
                 case AttributeDataType.Image:
-                    return ParameterType.Length;
+                    return ParameterType.Text;
                 // Any data type not listed here throws, so new data types must be added to this
                 // switch.
                 default:
