@@ -137,10 +137,15 @@ namespace Torvoza.Galtenix.Revit.Updater
 
             // Only CommandLink1 and CommandLink3 are added here, so this branch is not reached
             // through the dialog buttons.
-            if (alert.Show() == TaskDialogResult.CommandLink2)
+            var result = alert.Show();
+            if (result == TaskDialogResult.CommandLink2)
             {
                 var syncManager = new RevitSpatialElementSyncManager<TDbItem>(updatedElement.Config);
                 syncManager.ClearValues(updatedElement.CurrentElement);
+            }
+            else if (result == TaskDialogResult.CommandLink3)
+            {
+                updatedElement.CommandData.Document.DeleteIfExists(updatedElement.CurrentElement.RevitElement.Id);
             }
         }
 
