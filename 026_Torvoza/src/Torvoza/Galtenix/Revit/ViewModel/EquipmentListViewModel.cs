@@ -1296,9 +1296,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
-                // Throws if StandardRoomAttributeConfiguration is null, and later if nothing was
-                // selected in the dialog.
-                ShowConfigOptions configOption = StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE
+                // The configuration list shown and read follows whether the current standard-room
+                // configuration is a space configuration.
+                ShowConfigOptions configOption = StandardRoomAttributeConfiguration?.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE
                    ? ShowConfigOptions.ShowStandardSpaceAttributeConfigs
                    : ShowConfigOptions.ShowStandardRoomAttributeConfigs;
                 var data = new RevitIdlingCommandData(ui.ActiveUIDocument.Document);
@@ -1310,13 +1310,15 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         ProjectBase.CurrentInstance.Cache);
                 Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, attributeConfigurationSelectionViewModel);
                 IAttributeConfigurationPersisted configuration;
-                if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
+                if (StandardRoomAttributeConfiguration?.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
                 {
-                    configuration = attributeConfigurationSelectionViewModel.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                    configuration = attributeConfigurationSelectionViewModel.StandardSpaceAttributeConfigs.SelectedConfiguration
+                    ?.Configuration;
                 }
                 else
                 {
-                    configuration = attributeConfigurationSelectionViewModel.StandardRoomAttributeConfigs.SelectedConfiguration.Configuration;
+                    configuration = attributeConfigurationSelectionViewModel.StandardRoomAttributeConfigs.SelectedConfiguration
+                    ?.Configuration;
                 }
                    
                 if (!ReferenceEquals(StandardRoomAttributeConfiguration, configuration))
