@@ -133,6 +133,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             SelectedItems.CollectionChanged += (sender, args) => OnPropertyChanged("ContextMenuItems");
             RefreshCommand = new RevitDelegateCommand(p =>
             {
+                GaltenixRevitPlugin.CancelAllOneTimeTasks(this);
                 Equipment.Clear();
                 // Equipment is cleared at once, but reloading waits for a Revit idling task,
                 // because the document can only be read there.
