@@ -203,8 +203,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         private void SaveAutoLoginInformation(RevitExternalProjectInformationAttributeManager manager)
         {
-            // Assumes an open project, because no null check is made here.
+            // Without an open project there is no connection to store, so nothing is changed.
             ProjectBase project = ProjectBase.CurrentInstance;
+            if (project == null)
+                return;
             manager.Server = project.Connection.Host;
             manager.Database = project.Connection.Database;
             manager.ProjectId = project.Id;
