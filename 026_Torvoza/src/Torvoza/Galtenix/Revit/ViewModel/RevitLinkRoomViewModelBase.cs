@@ -539,7 +539,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // attribute, so it matches the keys collected from the model with the external key
                 // attribute. If an unplaced room or space already carries that key, the user must
                 // decide before linking.
-                if (this.unplacedRevitRooms.ContainsKey(key))
+                var unplacedRooms = this.SelectedGaltenixItem is RoomTemplate
+                    ? this.unplacedRevitStandardRooms
+                    : this.unplacedRevitRooms;
+                if (unplacedRooms.ContainsKey(key))
                 {
                     string label;
 
@@ -555,7 +558,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     var message = new TaskDialog(
                         Language.GetLang("LANG_UNPLACED_EXISTS_IN_THE_SCHEDULE").FormatWith(label));
 
-                    var e = data.Document.GetElement(new ElementId(this.unplacedRevitRooms[key]));
+                    var e = data.Document.GetElement(new ElementId(unplacedRooms[key]));
                     var oldRoom = (SpatialElement)e;
 
                     message.MainInstruction = string.Format(
@@ -782,6 +785,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 this.DialogTitle = Language.GetLang("LANG_NO_ROOM_SELECTED");
                 this.ProgressText = Language.GetLang("LANG_SELECT_A_ROOM_SPACE_OR_AREA_TO_LINK");
                 this.SelectedObjectType = SelectedObjectTypes.None;
+                this.CurrentLinkInformation = string.Empty;
+                this.CurrentLinkedRoom = null;
+                this.OnPropertyChanged("CurrentLinkInformation");
+                this.UnlinkCommand.RaiseCanExecuteChanged();
             }
             else if (this.CurrentRevitElementId == null || revitElement.Id.IntegerValue != this.CurrentRevitElementId)
             {
