@@ -725,6 +725,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                 MainIcon = TaskDialogIcon.TaskDialogIconWarning
                             };
 
+                            transaction.RollBack();
                             message.Show();
                             return;
                         }
