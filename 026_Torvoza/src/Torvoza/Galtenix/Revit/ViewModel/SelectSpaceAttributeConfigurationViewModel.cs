@@ -71,6 +71,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 ProjectBase.CurrentInstance.Cache);
             // Blocks until the selection window closes; the configuration is read only after that.
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, attributeConfigurationSelectionVM);
+            if (attributeConfigurationSelectionVM.SpaceAttributeConfigs.SelectedConfiguration == null)
+            {
+                return;
+            }
 
             // Overwrites the current configuration with whatever the selection view model holds as
             // selected once the dialog returns.
