@@ -274,6 +274,11 @@ namespace Torvoza.Galtenix.Revit.WCF
             var revitCommandData = new RevitIdlingCommandData(ui.ActiveUIDocument.Document);
 
             IAttributeConfigurationExtended roomConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(revitCommandData);
+            if (roomConfiguration == null)
+            {
+                TaskDialog.Show("galteNix Revit Plugin", Language.GetLang("LANG_UNABLE_TO_FIND_A_ROOM_CONFIGURATION"));
+                return;
+            }
             // Here the room configuration is loaded with all of its database attributes, not just
             // the key definition, because matching below uses this same configuration.
             Domain.Room galteNixRoom = ProjectBase.CurrentInstance.RoomBuilder.GetItem(roomId, roomConfiguration.AllGaltenixDbAttributes);
