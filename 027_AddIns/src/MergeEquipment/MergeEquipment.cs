@@ -121,6 +121,8 @@ namespace AddIns.MergeEquipment
 				// database key.
 				foreach (var article in galtenixItems.Where(a => childService.IsParentOrDescendant(vm.Article, a)))
 				{
+					if (string.IsNullOrWhiteSpace(getDbKeyValue(article)))
+						continue;
 					var s = modelInstances.FirstOrDefault(item => item.Type.KeyValue == getDbKeyValue(article));
 					
 					if (s == null)
@@ -158,7 +160,7 @@ namespace AddIns.MergeEquipment
 			foreach (var s in modelInstances)//each instance of each type found in doc.
 			{
 				var link = new MergeEquipmentResult();
-				link.SetRevitInfo(modelInstances.First(sym => sym.Type.UniqueId == s.Type.UniqueId).Instances);
+				link.SetRevitInfo(s.Instances);
 				var article = nonAreaMatchedTuples.Linked.FirstOrDefault(i => i.ExternalElement.UniqueId == s.Type.UniqueId);
 					if(article != null)
 						link.SetGaltenixInfo(article.GaltenixItem, new List<IAmPlannedOccurrence>());
