@@ -64,6 +64,8 @@ namespace AddIns.MergeEquipment
                     linkedItem = mergedCategories.FirstOrDefault(link => article.IsParentOrChildOf(link.GaltenixItem));
                 if (linkedItem == null)
                 {
+                    if (responsibilities.Any() && !responsibilities.Contains(article.Responsibility))
+                        continue;
                     var unplacedRow = new MergeEquipmentResult();
                     // First throws if an article has neither a link, a related link nor an entry
                     // among the not-placed items.
