@@ -206,9 +206,9 @@ namespace Evrevel.Enterprise.Math
         {
             if (flag == IDENTITY)
             {
-                // If all three factors are 0, an identity matrix is left unchanged and keeps its
+                // If all three factors are 1, an identity matrix is left unchanged and keeps its
                 // flag.
-                if ((sx != 0) || (sy != 0) || (sz != 0))
+                if ((sx != 1.0) || (sy != 1.0) || (sz != 1.0))
                 {
                     elements[a00] = sx;
                     elements[a11] = sy;
