@@ -160,14 +160,13 @@ namespace Evrevel.Enterprise.Private.Ifc
 			get
 			{
 				AABB extents = null;
-				// Dispatched on every read, so screen extents are refreshed each time. Only entry
-				// 0 is used, paired with a zero vector, and the result is null if the attribute is
-				// absent.
+				// Dispatched on every read, so screen extents are refreshed each time. The result
+				// is null if the attribute is absent.
 				DispatchMessage("ExtentsInScreenXY");
 				FloatVectorTableAttribute extentsAttribute = (FloatVectorTableAttribute)GetAttribute("ExtentsInScreenCoordinates");
 				if (extentsAttribute != null)
 				{
-					extents = new AABB(extentsAttribute.GetValue()[0], new Vec3());
+					extents = new AABB(extentsAttribute.GetValue()[0], extentsAttribute.GetValue()[1]);
 				}
 				return extents;
 			}
