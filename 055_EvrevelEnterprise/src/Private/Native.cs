@@ -173,11 +173,8 @@ namespace Evrevel.Enterprise.Private
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]
 		internal static extern void Enterprise_SetMemoryCanUse(IntPtr application, int percent);
 
-		/// <summary>
-		/// Unlike the other bool results this one has no I1 marshaling, so it is read as a
-		/// four-byte BOOL.
-		/// </summary>
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]
+		[return: MarshalAs(UnmanagedType.I1)]
 		internal static extern bool Enterprise_GetAntiAliasingEnabled(IntPtr application);
 
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]
