@@ -147,6 +147,10 @@ namespace Evrevel.Enterprise.Private.Parametric
 					control.RegisterInstance(enterpriseHandle);
 				}
 			}
+			else if (release)
+			{
+				executionContext.Dispose();
+			}
 			executionContext = model;
 			if (model == null)
 			{
@@ -304,11 +308,6 @@ namespace Evrevel.Enterprise.Private.Parametric
 				//register temp file name that was just loaded
 				RegisterTempFileName(enterpriseInstance);
 				return executionContext;
-			}
-			else
-			{
-				// A failed merge closes the current instance, not a new one.
-				Native.Enterprise_Close(enterpriseInstance.VerifiedPtr);
 			}
 
 			return null;
