@@ -181,8 +181,8 @@ namespace Evrevel.Enterprise.Private.Parametric
         #region Accept
 
         /// <summary>
-        /// Every add re-registers the native callback, and every remove clears it, even when other
-        /// handlers are still attached.
+        /// Every add re-registers the native callback, and it is cleared only when the last handler
+        /// is removed.
         /// </summary>
         private event MethodInvoker _acceptEvent;
         public event MethodInvoker Accept
@@ -195,8 +195,11 @@ namespace Evrevel.Enterprise.Private.Parametric
 
             remove
             {
-                _SetAcceptCallback(false);
                 _acceptEvent -= value;
+                if (_acceptEvent == null)
+                {
+                    _SetAcceptCallback(false);
+                }
             }
         }
 
@@ -230,8 +233,7 @@ namespace Evrevel.Enterprise.Private.Parametric
         #region Cancel
 
         /// <summary>
-        /// Same registration rules as Accept: any remove clears the native callback for all
-        /// handlers.
+        /// Same registration rules as Accept: removing the last handler clears the native callback.
         /// </summary>
         private event MethodInvoker _cancelEvent;
         public event MethodInvoker Cancel
@@ -244,8 +246,11 @@ namespace Evrevel.Enterprise.Private.Parametric
 
             remove
             {
-                _SetCancelCallback(false);
                 _cancelEvent -= value;
+                if (_cancelEvent == null)
+                {
+                    _SetCancelCallback(false);
+                }
             }
         }
 
