@@ -107,5 +107,17 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(new[] { "c2", "c3" }, rows.Single(r => r.Article == armchair).Instances.Select(i => i.UniqueId).OrderBy(i => i));
             Assert.All(rows, r => Assert.Equal(0, r.DiffGrossModeledCount));
         }
+
+        [Fact]
+        public void Model_only_groups_of_one_type_under_two_item_numbers_keep_their_own_instances()
+        {
+            var chairType = Type("t-chair");
+
+            var rows = Merge(new Planned[0], new Article[0], new Tuple<Article, ModelledItem>[0], new Article[0],
+                Tuple.Create(Tuple.Create(chairType, "CH"), (IEnumerable<ModelledInstance>)new[] { new ModelledInstance("c1", chairType, Model) }),
+                Tuple.Create(Tuple.Create(chairType, "AC"), (IEnumerable<ModelledInstance>)new[] { new ModelledInstance("a1", chairType, Model), new ModelledInstance("a2", chairType, Model) }));
+
+            Assert.Equal(new[] { "a1", "a2", "c1" }, rows.SelectMany(r => r.Instances).Select(i => i.UniqueId).OrderBy(i => i));
+        }
     }
 }
