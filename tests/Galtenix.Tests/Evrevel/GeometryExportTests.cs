@@ -45,5 +45,27 @@ namespace Galtenix.Tests.Evrevel
                 Assert.Equal(new[] { 3f, 3f, 3f, 2f, 2f, 2f }, new[] { r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle() });
             }
         }
+
+        [Fact]
+        public void Each_placed_copy_of_a_template_points_at_its_own_matrix()
+        {
+            var exporter = new GeometryExporter(dir);
+            var template = new IndexedFaceSet { Coord = X3DTests.Cube().Coord, Normal = new Normal() };
+            template.Index.AddRange(new[] { 0, 1, 3, 2, -1 });
+            Assert.Equal(1, exporter.ExportToBufferExt(template, 5, 7));
+            Assert.Equal(2, exporter.ExportToBufferExt(new IndexedFaceSet { Coord = new Coordinate(), TransformationMatrix = new Matrix4f() }, 5, 7));
+            Assert.Equal(3, exporter.ExportToBufferExt(new IndexedFaceSet { Coord = new Coordinate(), TransformationMatrix = new Matrix4f() }, 5, 7));
+            exporter.CloseFiles();
+
+            Assert.Equal(2 * 16 * 4, new FileInfo(Path.Combine(dir, "matrices.1.dat")).Length);
+            using (var r = new BinaryReader(File.OpenRead(Path.Combine(dir, "headers.1.dat"))))
+            {
+                // A header is 57 bytes: the node type, six blocks (buffer, offset, size) and two flags; the matrix block is the last.
+                r.BaseStream.Seek(57 + 47, SeekOrigin.Begin);
+                Assert.Equal(new[] { 0u, 64u }, new[] { r.ReadUInt32(), r.ReadUInt32() });
+                r.BaseStream.Seek(2 * 57 + 47, SeekOrigin.Begin);
+                Assert.Equal(new[] { 64u, 64u }, new[] { r.ReadUInt32(), r.ReadUInt32() });
+            }
+        }
     }
 }
