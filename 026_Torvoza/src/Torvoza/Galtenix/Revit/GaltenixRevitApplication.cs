@@ -71,9 +71,9 @@ namespace Torvoza.Galtenix.Revit
         public ResourceDictionary Resources { get; set; }
 
         /// <summary>
-        /// Returns the dispatcher of the calling thread, so it must be read on the UI thread.
+        /// The dispatcher of the thread that made the application, Revit's UI thread.
         /// </summary>
-        public Dispatcher Dispatcher => Dispatcher.CurrentDispatcher;
+        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         public bool IsPlugin => true;
 
