@@ -81,7 +81,7 @@ namespace Torvoza.Galtenix.Revit
         /// <summary>
         ///     Gets the dispatcher.
         /// </summary>
-        public Dispatcher Dispatcher => Dispatcher.CurrentDispatcher;
+        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         /// <summary>
         ///     Gets a value indicating whether it is plugin.
