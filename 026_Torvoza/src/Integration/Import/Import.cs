@@ -223,8 +223,8 @@ namespace Integration.Import
         public PlannedRoomId RoomId { get; set; }
 
         /// <summary>
-        /// Aggregate throws on an empty ModelledComponentIds and on null, so this assumes at least
-        /// one id is set. Output looks like: SetOccurrenceRoomMembershipAsInModel
+        /// An empty ModelledComponentIds gives an empty list, and null throws. Output looks like:
+        /// SetOccurrenceRoomMembershipAsInModel
         /// [ModelledComponentIds: a, b, OccurrenceId: ..., RoomId: ...].
         /// </summary>
         public override string ToString()
@@ -232,7 +232,7 @@ namespace Integration.Import
             return string.Format(
                 "{6} [{0}: {1}, {2}: {3}, {4}: {5}]",
                 nameof(ModelledComponentIds),
-                ModelledComponentIds.Aggregate((sum, next) => sum + ", " + next),
+                string.Join(", ", ModelledComponentIds),
                 nameof(OccurrenceId),
                 OccurrenceId,
                 nameof(RoomId),
