@@ -43,8 +43,8 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 				// The distinct name property should be used as group level name.
 				return importedRooms.GroupBy(r => r.LevelReferences[levelOfNesting].Number)
 					.Select(groupOfRooms => new GroupOfRoomsByLevel(
-						groupOfRooms.Select(r => r.LevelReferences[levelOfNesting].Name).FirstOrDefault(name => !string.IsNullOrWhiteSpace(name)) ?? string.Empty,
 						groupOfRooms.Key,
+						groupOfRooms.Select(r => r.LevelReferences[levelOfNesting].Name).FirstOrDefault(name => !string.IsNullOrWhiteSpace(name)) ?? string.Empty,
 						groupOfRooms,
 						parentNode));
 			}
