@@ -715,9 +715,8 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                         }
                         else
                         {
-                            // Other integer-backed types are set from their display text. This
-                            // throws if Value is null.
-                            var val = elementValue.Value.ToString();
+                            // Other integer-backed types are set from their display text.
+                            var val = Convert.ToString(elementValue.Value);
                             retval = parameter.SetValueString(val);
                         }
                         break;
