@@ -442,9 +442,8 @@ namespace Torvoza.Galtenix.Revit
                     }
                     else
                     {
-                        // Other integer types are set through their display string. A null value
-                        // throws here.
-                        sVal = value.ToString();
+                        // Other integer types are set through their display string.
+                        sVal = Convert.ToString(value);
                         res = parameter.SetValueString(sVal);
                     }
                     break;
