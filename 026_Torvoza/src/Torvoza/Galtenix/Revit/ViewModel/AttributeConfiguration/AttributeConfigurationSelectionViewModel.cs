@@ -430,12 +430,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
                     Language.GetLang("LANG_AREA_CONFIGURATION_EDITOR"), grouper, this.registryPersister);
             }
 
-            // Spaces exist only in the MEP and Structure products; in other products the space
-            // flags are ignored and both space properties stay null.
-            if (data.Document.Application.Product == ProductType.MEP ||
+            // Spaces exist only in the Revit, MEP and Structure products; in other products the
+            // space flags are ignored and both space properties stay null.
+            if (data.Document.Application.Product == ProductType.Revit ||
+                data.Document.Application.Product == ProductType.MEP ||
                 data.Document.Application.Product == ProductType.Structure)
             {
-                // the space options are activated for MEP or Structure
+                // the space options are activated for Revit, MEP or Structure
                 if (options.HasFlag(ShowConfigOptions.ShowSpaceAttributeConfigs) ||
                     options.HasFlag(ShowConfigOptions.ShowStandardSpaceAttributeConfigs))
                 {
@@ -488,10 +489,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
                 UpdateLastSubAttributeConfig(OccurrenceAttributeConfigs);
             }
 
-            if (data.Document.Application.Product == ProductType.MEP ||
+            if (data.Document.Application.Product == ProductType.Revit ||
+                data.Document.Application.Product == ProductType.MEP ||
                 data.Document.Application.Product == ProductType.Structure)
             {
-                // the option to show Systems is activated for MEP or Structure
+                // the option to show Systems is activated for Revit, MEP or Structure
 
                 if (ProjectBase.CurrentInstance.CurrentUser.SystemRights <= Domain.PermissionLevel.Read &&
                     ((int)options & (int)ShowConfigOptions.ShowSystemsConfigs) > 0)
