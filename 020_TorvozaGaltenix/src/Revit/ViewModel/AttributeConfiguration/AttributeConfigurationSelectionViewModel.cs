@@ -348,9 +348,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
                   Language.GetLang("LANG_AREA_CONFIGURATION_EDITOR"),
                   grouper, registryPersister);
             }
-            // Spaces are only built in the MEP or Structure product. Other products leave them
-            // null even when requested, which also hides their group box.
-            if (data.Document.Application.Product == ProductType.MEP ||
+            // Spaces are only built in the Revit, MEP or Structure product. Other products leave
+            // them null even when requested, which also hides their group box.
+            if (data.Document.Application.Product == ProductType.Revit ||
+                data.Document.Application.Product == ProductType.MEP ||
                 data.Document.Application.Product == ProductType.Structure)
             {
                 if (options.HasFlag(ShowConfigOptions.ShowSpaceAttributeConfigs) || options.HasFlag(ShowConfigOptions.ShowStandardSpaceAttributeConfigs))
@@ -407,9 +408,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
                 UpdateLastSubAttributeConfig(OccurrenceAttributeConfigs);
             }
 
-            // Systems need the MEP or Structure product and SystemRights at or below EditAccess.
-            // Other products leave all three system groups null.
-            if (data.Document.Application.Product == ProductType.MEP ||
+            // Systems need the Revit, MEP or Structure product and SystemRights at or below
+            // EditAccess. Other products leave all three system groups null.
+            if (data.Document.Application.Product == ProductType.Revit ||
+               data.Document.Application.Product == ProductType.MEP ||
                data.Document.Application.Product == ProductType.Structure)
             {
                 if (ProjectBase.CurrentInstance.CurrentUser.SystemRights <= AccessRights.EditAccess)
