@@ -1400,10 +1400,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Registry.WriteString(Registry.Key.RevitRoomFilter, this.selectedRevitObjectFilter.Label);
             }
 
-            Registry.WriteString(this.selectedSyncType.RegistryFilterValueKey, this.GaltenixFilter);
-            Registry.WriteString(
-                this.selectedSyncType.RegistryFilterFieldKey, 
-                this.selectedRoomAttribute != null ? this.selectedRoomAttribute.StringId : string.Empty);
+            if (this.selectedSyncType != null)
+            {
+                Registry.WriteString(this.selectedSyncType.RegistryFilterValueKey, this.GaltenixFilter);
+                Registry.WriteString(
+                    this.selectedSyncType.RegistryFilterFieldKey, 
+                    this.selectedRoomAttribute != null ? this.selectedRoomAttribute.StringId : string.Empty);
+            }
 
             var add = this.Add;
             var delete = this.Delete;
@@ -1429,7 +1432,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // stored as false.
             Registry.WriteBoolean(Registry.Key.ClearGaltenix, this.ClearGaltenix);
             Registry.WriteBoolean(Registry.Key.ClearRevit, this.ClearRevit);
-            Registry.WriteString(Registry.Key.GaltenixItemType, this.selectedSyncType.SyncTypeLabel);
+            if (this.selectedSyncType != null)
+            {
+                Registry.WriteString(Registry.Key.GaltenixItemType, this.selectedSyncType.SyncTypeLabel);
+            }
             Registry.WriteBoolean(Registry.Key.OnlyPrimaryDesignOption, this.OnlyPrimaryDesignOption);
         }
 
