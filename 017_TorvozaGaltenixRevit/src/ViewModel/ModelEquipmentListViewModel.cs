@@ -102,6 +102,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             {
                 // Rows are cleared at once, while the reload is queued and runs only when Revit
                 // next becomes idle.
+                GaltenixRevitPlugin.CancelAllTasks(this);
                 this.Equipment.Clear();
                 GaltenixRevitPlugin.EnqueueOneTimeTask((o) =>
                 {
