@@ -210,6 +210,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // Refresh clears the list at once and rebuilds it on an idling task from the current
             // active document and selection. It does not reuse the command data from construction.
             RefreshCommand = new RevitDelegateCommand(p => {
+                GaltenixRevitPlugin.CancelAllOneTimeTasks(this);
                 Equipment.Clear();
                 GaltenixRevitPlugin.EnqueueOneTimeTask(o => { Run(new RevitIdlingCommandData(o.ActiveUIDocument.Document), o.ActiveUIDocument.Selection); }, this, Language.GetLang("LANG_UPDATING"));
             });
