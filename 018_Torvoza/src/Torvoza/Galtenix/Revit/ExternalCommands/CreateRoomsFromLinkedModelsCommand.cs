@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				// We'll then search only for the existing ones in rooms we're going to work on
 				List<IExternalAttributeDefinition> allAttributes = (from a in roomAttributeConfiguration.Elements
 																	select a.ExternalAttributeDefinition into e
-																	where !e.IsReadOnly
+																	where e != null && !e.IsReadOnly
 																	select e)
 															  .ToList();
 
