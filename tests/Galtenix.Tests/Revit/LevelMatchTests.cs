@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using Xunit;
 using GaltenixException = Torvoza.Galtenix.GaltenixException;
+using ImportModel = Torvoza.Galtenix.Revit.ImportRooms.Model;
 
 namespace Galtenix.Tests.Revit
 {
@@ -31,6 +34,34 @@ namespace Galtenix.Tests.Revit
             Assert.Null(helper.GetCorrespondingLevel(null, "room 1.02"));
             Assert.Throws<GaltenixException>(() => helper.GetCorrespondingLevel(new Level(linked) { Name = "Level 2", Elevation = 3.5 }, "room 2.01"));
             Assert.Throws<GaltenixException>(() => helper.GetCorrespondingLevel(new Level(linked) { Name = "Roof", Elevation = 9 }, "room 3.01"));
+        }
+
+        // Job R6 (import the model's rooms): in number-and-name mode the rooms are grouped by their level's number; each
+        // group keeps that number as its number and the first level name that is not blank as its name.
+        [Fact]
+        public void Room_import_groups_by_level_number_and_names_each_group_by_its_level_name()
+        {
+            var rooms = new[] { new ImportedRoom("01", " "), new ImportedRoom("01", "Ground floor"), new ImportedRoom("02", "First floor") };
+
+            var groups = new ImportModel.GroupedRoomsContainer(new[] { ImportModel.RoomLevelAttributeImportOptions.NumberAndName }, rooms).GroupedRooms.ToList();
+
+            Assert.Equal(new[] { "01", "02" }, groups.Select(g => g.Number));
+            Assert.Equal(new[] { "Ground floor", "First floor" }, groups.Select(g => g.Name));
+        }
+
+        // Test input: a room of the model as the import reads it, with the level it names.
+        private sealed class ImportedRoom : ImportModel.IImportedItem
+        {
+            public ImportedRoom(string levelNumber, string levelName) { LevelReferences = new List<ImportModel.IRoomLevelImportInfo> { new LevelReference { Number = levelNumber, Name = levelName } }; }
+            public string Name => "Room";
+            public string Number => "1";
+            public IList<ImportModel.IRoomLevelImportInfo> LevelReferences { get; }
+        }
+
+        private sealed class LevelReference : ImportModel.IRoomLevelImportInfo
+        {
+            public string Name { get; set; }
+            public string Number { get; set; }
         }
     }
 }
