@@ -319,7 +319,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
         /// <summary>
         /// Copies the edited values back into the same SyncOptions passed to Show, saves them,
         /// hides the dialog and then runs the callback. The callback runs while isHandlingCommand
-        /// is still true, so OK stays disabled until it returns.
+        /// is still true, so OK stays disabled until it returns or throws.
         /// </summary>
         private void SaveAndRun(object sender)
         {
@@ -342,9 +342,15 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
             // fails.
             options.SaveValuesToRegistry();
             Hide();
-            okCallback?.Invoke();
-            isHandlingCommand = false;
-            OKCommand.RaiseCanExecuteChanged();
+            try
+            {
+                okCallback?.Invoke();
+            }
+            finally
+            {
+                isHandlingCommand = false;
+                OKCommand.RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
