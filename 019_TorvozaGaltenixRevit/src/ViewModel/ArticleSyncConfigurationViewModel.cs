@@ -318,11 +318,16 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             this.options.ImportOccurrences = this.ImportOccurrences;
             this.options.SaveValuesToRegistry();
             this.Hide();
-            okCallback?.Invoke();
-
-            // Reset only after the callback returns; if the callback throws, OK stays disabled.
-            this.isHandlingCommand = false;
-            this.OKCommand.RaiseCanExecuteChanged();
+            try
+            {
+                okCallback?.Invoke();
+            }
+            finally
+            {
+                // Reset after the callback returns or throws, so OK is enabled again.
+                this.isHandlingCommand = false;
+                this.OKCommand.RaiseCanExecuteChanged();
+            }
         }
 
         private void Cancel(object sender)
