@@ -1191,7 +1191,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
       var orderedMatches = symbolsMatchedToArticles
         .Where(match => match.Value.Any())
         .OrderBy(match => match.Value.Count)
-        .Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any()));
+        .Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())).ToList();
 
       foreach(var match in orderedMatches)
       {
