@@ -170,11 +170,11 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
             double openingArea;
             // A full transaction works only when none is open. Otherwise a sub-transaction inside
-            // the caller's transaction is used. If both fail, openingArea stays 0, and the result
-            // becomes the negative of the wall area.
+            // the caller's transaction is used. If both fail, no opening area is counted.
             if (!TryExecuteInTempTransaction(areaWithoutInserts, doc, out openingArea)) 
             {
-                TryExecuteInTempSubTransaction(areaWithoutInserts, doc, out openingArea);  
+                if (!TryExecuteInTempSubTransaction(areaWithoutInserts, doc, out openingArea))
+                    openingArea = wallArea;
             }
 
             // The difference is the area of the openings.
@@ -182,10 +182,10 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
         }
 
         /// <summary>
-        /// Runs func and always rolls back. res stays default if the sub-transaction cannot start
-        /// or throws InvalidOperationException.
+        /// Runs func and always rolls back. res stays default and false is returned if the
+        /// sub-transaction cannot start or throws InvalidOperationException.
         /// </summary>
-        private static void TryExecuteInTempSubTransaction<T>(Func<T> func, Document doc, out T res)
+        private static bool TryExecuteInTempSubTransaction<T>(Func<T> func, Document doc, out T res)
         {
             res = default;
             try
@@ -199,12 +199,14 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
                         // Rollback
                         tr.RollBack();
+                        return true;
                     }
                 }
                 
             }
             catch (InvalidOperationException) {}
 
+            return false;
         }
 
         private static bool TryExecuteInTempTransaction<T>(Func<T> func, Document doc, out T res)
