@@ -74,7 +74,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
             Autodesk.Revit.DB.Mechanical.Space mechanicalSpace = (Autodesk.Revit.DB.Mechanical.Space)toObject;
             mechanicalSpace.OccupancyUnit = OccupancyUnit.SquareMeterPerson;
             mechanicalSpace.AreaperPerson = Convert.ToDouble(value.Value);
-            mechanicalSpace.AreaperPerson = Convert.ToDouble(areaPerPersonValue);
+            mechanicalSpace.AreaperPerson = Convert.ToDouble(areaPerPersonValue.Value);
             return true;
         }
     }
