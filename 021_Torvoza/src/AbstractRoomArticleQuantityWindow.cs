@@ -571,8 +571,8 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
             ArticleOccurrence oOccurrence = (ArticleOccurrence)__Usual.ToObject(uOccurrences.__GetElement((int)n - 1));
 
             // At most one prompt appears, however many rows have changed, because the loop breaks
-            // after the first dirty row. Yes saves, No discards by reloading, and Cancel leaves
-            // everything as it is and returns false.
+            // after the first dirty row. Yes saves, No discards by reloading, and Cancel or a failed
+            // save leaves everything as it is and returns false.
             if (oOccurrence.HasChanged || oOccurrence.IsNew || oOccurrence.IsDeleted)
             {
                 i = Library.Functions.YesNoCancelBox(Language.GetLang("LANG_DATA_CHANGED_CAPTION"),
@@ -580,7 +580,10 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
 
                 if (i == 1)
                 {
-                    this.Save();
+                    if (!this.Save())
+                    {
+                        return false;
+                    }
                 }
                 else if (i == 3)
                 {
