@@ -52,11 +52,12 @@ namespace Torvoza.Galtenix.Classes
                     if (oQ.HasChanged || oQ.IsNew || oQ.IsDeleted)
                     {
                         Int32 nAnswer = YesNoCancelBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this);
-                        // Answer 1 saves and goes on, answer 3 cancels the whole reload and
-                        // returns false, and any other answer drops the changes and reloads.
+                        // Answer 1 saves and goes on, answer 3 or a failed save cancels the whole
+                        // reload and returns false, and any other answer drops the changes and reloads.
                         if (nAnswer == 1)
                         {
-                            Save();
+                            if (!Save())
+                                return false;
                             break;
                         }
                         if (nAnswer == 3)
