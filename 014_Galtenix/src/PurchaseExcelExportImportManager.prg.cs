@@ -274,6 +274,7 @@ public class PurchaseExcelExportImportManager
 					((CSQLQuery)oSQLQuery).Close();
 					lMoreFilesToGo = false;
 					lSuccess = false;
+					continue;
 				}
 
 				// If this supplier already has a main offered article (alternative_to IS NULL) for
