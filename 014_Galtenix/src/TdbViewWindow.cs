@@ -1268,9 +1268,11 @@ public override Vulcan.__Usual MouseDrag(params Vulcan.__Usual[] args )
 	{
 		// The drag image is hidden while the tree handles the drag and shown again afterwards, so
 		// the tree's own drawing does not mix with the image.
-		this.oDragImageList.DragLeave() ;
+		if (((System.Object)this.oDragImageList) != null)
+			this.oDragImageList.DragLeave() ;
 		this.oNavWindow.MouseDrag(oEvt, (Vulcan.__Usual)this.aDragObjects ) ;
-		this.oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvt), "Position"), Vulcan.__Usual.op_Implicit((System.Object)this) ) ;
+		if (((System.Object)this.oDragImageList) != null)
+			this.oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvt), "Position"), Vulcan.__Usual.op_Implicit((System.Object)this) ) ;
 	}
 	else if ((System.Boolean)new Vulcan.VO.BoundingBox(((Vulcan.VO.Window)this.oListWindow).Origin, ((Vulcan.VO.Window)this.oListWindow).Size ).PointInside(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oEvt), "Position")))
 	{
