@@ -321,14 +321,16 @@ public class PurchaseViewWindow : FixedSplitWindow
 		{
 			// The drag image is taken off screen before expanding, scrolling and highlighting, and
 			// shown again right after.
-			VulcanRTFuncs.Functions.__InternalSend(DragImageList, "DragLeave");
+			if (__Usual.ToObject(DragImageList) != null)
+				VulcanRTFuncs.Functions.__InternalSend(DragImageList, "DragLeave");
 
 			//make sure the item is visible
 			oPurchaseTreeWindow.TreeView.Expand(oItem.NameSym);
 			oPurchaseTreeWindow.TreeView.EnsureVisible(oItem.NameSym);
 			oPurchaseTreeWindow.TreeView.SelectItem(oItem.NameSym, (__Usual)new __Symbol("DROPHIGHLIGHT"));
 
-			VulcanRTFuncs.Functions.__InternalSend(DragImageList, "DragEnter", VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "Position"), new __Usual(this));
+			if (__Usual.ToObject(DragImageList) != null)
+				VulcanRTFuncs.Functions.__InternalSend(DragImageList, "DragEnter", VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "Position"), new __Usual(this));
 		}
 		return base.MouseDrag(oEvent);
 	}
