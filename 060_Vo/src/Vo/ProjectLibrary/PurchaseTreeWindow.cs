@@ -367,10 +367,12 @@ namespace Vo.ProjectLibrary
             {
                 // The drag image is hidden while the tree scrolls and the highlight is drawn, then
                 // shown again, so the drag image is not painted into the tree.
-                oDragImageList.DragLeave();
+                if (oDragImageList != null)
+                    oDragImageList.DragLeave();
                 TreeView.EnsureVisible(oTVITarget.NameSym);
                 TreeView.SelectItem(oTVITarget.NameSym, (__Usual)VulcanRTFuncs.Functions.String2Symbol("DROPHIGHLIGHT"));
-                oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMouseEvent), "Position"), __Usual.op_Implicit(this));
+                if (oDragImageList != null)
+                    oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMouseEvent), "Position"), __Usual.op_Implicit(this));
             }
             else
             {
