@@ -352,10 +352,12 @@ public class PurchaseTreeWindow : LevelItemTreeWindow
         // highlight change so the image is not painted into the scrolled or redrawn tree.
         if (oTVI != null && oTVI.Value != __Usual.op_Implicit((object)null))
         {
-            oDragImageList.DragLeave();
+            if (oDragImageList != null)
+                oDragImageList.DragLeave();
             TreeView.EnsureVisible(oTVI.NameSym);
             TreeView.SelectItem(oTVI.NameSym, (__Usual)new __Symbol("DROPHIGHLIGHT"));
-            oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMouseEvent), "Position"), __Usual.op_Implicit((object)this));
+            if (oDragImageList != null)
+                oDragImageList.DragEnter(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMouseEvent), "Position"), __Usual.op_Implicit((object)this));
         }
         else
         {
