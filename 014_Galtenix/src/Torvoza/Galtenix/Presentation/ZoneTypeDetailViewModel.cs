@@ -614,6 +614,7 @@ namespace Torvoza.Galtenix.Presentation
                 }
                 oQuery.Skip(1);
             }
+            oQuery.Close();
             // Model areas are loaded only when the project has an EDM.
             if (!Functions.Empty(__Usual.op_Implicit(oProject.EDM)))
             {
