@@ -108,6 +108,7 @@ public class SimpleLogViewWindow : DBItemDetailWindow
 			oLogRecordManager.BuildLogRecord(oQuery, cRecordName, oItems);
 			oQuery.Skip(1);
 		}
+		oQuery.Close();
 		oLogWin.Items = oItems;
 		return true;
 	}
