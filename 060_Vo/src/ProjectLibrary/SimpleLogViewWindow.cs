@@ -90,6 +90,7 @@ namespace ProjectLibrary
                 oLogRecordManager.BuildLogRecord(oQuery, cTableName, aItems);
                 ((cSQLSelect) oQuery).Skip(1);
             }
+            ((cSQLSelect) oQuery).Close();
             ((DBRecordListWindowCommon) oLogWin).Items = aItems;
             return true;
         }
