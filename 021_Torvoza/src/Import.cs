@@ -98,9 +98,10 @@ public class UpdateChecker
     }
     public virtual void ad_UpdateCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
     {
-        // After a cancel, execution does not return, so the restart message below is still shown.
+        // After a cancel, execution returns, so the restart message below is not shown.
         if (e.Cancelled) {
             this.oProgress.AddProgLine("The update was cancelled");
+            return;
         }
         else if (!(e.Error is null)) {
             System.Windows.MessageBox.Show("ERROR: Could not install the latest version of the application. Reason: " + System.Environment.NewLine + e.Error.Message + System.Environment.NewLine + "Please report this error to the system administrator.");
