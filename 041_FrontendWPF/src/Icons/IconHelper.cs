@@ -114,12 +114,14 @@ namespace Frontend.WPF.Icons
 					}
 
 					// The overlay is added into the Canvas child of the element that FindResource
-					// returned. The base resource must wrap a Canvas, or the cast throws.
+					// returned and removed again once the image is drawn. The base resource must
+					// wrap a Canvas, or the cast throws.
 					var overlay = FindResourceOnUIThread<Viewbox>(overlayName);
 
 					((Canvas) baseIcon.Child).Children.Add(overlay);
 
 					icon = DrawingImageFactory.CreateFromViewbox(baseIcon, OverlayIconPlacement.BottomRight);
+					((Canvas) baseIcon.Child).Children.Remove(overlay);
 				}, DispatcherPriority.Send);
 
 			return icon;
