@@ -55,7 +55,8 @@ namespace Torvoza.Galtenix.Revit
 
             // All instances are retyped in one call. This changes the document, so it must run
             // inside an open transaction.
-            Element.ChangeTypeId(doc, listOfAffectedIds, newType.Id);
+            if (listOfAffectedIds.Count > 0)
+                Element.ChangeTypeId(doc, listOfAffectedIds, newType.Id);
 
             // return number of affected non-element types
             return listOfAffectedIds.Count;
