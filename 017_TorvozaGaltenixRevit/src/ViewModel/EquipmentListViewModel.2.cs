@@ -932,14 +932,14 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                AttributeConfiguration selected;
                if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
                {
-                   selected = vm.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                   selected = vm.SpaceAttributeConfigs.SelectedConfiguration?.Configuration;
                }
                else
                {
-                   selected = vm.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+                   selected = vm.RoomAttributeConfigs.SelectedConfiguration?.Configuration;
                }
-               // The property change is raised only when a different configuration was chosen.
-               if (UniqueRoomAttributeConfiguration != selected)
+               // A dialog closed with nothing chosen keeps the current configuration.
+               if (selected != null && UniqueRoomAttributeConfiguration != selected)
                {
                    UniqueRoomAttributeConfiguration = selected;
 
@@ -974,14 +974,14 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     AttributeConfiguration selected;
                     if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
                     {
-                        selected = vm.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                        selected = vm.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration;
                     }
                     else
                     {
-                        selected = vm.StandardRoomAttributeConfigs.SelectedConfiguration.Configuration;
+                        selected = vm.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration;
                     }
 
-                    if (StandardRoomAttributeConfiguration != selected)
+                    if (selected != null && StandardRoomAttributeConfiguration != selected)
                     {
                         StandardRoomAttributeConfiguration = selected;
 
