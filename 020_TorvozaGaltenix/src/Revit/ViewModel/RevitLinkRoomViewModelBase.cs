@@ -448,7 +448,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                 var number = Convert.ToString(
                     this.SelectedGaltenixItem
                     .GetValue(config.GaltenixAttributeKeyDefinition));
-                if (this.unplacedRevitRooms.ContainsKey(number)) {
+                var unplacedRooms = this.SelectedGaltenixItem is RoomTemplate
+                    ? this.unplacedRevitStandardRooms
+                    : this.unplacedRevitRooms;
+                if (unplacedRooms.ContainsKey(number)) {
                     var firstPartMessage = revitElement is Space
                                                ? Language.GetLang("LANG_SPACE_LOW_CASE")
                                                : Language.GetLang("LANG_ROOM_LOW_CASE");
@@ -456,7 +459,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                         new TaskDialog(
                             Language.GetLang("LANG_UNPLACED_EXISTS_IN_THE_SCHEDULE").FormatWith(firstPartMessage));
                     var unplaced =
-                        (SpatialElement)data.Document.GetElement(new ElementId(this.unplacedRevitRooms[number]));
+                        (SpatialElement)data.Document.GetElement(new ElementId(unplacedRooms[number]));
 
                     td.MainInstruction =
                         string.Format(
@@ -631,6 +634,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                     this.DialogTitle = Language.GetLang("LANG_NO_ROOM_SELECTED");
                     this.ProgressText = Language.GetLang("LANG_SELECT_A_ROOM_SPACE_OR_AREA_TO_LINK");
                     this.SelectedObjectType = SelectedObjectTypes.None;
+                    this.CurrentLinkInformation = string.Empty;
+                    this.CurrentLinkedRoom = null;
+                    this.OnPropertyChanged("CurrentLinkInformation");
+                    this.UnlinkCommand.RaiseCanExecuteChanged();
                 }
                 else {
                     if (this.CurrentRevitElementId.HasValue == false
