@@ -170,11 +170,11 @@ namespace Torvoza.Galtenix.Revit.ImportRooms
             
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<Views.AttributeConfigurationSelectionWindow>(this, attributeSelectionViewModel);
 
-            // Reads the selection after the modal dialog closes; a null SelectedConfiguration
-            // would throw here.
+            // Reads the selection after the modal dialog closes; with nothing selected the
+            // current configuration stays.
             return target == TargetSpatialElement.Room ? 
-                attributeSelectionViewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration
-                : attributeSelectionViewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                attributeSelectionViewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? AttributeConfiguration
+                : attributeSelectionViewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? AttributeConfiguration;
         }
     }
 }
