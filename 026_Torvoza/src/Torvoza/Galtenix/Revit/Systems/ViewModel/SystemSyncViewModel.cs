@@ -485,8 +485,9 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
                             );
                         DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewModel);
                         // After the dialog closes, the chosen configuration is read back and
-                        // applied, which reloads the lists even when nothing was changed.
-                        SelectedAttributeConfiguration = viewModel.GetConfigurationsData(SelectedSystemCategory.ConfigurationType).SelectedConfiguration.Configuration;
+                        // applied, which reloads the lists even when nothing was changed. With
+                        // nothing chosen the current configuration stays.
+                        SelectedAttributeConfiguration = viewModel.GetConfigurationsData(SelectedSystemCategory.ConfigurationType).SelectedConfiguration?.Configuration ?? SelectedAttributeConfiguration;
                     }));
             }
         }
