@@ -2,8 +2,12 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Galtenix.UnitConversion;
+using Infrastructure;
+using Infrastructure.ORM.Attribute;
 using Infrastructure.Units;
 using Integration.Concepts;
+using Integration.Concepts.Configurations;
+using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.UnitConversion;
 using Xunit;
 
@@ -62,6 +66,25 @@ namespace Galtenix.Tests.Revit
             Assert.Equal(12, seats.AsDouble());
             Assert.Equal(3.05m, converter.ConvertValue(10, UnitTypes.Meters, 2).Value);
             Assert.Equal(10.0, converter.ConvertValue(10, UnitTypes.Undefined).Value);
+        }
+
+        [Fact]
+        public void A_shared_parameter_holds_numbers_kept_as_text_dates_and_images_as_text_and_stored_numbers_as_integers()
+        {
+            // The plug-in's mapping from attribute to shared parameter type (an internal extension).
+            var getRevitParameterType = typeof(RevitSpatialElement).Assembly
+                .GetType("Torvoza.Galtenix.Revit.RevitServices.RevitUtilsExtensions").GetMethod("GetRevitParameterType");
+            ParameterType TypeFor(AttributeStorageType storage, AttributeDataType data)
+            {
+                var element = new AttributeConfigurationElement();
+                element.SetGaltenixAttributeDefinition(new DbValueAttributeDefinition($"code", "code", false, false, new AttributeType(storage, data)), "code", null, "code");
+                return (ParameterType)getRevitParameterType.Invoke(null, new object[] { element });
+            }
+
+            Assert.Equal(ParameterType.Text, TypeFor(AttributeStorageType.Text, AttributeDataType.Integer));
+            Assert.Equal(ParameterType.Integer, TypeFor(AttributeStorageType.Int, AttributeDataType.Integer));
+            Assert.Equal(ParameterType.Text, TypeFor(AttributeStorageType.DateTime, AttributeDataType.DateTime));
+            Assert.Equal(ParameterType.Text, TypeFor(AttributeStorageType.Binary, AttributeDataType.Image));
         }
     }
 }
