@@ -129,5 +129,28 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(3, modelled.GroupsOfExternalItems.Sum(g => g.Quantity));
             Assert.Empty(unmatched);
         }
+
+        [Fact]
+        public void A_turned_instance_on_the_rooms_wall_that_faces_the_room_belongs_to_it()
+        {
+            // The instances a room's list takes (026 InstancesInRoomExtension): one just outside the room's wall,
+            // within the boundary tolerance, counts only if it faces the room. Its facing orientation is in
+            // model coordinates already, whatever the instance's own rotation.
+            var doc = new Autodesk.Revit.DB.Document(null, "model");
+            var room = new Autodesk.Revit.DB.Architecture.Room(doc)
+            {
+                BoundingBox = new Autodesk.Revit.DB.BoundingBoxXYZ { Min = new Autodesk.Revit.DB.XYZ(0, 0, 0), Max = new Autodesk.Revit.DB.XYZ(10, 10, 3) }
+            };
+            var basin = new Autodesk.Revit.DB.FamilyInstance(doc, null)
+            {
+                Location = new Autodesk.Revit.DB.LocationPoint(new Autodesk.Revit.DB.XYZ(10.2, 5, 1)),
+                Transform = Autodesk.Revit.DB.Transform.CreateRotation(Autodesk.Revit.DB.XYZ.BasisZ, Math.PI),
+                FacingOrientation = new Autodesk.Revit.DB.XYZ(-1, 0, 0)
+            };
+            var belongs = typeof(Torvoza.Galtenix.Revit.RevitServices.InstancesInRoomExtension).GetMethod("BelongsToSpatialElement",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            Assert.True((bool)belongs.Invoke(null, new object[] { room, Autodesk.Revit.DB.Transform.Identity, 0.0, 0.0, 0.5, basin, null, null }));
+        }
     }
 }
