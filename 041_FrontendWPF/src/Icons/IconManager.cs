@@ -267,7 +267,10 @@ namespace Frontend.WPF.Icons
 			// drawing.
 			ForceSize(result);
 
-			return DrawingImageFactory.CreateFromCanvas(result, OverlayIconPlacement.BottomRight);
+			// The shared icon resources are taken out again, so a later request can draw them anew.
+			var image = DrawingImageFactory.CreateFromCanvas(result, OverlayIconPlacement.BottomRight);
+			result.Children.Clear();
+			return image;
 		}
 
 		private static void ForceSize(Canvas canvas)
