@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
             // Reads the selection after the dialog closes, whatever way it was closed; the room
             // setup is replaced by what the dialog has selected at that point.
-            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? RoomAttributeConfiguration;
             OnPropertyChanged("RoomAttributeConfigurationName");
         }
     }
