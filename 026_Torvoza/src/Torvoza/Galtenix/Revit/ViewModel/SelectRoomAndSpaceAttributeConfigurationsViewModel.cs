@@ -115,7 +115,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
             // Reads the selection after the dialog closes, whatever way it was closed; the room
             // setup is replaced by what the dialog has selected at that point.
-            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? RoomAttributeConfiguration;
             OnPropertyChanged("RoomAttributeConfigurationName");
 
             // The matches are recomputed after every selection because they depend on both setups.
@@ -135,7 +135,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
             // Reads the selection after the dialog closes, whatever way it was closed; the space
             // setup is replaced by what the dialog has selected at that point.
-            SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+            SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? SpaceAttributeConfiguration;
             OnPropertyChanged("SpaceAttributeConfigurationName");
 
             RefreshMatches();
