@@ -265,12 +265,12 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     if (this.SelectedTab == 0)
                     {
                         this.RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration
-                            .Configuration;
+                            ?.Configuration ?? this.RoomAttributeConfiguration;
                     }
                     else
                     {
                         this.StandardroomAttributeConfiguration = viewModel.StandardRoomAttributeConfigs
-                            .SelectedConfiguration.Configuration;
+                            .SelectedConfiguration?.Configuration ?? this.StandardroomAttributeConfiguration;
                     }
 
                     break;
@@ -278,17 +278,17 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     if (this.SelectedTab == 0)
                     {
                         this.RoomAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration
-                            .Configuration;
+                            ?.Configuration ?? this.RoomAttributeConfiguration;
                     }
                     else
                     {
                         this.StandardroomAttributeConfiguration =
-                            viewModel.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                            viewModel.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? this.StandardroomAttributeConfiguration;
                     }
 
                     break;
                 case SelectedObjectTypes.Area:
-                    this.RoomLevelAttributeConfiguration = viewModel.AreaAttributeConfigs.SelectedConfiguration.Configuration;
+                    this.RoomLevelAttributeConfiguration = viewModel.AreaAttributeConfigs.SelectedConfiguration?.Configuration ?? this.RoomLevelAttributeConfiguration;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(string.Format("{0} not supported.", this.SelectedObjectType));
