@@ -223,11 +223,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                 case SelectedObjectTypes.Room:
                     if (this.SelectedTab == 0) {
                         this.RoomAttributeConfiguration =
-                        (IAttributeConfigurationExtended)vm.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+                        (IAttributeConfigurationExtended)vm.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? this.RoomAttributeConfiguration;
                     }
                     else {
                         this.StandardroomAttributeConfiguration =
-                        (IAttributeConfigurationExtended)vm.StandardRoomAttributeConfigs.SelectedConfiguration.Configuration;
+                        (IAttributeConfigurationExtended)vm.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration ?? this.StandardroomAttributeConfiguration;
                     }
 
                     break;
@@ -235,18 +235,18 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                 case SelectedObjectTypes.Space:
                     if (this.SelectedTab == 0) {
                         this.RoomAttributeConfiguration =
-                        (IAttributeConfigurationExtended)vm.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                        (IAttributeConfigurationExtended)vm.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? this.RoomAttributeConfiguration;
                     }
                     else {
                         this.StandardroomAttributeConfiguration =
-                        (IAttributeConfigurationExtended)vm.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                        (IAttributeConfigurationExtended)vm.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? this.StandardroomAttributeConfiguration;
                     }
 
                     break;
 
                 case SelectedObjectTypes.RoomLevel:
                     this.RoomLevelAttributeConfiguration =
-                    (IAttributeConfigurationExtended)vm.AreaAttributeConfigs.SelectedConfiguration.Configuration;
+                    (IAttributeConfigurationExtended)vm.AreaAttributeConfigs.SelectedConfiguration?.Configuration ?? this.RoomLevelAttributeConfiguration;
                     break;
 
                 default:
