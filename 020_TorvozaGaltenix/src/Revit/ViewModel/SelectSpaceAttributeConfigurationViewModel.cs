@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
 			// This is read after the modal dialog closes, whether it was confirmed or not, so it
 			// takes the last highlighted configuration.
-			this.SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+			this.SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? this.SpaceAttributeConfiguration;
 			// The name is computed and has no setter of its own, so the view must be told to
 			// refresh it by hand.
 			OnPropertyChanged("SpaceAttributeConfigurationName");
