@@ -705,7 +705,7 @@ namespace Torvoza.Galtenix.Revit.Systems.ViewModel
 						// Re-reads the chosen configuration after the dialog closes. Assigning it
 						// rebuilds the sync manager and reloads the lists, even if the choice is
 						// unchanged.
-						this.SelectedAttributeConfiguration = vm.GetConfigurationsData(this.SelectedSystemCategory.ConfigurationType).SelectedConfiguration.Configuration;
+						this.SelectedAttributeConfiguration = vm.GetConfigurationsData(this.SelectedSystemCategory.ConfigurationType).SelectedConfiguration?.Configuration ?? this.SelectedAttributeConfiguration;
 					}));
 			}
 		}
