@@ -68,6 +68,11 @@ namespace AddIns.Revit.Import.Instances.ContextSystem.UI.ChooseSystemsToImport
             // base component is therefore reused with its existing flags.
             InModelSystemsAggregate model = rootNodes.FirstOrDefault(
                 node => node.Systems.Any(s => s.Data.Id == system.Id));
+            if (model == null && system.BaseComponent.HasValue)
+            {
+                model = rootNodes.FirstOrDefault(
+                    node => node.BaseCmpMaybe.Take(x => x.Data.Id == system.BaseComponent.Value.Id).Else(() => false));
+            }
             if (model == null)
             {
                 // The node is keyed by the system's own base component when it has one. Otherwise
