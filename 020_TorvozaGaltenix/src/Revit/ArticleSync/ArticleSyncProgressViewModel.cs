@@ -156,8 +156,10 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 
         public void SetProgressRange(int range)
         {
-            // The sub value is not reset here, so a new range counts on from the previous total.
+            // The sub value is reset here, so each new range starts counting from zero.
             SubProgressMaxValue = range;
+            SubProgressValue = 0;
+            Notify(() => SubProgressValue);
             ShowSubProgressBar = true;
             Notify(() => SubProgressMaxValue);
             Notify(() => ShowSubProgressBar);
