@@ -645,6 +645,10 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 
 			foreach (var selectedArticle in selectedArticles) {
 				var familyFile = GetFileForArticle(selectedArticle, familyFiles);
+				if (familyFile == null) {
+					Progress.AppendLogLine($"No families found to import for {selectedArticle.NumberAndName}");
+					continue;
+				}
 
 				IEnumerable<Element> elementsFromImport;
 				using (var transaction = RevitUtils.InitializeAutoTransaction(data.Document, "Import Family for " + selectedArticle.Label + " from galteNix")) {
@@ -843,8 +847,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 			var galtenixAttributes = attributeConfigurationForMatching.AllGaltenixDbAttributes.ToList();
 			var items = articles.ToList();
 			// If the chosen attribute was not loaded with the items, they are fetched again with
-			// that attribute added. The refetch also holds linked items, because it does not
-			// exclude them.
+			// that attribute added, keeping only the items of the list, so linked items stay out.
 			if (!galtenixAttributes.Contains(vm.SelectedGaltenixAttribute)) {
 				galtenixAttributes.Add(vm.SelectedGaltenixAttribute);
 
@@ -852,7 +855,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 					.Filter(w => w.Where(a => a.ToBeModeled)
 					              .IsTrue())
 					.WithAttributes(galtenixAttributes)
-					.Get().ToList();
+					.Get().Where(a => articles.Any(x => x.Id == a.Id)).ToList();
 			}
 
 			Progress.StartProgress(items.Count);
