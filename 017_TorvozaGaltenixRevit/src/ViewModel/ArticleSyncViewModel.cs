@@ -468,13 +468,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			IList<Article> items = articles.ToList();
 
 			// When the chosen attribute is not already loaded, the candidate articles are fetched
-			// again with it included, so the whole database set for "to_be_drawn" is searched,
-			// including articles that are already linked, instead of only the unlinked ones in the
-			// list.
+			// again with it included, keeping only the unlinked ones in the list.
 			if (!defs.Contains(vm.SelectedGaltenixAttribute))
 			{
                 defs.Add(vm.SelectedGaltenixAttribute);
-				items = builder.GetItemsByCondition("to_be_drawn", "=", true, defs);
+				items = builder.GetItemsByCondition("to_be_drawn", "=", true, defs).Where(a => articles.Any(x => x.Id == a.Id)).ToList();
 			}
 
 			ProgressMaxValue = items.Count;
