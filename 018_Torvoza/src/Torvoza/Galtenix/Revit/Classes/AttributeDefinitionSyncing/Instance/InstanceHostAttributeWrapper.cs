@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
     public override bool SetValueTo(object toObject, ElementValue value) {
       var instance = toObject as FamilyInstance;
       if (instance != null && instance.Host != null) {
-        RevitUtils.SetElementValue(instance.Host, value, attribute);
+        return RevitUtils.SetElementValue(instance.Host, value, attribute);
       }
       // Returns true even when nothing was written because the target was not a hosted instance.
       return true;
