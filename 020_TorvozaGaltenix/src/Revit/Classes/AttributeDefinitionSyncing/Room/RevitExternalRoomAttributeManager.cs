@@ -126,9 +126,8 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room {
                             var currentElement = document.GetElement(
                                 documentElement.Parameters.OfType<Parameter>().FirstOrDefault(p => p.Definition.Name == property.Definition.Name)?.AsElementId() ??
                                 ElementId.InvalidElementId);
-                            // Returns null, not an empty ElementValue, when the room references no
-                            // element.
-                            if (currentElement == null) return null;
+                            // An empty value when the room references no element.
+                            if (currentElement == null) return new ElementValue(null);
 
                             var currentParameters = currentElement.Parameters.OfType<Parameter>();
                             return currentParameters.Where(np => np.Definition.Name == nestedProperty.Definition.Name)
