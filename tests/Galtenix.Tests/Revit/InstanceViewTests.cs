@@ -69,5 +69,36 @@ namespace Galtenix.Tests.Revit
             Assert.Same(level, view.GenLevel);
             Assert.Equal(ElementId.InvalidElementId, view.ViewTemplateId);
         }
+
+        // The front section of an instance turned a quarter and standing on a raised level: the
+        // section looks along the instance's facing and its box spans the instance's height.
+        [Fact]
+        public void The_front_section_faces_the_turned_instance_and_spans_its_height()
+        {
+            var doc = new Document(null, "model");
+            new ViewFamilyType(doc) { ViewFamily = ViewFamily.Section };
+            var turn = Transform.CreateRotation(XYZ.BasisZ, System.Math.PI / 2);
+            turn.Origin = new XYZ(10, 20, 3);
+            var cabinet = new FamilyInstance(doc, null)
+            {
+                Transform = turn,
+                FacingOrientation = turn.OfVector(XYZ.BasisY),
+                BoundingBox = new BoundingBoxXYZ { Min = new XYZ(9, 19, 3), Max = new XYZ(11, 22, 5) }
+            };
+
+            View view;
+            using (var tx = new Transaction(doc))
+            {
+                tx.Start("Create views.");
+                view = new CreateSectionView(doc, ViewerPosition.Front).CreateView(tx, cabinet, "Cabinet_front");
+                tx.Commit();
+            }
+
+            var box = view.CropBox;
+            Assert.Equal(-1, box.Transform.BasisX.X, 6);
+            Assert.Equal(0, box.Transform.BasisX.Y, 6);
+            Assert.Equal(0, box.Min.Y, 6);
+            Assert.Equal(2 + Margin, box.Max.Y, 6);
+        }
     }
 }
