@@ -70,5 +70,18 @@ namespace Galtenix.Tests.Revit
 
             Assert.Equal(new[] { first.Id, second.Id, pump.Id }, components);
         }
+
+        // A piping system selected for the import is described by its category and name; it has no
+        // duct system type.
+        [Fact]
+        public void A_selected_piping_system_is_described_by_its_category_and_name()
+        {
+            var doc = new Document(null, "model");
+            var system = new PipingSystem(doc) { Name = "Domestic Cold Water 1" };
+
+            var inModel = new AddIns.Revit.Import.Instances.ContextSystem.SystemInModel(system);
+
+            Assert.Equal(system.Category.Name + " (): Domestic Cold Water 1", inModel.Description);
+        }
     }
 }
