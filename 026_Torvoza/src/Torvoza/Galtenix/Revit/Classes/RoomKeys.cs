@@ -69,9 +69,9 @@ namespace Torvoza.Galtenix.Revit.Classes
             {
                 var roomKey = RevitUtils.GetElementValue(doc, room, keyAttribute).StringValue;
 
-                // A key already known to be duplicated adds one for each further element sharing
-                // it.
-                if (duplicates.Contains(roomKey))
+                // An empty key is skipped and counted, like a key already known to be duplicated,
+                // which adds one for each further element sharing it.
+                if (string.IsNullOrEmpty(roomKey) || duplicates.Contains(roomKey))
                 {
                     duplicateRoomsCount++;
                 }
