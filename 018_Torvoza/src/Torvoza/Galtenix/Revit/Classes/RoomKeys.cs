@@ -65,9 +65,9 @@ namespace Torvoza.Galtenix.Revit.Classes
             {
                 string roomKey = RevitUtils.GetElementValue(doc, r, keyAttribute).StringValue;
 
-                if (duplicateKeys.Contains(roomKey))
+                if (string.IsNullOrEmpty(roomKey) || duplicateKeys.Contains(roomKey))
                 {
-                    // dictionary already contains key that was duplicate and is not being added, this room is a duplicate.
+                    // an empty key is skipped, or dictionary already contains key that was duplicate and is not being added, this room is a duplicate.
                     duplicateRoomsCount += 1;
                 }
                 else if (dictUniqueRooms.ContainsKey(roomKey))
