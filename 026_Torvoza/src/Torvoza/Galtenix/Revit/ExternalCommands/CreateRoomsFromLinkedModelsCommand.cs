@@ -173,9 +173,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								}
 
 								Level correspondingUpperLimit = null;
-								// An upper limit equal to the room's own level is treated as
-								// unset, and the current room's upper limit is then left
-								// unchanged.
+								// An upper limit equal to the room's own level reuses the
+								// corresponding base level, without a second level lookup.
 								var isUpperLimitSet = roomInLinkedModel.UpperLimit != null && roomInLinkedModel.UpperLimit.Name != linkedLevel.Name;
 								if (isUpperLimitSet)
 								{
@@ -187,6 +186,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										numSkipped++;
 										continue;
 									}
+								}
+								else if (roomInLinkedModel.UpperLimit != null)
+								{
+									correspondingUpperLimit = correspondingLevel;
 								}
 
 								var locationPoint = roomInLinkedModel.Location as LocationPoint;
