@@ -165,8 +165,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								// Get the room upper limit and retrieve the corresponding level in the current model
 								Level roomUpperLimit = null;
 								// The upper limit is only matched when it is a level other than
-								// the room's own; otherwise it stays null and UpdateRoomParams
-								// leaves UpperLimit unchanged.
+								// the room's own; otherwise the corresponding base level is used.
 								if (roomInLinkedModel.UpperLimit != null && roomInLinkedModel.UpperLimit.Name != roomInLinkedModelLevel.Name)
 								{
 									roomUpperLimit =
@@ -180,6 +179,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										roomsSkipped++;
 										continue;
 									}
+								}
+								else if (roomInLinkedModel.UpperLimit != null)
+								{
+									roomUpperLimit = correspondingLevel;
 								}
 
 								// Get the located point
