@@ -199,8 +199,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
                                 Level upperLimitLevel = null;
 
-                                // An upper limit with the same level name as the base is ignored,
-                                // and the space keeps its default upper limit.
+                                // An upper limit with the same level name as the base uses the
+                                // corresponding base level.
                                 if (spaceSource.UpperLimit != null &&
                                     spaceSource.UpperLimit.Name != curLevel.Name)
                                 {
@@ -213,6 +213,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                         countSkipped++;
                                         continue;
                                     }
+                                }
+                                else if (spaceSource.UpperLimit != null)
+                                {
+                                    upperLimitLevel = correspondingLevel;
                                 }
 
                                 // Get XYZ point and transform to current model coordinates.
@@ -554,8 +558,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             paramBottomOffset.Set(bottomOffsetToSet);
             paramTopOffset.Set(topOffSetToSet);
 
-            // A null value means the room has no separate upper level, and the space's current
-            // upper limit is left unchanged.
+            // A null value means the room has no upper limit, and the space's current upper limit
+            // is left unchanged.
             if (upperLimitLevel != null)
             {
                 spaceToUpdate.UpperLimit = upperLimitLevel;
