@@ -273,6 +273,8 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
 
                     return;
                 }
+
+                dataSource.Regenerate();
             }
             catch (Exception)
             {
@@ -283,9 +285,18 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
 
             // The model is committed first, and the database commits only if that succeeds, so a
             // failed model save leaves neither store changed. The dialog closes in both cases.
-            dataSource.Regenerate();
+            bool committed;
+            try
+            {
+                committed = dataSource.Commit();
+            }
+            catch (Exception)
+            {
+                ProjectBase.CurrentInstance.Connection.Rollback();
+                throw;
+            }
 
-            if (dataSource.Commit())
+            if (committed)
             {
                 ProjectBase.CurrentInstance.Connection.Commit();
                 
