@@ -283,6 +283,8 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
                                     MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
+
+                dataSource.Regenerate();
             }
             catch (Exception)
             {
@@ -295,10 +297,19 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
 
             // Regenerate runs before Commit so the Revit document is brought up to date first. The
             // database is committed only after Revit accepts the commit. If the Revit commit
-            // fails, the database is rolled back, and the Revit transaction is left to Commit's
-            // own outcome.
-            dataSource.Regenerate();
-            if (dataSource.Commit())
+            // fails or throws, the database is rolled back, and the Revit transaction is left to
+            // Commit's own outcome.
+            bool committed;
+            try
+            {
+                committed = dataSource.Commit();
+            }
+            catch (Exception)
+            {
+                ProjectBase.CurrentInstance.Connection.Rollback();
+                throw;
+            }
+            if (committed)
             {
                 ProjectBase.CurrentInstance.Connection.Commit();
                 MessageBox.Show(string.Format(Language.Language.GetLang("LANG_ROOMS_AND_NEW_ROOM_FUNCTIONS_IMPORTED"), roomImporter.ImportedRoomsCount, roomImporter.ImportedLevelsCount), Language.Language.GetLang("LANG_SUCCESS"));
