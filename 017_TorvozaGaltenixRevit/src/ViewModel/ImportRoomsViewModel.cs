@@ -597,6 +597,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         roomsImported++;
                     }
 
+                    dataSource.Regenerate();
                 }
                 catch (Exception ex)
                 {
@@ -606,10 +607,19 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     throw ex;
                 }
 
-                // Revit is regenerated and committed before the database, so a failed Revit commit
-                // can still roll back the database.
-                dataSource.Regenerate();
-                if (dataSource.Commit())
+                // Revit is regenerated and committed before the database, so a failed or throwing
+                // Revit commit can still roll back the database.
+                bool committed;
+                try
+                {
+                    committed = dataSource.Commit();
+                }
+                catch (Exception)
+                {
+                    tr.Rollback();
+                    throw;
+                }
+                if (committed)
                 {
                     // If the database commit fails after the Revit commit, the Revit changes
                     // remain.
