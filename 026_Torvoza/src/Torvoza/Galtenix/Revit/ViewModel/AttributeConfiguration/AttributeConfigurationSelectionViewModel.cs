@@ -732,6 +732,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
             // Any category may share configurations with the edited one, so all of them are
             // re-raised rather than only configData.
             OnPropertyChanged(nameof(RoomAttributeConfigs));
+            OnPropertyChanged(nameof(AreaAttributeConfigs));
             OnPropertyChanged(nameof(StandardRoomAttributeConfigs));
             OnPropertyChanged(nameof(SpaceAttributeConfigs));
             OnPropertyChanged(nameof(StandardSpaceAttributeConfigs));
