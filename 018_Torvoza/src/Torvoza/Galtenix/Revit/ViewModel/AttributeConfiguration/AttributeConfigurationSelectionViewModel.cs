@@ -431,6 +431,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration {
             }
             UpdateLastSubAttributeConfig(configData);
             OnPropertyChanged("RoomAttributeConfigs");
+            OnPropertyChanged("AreaAttributeConfigs");
             OnPropertyChanged("StandardRoomAttributeConfigs");
             OnPropertyChanged("SpaceAttributeConfigs");
             OnPropertyChanged("StandardSpaceAttributeConfigs");
