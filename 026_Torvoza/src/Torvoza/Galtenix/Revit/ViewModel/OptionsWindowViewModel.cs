@@ -118,10 +118,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         public void Save(Document doc)
         {
-            // With no document, nothing is saved, not even the registry or database values, and
-            // the window stays open.
-            if (doc == null)
-                return;
+            // With no document only the project information is skipped; the registry and
+            // database values are still saved and the window closes.
+            if (doc != null)
+            {
             var projectInformationManager = new RevitExternalProjectInformationAttributeManager(new RevitIdlingCommandData(doc));
             var transaction = RevitUtils.InitializeTransaction(doc);
             // The document can only be changed inside a started transaction; if it does not start,
@@ -153,6 +153,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             }
 
             transaction.CommitWithChecks(doc);
+            }
 
             Registry.WriteInt(Registry.Key.ExportImageSize, ImageSize);
             Registry.WriteBoolean(Registry.Key.RoomBoudingBoxExport, UseBoundingBoxRoomExport);
