@@ -124,13 +124,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         public void Save(Document doc)
         {
-            // A null document returns before the registry and database preferences are written,
-            // and before the window closes.
-            if (doc == null)
+            // A null document skips only the project information; the registry and database
+            // preferences are still written and the window closes.
+            if (doc != null)
             {
-                return;
-            }
-
             var manager = new RevitExternalProjectInformationAttributeManager(new RevitIdlingCommandData(doc));
             var transaction = doc.InitializeTransaction();
             transaction.Start("Set galteNix preferences");
@@ -166,6 +163,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 }
             }
             transaction.CommitWithChecks(doc);          
+            }
 
             // Registry values are written after the document commit, whether or not the
             // transaction started.
