@@ -408,6 +408,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
       // The id is set before the configuration checks. UpdateSelectedRoom therefore does not retry
       // the same room on every cycle after a failed check.
       CurrentRevitRoomId = room.Id.IntegerValue;
+      CurrentUniqueRoom = null;
+      CurrentStandardRoom = null;
+      OnPropertyChanged(nameof(WindowTitle));
 
       if(!SetRoomConfigurations(data,room))
       {
