@@ -386,6 +386,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // The id is recorded before the configuration checks. As a result, the title reports
             // "not linked" rather than "please select" when a later check stops the load.
             CurrentRevitRoomId = room.Id.IntegerValue;
+            CurrentUniqueRoom = null;
+            CurrentStandardRoom = null;
+            OnPropertyChanged("WindowTitle");
 
             if (!SetRoomConfigurations(data, room))
             {
