@@ -313,6 +313,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             // set attributes and configuration from the current selected element
             CurrentRevitRoomId = room.Id.IntegerValue;
+            CurrentUniqueRoom = null;
+            CurrentStandardRoom = null;
+            OnPropertyChanged("WindowTitle");
 
             if (!SetRoomConfigurations(data, room))
                 return;
