@@ -603,6 +603,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 if (instanceAttributesConfiguration == null)
                 {
                     TaskDialog.Show(Language.Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
+                    transaction.RollBack();
                     return;
                 }
                 // The input is materialised once, because it is enumerated again after the commit
