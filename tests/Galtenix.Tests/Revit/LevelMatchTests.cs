@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using Xunit;
@@ -62,6 +64,23 @@ namespace Galtenix.Tests.Revit
         {
             public string Name { get; set; }
             public string Number { get; set; }
+        }
+
+        [Fact]
+        public void A_linked_room_with_an_empty_key_is_skipped_and_counted()
+        {
+            var linked = new Document(null, "linked");
+            var keyed = new Room(linked);
+            keyed.AddParameter(BuiltInParameter.ROOM_NAME, StorageType.String, "A1");
+            new Room(linked).AddParameter(BuiltInParameter.ROOM_NAME, StorageType.String, "");
+            var key = new RevitExternalAttributeDefinition(BuiltInParameter.ROOM_NAME, BuiltInParameterGroup.PG_IDENTITY_DATA, false);
+            int skipped = 0;
+
+            var rooms = new RoomKeys().GetUniqueDictionary<Room>(linked, key, ref skipped, false);
+
+            Assert.Equal(new[] { "A1" }, rooms.Keys);
+            Assert.Equal(keyed.Id, rooms["A1"]);
+            Assert.Equal(1, skipped);
         }
     }
 }
