@@ -442,9 +442,8 @@ namespace Torvoza.Galtenix.Revit
                     }
                     else
                     {
-                        // Other integer types are set through their display string. A null value
-                        // throws here.
-                        sVal = value.ToString();
+                        // Other integer types are set through their display string.
+                        sVal = Convert.ToString(value);
                         res = parameter.SetValueString(sVal);
                     }
                     break;
@@ -594,7 +593,7 @@ namespace Torvoza.Galtenix.Revit
                             decimal val;
                             if (!decimal.TryParse(str, out val))
 	                        {
-		                        string[] words = str.Split();
+		                        string[] words = (str ?? "").Split();
                                 if (words.Length > 0 && decimal.TryParse(words[0], NumberStyles.Any, CultureInfo.InvariantCulture, out val))
 		                        {
     			                    value = val;

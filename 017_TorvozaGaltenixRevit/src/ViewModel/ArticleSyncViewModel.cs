@@ -468,13 +468,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			IList<Article> items = articles.ToList();
 
 			// When the chosen attribute is not already loaded, the candidate articles are fetched
-			// again with it included, so the whole database set for "to_be_drawn" is searched,
-			// including articles that are already linked, instead of only the unlinked ones in the
-			// list.
+			// again with it included, keeping only the unlinked ones in the list.
 			if (!defs.Contains(vm.SelectedGaltenixAttribute))
 			{
                 defs.Add(vm.SelectedGaltenixAttribute);
-				items = builder.GetItemsByCondition("to_be_drawn", "=", true, defs);
+				items = builder.GetItemsByCondition("to_be_drawn", "=", true, defs).Where(a => articles.Any(x => x.Id == a.Id)).ToList();
 			}
 
 			ProgressMaxValue = items.Count;
@@ -518,7 +516,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			// so a type claimed by a one-candidate article is removed from every other list before
 			// articles with several candidates are tried. Articles with no candidates come last
 			// and only add a log line.
-			foreach (var item in symbolsMatchedToArticles.Where(match => match.Value.Any()).OrderBy(match => match.Value.Count).Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())))
+			foreach (var item in symbolsMatchedToArticles.Where(match => match.Value.Any()).OrderBy(match => match.Value.Count).Concat(symbolsMatchedToArticles.Where(match => !match.Value.Any())).ToList())
 			{
 				ProgressValue += 1;
 				OnPropertyChanged("ProgressValue");

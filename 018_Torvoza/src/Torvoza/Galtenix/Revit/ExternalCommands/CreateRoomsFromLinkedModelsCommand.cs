@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 				// We'll then search only for the existing ones in rooms we're going to work on
 				List<IExternalAttributeDefinition> allAttributes = (from a in roomAttributeConfiguration.Elements
 																	select a.ExternalAttributeDefinition into e
-																	where !e.IsReadOnly
+																	where e != null && !e.IsReadOnly
 																	select e)
 															  .ToList();
 
@@ -165,8 +165,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								// Get the room upper limit and retrieve the corresponding level in the current model
 								Level roomUpperLimit = null;
 								// The upper limit is only matched when it is a level other than
-								// the room's own; otherwise it stays null and UpdateRoomParams
-								// leaves UpperLimit unchanged.
+								// the room's own; otherwise the corresponding base level is used.
 								if (roomInLinkedModel.UpperLimit != null && roomInLinkedModel.UpperLimit.Name != roomInLinkedModelLevel.Name)
 								{
 									roomUpperLimit =
@@ -180,6 +179,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										roomsSkipped++;
 										continue;
 									}
+								}
+								else if (roomInLinkedModel.UpperLimit != null)
+								{
+									roomUpperLimit = correspondingLevel;
 								}
 
 								// Get the located point
@@ -207,7 +210,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 									// With exactly one match the room is moved and its attributes
 									// copied; with duplicates createdOrMovedRoom stays null, so
 									// the room is counted as skipped below.
-									if (currentRoomList.Count == 1)
+									if (currentRoomList.Count == 1 && !roomsProcessed.ContainsKey(roomInLinkedModelKey))
 									{
 										// Move the room, the move function checks if it's at the
 										// right level and moves it eventually
@@ -221,7 +224,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 											createdOrMovedRoom = roomToMove;
 
 									}
-									else if (warnDuplicateExistingRooms)
+									else if (currentRoomList.Count > 1 && warnDuplicateExistingRooms)
 									{
 										TaskDialog duplicateRoomInCurrentModel = new TaskDialog(Language.GetLang("LANG_SKIPPING_DUPLICATE_ROOM"));
 										duplicateRoomInCurrentModel.MainInstruction = Language.GetLang("LANG_X_ROOMS_WITH_SAME_ID_X_IN_CURRENT_MODEL").FormatWith(currentRoomList.Count, roomInLinkedModelKey);
@@ -256,20 +259,20 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								}
 								else
 								{
-									// Add a new room in the correct level
-									createdOrMovedRoom = data.Document.Create.NewRoom(correspondingLevel, location);
-									if (createdOrMovedRoom != null)
+									// Another room with the same id, in a different Link, has been already processed
+									if (roomsProcessed.ContainsKey(roomInLinkedModelKey))
 									{
-										// Another room with the same id, in a different Link, has been already processed
-										if (roomsProcessed.ContainsKey(roomInLinkedModelKey))
+										if (warnDuplicateProcessed)
 										{
-											if (warnDuplicateProcessed)
-											{
-												WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelKey, roomKeyRevitParameter, roomAttributeConfiguration, roomInLinkedModel);
-											}
-											hasSameKeyInOtherLinkedRooms = true;
+											WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelKey, roomKeyRevitParameter, roomAttributeConfiguration, roomInLinkedModel);
 										}
-										else if (!roomsProcessed.ContainsKey(roomInLinkedModelKey))
+										hasSameKeyInOtherLinkedRooms = true;
+									}
+									else
+									{
+										// Add a new room in the correct level
+										createdOrMovedRoom = data.Document.Create.NewRoom(correspondingLevel, location);
+										if (createdOrMovedRoom != null)
 										{
 											roomsAdded++;
 											roomsProcessed.Add(roomInLinkedModelKey, createdOrMovedRoom);

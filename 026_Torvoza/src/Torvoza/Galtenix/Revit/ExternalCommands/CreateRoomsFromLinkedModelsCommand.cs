@@ -118,9 +118,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
 				RevitUtilsExtensions.CreateInstanceSharedParameters(attributeConfiguration.Elements.Where(a => a.ExternalAttributeDefinition == null || !a.ExternalAttributeDefinition.IsReadOnly), RevitExternalRoomAttributeManager.Create(data).Category, data.Document);
 
-				// Unlike the filter above, this dereferences each definition without a null check,
-				// so every element must have an external attribute definition here.
-				var allAttributes = attributeConfiguration.Elements.Select(e => e.ExternalAttributeDefinition).Where(a => !a.IsReadOnly).ToList();
+				// Like the filter above, elements without an external attribute definition are
+				// left out here.
+				var allAttributes = attributeConfiguration.Elements.Select(e => e.ExternalAttributeDefinition).Where(a => a != null && !a.IsReadOnly).ToList();
 
 				// Get a collection of the rooms in this model
 				var roomIdsInCurrentModel = roomKeys.GetDictionaryList<Room>(data.Document, secondaryKeyAttribute, useImportConfiguration);
@@ -173,9 +173,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 								}
 
 								Level correspondingUpperLimit = null;
-								// An upper limit equal to the room's own level is treated as
-								// unset, and the current room's upper limit is then left
-								// unchanged.
+								// An upper limit equal to the room's own level reuses the
+								// corresponding base level, without a second level lookup.
 								var isUpperLimitSet = roomInLinkedModel.UpperLimit != null && roomInLinkedModel.UpperLimit.Name != linkedLevel.Name;
 								if (isUpperLimitSet)
 								{
@@ -187,6 +186,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										numSkipped++;
 										continue;
 									}
+								}
+								else if (roomInLinkedModel.UpperLimit != null)
+								{
+									correspondingUpperLimit = correspondingLevel;
 								}
 
 								var locationPoint = roomInLinkedModel.Location as LocationPoint;
@@ -209,7 +212,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										continue;
 									}
 
-									if (u.Count == 1)
+									if (u.Count == 1 && !keyIdsCreated.ContainsKey(keyValue))
 									{
 
 										// If no duplicates found
@@ -225,7 +228,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 											newRoom = existingRoom;
 										}
 									}
-									else if (warnDuplicateExistingRooms)
+									else if (u.Count > 1 && warnDuplicateExistingRooms)
 									{
 										var dialog = new TaskDialog(Language.GetLang("LANG_SKIPPING_DUPLICATE_ROOM"))
 										{
@@ -242,8 +245,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 										warnDuplicateExistingRooms = !dialog.WasVerificationChecked();
 									}
 
-									// The room may already have been moved or recreated above
-									// before it is marked as ignored here.
+									// A key already handled from an earlier link or instance is
+									// not moved above and is marked as ignored here.
 									if (keyIdsCreated.ContainsKey(keyValue))
 									{
 

@@ -144,11 +144,11 @@ namespace Torvoza.Galtenix.Revit.ImportRooms
             if (OnlyPlaced)
                 revitMissingRooms = revitMissingRooms.Where(r => r.Location != null);
             
-            // Elements with no design option are also dropped, not only those in secondary
-            // options.
+            // Elements with no design option are kept; only those in secondary options are
+            // dropped.
             if (OnlyPrimaryDesignOption)
-                revitMissingRooms = revitMissingRooms.Where(r => r.DesignOption != null
-                                                             && r.DesignOption.IsPrimary);
+                revitMissingRooms = revitMissingRooms.Where(r => r.DesignOption == null
+                                                             || r.DesignOption.IsPrimary);
             
             var syncData = new RevitSpatialElementSyncManager<Room>(AttributeConfiguration);
             var result = syncData.SyncMatch(rooms, revitMissingRooms, commandData);
@@ -170,11 +170,11 @@ namespace Torvoza.Galtenix.Revit.ImportRooms
             
             Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<Views.AttributeConfigurationSelectionWindow>(this, attributeSelectionViewModel);
 
-            // Reads the selection after the modal dialog closes; a null SelectedConfiguration
-            // would throw here.
+            // Reads the selection after the modal dialog closes; with nothing selected the
+            // current configuration stays.
             return target == TargetSpatialElement.Room ? 
-                attributeSelectionViewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration
-                : attributeSelectionViewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                attributeSelectionViewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? AttributeConfiguration
+                : attributeSelectionViewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? AttributeConfiguration;
         }
     }
 }

@@ -705,6 +705,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                         if (article == null)
                         {
+                            transaction.RollBack();
                             TaskDialog.Show(Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
                             return;
                         }
@@ -724,6 +725,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                                 MainIcon = TaskDialogIcon.TaskDialogIconWarning
                             };
 
+                            transaction.RollBack();
                             message.Show();
                             return;
                         }
@@ -811,6 +813,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                 if (article == null)
                 {
+                    transaction.RollBack();
                     TaskDialog.Show(Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_TITLE"), Language.GetLang("LANG_INVALID_INSTANCES_CONFIGURATION_INSTRUCTION"));
                     return;
                 }
