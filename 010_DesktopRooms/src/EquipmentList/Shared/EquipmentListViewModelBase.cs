@@ -62,7 +62,6 @@ namespace Desktop.Rooms.EquipmentList.Shared
 		private ReadOnlyObservableCollection<IOccurrenceViewModel<TOccurrenceType>> occurrences;
 		private bool occurrenceListDirty;
 		private bool isOccurrenceListPopulating;
-		private bool saveCancelled;
 
 		#endregion
 
@@ -301,9 +300,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 
 		public void Save()
 		{
-			saveCancelled = false;
-			PerformSave();
-			if (!saveCancelled)
+			if (PerformSave())
 				Reload(ConfirmSaving.No);
 		}
 
@@ -676,8 +673,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 				MessageBoxResult result = PromptUserToSave(MessageBoxButton.YesNoCancel);
 				if (result == MessageBoxResult.Yes)
 				{
-					Save();
-					if (saveCancelled)
+					if (!PerformSave())
 						return;
 				}
 				else if (result == MessageBoxResult.Cancel)
@@ -707,10 +703,14 @@ namespace Desktop.Rooms.EquipmentList.Shared
 			occurrenceListDirty = false;
 		}
 
-		private void PerformSave()
+		/// <summary>
+		/// Returns false when the user cancelled the change list that the save needed, so nothing was
+		/// written.
+		/// </summary>
+		private bool PerformSave()
 		{
 			if (!HasChanges())
-				return;
+				return true;
 
 			var changeListStarted = false;
 			try
@@ -723,10 +723,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 				{
 					changeListStarted = StartLoggingToTemporaryChangeList();
 					if (!changeListStarted)
-					{
-						saveCancelled = true;
-						return;
-					}
+						return false;
 				}
 
 				DeselectUnsavedOccurrences();
@@ -750,6 +747,7 @@ namespace Desktop.Rooms.EquipmentList.Shared
 				if (changeListStarted)
 					changeListService.Stop(ChangeListState.Instance);
 			}
+			return true;
 		}
 
 		private void DeselectUnsavedOccurrences()
