@@ -898,17 +898,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
                 
                 AttributeConfiguration ac;
-                // A dialog closed with nothing chosen leaves the current configuration as it is.
-                if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE
-                    ? viewmodel.SpaceAttributeConfigs.SelectedConfiguration == null
-                    : viewmodel.RoomAttributeConfigs.SelectedConfiguration == null)
-                    return;
                 if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
-                	ac = viewmodel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                	ac = viewmodel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration;
                 else
-                	ac = viewmodel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+                	ac = viewmodel.RoomAttributeConfigs.SelectedConfiguration?.Configuration;
                 
-                if (UniqueRoomAttributeConfiguration != ac)
+                // A dialog closed with nothing chosen leaves the current configuration as it is.
+                if (ac != null && UniqueRoomAttributeConfiguration != ac)
                 {
                 	UniqueRoomAttributeConfiguration = ac;
                 	OnPropertyChanged("UniqueRoomAttributeConfiguration");
@@ -931,16 +927,12 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
 
                 AttributeConfiguration ac;
-                if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE
-                    ? viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration == null
-                    : viewmodel.StandardRoomAttributeConfigs.SelectedConfiguration == null)
-                    return;
                 if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
-                    ac = viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration.Configuration;
+                    ac = viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration;
                 else
-                    ac = viewmodel.StandardRoomAttributeConfigs.SelectedConfiguration.Configuration;
+                    ac = viewmodel.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration;
                     
-                if (StandardRoomAttributeConfiguration != ac)
+                if (ac != null && StandardRoomAttributeConfiguration != ac)
                 {
                     StandardRoomAttributeConfiguration = ac;
                     OnPropertyChanged("StandardRoomAttributeConfiguration");
