@@ -127,7 +127,6 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
             // Read before any deletion so it can serve as the baseline for the difference.
             double wallArea = wall.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble();
             double totalArea;
-            var subTransactionRan = false;
             
             // A full temporary transaction only works when no transaction is open. If one is
             // already open, as inside a transactional attribute update, the same work runs in a
@@ -148,7 +147,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
                 return wall.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble();
             }, doc, out totalArea))
             {
-                TryExecuteInTempSubTransaction(() =>
+                if (!TryExecuteInTempSubTransaction(() =>
                 {
                     foreach (ElementId id in wall.FindInserts(true, true, true, true))
                     {
@@ -159,10 +158,8 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
                         }
                     }
                     doc.Regenerate();
-                    subTransactionRan = true;
                     return wall.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble();
-                }, doc, out totalArea);
-                if (!subTransactionRan)
+                }, doc, out totalArea))
                 {
                     totalArea = wallArea;
                 }
@@ -171,7 +168,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
             return totalArea - wallArea;
         }
 
-        private static void TryExecuteInTempSubTransaction<T>(Func<T> func, Document doc, out T res)
+        private static bool TryExecuteInTempSubTransaction<T>(Func<T> func, Document doc, out T res)
         {
             res = default(T);
             try
@@ -182,12 +179,14 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
                     {
                         res = func.Invoke();
                         transaction.RollBack();
+                        return true;
                     }
                 }
             }
             catch (Autodesk.Revit.Exceptions.InvalidOperationException)
             {
             }
+            return false;
         }
 
         private static bool TryExecuteInTempTransaction<T>(Func<T> func, Document doc, out T res)
