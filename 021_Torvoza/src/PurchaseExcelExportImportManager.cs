@@ -20,7 +20,6 @@ public class PurchaseExcelExportImportManager
 	/// Reply codes returned by the three-button TextBox shown in ExportTenderArticles; any other
 	/// reply exports without a template.
 	/// </summary>
-	private const int ReplyOkay = 1;
 	private const int ReplyCancel = 2;
 	private const int ReplyYes = 6;
 
