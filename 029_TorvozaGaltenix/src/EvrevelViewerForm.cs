@@ -337,7 +337,7 @@ namespace Torvoza.Galtenix
                     // Only a streaming project is configured and marked initialized. ViewerReady
                     // is raised after every successful load even when isInitialized stays false,
                     // so handlers should check IsInitialized().
-                    if (streamingProject.IsActive)
+                    if (streamingProject != null && streamingProject.IsActive)
                     {
                         EnterpriseControl.SetMemoryCanUse(0);
                         streamingProject.Threshold = 0.02f;
