@@ -257,7 +257,7 @@ namespace VulcanRTFuncs
 						str3 = str3 + str4;
 						// Literals take up an input position unless NonTemplate is set, in which
 						// case they are inserted between characters.
-						if (nPicFunc != TransformFunc.NonTemplate)
+						if ((nPicFunc & TransformFunc.NonTemplate) != TransformFunc.NonTemplate)
 						{
 							str3Index++;
 						}
@@ -737,7 +737,7 @@ namespace VulcanRTFuncs
                     }
                     else
                     {
-                        str = m.Groups[0].Value;
+                        str = m.Groups["hex"].Value;
                         if (m.Groups["hex"].Success)
                         {
                             // The "0x" prefix in str is accepted by Convert.ToUInt32 with base 16.
