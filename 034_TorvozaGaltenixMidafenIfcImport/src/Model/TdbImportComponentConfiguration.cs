@@ -334,6 +334,8 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
             // never load rows from the database into it; its id is not cloned and a load would
             // query the wrong key.
             clone.ifcClassesLoaded = true;
+            clone.ifcClasses = new ObservableCollection<string>();
+            clone.ifcClasses.CollectionChanged += clone.IfcClasses_CollectionChanged;
             clone.attributeConfigurationsLoaded = true;
             // The original is always the root of a clone chain: cloning a clone points to the same
             // first configuration, not to the intermediate copy.
