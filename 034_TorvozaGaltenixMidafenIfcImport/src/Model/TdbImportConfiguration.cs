@@ -199,6 +199,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
             // Set before filling the clone so it never loads rows by its uncloned id and holds
             // only the copied components.
             clone.componentConfigurationsLoaded = true;
+            clone.componentConfigurations.CollectionChanged += clone.ComponentConfigurations_CollectionChanged;
 
             // clone componentConfigs
             foreach (var configuration in ComponentConfigurations)
