@@ -61,8 +61,8 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                     }
 
                     //Get Component Classifications by Codes
-                    ClassificationSuggestions.AddRangeUnique(suggestionSet.GetClassificationRecords(project, logger));
-                    Classification = ClassificationSuggestions[0];
+                    ClassificationSuggestions.AddRangeUnique(suggestionSet.GetClassificationRecords(project, logger).Where(r => r != null).ToArray());
+                    Classification = ClassificationSuggestions.FirstOrDefault();
 
                     SystemClassificationSuggestion = suggestionSet.SystemClassificationSuggestion;
                 }
@@ -290,6 +290,8 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                     classification = (TdbComponentClassificationRecord)records[tdbComponent.ClassificationId];
                     ClassificationSuggestions = new System.Collections.ObjectModel.ObservableCollection<TdbComponentClassificationRecord>();
                     ClassificationSuggestions.Add(Classification);
+                    OnPropertyChanged("ClassificationSuggestions");
+                    OnPropertyChanged("State");
                 }
 
                 // Other entries in the same system may have offered this component as a choice.
@@ -1182,7 +1184,8 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                 }
             }
 
-            // When all requested properties are mapped to the type, the type is returned. In every
+            // When all requested properties are mapped to the type, the type is returned if there
+            // is one, and otherwise the instance. In every
             // other case the instance is returned, including when the property list is empty,
             // because All is then true and the type is returned.
             if(!continueSearch)
@@ -1193,7 +1196,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
             {
                 if(attributeConfigurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type))
                 {
-                    return ifcType;
+                    return ifcType != null ? (IfcObjectDefinition)ifcType : (IfcObjectDefinition)ifcInstance;
                 }
                 else
                 {
@@ -1528,7 +1531,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                 // sets gets "279".
                 var instanceOrType = GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "Name", importConfiguration, logger);
 
-                var name = instanceOrType.Name.ToString().ToLower();
+                var name = instanceOrType.Name != null ? instanceOrType.Name.ToString().ToLower() : string.Empty;
                 if(name.Contains("fire") || name.Contains("oven"))
                 {
                     // Kjøkkeninnretninger og kjøkkentilbehør
