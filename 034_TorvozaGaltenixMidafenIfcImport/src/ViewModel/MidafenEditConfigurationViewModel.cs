@@ -697,6 +697,10 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
             {
                 SelectedComponentConfiguration = componentConfigurations[0];
             }
+            else
+            {
+                SelectedComponentConfiguration = null;
+            }
         }
 
         private void RemoveIfcClass(object param)
@@ -744,11 +748,14 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
 
             selectedImportConfiguration.Save();
             importConfigurations.Remove(selectedImportConfiguration);
-            // If the last configuration is removed, the selection still points to the deleted
-            // item, and nothing resets it to null.
+            // If the last configuration is removed, the selection is reset to null.
             if (importConfigurations.Count > 0)
             {
                 SelectedImportConfiguration = importConfigurations[0];
+            }
+            else
+            {
+                SelectedImportConfiguration = null;
             }
         }
 
@@ -809,12 +816,14 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
         }
 
         /// <summary>
-        /// Only the currently selected configuration is checked for unsaved changes. Edits to other
-        /// configurations made earlier in the session are not prompted for.
+        /// Every configuration in the list is checked for unsaved changes, and all changed ones
+        /// are saved if the user agrees.
         /// </summary>
         private void ConfirmSaveImportConfiguration()
         {
-            if (selectedImportConfiguration == null || !selectedImportConfiguration.HasConfigurationChanged())
+            List<TdbImportConfiguration> changedConfigurations = importConfigurations
+                .Where(configuration => configuration.HasConfigurationChanged()).ToList();
+            if (changedConfigurations.Count == 0)
             {
                 return;
             }
@@ -823,7 +832,10 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                 string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
             {
-                selectedImportConfiguration.Save();
+                foreach (TdbImportConfiguration configuration in changedConfigurations)
+                {
+                    configuration.Save();
+                }
             }
         }
 
