@@ -73,14 +73,13 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
         #endregion
 
         /// <summary>
-        /// The list built here is discarded and only change notification is raised, so Properties
-        /// keeps its previous list until UpdateProperties runs.
+        /// The list is rebuilt and regrouped for the new configuration, so Properties reflects it
+        /// at once.
         /// </summary>
         public void SetCurrentConfiguration(TdbImportConfiguration configuration)
         {
             importConfiguration = configuration;
-            BuildProperties();
-            OnPropertyChanged("Properties");
+            UpdateProperties();
         }
 
         /// <summary>
