@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                     componentVM.LoadNameFromInstance();
                     sorted.Add(componentVM);
                 }
-                else if (existingIds.Count == 1)
+                else if (existingIds.Count == 1 && componentVM.ImportInstances.All(i => GetExistingTdbComponentId(i.Instance).HasValue))
                 {
                     // all instances are existing the same component, merge into one vm
                     var existingTdbComponentId = existingIds[0];
