@@ -27,6 +27,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel {
 		private bool isExpanded;
 		private bool isImportedInCurrentTransaction;
 		private TdbSystemClassification classification;
+		private TdbSystem tdbSystemBeforeImport;
 
 		/// <summary>
 		/// Konstruktor für IfcProducts die nicht in ein System gruppiert sind.
@@ -413,6 +414,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel {
 		/// </summary>
 		internal bool Import(MidafenImportLogger logger) {
 			TdbManager tdbManager = (TdbManager)Project.TdbManager;
+			this.tdbSystemBeforeImport = this.TdbSystem;
 
 			if (this.TdbSystem == null) {
 				// Classification must not be null here; the command only imports systems that have
@@ -445,15 +447,15 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel {
 		}
 
 		/// <summary>
-		/// Runs only once per import, and only for systems that Import touched. On failure the new
-		/// or assigned TdbSystem is dropped so the preview matches the rolled-back database.
+		/// Runs only once per import, and only for systems that Import touched. On failure the
+		/// TdbSystem from before Import is restored so the preview matches the rolled-back database.
 		/// </summary>
 		internal void SetImportStatus(bool success) {
 			if (this.isImportedInCurrentTransaction) {
 				this.isImportedInCurrentTransaction = false;
 
 				if (!success) {
-					this.TdbSystem = null;
+					this.TdbSystem = this.tdbSystemBeforeImport;
 				}
 
 				ImportComponents
