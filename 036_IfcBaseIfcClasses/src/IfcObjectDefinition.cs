@@ -109,7 +109,12 @@ namespace Ifc.Base.IfcClasses
             get
             {
                 List<IfcObjectDefinition> retVal = new List<IfcObjectDefinition>();
-                foreach (IfcRelDecomposes instRel in this.IsDecomposedBy)
+                Aggregate<IfcRelDecomposes> isDecomposedBy = this.IsDecomposedBy;
+                if (isDecomposedBy == null)
+                {
+                    return retVal;
+                }
+                foreach (IfcRelDecomposes instRel in isDecomposedBy)
                 {
                     foreach (IfcObjectDefinition rel in instRel.RelatedObjects)
                     {
