@@ -29,9 +29,9 @@ namespace Ifc.Base.IfcClasses
         {
             base.LoadValues(row);
 
-            // Convert.ToInt32 rounds fractional values to even (2.5 becomes 2) and throws on a
-            // DBNull column, so a row with no count fails to load.
-            Attributes["CountValue"] = Convert.ToInt32(row["CountValue"]);
+            // Convert.ToInt32 rounds fractional values to even (2.5 becomes 2); a DBNull
+            // column is stored as a null count.
+            Attributes["CountValue"] = row.IsNull("CountValue") ? (System.Nullable<int>)null : Convert.ToInt32(row["CountValue"]);
         }
     }
 }
