@@ -147,6 +147,7 @@ namespace soltaDex
 				if (Operators.CompareString(value, MModelName, false) != 0)
 				{
 					MModelName = value;
+					MFoldersLoaded = false;
 					Refresh();
 				}
 			}
@@ -756,7 +757,7 @@ namespace soltaDex
 						Item = new EntityFolder(this, 0L);
 						Item.FolderName = Marshal.PtrToStringAnsi(edmiCellString(instancesResultHandle.Handle, FolderNumber, 1));
 						Item.SetFolderId = FolderId;
-						Item.MInstancesAggregate = (long)edmiCellString(instancesResultHandle.Handle, FolderNumber, 2);
+						Item.MInstancesAggregate = (long)edmiCellInt(instancesResultHandle.Handle, FolderNumber, 2);
 					}
 
 					Item.MExtentId = FolderId;
