@@ -429,9 +429,20 @@ namespace soltaDex
 		{
 			if (Row.Table.Columns.Contains("ModelId") & Row.Table.Columns.Contains("CreatedDate"))
 			{
-				// The date is taken as text and must match the form used when the UID was built,
-				// or the lookup fails and throws.
-				string CreatedDate = Conversions.ToString(Row["CreatedDate"]);
+				// The date is converted the same way as when the UID was built, so the key text
+				// matches; a row that is not in the cache still throws.
+				DateTime createdDateValue;
+				try
+				{
+					createdDateValue = edmiContext.UnpackEDMDate(Conversions.ToInteger(Row["CreatedDate"]));
+				}
+				catch (Exception ex)
+				{
+					ProjectData.SetProjectError(ex);
+					createdDateValue = Conversions.ToDate(Row["CreatedDate"]);
+					ProjectData.ClearProjectError();
+				}
+				string CreatedDate = createdDateValue.ToString();
 				long ModelId = Conversions.ToLong(Row["ModelId"]);
 				if (Models.ContainsKey(ModelId.ToString() + "_" + CreatedDate))
 				{
