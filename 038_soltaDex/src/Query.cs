@@ -762,7 +762,7 @@ namespace soltaDex
                             }
                             else if (argument.GetType().Name.StartsWith("KeyValuePair"))
                             {
-                                P28Arguments += "<aggregate-wrapper" + ArgPosAttr + ">";
+                                P28Arguments += "<aggregate-wrapper>";
                                 Object localKey = null;
                                 Object localValue = null;
                                 //
