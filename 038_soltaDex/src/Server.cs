@@ -488,15 +488,14 @@ namespace soltaDex
         public void DeleteWorkspace(string WorkspaceName)
         {
             edmiDeleteWorkspace(ServerConnection.Handle, WorkspaceName);
-            Model OldWorkspaceObject;
+            Workspace OldWorkspaceObject;
             string ErrorText = "Server:DeleteWorkspace. Failed to delete workspace" + WorkspaceName + ".";
             edmiErrorTest(ref ErrorText);
-            // The collection holds Workspace objects, so this cast to Model runs against that
-            // content.
-            OldWorkspaceObject = (Model)WorkspacesCollection[WorkspaceName];
+            // The collection holds Workspace objects, and the cache is keyed by their UID.
+            OldWorkspaceObject = (Workspace)WorkspacesCollection[WorkspaceName];
             if (OldWorkspaceObject != null)
             {
-                MEDMInstancesByUIDTable.Remove(OldWorkspaceObject.WorkspaceName);
+                MEDMInstancesByUIDTable.Remove(OldWorkspaceObject.WorkspaceUID);
             }
             LoadWorkspaces();
         }
@@ -1706,8 +1705,8 @@ namespace soltaDex
             }
             MDBVersion = Marshal.PtrToStringAnsi(edmiCellString(Result.Handle, 1, 1));
             MUsersAggrId = (Int64)(edmiCellInt(Result.Handle, 1, 2));
-            // This cell is read with row 0, while the neighbouring cells use row 1.
-            MGroupsAggrId = (Int64)(edmiCellInt(Result.Handle, 0, 3));
+            // This cell is read with row 1, like the neighbouring cells.
+            MGroupsAggrId = (Int64)(edmiCellInt(Result.Handle, 1, 3));
             MRepositoriesAggrId = (Int64)(edmiCellInt(Result.Handle, 1, 4));
             MSchemasAggrId = (Int64)(edmiCellInt(Result.Handle, 1, 5));
             MEDMIVersion = Marshal.PtrToStringAnsi(edmiVersion(ServerConnection.Handle));
@@ -1867,8 +1866,9 @@ namespace soltaDex
             CountModel = 0;
             MSchemataDictionary.Clear();
             MServiceSchemataDictionary.Clear();
-            // Has one spare slot beyond the row count, so the last element stays null.
-            MServiceSchemata = new ServiceSchema[MServiceSchemataTable.Rows.Count + 1];
+            MSchemata = null;
+            // Has one slot per row.
+            MServiceSchemata = new ServiceSchema[MServiceSchemataTable.Rows.Count];
             foreach (DataRow SchemaDataRow_loopVariable in MServiceSchemataTable.Rows)
             {
                 SchemaDataRow = SchemaDataRow_loopVariable;
@@ -1908,8 +1908,7 @@ namespace soltaDex
                         NewExpressSchema.MLineNumberOffset = Convert.ToInt32(SchemaDataRow["SchemaLineNumberOffset"]);
                     }
                     MSchemataDictionary.Add(NewExpressSchema.Name, NewExpressSchema);
-                    // MSchemata is not cleared at the start, so entries from an earlier load stay
-                    // past CountModel. The array only grows, one slot at a time.
+                    // MSchemata is cleared at the start. The array only grows, one slot at a time.
                     if (MSchemata == null)
                     {
                         MSchemata = new ExpressSchema[CountModel + 1];
