@@ -70,7 +70,7 @@ namespace soltaDex.edmiCOM
 				{
 					var status = edmiClass.edmiRstErrorCode(MRst.Handle);
 					var ptr = edmiClass.edmiErrorText(status);
-					int value = ptr.ToInt32();
+					long value = ptr.ToInt64();
 					// Values from 19001 to 100000000 are reported as an soltaDex error code with
 					// the pointer's value, and only values outside that range are read as an ANSI
 					// string.
