@@ -736,7 +736,7 @@ namespace soltaDex.edmiCOM{
                 }
             }
             this.MMErrno = edmiContextErrorCode(this.MServerObj.ServerConnection.Handle);
-            OpenRepository = this.MWorkspaceObj.MWorkspaceId;
+            OpenRepository = this.MWorkspaceObj != null ? this.MWorkspaceObj.MWorkspaceId : 0L;
             return OpenRepository;
         }
 
@@ -1011,6 +1011,13 @@ namespace soltaDex.edmiCOM{
                     }
                 } else if (WsObj == null) {
                     Repository = "DataRepository";
+                    if (this.MServerObj.WorkspacesCollection.Contains(Repository)) {
+                        WsObj = (Workspace)this.MServerObj.WorkspacesCollection[Repository];
+                        this.MWorkspaceObj = WsObj;
+                    } else {
+                        CreateModel = 19006;
+                        return CreateModel;
+                    }
                 }
                 WsObj.CreateModel(Model, Schema, edmiContext.edmiCreatModelOptions.DEFAULT_CREATE_MODEL_OPTIONS);
             } catch (Exception exception) {
@@ -1081,7 +1088,8 @@ namespace soltaDex.edmiCOM{
             }
             try {
                 // The given or current repository has to be cached. When the named model is not
-                // cached, the current model's contents are deleted instead.
+                // cached, the current model object is used only if it is that model, and
+                // otherwise 19007 is returned.
                 if (Conversions.ToBoolean(Operators.CompareString(Repository, "", false))) {
                     if (this.MServerObj.WorkspacesCollection.Contains(Repository)) {
                         Workspace Ws = (Workspace)this.MServerObj.WorkspacesCollection[Repository];
@@ -1089,8 +1097,10 @@ namespace soltaDex.edmiCOM{
                             if (Ws.ModelsCollection.Contains(Model)) {
                                 soltaDex.Model Mdl = (soltaDex.Model)Ws.ModelsCollection[Model];
                                 Mdl.DeleteModelContents();
-                            } else {
+                            } else if (this.MModelObj != null && Operators.CompareString(Model, this.MModel, false) == 0 && Operators.CompareString(Repository, this.MRepository, false) == 0) {
                                 this.MModelObj.DeleteModelContents();
+                            } else {
+                                return 19007L;
                             }
                             this.MMErrno = edmiContextErrorCode(this.MServerObj.ServerConnection.Handle);
                             DeleteModelContents = this.MMErrno;
@@ -2690,6 +2700,7 @@ namespace soltaDex.edmiCOM{
                 if (this.MMErrno == 0) {
                     this.MMErrno = CheckoutResult;
                 }
+                CheckoutToFile = this.MMErrno;
 
                 // MOptions and MResultFormat are reset after every checkout, so they have to be
                 // set again before the next one.
