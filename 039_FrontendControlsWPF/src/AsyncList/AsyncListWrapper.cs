@@ -71,9 +71,9 @@ namespace Frontend.Controls.WPF.AsyncList
             foreach(var pageId in pagesToLoad)
             {
                 // A page is added only if every earlier page is already in the list; with a page
-                // size of 50, page 2 needs exactly 100 items. On a gap nothing is added and an
-                // empty result is reported.
-                if (list.Count != pageId * asyncList.PageSize) { return new List<T>(); }
+                // size of 50, page 2 needs exactly 100 items. On a gap no further page is added and
+                // only the pages gathered before it are reported.
+                if (list.Count + loadedItems.Count != pageId * asyncList.PageSize) { break; }
 
                 loadedPages.Add(pageId);
                 loadedItems.AddRange(asyncList.Pages[pageId]);
