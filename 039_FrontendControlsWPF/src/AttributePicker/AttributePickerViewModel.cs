@@ -506,8 +506,8 @@ namespace Frontend.Controls.WPF.AttributePicker
             int used = internalUsedAttributes.Count;
 
             // A lifted comparison: it is false when no configuration is set. With a maximum of 10,
-            // OK is enabled only up to 9 attributes.
-            return max > used;
+            // OK is enabled up to 10 attributes.
+            return max >= used;
         }
 
         private void OnFlatListSelectionChanged()
