@@ -138,7 +138,7 @@ namespace Frontend.Controls.WPF.BasicTreeView
         {
             // Descendants are filtered first so that each child's IsEmpty already reflects its
             // filtered subtree when this level's filter is evaluated.
-            foreach (var childInChildren in children.OfType<TreeItemViewModel>().Where(c => !c.Children.IsEmpty))
+            foreach (var childInChildren in children.SourceCollection.OfType<TreeItemViewModel>().Where(c => c.childrenCollection.Count > 0))
             {
                 FilterAllChildren(childInChildren.Children, predicate);
             }
