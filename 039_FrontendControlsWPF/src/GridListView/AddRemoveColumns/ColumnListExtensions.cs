@@ -26,9 +26,9 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
                 columnsWithoutFirst.ElementAt(currColIndex).DefaultPosition = currColIndex + lowestPosFirst + 1;
             }
 
-            // This returns the input in its original order, not sorted, but the columns now carry
-            // the new positions.
-            return columns.ToList();
+            // The renumbering keeps the relative order, so the sorted list is still in position order
+            // and the columns now carry the new positions.
+            return orderedByPos;
         }
 
         public static IEnumerable<IGridListViewColumnDefinition> UpdateDefaultPositionsStartingFrom(this IEnumerable<IGridListViewColumnDefinition> columns, int startingPosition)
