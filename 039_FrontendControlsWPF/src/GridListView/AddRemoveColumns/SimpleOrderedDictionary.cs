@@ -158,16 +158,16 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
             }
             // The bound is raised before the checks below so that the new item can take the slot
             // one past the current end. For example, with 3 items the new maximum is 4.
-            maxSortValue++;
+            maxSortValue = minSortValue + internalDictionary.Count;
             int sortValue = item.GetPropertyValue(sortByPropertyLambda);
             var existingSortValueList = internalDictionary.Values
                 .Select(v => v.GetPropertyValue(sortByPropertyLambda))
                 .ToList();
-            // A sort value beyond the new end is replaced with the first unused value above 1,
+            // A sort value beyond the new end is replaced with the new end value,
             // instead of leaving a gap.
             if (sortValue > maxSortValue)
             {
-                sortValue = existingSortValueList.FindFirstUnusedValueHigherThan(1);
+                sortValue = maxSortValue;
                 item.SetPropertyValue(sortByPropertyLambda, sortValue);
             }
             else
