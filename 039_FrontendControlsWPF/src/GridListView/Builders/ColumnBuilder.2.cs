@@ -264,9 +264,8 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
         protected int GetNextFreeDefaultPosition()
         {
-            // The next free position is the count plus one, so it assumes the keys are 1..n with
-            // no gaps.
-            return RegisteredDefaultColumns.Keys.Count() + 1;
+            // The next free position is one above the highest position already registered.
+            return RegisteredDefaultColumns.Keys.DefaultIfEmpty(0).Max() + 1;
         }
 
         protected int GetNextFreeCurrentPosition()
