@@ -29,9 +29,13 @@ namespace Frontend.Controls.WPF.GridListView.Builders
             }
 
             // Any value that is neither a converted list nor a column sequence ends up null here,
-            // and the loop below then throws.
+            // and yields an empty list.
             var allAttributes = value as IEnumerable<IGridListViewColumnDefinition>;
             var attributes = new List<DbAttributeDefinition>();
+            if (allAttributes == null)
+            {
+                return attributes;
+            }
             foreach (var attributeColumn in allAttributes)
             {
                 if (attributeColumn is AttributeGridListViewColumnDefinition)
