@@ -135,6 +135,10 @@ namespace Frontend.Controls.WPF.GridListView.ColumnFilters
                 {
                     Apply(GetCurrentValue());
                 }
+                else if (value == null)
+                {
+                    Clear(false);
+                }
             }
         }
 
@@ -148,6 +152,10 @@ namespace Frontend.Controls.WPF.GridListView.ColumnFilters
                 if (!ShouldClear())
                 {
                     Apply(GetCurrentValue());
+                }
+                else if (value == null)
+                {
+                    Clear(false);
                 }
             }  
         }
