@@ -109,7 +109,7 @@ namespace Frontend.Controls.WPF.GridListView
 
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                    foreach (ContextMenuItem item in e.NewItems)
+                    foreach (ContextMenuItem item in e.OldItems)
                     {
                     }
 
