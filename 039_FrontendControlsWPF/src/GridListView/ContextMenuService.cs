@@ -46,7 +46,12 @@ namespace Frontend.Controls.WPF.GridListView
             var gridListView = (GridListView) d;
             var contextMenuItemViewModels = new List<ContextMenuItemViewModel>();
             var items = (ContextMenuItems) e.NewValue;
-            // Throws if the property is cleared to null, because NewValue is used without a check.
+            // A null value clears the displayed items.
+            if (items == null)
+            {
+                gridListView.ContextMenuItems = contextMenuItemViewModels;
+                return;
+            }
             items
                 .Select(c => c.CreateContextItemViewModelFromContextMenuItem(gridListView))
                 .ForEach(contextMenuItemViewModels.Add);
