@@ -57,15 +57,15 @@ namespace Frontend.Controls.WPF.GridListView
             DependencyProperty.Register("CustomSortProvider", typeof (ICustomSorterProvider), typeof (GridListView), new UIPropertyMetadata(null));
 
         public static readonly DependencyProperty ClientSideSortingProperty =
-            DependencyProperty.Register("ClientSideSorting", typeof (bool), typeof (GridListView), new UIPropertyMetadata(null));
+            DependencyProperty.Register("ClientSideSorting", typeof (bool), typeof (GridListView), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty ColumnFilterManagerProperty =
             DependencyProperty.Register("ColumnFilterManager", typeof (IColumnFilterManager), typeof (GridListView), new UIPropertyMetadata(null));
 
-        public static readonly DependencyProperty AllowColumnSortingProperty = DependencyProperty.Register("AllowColumnSorting", typeof (bool), typeof (GridListView), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty AllowColumnSortingProperty = DependencyProperty.Register("AllowColumnSorting", typeof (bool), typeof (GridListView), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty AllowColumnFilteringProperty =
-            DependencyProperty.Register("AllowColumnFiltering", typeof(bool), typeof(GridListView), new UIPropertyMetadata(null));
+            DependencyProperty.Register("AllowColumnFiltering", typeof(bool), typeof(GridListView), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty ExportToExcelCommandProperty = DependencyProperty.Register("ExportToExcelCommand", typeof(ICommand), typeof(GridListView), new UIPropertyMetadata(null));
 
@@ -772,7 +772,7 @@ namespace Frontend.Controls.WPF.GridListView
                 SetSort(CurrentSortColumn);
             }
 
-            DependencyPropertyDescriptor.FromProperty(ItemsSourceProperty, typeof(GridView))?.AddValueChanged(this, (o, args) => SetSort(CurrentSortColumn));
+            DependencyPropertyDescriptor.FromProperty(ItemsSourceProperty, typeof(GridListView))?.AddValueChanged(this, (o, args) => SetSort(CurrentSortColumn));
             LoadSortColumn();
         }
 
