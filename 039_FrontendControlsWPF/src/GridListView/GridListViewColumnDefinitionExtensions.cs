@@ -15,11 +15,10 @@ namespace Frontend.Controls.WPF.GridListView
 
             foreach (var columnDefinition in definitions)
             {
-                // One null definition makes the whole result empty, even when valid definitions
-                // came before it.
+                // A null definition is skipped; the valid definitions still get their layout.
                 if (columnDefinition == null)
                 {
-                    return Enumerable.Empty<IDefaultGridListViewColumnInfo>();
+                    continue;
                 }
 
                 var defaultInfo = new DefaultGridListViewColumnInfo(columnDefinition.StringId, columnDefinition.DefaultPosition,
