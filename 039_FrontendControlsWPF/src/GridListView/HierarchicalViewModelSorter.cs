@@ -62,6 +62,11 @@ namespace Frontend.Controls.WPF.GridListView
             var first = (TVm) x;
             var last = (TVm) y;
 
+            if (first.UniqueRowId == last.UniqueRowId)
+            {
+                return 0;
+            }
+
             /* If the first item is a parent of the last one */
             if (IsFirstParentOfLast(first, last))
             {
@@ -189,7 +194,9 @@ namespace Frontend.Controls.WPF.GridListView
 
             /* When a parent is found, sanity check that the Parents are the same */
             if (firstDirectToCommon.Parent != null && lastDirectToCommon.Parent != null
-                && !firstDirectToCommon.Parent.Equals(lastDirectToCommon.Parent))
+                && !(customComparer == null
+                    ? firstDirectToCommon.Parent.Equals(lastDirectToCommon.Parent)
+                    : customComparer.Equals(firstDirectToCommon.Parent, lastDirectToCommon.Parent)))
             {
                 // Both children were chosen because their parent equals commonParent. A mismatch
                 // here means the two chains disagree.
