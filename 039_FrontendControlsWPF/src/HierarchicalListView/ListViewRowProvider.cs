@@ -58,8 +58,8 @@ namespace Frontend.Controls.WPF.HierarchicalListView
 
         public void RemoveRows(IEnumerable<object> dataObjects)
         {
-            // Only top-level rows whose Data matches are removed. Visible child rows already in
-            // the list are not removed here.
+            // Only top-level rows whose Data matches are removed. Their visible descendants are
+            // removed along with them.
             var rowsToRemove = internalRows.Where(row => dataObjects.Contains(row.Data)).ToList();
             RemoveRows(rowsToRemove);
         }
@@ -69,8 +69,25 @@ namespace Frontend.Controls.WPF.HierarchicalListView
             rows.ForEach(row =>
             {
                 UnsubscribeToChildrenCollectionChanges(row);
+                RemoveVisibleDescendants(row);
                 internalRows.Remove(row);
             });
+        }
+
+        private void RemoveVisibleDescendants(IListViewRow row)
+        {
+            foreach (IListViewRow childRow in row.VisibleChildren)
+            {
+                RemoveVisibleDescendants(childRow);
+                internalRows.Remove(childRow);
+            }
+        }
+
+        private static bool IsDescendantOf(IListViewRow row, IListViewRow ancestor)
+        {
+            for (var current = row.Parent; current != null; current = current.Parent)
+                if (current == ancestor) return true;
+            return false;
         }
 
         private void UnsubscribeToChildrenCollectionChanges(IListViewRow row)
@@ -102,9 +119,11 @@ namespace Frontend.Controls.WPF.HierarchicalListView
                 var childRows = e.NewItems.Cast<IListViewRow>().ToList();
                 // Assumes all new children in one event share the first child's parent.
                 int parentIndex = internalRows.IndexOf(childRows.First().Parent);
-                // Every child goes in at parentIndex + 1, so each new insert pushes the earlier
-                // ones down. Adding A, B, C gives the order C, B, A below the parent.
-                childRows.ForEach(childrow => internalRows.Insert(parentIndex + 1, childrow));
+                // New children go in after the parent's rows already shown, keeping their order.
+                int insertIndex = parentIndex + 1;
+                while (insertIndex < internalRows.Count && IsDescendantOf(internalRows[insertIndex], childRows.First().Parent))
+                    insertIndex++;
+                childRows.ForEach(childrow => internalRows.Insert(insertIndex++, childrow));
             }
         }
     }
