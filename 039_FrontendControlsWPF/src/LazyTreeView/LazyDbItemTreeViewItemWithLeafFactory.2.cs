@@ -25,10 +25,10 @@ namespace Frontend.Controls.WPF.LazyTreeView
         protected LazyDbItemTreeViewItemWithLeafFactory(Mediator scope, IDbItemMapperBuilder<TItem> itemBuilder) : base(scope, itemBuilder) { }
 
         /// <summary>
-        /// Hides the base method rather than overriding it, so callers that go through the base
-        /// type or the interface get the base version without the leaf count.
+        /// Overrides the base method, so callers that go through the base type or the interface
+        /// also get the version with the leaf count.
         /// </summary>
-        public new virtual IEnumerable<ILazyTreeViewItem> GetChildrenForRootNode( ILazyTreeViewItem rootNode )
+        public override IEnumerable<ILazyTreeViewItem> GetChildrenForRootNode( ILazyTreeViewItem rootNode )
         {
             var orderByCollectionBuilder = new OrderByCollectionBuilder<TItem>();
             ConfigureChildSorting( orderByCollectionBuilder );
