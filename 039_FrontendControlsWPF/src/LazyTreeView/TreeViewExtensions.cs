@@ -19,10 +19,9 @@ namespace Frontend.Controls.WPF.LazyTreeView
                 // Get the TreeViewItem associated with the iterated object model
                 var tvi2 = ic.ItemContainerGenerator.ContainerFromItem(o2) as TreeViewItem;
 
-                // Stops the whole search at the first item without a container, so later siblings
-                // are never examined.
+                // Skips items without a container, so later siblings are still examined.
                 if (tvi2 == null)
-                    return null;
+                    continue;
 
                 // Search in the next level of the hierarchy
                 tvi = tvi2.FindTreeViewItemRecursive(o);
