@@ -100,7 +100,15 @@ namespace Frontend.Controls.WPF.Lists
 
           // The index is popped when the task runs, so it takes the lowest index pending at that
           // moment.
-          var taskDelegate = new Action(() => this.LoadPageWork(this.stack.Pop()));
+          var taskDelegate = new Action(() =>
+          {
+            int pageIndex;
+            lock (lockObjectStack)
+            {
+              pageIndex = this.stack.Pop();
+            }
+            this.LoadPageWork(pageIndex);
+          });
           this.runningTask = taskDelegate;
           Task.Run(taskDelegate);
         }
@@ -168,7 +176,7 @@ namespace Frontend.Controls.WPF.Lists
       }
       else
       {
-        var eventArgs = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, null, default(int), default(int));
+        var eventArgs = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
         OnCollectionChanged(eventArgs);
       }
 
