@@ -139,8 +139,7 @@ namespace Frontend.Controls.WPF.Lists
 
         public void UpdateItems(bool focusFirstItem = false)
         {
-            // Unlike UpdateFromSource, this skips the reload hook and filters with the column
-            // filters only.
+            // Unlike UpdateFromSource, this filters with the column filters only.
             this.ReloadAll();
             if (focusFirstItem && this.Items.Any())
             {
@@ -185,6 +184,7 @@ namespace Frontend.Controls.WPF.Lists
         protected override void ReloadAll()
         {
             var list = this.source(this.SortDescription, ColumnFilterManager.ToDbFilter());
+            this.reloadProvider(list, GetAttributeDefinitions().OfType<AttributeDefinition>().ToList());
             this.SetItemsTo(this.ViewModelFactory.CreateViewModels(list));
         }
 
