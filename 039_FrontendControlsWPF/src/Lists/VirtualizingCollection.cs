@@ -49,10 +49,9 @@ namespace Frontend.Controls.WPF.Lists
         public VirtualizingCollection(IItemsProvider<T> itemsProvider, int pageSize, int pageTimeout)
         {
             this.itemsProvider = itemsProvider;
-            // Refresh throws while a refresh is deferred, so a provider update during DeferRefresh
-            // raises that exception. The handler keeps this collection reachable for as long as
-            // the provider is.
-            this.itemsProvider.Updated += (sender, args) => Refresh();
+            // A provider update during DeferRefresh is deferred like a sort change. The handler
+            // keeps this collection reachable for as long as the provider is.
+            this.itemsProvider.Updated += (sender, args) => RefreshOrDefer();
             this.pageSize = pageSize;
             this.pageTimeout = pageTimeout;
         }
@@ -217,9 +216,9 @@ namespace Frontend.Controls.WPF.Lists
         /// <param name="page">The list to fill with data.</param>
         protected virtual void PopulatePage(int pageIndex, IList<T> page)
         {
-            // The page is stored only when Pages has no entry for pageIndex; an entry that already
-            // exists, including a null one, is left as it is.
-            if (!Pages.ContainsKey(pageIndex))
+            // The page is stored when Pages has no entry for pageIndex or only a null one; an
+            // entry that already holds data is left as it is.
+            if (!Pages.TryGetValue(pageIndex, out var existing) || existing == null)
                 Pages[pageIndex] = page;
         }
 
@@ -522,7 +521,7 @@ namespace Frontend.Controls.WPF.Lists
                     this.SetCurrent(this[position], position);
             }
 
-            return true;
+            return this.currentPosition == position && position >= 0 && position < this.Count;
         }
 
         private void OnCurrentChanged()
