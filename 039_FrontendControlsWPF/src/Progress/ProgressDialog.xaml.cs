@@ -59,11 +59,17 @@ namespace Frontend.Controls.WPF.Progress
 		}
 
 		/// <summary>
-		/// Static, so only one running operation can publish its context at a time. It is set
-		/// inside DoWork and cleared in finally, so it is only valid on the worker thread during
-		/// the operation.
+		/// Async-local, so each running operation publishes its own context, which flows to the tasks
+		/// its worker starts. It is set inside DoWork and cleared in finally, so it is only valid
+		/// during the operation.
 		/// </summary>
-		public static ProgressDialogContext Current { get; set; }
+		public static ProgressDialogContext Current
+		{
+			get { return current.Value; }
+			set { current.Value = value; }
+		}
+
+		private static readonly System.Threading.AsyncLocal<ProgressDialogContext> current = new System.Threading.AsyncLocal<ProgressDialogContext>();
 
 		public string Label
 		{
