@@ -28,7 +28,11 @@ namespace Frontend.Infrastructure {
                     return false;
                 }
 
+                var currentUser = WindowsIdentity.GetCurrent();
                 foreach (FileSystemAccessRule rule in accessRules) {
+                    if (!rule.IdentityReference.Equals(currentUser.User) && (currentUser.Groups == null || !currentUser.Groups.Contains(rule.IdentityReference))) {
+                        continue;
+                    }
                     // A rule counts only when it grants every bit of FileSystemRights.Write. A
                     // rule that grants just part of it is skipped.
                     if ((FileSystemRights.Write & rule.FileSystemRights) != FileSystemRights.Write) {
@@ -41,7 +45,7 @@ namespace Frontend.Infrastructure {
                         writeDeny = true;
                     }
                 }
-                // Rules for every identity are considered, including inherited ones. A single deny
+                // Rules for the current user and its groups are considered, including inherited ones. A single deny
                 // rule overrides any number of allow rules.
                 return writeAllow && !writeDeny;
             }
