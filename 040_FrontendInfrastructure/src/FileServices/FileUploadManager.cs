@@ -76,7 +76,11 @@ namespace Frontend.Infrastructure.FileServices
                     fileProgress.ProgressChanged(bytesUploaded);
                 }
                 
-                service.Finished();
+                if (!service.Finished())
+                {
+                    fileProgress.ReportError(ExceptionMessageForFileTransfer(string.Empty));
+                    return Error;
+                }
             }
             catch (Exception exception)
             {
