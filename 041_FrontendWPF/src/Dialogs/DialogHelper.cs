@@ -165,6 +165,8 @@ namespace Frontend.WPF.Dialogs
 
         public bool ShowModal(Window window, ViewModelBase viewModel)
         {
+            CheckInitializeViewModel(viewModel);
+
             window.DataContext = viewModel;
             return ShowModal(window);
         }
