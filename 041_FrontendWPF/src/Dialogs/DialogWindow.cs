@@ -101,7 +101,12 @@ namespace Frontend.WPF.Dialogs {
                     if (!dc.CanClose()) {
                         e.Cancel = true;
                     }
-                    DialogResult = dc.DialogResult;
+                    try {
+                        DialogResult = dc.DialogResult;
+                    }
+                    catch (InvalidOperationException) {
+                        // This window was not shown as a dialog; another modal dialog is open.
+                    }
                 }
             }
 
