@@ -26,6 +26,9 @@ namespace Frontend.WPF.Framework.Values
 			Element = element;
 			this.DependencyProperty = dependencyProperty;
 
+			// start from the element's current value so the binding does not overwrite it
+			ValueProperty.SetValue(this, element.GetValue(dependencyProperty));
+
 			// subscribe by binding to our dependency property
 			var bind = new Binding
 			{
@@ -39,6 +42,13 @@ namespace Frontend.WPF.Framework.Values
 			element.SetBinding(DependencyProperty, bind);
 		}
 		public T Element { get; private set; }
+
+		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+		{
+			base.OnPropertyChanged(e);
+			if (e.Property.Name == "Value")
+				PropertyChanged.Notify(() => Value);
+		}
 
 		/// <summary>
 		/// Gets the dependency property
