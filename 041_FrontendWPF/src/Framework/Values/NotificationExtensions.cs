@@ -73,7 +73,7 @@ namespace Frontend.WPF.Framework.Values
                                                           // Ordinal, case-sensitive match. An empty name,
                                                           // which signals that all properties changed, never
                                                           // matches.
-                                                          if (e.PropertyName.Equals(property.Name, StringComparison.Ordinal))
+                                                          if (string.Equals(e.PropertyName, property.Name, StringComparison.Ordinal))
                                                           {
                                                               handler(objectThatNotifies);
                                                           }
