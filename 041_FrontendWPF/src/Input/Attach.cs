@@ -7,7 +7,7 @@ namespace Frontend.WPF.Input {
 
 		public static readonly DependencyProperty InputBindingsProperty =
 			DependencyProperty.RegisterAttached("InputBindings", typeof(InputBindingCollection), typeof(Attach),
-				new FrameworkPropertyMetadata(new InputBindingCollection(), (sender, e) => {
+				new FrameworkPropertyMetadata((object)null, (sender, e) => {
 					var element = (sender as UIElement);
 					if (element == null)
 						return;
@@ -19,7 +19,7 @@ namespace Frontend.WPF.Input {
 				}));
 
 		public static InputBindingCollection GetInputBindings(UIElement element) =>
-			(InputBindingCollection)element.GetValue(InputBindingsProperty);
+			(InputBindingCollection)element.GetValue(InputBindingsProperty) ?? element.InputBindings;
 
 		public static void SetInputBindings(UIElement element, InputBindingCollection inputBindings) => 
 			element.SetValue(InputBindingsProperty, inputBindings);
