@@ -107,6 +107,9 @@ namespace Frontend.WPF.Multithreading {
 		/// (Is called when done async.) Actually does the dispatch. Will restart if next is not null.
 		/// </summary>
 		private void DoDispatch(Task task) {
+			if (task.IsFaulted)
+				System.Diagnostics.Trace.TraceError(task.Exception.ToString());
+
 			// Once shutdown has started, nothing more runs and Ready stays false.
 			if (task.IsCanceled || this.dispatcher.HasShutdownStarted)
 				return;
