@@ -12,8 +12,8 @@ namespace Frontend.WPF.Navigation {
         }
 
         /// <summary>
-        /// Removes whatever delegate the field holds at the time of the call, which includes every
-        /// handler combined into it so far.
+        /// Removes whatever delegate the field holds at the time of the call, which is the
+        /// handler registered most recently.
         /// </summary>
         public override void UnregisterNavigation(DependencyObject invoker) {
             var textblock = invoker as TextBlock;
@@ -26,7 +26,7 @@ namespace Frontend.WPF.Navigation {
             if (textblock != null) {
                 // The lambda captures viewType, so a click reports the view type given when the
                 // handler was registered.
-                eventHandler += (s, e) => OnEventFired(viewType);
+                eventHandler = (s, e) => OnEventFired(viewType);
                 textblock.MouseLeftButtonUp += eventHandler;
             }
         }
