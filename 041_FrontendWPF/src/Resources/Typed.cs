@@ -19,12 +19,12 @@ namespace Frontend.WPF.Resources
                     new TypedResources(),
                     ResourcesChanged));
 
-        public static Type GetResources(FrameworkElement d)
+        public static TypedResources GetResources(FrameworkElement d)
         {
-            return (Type)d.GetValue(ResourcesProperty);
+            return (TypedResources)d.GetValue(ResourcesProperty);
         }
 
-        public static void SetResources(FrameworkElement d, Type type)
+        public static void SetResources(FrameworkElement d, TypedResources type)
         {
             d.SetValue(ResourcesProperty, type);
         }
