@@ -20,6 +20,11 @@ namespace Frontend.WPF.Xml
                 {
                     int indexOfAmpt = i;
                     var indexOfSemicolon = input.IndexOf(';', indexOfAmpt);
+                    if (indexOfSemicolon < 0)
+                    {
+                        builder.Append("&#" + (int)'&' + ";");
+                        continue;
+                    }
                     // Only the first decoded character is kept, so "&amp;" decodes to "&" and is
                     // written as "&#38;".
                     int charCode = WebUtility.HtmlDecode(input.Substring(indexOfAmpt, indexOfSemicolon - indexOfAmpt + 1))[0];
