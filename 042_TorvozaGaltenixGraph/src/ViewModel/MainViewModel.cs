@@ -2446,6 +2446,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             if (e.Node is RoomLevelNode) {
                 if (nodes.Where(n => { return n is RoomLevelNode; }).Cast<RoomLevelNode>().Count(n => { return n.RoomLevel == ((RoomLevelNode)e.Node).RoomLevel; }) > 1) {
                     _diagram.Nodes.Remove(e.Node);
+                } else {
+                    ((RoomLevelNode)e.Node).SetRoomLevelsAndRooms(_levels, _rooms);
                 }
                 _treeViewVM.SetUsedInCurrentDiagram(((RoomLevelNode)e.Node).RoomLevel, true);
             } else if (e.Node is RoomNode) {
@@ -2589,6 +2591,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                         return;
                     } else {
                         roomLevelNode.AreaData = areaManager.GetAreaData(roomLevelNode.RoomLevel.ID);
+                        roomLevelNode.SetRoomLevelsAndRooms(_levels, _rooms);
                     }
                 }
                 _treeViewVM.SetUsedInCurrentDiagram(roomLevelNode.RoomLevel, true);

@@ -49,8 +49,8 @@ namespace MindFusion.Diagramming.Wpf
         }
 
         /// <summary>
-        /// The level and room collections are static, so every construction replaces the lists that
-        /// all level nodes read, and handlers attached by earlier nodes stay attached.
+        /// The level and room collections are kept per node, so each node reads the lists it was
+        /// given.
         /// </summary>
         public RoomLevelNode(Torvoza.Galtenix.Graph.Model.Diagram diagram, RoomLevel level, GrossNetAreaData areaData,
                              ObservableCollection<RoomLevel> allLevels,
@@ -197,7 +197,10 @@ namespace MindFusion.Diagramming.Wpf
             if (levels != null)
             {
                 // unregister events
-                this.areaData.PropertyChanged -= areaDataChangedEventHandler;
+                if (this.areaData != null)
+                {
+                    this.areaData.PropertyChanged -= areaDataChangedEventHandler;
+                }
                 roomLevel.PropertyChanged -= roomLevelChangedEventHandler;
                 levels.CollectionChanged -= LevelsCollectionChangedEventHandler;
                 rooms.CollectionChanged -= RoomsCollectionChangedEventHandler;
@@ -247,11 +250,11 @@ namespace MindFusion.Diagramming.Wpf
         /// </summary>
         private static readonly decimal DEFAULT_AREA = 10;
         /// <summary>
-        /// Shared by all level nodes; setting them through any node changes the lists seen by every
-        /// other node.
+        /// Held per node; setting them through one node does not change the lists seen by other
+        /// nodes.
         /// </summary>
-        private static ObservableCollection<RoomLevel> levels;
-        private static ObservableCollection<Room> rooms;
+        private ObservableCollection<RoomLevel> levels;
+        private ObservableCollection<Room> rooms;
         private PropertyChangedEventHandler areaDataChangedEventHandler;
         private PropertyChangedEventHandler roomLevelChangedEventHandler;
 
