@@ -242,15 +242,22 @@ namespace MindFusion.Diagramming.Wpf
         }
 
         /// <summary>
-        /// Undo and redo swap the room reference without re-subscribing to its events or refreshing
-        /// text and colour.
+        /// Undo and redo swap the room reference through the Room setter, which re-subscribes to its
+        /// events and refreshes text and colour.
         /// </summary>
         protected override void RestoreProperties(DiagramItemProperties props)
         {
             base.RestoreProperties(props);
 
             RoomNodeProperties prop = (RoomNodeProperties)props;
-            this._room = prop.room;
+            if (prop.room != null && prop.room != this._room)
+            {
+                this.Room = prop.room;
+            }
+            else
+            {
+                this._room = prop.room;
+            }
         }
     }
 
