@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix.Graph.Model
             Document.WriteTo(writerXml);
             writerXml.Close();
 
-            var data = Image.GetBuffer();
+            var data = Image.ToArray();
 
             return CSQLQuery.ExecuteNoneQuery("UPDATE diagram SET data=:data, image=:image WHERE id=:id", new Dictionary<string, object>
             {
