@@ -164,7 +164,9 @@ namespace Torvoza.Galtenix.Graph.Model
             {
                 // Object does not support the “Area” property, node should use the default size.
                 double size = System.Math.Sqrt((double)(DefaultArea * _diagram.Scale));
+                _inResize = true;
                 Resize(size, size);
+                _inResize = false;
                 return;
             }
 
@@ -173,7 +175,9 @@ namespace Torvoza.Galtenix.Graph.Model
             if (Area != objectArea)
             {
                 Size sizeArea = SizeArea;
+                _inResize = true;
                 Resize(sizeArea.Width, sizeArea.Height);
+                _inResize = false;
             }
         }
         protected override void OnAdd()
