@@ -29,15 +29,19 @@ namespace Torvoza.Galtenix.Graph.Model
         }
 
         /// <summary>
-        /// Copies share the same Requirement object but do not subscribe to its changes, because
-        /// the handler field stays unset until SetDefaults runs, and this constructor never calls
-        /// it.
+        /// Copies share the same Requirement object and subscribe to its changes; this constructor
+        /// creates the handler itself and does not call SetDefaults, so the copied style is kept.
         /// </summary>
         public RequirementLink(RequirementLink prototype, NodeBase fromNode, NodeBase toNode)
             : base(prototype, fromNode, toNode)
         {
+            this._requirementChangedEventHandler = new PropertyChangedEventHandler(this.RequirementPropertyChanged);
             _requirementID = prototype._requirementID;
             _requirement = prototype._requirement;
+            if (_requirement != null)
+            {
+                _requirement.PropertyChanged += _requirementChangedEventHandler;
+            }
         }
 
         public Requirement Requirement
