@@ -92,6 +92,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             // back onto it.
             _selectedTextVerticalAlignment = _shapeNode.TextVerticalAlignment.ToString();
             OnPropertyChanged("SelectedTextVerticalAlignment");
+            OnPropertyChanged("LeftButtonChecked");
+            OnPropertyChanged("CenterButtonChecked");
+            OnPropertyChanged("RightButtonChecked");
+            OnPropertyChanged("JustifyButtonChecked");
         }
 
         /// <summary>
