@@ -2152,11 +2152,11 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         }
 
         private Boolean CanRedoInDiagram(Object param) {
-            return (_diagram.UndoManager.History.NextRedo != null);
+            return (_diagram != null && _diagram.UndoManager.History.NextRedo != null);
         }
 
         private Boolean CanUndoInDiagram(Object param) {
-            return (_diagram.UndoManager.History.NextUndo != null);
+            return (_diagram != null && _diagram.UndoManager.History.NextUndo != null);
         }
 
         private void RedoInDiagram(Object param) {
@@ -2607,7 +2607,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                         // The new room's programmed area is taken from the drawn node's area.
                         room.ProgrammedSqmAsDouble = (double)roomNode.Area;
                     }
-                    if (room != null) {
+                    if (room != null && !room.IsNew) {
                         roomNode.Room = room;
                         _treeViewVM.SetUsedInCurrentDiagram(room, true);
                     } else {
