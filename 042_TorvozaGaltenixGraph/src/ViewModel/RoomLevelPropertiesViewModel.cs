@@ -202,22 +202,25 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             hasLevelChildren = levels.Where(l => l.Parent == currentLevel).Count() > 0;
             hasAnyChildren = hasLevelChildren || rooms.Where(r => r.RoomLevel == currentLevel).Count() > 0;
 
-            // All bound properties are raised because every value depends on the newly selected
-            // level.
+            // Bound properties are raised because every value depends on the newly selected
+            // level; the area properties only when the level has area data to read.
             OnPropertyChanged("HasChildren");
             OnPropertyChanged("HasNoLevelChildren");
-            OnPropertyChanged("GrossArea");
-            OnPropertyChanged("GrossNetFactor");
-            OnPropertyChanged("NetArea");
-            OnPropertyChanged("ProgrammedGrossArea");
-            OnPropertyChanged("ProgrammedGrossNetFactor");
-            OnPropertyChanged("ProgrammedNetArea");
+            if (currentAreaData != null)
+            {
+                OnPropertyChanged("GrossArea");
+                OnPropertyChanged("GrossNetFactor");
+                OnPropertyChanged("NetArea");
+                OnPropertyChanged("ProgrammedGrossArea");
+                OnPropertyChanged("ProgrammedGrossNetFactor");
+                OnPropertyChanged("ProgrammedNetArea");
+                OnPropertyChanged("IsProgrammedGrossAreaEnabled");
+                OnPropertyChanged("IsProgrammedGrossNetFactorEnabled");
+                OnPropertyChanged("LockProgrammedGrossArea");
+                OnPropertyChanged("LockProgrammedGrossNetFactor");
+            }
             OnPropertyChanged("IsLockNetAreaEnabled");
-            OnPropertyChanged("IsProgrammedGrossAreaEnabled");
-            OnPropertyChanged("IsProgrammedGrossNetFactorEnabled");
             OnPropertyChanged("LockNetArea");
-            OnPropertyChanged("LockProgrammedGrossArea");
-            OnPropertyChanged("LockProgrammedGrossNetFactor");
             OnPropertyChanged("RequirementListItems");
             OnPropertyChanged("RequirementContextMenuItems");
         }
