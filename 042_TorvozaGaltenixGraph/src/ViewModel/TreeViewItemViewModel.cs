@@ -251,7 +251,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             if (ContainsChildren())
             {
                 foreach (TreeViewItemViewModel child in _children)
-                    child.DeselectItemsInSubTree();
+                    if (child != DummyChild)
+                        child.DeselectItemsInSubTree();
             }
         }
 
@@ -295,7 +296,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             {
                 foreach (TreeViewItemViewModel child in _children)
                 {
-                    child.ResetPropertiesOnContextChange();
+                    if (child != DummyChild)
+                        child.ResetPropertiesOnContextChange();
                 }
             }
         }
@@ -364,7 +366,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel
                 return;
 
             foreach (TreeViewItemViewModel item in _children)
-                item.SetCanBeUsedInCurrentDiagramForSubTree(canBeUsed);
+                if (item != DummyChild)
+                    item.SetCanBeUsedInCurrentDiagramForSubTree(canBeUsed);
         }
 
         private void CollapseAllChildren(object param)
