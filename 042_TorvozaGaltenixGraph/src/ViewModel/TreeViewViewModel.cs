@@ -231,6 +231,12 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             var parent = item.Parent;
             _treeViewItems.Remove(item);
             item.Parent.Children.Remove(item);
+            if (_selectedItem == item)
+            {
+                _selectedItem = null;
+                OnPropertyChanged("SelectedItem");
+                OnPropertyChanged("ContextMenuItems");
+            }
         }
 
         /// <summary>
@@ -353,6 +359,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         public void RemoveRoomItem(Room room)
         {
             var item = FindRoomItem(room);
+            if (item == null)
+            {
+                return;
+            }
             RemoveTreeViewItem(item);
         }
 
