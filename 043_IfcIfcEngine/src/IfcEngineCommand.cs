@@ -54,7 +54,8 @@ namespace Ifc.IfcEngine
 		public DataTable SelectInstances(string instanceClass, string attributes, string condition, bool includeSubTypes, int limit = 0)
 		{
 			var result = SelectInstances(instanceClass, condition, includeSubTypes, limit);
-			ParseSelectAs(attributes, result);
+			if (result.Columns.Count > 0)
+				ParseSelectAs(attributes, result);
 			return result;
 		}
 
@@ -321,7 +322,7 @@ namespace Ifc.IfcEngine
 				// Boolean and Logicals are stored as int pointers.
 				case SdaiBoolean:
 				case SdaiLogical:
-					IfcEngine.sdaiGetAttrBN(instance, attributeName, SdaiString, out longVal);
+					IfcEngine.sdaiGetAttrBN(instance, attributeName, SdaiBoolean, out longVal);
 					value = longVal != 0;
 					break;
 				case SdaiAggregate:
