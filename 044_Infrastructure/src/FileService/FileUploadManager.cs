@@ -86,8 +86,12 @@ namespace Infrastructure.FileService
 					fileProgress.ProgressChanged(totalSent);
 				}
 
-				// The result of Finished is not checked.
-				service.Finished();
+				// The result of Finished is checked.
+				if (!service.Finished())
+				{
+					fileProgress.ReportError(ExceptionMessageForFileTransfer(string.Empty));
+					return Error;
+				}
 			}
 			catch (Exception ex)
 			{
