@@ -154,7 +154,7 @@ namespace Infrastructure
             for (int i = 1; i < 100; i++)
             {
                 string newFileAndPath = Path.Combine(dir, string.Format("{0} ({1})", newFileName, i));
-                newFileAndPath = Path.ChangeExtension(newFileAndPath, extension);
+                newFileAndPath += extension;
 
                 if (!File.Exists(newFileAndPath))
                     return newFileAndPath;
@@ -162,7 +162,7 @@ namespace Infrastructure
 
             // After 99 tries, the current tick count is used as the index, which is not checked
             // against the disk.
-            return Path.ChangeExtension(Path.Combine(dir, string.Format("{0} ({1})", newFileName, DateTime.Now.Ticks)), extension);
+            return Path.Combine(dir, string.Format("{0} ({1}){2}", newFileName, DateTime.Now.Ticks, extension));
         }
 
         /// <summary>
