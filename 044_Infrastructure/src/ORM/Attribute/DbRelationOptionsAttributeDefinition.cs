@@ -97,17 +97,20 @@ namespace Infrastructure.ORM.Attribute
                 return false;
             }
 
+            // Options not yet assigned are treated as an empty list.
+            var currentOptions = Options ?? new List<TDbItem>();
+
             // Null is accepted only when the options list itself contains null.
-            if (valueToAssign == null && Options.Contains((TDbItem) valueToAssign) == false)
+            if (valueToAssign == null && currentOptions.Contains((TDbItem) valueToAssign) == false)
             {
-                errorMessage = "Empty value is not a valid option. Choose one of: '" + string.Join("', '", Options) +
+                errorMessage = "Empty value is not a valid option. Choose one of: '" + string.Join("', '", currentOptions) +
                                "'";
                 return false;
             }
 
-            if (valueToAssign != null && !Options.Contains((TDbItem) valueToAssign))
+            if (valueToAssign != null && !currentOptions.Contains((TDbItem) valueToAssign))
             {
-                errorMessage = $"'{valueToAssign}' is not a valid option. Choose one of: '{string.Join("', '", Options)}'";
+                errorMessage = $"'{valueToAssign}' is not a valid option. Choose one of: '{string.Join("', '", currentOptions)}'";
                 return false;
             }
 
