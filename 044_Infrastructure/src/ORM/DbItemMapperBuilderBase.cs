@@ -267,12 +267,13 @@ namespace Infrastructure.ORM
                                     return new OrderByDescription(dup, desc.Direction);
                                 });
 
-                        // The rebuilt entries are appended to the existing ones, so after this
-                        // step the collection holds both the original and the rebuilt entry for
-                        // each sort.
+                        // The rebuilt entries go into a new collection that replaces the
+                        // caller's one for this read, so each sort appears once.
                         if (sduplicates != null)
                         {
-                            sortdescriptions.AddRange(sduplicates.ToList());
+                            var rebuiltSortDescriptions = new OrderByCollection();
+                            rebuiltSortDescriptions.AddRange(sduplicates.ToList());
+                            sortdescriptions = rebuiltSortDescriptions;
                         }
                     }
                 }
