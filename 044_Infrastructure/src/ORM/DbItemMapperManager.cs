@@ -27,7 +27,7 @@ namespace Infrastructure.ORM
 			// discovery again. Racing threads may each build a table, but all of them get the
 			// first one published.
 			MapperTypes = new Lazy<Dictionary<Type, Type>>(() => PopulateMapperTypes(GetTypes()), LazyThreadSafetyMode.PublicationOnly);
-			MapperManagerInstance = new Lazy<DbItemMapperManagerInstance>(() => new DbItemMapperManagerInstance(MapperTypes.Value));
+			MapperManagerInstance = new Lazy<DbItemMapperManagerInstance>(() => new DbItemMapperManagerInstance(MapperTypes.Value), LazyThreadSafetyMode.PublicationOnly);
 		}
 
 		public static Func<IEnumerable<Type>> GetTypes { get; set; }
