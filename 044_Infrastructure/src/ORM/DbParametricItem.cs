@@ -224,7 +224,7 @@ namespace Infrastructure.ORM
 		public virtual bool CanSetValue(IAttributeDefinition attributeDefinition, object value)
 		{
 			// Non-db definitions are always assignable; db definitions defer to the attribute.
-			return !(attributeDefinition is DbAttributeDefinition def) || GetAttribute(def).CanAssignValue(value);
+			return !(attributeDefinition is DbAttributeDefinition def) || GetAttribute(def)?.CanAssignValue(value) == true;
 		}
 
 		public virtual bool IsValidFor(IAttributeDefinition attributeDefinition)
