@@ -175,8 +175,9 @@ namespace Infrastructure.ORM
                 // position.
                 propertyGroups.Values.FirstOrDefault(g => g.Attributes.Contains(definition))?.Attributes.Remove(definition);
 
-                // AddProperty keeps an existing group format, so the new group name only takes
-                // effect when the definition has no group format set.
+                // The group format is overridden first, so AddProperty places the definition in
+                // the new group.
+                definition.OverrideAttributeGroup(newGroupName);
                 AddProperty(definition, newGroupName);
             }
         }
