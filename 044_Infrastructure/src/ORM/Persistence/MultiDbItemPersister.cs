@@ -56,10 +56,10 @@ namespace Infrastructure.ORM.Persistence
             if (newItems.Any())
                 result = Insert(newItems);
 
-            // This overwrites the insert result, so when both lists are non-empty the returned
-            // value reflects only the update.
+            // The update result is combined with the insert result, so a failure in either is
+            // reported.
             if (updateItems.Any())
-                result = Update(updateItems);
+                result = Update(updateItems) && result;
 
             if (result)
             {
@@ -83,8 +83,7 @@ namespace Infrastructure.ORM.Persistence
 
         private bool Insert(IEnumerable<TDbItem> items)
         {
-            // Only the last item's insert result is kept; an earlier failure is hidden if a later
-            // insert succeeds.
+            // Every item's insert result is kept; any failure makes the whole batch report false.
             var pResult = true;
             DbItemPersisterBase<TDbItem> pBase = new DbItemPersisterBase<TDbItem>(Mapper, SqlExecuter);
             foreach (var i in items)
@@ -95,7 +94,7 @@ namespace Infrastructure.ORM.Persistence
                 foreach (var d in Mapper.RelatedItemDefinitions)
                     d.RefreshKeyAttributes(i, false);
 
-                pResult = pBase.Insert(i);
+                pResult = pBase.Insert(i) && pResult;
             }
             return pResult;
         }
@@ -160,9 +159,7 @@ namespace Infrastructure.ORM.Persistence
             // AddRangeUnique keeps the filter's parameters from colliding with the SET parameters
             // already added.
             param.AddRangeUnique(filter.Parameters.ToDictionary(pair => pair.Key, pair => pair.Value));
-            PersistAndLoadReturningMany(itemList, cmd.ToString(), attribDefs, param);
-
-            return true;
+            return PersistAndLoadReturningMany(itemList, cmd.ToString(), attribDefs, param);
         }
 
         private string GetKey(TDbItem item)
@@ -176,9 +173,9 @@ namespace Infrastructure.ORM.Persistence
 
         /// <summary>
         /// Runs the statement and, when there are attributes to read back, copies the returned
-        /// values into the matching items.
+        /// values into the matching items. Returns false when the statement fails.
         /// </summary>
-        private void PersistAndLoadReturningMany(IEnumerable<TDbItem> items, string cmd, IEnumerable<IPersistenceAttribute> persistedAttributes, Dictionary<string, object> parameters)
+        private bool PersistAndLoadReturningMany(IEnumerable<TDbItem> items, string cmd, IEnumerable<IPersistenceAttribute> persistedAttributes, Dictionary<string, object> parameters)
         {
             //oracle doesnt guarantee row order by default, so the returned rows are matched to the items
             //on the given list by their key values
@@ -201,7 +198,7 @@ namespace Infrastructure.ORM.Persistence
                 var result = SqlExecuter.ExecuteQuery(cmd, parameters);
                 var success = result.Success;
                 if (!success)
-                    return;
+                    return false;
 
                 KeyedParametricItemCollection keyedItemCollection = new KeyedParametricItemCollection(items, returningKeys);
                 while (!result.EOF)
@@ -230,8 +227,9 @@ namespace Infrastructure.ORM.Persistence
             else
             {
                 //Execute the command as is when there are no returning or key attributes to load back
-                SqlExecuter.ExecuteNonQuery(cmd, parameters);
+                return SqlExecuter.ExecuteNonQuery(cmd, parameters);
             }
+            return true;
         }
 
         /// <summary>
