@@ -110,7 +110,7 @@ namespace Infrastructure.ORM.Persistence
                 case AttributeStorageType.Array:
                     return new string[0];
                 case AttributeStorageType.Binary:
-                    return 0;
+                    return new byte[0];
                 default:
                     // Any storage type not listed above has no empty value, so it is rejected.
                     throw new ArgumentOutOfRangeException(nameof(att));
