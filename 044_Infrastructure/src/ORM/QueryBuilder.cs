@@ -31,6 +31,7 @@ namespace Infrastructure.ORM
         /// </summary>
         public string Query { get { return string.Join(" ", new[] { WithPart, SelectPart, FromPart, WherePart, OrderPart }.Where(p => !string.IsNullOrEmpty(p))); } }
         public Dictionary<string, string> AttributeAliases { get; private set; }
+        private readonly List<KeyValuePair<string, string>> aliasReplacements = new List<KeyValuePair<string, string>>();
 
         /// <summary>
         /// Public entry point: no ordering, no paging, and the default server version, so the CTE
@@ -80,7 +81,7 @@ namespace Infrastructure.ORM
                 // FROM, WHERE and ORDER parts are reused.
                 QueryBuilder subQueryBuilder = new QueryBuilder(serverDbVersion, allAttributes, filter, FromPart, WherePart, orderByAttributes, idAttributes, 0, 0, whereParams);
 
-                string ids = string.Join(", ", idAttributes.Select(idAttribute => idAttribute.SelectAttrib));
+                string ids = subQueryBuilder.ApplyAliasReplacements(string.Join(", ", idAttributes.Select(idAttribute => idAttribute.SelectAttrib)));
                 string limitPart = $"WITH limit_page AS {CteOptimization(serverDbVersion)} (SELECT "
                     + $"{ids} {subQueryBuilder.FromPart} {subQueryBuilder.WherePart} "
                     + $"{subQueryBuilder.OrderPart} LIMIT {limit} OFFSET {offset}) ";
@@ -298,6 +299,7 @@ namespace Infrastructure.ORM
                 // The \b boundaries keep an alias from being replaced inside a longer identifier
                 // that starts with it.
                 var aliasToReplace = @"\b" + entry.Key + @"\b";
+                aliasReplacements.Add(new KeyValuePair<string, string>(aliasToReplace, entry.Value));
                 this.SelectPart = Regex.Replace(this.SelectPart, aliasToReplace, entry.Value);
                 this.FromPart = Regex.Replace(this.FromPart, aliasToReplace, entry.Value);
                 this.WherePart = Regex.Replace(this.WherePart, aliasToReplace, entry.Value);
@@ -321,6 +323,7 @@ namespace Infrastructure.ORM
                         start++;
                         var newAlias = $"rel_{start}";
                         asPrefixRegex = @"\b" + oldAlias + @"\b";
+                        aliasReplacements.Add(new KeyValuePair<string, string>(asPrefixRegex, newAlias));
                         this.SelectPart = Regex.Replace(this.SelectPart, asPrefixRegex, newAlias);
                         this.FromPart = Regex.Replace(this.FromPart, asPrefixRegex, newAlias);
                         this.WherePart = Regex.Replace(this.WherePart, asPrefixRegex, newAlias);
@@ -331,6 +334,15 @@ namespace Infrastructure.ORM
                     }
                 }
             }
+        }
+
+        private string ApplyAliasReplacements(string text)
+        {
+            foreach (var replacement in aliasReplacements)
+            {
+                text = Regex.Replace(text, replacement.Key, replacement.Value);
+            }
+            return text;
         }
 
         /// <summary>
