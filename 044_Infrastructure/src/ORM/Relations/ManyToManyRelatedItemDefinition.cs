@@ -222,12 +222,12 @@ namespace Infrastructure.ORM.Relations
 
         /// <summary>
         /// The filter selects the TFrom rows whose key appears in the link table for the given
-        /// parent. keyVal is written into the SQL as its ToString text, not as a parameter.
+        /// parent. keyVal is passed as a parameter.
         /// </summary>
         protected override DbFilter GetFilterCondition(object keyVal)
         {
             return new DbFilter($"{ForeignKeyDefinition.StringId} IN (SELECT {ForeignKeyColumn} FROM {this.ManyToManyTable} " +
-                $"WHERE {this.ParentKeyColumn} = {keyVal?.ToString()})");
+                $"WHERE {this.ParentKeyColumn} = :filterParentKey)", new KeyValuePair<string, object>("filterParentKey", keyVal));
         }
     }
 }
