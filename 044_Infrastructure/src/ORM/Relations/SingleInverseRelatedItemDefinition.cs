@@ -300,7 +300,8 @@ namespace Infrastructure.ORM.Relations
             // The ON clause is built in pieces. Each static value adds an AND condition with a
             // bound parameter, and the closing parenthesis is added only after the loop.
             var fromPart = readRelationName + " " + relationAlias + " ON (" +
-                           foreignKey.GetSelectAttrib(relationAlias) + " = " + itemKey.SelectAttrib;
+                           foreignKey.GetSelectAttrib(relationAlias) + " = " +
+                           (parentRelated != null ? itemKey.GetSelectAttrib(parentRelated.RelationAlias) : itemKey.SelectAttrib);
             var parameters = new ParamDictionary();
             foreach (var staticValue in staticValues) {
                 // The parameter name comes from the aliased column, so parameters stay distinct
