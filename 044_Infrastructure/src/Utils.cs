@@ -29,7 +29,7 @@ namespace Infrastructure
             if (oa1.Length != oa2.Length)
                 return false;
             for (int i = 0; i < oa1.Length; i++)
-                if (oa1[i] != oa2[i])
+                if (!object.Equals(oa1[i], oa2[i]))
                     return (false);
             return (true);
         }
