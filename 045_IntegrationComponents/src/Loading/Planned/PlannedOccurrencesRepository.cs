@@ -72,12 +72,13 @@ namespace Integration.Components.Loading.Planned
         public IEnumerable<IRelatedItem<PlannedOccurrenceInfo, PlannedOccurrenceExtId>> GetByExtIds(
             IEnumerable<PlannedOccurrenceExtId> extIds)
         {
-            // Empty external ids are dropped before loading, so the AccordingToUi branch below is
-            // never reached and empty ids yield no result entry at all.
-            extIds = extIds.Where(extId => !extId.IsEmpty()).ToList();
+            // Empty external ids are kept out of the loader call; they still get a result entry and
+            // are reported as Unknown below.
+            extIds = extIds.ToList();
+            var nonEmptyExtIds = extIds.Where(extId => !extId.IsEmpty()).ToList();
             // The loader is skipped when nothing remains, so an empty or all-empty input costs no
             // fetch.
-            var fetchedOccurrences = extIds.Any() ? this.loader.FetchByExtIds(extIds).ToList() : new List<TNativeObject>();
+            var fetchedOccurrences = nonEmptyExtIds.Any() ? this.loader.FetchByExtIds(nonEmptyExtIds).ToList() : new List<TNativeObject>();
             // Results follow the input order; a duplicated ext id yields one entry per occurrence,
             // each matched to the first fetched item with that ext id.
             return extIds.Select(extId => new
