@@ -39,7 +39,7 @@ namespace Integration.Concepts.Import.CompanyImporter {
             // The parent company column is resolved by looking up a Firm through the parent firm's
             // name.
             if (definition.StringId == "parent_id_name") {
-                System.Linq.Expressions.Expression<Func<Firm, string>> lookupProperty = f => f.ParentFirm.Name;
+                System.Linq.Expressions.Expression<Func<Firm, string>> lookupProperty = f => f.Name;
                 return new GenericItemByLookupImportAttribute<Firm, string>(definition, lookupProperty, this.sqlExecuter, () => new Firm());
             }
 
