@@ -102,8 +102,8 @@ namespace Integration.Concepts.Import
 				return new ItemLoaderResult<T>(loadedItems[keyValue]);
 			}
 
-			// After an eager load a cache miss means the item does not exist, so no query is made.
-			if (eagerLoaded)
+			// After an eager load a cache miss on a key that is not a duplicate means the item does not exist, so no query is made.
+			if (eagerLoaded && !duplicateKeys.Contains(keyValue))
 			{
 				return new ItemLoaderResult<T>(ItemLoaderResultStatus.ItemNotFound);
 			}
