@@ -47,8 +47,14 @@ namespace Integration.Concepts.Import.RoomLevelImporter
                 return;
             }
 
-            // The suffix is 1-based. A suffix of 0 or one above maxDepth throws
-            // IndexOutOfRangeException, which is not caught. A null cell is stored as empty text.
+            // The suffix is 1-based. A suffix of 0 or one above maxDepth is logged and the column
+            // is ignored. A null cell is stored as empty text.
+            if (levelPosition < 1 || levelPosition > parentLevelNumbers.Length)
+            {
+                logger.LogError(new ValueValidationError(levelPositionString, "is not a valid position"), context);
+                return;
+            }
+
             parentLevelNumbers[levelPosition - 1] = value?.ToString() ?? string.Empty;
         }
 
