@@ -181,11 +181,12 @@ namespace Integration.Concepts.Import.RoomLevelImporter
         /// <summary>
         /// A child is added only once its parent is cached. Children seen before their parent are
         /// retried in another pass, so input order does not matter. If a parent never becomes
-        /// cached, the skipped set never shrinks and the recursion does not end.
+        /// cached, its children are left out of the cache.
         /// </summary>
         private void AddRoomLevels(IEnumerable<RoomLevel> roomLevelList)
         {
             IList<RoomLevel> skippedRoomLevels = new List<RoomLevel>();
+            int cachedCountBefore = idToRoomLevelMap.Count;
             roomLevelList.ForEach(level =>
             {
                 if (idToRoomLevelMap.ContainsKey(level.Id)) { return;}
@@ -217,7 +218,7 @@ namespace Integration.Concepts.Import.RoomLevelImporter
                 skippedRoomLevels.Add(level);
             });
 
-            if (skippedRoomLevels.Any()) { AddRoomLevels(skippedRoomLevels); }
+            if (skippedRoomLevels.Any() && idToRoomLevelMap.Count > cachedCountBefore) { AddRoomLevels(skippedRoomLevels); }
         }
 
         /// <summary>
