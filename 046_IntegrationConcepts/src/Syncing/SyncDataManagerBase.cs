@@ -245,7 +245,8 @@ namespace Integration.Concepts.Syncing
                 ClearValues(galtenixItem);
             }
             else if (Configuration.KeyAttributeDefinition != null
-                     && Configuration.KeyAttributeDefinition.ExternalAttributeDefinition.IsReadOnly)
+                     && (Configuration.KeyAttributeDefinition.ExternalAttributeDefinition == null
+                         || Configuration.KeyAttributeDefinition.ExternalAttributeDefinition.IsReadOnly))
             {
                 // A read-only external key means the link lives only in the database key, so it
                 // must be cleared there to unlink.
@@ -450,8 +451,8 @@ namespace Integration.Concepts.Syncing
                         if (element.GaltenixAttributeDefinition.AttributeType.DataType == AttributeDataType.Numeric)
                         {
                             value =
-                            elements.Sum(e => (decimal)
-                                e.GetElementValue(element.ExternalAttributeDefinition, new RequestType(element.GaltenixAttributeDefinition.AttributeType)).Value);
+                            elements.Sum(e => (decimal)(
+                                e.GetElementValue(element.ExternalAttributeDefinition, new RequestType(element.GaltenixAttributeDefinition.AttributeType)).Value ?? 0m));
                         }
                         else
                         {
