@@ -276,7 +276,7 @@ namespace Integration.Desktop
             {
                 ClearValues(galtenixItem);
             }
-            else if (Configuration.KeyAttributeDefinition != null && Configuration.KeyAttributeDefinition.ExternalAttributeDefinition.IsReadOnly)
+            else if (Configuration.KeyAttributeDefinition != null && Configuration.KeyAttributeDefinition.ExternalAttributeDefinition?.IsReadOnly != false)
             {
                 CheckIfItemIsEditable(galtenixItem, Language.GetLang("LANG_OPERATION_REQUIRES_WRITE_ACCESS"));
                 galtenixItem.SetValue(Configuration.KeyAttributeDefinition.GaltenixAttributeDefinition, null);
