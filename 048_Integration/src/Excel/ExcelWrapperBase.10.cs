@@ -89,6 +89,8 @@ namespace Integration.Excel
                     // Merging cells that hold values raises a prompt in the spreadsheet
                     // application; alerts are switched off for the merges and back on after them.
                     excelApp.DisplayAlerts = false;
+                    try
+                    {
 
                     // The last header row is never merged, so each data column keeps its own
                     // labelled cell for the filter.
@@ -158,7 +160,11 @@ namespace Integration.Excel
                         }
                     }
 
-                    excelApp.DisplayAlerts = true;
+                    }
+                    finally
+                    {
+                        excelApp.DisplayAlerts = true;
+                    }
                 }
 
                 #endregion
