@@ -92,8 +92,8 @@ namespace Integration.IFC.Configuration
 
         public string GetEdmiSelect()
         {
-            // Aggregate without a seed throws when there are no load entries.
-            return GetIfcAttributesToLoad().Select(x => x.Value).Aggregate((sum, next) => sum + ", " + next);
+            // Selects are joined with commas; no load entries give an empty select.
+            return string.Join(", ", GetIfcAttributesToLoad().Select(x => x.Value));
         }
     }
 }
