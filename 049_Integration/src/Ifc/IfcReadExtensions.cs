@@ -154,8 +154,8 @@ namespace Integration.Ifc
             }
             else if (ifcRoot is IfcTypeObject ifcTypeObject)
             {
-                // Unlike GetPropertySetValue, there is no null check on HasPropertySets here.
-                return ifcTypeObject.HasPropertySets
+                // As in GetPropertySetValue, a null HasPropertySets is treated as having no sets.
+                return ifcTypeObject.HasPropertySets != null && ifcTypeObject.HasPropertySets
                     .Select(psetDef => psetDef as IfcPropertySet)
                     .Any(psetDef => psetDef != null && psetDef.Name == propetySetName);
             }
