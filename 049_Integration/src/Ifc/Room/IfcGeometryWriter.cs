@@ -120,9 +120,8 @@ namespace Integration.Ifc.Room
 
             var boundingBox = Writer.New<IfcBoundingBox>(x =>
             {
-                // The corner sits at Y = side while the box extends +side in Y, so it spans side
-                // to 2·side and not the solid's footprint.
-                x.Corner = CreatePointId3D(0, side, 0);
+                // The corner sits at the local origin, so the box spans the solid's footprint.
+                x.Corner = CreatePointId3D(0, 0, 0);
                 x.XDim = side;
                 x.YDim = side;
                 x.ZDim = 2400;
