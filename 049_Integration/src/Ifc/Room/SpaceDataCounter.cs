@@ -280,7 +280,7 @@ namespace Integration.Ifc.Room
                     // takes the first entry. If it has fewer entries than the depth, the single
                     // separator preference is used.
                     var seperators = seperatorArray.Split(new [] { "^" }, StringSplitOptions.RemoveEmptyEntries);
-                    if (seperators.Length >= roomLevel.Depth)
+                    if (roomLevel.Depth > 0 && seperators.Length >= roomLevel.Depth)
                     {
                         seperator = seperators[roomLevel.Depth - 1];
                     }
