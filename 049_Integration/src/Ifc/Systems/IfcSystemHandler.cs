@@ -18,7 +18,7 @@ namespace Integration.Ifc.Systems
         /// </summary>
         private readonly Func<IIfcObjectStore> getStore;
         /// <summary>
-        /// Filled on the first successful read and never refreshed, even when the data source
+        /// Filled on the first successful read and cleared when the data source
         /// changes.
         /// </summary>
         private IList<IfcSystem> cachedResult;
@@ -42,6 +42,7 @@ namespace Integration.Ifc.Systems
 
         public override void OnDataSourceChanged()
         {
+            cachedResult = null;
         }
 
         /// <summary>
