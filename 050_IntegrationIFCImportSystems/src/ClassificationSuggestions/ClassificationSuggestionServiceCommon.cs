@@ -66,10 +66,10 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions {
       if (!useDefaultElement) {
         return ifcType != null ? (IfcObjectDefinition) ifcType : ifcInstance;
       }
-      // Only a configured attribute of kind Type selects ifcType, which can be null here because
-      // its null check is skipped. With no names to look up, All is true over the empty list and
-      // ifcType is returned.
-      return attributeConfigurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type) ? (IfcObjectDefinition)ifcType : ifcInstance;
+      // Only a configured attribute of kind Type selects ifcType, and only when ifcType is not null;
+      // otherwise the instance is used. With no names to look up, All is true over the empty list and
+      // ifcType is returned when present.
+      return ifcType != null && attributeConfigurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type) ? (IfcObjectDefinition)ifcType : ifcInstance;
     }
   }
 }
