@@ -113,6 +113,7 @@ namespace Integration.IFCImport.Systems.Command
             }
             catch (Exception ex)
             {
+                project.Connection.Rollback();
                 var exeptionWrapper = new ApplicationException("Fatal error importing from IFC to MIDAFEN", ex);
                 System.Action a = () => { throw exeptionWrapper; };
                 Dispatcher.CurrentDispatcher.BeginInvoke(a);
