@@ -65,6 +65,7 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 				if(!importAttributeLoaded)
 				{
 					importAttributeLoaded = true;
+					importAttribute = null;
 					Torvoza.Galtenix.Classes.Project project = (Project)Project;
 
 					// A dynamic field wins over a named attribute when both are stored.
