@@ -236,6 +236,8 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 			//the instance and type attributes are already cloned, we do not need to load them from the database
 			clone.ifcClassesLoaded = true;
 			clone.attributeConfigurationsLoaded = true;
+			clone.instanceAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
+			clone.typeAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
 
 			// Chained clones all point at the first source, never at an intermediate clone.
 			if (originalConfiguration != null)
@@ -440,9 +442,8 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 		internal string GetGroupValue(IfcObject obj, IfcTypeObject type)
 		{
 			string groupValue = string.Empty;
-			// Type values come before instance values. Empty values are skipped, so two objects
-			// can share a key even when different properties are missing; e.g. values "A" and "B"
-			// give "A;B;".
+			// Type values come before instance values. Empty values still leave an empty entry, so
+			// each position keeps its property; e.g. values "A" and "B" give "A;B;".
 			if (type != null)
 			{
 				foreach (TdbImportComponentAttributeConfiguration attrib in this.TypeAttributes)
@@ -451,6 +452,10 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 					if (!string.IsNullOrEmpty(value))
 					{
 						groupValue += value + ";";
+					}
+					else
+					{
+						groupValue += ";";
 					}
 				}
 			}
@@ -461,6 +466,10 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 				if (!string.IsNullOrEmpty(value))
 				{
 					groupValue += value + ";";
+				}
+				else
+				{
+					groupValue += ";";
 				}
 			}
 
