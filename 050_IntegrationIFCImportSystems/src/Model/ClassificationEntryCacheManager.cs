@@ -46,18 +46,18 @@ namespace Integration.IFCImport.Systems.Model
         [EditorBrowsable(EditorBrowsableState.Never)]
         public IEnumerable<Article> GetArticlesForClassification(string code, ClassificationEntryFilters.IncludeIndirectMatches includeIndirectMatches)
         {
-            // Cached by code only, so a later call with a different indirect-match setting returns
-            // the list built by the first call.
-            if (cachedArticles.ContainsKey(code))
+            // Cached per indirect-match setting and code.
+            string cacheKey = includeIndirectMatches + ":" + code;
+            if (cachedArticles.ContainsKey(cacheKey))
             {
-                return cachedArticles[code];
+                return cachedArticles[cacheKey];
             }
             // The entry may be null for an unknown code; it is passed to the filter as is.
             ClassificationEntry classificationEntryByCode = GetClassificationEntryByCode(code);
             List<Article> list = new DbItemMapperBuilder<Article>().Filter(ClassificationEntryFilters.GetArticlesFilter(classificationEntryByCode, includeIndirectMatches)).Get()
                 .OrderBy((Article a) => a.Label)
                 .AsList();
-            cachedArticles.Add(code, list);
+            cachedArticles.Add(cacheKey, list);
             return list;
         }
     }
