@@ -49,14 +49,17 @@ namespace Integration.IFCImport.Systems.Model
             // Additional exclusions
             List<string> exclustions = new List<string> { "NAME" };
 
-            SetValues(logger, componentToUpdate, importConfiguration, exclustions, instanceList, importType);
+            if (!SetValues(logger, componentToUpdate, importConfiguration, exclustions, instanceList, importType))
+            {
+                return false;
+            }
             componentToUpdate.ClassificationRec = ((ImportComponentClassificationTdbImp)classification).Source;
 
             // Every instance GUID is stored, so one component maps back to all its model objects,
             // e.g. three walls give three GUIDs.
             string[] guids = instanceList.Select(instance=>instance.GlobalId.ToString()).ToArray();
-            // Values are saved first in SetValues; the result of that save is not used here, only
-            // the result of this call.
+            // Values are saved first in SetValues; the GUIDs are stored only when that save
+            // succeeded.
             return componentToUpdate.SaveAndUpdateGuids(guids);
         }
 
