@@ -194,17 +194,10 @@ namespace Integration.IFCImport.Systems.ViewModel
                 {
                     SelectedIfcClassNameViewModel = selectedComponentConfigurationViewModel.IfcClassesList.FirstOrDefault();
 
-                    // An attribute is preselected only when exactly one of the two lists has
-                    // entries; when both or neither have entries, the previous attribute
-                    // selections are kept.
-                    if (SelectedComponentConfigurationViewModel.InstanceAttributeViewModels.Count > 0 && SelectedComponentConfigurationViewModel.TypeAttributeViewModels.Count == 0)
-                    {
-                        SelectedInstanceAttributeViewModel = SelectedComponentConfigurationViewModel.InstanceAttributeViewModels.First();
-                    }
-                    else if (SelectedComponentConfigurationViewModel.InstanceAttributeViewModels.Count == 0 && SelectedComponentConfigurationViewModel.TypeAttributeViewModels.Count > 0)
-                    {
-                        SelectedTypeAttributeViewModel = SelectedComponentConfigurationViewModel.TypeAttributeViewModels.First();
-                    }
+                    // The first attribute of each list is preselected; an empty list clears its
+                    // selection.
+                    SelectedInstanceAttributeViewModel = SelectedComponentConfigurationViewModel.InstanceAttributeViewModels.FirstOrDefault();
+                    SelectedTypeAttributeViewModel = SelectedComponentConfigurationViewModel.TypeAttributeViewModels.FirstOrDefault();
                 }
 
                 RemoveComponentConfigurationCommand.RaiseCanExecuteChanged();
@@ -613,12 +606,8 @@ namespace Integration.IFCImport.Systems.ViewModel
 
             this.selectedImportConfigurationViewModel.Delete();
             this.importConfigurationViewModels.Remove(selectedImportConfigurationViewModel);
-            // When the last configuration is removed, the selection keeps pointing at the deleted
-            // one, because nothing sets it to null.
-            if (importConfigurationViewModels.Count > 0)
-            {
-                SelectedImportConfigurationViewModel = importConfigurationViewModels[0];
-            }
+            // When the last configuration is removed, the selection is cleared.
+            SelectedImportConfigurationViewModel = importConfigurationViewModels.FirstOrDefault();
 
             OnPropertyChanged("ComponentConfigurationViewModels");
 
