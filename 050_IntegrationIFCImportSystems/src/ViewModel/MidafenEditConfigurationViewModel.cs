@@ -733,6 +733,10 @@ namespace Integration.IFCImport.Systems.ViewModel
       {
         this.SelectedComponentConfiguration = this.componentConfigurations[0];
       }
+      else
+      {
+        this.SelectedComponentConfiguration = null;
+      }
     }
 
     private void RemoveIfcClass(object param)
@@ -775,6 +779,10 @@ namespace Integration.IFCImport.Systems.ViewModel
       if (this.importConfigurations.Count > 0)
       {
         this.SelectedImportConfiguration = this.importConfigurations[0];
+      }
+      else
+      {
+        this.SelectedImportConfiguration = null;
       }
     }
 
