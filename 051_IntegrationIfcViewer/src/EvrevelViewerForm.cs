@@ -353,7 +353,7 @@ namespace Integration.IfcViewer
                     // Children[0] is expected to be a StreamingProject. ViewerReady is raised on
                     // every LoadFinished, even when the project is not active and the viewer stays
                     // uninitialised.
-                    if (project.IsActive)
+                    if (project != null && project.IsActive)
                     {
                         EnterpriseControl.SetMemoryCanUse(0);
                         // 0.02 matches the "MEDIUM" quality entry in the performance menu.
@@ -497,21 +497,19 @@ namespace Integration.IfcViewer
             }
             Avatar avatar = EnterpriseControl.GetBrowser().GetModel().GetNavigationObject().AvatarObject;
             // The avatar pose is saved for the view being left only when the previous name was
-            // "Perspective" or "Plan", and prevViewpointName is only updated in those two
-            // branches.
+            // "Perspective" or "Plan", and prevViewpointName is then set to the requested name.
             switch (this.prevViewpointName)
             {
                 case "Perspective":
                     this.previousPerspectiveOrientation = avatar.Orientation;
                     this.previousPerspectivePosition = avatar.Position;
-                    this.prevViewpointName = name;
                     break;
                 case "Plan":
                     this.previousPlanOrientation = avatar.Orientation;
                     this.previousPlanPosition = avatar.Position;
-                    this.prevViewpointName = name;
                     break;
             }
+            this.prevViewpointName = name;
 
             // Any clip plane from LookAtObjectClipTop is removed, so every view switch shows the
             // model uncut.
