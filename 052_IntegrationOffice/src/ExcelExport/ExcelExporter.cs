@@ -458,7 +458,7 @@ namespace Integration.Office.ExcelExport
 			// Union adds the key and reference attributes once, even when a column also asks for
 			// them.
 			var relevantDefinitions = new[] { key, sheetReference }.Union(definitions).ToList();
-			return builder.GetItems(relevantDefinitions, filter, limit, offset).AsList();
+			return builder.GetItems(relevantDefinitions, filter, limit, offset, GetSortingAttributes(new DbAttributeDefinition[] { key })).AsList();
 		}
 
 		private void GetAdditionalData(IEnumerable<TItem> itemData,
