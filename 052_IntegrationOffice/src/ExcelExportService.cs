@@ -94,6 +94,10 @@ namespace Integration.Office
 
                         foreach (var datasource in dataSources)
                         {
+                            if (datasource == null)
+                            {
+                                continue;
+                            }
                             CurrentDataSourceChanged.Fire(datasource);
                             // Cancellation is checked after the data source event fires and only
                             // stops the current page's loop. Later pages still raise
