@@ -80,15 +80,15 @@ namespace Integration.Office
             {
                 // On CD and network drives the file is read once to probe access; a failure lets
                 // the user choose to open it read-only or give up.
-                using (StreamReader sr = new StreamReader(CurrentPath))
+                try
                 {
-                    try { var tmp = sr.ReadToEnd(); }
-                    catch
-                    {
-                        var answer = MessageBox.ShowYesNoQuestion(Languages.Language.GetLang("MSG_IMPORT_HAS_BAD_ACCESS_MODIFY_FILE"));
-                        if (answer == System.Windows.MessageBoxResult.No) return null;
-                        readOnly = true;
-                    }
+                    using (StreamReader sr = new StreamReader(CurrentPath)) { var tmp = sr.ReadToEnd(); }
+                }
+                catch
+                {
+                    var answer = MessageBox.ShowYesNoQuestion(Languages.Language.GetLang("MSG_IMPORT_HAS_BAD_ACCESS_MODIFY_FILE"));
+                    if (answer == System.Windows.MessageBoxResult.No) return null;
+                    readOnly = true;
                 }
             }
 
