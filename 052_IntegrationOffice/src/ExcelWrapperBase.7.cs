@@ -55,8 +55,8 @@ namespace Integration.Office
                 return;
             }
             var targetSheet = GetTargetSheet(sheetName);
-            // A sheet is added and activated only when no target sheet is found; otherwise nothing
-            // is added or activated.
+            // A sheet is added and activated only when no target sheet is found; otherwise the
+            // existing sheet is activated and its content kept.
             if (targetSheet == null)
             {
                 var workBooks = excelApp.Worksheets;
@@ -65,6 +65,10 @@ namespace Integration.Office
                 // stays in the workbook.
                 try { ws.Name = ValidateSheetName(sheetName); } catch (System.Runtime.InteropServices.COMException ex) { throw new ExcelWrapperException(ex.Message); }
                 ws.Activate();
+            }
+            else
+            {
+                SetActiveSheet(sheetName);
             }
         }
 
