@@ -128,7 +128,7 @@ namespace Integration.Office.Import
             var filteredDt = new DataTable();
 
             // Deferred query; it is evaluated again for every cell tested in the loop below.
-            IEnumerable<string> columnsToImport = atts.Select(a => a.ExcelColumn.ToUpperInvariant());
+            IEnumerable<string> columnsToImport = atts.Where(a => a.IsToImport).Select(a => a.ExcelColumn.ToUpperInvariant());
 
             foreach (DataRow row in dt.Rows)
             {
@@ -169,9 +169,9 @@ namespace Integration.Office.Import
         /// </summary>
         private bool SetsTheColumnsRange(IEnumerable<ImportAttributesRowViewModel> importAttributesRowVms)
         {
-            foreach (var importAttributesRowVm in importAttributesRowVms)
+            foreach (var importAttributesRowVm in importAttributesRowVms.Where(r => r.IsToImport))
             {
-                // Every row is included here, even those not marked for import.
+                // Only rows marked for import are included here.
                 int colNr = ExcelWrapperBase.ColumnNumberFromAddress(importAttributesRowVm.ExcelColumn);
 
                 if (fromColumn == 0)
