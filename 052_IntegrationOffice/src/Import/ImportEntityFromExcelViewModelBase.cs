@@ -78,15 +78,17 @@ namespace Integration.Office.Import
                                                           });
             ImportFileCommand = new DelegateCommand(() =>
                                                           {
-                                                              // Exceptions thrown from ImportSheet are swallowed
-                                                              // here, so a failure outside the progress callback
-                                                              // leaves the dialog open with no message.
+                                                              // Exceptions thrown from ImportSheet are shown to
+                                                              // the user and Excel is shut down. The dialog
+                                                              // stays open.
                                                               try
                                                               {
                                                                   ImportSheet();
                                                               }
-                                                              catch (Exception)
+                                                              catch (Exception ex)
                                                               {
+                                                                  excelImporter.QuitExcel();
+                                                                  messageBoxService.Warn("Exception: " + ex.Message, Language.GetLang("LANG_WARNING"));
                                                               }
                                                           }, () => CanImportFile);
 
@@ -640,6 +642,8 @@ namespace Integration.Office.Import
 
             var rowCount = nonNullRows.Count;
             var current = 0;
+            try
+            {
             progressDialogService.Execute(Language.GetLang("LANG_IMPORTING"), () =>
                                                                                   {
                                                                                       // The transaction is opened inside the progress
@@ -710,6 +714,11 @@ namespace Integration.Office.Import
                                                                                       ClearConfigurations(importConfiguration, updateConfiguration);
                                                                                       ImportSession.OnSessionCompleted();
                                                                                   }, new ProgressDialogSettings(true, false, false));
+            }
+            catch (Exception ex)
+            {
+                errorMessages.AppendLine("Exception: " + ex.Message);
+            }
 
             // Any text in errorMessages rolls back every row, including rows that were imported or
             // updated without trouble. This also covers a failed configuration build, which
