@@ -151,12 +151,12 @@ namespace Integration.Office.Telerik {
             var startColumnReference = startColumn - 1;
             var formulaColumns = new List<int> ();
             const int offsetRowNumber = Constants.RowsInTheTopInOutputExcelFile;
-            // Reads from the active sheet, not the named one; index i is reported, and the cell
-            // read is one column to the left of it.
+            // Reads from the active sheet, not the named one; index i is reported for the cell
+            // read i columns to the right of the start column.
             for (var i = 0; i < numberOfColumns + offsetRowNumber; ++i)
             {
                 //get the cell worksheet object
-                var worksheetCell = this.activeSheet.Cells[new CellIndex(row, startColumnReference + (i - 1))];
+                var worksheetCell = this.activeSheet.Cells[new CellIndex(row, startColumnReference + i)];
                 CellValueType? cellType = worksheetCell.GetValue()?.Value?.ValueType;
                 var isFormulaCell = cellType == CellValueType.Formula;
                 if (isFormulaCell) {
@@ -188,6 +188,7 @@ namespace Integration.Office.Telerik {
         }
 
         public void InsertImage (byte[] data, string imageType, int row, int column, int width, int height) {
+            EnsureSheetExists ();
             // The image is anchored at the given 0-based cell with a 10 by 10 offset inside it.
             var floatingImage = new FloatingImage (activeSheet, new CellIndex (row, column), 10, 10) {
                 Width = width,
