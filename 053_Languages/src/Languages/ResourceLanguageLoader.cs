@@ -27,9 +27,14 @@ namespace Languages
         {
             try
             {
-                // A missing key returns null yet still counts as success; only a missing resource
+                // A missing key returns null and counts as a failure; a missing resource
                 // set lands in the catch.
                 translation = Resources.GetString(name, CultureProvider.GetCulture());
+                if (translation == null)
+                {
+                    translation = name;
+                    return false;
+                }
                 return true;
             }
             catch (MissingManifestResourceException)
