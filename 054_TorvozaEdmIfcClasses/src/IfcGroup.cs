@@ -67,6 +67,10 @@ namespace Torvoza.Edm.IfcClasses
             {
                 // A fresh list is built on every read. Changing it does not affect the group.
                 System.Collections.Generic.List<IfcTypeObject> typeObjects = new System.Collections.Generic.List<IfcTypeObject>();
+                if (IsGroupedBy == null)
+                {
+                    return typeObjects;
+                }
 
                 foreach (IfcObjectDefinition item in IsGroupedBy.RelatedObjects)
                 {
@@ -104,6 +108,10 @@ namespace Torvoza.Edm.IfcClasses
                 // Objects with no type relation are collected in a single entry with a null type
                 // object.
                 ExGroupTypes untypedComponents = new ExGroupTypes(this, null);
+                if (IsGroupedBy == null)
+                {
+                    return items;
+                }
 
                 foreach (IfcObjectDefinition item in IsGroupedBy.RelatedObjects)
                 {
