@@ -348,13 +348,13 @@ namespace Torvoza.Edm.IfcClasses
 					// appears twice.
 					if (groupName == this.GetType().Name.ToUpper())
 					{
-						// The unit columns are cast straight to string, so a DBNull in any of them
-						// throws InvalidCastException here.
+						// The unit columns are read as nullable strings, so a DBNull in any of them
+						// gives null.
 						properties.Add(name,
 						  new ExProperty(row["Value_"],
-							(string) row["UnitType"],
-							(string) row["UnitName"],
-							(string) row["UnitPrefix"]));
+							row.Field<string>("UnitType"),
+							row.Field<string>("UnitName"),
+							row.Field<string>("UnitPrefix")));
 					}
 					else
 					{
@@ -366,9 +366,9 @@ namespace Torvoza.Edm.IfcClasses
 						{
 							properties.Add(fullName,
 							  new ExProperty(row["Value_"],
-								(string) row["UnitType"],
-								(string) row["UnitName"],
-								(string) row["UnitPrefix"]));
+								row.Field<string>("UnitType"),
+								row.Field<string>("UnitName"),
+								row.Field<string>("UnitPrefix")));
 						}
 					}
 				}
