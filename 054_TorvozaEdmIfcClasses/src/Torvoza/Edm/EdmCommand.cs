@@ -143,8 +143,7 @@ namespace Torvoza.Edm
                 if (hasInstanceId)
                 {
                     table.Columns.Add("Type");
-                    // TableInfoColumns counts the leading columns, 0 to 2, so unlabelled result
-                    // columns can later be addressed by position.
+                    // TableInfoColumns counts the leading columns, 0 to 2.
                     TableInfoColumns += 1;
                 }
             }
@@ -321,9 +320,8 @@ namespace Torvoza.Edm
 
                     if (string.IsNullOrWhiteSpace(label))
                     {
-                        // Unlabelled cells are set by position: with Type and InstanceId present,
-                        // result column 0 goes to table column 2.
-                        newRow.SetField(c + TableInfoColumns, value);
+                        // Unlabelled cells are set in the column named after their index, e.g. "3".
+                        newRow.SetField(Convert.ToString(c), value);
                     }
                     else
                     {
