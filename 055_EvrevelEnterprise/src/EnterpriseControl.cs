@@ -104,6 +104,9 @@ namespace Evrevel.Enterprise
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                _timer.Dispose();
+
             if (disposing && IsValid())
             {
                 Native.Enterprise_CloseRenderingAPI(_browser.EnterpriseInstance.VerifiedPtr);
@@ -143,13 +146,16 @@ namespace Evrevel.Enterprise
         }
 
         /// <summary>
-        /// Does not check IsValid, so calling it after disposal dereferences a null browser. Width
+        /// Returns false when the instance is not valid. Width
         /// and height are cast to unsigned, so negative sizes wrap around.
         /// </summary>
         public bool TakeScreenshot(string fileName, int width, int height)
         {
             bool rv = false;
             bool tval = false;
+
+            if (!IsValid())
+                return false;
 
             tval = Native.TakeScreenshot(_browser.EnterpriseInstance.VerifiedPtr, (UInt32)width, (UInt32)height);
 
@@ -405,6 +411,7 @@ namespace Evrevel.Enterprise
         protected override void OnResize(EventArgs e)
         {
             ResizeControl();
+            base.OnResize(e);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -552,7 +559,10 @@ namespace Evrevel.Enterprise
                 case WM_SYSKEYDOWN:
                     // Key-down is taken here rather than in WndProc so that command keys such as
                     // arrows and Tab reach the engine before dialog processing.
-                    Native.Enterprise_KeyPress(_browser.EnterpriseInstance.VerifiedPtr, Handle, (int)m.WParam);
+                    if (IsValid())
+                    {
+                        Native.Enterprise_KeyPress(_browser.EnterpriseInstance.VerifiedPtr, Handle, (int)m.WParam);
+                    }
                     break;
             }
 
