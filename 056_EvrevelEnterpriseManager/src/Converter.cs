@@ -27,12 +27,18 @@ namespace Evrevel.Enterprise.Manager
 		}
 
 		/// <summary>
-		/// The finalizer releases the shared native library from Common, so another live Converter
-		/// may lose it once this one is collected.
+		/// The finalizer releases the shared native library from Common only when no other
+		/// Converter that set it up is still alive.
 		/// </summary>
 		~Converter()
 		{
-			Common.Common.TearDownDll();
+			lock (dllLock)
+			{
+				if (usesDll && --liveDllUsers == 0)
+				{
+					Common.Common.TearDownDll();
+				}
+			}
 		}
 
         internal void SetDeveloperKey(string developerName, string developerKey)
@@ -124,7 +130,15 @@ namespace Evrevel.Enterprise.Manager
 
 			this.ExtractDll("Native", runtimeDirectory);
 			
-			Evrevel.Enterprise.Manager.Common.Common.SetUpDll(Path.Combine(runtimeDirectory, "Native.dll"));
+			lock (dllLock)
+			{
+				if (!usesDll)
+				{
+					usesDll = true;
+					liveDllUsers++;
+				}
+				Evrevel.Enterprise.Manager.Common.Common.SetUpDll(Path.Combine(runtimeDirectory, "Native.dll"));
+			}
 			Evrevel.Enterprise.Manager.Geometry.Tesselator.SetUpDll(Path.Combine(runtimeDirectory, "Native.dll"));
 
 			SetUpDll(Path.Combine(runtimeDirectory, "Native.dll"));
@@ -283,6 +297,10 @@ namespace Evrevel.Enterprise.Manager
 
 		//Native methods
 		static IntPtr dllHandle;
+
+		private static readonly object dllLock = new object();
+		private static int liveDllUsers;
+		private bool usesDll;
 
 		protected Source source;
 
