@@ -294,8 +294,10 @@ namespace Evrevel.Enterprise.Manager.Common
             FulLog = false;
             TextureLocation = Textures.Embedded;
             TextureURL = "";
-            // Only deletedGUIDs is cleared. newGUIDs and updatedGUIDs keep their values.
+            // All GUID lists are cleared.
             Version = 0;
+            newGUIDs = "";
+            updatedGUIDs = "";
             deletedGUIDs = "";
         }
 
@@ -339,8 +341,10 @@ namespace Evrevel.Enterprise.Manager.Common
             TextureLocation = source.TextureLocation;
             TextureURL = source.TextureURL;
             Version = source.Version;
-            // FulLog, NewGUIDs and UpdatedGUIDs are not copied. FulLog is left at its Reset
-            // default, while NewGUIDs and UpdatedGUIDs keep their earlier values.
+            // FulLog and all GUID lists are copied as well.
+            FulLog = source.FulLog;
+            this.newGUIDs = source.NewGUIDs;
+            this.updatedGUIDs = source.UpdatedGUIDs;
             this.deletedGUIDs = source.DeletedGUIDs;
         }
 
