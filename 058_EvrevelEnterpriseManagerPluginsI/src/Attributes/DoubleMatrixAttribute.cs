@@ -29,7 +29,7 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc.Attributes
         class Native
         {
             [DllImport(IfcLoaderDll, CallingConvention = CallingConvention.Cdecl)]
-            public static extern float Attribute_DoubleMatrix_GetValueAt(IntPtr ptr, int row, int column);
+            public static extern double Attribute_DoubleMatrix_GetValueAt(IntPtr ptr, int row, int column);
         }
     }
 }
