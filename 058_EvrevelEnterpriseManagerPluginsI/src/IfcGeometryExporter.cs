@@ -732,9 +732,8 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                 try
                 {
                     int parentId = ExportIndexedTriangleSetToBuffer(itriset, parametricObject, wasExported);
-                    // Only a map owner returns a positive id here. At most one parked target is
-                    // released per owner, which matches the single entry kept per map id in
-                    // earlierMappedList.
+                    // Only a map owner returns a positive id here. Every parked target waiting
+                    // on this map id in earlierMappedList is released.
                     if (parentId > -1)
                     {
                         foreach (var mapped in this.earlierMappedList)
@@ -742,7 +741,6 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                             if (parentId == mapped.parentId)
                             {
                                 this.ExportITSToBuffer(mapped);
-                                break;
                             }
                         }
                     }
@@ -906,12 +904,15 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                     vrmlWriter.WriteField("texCoord", resultITS.TexCoord);
                     vrmlWriter.WriteNodeEnd();
 
-                    // objType must be a key in appearanceTypes, or this lookup throws. The lookup
-                    // only happens when VRML output is on.
-                    int index = this.appearanceTypes[objType];
+                    // A shape whose objType is not a key in appearanceTypes is written without an
+                    // appearance. The lookup only happens when VRML output is on.
+                    int index;
                     // Each appearance is written in full once with DEF. Later shapes of the same
                     // index refer to it with USE, so the DEF has to come first in the file.
-                    if (this.isDEFed[index] == true)
+                    if (!this.appearanceTypes.TryGetValue(objType, out index))
+                    {
+                    }
+                    else if (this.isDEFed[index] == true)
                     {
                         vrmlWriter.WriteField("appearance", String.Format("USE appearance_{0}", index));
                     }
@@ -981,8 +982,8 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
             }
 
             int id = -1;
-            // This uses the same triangle limit rule as the direct export path. Only the faced set
-            // is written on the wired branch.
+            // This uses the same triangle limit rule as the direct export path. The wired branch
+            // also writes a faced set.
             if (mapped.exportWired == true && (((IndexedTriangleSet)(mapped.indexedTriangleSet)).Index.Count / 3 < project.TrianglesLimit))
             {
                 IndexedFaceSet ifs = ((IndexedTriangleSet)(mapped.indexedTriangleSet)).GetFacedSet();
@@ -996,11 +997,16 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                         db.UpdatePlantItemGeometryAssociationExt(-1, ifsid, mapped.XmpId, modelId);
                     }
                 }
+                id = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)mapped.indexedTriangleSet, mapped.XmpId, mapped.parentId);
+                if (id != -1)
+                {
+                    itsCounter++;
+                    db.UpdatePlantItemGeometryAssociationExt(id, ifsid, mapped.XmpId, modelId);
+                }
             }
             else
             {
                 id = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)mapped.indexedTriangleSet, mapped.XmpId, mapped.parentId);
-                this.DoSection(mapped.indexedTriangleSet);
                 if (id != -1)
                 {
                     itsCounter++;
@@ -1085,12 +1091,11 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                             // several mapped representations waits on its last one.
                             p.parentId = exportId;
                             p.XmpId = parametricObject.XmpId;
-                            // Only the first waiting target is kept for each map id. Later targets
-                            // with the same id are not queued.
+                            // Each waiting target is kept once for each map id.
                             bool found = false;
                             foreach (var el in this.earlierMappedList)
                             {
-                                if (el.parentId == exportId)
+                                if (el.parentId == exportId && el.XmpId == p.XmpId)
                                 {
                                     found = true;
                                     break;
@@ -1183,7 +1188,6 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                 else
                 {
                     id = BinaryGeometryExporter.ExportToBufferExt(indexedTriangleSet, parametricObject.XmpId, exportId);
-                    this.DoSection(indexedTriangleSet);
                     if (id != -1)
                     {
                         itsCounter++;
