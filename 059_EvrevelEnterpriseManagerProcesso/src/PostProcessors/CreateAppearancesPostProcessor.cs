@@ -67,12 +67,13 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
                 omanagerProcess.StartInfo.Arguments = string.Format("color \"{0}\"", projectType);
                 omanagerProcess.StartInfo.CreateNoWindow = true;
                 omanagerProcess.StartInfo.FileName = Common.Common.kOmanagerExePath;
-                // Standard output is redirected but never read.
+                // Standard output is redirected and drained before waiting for exit.
                 omanagerProcess.StartInfo.RedirectStandardOutput = true;
                 omanagerProcess.StartInfo.UseShellExecute = false;
                 omanagerProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 omanagerProcess.StartInfo.WorkingDirectory = project.Data.OutputLocation;
                 omanagerProcess.Start();
+                omanagerProcess.StandardOutput.ReadToEnd();
                 omanagerProcess.WaitForExit();
                 if (omanagerProcess.ExitCode != 0)
                 {
@@ -109,6 +110,7 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
                 omanagerProcess.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 omanagerProcess.StartInfo.WorkingDirectory = project.Data.OutputLocation;
                 omanagerProcess.Start();
+                omanagerProcess.StandardOutput.ReadToEnd();
                 omanagerProcess.WaitForExit();
                 if (omanagerProcess.ExitCode != 0)
                 {
