@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using System.Text;
 using Evrevel.Enterprise.Manager.Common;
 
@@ -41,36 +42,36 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
             // The false argument overwrites any earlier descriptor instead of appending to it.
             using (var sw = new StreamWriter(projectOMX, false, Encoding.UTF8))
             {
-                sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<EvrevelEnterprise>\n  <ParametricObject Class=\"OEGGridObject\">\n    <Mapper Class=\"OEGGridMapper\"/>\n    <Attribute type=\"String\" name=\"Area\" value=\"{0}\"/>", project.Data.Name);
+                sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<EvrevelEnterprise>\n  <ParametricObject Class=\"OEGGridObject\">\n    <Mapper Class=\"OEGGridMapper\"/>\n    <Attribute type=\"String\" name=\"Area\" value=\"{0}\"/>", SecurityElement.Escape(project.Data.Name));
                 // FileName is only written when the converter produced geometry\<name>.oeg, so a
                 // run without geometry leaves the attribute out.
                 if (File.Exists(Path.Combine(project.Data.OutputLocation, @"geometry\" + project.Data.Name + ".oeg")))
                 {
                     // The on-disk check uses a backslash, but the written value uses a forward
                     // slash.
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""FileName"" value=""{0}""/>", @"geometry/" + project.Data.Name + ".oeg");
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""FileName"" value=""{0}""/>", SecurityElement.Escape(@"geometry/" + project.Data.Name + ".oeg"));
                 }
                 // RootProject is prepended directly to "project.db", so it must already end with
                 // its own separator.
                 if (project.RootProject.Length > 0)
                 {
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""SearchDatabase"" value=""{0}""/>", project.RootProject + "project.db");
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""SearchDatabase"" value=""{0}""/>", SecurityElement.Escape(project.RootProject + "project.db"));
                 }
                 if (project.Data.CollaborationServer.Length > 0)
                 {
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""CollaborationServerUrl"" value=""{0}""/>", project.Data.CollaborationServer);
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""CollaborationServerUrl"" value=""{0}""/>", SecurityElement.Escape(project.Data.CollaborationServer));
                 }
                 if (project.Data.URLStub.Length > 0)
                 {
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLStub"" value=""{0}""/>", project.Data.URLStub);
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLStub"" value=""{0}""/>", SecurityElement.Escape(project.Data.URLStub));
                 }
                 if (project.Data.URLSuffix.Length > 0)
                 {
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLSuffix"" value=""{0}""/>", project.Data.URLSuffix);
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLSuffix"" value=""{0}""/>", SecurityElement.Escape(project.Data.URLSuffix));
                 }
                 if (project.Data.URLDescription.Length > 0)
                 {
-                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLDescription"" value=""{0}""/>", project.Data.URLDescription);
+                    sw.WriteLine(@"    <Attribute type=""String"" name=""URLDescription"" value=""{0}""/>", SecurityElement.Escape(project.Data.URLDescription));
                 }
                 // Only CBIP projects get a DefaultThreshold, fixed at 0.02.
                 if (project.Data.ProjectType == ZoneType.CBIP)
