@@ -40,13 +40,14 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
         process.StartInfo.Arguments = "attribute";
         process.StartInfo.CreateNoWindow = true;
         process.StartInfo.FileName = Common.Common.kOmanagerExePath;
-        // Standard output is redirected but never read, so a tool that writes more than the pipe
-        // buffer can block before it exits and WaitForExit never returns.
+        // Standard output is redirected and read to the end before waiting, so the tool cannot
+        // block on a full pipe buffer before it exits.
         process.StartInfo.RedirectStandardOutput = true;
         process.StartInfo.UseShellExecute = false;
         process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
         process.StartInfo.WorkingDirectory = project.Data.OutputLocation;
         process.Start();
+        process.StandardOutput.ReadToEnd();
         process.WaitForExit();
         // A nonzero exit code counts as failure; unlike other steps this one never sets the item's
         // error state itself.
