@@ -42,13 +42,14 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
         process.StartInfo.Arguments = string.Format("area export \"{0}\"", project.Data.Name);
         process.StartInfo.CreateNoWindow = true;
         process.StartInfo.FileName = Common.Common.kOmanagerExePath;
-        // Output is redirected but never read; heavy output could fill the pipe and hang the wait
-        // below.
+        // Output is redirected and drained before the wait below, so heavy output cannot fill the
+        // pipe.
         process.StartInfo.RedirectStandardOutput = true;
         process.StartInfo.UseShellExecute = false;
         process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
         process.StartInfo.WorkingDirectory = project.Data.OutputLocation;
         process.Start();
+        process.StandardOutput.ReadToEnd();
         process.WaitForExit();
         // A nonzero exit code fails this step, unlike the bounding-box update, which tolerates it.
         if (process.ExitCode != 0)
