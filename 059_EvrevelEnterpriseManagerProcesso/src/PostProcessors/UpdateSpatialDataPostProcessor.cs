@@ -39,12 +39,13 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
         process.StartInfo.Arguments = "view bbox";
         process.StartInfo.CreateNoWindow = true;
         process.StartInfo.FileName = Common.Common.kOmanagerExePath;
-        // Output is redirected but never read, which can block the tool if it writes a lot.
+        // Output is redirected and read to the end so the tool cannot block on a full pipe.
         process.StartInfo.RedirectStandardOutput = true;
         process.StartInfo.UseShellExecute = false;
         process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
         process.StartInfo.WorkingDirectory = project.Data.OutputLocation;
         process.Start();
+        process.StandardOutput.ReadToEnd();
         process.WaitForExit();
         // A nonzero exit is only logged; failing to start the process or any other exception still
         // fails the step.
