@@ -36,7 +36,7 @@ namespace Evrevel.Enterprise.Manager.Processor.PostProcessors
         string location = "";
         foreach (Project sp in project.Subprojects)
         {
-          if (sp.Data.OutputLocation.StartsWith(project.Data.OutputLocation))
+          if (sp.Data.OutputLocation.StartsWith(project.Data.OutputLocation + System.IO.Path.DirectorySeparatorChar))
           {
             // A location under the parent is stored relative to it; with parent "C:\Out" and child
             // "C:\Out\Sub" the stored value is "Sub", where the added 1 skips the separator.
