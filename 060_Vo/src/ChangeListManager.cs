@@ -119,6 +119,10 @@ public class ChangeListManager
                     if (!SQLResult.Success)
                     {
                         SQLResult.Close();
+                        if (lSessionWide)
+                        {
+                            new SQLQuery(oProject.Connection, "DROP TABLE IF EXISTS log_to_change_list", new __Array(new __Usual[0]), oProject.Debug, false).Close();
+                        }
                         lBeginLogToChangeList = _RollbackLogToChangeList(lSessionWide);
                     }
                     else
