@@ -42,6 +42,10 @@ public partial class ChooseChangeListDialog : DialogWindow
             oComboBox.TextValue = oChangeListToSelect.Name;
             oSelectedChangeList = (Changelist)__Usual.ToObject(oComboBox.Value);
         }
+        else
+        {
+            oSelectedChangeList = null;
+        }
         _UpdateButtons();
         return;
     }
