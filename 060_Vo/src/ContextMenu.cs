@@ -53,7 +53,7 @@ public class ContextMenu : _Menu {
 		oAction = new Action(new __Usual[] { nAID, 133, 0, "", nPermission, nGroupPermission, oHyperLabel });
 		oMenu.AppendItem(new __Usual[] { __Usual.op_Implicit(oAction) });
 		if (lEnableItem){
-			this.EnableItem(new __Usual[] { nAID });
+			oMenu.EnableItem(new __Usual[] { nAID });
 		}
 		return oAction;
 	}
