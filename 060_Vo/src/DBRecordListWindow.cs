@@ -342,7 +342,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
                 oCol.Width =
                 this.aListViewColumWidth.__GetElement(checked((int)nIndex) - 1);
                 // 'ighly general... primitive mapping from named type to alignment
-                if (!VulcanRTFuncs.Functions.Empty(this.aListViewColumType) && (this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"N" ||
+                if (!VulcanRTFuncs.Functions.Empty(this.aListViewColumType) && VulcanRTFuncs.Functions.ALen(this.aListViewColumType) >= nIndex && (this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"N" ||
                 this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"Price" || this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"R" ||
                 this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"I" || this.aListViewColumType.__GetElement(checked((int)nIndex) - 1) == (Vulcan.__Usual)"IP"))
                 {
