@@ -100,9 +100,9 @@ public class DynamicCacheFilter : IDynamicCacheFilter
                 while (!oSelect.EOF)
                 {
                     cFlagNo = oSelect.FieldGetStringByName("flag_no");
-                    // The key is flag, group and element numbers joined with no separator; for
-                    // example flag "1", group "23", element "4" gives "1234".
-                    cRef = cFlagNo + oSelect.FieldGetStringByName("group_no") + oSelect.FieldGetStringByName("group_element_no");
+                    // The key is flag, group and element numbers joined with "|" between them; for
+                    // example flag "1", group "23", element "4" gives "1|23|4".
+                    cRef = cFlagNo + "|" + oSelect.FieldGetStringByName("group_no") + "|" + oSelect.FieldGetStringByName("group_element_no");
                     // Dictionary.Add throws on a duplicate key, so two rows giving the same joined
                     // key stop the build.
                     this.oUserViewElements.Add(cRef, cRef);
@@ -197,7 +197,7 @@ public class DynamicCacheFilter : IDynamicCacheFilter
                 });
                 return false;
             }
-            string cRef = string.Concat(oElement.Group.Flag.FlagNo, oElement.Group.GroupNo, oElement.GroupElementNo);
+            string cRef = string.Concat(oElement.Group.Flag.FlagNo, "|", oElement.Group.GroupNo, "|", oElement.GroupElementNo);
             result = oUserViewElements.ContainsKey(cRef);
         }
         return result;
