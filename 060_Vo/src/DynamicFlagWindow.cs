@@ -652,7 +652,7 @@ public class DynamicFlagWindow : TabDialogPage
 		if (lHasChanged)
 		{
 			// For a deleted item there is nothing to save, so its edits are dropped by reloading.
-			bool lDeleted = oFDM.Item != null && oFDM.Item.IsDeleted;
+			bool lDeleted = oFDM != null && oFDM.Item != null && oFDM.Item.IsDeleted;
 
 			if (!lDeleted && Lib.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this))
 			{
@@ -690,8 +690,11 @@ public class DynamicFlagWindow : TabDialogPage
 		// Values go from the controls into the manager before the manager stores the flag.
 		oGUIElementCollection.SaveToManager(oFDM);
 		bool lOk = oFDM.Save(cFlagNo);
-		// Cleared even when the save fails.
-		lHasChanged = false;
+		// Cleared only when the save succeeds.
+		if (lOk)
+		{
+			lHasChanged = false;
+		}
 		return lOk;
 	}
 
