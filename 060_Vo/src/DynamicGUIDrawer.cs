@@ -625,7 +625,7 @@ public class DynamicGUIDrawer
 			int nStartX = oPointToDrawFrom.X;
 			int nMinBottom = 999999;
 			Point oColPoint = new Point((__Usual)nStartX, (__Usual)oPointToDrawFrom.Y);
-			for (int iCurCol = 1; iCurCol <= nColumns; iCurCol++)
+			for (int iCurCol = 1; iCurCol <= Math.Min(nColumns, (int)RT.ALen(aCalculatedBB)); iCurCol++)
 			{
 				this.oBB = this._DrawColumn(oWindow, oColPoint, (uint)((__Array)aElementAlignment).__GetElement(iCurCol - 1), (uint)aCalculatedBB.__GetElement(new int[] { iCurCol - 1, 0 }), (uint)aCalculatedBB.__GetElement(new int[] { iCurCol - 1, 1 }), lDebug, (__Array)aBB);
 				nMinBottom = (int)RT.Min(oBB.Bottom, (__Usual)nMinBottom);
