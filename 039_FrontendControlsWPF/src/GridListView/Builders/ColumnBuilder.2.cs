@@ -228,9 +228,8 @@ namespace Frontend.Controls.WPF.GridListView.Builders
             {
                 if (def == null)
                 {
-                    // A single null definition discards the whole result, including the infos
-                    // already built.
-                    return Enumerable.Empty<IDefaultGridListViewColumnInfo>();
+                    // A null definition is skipped; the valid definitions still get their info.
+                    continue;
                 }
 
                 // A position of -1 means the column has no position yet, so it gets the next free
