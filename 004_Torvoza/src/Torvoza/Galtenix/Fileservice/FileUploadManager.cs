@@ -86,7 +86,11 @@ namespace Torvoza.Galtenix.Fileservice
 
                 // Tells the service that all chunks have been sent; it is reached only when every
                 // Append succeeded.
-                service.Finished();
+                if (!service.Finished())
+                {
+                    fileProgress.ReportError(ExceptionMessageForFileTransfer(string.Empty));
+                    return Error;
+                }
             }
             catch (Exception ex)
             {
