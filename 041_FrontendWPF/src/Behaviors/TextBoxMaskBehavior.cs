@@ -523,9 +523,9 @@ namespace Frontend.WPF.Behaviors
                     }
                 }
 
-                // With the caret at the start there is nothing to erase. Returning here also keeps
-                // the Substring calls below from getting a negative length.
-                if (textBox.CaretIndex <= 0)
+                // With the caret at the start and nothing selected there is nothing to erase.
+                // Returning here also keeps the Substring calls below from getting a negative length.
+                if (textBox.CaretIndex <= 0 && textBox.SelectionLength == 0)
                 {
                     e.Handled = true;
                     return;
@@ -998,6 +998,7 @@ namespace Frontend.WPF.Behaviors
                     }
                 }
 
+                if (GetValueType(textBox) != ValueTypes.NoNumeric)
                 try // Change the value.
                 {
                     // double.Parse uses the current culture. Text that fails to parse or overflows
@@ -1134,8 +1135,8 @@ namespace Frontend.WPF.Behaviors
                     return ValidateLimits(min, max, num2, vt).ToString(CultureInfo.CurrentCulture);
 
                 default:
-                    // NoNumeric returns an empty string here, not the incoming text.
-                    return string.Empty;
+                    // NoNumeric returns the incoming trimmed text.
+                    return value;
             }
         }
 
