@@ -668,7 +668,7 @@ namespace Torvoza.Wpf
         {
             TextBox textBox = sender as TextBox;
             // A valid paste replaces the whole field rather than inserting at the caret. A null,
-            // invalid, out-of-length or NoNumeric paste leaves the field unchanged. The paste
+            // invalid or out-of-length paste leaves the field unchanged. The paste
             // command is cancelled in every case.
             string pastedText = e.DataObject.GetData(typeof(string)) as string;
 
@@ -840,6 +840,7 @@ namespace Torvoza.Wpf
                 }
 
                 // Пошли сравнивать значения
+                if (ValueTypes.NoNumeric != GetValueType(tb))
                 try
                 {
                     // double.Parse uses the current culture. Text that cannot parse, such as a
@@ -964,8 +965,8 @@ namespace Torvoza.Wpf
                         return string.Empty;
                     }
             }
-            // NoNumeric always yields the empty string.
-            return string.Empty;
+            // NoNumeric yields the trimmed text itself.
+            return value;
         }
         
         /// <summary>
