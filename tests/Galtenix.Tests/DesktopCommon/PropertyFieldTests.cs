@@ -5,6 +5,7 @@ using Domain;
 using Domain.DynGui;
 using Frontend.Controls.WPF.Property;
 using Frontend.WPF.Property;
+using Frontend.WPF.Xml;
 using Infrastructure;
 using Infrastructure.DynGUI;
 using Infrastructure.ORM;
@@ -89,6 +90,14 @@ namespace Galtenix.Tests.DesktopCommon
             action.SourceChanged(new Field { Current = true }, target, new IProperty[0], false, true);
 
             Assert.Null(target.Current);
+        }
+
+        [Fact]
+        public void ARichTextFieldWritesBackTextWithALoneAmpersand()
+        {
+            // GuiElementMultiLineTelerikRichText's ConvertBack encodes the edited text this way
+            // (the element itself holds Telerik and WPF types, which Mono can't load).
+            Assert.Equal("Smith &#38; Sons", XmlUtil.XmlEncode("Smith & Sons"));
         }
 
         private sealed class Field : IProperty
