@@ -415,9 +415,16 @@ namespace MindFusion.Diagramming.Wpf
             base.RestoreProperties(props);
 
             RoomLevelNodeProperties prop = (RoomLevelNodeProperties)props;
-            // Restores the level reference without re-subscribing to its events; the static
-            // collections are also reset to the snapshot.
-            this.roomLevel = prop.roomLevel;
+            // A swapped level goes through the RoomLevel setter, which re-subscribes to its events;
+            // the collections are also reset to the snapshot.
+            if (prop.roomLevel != null && prop.roomLevel != this.roomLevel)
+            {
+                this.RoomLevel = prop.roomLevel;
+            }
+            else
+            {
+                this.roomLevel = prop.roomLevel;
+            }
             this._isShowChildNodeNames = prop._isShowChildNodeNames;
             levels = prop._levels;
             rooms = prop._rooms;
