@@ -49,12 +49,15 @@ namespace Ifc.Base.IfcClasses
         }
 
         /// <summary>
-        /// Distinct type objects of the members, in order of first appearance; IsGroupedBy must not
-        /// be null or this throws.
+        /// Distinct type objects of the members, in order of first appearance; empty when the group
+        /// has no IsGroupedBy relation.
         /// </summary>
         public IList<IfcTypeObject> ExTypeObjects {
             get {
                 List<IfcTypeObject> types = new List<IfcTypeObject>();
+                if (IsGroupedBy == null) {
+                    return types;
+                }
                 foreach (IfcObjectDefinition obj in IsGroupedBy.RelatedObjects) {
                     // Members that are not IfcObject carry no IsDefinedBy and are skipped.
                     IfcObject obj2 = obj as IfcObject;
@@ -83,6 +86,9 @@ namespace Ifc.Base.IfcClasses
             get {
                 List<ExGroupTypes> types = new List<ExGroupTypes>();
                 ExGroupTypes nulltype = new ExGroupTypes(this, null);
+                if (IsGroupedBy == null) {
+                    return types;
+                }
                 foreach (IfcObjectDefinition obj in IsGroupedBy.RelatedObjects) {
                     IfcObject obj2 = obj as IfcObject;
                     if (obj2 == null) {
