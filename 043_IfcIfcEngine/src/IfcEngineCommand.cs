@@ -282,8 +282,8 @@ namespace Ifc.IfcEngine
 
 				if (string.IsNullOrWhiteSpace(attributeName))
 				{
-					// If the attribute does not have a name, the value is set by position, after the type and id columns.
-					row.SetField(a + 2, value);
+					// If the attribute does not have a name, the value is set in the column named after its index.
+					row.SetField(System.Convert.ToString(a), value);
 				}
 				else if (row.IsNull(attributeName))
 				{
@@ -435,8 +435,7 @@ namespace Ifc.IfcEngine
 		/// <returns></returns>
 		private static DataTable SetupTable(DataTable table)
 		{
-			// Column order matters: Type is index 0 and InstanceId is index 1, and positional
-			// attribute writes offset by 2.
+			// Column order matters: Type is index 0 and InstanceId is index 1.
 			table.Columns.Add("Type");
 			table.Columns.Add("InstanceId", typeof(long));
 			return table;
