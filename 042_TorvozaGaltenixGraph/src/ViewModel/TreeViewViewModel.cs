@@ -443,6 +443,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         public void RemoveRoomLevelItem(RoomLevel level)
         {
             var item = FindRoomLevelItem(level);
+            if (item == null)
+            {
+                return;
+            }
             RemoveTreeViewItem(item);
         }
 
