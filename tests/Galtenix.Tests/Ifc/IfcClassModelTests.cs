@@ -131,6 +131,15 @@ namespace Galtenix.Tests.Ifc
         }
 
         [Fact]
+        public void A_count_quantity_without_a_count_loads_with_no_value()
+        {
+            var store = new TableStore().Add(21, "IfcQuantityCount", ("Name", "Seats"), ("Description", null), ("Unit", null),
+                ("PartOfComplex", null), ("CountValue", null));
+
+            Assert.Null((int?)store.Get<IfcQuantityCount>(21, true, null).CountValue);
+        }
+
+        [Fact]
         public void Setters_write_to_the_store_before_keeping_the_value()
         {
             var store = ModelWithUnits();
