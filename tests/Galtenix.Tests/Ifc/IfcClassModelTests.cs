@@ -140,6 +140,19 @@ namespace Galtenix.Tests.Ifc
         }
 
         [Fact]
+        public void Objects_without_decomposition_or_group_members_list_none()
+        {
+            var store = ModelWithUnits().Add(20, "IfcGroup", ("GlobalId", "2O2Fr$t4X7Zf8NOew3FLOH"), ("Name", "Zone A"), ("Description", null),
+                ("ObjectType", null), ("OwnerHistory", null), ("HasAssignments", null), ("IsDecomposedBy", null), ("Decomposes", null),
+                ("HasAssociations", null), ("IsDefinedBy", null), ("IsGroupedBy", null));
+
+            Assert.Empty(store.GetAll<IfcProject>().Single().ExIsDecomposedByRelatedObjects);
+            var group = store.Get<IfcGroup>(20, true, null);
+            Assert.Empty(group.ExTypeObjects);
+            Assert.Empty(group.ExGroupTypes);
+        }
+
+        [Fact]
         public void Setters_write_to_the_store_before_keeping_the_value()
         {
             var store = ModelWithUnits();
