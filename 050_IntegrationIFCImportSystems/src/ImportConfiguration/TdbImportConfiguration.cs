@@ -121,9 +121,9 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
         {
             var clone = (TdbImportConfiguration)this.Clone<TdbImportConfiguration>();
             // Marking the clone as loaded stops its getter from querying the database and
-            // replacing the copies added below; its collection keeps the constructor's untracked
-            // instance.
+            // replacing the copies added below; removals from its collection are tracked.
             clone.componentConfigurationsLoaded = true;
+            clone.componentConfigurations.CollectionChanged += clone.ComponentConfigurations_CollectionChanged;
             foreach (var cc in ComponentConfigurations)
             {
                 var clientConfig = cc.Clone();
