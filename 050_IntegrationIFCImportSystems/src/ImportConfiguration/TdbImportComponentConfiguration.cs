@@ -235,6 +235,7 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 			TdbImportComponentConfiguration clone = (TdbImportComponentConfiguration)Clone<TdbImportComponentConfiguration>();
 			//the instance and type attributes are already cloned, we do not need to load them from the database
 			clone.ifcClassesLoaded = true;
+			clone.ifcClasses.CollectionChanged += clone.IfcClasses_CollectionChanged;
 			clone.attributeConfigurationsLoaded = true;
 			clone.instanceAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
 			clone.typeAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
