@@ -337,6 +337,8 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
             clone.ifcClasses = new ObservableCollection<string>();
             clone.ifcClasses.CollectionChanged += clone.IfcClasses_CollectionChanged;
             clone.attributeConfigurationsLoaded = true;
+            clone.instanceAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
+            clone.typeAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
             // The original is always the root of a clone chain: cloning a clone points to the same
             // first configuration, not to the intermediate copy.
             if (originalConfiguration != null)
