@@ -542,30 +542,23 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
         /// <returns></returns>
         internal string GetGroupValue(Edm.IfcClasses.IfcObject obj, Edm.IfcClasses.IfcTypeObject type)
         {
-            // With no attributes or no values the result is the empty string, never null.
+            // With no attributes the result is the empty string, never null.
             string retVal = string.Empty;
-            // Type values come first, then instance values; each non-empty value is followed by a
-            // semicolon, so type "HEA200" and instance "B1" give "HEA200;B1;".
+            // Type values come first, then instance values; each value is followed by a semicolon,
+            // so type "HEA200" and instance "B1" give "HEA200;B1;".
             if (type != null)
             {
                 foreach (var attrib in TypeAttributes)
                 {
                     var value = type.GetExPropertyStringValue(attrib.IfcAttribute);
-                    // Null and empty values are skipped without a placeholder, so different
-                    // combinations of missing values can yield the same group value.
-                    if (!string.IsNullOrEmpty(value))
-                    {
-                        retVal += value + ";";
-                    }
+                    // Null and empty values leave an empty entry, so each position keeps its property.
+                    retVal += value + ";";
                 }
             }
             foreach (var attrib in InstanceAttributes)
             {
                 var value = obj.GetExPropertyStringValue(attrib.IfcAttribute);
-                if (!string.IsNullOrEmpty(value))
-                {
-                    retVal += value + ";";
-                }
+                retVal += value + ";";
             }
             return retVal;
         }
