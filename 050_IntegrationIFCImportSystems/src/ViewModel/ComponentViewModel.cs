@@ -364,11 +364,10 @@ namespace Integration.IFCImport.Systems.ViewModel
                     // copies are not updated here.
                     this.Name = importOccurrence.Label;
                     this.classification = ImportOccurrence.GetClassification();
-                    // ClassificationSuggestions is given a new collection with a private setter
-                    // and no notification, so anything still bound to the old collection keeps
-                    // showing it.
                     ClassificationSuggestions = new ObservableCollection<IImportComponentClassification>();
                     ClassificationSuggestions.Add(this.Classification);
+                    Notify(() => ClassificationSuggestions);
+                    Notify(() => State);
                 }
                 if (ImportSystem != null && ImportSystem.ImportComponents != null)
                 {
