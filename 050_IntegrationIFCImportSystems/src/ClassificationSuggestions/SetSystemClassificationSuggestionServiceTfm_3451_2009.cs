@@ -104,7 +104,7 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions
                 // The object is chosen for its Name, then both the name and its property sets are
                 // read from it.
                 var rootObject = GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "Name", importConfiguration, logger);
-                var ifcObject = rootObject.Name.ToString().ToLower();
+                var ifcObject = rootObject.Name != null ? rootObject.Name.ToString().ToLower() : string.Empty;
 
                 if (ifcObject.Contains("fire") || ifcObject.Contains("oven"))
                 {
