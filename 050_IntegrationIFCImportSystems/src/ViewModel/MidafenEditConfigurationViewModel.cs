@@ -839,18 +839,19 @@ namespace Integration.IFCImport.Systems.ViewModel
     }
 
     /// <summary>
-    /// Runs when the window closes. Only the currently selected configuration is checked for
-    /// changes, and declining leaves it unsaved without further prompting.
+    /// Runs when the window closes. Every configuration is checked for changes, and all changed
+    /// ones are saved if the user agrees; declining leaves them unsaved without further prompting.
     /// </summary>
     private void ConfirmSaveImportConfiguration()
     {
-      if (this.selectedImportConfiguration == null || this.selectedImportConfiguration.HasConfigurationChanged() == false)
+      List<TdbImportConfiguration> changedConfigurations = this.importConfigurations.Where(c => c.HasConfigurationChanged()).ToList();
+      if (changedConfigurations.Count == 0)
       {
         return;
       }
       if (MessageBox.Show(Language.GetLang("LANG_CONFIRM_SAVE_IMPORT_CONFIGURATION"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
       {
-        this.selectedImportConfiguration.Save();
+        changedConfigurations.ForEach(c => c.Save());
       }
     }
 
