@@ -196,7 +196,7 @@ namespace Integration.IFCImport.Systems.Model
                     list.Add(component);
                     continue;
                 }
-                if (list2.Count == 1)
+                if (list2.Count == 1 && component.ImportInstances.All(i => componentLoader.GetExistingComponentId(i.Instance).HasValue))
                 {
                     int num = list2[0];
                     // A later component matching an already bound stored component hands over its
