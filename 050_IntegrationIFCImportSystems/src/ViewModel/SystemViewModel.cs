@@ -26,6 +26,7 @@ namespace Integration.IFCImport.Systems.ViewModel {
         private readonly SystemsPreviewViewModel previewVM;
         private readonly ObservableCollection<ComponentViewModel> importComponents;
         private IImportSystem tdbSystem;
+        private IImportSystem tdbSystemBeforeImport;
 
         private bool isIncluded;
         private bool isExpanded;
@@ -378,6 +379,7 @@ namespace Integration.IFCImport.Systems.ViewModel {
         }
 
         public bool Import(MidafenImportLogger logger, IImportSystemPersister persister, IImportComponentPersister componentPersister) {
+            this.tdbSystemBeforeImport = this.TdbSystem;
             if (this.TdbSystem == null) {
                 // Assigns the field rather than the TdbSystem property, so a newly created system
                 // skips the setter's side effects: IsExisting, Name, ExistingComponents and the
@@ -418,12 +420,12 @@ namespace Integration.IFCImport.Systems.ViewModel {
         internal void SetImportStatus(bool success) {
             // Only acts on a system that went through Import since the last status update, and
             // clears the flag so a second call has no effect. On failure the TdbSystem setter runs
-            // with null, which clears ExistingComponents and refreshes the components and the
-            // other systems.
+            // with the system from before Import, which resets ExistingComponents and refreshes the
+            // components and the other systems.
             if (this.isImportedInCurrentTransaction) {
                 this.isImportedInCurrentTransaction = false;
                 if (!success)
-                    TdbSystem = null;
+                    TdbSystem = this.tdbSystemBeforeImport;
 
                 // Filters on Classification here, while Import filtered on SelectedArticle, so the
                 // components given a status need not be the ones that were imported.
