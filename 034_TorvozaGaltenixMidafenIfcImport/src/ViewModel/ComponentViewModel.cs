@@ -549,15 +549,15 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
             {
                 // The first matching keyword decides. A name that contains both keywords gets
                 // "XS".
-                if(((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("MANUELL"))
+                if(ifcType.Name != null && ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("MANUELL"))
                 {
                     return new ClassificationSuggestion("XS");
                 }
-                if (
+                if (ifcType.Name != null && (
                     ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("RØYK")
                     ||
                     ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("GASS")
-                    )
+                    ))
                 {
                     return new ClassificationSuggestion("RY");
                 } else {
