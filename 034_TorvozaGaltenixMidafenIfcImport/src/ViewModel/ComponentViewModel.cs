@@ -474,7 +474,10 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
 
             // NAME is excluded here so that mapped attributes do not overwrite the name the
             // component was created with.
-            SetValues(logger, new List<string>(new[] { "NAME" }));
+            if(!SetValues(logger, new List<string>(new[] { "NAME" })))
+            {
+                return false;
+            }
             
             tdbComponent.ClassificationRec = Classification;
 
