@@ -74,6 +74,20 @@ namespace Galtenix.Tests.IfcDesktop
             Assert.Equal(0L, domain.Scalar($"SELECT count(*) FROM primary_system WHERE system_id = {loop.Id}"));
         }
 
+        [Fact]
+        public void An_alarm_type_without_a_name_is_offered_the_alarm_codes()
+        {
+            // An alarm type as the store's rows hold it, its optional Name unset. The suggestion service is internal.
+            var model = new TableStore();
+            model.Add(1, "IfcAlarmType", typeof(IfcAlarmType).GetProperties().Where(p => p.DeclaringType != typeof(global::Ifc.Base.Instance))
+                .Select(p => (p.Name, (object)null)).ToArray());
+            var service = System.Activator.CreateInstance(typeof(MidafenImportLogger).Assembly
+                .GetType("Integration.IFCImport.Systems.ClassificationSuggestions.ComponentClassificationSuggestionServiceTfm"));
+            var suggestion = service.GetType().GetMethod("GetClassificationSuggestion").Invoke(service, new object[] { model.GetAllWithSubtypes<IfcAlarmType>().Single(), null, null, null });
+
+            Assert.Equal(new[] { "RY", "XS", "RZ", "RB", "XH" }, (string[])suggestion.GetType().GetProperty("ClassificationCodes").GetValue(suggestion));
+        }
+
         private ImportComponentPersister Persister() =>
             new ImportComponentPersister(new CreateOccurrenceService(domain.Get<IProject>(), new NoDefaults(), domain.Get<IDbItemPersister<Occurrence>>(), key => null),
                 domain.Get<IOccurrenceIfcGuidPersister>(), null, domain.Get<IPrimarySystemService>(), null, domain.Get<IItemPropertyMapperFactory>(), domain.Get<IDbItemBuilderFactory>());
