@@ -71,8 +71,9 @@ namespace Integration.Office {
                 // merging the columns
                 if (startRow != rowCount) {
                     // Alerts are turned off while merging so that merging cells that hold values
-                    // does not stop on a prompt. They are turned back on after the loop.
+                    // does not stop on a prompt. They are turned back on after the loop, even if it throws.
                     excelApp.DisplayAlerts = false;
+                    try {
                     // The bottom header row is never merged; it keeps one cell per column for the
                     // filter and the data below.
                     for (int rowIx = 0; rowIx < headerRowCount - 1; rowIx++) {
@@ -121,7 +122,9 @@ namespace Integration.Office {
                             this.worksheet.Range[from, to].MergeCells = true;
                         }
                     }
-                    excelApp.DisplayAlerts = true;
+                    } finally {
+                        excelApp.DisplayAlerts = true;
+                    }
                 }
 
                 // add a autofilter
