@@ -646,9 +646,11 @@ namespace Torvoza.Galtenix.Library
                 if (startRow != endRow)
                 {
                     // Alerts are turned off because merging cells that hold values would otherwise
-                    // open a confirmation prompt and block automation. If an exception is thrown
-                    // while merging, alerts stay off.
+                    // open a confirmation prompt and block automation. They are switched back on
+                    // even if merging throws.
                     this.excelApp.DisplayAlerts = false;
+                    try
+                    {
                     for (int i = 0; i < numberOfHeaderRows - 1; i++)
                     {
                         int actRow = startRow + i;
@@ -709,7 +711,11 @@ namespace Torvoza.Galtenix.Library
                             xlRange2.MergeCells = true;
                         }
                     }
-                    this.excelApp.DisplayAlerts = true;
+                    }
+                    finally
+                    {
+                        this.excelApp.DisplayAlerts = true;
+                    }
                 }
                 if (addAutoFilter)
                 {
