@@ -1192,10 +1192,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                   // "-^." gives ".". When there are fewer entries than the depth, the
                   // single-separator preference is used.
                   string[] funcNoSeperatorArray = cPreferenceFuncNoSeperator.Split('^');
-                  if (!(funcNoSeperatorArray.Length < oLevel.Depth))
+                  if (oLevel.Depth > 0 && !(funcNoSeperatorArray.Length < oLevel.Depth))
                   {
-                    // Depth is treated as 1-based. A depth of zero or less would index outside the
-                    // array.
+                    // Depth is treated as 1-based; a depth of zero keeps the single separator.
                     funcNoSeperator = funcNoSeperatorArray[oLevel.Depth-1];
                   }
                 }
