@@ -51,8 +51,13 @@ namespace Integration.IFC.Room
             return new EdmIfcRoomHandler(config, manager, provider);
         }
 
+        public override void OnDataSourceChanged()
+        {
+            cachedResult = null;
+        }
+
         /// <summary>
-        /// Loaded once per handler and then cached; a new handler is needed to see a changed store.
+        /// Loaded once per handler and then cached until the data source changes.
         /// </summary>
         public override IEnumerable<IExternalRoom> GetExternalItems()
         {
