@@ -56,9 +56,14 @@ namespace Integration.IFC.Systems
             return new EdmIfcSystemHandler(config, manager, allExternalSystemProvider);
         }
 
+        public override void OnDataSourceChanged()
+        {
+            cachedResult = null;
+        }
+
         /// <summary>
-        /// The first call loads and wraps every system; later calls return the same list, so
-        /// changes in the store after that are not seen by this handler.
+        /// The first call loads and wraps every system; later calls return the same list until
+        /// the data source changes.
         /// </summary>
         public override IEnumerable<IExternalSystem> GetExternalItems()
         {
