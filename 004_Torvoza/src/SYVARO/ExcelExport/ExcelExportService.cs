@@ -63,8 +63,7 @@ namespace SYVARO.ExcelExport
 
           var allExports = exportsForPage.SelectMany(x => x.Value).AsList();
 
-          // Null entries are dropped before validation. The per-page loop below still iterates the
-          // unfiltered lists.
+          // Null entries are dropped before validation. The per-page loop below skips them.
           allExports = allExports.IgnoreNulls().AsList();
 
           List<BadExports> badExports;
@@ -103,6 +102,10 @@ namespace SYVARO.ExcelExport
 
             foreach (var dataSource in exportsForPage[page.Id])
             {
+              if (dataSource == null)
+              {
+                continue;
+              }
               // The page is attached here so the exporter can find the sheet it belongs to.
               dataSource.Page = page;
 
