@@ -421,7 +421,7 @@ namespace SYVARO.ExcelExport
             // columns select them too.
             List<DbAttributeDefinition> attributeDefinitions = new[] { key, sheetReference }.Union(nonDynamicAttributes).ToList();
       
-            return builder.GetItems(attributeDefinitions, filter, limit, offset).AsList();
+            return builder.GetItems(attributeDefinitions, filter, limit, offset, GetSortingAttributes(new DbAttributeDefinition[] { key })).AsList();
         }
 
         private void GetAdditionalData(IEnumerable<TItem> itemData, DbValueAttributeDefinition keyDefinition,
