@@ -49,5 +49,31 @@ namespace Galtenix.Tests.Office
                 Assert.Equal("o", wb.Worksheet("Other").Cell("A1").GetString());
             }
         }
+
+        // D22: a data source whose page names a sheet the workbook already holds writes its header to
+        // that sheet, below what is there.
+        [Fact]
+        public void A_header_for_an_existing_sheet_goes_to_that_sheet_and_keeps_its_content()
+        {
+            using (var excel = new ExcelWrapperBase { AllowUserControl = false })
+            {
+                excel.StartExcel();
+                excel.CreateAndActivateSheet("Rooms");
+                excel.FillHeader(new[,] { { "Room" } }, true, true, true, 20, 1, 15, 1, 1, true);
+                excel.CreateAndActivateSheet("Items");
+                excel.FillHeader(new[,] { { "Item" } }, true, true, true, 20, 1, 15, 1, 1, true);
+                excel.CreateAndActivateSheet("Rooms");
+                excel.FillHeader(new[,] { { "Area" } }, true, true, true, 20, 1, 15, 3, 1, true);
+                dynamic app = typeof(ExcelWrapperBase).GetField("excelApp", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(excel);
+                app.ActiveWorkbook.SaveAs(path);
+            }
+
+            using (var wb = new XLWorkbook(path))
+            {
+                Assert.Equal("Room", wb.Worksheet("Rooms").Cell("A1").GetString());
+                Assert.Equal("Area", wb.Worksheet("Rooms").Cell("A3").GetString());
+                Assert.Equal("", wb.Worksheet("Items").Cell("A3").GetString());
+            }
+        }
     }
 }
