@@ -87,6 +87,29 @@ namespace Galtenix.Tests.Office
             Assert.Equal("Bergen", rows[1].GetValue(new Integration.Concepts.Import.Data.ColumnDefinition("c")));
         }
 
+        // Rows the user left unmarked, with no column or with their column unticked, are not read.
+        [Fact]
+        public void Rows_not_marked_for_import_are_left_out()
+        {
+            using (var wb = new XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("Firms");
+                ws.Cell("A1").Value = "Name"; ws.Cell("B1").Value = "Phone"; ws.Cell("C1").Value = "City";
+                ws.Cell("A2").Value = "Acme"; ws.Cell("B2").Value = "555"; ws.Cell("C2").Value = "Oslo";
+                wb.SaveAs(path);
+            }
+
+            var importer = Importer();
+            importer.StartExcel();
+            var context = new Context();
+            var phone = Row(context, "Phone", "B");
+            phone.IsToImport = false;
+            var table = importer.ReadSheet(2, new[] { Row(context, "Name", "A"), phone, Row(context, "Fax", null), Row(context, "City", "C") });
+            importer.QuitExcel();
+
+            Assert.Equal(new object[] { "Acme", "Oslo" }, table.Rows.Single().Data.Select(d => d.Value));
+        }
+
         [Fact]
         public void A_bad_column_letter_gives_an_empty_table_and_marks_the_row_and_an_unmapped_mandatory_row_is_an_error()
         {
