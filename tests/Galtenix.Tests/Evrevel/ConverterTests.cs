@@ -164,6 +164,18 @@ namespace Galtenix.Tests.Evrevel
         }
 
         [Fact]
+        public void Project_data_copies_its_change_lists_and_log_flag_and_a_reset_clears_the_lists()
+        {
+            var project = new Project();
+            project.Data.NewGUIDs = "stale";
+            project.Data = new ProjectData { FulLog = true, NewGUIDs = "n1", UpdatedGUIDs = "u1" };
+            Assert.Equal(new object[] { true, "n1", "u1" }, new object[] { project.Data.FulLog, project.Data.NewGUIDs, project.Data.UpdatedGUIDs });
+
+            project.ResetData();
+            Assert.Equal(new[] { "", "" }, new[] { project.Data.NewGUIDs, project.Data.UpdatedGUIDs });
+        }
+
+        [Fact]
         public void Orientation_string_reads_and_writes_axis_and_handedness()
         {
             var project = new Project();
