@@ -115,6 +115,9 @@ namespace Vo.ProjectLibrary
                     oQuery = new SQLQuery(oProject.Connection, "INSERT INTO log_to_change_list (id, log_note) VALUES (?,?)", new __Array(nID, cLogNote), new __Array(true, true));
                     if (!oQuery.Success) {
                         oQuery.Close();
+                        if (lSessionWide) {
+                            new SQLQuery(oProject.Connection, "DROP TABLE IF EXISTS log_to_change_list", new __Array(), false).Close();
+                        }
                         lReturn = this._RollbackLogToChangeList(lSessionWide);
                     } else {
                         oQuery.Close();
