@@ -55,10 +55,11 @@ namespace Domain.Services.ChangeLists
                 }
             ))
             {
+                executer.ExecuteNonQuery("DROP TABLE IF EXISTS log_to_change_list");
                 return false;
             }
-            // The state flag is set only after both statements succeed; a failed insert leaves the
-            // table in place with the flag unset.
+            // The state flag is set only after both statements succeed; a failed insert drops the
+            // table again, so Start can be retried.
             sessionState.IsLoggingStarted = true;
             return true;
         }
