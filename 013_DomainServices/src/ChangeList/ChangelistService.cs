@@ -42,7 +42,10 @@ namespace Domain.Services.ChangeList
 			if (
 				!this.executer.ExecuteNonQuery("INSERT INTO log_to_change_list (id, log_note) VALUES (:id,:log_note)",
 					new ParamDictionary {{":id", changeList.Id}, {":log_note", logNote}}))
+			{
+				this.executer.ExecuteNonQuery("DROP TABLE IF EXISTS log_to_change_list");
 				return false;
+			}
 
 			// Set only after both statements succeed; on any failure the state is left unchanged.
 			sessionState.IsLoggingStarted = true;
