@@ -83,6 +83,8 @@ namespace Vo.ProjectLibrary
                 // The selection is read back from the combo box, so it is the loaded instance
                 // rather than the argument passed in.
                 oSelectedChangeList = (Changelist) __Usual.ToObject(oChangeListCombo.Value);
+            } else {
+                oSelectedChangeList = null;
             }
             this._UpdateButtons();
         }
