@@ -128,8 +128,7 @@ namespace Vo.ProjectLibrary
             oMenu.AppendItem(__Usual.op_Implicit(oAction));
             if (lEnableItem)
             {
-                // The item was appended to oMenu, yet enabling is called on this instance.
-                this.EnableItem((__Usual)nNewAID);
+                oMenu.EnableItem((__Usual)nNewAID);
             }
             return oAction;
         }
