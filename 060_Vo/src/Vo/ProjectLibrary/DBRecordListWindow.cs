@@ -365,11 +365,10 @@ public class DBRecordListWindow : DBRecordListWindowCommon
             oColumn.Caption = this.aListViewColumNames[(int)((int)n - 1)];
             oColumn.Width = this.aListViewColumWidth[(int)((int)n - 1)];
 
-            if (!VulcanRTFuncs.Functions.Empty(aListViewColumType))
+            if (!VulcanRTFuncs.Functions.Empty(aListViewColumType) && n <= VulcanRTFuncs.Functions.ALen(aListViewColumType))
             {
-                // Numeric-like column types are right-aligned; this check indexes the type array
-                // by column number, so it must be at least as long as the names array whenever it
-                // is not empty.
+                // Numeric-like column types are right-aligned; columns past the end of the type
+                // array keep the default alignment.
                 if (aListViewColumType[(int)((int)n - 1)] == "N" || aListViewColumType[(int)((int)n - 1)] == "Price" || aListViewColumType[(int)((int)n - 1)] == "R" || aListViewColumType[(int)((int)n - 1)] == "I" || aListViewColumType[(int)((int)n - 1)] == "IP")
                 {
                     oColumn.Alignment = (uint)System.Windows.Forms.HorizontalAlignment.Right;
