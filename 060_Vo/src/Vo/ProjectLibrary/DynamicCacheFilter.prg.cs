@@ -99,10 +99,9 @@ namespace Vo.ProjectLibrary
 						while (!oQuery.EOF)
 						{
 							cFlagNo = oQuery.FieldGetStringByName("flag_no");
-							// Key is flag, group and element numbers joined with no separator, so
-							// flag "1" group "23" and flag "12" group "3" give the same key;
+							// Key is flag, group and element numbers joined with "|" between them;
 							// Include builds its key the same way and must stay in step.
-							cKey = cFlagNo + oQuery.FieldGetStringByName("group_no") + oQuery.FieldGetStringByName("group_element_no");
+							cKey = cFlagNo + "|" + oQuery.FieldGetStringByName("group_no") + "|" + oQuery.FieldGetStringByName("group_element_no");
 							// Add throws on a repeated key, so two rows with the same three
 							// numbers stop the load partway.
 							oUserViewElements.Add(cKey, cKey);
@@ -165,7 +164,7 @@ namespace Vo.ProjectLibrary
 					}
 
 					// Fields are judged by the group element they belong to.
-					cKey = oElement.Group.Flag.FlagNo + oElement.Group.GroupNo + oElement.GroupElementNo;
+					cKey = oElement.Group.Flag.FlagNo + "|" + oElement.Group.GroupNo + "|" + oElement.GroupElementNo;
 					result = oUserViewElements.ContainsKey(cKey);
 				}
 			}
