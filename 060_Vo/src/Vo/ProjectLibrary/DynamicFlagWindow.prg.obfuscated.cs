@@ -611,7 +611,7 @@ namespace Vo.ProjectLibrary
             if (this.lHasChanged)
             {
                 bool flag;
-                if (Empty(__Usual.op_Implicit(this.oFDM.Item)))
+                if (Empty(__Usual.op_Implicit(this.oFDM)) || Empty(__Usual.op_Implicit(this.oFDM.Item)))
                 {
                     flag = false;
                 }
@@ -735,7 +735,10 @@ namespace Vo.ProjectLibrary
             {
                 this.oGUIElementCollection.SaveToManager(this.oFDM);
                 flag = this.oFDM.Save(this.cFlagNo);
-                this.lHasChanged = false;
+                if (flag)
+                {
+                    this.lHasChanged = false;
+                }
             }
             return flag;
         }
