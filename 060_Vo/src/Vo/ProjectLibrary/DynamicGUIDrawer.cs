@@ -304,7 +304,7 @@ namespace Vo.ProjectLibrary
                         }
                     }
                     // The last column takes all remaining rows. If the split produced fewer ranges
-                    // than nNoCols, the loop below reads past colindex.
+                    // than nNoCols, only those ranges are drawn.
                     AAdd(colindex, (__Usual)new __Array(new __Usual[] { (__Usual)nColStartRow, (__Usual)nNoRows }));
 
                     int width = 0;
@@ -314,7 +314,7 @@ namespace Vo.ProjectLibrary
                     // the combined box, whose height is the tallest column.
                     int min = 999999;
                     VO.Point oColumnPoint = new VO.Point((__Usual)x, (__Usual)oDrawPoint.Y);
-                    for (int nCol = 1; (__Usual)nCol <= nNoCols; nCol = checked(nCol + 1))
+                    for (int nCol = 1; (__Usual)nCol <= nNoCols && nCol <= ALen(colindex); nCol = checked(nCol + 1))
                     {
                         this.oBB = this._DrawColumn((VO.Window)__Usual.ToObject(owin), oColumnPoint,
                             (uint)((__Array)aElementAlignment).__GetElement(checked(nCol - 1)),
