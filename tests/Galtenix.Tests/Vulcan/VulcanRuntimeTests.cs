@@ -191,6 +191,18 @@ namespace Galtenix.Tests.Vulcan
 		}
 
 		[Fact]
+		public void Transform_with_R_and_another_flag_inserts_the_literals()
+		{
+			Assert.Equal("AB-CD", RT.Transform("abcd", "@R! XX-XX"));
+		}
+
+		[Fact]
+		public void Val_reads_hex_after_leading_blanks()
+		{
+			Assert.Equal(31, (int)RT.Val(" 0x1F"));
+		}
+
+		[Fact]
 		public void DirMake_makes_one_directory_and_reports_the_dos_error()
 		{
 			// 021 TdbFolderAndMetaFolderTreeWindow's document download makes each folder in turn and stops at
