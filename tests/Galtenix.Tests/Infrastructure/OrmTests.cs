@@ -160,5 +160,21 @@ namespace Galtenix.Tests.Infrastructure
             Assert.Equal(1L, db.Scalar("SELECT count(*) FROM data_type"));
             Assert.Equal(0L, db.Scalar("SELECT count(*) FROM data_type WHERE id IN (4, 99)"));
         }
+
+        [Fact]
+        public void A_batch_save_reports_a_failed_insert_or_update_even_when_others_succeed()
+        {
+            Insert(1, "m", 1, 1m);
+            var batch = new MultiDbItemPersister<DataTypeRow>(mapper, db.Executer);
+
+            // Id 1 is taken, so the first insert fails; the second one goes through.
+            Assert.False(batch.Save(new[] { new DataTypeRow { Id = 1, Symbol = "m" }, new DataTypeRow { Id = 2, Symbol = "cm" } }));
+            Assert.Equal("cm", db.Scalar("SELECT symbol FROM data_type WHERE id = 2"));
+
+            // A cleared symbol fails the one update of both rows (the column is NOT NULL).
+            var loaded = Builder.Get().ToList();
+            loaded.ForEach(x => x.Symbol = null);
+            Assert.False(batch.Save(loaded));
+        }
     }
 }
