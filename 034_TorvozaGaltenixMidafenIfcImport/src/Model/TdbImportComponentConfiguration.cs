@@ -334,7 +334,11 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
             // never load rows from the database into it; its id is not cloned and a load would
             // query the wrong key.
             clone.ifcClassesLoaded = true;
+            clone.ifcClasses = new ObservableCollection<string>();
+            clone.ifcClasses.CollectionChanged += clone.IfcClasses_CollectionChanged;
             clone.attributeConfigurationsLoaded = true;
+            clone.instanceAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
+            clone.typeAttributes.CollectionChanged += clone.Attributes_CollectionChanged;
             // The original is always the root of a clone chain: cloning a clone points to the same
             // first configuration, not to the intermediate copy.
             if (originalConfiguration != null)
@@ -538,30 +542,23 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
         /// <returns></returns>
         internal string GetGroupValue(Edm.IfcClasses.IfcObject obj, Edm.IfcClasses.IfcTypeObject type)
         {
-            // With no attributes or no values the result is the empty string, never null.
+            // With no attributes the result is the empty string, never null.
             string retVal = string.Empty;
-            // Type values come first, then instance values; each non-empty value is followed by a
-            // semicolon, so type "HEA200" and instance "B1" give "HEA200;B1;".
+            // Type values come first, then instance values; each value is followed by a semicolon,
+            // so type "HEA200" and instance "B1" give "HEA200;B1;".
             if (type != null)
             {
                 foreach (var attrib in TypeAttributes)
                 {
                     var value = type.GetExPropertyStringValue(attrib.IfcAttribute);
-                    // Null and empty values are skipped without a placeholder, so different
-                    // combinations of missing values can yield the same group value.
-                    if (!string.IsNullOrEmpty(value))
-                    {
-                        retVal += value + ";";
-                    }
+                    // Null and empty values leave an empty entry, so each position keeps its property.
+                    retVal += value + ";";
                 }
             }
             foreach (var attrib in InstanceAttributes)
             {
                 var value = obj.GetExPropertyStringValue(attrib.IfcAttribute);
-                if (!string.IsNullOrEmpty(value))
-                {
-                    retVal += value + ";";
-                }
+                retVal += value + ";";
             }
             return retVal;
         }

@@ -2152,11 +2152,11 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         }
 
         private Boolean CanRedoInDiagram(Object param) {
-            return (_diagram.UndoManager.History.NextRedo != null);
+            return (_diagram != null && _diagram.UndoManager.History.NextRedo != null);
         }
 
         private Boolean CanUndoInDiagram(Object param) {
-            return (_diagram.UndoManager.History.NextUndo != null);
+            return (_diagram != null && _diagram.UndoManager.History.NextUndo != null);
         }
 
         private void RedoInDiagram(Object param) {
@@ -2446,6 +2446,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
             if (e.Node is RoomLevelNode) {
                 if (nodes.Where(n => { return n is RoomLevelNode; }).Cast<RoomLevelNode>().Count(n => { return n.RoomLevel == ((RoomLevelNode)e.Node).RoomLevel; }) > 1) {
                     _diagram.Nodes.Remove(e.Node);
+                } else {
+                    ((RoomLevelNode)e.Node).SetRoomLevelsAndRooms(_levels, _rooms);
                 }
                 _treeViewVM.SetUsedInCurrentDiagram(((RoomLevelNode)e.Node).RoomLevel, true);
             } else if (e.Node is RoomNode) {
@@ -2589,6 +2591,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                         return;
                     } else {
                         roomLevelNode.AreaData = areaManager.GetAreaData(roomLevelNode.RoomLevel.ID);
+                        roomLevelNode.SetRoomLevelsAndRooms(_levels, _rooms);
                     }
                 }
                 _treeViewVM.SetUsedInCurrentDiagram(roomLevelNode.RoomLevel, true);
@@ -2604,7 +2607,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
                         // The new room's programmed area is taken from the drawn node's area.
                         room.ProgrammedSqmAsDouble = (double)roomNode.Area;
                     }
-                    if (room != null) {
+                    if (room != null && !room.IsNew) {
                         roomNode.Room = room;
                         _treeViewVM.SetUsedInCurrentDiagram(room, true);
                     } else {

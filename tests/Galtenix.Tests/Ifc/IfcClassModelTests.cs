@@ -131,6 +131,28 @@ namespace Galtenix.Tests.Ifc
         }
 
         [Fact]
+        public void A_count_quantity_without_a_count_loads_with_no_value()
+        {
+            var store = new TableStore().Add(21, "IfcQuantityCount", ("Name", "Seats"), ("Description", null), ("Unit", null),
+                ("PartOfComplex", null), ("CountValue", null));
+
+            Assert.Null((int?)store.Get<IfcQuantityCount>(21, true, null).CountValue);
+        }
+
+        [Fact]
+        public void Objects_without_decomposition_or_group_members_list_none()
+        {
+            var store = ModelWithUnits().Add(20, "IfcGroup", ("GlobalId", "2O2Fr$t4X7Zf8NOew3FLOH"), ("Name", "Zone A"), ("Description", null),
+                ("ObjectType", null), ("OwnerHistory", null), ("HasAssignments", null), ("IsDecomposedBy", null), ("Decomposes", null),
+                ("HasAssociations", null), ("IsDefinedBy", null), ("IsGroupedBy", null));
+
+            Assert.Empty(store.GetAll<IfcProject>().Single().ExIsDecomposedByRelatedObjects);
+            var group = store.Get<IfcGroup>(20, true, null);
+            Assert.Empty(group.ExTypeObjects);
+            Assert.Empty(group.ExGroupTypes);
+        }
+
+        [Fact]
         public void Setters_write_to_the_store_before_keeping_the_value()
         {
             var store = ModelWithUnits();

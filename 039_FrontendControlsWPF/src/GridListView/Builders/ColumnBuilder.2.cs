@@ -228,9 +228,8 @@ namespace Frontend.Controls.WPF.GridListView.Builders
             {
                 if (def == null)
                 {
-                    // A single null definition discards the whole result, including the infos
-                    // already built.
-                    return Enumerable.Empty<IDefaultGridListViewColumnInfo>();
+                    // A null definition is skipped; the valid definitions still get their info.
+                    continue;
                 }
 
                 // A position of -1 means the column has no position yet, so it gets the next free
@@ -264,9 +263,8 @@ namespace Frontend.Controls.WPF.GridListView.Builders
 
         protected int GetNextFreeDefaultPosition()
         {
-            // The next free position is the count plus one, so it assumes the keys are 1..n with
-            // no gaps.
-            return RegisteredDefaultColumns.Keys.Count() + 1;
+            // The next free position is one above the highest position already registered.
+            return RegisteredDefaultColumns.Keys.DefaultIfEmpty(0).Max() + 1;
         }
 
         protected int GetNextFreeCurrentPosition()
