@@ -127,7 +127,6 @@ namespace Torvoza.Edm
         public DataTable GetDataTableFromResultSet(QueryResult result, bool addTypeInfo = true)
         {
             DataTable table = new DataTable();
-            int TableInfoColumns = 0;
 
             if (result.NumberOfRows == 0)
             {
@@ -143,14 +142,11 @@ namespace Torvoza.Edm
                 if (hasInstanceId)
                 {
                     table.Columns.Add("Type");
-                    // TableInfoColumns counts the leading columns, 0 to 2.
-                    TableInfoColumns += 1;
                 }
             }
             if (hasInstanceId)
             {
                 table.Columns.Add("InstanceId", typeof(int));
-                TableInfoColumns += 1;
             }
 
             for (int i = 0; i < result.NumberOfColumns; i++)
