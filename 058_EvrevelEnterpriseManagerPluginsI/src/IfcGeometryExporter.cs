@@ -982,12 +982,12 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
             }
 
             int id = -1;
+            int ifsid = -1;
             // This uses the same triangle limit rule as the direct export path. The wired branch
             // also writes a faced set.
             if (mapped.exportWired == true && (((IndexedTriangleSet)(mapped.indexedTriangleSet)).Index.Count / 3 < project.TrianglesLimit))
             {
                 IndexedFaceSet ifs = ((IndexedTriangleSet)(mapped.indexedTriangleSet)).GetFacedSet();
-                int ifsid = -1;
                 if (ifs != null)
                 {
                     ifsid = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)ifs, mapped.XmpId, mapped.parentId);
@@ -997,21 +997,12 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                         db.UpdatePlantItemGeometryAssociationExt(-1, ifsid, mapped.XmpId, modelId);
                     }
                 }
-                id = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)mapped.indexedTriangleSet, mapped.XmpId, mapped.parentId);
-                if (id != -1)
-                {
-                    itsCounter++;
-                    db.UpdatePlantItemGeometryAssociationExt(id, ifsid, mapped.XmpId, modelId);
-                }
             }
-            else
+            id = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)mapped.indexedTriangleSet, mapped.XmpId, mapped.parentId);
+            if (id != -1)
             {
-                id = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)mapped.indexedTriangleSet, mapped.XmpId, mapped.parentId);
-                if (id != -1)
-                {
-                    itsCounter++;
-                    db.UpdatePlantItemGeometryAssociationExt(id, -1, mapped.XmpId, modelId);
-                }
+                itsCounter++;
+                db.UpdatePlantItemGeometryAssociationExt(id, ifsid, mapped.XmpId, modelId);
             }
             return mapped.parentId;
         }
