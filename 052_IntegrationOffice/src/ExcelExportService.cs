@@ -92,12 +92,8 @@ namespace Integration.Office
                         // run. Changes the exporters make to it are not kept on the page.
                         var startingRow = page.StartingRow;
 
-                        foreach (var datasource in dataSources)
+                        foreach (var datasource in dataSources.IgnoreNulls())
                         {
-                            if (datasource == null)
-                            {
-                                continue;
-                            }
                             CurrentDataSourceChanged.Fire(datasource);
                             // Cancellation is checked after the data source event fires and only
                             // stops the current page's loop. Later pages still raise

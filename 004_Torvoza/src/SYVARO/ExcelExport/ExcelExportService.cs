@@ -100,12 +100,8 @@ namespace SYVARO.ExcelExport
           {
             CurrentPageChanged.Fire(page);
 
-            foreach (var dataSource in exportsForPage[page.Id])
+            foreach (var dataSource in exportsForPage[page.Id].IgnoreNulls())
             {
-              if (dataSource == null)
-              {
-                continue;
-              }
               // The page is attached here so the exporter can find the sheet it belongs to.
               dataSource.Page = page;
 
