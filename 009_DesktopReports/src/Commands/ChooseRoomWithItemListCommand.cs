@@ -87,7 +87,7 @@ namespace Desktop.Reports.Commands
                     {
                         // The key used on confirm is also used when restoring saved values, so
                         // both places must stay in step with ButtonValueFactory.
-                        IButtonValue value = buttonValueFactory.GetButtonValue("ChooseRoomItemWithEquipmentFuncNos", selectedRooms);
+                        IButtonValue value = buttonValueFactory.GetButtonValue(ReportCommands.ChooseRoomWithItemList, selectedRooms);
                         button.SetCommandResult(value);
                     },
                     GetCurrentButtonValue(button),
@@ -132,7 +132,7 @@ namespace Desktop.Reports.Commands
                 .ToList();
             // Stores the loaded rooms on the button so a later call returns them directly instead
             // of querying again.
-            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemWithEquipmentFuncNos", items);
+            var buttonValue = buttonValueFactory.GetButtonValue(ReportCommands.ChooseRoomWithItemList, items);
             button.SetCommandResult(buttonValue);
             return items;
         }

@@ -82,7 +82,7 @@ namespace Desktop.Reports.Commands
                     {
                         // The key used on confirm matches the one used when restoring saved
                         // values, so both keys must stay in step with ButtonValueFactory.
-                        IButtonValue value = buttonValueFactory.GetButtonValue("ChooseRoomItemWithRFPFuncNos", selectedRooms);
+                        IButtonValue value = buttonValueFactory.GetButtonValue(ReportCommands.ChooseRoomWithRoomData, selectedRooms);
                         button.SetCommandResult(value);
                     },
                     GetCurrentButtonValue(button),
@@ -127,7 +127,7 @@ namespace Desktop.Reports.Commands
                 .ToList();
             // Stores the loaded rooms on the button so a later call returns them directly instead
             // of querying again.
-            var buttonValue = buttonValueFactory.GetButtonValue("ChooseRoomItemWithRFPFuncNos", items);
+            var buttonValue = buttonValueFactory.GetButtonValue(ReportCommands.ChooseRoomWithRoomData, items);
             button.SetCommandResult(buttonValue);
             return items;
         }
