@@ -42,10 +42,7 @@ namespace Desktop.Rooms.Commands
 
             if (room != null)
             {
-                if (room.RdsTemplateId > 0)
-                {
-                    return builder.GetItem(room.RdsTemplateId);
-                }
+                return builder.GetItem(room.RdsTemplateId);
             }
 
             return null;

@@ -111,12 +111,7 @@ namespace Desktop.Rooms.RoomTemplateList
                 // An edit can change a template's type or equipment list so that it leaves or enters
                 // this filtered list. A full reload handles both directions; edits within the same
                 // list rely on the base update.
-                if (existsInGrid && !belongs)
-                {
-                    ReloadAll();
-                    return;
-                }
-                else if (!existsInGrid && belongs)
+                if (existsInGrid != belongs)
                 {
                     ReloadAll();
                     return;
