@@ -184,9 +184,6 @@ namespace Desktop.Systems.Commands
 
             var selectedSystem = articleAndSystemDialog.SystemSelector.SelectedSystem;
 
-            // Stays true when an existing system is picked, so only a failed new-system save
-            // counts against the result below.
-            bool systemSaveSuccessful = true;
             if (articleAndSystemDialog.SystemSelector.CreateNewSystem)
             {
                 selectedSystem =
@@ -197,8 +194,7 @@ namespace Desktop.Systems.Commands
 
                 // Stops before creating components so they are never attached to a system that was
                 // not stored.
-                systemSaveSuccessful = this.SaveChanges(selectedSystem);
-                if (!systemSaveSuccessful)
+                if (!this.SaveChanges(selectedSystem))
                 {
                     return;
                 }
@@ -209,7 +205,7 @@ namespace Desktop.Systems.Commands
                 this.project,
                 selectedSystem);
 
-            if (!this.SaveChanges(occurrences) || !systemSaveSuccessful)
+            if (!this.SaveChanges(occurrences))
             {
                 return;
             }

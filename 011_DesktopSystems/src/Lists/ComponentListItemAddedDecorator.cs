@@ -48,7 +48,7 @@ namespace Desktop.Systems.Lists
                     properMembership = membership;
                 }
             }
-            if (properMembership == null || matchingParents.IsNullOrEmpty())
+            if (properMembership == null)
             {
                 // When no parent is shown, the item is added at top level with all of its
                 // memberships.
@@ -59,7 +59,7 @@ namespace Desktop.Systems.Lists
                 return;
             }
 
-            foreach (var parent in matchingParents.ToList())
+            foreach (var parent in matchingParents)
             {
                 // Expanding a collapsed parent returns at once. Expanding is expected to load the
                 // children, the new item among them, so inserting here as well could list it
