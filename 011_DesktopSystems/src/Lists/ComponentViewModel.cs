@@ -25,7 +25,6 @@ namespace Desktop.Systems.Lists
         public ComponentViewModel()
         {
             FontWeight = FontWeights.Bold;
-            Depth = 0;
             IsExpandedChanged = new WeakEvent<ComponentViewModel, bool>();
             isExpanded = false;
             Children = new List<ComponentViewModel>();
@@ -33,7 +32,11 @@ namespace Desktop.Systems.Lists
 
         public WeakEvent<ComponentViewModel, bool> IsExpandedChanged { get; set; }
 
-        public int Depth { get; set; }
+        /// <summary>
+        /// One more than the parent's depth, so nested rows indent by level; a row without a
+        /// parent is a root at depth 0.
+        /// </summary>
+        public int Depth => Parent == null ? 0 : Parent.Depth + 1;
 
         public string Icon { get; private set; }
 
@@ -115,9 +118,6 @@ namespace Desktop.Systems.Lists
                 this.System = membership.System;
             }
 
-            // Depth is one more than the parent's, so nested rows indent by level; a null parent
-            // makes this a root.
-            Depth = parent == null ? 0 : parent.Depth + 1;
             membershipIdentifier = membership.GetObjectId().ToString() + ":";
 
             FontWeight = (Item.IsSystemComponent) ? FontWeights.Bold : FontWeights.Normal;

@@ -83,30 +83,19 @@ namespace Desktop.Systems.Lists
                 nodes.AddRange(CreateChildrenForMemberships(systemSpecificMemberships, membersAsList, system));
 
                 children.AddRange(nodes);
-                var resolved = new HashSet<ComponentViewModel>();
                 foreach (var child in nodes)
                 {
                     // Parents are resolved only after all rows of the system exist, so a
                     // sub-occurrence can find its parent regardless of order.
-                    SetParentAfterOwnParent(child, nodes, systemComponentVm, systemSpecificMemberships, resolved);
+                    var membership = GetMembershipForComponentViewModel(systemSpecificMemberships, child);
+                    var parent = FindParentViewModel(child.Item, nodes, systemComponentVm);
+                    child.SetParent(parent, membership);
                 }
 
                 systemComponentVm.ExpandChildren(nodes);
             }
 
             return children;
-        }
-
-        private void SetParentAfterOwnParent(ComponentViewModel child, List<ComponentViewModel> nodes, ComponentViewModel systemComponentVm,
-            List<SystemOccurrenceMap> systemSpecificMemberships, HashSet<ComponentViewModel> resolved)
-        {
-            if (!resolved.Add(child))
-                return;
-            var parent = FindParentViewModel(child.Item, nodes, systemComponentVm);
-            if (parent != systemComponentVm)
-                SetParentAfterOwnParent(parent, nodes, systemComponentVm, systemSpecificMemberships, resolved);
-            var membership = GetMembershipForComponentViewModel(systemSpecificMemberships, child);
-            child.SetParent(parent, membership);
         }
 
         private SystemOccurrenceMap GetMembershipForComponentViewModel(List<SystemOccurrenceMap> systemOccurrenceMaps, ComponentViewModel componentViewModel1)
