@@ -37,14 +37,16 @@ namespace Domain.Services.Systems
             // The number-giving classification type decides the whole path; without one,
             // classification-based suggestions are never made.
             var sysClassCode = itemCache.Items<ClassificationType>().FirstOrDefault(t => t.IsItemSystemNumberGivingClassification);
+            // Only articles the user may place (at least limited write, as creating a component needs) are suggested.
+            var placeableArticles = articleBuilder.Filter(w => w.Where(a => a.UserPermission)
+                .IsEqualOrLessThan(PermissionLevel.Limited)
+                .And(a => a.Level).IsEqualTo(forArticleLevel));
             // Without a number-giving type there is no code column to sort by, so only the level
             // and permission filters and article number order apply.
             if (sysClassCode == null)
             {
                 // NumberGiving not configured, simple filter
-                return articleBuilder.Filter(w => w.Where(a => a.UserPermission)
-                        .IsEqualOrLessThan(PermissionLevel.Limited)
-                        .And(a => a.Level).IsEqualTo(forArticleLevel))
+                return placeableArticles
                     .SortBy(x =>
                     {
                         x.OrderBy(a => a.Number);
@@ -54,10 +56,7 @@ namespace Domain.Services.Systems
             // Sorting by the classification code first keeps articles grouped by their
             // number-giving code; ThenBy on Number orders ties inside a code.
             var sysClassCodeDef = articleMapper.GetExtraRelatedMapper<ClassificationEntry>(sysClassCode).GetProperty(ce => ce.Code);
-            // Only articles the user may place (at least limited write, as creating a component needs) are suggested.
-            return articleBuilder.Filter(w => w.Where(a => a.UserPermission)
-                    .IsEqualOrLessThan(PermissionLevel.Limited)
-                    .And(a => a.Level).IsEqualTo(forArticleLevel))
+            return placeableArticles
                 .SortBy(x =>
                 {
                     x.OrderBy(sysClassCodeDef).ThenBy(a => a.Number);
