@@ -21,8 +21,6 @@ namespace Galtenix.Client.Shell.FunctionProgram
 
         private TreeViewWidgetViewModel tree;
 
-        private TreeViewWidgetViewModel selectionSubscribedTree;
-
         public FunctionProgramTreeViewModel(Desktop.Common.Views.TreeView view, ProjectEntity rootNode, IAsyncHelper asyncHelper, RoomLevelMapperBuilder builder) : base(view)
         {
             this.rootNode = rootNode;
@@ -139,11 +137,9 @@ namespace Galtenix.Client.Shell.FunctionProgram
             IsLoaded = true;
 
             // Selection handling starts only once a source has arrived.
-            if (selectionSubscribedTree != tree)
-            {
-                tree.SelectionChanged += OnSelectionChanged;
-                selectionSubscribedTree = tree;
-            }
+            // Removed first, so a repeated source change does not subscribe the handler twice.
+            tree.SelectionChanged.RemoveHandler(OnSelectionChanged);
+            tree.SelectionChanged += OnSelectionChanged;
 
             // Selects the root and calls the handler directly, so Owner shows the project level
             // right after loading.
