@@ -842,7 +842,6 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                 // zone array unlinks every room level. A level matches a zone when its FullNo
                 // equals the zone name; if several match, the last one is kept.
                 oLevel.IfcObject = null;
-                this.UpdateLevelItem(oLevel);
 
                 for (j = 1; j <= aZonesLen; j = j + 1)
                 {
@@ -850,10 +849,10 @@ public class RoomLevelTreeWindow : Vo.ProjectLibrary.AbstractLevelItemTreeWindow
                     if (oLevel.FullNo == oZone.Name)
                     {
                         oLevel.IfcObject = oZone;
-                        //Update level when found
-                        this.UpdateLevelItem(oLevel);
                     }
                 }
+                // Refreshed once, with the final link, whether a zone matched or not.
+                this.UpdateLevelItem(oLevel);
             }
         }
 
