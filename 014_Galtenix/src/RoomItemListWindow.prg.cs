@@ -110,13 +110,13 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         {
             if (SelectedCount == 1)
             {
-                if (oRoom != null && oRoom.RFPType > 1)
-                {
-                    oMenu.EnableItem(MENU_REQFROMPROV);
-                }
-                // This call reads oRoom.RFPType only when a room is selected.
+                // oRoom.RFPType is read only when a room is selected.
                 if (oRoom != null)
                 {
+                    if (oRoom.RFPType > 1)
+                    {
+                        oMenu.EnableItem(MENU_REQFROMPROV);
+                    }
                     EnableRFPMenuSection(oMenu, oRoom.RFPType);
                 }
                 oMenu.EnableItem(MENU_CREATE_RFP_ROOM);
@@ -176,12 +176,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         {
             if (SelectedCount == 1)
             {
-                if (oRoom != null && oRoom.RoomSurfaceTreatmentType > 1)
-                {
-                    oMenu.EnableItem(MENU_SURFACE_TREATMENT_REQFROMPROV);
-                }
                 if (oRoom != null)
                 {
+                    if (oRoom.RoomSurfaceTreatmentType > 1)
+                    {
+                        oMenu.EnableItem(MENU_SURFACE_TREATMENT_REQFROMPROV);
+                    }
                     EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
                 }
             }

@@ -264,10 +264,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         {
             if (SelectedCount == 1)
             {
-                if (!RT.Empty(ToUsual(oRoom)) && oRoom.RFPType > 1)
-                    oMenu.EnableItem(1267);
                 if (!RT.Empty(ToUsual(oRoom)))
+                {
+                    if (oRoom.RFPType > 1)
+                        oMenu.EnableItem(1267);
                     EnableRFPMenuSection(oMenu, oRoom.RFPType);
+                }
                 oMenu.EnableItem(1038);
             }
             else if (SelectedCount > 1)
@@ -310,10 +312,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         {
             if (SelectedCount == 1)
             {
-                if (!RT.Empty(ToUsual(oRoom)) && oRoom.RoomSurfaceTreatmentType > 1)
-                    oMenu.EnableItem(1269);
                 if (!RT.Empty(ToUsual(oRoom)))
+                {
+                    if (oRoom.RoomSurfaceTreatmentType > 1)
+                        oMenu.EnableItem(1269);
                     EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
+                }
             }
             else if (SelectedCount > 1)
             {
