@@ -58,8 +58,8 @@ namespace Torvoza.Galtenix.Revit
                 }
                 RevitIdelingCommandData revitIdelingCommandData = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
                 AttributeConfiguration currentRoomAttributeConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(revitIdelingCommandData);
-                // With no room configuration the task ends silently; the other two methods either
-                // show a dialog at this point or do not check at all.
+                // With no room configuration the task ends silently; the other two methods show a
+                // dialog at this point.
                 if (currentRoomAttributeConfiguration == null)
                 {
                     return;

@@ -447,11 +447,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             {
                 string keyAttribValue = Convert.ToString(RevitUtils.GetElementValue(doc, room, keyAttrib));
 
-                if (string.IsNullOrEmpty(keyAttribValue))
-                {
-                    duplicateRoomsCount++;
-                }
-                else if (duplicatesRoomIds.Contains(keyAttribValue))
+                if (string.IsNullOrEmpty(keyAttribValue) || duplicatesRoomIds.Contains(keyAttribValue))
                 {
                     duplicateRoomsCount++;
                 }

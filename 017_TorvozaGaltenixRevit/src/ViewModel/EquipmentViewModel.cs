@@ -106,14 +106,11 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // current-model instances.
             ModelCountTotal = ModelCountTotal + familyInstances.Length;
 
-            var instanceIdCountBefore = InstanceIdsInCurrentDocument.Count;
-            InstanceIdsInCurrentDocument.AddRangeUnique(familyInstances
-                .Where(instance => Equals(instance.Document, currentDocument))
-                .Select(i => i.UniqueId).ToList());
-
             // Only the ids added by this call are counted, so earlier ids are not counted again.
             // For example, 3 ids followed by 2 new ones brings ModelCountCurrentModel to 3 + 2 = 5.
-            ModelCountCurrentModel = ModelCountCurrentModel + (InstanceIdsInCurrentDocument.Count - instanceIdCountBefore);
+            ModelCountCurrentModel = ModelCountCurrentModel + InstanceIdsInCurrentDocument.AddRangeUnique(familyInstances
+                .Where(instance => Equals(instance.Document, currentDocument))
+                .Select(i => i.UniqueId).ToList());
 
             FamilySymbolIds.AddRangeUnique(familyInstances.Select(instance => instance.Symbol.UniqueId));
             FamilySymbolIdsInCurrentDocument.AddRangeUnique(familyInstances.Select(instance => instance.Symbol)

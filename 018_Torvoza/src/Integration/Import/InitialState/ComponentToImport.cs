@@ -166,7 +166,7 @@ namespace Integration.Import.InitialState
             {
                 return
                     Instances.Select(x => x.Planned).IgnoreNulls().Select(x => x.Room).IgnoreNulls().Select(
-                            x => x.Planned).IgnoreNulls().GroupBy(x => x.Id).Select(g => g.First()).ToList();
+                            x => x.Planned).IgnoreNulls().Distinct(x => x.Id).ToList();
             }
         }
 

@@ -321,22 +321,21 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                     // processedRooms only. existingRooms is filled once before the
                                     // loop, so these duplicates come back here and are skipped
                                     // without creating a further space.
-                                    addedSpace = processedRooms.ContainsKey(galtenixRoomId) ? null : data.Document.Create.NewSpace(correspondingLevel, location3d);
-
-                                    if (addedSpace != null || processedRooms.ContainsKey(galtenixRoomId))
+                                    if (processedRooms.ContainsKey(galtenixRoomId))
                                     {
-                                        if (processedRooms.ContainsKey(galtenixRoomId))
+                                        // If it is present in the source model as well, then we are also here, but since we modify the existing model and want
+                                        // to keep it unchanged, then we just ignore and resave room as processed.
+                                        if (this.warnDuplicateProcessed)
                                         {
-                                            // If it is present in the source model as well, then we are also here, but since we modify the existing model and want
-                                            // to keep it unchanged, then we just ignore and resave room as processed.
-                                            if (this.warnDuplicateProcessed)
-                                            {
-                                                this.WarnUserAboutIgnoredDuplicatesFromDifferentLinks(galtenixRoomId, casingKeyDefinition, roomAttributeConfiguration, spaceSource);
-                                            }
-
-                                            resaveAsProcessed = true;
+                                            this.WarnUserAboutIgnoredDuplicatesFromDifferentLinks(galtenixRoomId, casingKeyDefinition, roomAttributeConfiguration, spaceSource);
                                         }
-                                        else if (!processedRooms.ContainsKey(galtenixRoomId))
+
+                                        resaveAsProcessed = true;
+                                    }
+                                    else
+                                    {
+                                        addedSpace = data.Document.Create.NewSpace(correspondingLevel, location3d);
+                                        if (addedSpace != null)
                                         {
                                             // Only the first occurrence of a key counts as new.
                                             countNewRooms++;

@@ -1053,6 +1053,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // An empty string is stored when no field is chosen, which the lookup at load then
                 // fails to match.
                 Registry.WriteString(selectedSyncType.RegistryFilterFieldKey, selectedRoomAttribute != null ? selectedRoomAttribute.StringId : string.Empty);
+                Registry.WriteString(Registry.Key.GaltenixItemType, selectedSyncType.SyncTypeLabel);
             }
 
             var addRoom = Add;
@@ -1072,10 +1073,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             Registry.WriteBoolean(Registry.Key.DoNotDeleteImageViews, DoNotDeleteViews);
             Registry.WriteBoolean(Registry.Key.ClearGaltenix, ClearGaltenix);
             Registry.WriteBoolean(Registry.Key.ClearRevit, ClearRevit);
-            if (selectedSyncType != null)
-            {
-                Registry.WriteString(Registry.Key.GaltenixItemType, selectedSyncType.SyncTypeLabel);
-            }
             Registry.WriteBoolean(Registry.Key.OnlyPrimaryDesignOption, OnlyPrimaryDesignOption);
         }
 

@@ -7,7 +7,6 @@ using Infrastructure.Units;
 using Integration.Concepts;
 using Integration.Concepts.Model;
 using Torvoza.Galtenix.Addins.Classes;
-using Language = Torvoza.Galtenix.Language.Language;
 
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Material
 {
