@@ -31,18 +31,11 @@ namespace Torvoza.Galtenix.Revit
         {
             // Runs on a thread-pool thread so login returns without waiting; the two preloads run
             // in order and an exception here is not seen by the caller.
-            ThreadPool.QueueUserWorkItem(s =>
+            ThreadPool.QueueUserWorkItem(CommonWarmUp.Safely(s =>
             {
-                try
-                {
-                    ProjectBase.CurrentInstance.Cache.Preload<AttributeConfiguration>();
-                    ProjectBase.CurrentInstance.Cache.Preload<AttributeConfigurationElement>();
-                }
-                catch (System.Exception)
-                {
-                    // Preloading is best-effort; data is loaded on demand later if this fails.
-                }
-            });
+                ProjectBase.CurrentInstance.Cache.Preload<AttributeConfiguration>();
+                ProjectBase.CurrentInstance.Cache.Preload<AttributeConfigurationElement>();
+            }));
         }
     }
 }
