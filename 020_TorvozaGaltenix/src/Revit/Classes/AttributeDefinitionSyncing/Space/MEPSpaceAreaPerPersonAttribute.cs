@@ -37,9 +37,6 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
       // The occupancy unit is switched first so Revit bases occupancy on area per person instead
       // of people count.
       theSpace.OccupancyUnit = OccupancyUnit.AreaperPerson;
-      theSpace.AreaperPerson = System.Convert.ToDouble(value.Value);
-      // This converted value overwrites the raw one set on the line before, so only the converted
-      // value remains.
       theSpace.AreaperPerson = System.Convert.ToDouble(actualElementValue.Value);
       return true;
     }

@@ -73,7 +73,6 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Space
             ElementValue areaPerPersonValue = unitConverter.ConvertValue(Convert.ToDouble(areaFromPersonValueAsMetric), value.UnitType);
             Autodesk.Revit.DB.Mechanical.Space mechanicalSpace = (Autodesk.Revit.DB.Mechanical.Space)toObject;
             mechanicalSpace.OccupancyUnit = OccupancyUnit.SquareMeterPerson;
-            mechanicalSpace.AreaperPerson = Convert.ToDouble(value.Value);
             mechanicalSpace.AreaperPerson = Convert.ToDouble(areaPerPersonValue.Value);
             return true;
         }
