@@ -173,6 +173,9 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                 case AttributeDataType.Color:
                 case AttributeDataType.FillPattern:
                 case AttributeDataType.Link:
+                case AttributeDataType.Money:
+                case AttributeDataType.Multiline:
+                case AttributeDataType.ListItem:
                     return ParameterType.Text;
                 // Decimal falls through to Integer's rule: Single storage gives Integer, any other
                 // storage gives Text.
@@ -191,16 +194,6 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                     // is resolved from the container at call time.
                     var unitConversion = DI.Container.Instance.Get<IGaltenixUnitTypesToRevitParameterTypeMap>();
                     return unitConversion.ConvertGaltenixUnitTypeToRevitParameterType(element.GaltenixAttributeDefinition.AttributeType.UnitType);
-                    
-
-                case AttributeDataType.Money:
-                    return ParameterType.Text;
-                    
-                case AttributeDataType.Multiline:
-                    return ParameterType.Text;
-                    
-                case AttributeDataType.ListItem:
-                    return ParameterType.Text;
                     
                 // Unlisted data types throw rather than defaulting, so parameter creation for the
                 // whole batch stops.

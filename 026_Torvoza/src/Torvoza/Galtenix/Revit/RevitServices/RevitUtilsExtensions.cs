@@ -191,6 +191,8 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                 case AttributeDataType.Password:
                 case AttributeDataType.MultiSelect:
                 case AttributeDataType.SingleSelect:
+                case AttributeDataType.DateTime:
+                case AttributeDataType.Image:
                     return ParameterType.Text;
                 case AttributeDataType.Integer:
                 case AttributeDataType.Decimal:
@@ -210,10 +212,6 @@ namespace Torvoza.Galtenix.Revit.RevitServices
                             element.GaltenixAttributeDefinition.AttributeType.UnitType);
                 case AttributeDataType.SingleFile:
                     return ParameterType.YesNo;
-                case AttributeDataType.DateTime:
-                    return ParameterType.Text;
-                case AttributeDataType.Image:
-                    return ParameterType.Text;
                 // Any data type not listed here throws, so new data types must be added to this
                 // switch.
                 default:
