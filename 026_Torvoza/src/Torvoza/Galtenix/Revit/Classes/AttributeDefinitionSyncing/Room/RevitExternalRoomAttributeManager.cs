@@ -166,8 +166,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 									.GetParameters(nestedProperty.Definition.Name)
 									.Where(x2 => x2.Definition.Name == nestedProperty.Definition.Name)
 									.Select(np => RevitUtils.GetElementPropertyValue(element.Document, np, Maybe<IGetElementValueRequestType>.Nothing))
-									.DefaultIfEmpty(new ElementValue(null))
-									.First() ?? new ElementValue(null);
+									.FirstOrDefault() ?? new ElementValue(null);
 
 								return elementValueResult;
 							});
