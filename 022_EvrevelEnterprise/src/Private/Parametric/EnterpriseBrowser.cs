@@ -162,19 +162,13 @@ namespace Evrevel.Enterprise.Private.Parametric
             {
                 Native.Enterprise_Close(browserPtr);
             }
-            else
+            else if (release)
             {
-                if ((control != null) && (!control.IsDisposed))
-                {
-                if (release)
-                    executionContext.Dispose();
-                else
-                    control.RegisterInstance(browserPtr);
-                }
-                else if (release)
-                {
-                    executionContext.Dispose();
-                }
+                executionContext.Dispose();
+            }
+            else if ((control != null) && (!control.IsDisposed))
+            {
+                control.RegisterInstance(browserPtr);
             }
 
             executionContext = model;
@@ -344,11 +338,8 @@ namespace Evrevel.Enterprise.Private.Parametric
                 RegisterTempFileName(enterpriseInstance);
                 return executionContext;
             }
-            else
-            {
-                // On failure the current instance stays open because the browser and model still use it.
-            }
 
+            // On failure the current instance stays open because the browser and model still use it.
             return null;
         }
 

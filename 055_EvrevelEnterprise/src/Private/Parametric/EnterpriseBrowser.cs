@@ -136,20 +136,13 @@ namespace Evrevel.Enterprise.Private.Parametric
 			{
 				Native.Enterprise_Close(enterpriseHandle);
 			}
-			else if (control != null && !control.IsDisposed)
-			{
-				if (release)
-				{
-					executionContext.Dispose();
-				}
-				else
-				{
-					control.RegisterInstance(enterpriseHandle);
-				}
-			}
 			else if (release)
 			{
 				executionContext.Dispose();
+			}
+			else if (control != null && !control.IsDisposed)
+			{
+				control.RegisterInstance(enterpriseHandle);
 			}
 			executionContext = model;
 			if (model == null)
