@@ -178,7 +178,8 @@ namespace Evrevel.Enterprise.Private.Ifc
                 if (screenExtentsTableAttribute != null)
                 {
                     // Entry 0 is passed as the first corner and entry 1 as the second.
-                    screenExtents = new AABB(screenExtentsTableAttribute.GetValue()[0], screenExtentsTableAttribute.GetValue()[1]);
+                    var corners = screenExtentsTableAttribute.GetValue();
+                    screenExtents = new AABB(corners[0], corners[1]);
                 }
                 return screenExtents;
             }

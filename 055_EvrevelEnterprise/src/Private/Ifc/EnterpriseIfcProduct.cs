@@ -166,7 +166,8 @@ namespace Evrevel.Enterprise.Private.Ifc
 				FloatVectorTableAttribute extentsAttribute = (FloatVectorTableAttribute)GetAttribute("ExtentsInScreenCoordinates");
 				if (extentsAttribute != null)
 				{
-					extents = new AABB(extentsAttribute.GetValue()[0], extentsAttribute.GetValue()[1]);
+					var corners = extentsAttribute.GetValue();
+					extents = new AABB(corners[0], corners[1]);
 				}
 				return extents;
 			}
