@@ -121,9 +121,10 @@ namespace AddIns.MergeEquipment
 				// database key.
 				foreach (var article in galtenixItems.Where(a => childService.IsParentOrDescendant(vm.Article, a)))
 				{
-					if (string.IsNullOrWhiteSpace(getDbKeyValue(article)))
+					var keyValue = getDbKeyValue(article);
+					if (string.IsNullOrWhiteSpace(keyValue))
 						continue;
-					var s = modelInstances.FirstOrDefault(item => item.Type.KeyValue == getDbKeyValue(article));
+					var s = modelInstances.FirstOrDefault(item => item.Type.KeyValue == keyValue);
 					
 					if (s == null)
 						continue;

@@ -59,13 +59,16 @@ namespace AddIns.MergeEquipment
                 if (article == null)
                     continue;
 
+                // PGK-125 "Price matching wellknown models": exclude based on matched responsibilities,
+                // i.e. skip the article if its responsibility is not among the chosen responsibilities.
+                if (responsibilities.Any() && !responsibilities.Contains(article.Responsibility))
+                    continue;
+
                 // try to find a match if symbol not given!
                 if (linkedItem == null)
                     linkedItem = mergedCategories.FirstOrDefault(link => article.IsParentOrChildOf(link.GaltenixItem));
                 if (linkedItem == null)
                 {
-                    if (responsibilities.Any() && !responsibilities.Contains(article.Responsibility))
-                        continue;
                     var unplacedRow = new MergeEquipmentResult();
                     // First throws if an article has neither a link, a related link nor an entry
                     // among the not-placed items.
@@ -74,11 +77,6 @@ namespace AddIns.MergeEquipment
                     results.Add(unplacedRow);
                     continue;
                 }
-
-                // PGK-125 "Price matching wellknown models": exclude based on matched responsibilities,
-                // i.e. skip the article if its responsibility is not among the chosen responsibilities.
-                if (responsibilities.Any() && !responsibilities.Contains(article.Responsibility))
-                    continue;
 
                 // results for revit vm
                 var instWithType = modelItemsWithInstancesVM.FirstOrDefault(s => s.Item1.Item1 == linkedItem.ExternalElement.UniqueId);
