@@ -286,12 +286,16 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
                 return true;
             }
 
-            // Reading the property loads the component configurations if they were not loaded yet.
-            foreach (var componentConfiguration in ComponentConfigurations)
+            // Components that were never loaded cannot hold edits, so they are not loaded just to
+            // be checked; this keeps the close prompt from querying every configuration.
+            if (componentConfigurationsLoaded)
             {
-                if (componentConfiguration.HasConfigurationChanged())
+                foreach (var componentConfiguration in componentConfigurations)
                 {
-                    return true;
+                    if (componentConfiguration.HasConfigurationChanged())
+                    {
+                        return true;
+                    }
                 }
             }
 

@@ -186,11 +186,16 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
                 return true;
             }
 
-            foreach (var item in ComponentConfigurations)
+            // Components that were never loaded cannot hold edits, so they are not loaded just to
+            // be checked; this keeps the close prompt from querying every configuration.
+            if (componentConfigurationsLoaded)
             {
-                if (item.HasConfigurationChanged())
+                foreach (var item in componentConfigurations)
                 {
-                    return true;
+                    if (item.HasConfigurationChanged())
+                    {
+                        return true;
+                    }
                 }
             }
             if (deletedItems != null && deletedItems.Count > 0)
