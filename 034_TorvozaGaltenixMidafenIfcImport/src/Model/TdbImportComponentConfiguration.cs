@@ -334,7 +334,6 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.Model
             // never load rows from the database into it; its id is not cloned and a load would
             // query the wrong key.
             clone.ifcClassesLoaded = true;
-            clone.ifcClasses = new ObservableCollection<string>();
             clone.ifcClasses.CollectionChanged += clone.IfcClasses_CollectionChanged;
             clone.attributeConfigurationsLoaded = true;
             clone.instanceAttributes.CollectionChanged += clone.Attributes_CollectionChanged;

@@ -449,29 +449,13 @@ namespace Integration.IFCImport.Systems.ImportConfiguration
 			{
 				foreach (TdbImportComponentAttributeConfiguration attrib in this.TypeAttributes)
 				{
-					string value = type.GetExPropertyStringValue(attrib.IfcAttribute);
-					if (!string.IsNullOrEmpty(value))
-					{
-						groupValue += value + ";";
-					}
-					else
-					{
-						groupValue += ";";
-					}
+					groupValue += type.GetExPropertyStringValue(attrib.IfcAttribute) + ";";
 				}
 			}
 
 			foreach (TdbImportComponentAttributeConfiguration attrib in this.InstanceAttributes)
 			{
-				string value = obj.GetExPropertyStringValue(attrib.IfcAttribute);
-				if (!string.IsNullOrEmpty(value))
-				{
-					groupValue += value + ";";
-				}
-				else
-				{
-					groupValue += ";";
-				}
+				groupValue += obj.GetExPropertyStringValue(attrib.IfcAttribute) + ";";
 			}
 
 			return groupValue;
