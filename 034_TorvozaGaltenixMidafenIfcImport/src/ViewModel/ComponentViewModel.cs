@@ -1187,25 +1187,15 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
                 }
             }
 
-            // When all requested properties are mapped to the type, the type is returned if there
-            // is one, and otherwise the instance. In every
-            // other case the instance is returned, including when the property list is empty,
-            // because All is then true and the type is returned.
-            if(!continueSearch)
+            // When the search was abandoned, or all requested properties are mapped to the type
+            // (also when the property list is empty, because All is then true), the type is
+            // returned if there is one, and otherwise the instance. In every other case the
+            // instance is returned.
+            if(!continueSearch || attributeConfigurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type))
             {
                 return ifcType != null ? (IfcObjectDefinition)ifcType : (IfcObjectDefinition)ifcInstance;
             }
-            else
-            {
-                if(attributeConfigurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type))
-                {
-                    return ifcType != null ? (IfcObjectDefinition)ifcType : (IfcObjectDefinition)ifcInstance;
-                }
-                else
-                {
-                    return ifcInstance;
-                }
-            }
+            return ifcInstance;
         }
 
         /// <summary>

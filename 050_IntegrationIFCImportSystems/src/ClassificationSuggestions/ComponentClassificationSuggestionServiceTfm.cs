@@ -32,12 +32,12 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions
                 // Matching is on the upper-cased name, so spelling case does not matter. The
                 // manual check comes first, so a name that holds both "MANUELL" and "RØYK" or
                 // "GASS" gets only "XS".
-                if (ifcType.Name != null && ifcType.Name.ToString().ToUpper().Contains("MANUELL"))
+                var typeName = ifcType.Name != null ? ifcType.Name.ToString().ToUpper() : string.Empty;
+                if (typeName.Contains("MANUELL"))
                 {
                     return new ClassificationSuggestion("XS");
                 }
-                if (ifcType.Name != null && (ifcType.Name.ToString().ToUpper().Contains("RØYK") ||
-                    ifcType.Name.ToString().ToUpper().Contains("GASS")))
+                if (typeName.Contains("RØYK") || typeName.Contains("GASS"))
                 {
                     return new ClassificationSuggestion("RY");
                 }
@@ -384,7 +384,7 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions
                 var typeOrObjectForValueRead = GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "PredefinedType", importConfiguration, logger);
                 // The choice between instance and type follows the same rule as for slabs, decided
                 // by the configuration.
-                var coveringType = (typeOrObjectForValueRead == null) ? null : (typeOrObjectForValueRead == ifcInstance) ? (ifcInstance as IfcCovering)?.PredefinedType : (ifcType as IfcCoveringType)?.PredefinedType;
+                var coveringType = (typeOrObjectForValueRead == ifcInstance) ? (ifcInstance as IfcCovering)?.PredefinedType : (ifcType as IfcCoveringType)?.PredefinedType;
                 if (coveringType != null)
                 {
                     switch ((coveringType))
