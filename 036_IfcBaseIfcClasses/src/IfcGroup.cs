@@ -55,10 +55,11 @@ namespace Ifc.Base.IfcClasses
         public IList<IfcTypeObject> ExTypeObjects {
             get {
                 List<IfcTypeObject> types = new List<IfcTypeObject>();
-                if (IsGroupedBy == null) {
+                IfcRelAssignsToGroup isGroupedBy = IsGroupedBy;
+                if (isGroupedBy == null) {
                     return types;
                 }
-                foreach (IfcObjectDefinition obj in IsGroupedBy.RelatedObjects) {
+                foreach (IfcObjectDefinition obj in isGroupedBy.RelatedObjects) {
                     // Members that are not IfcObject carry no IsDefinedBy and are skipped.
                     IfcObject obj2 = obj as IfcObject;
                     if (obj2 == null) {
@@ -85,11 +86,12 @@ namespace Ifc.Base.IfcClasses
         public IList<ExGroupTypes> ExGroupTypes {
             get {
                 List<ExGroupTypes> types = new List<ExGroupTypes>();
-                ExGroupTypes nulltype = new ExGroupTypes(this, null);
-                if (IsGroupedBy == null) {
+                IfcRelAssignsToGroup isGroupedBy = IsGroupedBy;
+                if (isGroupedBy == null) {
                     return types;
                 }
-                foreach (IfcObjectDefinition obj in IsGroupedBy.RelatedObjects) {
+                ExGroupTypes nulltype = new ExGroupTypes(this, null);
+                foreach (IfcObjectDefinition obj in isGroupedBy.RelatedObjects) {
                     IfcObject obj2 = obj as IfcObject;
                     if (obj2 == null) {
                         continue;

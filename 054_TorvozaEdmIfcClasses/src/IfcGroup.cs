@@ -67,12 +67,13 @@ namespace Torvoza.Edm.IfcClasses
             {
                 // A fresh list is built on every read. Changing it does not affect the group.
                 System.Collections.Generic.List<IfcTypeObject> typeObjects = new System.Collections.Generic.List<IfcTypeObject>();
-                if (IsGroupedBy == null)
+                IfcRelAssignsToGroup isGroupedBy = IsGroupedBy;
+                if (isGroupedBy == null)
                 {
                     return typeObjects;
                 }
 
-                foreach (IfcObjectDefinition item in IsGroupedBy.RelatedObjects)
+                foreach (IfcObjectDefinition item in isGroupedBy.RelatedObjects)
                 {
                     // Related objects that are not IfcObject, for example type definitions, are
                     // skipped.
@@ -108,12 +109,13 @@ namespace Torvoza.Edm.IfcClasses
                 // Objects with no type relation are collected in a single entry with a null type
                 // object.
                 ExGroupTypes untypedComponents = new ExGroupTypes(this, null);
-                if (IsGroupedBy == null)
+                IfcRelAssignsToGroup isGroupedBy = IsGroupedBy;
+                if (isGroupedBy == null)
                 {
                     return items;
                 }
 
-                foreach (IfcObjectDefinition item in IsGroupedBy.RelatedObjects)
+                foreach (IfcObjectDefinition item in isGroupedBy.RelatedObjects)
                 {
                     IfcObject ifcObj = item as IfcObject;
 
