@@ -213,6 +213,26 @@ namespace soltaDex
 			}
 
 		}
+		/// <summary>
+		/// CreatedDate may arrive as a packed integer or as a date value, so the packed form is
+		/// tried first and the column is read as a date only if that conversion fails. Model UIDs
+		/// are built from this date and looked up with it, so both must read it here.
+		/// </summary>
+		private static DateTime ReadCreatedDate(DataRow row)
+		{
+			try
+			{
+				return edmiContext.UnpackEDMDate(Conversions.ToInteger(row["CreatedDate"]));
+			}
+			catch (Exception ex)
+			{
+				ProjectData.SetProjectError(ex);
+				DateTime createdDate = Conversions.ToDate(row["CreatedDate"]);
+				ProjectData.ClearProjectError();
+				return createdDate;
+			}
+		}
+
 		private void MakeModelSpaceModel(DataRow lModelRow)
 		{
 			DateTime modelCreatedDate;
@@ -233,19 +253,7 @@ namespace soltaDex
 			srv = MDataServers[srv_id];
 
 
-			try
-			{
-				// CreatedDate may arrive as a packed integer or as a date value, so the packed
-				// form is tried first and the column is read as a date only if that conversion
-				// fails.
-				modelCreatedDate = edmiContext.UnpackEDMDate(Conversions.ToInteger(lModelRow["CreatedDate"]));
-			}
-			catch (Exception ex)
-			{
-				ProjectData.SetProjectError(ex);
-				modelCreatedDate = Conversions.ToDate(lModelRow["CreatedDate"]);
-				ProjectData.ClearProjectError();
-			}
+			modelCreatedDate = ReadCreatedDate(lModelRow);
 			mdlid = Conversions.ToLong(lModelRow["ModelId"]);
 			// The UID joins the model id with the culture-formatted creation date, for example
 			// model 42 gives "42_" followed by that date text. It keys MModels, MModelMetaData and
@@ -431,18 +439,7 @@ namespace soltaDex
 			{
 				// The date is converted the same way as when the UID was built, so the key text
 				// matches; a row that is not in the cache still throws.
-				DateTime createdDateValue;
-				try
-				{
-					createdDateValue = edmiContext.UnpackEDMDate(Conversions.ToInteger(Row["CreatedDate"]));
-				}
-				catch (Exception ex)
-				{
-					ProjectData.SetProjectError(ex);
-					createdDateValue = Conversions.ToDate(Row["CreatedDate"]);
-					ProjectData.ClearProjectError();
-				}
-				string CreatedDate = createdDateValue.ToString();
+				string CreatedDate = ReadCreatedDate(Row).ToString();
 				long ModelId = Conversions.ToLong(Row["ModelId"]);
 				if (Models.ContainsKey(ModelId.ToString() + "_" + CreatedDate))
 				{

@@ -998,19 +998,14 @@ namespace soltaDex.edmiCOM{
                 return 19005;
             }
             try {
-                // A named repository has to be in the server's workspace cache, or 19006 is
-                // returned. After a successful create, Repository and Model are set so that the
-                // new model becomes current.
-                if (Conversions.ToBoolean(Operators.CompareString(Repository, "", false))) {
-                    if (this.MServerObj.WorkspacesCollection.Contains(Repository)) {
-                        WsObj = (Workspace)this.MServerObj.WorkspacesCollection[Repository];
-                        this.MWorkspaceObj = WsObj;
-                    } else {
-                        CreateModel = 19006;
-                        return CreateModel;
-                    }
-                } else if (WsObj == null) {
+                // With no repository named or current, "DataRepository" is used. A named
+                // repository has to be in the server's workspace cache, or 19006 is returned.
+                // After a successful create, Repository and Model are set so that the new model
+                // becomes current.
+                if (Operators.CompareString(Repository, "", false) == 0 && WsObj == null) {
                     Repository = "DataRepository";
+                }
+                if (Conversions.ToBoolean(Operators.CompareString(Repository, "", false))) {
                     if (this.MServerObj.WorkspacesCollection.Contains(Repository)) {
                         WsObj = (Workspace)this.MServerObj.WorkspacesCollection[Repository];
                         this.MWorkspaceObj = WsObj;
