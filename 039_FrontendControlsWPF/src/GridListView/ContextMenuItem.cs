@@ -108,12 +108,6 @@ namespace Frontend.Controls.WPF.GridListView
                     }
 
                     break;
-                case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                    foreach (ContextMenuItem item in e.OldItems)
-                    {
-                    }
-
-                    break;
 
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
                     // Reset clears all sub-menu view models. Rebuilding them is left to later Add

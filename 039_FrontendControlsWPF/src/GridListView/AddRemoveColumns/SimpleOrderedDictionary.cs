@@ -17,11 +17,6 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
         private readonly Expression<Func<T, int>> sortByPropertyLambda;
         private readonly Func<T, string> getIdFunc;
         private readonly int minSortValue;
-        /// <summary>
-        /// Rises by one on each Add and falls by one on each Remove. It is the upper bound checked
-        /// in ThrowIfSortValueOutOfRange.
-        /// </summary>
-        private int maxSortValue;
 
         public SimpleOrderedDictionary(
             Expression<Func<T, int>> sortByPropertyLambda,
@@ -109,8 +104,6 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
         internal void Clear()
         {
             internalDictionary.Clear();
-            // Resetting to 0 keeps the next Add's bound at 1 for an empty store.
-            maxSortValue = 0;
         }
 
         internal IEnumerable<T> GetSortedValues()
@@ -156,9 +149,9 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
                     return;
                 }
             }
-            // The bound is raised before the checks below so that the new item can take the slot
-            // one past the current end. For example, with 3 items the new maximum is 4.
-            maxSortValue = minSortValue + internalDictionary.Count;
+            // The bound is taken before the item is added, so the new item can take the slot one
+            // past the current end. For example, with 3 items the new maximum is 4.
+            int maxSortValue = minSortValue + internalDictionary.Count;
             int sortValue = item.GetPropertyValue(sortByPropertyLambda);
             var existingSortValueList = internalDictionary.Values
                 .Select(v => v.GetPropertyValue(sortByPropertyLambda))
@@ -193,7 +186,7 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
             // already added.
             sortSequence.ThrowIfNotSequential(nameof(sortSequence));
             sortSequence.ThrowIfNotDistinct(nameof(sortSequence));
-            ThrowIfSortValueOutOfRange(item);
+            ThrowIfSortValueOutOfRange(item, maxSortValue);
         }
 
         internal void Remove(string id)
@@ -221,7 +214,6 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
             var andAbove = internalDictionary.Values.Where(v => v.GetPropertyValue(sortByPropertyLambda) > sortValue).ToList();
             var id = getIdFunc.Invoke(item);
             internalDictionary.Remove(id);
-            maxSortValue--;
             foreach (var itemAbove in andAbove)
             {
                 var newSortValue = itemAbove.GetPropertyValue(sortByPropertyLambda) - 1;
@@ -235,9 +227,9 @@ namespace Frontend.Controls.WPF.GridListView.AddRemoveColumns
         }
 
         /// <summary>
-        /// Valid sort values run from minSortValue up to the current maxSortValue, inclusive.
+        /// Valid sort values run from minSortValue up to maxSortValue, inclusive.
         /// </summary>
-        private void ThrowIfSortValueOutOfRange(T item)
+        private void ThrowIfSortValueOutOfRange(T item, int maxSortValue)
         {
             var sortValue = item.GetPropertyValue(sortByPropertyLambda);
             if (sortValue < minSortValue)
