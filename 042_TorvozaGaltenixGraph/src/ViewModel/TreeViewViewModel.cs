@@ -228,6 +228,12 @@ namespace Torvoza.Galtenix.Graph.ViewModel
 
         private void RemoveTreeViewItem(TreeViewItemViewModel item)
         {
+            // Items skipped on add (unknown parent) are not found, so there is nothing to remove.
+            if (item == null)
+            {
+                return;
+            }
+
             var parent = item.Parent;
             _treeViewItems.Remove(item);
             item.Parent.Children.Remove(item);
@@ -359,10 +365,6 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         public void RemoveRoomItem(Room room)
         {
             var item = FindRoomItem(room);
-            if (item == null)
-            {
-                return;
-            }
             RemoveTreeViewItem(item);
         }
 
@@ -443,10 +445,6 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         public void RemoveRoomLevelItem(RoomLevel level)
         {
             var item = FindRoomLevelItem(level);
-            if (item == null)
-            {
-                return;
-            }
             RemoveTreeViewItem(item);
         }
 
