@@ -298,16 +298,7 @@ namespace Infrastructure.ORM
             {
                 // The \b boundaries keep an alias from being replaced inside a longer identifier
                 // that starts with it.
-                var aliasToReplace = @"\b" + entry.Key + @"\b";
-                aliasReplacements.Add(new KeyValuePair<string, string>(aliasToReplace, entry.Value));
-                this.SelectPart = Regex.Replace(this.SelectPart, aliasToReplace, entry.Value);
-                this.FromPart = Regex.Replace(this.FromPart, aliasToReplace, entry.Value);
-                this.WherePart = Regex.Replace(this.WherePart, aliasToReplace, entry.Value);
-                // OrderPart stays null when no ordering was given.
-                if (OrderPart != null)
-                {
-                    this.OrderPart = Regex.Replace(this.OrderPart, aliasToReplace, entry.Value);
-                }
+                ReplaceAlias(@"\b" + entry.Key + @"\b", entry.Value);
             }
 
             // take care of AS clauses for same alias as on Relation
@@ -322,17 +313,26 @@ namespace Infrastructure.ORM
                     {
                         start++;
                         var newAlias = $"rel_{start}";
-                        asPrefixRegex = @"\b" + oldAlias + @"\b";
-                        aliasReplacements.Add(new KeyValuePair<string, string>(asPrefixRegex, newAlias));
-                        this.SelectPart = Regex.Replace(this.SelectPart, asPrefixRegex, newAlias);
-                        this.FromPart = Regex.Replace(this.FromPart, asPrefixRegex, newAlias);
-                        this.WherePart = Regex.Replace(this.WherePart, asPrefixRegex, newAlias);
-                        if (OrderPart != null)
-                        {
-                            this.OrderPart = Regex.Replace(this.OrderPart, asPrefixRegex, newAlias);
-                        }
+                        ReplaceAlias(@"\b" + oldAlias + @"\b", newAlias);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Replaces the alias in every part and records the replacement, so a parent builder can
+        /// apply the same renaming to text it builds from this one.
+        /// </summary>
+        private void ReplaceAlias(string aliasPattern, string newAlias)
+        {
+            aliasReplacements.Add(new KeyValuePair<string, string>(aliasPattern, newAlias));
+            this.SelectPart = Regex.Replace(this.SelectPart, aliasPattern, newAlias);
+            this.FromPart = Regex.Replace(this.FromPart, aliasPattern, newAlias);
+            this.WherePart = Regex.Replace(this.WherePart, aliasPattern, newAlias);
+            // OrderPart stays null when no ordering was given.
+            if (OrderPart != null)
+            {
+                this.OrderPart = Regex.Replace(this.OrderPart, aliasPattern, newAlias);
             }
         }
 

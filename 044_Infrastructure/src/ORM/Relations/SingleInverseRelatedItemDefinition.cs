@@ -269,6 +269,12 @@ namespace Infrastructure.ORM.Relations
             return this;
         }
 
+        /// <summary>
+        /// Left side of the join: the parent relation's alias, or at top level the owner table's
+        /// own alias.
+        /// </summary>
+        private string ParentRelationAlias => parentRelated != null ? parentRelated.RelationAlias : itemKey.TableRelationAlias;
+
         public RelatedDbAttributeDefinitionProxy GetAttributeDefinition()
         {
             AssertPrerequisite(itemKey != null, "No key on item defined");
@@ -300,8 +306,7 @@ namespace Infrastructure.ORM.Relations
             // The ON clause is built in pieces. Each static value adds an AND condition with a
             // bound parameter, and the closing parenthesis is added only after the loop.
             var fromPart = readRelationName + " " + relationAlias + " ON (" +
-                           foreignKey.GetSelectAttrib(relationAlias) + " = " +
-                           (parentRelated != null ? itemKey.GetSelectAttrib(parentRelated.RelationAlias) : itemKey.SelectAttrib);
+                           foreignKey.GetSelectAttrib(relationAlias) + " = " + itemKey.GetSelectAttrib(ParentRelationAlias);
             var parameters = new ParamDictionary();
             foreach (var staticValue in staticValues) {
                 // The parameter name comes from the aliased column, so parameters stay distinct
@@ -404,10 +409,8 @@ namespace Infrastructure.ORM.Relations
 
             var wrappedDbItemMapper = DbItemMapperManager.GetInstance<TWrappedItem>();
             var relationAlias = RelationAlias;
-            // At top level, the owner table's own alias is used as the left side of the join.
-            var parentRelationAlias = parentRelated != null ? parentRelated.RelationAlias : itemKey.TableRelationAlias;
             var readRelationName = customSubSelectQuery ?? wrappedDbItemMapper.ReadRelationName;
-            var fromPart = $"{readRelationName} {relationAlias} ON ({foreignKey.GetSelectAttrib(relationAlias)} = {itemKey.GetSelectAttrib(parentRelationAlias)}";
+            var fromPart = $"{readRelationName} {relationAlias} ON ({foreignKey.GetSelectAttrib(relationAlias)} = {itemKey.GetSelectAttrib(ParentRelationAlias)}";
             var parameters = new ParamDictionary();
             foreach (var staticValue in staticValues)
             {
