@@ -102,16 +102,16 @@ namespace Integration.Concepts.Import
 				return new ItemLoaderResult<T>(loadedItems[keyValue]);
 			}
 
-			// After an eager load a cache miss on a key that is not a duplicate means the item does not exist, so no query is made.
-			if (eagerLoaded && !duplicateKeys.Contains(keyValue))
-			{
-				return new ItemLoaderResult<T>(ItemLoaderResultStatus.ItemNotFound);
-			}
-
-			//If the key was cached (eager) or marked as a duplicate then assume a duplicate key was found.
-			if (eagerLoaded || duplicateKeys.Contains(keyValue))
+			// A key marked as a duplicate is reported as such without a query.
+			if (duplicateKeys.Contains(keyValue))
 			{
 				return new ItemLoaderResult<T>(ItemLoaderResultStatus.DuplicateItemFound);
+			}
+
+			// After an eager load any other cache miss means the item does not exist, so no query is made.
+			if (eagerLoaded)
+			{
+				return new ItemLoaderResult<T>(ItemLoaderResultStatus.ItemNotFound);
 			}
 
 			// Loads only this key, unless the loader may load everything, in which case the first
