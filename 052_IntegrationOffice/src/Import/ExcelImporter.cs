@@ -127,8 +127,8 @@ namespace Integration.Office.Import
             var dt = wrapperForExcel.ReadMultipleRowsIntoDataTable(fromColumn, startReadingFromRow, toColumn, wrapperForExcel.GetUsedRows());
             var filteredDt = new DataTable();
 
-            // Deferred query; it is evaluated again for every cell tested in the loop below.
-            IEnumerable<string> columnsToImport = atts.Where(a => a.IsToImport).Select(a => a.ExcelColumn.ToUpperInvariant());
+            // Built once; every cell tested in the loop below is looked up in this list.
+            IEnumerable<string> columnsToImport = atts.Where(a => a.IsToImport).Select(a => a.ExcelColumn.ToUpperInvariant()).ToList();
 
             foreach (DataRow row in dt.Rows)
             {
