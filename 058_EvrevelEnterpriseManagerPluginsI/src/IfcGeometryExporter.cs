@@ -909,17 +909,17 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                     int index;
                     // Each appearance is written in full once with DEF. Later shapes of the same
                     // index refer to it with USE, so the DEF has to come first in the file.
-                    if (!this.appearanceTypes.TryGetValue(objType, out index))
+                    if (this.appearanceTypes.TryGetValue(objType, out index))
                     {
-                    }
-                    else if (this.isDEFed[index] == true)
-                    {
-                        vrmlWriter.WriteField("appearance", String.Format("USE appearance_{0}", index));
-                    }
-                    else
-                    {
-                        vrmlWriter.WriteField("appearance", "DEF appearance_" + index + " " + this.appearances[index]);
-                        this.isDEFed[index] = true;
+                        if (this.isDEFed[index] == true)
+                        {
+                            vrmlWriter.WriteField("appearance", String.Format("USE appearance_{0}", index));
+                        }
+                        else
+                        {
+                            vrmlWriter.WriteField("appearance", "DEF appearance_" + index + " " + this.appearances[index]);
+                            this.isDEFed[index] = true;
+                        }
                     }
                     vrmlWriter.WriteNodeEnd();
                 }
