@@ -877,8 +877,8 @@ public class DynamicTabWindowEditor : FixedSplitWindow
 			iNewPos = Functions.AScan(aObjects, oNewObj);
 			((TreeView)oTreeView).SelectItem(Functions.String2Symbol(Functions.AsString(iNewPos)));
 			((TreeView)oTreeView).EnsureVisible(Functions.String2Symbol(Functions.AsString(iNewPos)));
-			this.Pointer = new Pointer((int)PointerType.IdleWait);
 		}
+		this.Pointer = new Pointer((int)PointerType.UpArrow);
 		return RetVal;
 	}
 
