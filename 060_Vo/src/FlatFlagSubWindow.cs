@@ -432,7 +432,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow {
             }
             // When a taller sibling remains, a shrink stops at that sibling's height: e.g.
             // siblings 40, changed element 30 and nDiffY -20 give -20 + (40 - 30) = -10.
-            nDiffY = checked(nDiffY + ((int)nMaxHeight - oChangedGUIElem.Height));
+            nDiffY = checked(System.Math.Min(0, nDiffY + ((int)nMaxHeight - oChangedGUIElem.Height)));
         }
         if ((isCached))
         {
