@@ -266,7 +266,7 @@ public class GUIElementButton : GUIElement {
 		get {
 			if (lDeleted || lForceChanged) {
 				return true;
-			} else if (lEditableResult && !Empty(oSLE.TextValue) || !lEditableResult && !Empty(cMethodResult)) {
+			} else if (lEditableResult && !Empty(oSLE) && !Empty(oSLE.TextValue) || !lEditableResult && !Empty(cMethodResult)) {
 				return true;
 			} else {
 				return false;
