@@ -326,11 +326,15 @@ public class GUIElementLogical : GUIElement
     public override void Load(DynamicFieldData OFD)
     {
         _CheckBox oCheckBox = (_CheckBox)oCon;
-        // The checkbox is set only when the value is true and is never unchecked here, so a
-        // checked state left over from before stays on.
+        // The checkbox follows the loaded value, so a checked state left over from before is
+        // cleared.
         if ((bool)OFD.Value)
         {
             oCheckBox.Checked = true;
+        }
+        else
+        {
+            oCheckBox.Checked = false;
         }
         lOrgValue = (bool)OFD.Value;
         if (lHasChildren)
