@@ -49,7 +49,7 @@ public class GUIElementNumeric : GUIElement
             }
             // The comparison is made on the value as text, and an empty original next to an empty
             // value is never counted as changed.
-            return !Library.Functions.StrEqualsNulls(cOrgValue, VulcanRTFuncs.Functions.AsString((float)oCon.Value))
+            return !Library.Functions.StrEqualsNulls(cOrgValue, VulcanRTFuncs.Functions.AsString(oCon.Value))
                 && !(VulcanRTFuncs.Functions.Empty(cOrgValue) && VulcanRTFuncs.Functions.Empty(oCon.Value));
         }
     }
