@@ -163,6 +163,7 @@ public class ListAndTabWindow : DBRecordListWindow {
 		// rights. Otherwise the code falls through to single-record handling.
 		if (SelectedCount > 1 && lEnableMultipleEdit && lUserCanEdit) {
 			SetEditSingleView(false);
+			oLastChangedItem = null;
 			Vulcan.__Array oDBRecords = GetSelectedDBRecords();
 			oMultiEditDialog.LoadMultiple(oDBRecords);
 			return result;
