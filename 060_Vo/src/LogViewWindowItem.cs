@@ -256,7 +256,9 @@ public class LogViewWindowItem : DBRecordListWindow2
         bool lReturn = (bool)base.QueryClose(new __Usual[1] { oE });
         // The window closes only if both the base window and the comment dialog agree; the comment
         // dialog is asked only when the base agrees.
-        return (Vulcan.__Usual)(lReturn && (bool)this.oCommentDialog.QueryClose(new __Usual[1] { oE }));
+        lReturn = lReturn && (bool)this.oCommentDialog.QueryClose(new __Usual[1] { oE });
+        this.lClosing = lReturn;
+        return (Vulcan.__Usual)lReturn;
     }
 
     public override __Usual Resize(params __Usual[] args)
