@@ -298,7 +298,13 @@ public class LoginViewModel : ViewModelBase
 			if( !oSQLQuery.Success )
 			{
 				
+				string cQueryError = oSQLQuery.Error != null ? oSQLQuery.Error.Message : Language.GetLang("LANG_ERROR");
+				
 				oSQLQuery.Close();
+				
+				Library.Functions.ErrorMsgBox("", cQueryError, (Vulcan.VO.Window) null);
+				
+				this.ShowControls();
 				
 				return false;
 			}
