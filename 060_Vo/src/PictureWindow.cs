@@ -456,10 +456,11 @@ public class PictureWindow : TabDialogPage {
                 this.oFullSizePB.Image = new Icon(new Resource_IDT_ZOOM_FULL(), __Usual._NIL, nFullSizePointSize, nFullSizePointSize);
                 this.oFullSizePB.OwnerAlignment = 16512u;
                 this.oFullSizePB.Show();
-                // lControlsDrawn is set before SetReadOnly so that a change of read-only state can
-                // refresh these controls.
+                // lControlsDrawn is set before the controls are refreshed so that a later change of
+                // read-only state can refresh these controls.
                 lControlsDrawn = true;
-                SetReadOnly(lIsReadOnly);
+                this.EnableDragDropClient(!lIsReadOnly);
+                RefreshImageInfo();
                 // Only eight buttons get a context menu entry. Rotate and Save have none, so
                 // MenuInit never changes them.
                 oCtxMen = new ContextMenu(new __Array(), __Usual.op_Implicit(oProject), 3);
