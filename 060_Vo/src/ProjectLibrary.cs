@@ -307,6 +307,7 @@ public partial class NS3420TabPage : TabDialogPage
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override bool Save(params Vulcan.__Usual[] _)
     {
+        this.oManager.Save(this.oContainer.Item);
         bool RetValue = this.oContainer.Save(new __Usual[0]);
         return RetValue;
     }
