@@ -100,6 +100,7 @@ namespace ProjectLibrary
 				// Save starts disabled, and nothing is dirty until the user edits after the
 				// records are loaded.
 				oSavePB.Disable();
+				lHasChanged = false;
 				LogRecordNew oRecord;
 				var aTempLogRecords = new __Array(new __Usual[]
 				{
