@@ -98,6 +98,8 @@ namespace ProjectLibrary
 
 			// Capture is released on every button-up, whether or not a drop target was found.
 			Win32.ReleaseCapture();
+			this.oDragWindow = null;
+			this.aDragObjects = null;
 			return uRet;
 		}
 
