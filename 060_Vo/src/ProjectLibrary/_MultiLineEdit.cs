@@ -97,9 +97,9 @@ namespace ProjectLibrary
 					{
 						this.CurrentText = oNewEditCtrl.CurrentText;
 						int nCtrlID;
-						// The ID is read from the owner's handle, and the EN_CHANGE notification
-						// goes to that same handle, as a real edit change would.
-						nCtrlID = Win32.GetWindowLong((void*)RT.__InternalSend(this.Owner, "Handle", new __Usual[0]), GWL_ID);
+						// The ID is read from the edit's own handle, and the EN_CHANGE notification
+						// goes to the owner's handle, as a real edit change would.
+						nCtrlID = Win32.GetWindowLong(this.Handle(), GWL_ID);
 						Win32.SendMessage((void*)RT.__InternalSend(this.Owner, "Handle", new __Usual[0]), WM_COMMAND, Win32.MAKEWPARAM(checked((ushort)nCtrlID), EN_CHANGE), (int)(IntPtr)this.Handle());
 					}
 					oSelection = (Selection)__Usual.ToObject(oNewEditCtrl.Selection);
