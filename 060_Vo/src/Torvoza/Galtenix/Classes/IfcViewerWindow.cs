@@ -254,8 +254,11 @@ public  override void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChan
 	//===================================================================================
 public  virtual void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
 	{
-		// Clears the scene on every status so stale geometry is not shown during a reload.
-		oViewerForm.HideAllObjects();
+		// Clears the scene on every status once the viewer is ready so stale geometry is not shown during a reload.
+		if (IsValid)
+		{
+			oViewerForm.HideAllObjects();
+		}
 		ShowStatusDialog(nType);
 		if (nType == ViewerModelFileGenerationStatus.MODEL_DOWNLOAD_DONE)
 		{
