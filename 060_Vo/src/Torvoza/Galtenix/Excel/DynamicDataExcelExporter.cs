@@ -751,7 +751,8 @@ namespace Torvoza.Galtenix.Excel
 
         /// <summary>
         /// Builds the item filter from the options that belong to this exporter type. Each case
-        /// appends its bound values to aParams in the order its condition text is added. The
+        /// appends its bound values to aParams (the level cases via aLevelParams, placed first
+        /// afterwards) in the order its condition text is added. The
         /// placeholders in the final string must line up with aParams, so the case order and the
         /// combination order below must stay in step.
         /// </summary>
@@ -762,7 +763,9 @@ namespace Torvoza.Galtenix.Excel
             string cConditionAppended;
 
             __Array aTmpLevelParams;
+            __Array aLevelParams = new __Array(new __Usual[0]);
             __Array aConditions = new __Array(new __Usual[0]);
+            int nParamStart = aParams.Count;
 
             int i;
             int nLimit1;
@@ -799,7 +802,7 @@ namespace Torvoza.Galtenix.Excel
                             for (int j = 1; j <= nLimit2; j++)
                             {
                                 VulcanRTFuncs.Functions.AAdd( aConditions, (__Usual)new __Array(new __Usual[] { "OR", global::ProjectLibrary.Functions.BuildConditionFromArray( aTmpLevelParams,
-                                                                        (string)aLevels[j - 1], aParams ) } ) );
+                                                                        (string)aLevels[j - 1], aLevelParams ) } ) );
                             }
 
                             break;
@@ -1028,6 +1031,26 @@ namespace Torvoza.Galtenix.Excel
                 if( !VulcanRTFuncs.Functions.Empty( (__Usual)cConditionAppended ) )
                 {
                     cConditionAppended = " AND " + cConditionAppended;
+                }
+            }
+
+            // The OR group leads the clause, so its parameters go ahead of the AND parameters
+            // added by this call.
+            int nLevelCount = aLevelParams.Count;
+            if( nLevelCount > 0 )
+            {
+                int k;
+                for( k = 0; k < nLevelCount; k++ )
+                {
+                    VulcanRTFuncs.Functions.AAdd( aParams, aLevelParams[k] );
+                }
+                for( k = aParams.Count - 1; k >= nParamStart + nLevelCount; k-- )
+                {
+                    aParams[k] = aParams[k - nLevelCount];
+                }
+                for( k = 0; k < nLevelCount; k++ )
+                {
+                    aParams[nParamStart + k] = aLevelParams[k];
                 }
             }
 
