@@ -158,11 +158,12 @@ namespace Torvoza.Galtenix
 						}
 					}
 
-					// Existing children are matched on Name against the number from the sheet.
+					// Existing children are matched on their number (or on Name when they have no
+					// number) against the number from the sheet.
 					nPos = (int)Functions.AScan(oLevel.Children,			// Find existing child with same no
 							delegate(__Usual _p1)
 							{
-								return (((DBRecord)_p1).Name == cNo) ? (__Usual)true : (__Usual)false;
+								return ((Functions.IsAssign((DBRecord)_p1, "NUMBER") ? (string)Functions.IVarGet((DBRecord)_p1, "NUMBER") : ((DBRecord)_p1).Name) == cNo) ? (__Usual)true : (__Usual)false;
 							}
 							);
 
