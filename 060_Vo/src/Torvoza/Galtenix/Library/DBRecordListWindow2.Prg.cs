@@ -816,7 +816,7 @@ namespace Torvoza.Galtenix.Library
 			if (dialog.Result == 1)
 			{
 				// Only the first dialog value is used, and it is read as the copy count.
-				nTimes = (uint)RT.Val((string)dialog.Values.__GetElement(0));
+				nTimes = (uint)Math.Max(0, (int)RT.Val((string)dialog.Values.__GetElement(0)));
 
 				for (n = 1; n <= nCount; n++)
 				{
@@ -827,6 +827,8 @@ namespace Torvoza.Galtenix.Library
 					for (i = 1; i <= nTimes; i++)
 					{
 						oDbRecord = oDbRecord.Copy();
+						if (oDbRecord == null)
+							break;
 						oDbRecord.Save();
 						AddAfterSelected(oDbRecord);
 					}
