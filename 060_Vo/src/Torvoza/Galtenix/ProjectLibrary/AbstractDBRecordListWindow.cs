@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 if (VulcanRTFuncs.Functions.IsInstanceOfUsual(this.aColumns.__GetElement((int)nI - 1), "DBRECORDLISTCOLUMNEXTRA"))
                 {
                     DBRecordListColumnExtra oColExtra = (DBRecordListColumnExtra)__Usual.ToObject(this.aColumns.__GetElement((int)nI - 1));
-                    if (!oColExtra.ShowCol || VulcanRTFuncs.Functions.Empty((__Usual)oColExtra.cSelectDataAttribute))
+                    if ((!oColExtra.ShowCol && !(this.lExtraColsHidden && Functions.AScan(new __Usual[] { (__Usual)this.aHiddenExtraCols, (__Usual)oColExtra.NameSym }) != 0u)) || VulcanRTFuncs.Functions.Empty((__Usual)oColExtra.cSelectDataAttribute))
                     {
                         continue;
                     }
@@ -150,7 +150,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             for (uint nI = 1u; nI <= nLen; nI += 1u)
             {
                 DBRecordListColumnExtra oColExtra = (DBRecordListColumnExtra)__Usual.ToObject(this.aExtraCols.__GetElement((int)nI - 1));
-                if (!oColExtra.ShowCol)
+                if (!oColExtra.ShowCol && !this.lExtraColsHidden)
                 {
                     continue;
                 }
