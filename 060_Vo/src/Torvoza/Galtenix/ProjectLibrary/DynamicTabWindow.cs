@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
         /// <summary>
         /// Returns true when the window may proceed (close or load another record) and false only
-        /// on Cancel or an unexpected answer. With no field data manager there is nothing to save,
+        /// on Cancel, a failed save or an unexpected answer. With no field data manager there is nothing to save,
         /// so it always returns true.
         /// </summary>
         [ClipperCallingConvention(new string[] { })]
@@ -66,7 +66,11 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
                     case 1:
                         //Save
-                        Save();
+                        if (!Save())
+                        {
+                            RetVal = false;
+                            goto DoEpilog;
+                        }
                         break;
 
                     // Cancel is the only answer that stops the caller, so Load and QueryClose both
@@ -329,6 +333,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
 
             // Remove and create the pane client again (must be new because of possible new outlook style)
+            _QuerySave();
             oTabDialog.EndDialog(new __Usual(1));
             // A new dialog is created rather than reused, because the tab layout or style may have
             // changed.
@@ -336,7 +341,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             DrawDynamicTabDialog();
 
             // Re-load the data
-            Load(oFieldDataManager.Item, true, true);
+            Load(oFieldDataManager.Item, false, true);
 
             // An empty flag means the selected page was not a flag window, and the default
             // selection is kept.
@@ -357,10 +362,13 @@ namespace Torvoza.Galtenix.ProjectLibrary
         {
             bool RetVal;
 
-            // SAVED is sent even if the dialog save fails, so the edited marker is cleared
-            // regardless of the returned result.
+            // SAVED is sent only if the dialog save succeeds, so the edited marker is kept
+            // when the save fails.
             bool lRetVal = oTabDialog.Save();
-            Notify(new __Symbol("SAVED"));
+            if (lRetVal)
+            {
+                Notify(new __Symbol("SAVED"));
+            }
             RetVal = lRetVal;
             DoEpilog:
             return RetVal;
