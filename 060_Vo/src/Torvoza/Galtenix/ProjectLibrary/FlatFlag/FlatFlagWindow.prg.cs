@@ -546,7 +546,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.FlatFlag
                 if (value != ToUsual(null) && this.ContextMenu != ToUsual(null))
                 {
                     RT.Send(this.ContextMenu, new __Symbol("DESTROY"));
-                    this.ContextMenu = ToUsual(null);
+                    base.ContextMenu = ToUsual(null);
                 }
                 base.ContextMenu = value;
             }
