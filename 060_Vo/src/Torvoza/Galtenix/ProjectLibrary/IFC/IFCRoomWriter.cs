@@ -947,6 +947,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			__Array aFlagsToDelete;
 			int i;
 			EDMTempConnectionManager oEdmeManager = new EDMTempConnectionManager(oProject);
+			oConnection = null;
 			try
 			{
 				oConnection = oEdmeManager.OpenTemporaryModel();
