@@ -360,10 +360,14 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC {
 			if (Empty(aElements))
 				return null;
 			
-			// With 100 or more elements the clause and parameters are not rebuilt here. The query
-			// then uses whatever _cWhere and _aParams already hold.
+			// With 100 or more elements the clause and parameters are cleared, so the query
+			// reads all articles.
 			if (aElements.Length < 100)
 				_SetWhereFromElements(aElements);
+			else {
+				_cWhere = "";
+				_aParams = new __Array();
+			}
 
 			oQuery = new Vo.Library.SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count " 
 			  + " FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code "+_cWhere+" ORDER BY article_func_no",
