@@ -274,6 +274,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 soltaDex.edmiCOM.RemoteQuery remQuery = default(soltaDex.edmiCOM.RemoteQuery);
 
                 uint r;
+                if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oEDM)))
+                {
+                    return new Vulcan.__Array(new __Usual[] {
+                        });
+                }
                 Vo.Library.IfcConfiguration oConfiguration = oEDM.Configuration;
                 remQuery = oEDM.Query;
                 Vo.Library.IfcConfigurationAttribute oConAttribute = oConfiguration.GetAttribute(
