@@ -69,9 +69,15 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             EDMIConnection oEDM = oProject.EDM;
             string cClassificationType = !Functions.Empty(oProject.TdbClassificationTypeName) ? oProject.TdbClassificationTypeName : "TFM";
 
-            oEDM.AddSessionOption("tdb-classification-code", cClassificationType, true);
+            if (oEDM != null)
+            {
+                oEDM.AddSessionOption("tdb-classification-code", cClassificationType, true);
+            }
             Boolean result = _DoIfcSync(aComponents, oProject.EDM, oProgress, lSyncProject);
-            oEDM.ClearSessionOptions();
+            if (oEDM != null)
+            {
+                oEDM.ClearSessionOptions();
+            }
 
             return result;
         }
