@@ -129,11 +129,17 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			// Falls back to "TFM" when the project has no classification type name set.
 			string cTdbClassification = Functions.Empty(oProject.TdbClassificationTypeName) ? "TFM" : oProject.TdbClassificationTypeName;
 
-			oEDMIConnection.AddSessionOption("tdb-classification-code", cTdbClassification, true);
+			if (oEDMIConnection != null)
+			{
+				oEDMIConnection.AddSessionOption("tdb-classification-code", cTdbClassification, true);
+			}
 			bool sync = _DoIfcSync(aSystems, oEDMIConnection, oProgress, lSyncProject);
 			// Session options are cleared after the sync whether it succeeded or failed, since the
 			// result is only returned afterwards.
-			oEDMIConnection.ClearSessionOptions();
+			if (oEDMIConnection != null)
+			{
+				oEDMIConnection.ClearSessionOptions();
+			}
 			return sync;
 		}
 
