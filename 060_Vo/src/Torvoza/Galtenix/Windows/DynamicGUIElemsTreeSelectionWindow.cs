@@ -146,9 +146,9 @@ namespace Torvoza.Galtenix.Windows
 				oTVINew.TextValue = oTVI.TextValue;
 				oTVINew.ImageIndex = oTVI.ImageIndex;
 				oTVINew.SelectedImageIndex = oTVI.SelectedImageIndex;
-				// Attaches to oTVI.Parent, a node from the source tree. This works because the
-				// parent chain was mirrored into the target tree by name first.
-				oTooTreeWin.TreeView.AddItem(oTVI.Parent, new __Usual(oTVINew));
+				// Attaches by the name of oTVI's parent. This works because the parent chain was
+				// mirrored into the target tree by name first.
+				oTooTreeWin.TreeView.AddItem(((TreeViewItem)__Usual.ToObject(oTVI.Parent)).NameSym, new __Usual(oTVINew));
 			}
 
 			while (!VulcanRTFuncs.Functions.Empty(oTVI.FirstChild))
