@@ -47,10 +47,8 @@ namespace Vo.ProjectLibrary
 				{
 				 //YES
 				case  1:
-					// Closing proceeds after Save even if the save failed, since Save's result is
-					// not checked here.
-					Save();
-					return (__Usual)true;
+					// Closing proceeds only when Save succeeded.
+					return (__Usual)Save();
 				 //  NO
 				case  2:
 					return (__Usual)true;
@@ -225,11 +223,12 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { })]
 		 public 		virtual		bool			Save(params __Usual[] arguments)
 		{
-			// A failed save shows an error but does not stop the method: lChanged is still
-			// cleared, the owner may still be notified and the caption is reset.
+			// A failed save shows an error and returns false: lChanged stays set, the owner is
+			// not notified and the caption keeps its edited marker.
 			if (   ! ((DBRecord)oItem).Save()  )
 			{
 				global::Library.Functions.ErrorMsgBox(Languages.Language.GetLang("LANG_ERROR"), Languages.Language.GetLang("LANG_NOT_SAVED"), (Window)this);
+				return false;
 			}
 			this.UpdateLastChanged();
 			 bool retValue;
