@@ -403,6 +403,14 @@ namespace Vo.ProjectLibrary
                     {
                         continue;
                     }
+                    if (lValue)
+                    {
+                        a.oControl.Disable();
+                    }
+                    else
+                    {
+                        a.oControl.Enable();
+                    }
                 }
                 else
                 {
