@@ -817,6 +817,8 @@ namespace Vo.ProjectLibrary
                         for (uint j = 1; j <= nNoOfCols; j++)
                         {
                             oRecord = oRecord.Copy();
+                            if (Empty(__Usual.op_Implicit((object)oRecord)))
+                                break;
                             oRecord.Save();
                             AddAfterSelected(oRecord);
                         }
