@@ -513,7 +513,7 @@ namespace Vo.ProjectLibrary
             }
             // Adds one ColumnSpacing per gap between columns: 3 columns of widths 200 each give
             // 600 + 2 * spacing.
-            num += (count > 1) ? (this.oDrawerProperties.ColumnSpacing * (count - 1)) : 0;
+            num = this.oDrawerProperties.DrawAllInFirstColumn ? num15 : (num + ((count > 1) ? (this.oDrawerProperties.ColumnSpacing * (count - 1)) : 0));
 
             this.oGUIElementCollection = new GUIElementCollection(array);
             // An all-empty layout reports a zero draw size instead of only the spacing margins.
