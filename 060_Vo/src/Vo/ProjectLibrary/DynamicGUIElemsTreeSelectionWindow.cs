@@ -75,7 +75,7 @@ namespace Vo.ProjectLibrary
 					oParent.TextValue = oTVI.TextValue;
 					oParent.ImageIndex = oTVI.ImageIndex;
 					oParent.SelectedImageIndex = oTVI.SelectedImageIndex;
-					oTooTreeWin.TreeView.AddItem(oTVI.Parent, oParent);
+					oTooTreeWin.TreeView.AddItem(IVarGet(__Usual.ToObject(oTVI.Parent), "NameSym"), oParent);
 				}
 				bool lContinue;
 				lContinue = true;
