@@ -49,7 +49,7 @@ namespace Vo.ProjectLibrary
                     bool lEnabled;
                     // A missing or empty third slot leaves the item as it is rather than enabling
                     // it.
-                    if (!global::VulcanRTFuncs.Functions.Empty(aAIDs.__GetElement(new int[] { nIndex, 2 })))
+                    if (global::VulcanRTFuncs.Functions.ALen((__Array) aAIDs.__GetElement(nIndex)) >= 3u && !global::VulcanRTFuncs.Functions.Empty(aAIDs.__GetElement(new int[] { nIndex, 2 })))
                     {
                         lEnabled = (bool) aAIDs.__GetElement(new int[] { nIndex, 2 });
                     }
