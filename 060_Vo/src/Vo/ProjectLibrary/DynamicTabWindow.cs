@@ -59,8 +59,7 @@ namespace Vo.ProjectLibrary
 
 			if (cReturn == 1)
 			{
-				Save();
-				return true;
+				return Save();
 			}
 
 			// Result 2 discards the changes, but still sends SAVED so the title suffix and lEdited
@@ -118,7 +117,8 @@ namespace Vo.ProjectLibrary
 			DrawDynamicTabDialog();
 			// Reloads without asking to save first, so pending edits are not prompted for during a
 			// redraw.
-			Load(oFieldDataManager.Item, true, true);
+			Load(oFieldDataManager.Item, false, true);
+			oTabDialog.SetReadOnly(lIsReadOnly);
 
 			if (!VulcanRTFuncs.Functions.Empty(cFlagNo))
 			{
