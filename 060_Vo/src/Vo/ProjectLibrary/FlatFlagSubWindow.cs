@@ -747,7 +747,7 @@ namespace Vo.ProjectLibrary
                     // Only the part of the shrink that goes below the tallest other element
                     // counts. Example: max height 30, element was 40 and now is 20, diff -20
                     // becomes -20 + (30 - 20) = -10, so the row loses 10, not 20.
-                    nDiffY += (int)(nMaxRowHeight - oChangedGUIElem.Height);
+                    nDiffY = Math.Min(0, nDiffY + (int)(nMaxRowHeight - oChangedGUIElem.Height));
                 }
                 else
                 {
