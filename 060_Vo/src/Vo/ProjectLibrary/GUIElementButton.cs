@@ -299,7 +299,7 @@ namespace Vo.ProjectLibrary
                 // result otherwise.
                 if (lDeleted || lForceChanged)
                     ret = true;
-                else if ((lEditableResult && !Empty(oSLE.TextValue)) ||
+                else if ((lEditableResult && !Empty(oSLE) && !Empty(oSLE.TextValue)) ||
                          (!lEditableResult && !Empty(__Usual.op_Implicit(oMethodResult))))
                     ret = true;
                 else
