@@ -114,6 +114,7 @@ namespace Vo.ProjectLibrary
         public override void Draw(Window oOwner, Point oPoint)
         {
             MyDateTimePicker   oDate;
+            __Usual            uRolledBack = __Usual._NIL;
 
             oDate   = new MyDateTimePicker
                         (
@@ -134,6 +135,7 @@ namespace Vo.ProjectLibrary
                 if (!Empty(oDate.SelectedDate))
                 {
                     oDate.SelectedDate = oDate.SelectedDate - (__Usual)this.nRollbackDays;
+                    uRolledBack = oDate.SelectedDate;
                 }
             }
 
@@ -145,6 +147,11 @@ namespace Vo.ProjectLibrary
             // NOTE: .NET 4.0 http://social.msdn.microsoft.com/Forums/en-US/wpf/thread/c68f6fa6-253a-43ca-aa66-e0b92d272324
             // NOTE: workaround for bug that sets the displayed text to current date when DateTime or string is set to null (1980-01-01) 
             oDate.SelectedDate = new __VODate(0);
+
+            if (!Empty(uRolledBack))
+            {
+                oDate.SelectedDate = uRolledBack;
+            }
 
             PostDraw();
         }
