@@ -264,6 +264,10 @@ namespace Vo.ProjectLibrary
 			zS1 = VulcanRTFuncs.Functions.ALen(y);
 			if (zS1 == 1u)
 			{
+				aIds = new __Array(new __Usual[0]);
+				oPBNext.Hide();
+				oPBPrev.Hide();
+				oFT.Hide();
 				this._Fill((string)y.__GetElement(0));
 			}
 			else if (VulcanRTFuncs.Functions.ALen(y) > 1u)
