@@ -96,8 +96,9 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[0] { })]
 		public virtual void HideText(params __Usual[] args)
 		{
-			// Assumes oDesc was created; a drawer built without a description has none to hide.
-			this.oDesc.Hide (new __Usual[0] {});
+			// A drawer built without a description has no oDesc, so there is none to hide.
+			if (this.oDesc != null)
+				this.oDesc.Hide (new __Usual[0] {});
 			this.oCreatedByName.Hide (new __Usual[0] {});
 			this.oLastChangedName.Hide (new __Usual[0] {});
 			this.oCreatedByDate.Hide (new __Usual[0] {});
@@ -107,9 +108,10 @@ namespace Vo.ProjectLibrary
         [ClipperCallingConvention(new string[0] { })]
         public virtual void ShowText(params __Usual[] args)
         {
-            // Unlike HideText, this goes through oDesc.Control, and it likewise needs oDesc to
-            // exist.
-            this.oDesc.Control.Show(new __Usual[0] { });
+            // Unlike HideText, this goes through oDesc.Control, and it is skipped when oDesc
+            // does not exist.
+            if (this.oDesc != null)
+                this.oDesc.Control.Show(new __Usual[0] { });
             this.oCreatedByName.Show(new __Usual[0] { });
             this.oLastChangedName.Show(new __Usual[0] { });
             this.oCreatedByDate.Show(new __Usual[0] { });
