@@ -42,6 +42,7 @@ namespace Vo.ProjectLibrary
 				Functions.AAdd(aItems, __Usual.op_Implicit(oFactory.Create(oSQLQuery, oProject)));
 				oSQLQuery.Skip(1);
 			}
+			oSQLQuery.Close();
 
 			base.RefreshListView();
 
