@@ -117,6 +117,10 @@ namespace Vo.ProjectLibrary
             // unsaved edits in the tab editor.
             if ((object)oLastChangedItem == (object)oItem)
             {
+                if (SelectedCount == 1)
+                {
+                    SetEditSingleView(true);
+                }
                 return __Usual._NIL;
             }
             // The single editor loads only with exactly one row selected, or with several when the
