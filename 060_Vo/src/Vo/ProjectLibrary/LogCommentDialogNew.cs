@@ -114,6 +114,7 @@ namespace Vo.ProjectLibrary
 				Torvoza.Galtenix.Classes.LogRecordNew oLogRecord;
 				// Loading a new set always starts unchanged, with Save disabled.
 				oSavePB.Disable();
+				lHasChanged = false;
 				__Array aRecords = new __Array();
 				for (uint i = 1; i <= RT.ALen(value); i++)
 				{
