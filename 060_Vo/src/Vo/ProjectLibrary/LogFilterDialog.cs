@@ -294,11 +294,15 @@ namespace Vo.ProjectLibrary
 					// remaining one.
 					if (RT.At("purchase_occurrence(?,?,?)", cTxtSql) != 0)
 					{
-						aWhereParams.__SetElement("all-only-room", (int)RT.AScan(aWhereParams, "article-occurence-type") - 1);
-						aWhereParams.__SetElement(1, (int)RT.AScan(aWhereParams, "article-occurence-restriction") - 1);
+						int nPos = (int)RT.AScan(aWhereParams, "article-occurence-type");
+						if (nPos > 0) aWhereParams.__SetElement("all-only-room", nPos - 1);
+						nPos = (int)RT.AScan(aWhereParams, "article-occurence-restriction");
+						if (nPos > 0) aWhereParams.__SetElement(1, nPos - 1);
 
-						aWhereCountParams.__SetElement("all-only-room", (int)RT.AScan(aWhereCountParams, "article-occurence-type") - 1);
-						aWhereCountParams.__SetElement(1, (int)RT.AScan(aWhereCountParams, "article-occurence-restriction") - 1);
+						nPos = (int)RT.AScan(aWhereCountParams, "article-occurence-type");
+						if (nPos > 0) aWhereCountParams.__SetElement("all-only-room", nPos - 1);
+						nPos = (int)RT.AScan(aWhereCountParams, "article-occurence-restriction");
+						if (nPos > 0) aWhereCountParams.__SetElement(1, nPos - 1);
 					}
 
 					lIsFirst = false;
@@ -539,7 +543,7 @@ namespace Vo.ProjectLibrary
 		{
 			uint nGroupLen = RT.ALen(aFilterGroups);
 
-			if (nFilterGroupIndex < 1 || nFilterGroupIndex > nGroupLen)
+			if (nFilterGroupIndex < 1 || nFilterGroupIndex > nGroupLen + 1)
 			{
 				Lib.DebugOutput("ERROR. group index out of bounce");
 				return;
