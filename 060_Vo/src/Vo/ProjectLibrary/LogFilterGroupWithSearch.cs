@@ -84,6 +84,10 @@ namespace Vo.ProjectLibrary
 			this.oGESearch = new GUIElementButton(new __Usual[] { "AdvancedSearch", 1 });
 			dynamicGUIDrawer.Add(new __Usual[] { __Usual.op_Implicit(this.oGESearch) });
 			dynamicGUIDrawer.Draw(new __Usual[] { oWin, new Point(new __Usual[] { nX, nY }) });
+			if (!Functions.Empty(this.oSearchRestriction))
+			{
+				this.SetAdvancedSearch(this.oSearchRestriction);
+			}
 			// Clear-only mode blocks choosing a new search but still lets a preset one be removed.
 			if (this.lOnlyAddClearButton)
 			{
