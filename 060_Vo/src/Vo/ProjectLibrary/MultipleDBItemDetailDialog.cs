@@ -1096,12 +1096,12 @@ namespace Vo.ProjectLibrary
 
 				{
 
-					// This looks only at slot 1, the checkbox-after-label layout.
-					if (ALen((__Array)aElems.__GetElement((int)n - 1)) >= 2 && IsInstanceOfUsual(aElems.__GetElement(new int[] { (int)n - 1, 1 }), "GUIELEMENTLOGICAL"))
+					// The checkbox sits in slot 0 when it comes before the label, else in slot 1.
+					if (ALen((__Array)aElems.__GetElement((int)n - 1)) >= 2 && IsInstanceOfUsual(aElems.__GetElement(new int[] { (int)n - 1, lCheckBoxBeforeLabel ? 0 : 1 }), "GUIELEMENTLOGICAL"))
 
 					{
 
-						oL = (GUIElementLogical)__Usual.ToObject(aElems.__GetElement(new int[] { (int)n - 1, 1 }));
+						oL = (GUIElementLogical)__Usual.ToObject(aElems.__GetElement(new int[] { (int)n - 1, lCheckBoxBeforeLabel ? 0 : 1 }));
 
 						oL.Control.Value = false;
 
