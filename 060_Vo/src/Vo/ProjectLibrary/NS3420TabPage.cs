@@ -81,6 +81,7 @@ namespace Vo.ProjectLibrary
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public override bool Save(params __Usual[] uParams)
         {
+            oManager.Save(oContainer.Item);
             bool lRet = oContainer.Save();
             return lRet;
         }
