@@ -201,9 +201,9 @@ namespace Vo.ProjectLibrary
                         if (typeof(Vo.Library.IExport2Excel).IsAssignableFrom(dynwinTemp.GetType())) 
                         {
                             Vo.Library.IExport2Excel dynX2ETemp = (Vo.Library.IExport2Excel)dynwinTemp;
-                            // Because of &&, once one tab's export returns false, DoExport2Excel
-                            // is not called for later tabs.
-                            lExportOk = lExportOk && dynX2ETemp.DoExport2Excel((ExcelWriter)oWriter, 12) ;
+                            // DoExport2Excel is called before the && test, so a tab whose export
+                            // returns false does not stop later tabs.
+                            lExportOk = dynX2ETemp.DoExport2Excel((ExcelWriter)oWriter, 12) && lExportOk ;
                         }
                     }
                     else if (symExportMethod == new __Symbol("EXPORT2WORD")) 
@@ -211,9 +211,9 @@ namespace Vo.ProjectLibrary
                         if (typeof(Vo.Library.IExport2Word).IsAssignableFrom(dynwinTemp.GetType())) 
                         {
                             Vo.Library.IExport2Word dynW2WTemp = (Vo.Library.IExport2Word)dynwinTemp;
-                            // Same short-circuit as the Excel branch: after a failed tab,
-                            // DoExport2Word is not called again.
-                            lExportOk = lExportOk && dynW2WTemp.DoExport2Word((WordWriter)oWriter, -4) ;
+                            // Same order as the Excel branch: after a failed tab,
+                            // DoExport2Word is still called for later tabs.
+                            lExportOk = dynW2WTemp.DoExport2Word((WordWriter)oWriter, -4) && lExportOk ;
                         }
                     }
                 }
