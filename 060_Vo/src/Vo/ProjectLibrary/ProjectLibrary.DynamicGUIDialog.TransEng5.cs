@@ -99,7 +99,7 @@ namespace Vo.ProjectLibrary
 						}
 						// A character width only limits the text length; an empty or missing entry
 						// leaves the field spec unset.
-						if (lMaxXcharWidths>=n)
+						if ((lMaxXcharWidths>=n)&&(!Functions.Empty(aCharacterWidths[(int)((long)((ulong)n))-1])))
 						{
 							oGuiElem.FieldSpec = new FieldSpec(new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("TEXTFIELD"),"","",""), "C", aCharacterWidths[(int)(n)-1]);
 						}
@@ -166,9 +166,13 @@ namespace Vo.ProjectLibrary
 								Functions.QOut(@"DynamicGUIDialog:_GetDrawerFromArraySpec() :: Error! If size spesified for type 'd' or 'D' an array must be used");
 								return null;
 							}
-							else if (!Functions.Empty(aWidths))
+							else if (!Functions.Empty(aWidths[(int)((long)((ulong)n))-1]))
 							{
 								oElementDimension  = new Vulcan.VO.Dimension(aWidths[(int)((long)((ulong)n))-1,0],aWidths[(int)((long)((ulong)n))-1,1]);
+							}
+							else
+							{
+								oElementDimension = null;
 							}
 						}
 						else
