@@ -79,9 +79,6 @@ namespace Vo.ProjectLibrary
 					// element, 3 the property name for IVarGet, 4 the field symbol passed to
 					// AssignValue, and an optional 5 holds an extra argument.
 					saved = ((ItemCollection)rooms).Save();
-					// The result of the collection save is overwritten, so this branch always
-					// reports success.
-					saved = true;
 					// The owner is told to refresh only if it has a NOTIFY method.
 					if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "NOTIFY"))
 					{
