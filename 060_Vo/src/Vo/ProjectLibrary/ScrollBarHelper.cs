@@ -225,15 +225,15 @@ namespace Vo.ProjectLibrary
             // A visible bar takes 15 pixels from the other axis, so it can force the other bar to
             // appear. With a canvas width of 400 and content 390 wide, a vertical bar makes the
             // width test 405 > 400, so the horizontal bar is needed too.
-            if (lVerticalVisible && !lHorizontalVisible)
+            if ((lVerticalVisible || this.nStyle == ScrollBarHelperStyle.AlwaysShowVerticalScrollBar) && !lHorizontalVisible)
             {
                 lHorizontalVisible = (oContentArea.Width + 15) > RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Width");
             }
-            else if (lHorizontalVisible && !lVerticalVisible)
+            if (lHorizontalVisible && !lVerticalVisible)
             {
                 lVerticalVisible = (oContentArea.Height + 15) > RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Height");
             }
-			if (lVerticalVisible)
+			if (lVerticalVisible || this.nStyle == ScrollBarHelperStyle.AlwaysShowVerticalScrollBar)
 			{
 				nVerticalWidth = 15;
 			}
