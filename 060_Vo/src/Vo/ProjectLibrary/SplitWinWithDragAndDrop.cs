@@ -96,6 +96,9 @@ namespace Vo.ProjectLibrary
 			// cursor.
 			Win32.ReleaseCapture();
 
+			oDragWindow = null;
+			aDragObjects = null;
+
 			return uReturn;
 		}
 
