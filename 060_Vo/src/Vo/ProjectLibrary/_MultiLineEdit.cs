@@ -118,9 +118,9 @@ namespace Vo.ProjectLibrary
 					if (this.CurrentText != oExpandedEdit.CurrentText)
 					{
 						this.CurrentText = oExpandedEdit.CurrentText;
-						// The owner's window long is read and its low 16 bits go into the message;
+						// This control's window long (its ID) is read and its low 16 bits go into the message;
 						// checked throws if it does not fit a ushort.
-						int nControlId = VulcanVOWin32APILibrary.Functions.GetWindowLong((void*)VulcanRTFuncs.Functions.__InternalSend(this.Owner, "Handle", new Vulcan.__Usual[0]), -12);
+						int nControlId = VulcanVOWin32APILibrary.Functions.GetWindowLong((void*)this.Handle(new Vulcan.__Usual[0]), -12);
 						VulcanVOWin32APILibrary.Functions.SendMessage((void*)VulcanRTFuncs.Functions.__InternalSend(this.Owner, "Handle", new Vulcan.__Usual[0]), 273U, VulcanVOWin32APILibrary.Functions.MAKEWPARAM(checked ((ushort) nControlId), (ushort) 768), (int) (IntPtr) this.Handle(new Vulcan.__Usual[0]));
 					}
 					// When accepted, the caret and selection follow the expanded editor; otherwise
