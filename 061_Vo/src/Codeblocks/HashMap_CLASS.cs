@@ -164,8 +164,22 @@ public class HashMap
         }
         // The slot is only blanked and not removed, so the slot numbers of other keys stay valid
         // until the next rebuild compacts them.
-        aValues.__SetElement((Vulcan.__Usual)((object)null), (int)(dwIndex) - 1);
+        aValues.__SetElement(Vulcan.__Usual.op_Implicit((object)null), (int)(dwIndex) - 1);
         aKeys.__SetElement(Vulcan.__Usual._NIL, (int)(dwIndex) - 1);
+        // The index is set up again from the remaining slots, with the same capacity, so the
+        // removed key is no longer found.
+        var oNewHashTable = new HashTable();
+        oNewHashTable.Setup((uint)(oHashTable.Size), 1);
+        uint nI;
+        for (nI = 1; nI <= VulcanRTFuncs.Functions.ALen(aKeys); nI++)
+        {
+            if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(aValues.__GetElement((int)(nI) - 1))) && VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(aKeys.__GetElement((int)(nI) - 1))))
+            {
+                continue;
+            }
+            oNewHashTable.AddKeyValuePair((uint)(aKeys.__GetElement((int)(nI) - 1)), nI);
+        }
+        oHashTable = oNewHashTable;
         // Removing a key that was put twice clears only the slot the index finds, yet Size still
         // drops by one.
         nSize = nSize - 1;
