@@ -215,9 +215,9 @@ public class ExcelListWriter : OfficeWriter
 				{
 					if (Functions.ALen(aColTypes) >= c && (aColTypes.__GetElement((int)c - 1) == (__Usual)"N" || aColTypes.__GetElement((int)c - 1) == (__Usual)"Price"))
 					{
-						// The text-based conversion for numbers only applies to the first column.
-						// Later numeric columns take the raw value.
-						if (c == 1)
+						// The text-based conversion for numbers applies to the first column.
+						// Later numeric columns take the raw value unless it is an object.
+						if (c == 1 || Functions.IsObject(oLVI.GetValue(Functions.IVarGet(__Usual.ToObject(oListView.GetColumn((__Usual)c)), "NameSym"))))
 						{
 							if (aColTypes.__GetElement((int)c - 1) == (__Usual)"N")
 							{
