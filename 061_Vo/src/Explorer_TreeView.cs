@@ -83,17 +83,15 @@ public class Explorer_TreeView : Vulcan.VO.TreeView {
         oScope.xItem = xItem;
         Vulcan.__Symbol symCurrItem;
         int nCounter;
-        // A top-level item has no parent, so the symbol for "0" stands for the root level; the
-        // sibling loop below stops at the first item whose parent differs from this one.
+        // A top-level item has no parent, so the symbol for "0" stands for the root level.
         symCurrItem = this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem}) == __Usual.op_Implicit((object)null) ? Functions.String2Symbol("0") : (Vulcan.__Symbol)Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem})), "NameSym");
         this.Collapse(new Vulcan.__Usual[]{(__Usual)oScope.xItem});
-        // The scan starts one past the collapsed item and runs while items share its parent, so
+        // The scan starts one past the collapsed item and runs while items lie under it, so
         // this relies on aTreeItems listing each branch's items together, in tree order.
         for (nCounter = (int)(Functions.AScan(new Vulcan.__Usual[]{(__Usual)this.aTreeItems, (__Usual)(Vulcan.Codeblock)new Codeblocks.t(oScope)}) + 1u);
-            (nCounter <= (int)Functions.Len(this.aTreeItems)) && ((__Usual)symCurrItem != Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0})})), "NameSym"));
+            (nCounter <= (int)Functions.Len(this.aTreeItems)) && this.IsBelow(this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0}), oScope.xItem);
             nCounter++) {
-            // Each later sibling is collapsed too, so the whole level closes, not just the named
-            // item.
+            // Each item of the subtree is collapsed too, not just the named item.
             this.Collapse(new Vulcan.__Usual[]{this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0})});
         }
         RetVal = Vulcan.__Usual._NIL;
@@ -208,10 +206,10 @@ public class Explorer_TreeView : Vulcan.VO.TreeView {
         // marking the root level.
         symCurrItem = this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem}) == __Usual.op_Implicit((object)null) ? Functions.String2Symbol("0") : (Vulcan.__Symbol)Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem})), "NameSym");
         this.Expand(new Vulcan.__Usual[]{(__Usual)oScope.xItem});
-        // Expansion walks forward from the named item over consecutive entries with the same
-        // parent and stops at the first item outside that level or at the end of aTreeItems.
+        // Expansion walks forward from the named item over consecutive entries below it and
+        // stops at the first item outside its subtree or at the end of aTreeItems.
         for (nCounter = (int)(Functions.AScan(new Vulcan.__Usual[]{(__Usual)this.aTreeItems, (__Usual)(Vulcan.Codeblock)new Codeblocks.v(oScope)}) + 1u);
-            (nCounter <= (int)Functions.Len(this.aTreeItems)) && ((__Usual)symCurrItem != Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0})})), "NameSym"));
+            (nCounter <= (int)Functions.Len(this.aTreeItems)) && this.IsBelow(this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0}), oScope.xItem);
             nCounter++) {
             this.Expand(new Vulcan.__Usual[]{this.aTreeItems.__GetElement(new int[]{nCounter - 1, 0})});
         }
@@ -220,6 +218,17 @@ public class Explorer_TreeView : Vulcan.VO.TreeView {
         return RetVal;
     }
     #endregion
+    // True when symAncestor is found among the ancestors of xItem.
+    private bool IsBelow(__Usual xItem, Vulcan.__Symbol symAncestor) {
+        __Usual oParent = this.GetParentItem(new Vulcan.__Usual[]{xItem});
+        while (oParent != __Usual.op_Implicit((object)null)) {
+            if (Functions.IVarGet(__Usual.ToObject(oParent), "NameSym") == (__Usual)symAncestor) {
+                return true;
+            }
+            oParent = this.GetParentItem(new Vulcan.__Usual[]{Functions.IVarGet(__Usual.ToObject(oParent), "NameSym")});
+        }
+        return false;
+    }
     #region Method SetItemValue
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem" })]
     public override __Usual SetItemValue(params __Usual[] args) {
