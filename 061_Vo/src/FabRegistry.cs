@@ -23,14 +23,18 @@ public class FabRegistry {
 
 	// constructors 
 	public unsafe FabRegistry(string sFullPath, void* HKey) {
-		// With an empty path, oKey stays the CurrentUser root itself, and every section is made
-		// directly under it.
-		oKey = Microsoft.Win32.Registry.CurrentUser;
+		// With an empty path, oKey stays the given root (CurrentUser when none) itself, and every
+		// section is made directly under it.
+		RegistryKey oRoot = Microsoft.Win32.Registry.CurrentUser;
+		if (HKey != null) {
+			oRoot = RegistryKey.OpenBaseKey((RegistryHive)unchecked((int)(long)HKey), RegistryView.Default);
+		}
+		oKey = oRoot;
 		if (!VulcanRTFuncs.Functions.Empty((__Usual)sFullPath)) {
 			// Try to open the key first. Create it if it doesn't exist
 			oKey = oKey.OpenSubKey(sFullPath, true);
 			if (oKey == null) {
-				oKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sFullPath);
+				oKey = oRoot.CreateSubKey(sFullPath);
 			}
 		}
 	}
