@@ -241,9 +241,9 @@ public partial class FastSortListView : ListView {
 			// and the SAVESORTORDER notice are skipped, but the sort still runs with this column.
 			if (dwSortColumn != 0) {
 				SetSelectedColumn((__Usual)dwSortColumn);
-				// The values 0x0400 and 0x0200 are the header sort-down and sort-up arrow flags,
+				// The values 0x0200 and 0x0400 are the header sort-down and sort-up arrow flags,
 				// so the arrow follows lDescend.
-				uint dwFlags = this.lDescend ? 0x0400u : 0x0200u;
+				uint dwFlags = this.lDescend ? 0x0200u : 0x0400u;
 				this.SetSortColumn(dwSortColumn, dwFlags);
 				if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "SAVESORTORDER")) {
 					VulcanRTFuncs.Functions.Send(this.Owner, (__Usual)new __Symbol("SAVESORTORDER"), oLVColumn.NameSym, (__Usual)this.lDescend);
