@@ -447,9 +447,8 @@ public class IfcConfiguration
             uint n_upper = (_upper);
             for (uint n = 1U; n <= n_upper; n++)
             {
-                // Each element is cast straight to string, even though the group arrays are built
-                // to hold IfcConfigurationAttribute objects.
-                oReturn.Add((string)aAttributes.__GetElement((int)( n - 1U)));
+                // Each element is an IfcConfigurationAttribute object; its attribute name is added.
+                oReturn.Add((string)((IfcConfigurationAttribute)aAttributes.__GetElement((int)( n - 1U))).AttributeName);
             }
         }
         
