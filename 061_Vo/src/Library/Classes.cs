@@ -209,8 +209,8 @@ public class ListWindow : ListWindowCommon
 			}
 			else if (__Functions.IsArray(uField))
 			{
-				string cFirst = __Functions.AsString(this.aListViewColumFields.__GetElement(new int[] { nPos, 1 }));
-				string cSecond = __Functions.AsString(this.aListViewColumFields.__GetElement(new int[] { nPos, 2 }));
+				string cFirst = __Functions.AsString(this.aListViewColumFields.__GetElement(new int[] { nPos, 0 }));
+				string cSecond = __Functions.AsString(this.aListViewColumFields.__GetElement(new int[] { nPos, 1 }));
 				oCol.NameSym = (__Usual)__Functions.String2Symbol(string.Concat(cFirst, cSecond));
 			}
 			oCol.Caption = this.aListViewColumNames.__GetElement(nPos);
@@ -356,9 +356,8 @@ public class ListWindow : ListWindowCommon
 				{
 					__Functions.__InternalSend(this.Owner, "GenerateStatusBarInfo", oSQLQuery, this);
 				}
-				// After the column loop nCol equals the column count plus one, and that value is
-				// what ItemIndex receives.
-				oLVItem.ItemIndex = nCol;
+				// ItemIndex receives the row position the item takes when appended.
+				oLVItem.ItemIndex = (int)this.oListView.ItemCount + 1;
 				this.oListView.AddItem(oLVItem);
 				oSQLQuery.Skip(1);
 			}
