@@ -240,14 +240,14 @@ namespace Library
 				oBox.TYPE = Win32.MB_ICONQUESTION | Win32.MB_YESNOCANCEL;
 				if (oBox != null)
 				{
-					// A Yes result (6) maps to 1 and Cancel (3) maps to 2; every other result maps
-					// to 3.
+					// A Yes result (6) maps to 1 and No (7) maps to 2; every other result, Cancel (2)
+					// included, maps to 3.
 					switch ((int)oBox.Show())
 					{
 						case 6:
 							return 1;
 
-						case 3:
+						case 7:
 							return 2;
 
 						default:
@@ -366,10 +366,12 @@ namespace Library
 
 		public static double FromDBToDouble(this __Usual val)
 		{
-			// NIL and DBNull both read as 0; any other value is cast to a string before Val parses
-			// it.
+			// NIL and DBNull both read as 0; a numeric value is returned as a double, and any other
+			// value is cast to a string before Val parses it.
 			if (val == __Usual._NIL || VulcanRTFuncs.Functions.__InternalSend(val, "GetType") == typeof(System.DBNull))
 				return 0;
+			if (VulcanRTFuncs.Functions.IsNumeric(val))
+				return (double)val;
 			return (double)VulcanRTFuncs.Functions.Val((string)val);
 		}
 
@@ -810,9 +812,8 @@ namespace Library
 				}
 
 				// Scanning is 1-based. Each piece is trimmed, and after the last separator the
-				// remainder is taken whole. Because the loop runs while n < nLen, a final piece
-				// one character long is not added.
-				while (n < nLen)
+				// remainder is taken whole.
+				while (n <= nLen)
 				{
 					nAt = VulcanRTFuncs.Functions.At3(cSep, cString, n);
 					if (nAt != 0)
@@ -825,7 +826,7 @@ namespace Library
 					else
 					{
 						VulcanRTFuncs.Functions.AAdd(aRet, VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.SubStr(cString, n)));
-						n = nLen;
+						n = nLen + 1;
 					}
 				}
 
@@ -1588,8 +1589,8 @@ namespace Library
 			}
 			Vulcan.VO.TextBox oBox = new Vulcan.VO.TextBox(oWin, cCaption, cText);
 			oBox.TYPE = Win32.MB_ICONQUESTION | Win32.MB_OKCANCEL;
-			// Only a result of 4 returns true; every other result returns false.
-			if (oBox.Show() == (__Usual)4)
+			// Only an OK result (1) returns true; every other result returns false.
+			if (oBox.Show() == (__Usual)1)
 			{
 				return true;
 			}
