@@ -142,7 +142,7 @@ namespace Library
             Vulcan.VO.TextBox oMB = new Vulcan.VO.TextBox(__Usual._NIL, Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), l_cErrDlg);
             oMB.TYPE = 17;
 
-            if (oMB.Show() == 1)
+            if (oMB.Show() != 1)
             {
                 l_this.QuitApplication();
             }
