@@ -102,9 +102,8 @@ namespace Library {
 				for (n=1; n<=nLen; n++) {
 					if ((!(__Usual.__InexactEquals(aTypes[(n)-1],"N") || __Usual.__InexactEquals(aTypes[(n)-1],"C") || __Usual.__InexactEquals(aTypes[(n)-1],"I") || __Usual.__InexactEquals(aTypes[(n)-1],"P") || __Usual.__InexactEquals(aTypes[(n)-1],"S") || __Usual.__InexactEquals(aTypes[(n)-1],"L")))) {
 						QOut("_DialogWindow:New() :: Error! ElementType : '"+aTypes[(n)-1]+"' not implemented.");
-						// Ending the dialog here does not stop the loop; building continues with
-						// the remaining fields.
 						EndDialog(0);
+						return this;
 					}
 					if (!Empty(aWidths)) {
 						// (User) The user can optionaly send in a prefered width for the entry boxes.
@@ -142,6 +141,7 @@ namespace Library {
 					if ((!(__Usual.__InexactEquals(aTypes[(n)-1],"N") || __Usual.__InexactEquals(aTypes[(n)-1],"C") || __Usual.__InexactEquals(aTypes[(n)-1],"I") || __Usual.__InexactEquals(aTypes[(n)-1],"P") || __Usual.__InexactEquals(aTypes[(n)-1],"S") || __Usual.__InexactEquals(aTypes[(n)-1],"L")))) {
 						QOut("_DialogWindow:New() :: Error! ElementType : '"+aTypes[(n)-1]+"' not implemented.");
 						EndDialog(0);
+						return this;
 					}
 					if (!Empty(aWidths)) {
 						// (User) The user can optionaly send in a prefered width for the entry boxes.
