@@ -64,9 +64,9 @@ public partial class ProgressBarDialog : ProgressDialog, IProgress
 
 	public virtual void IncrementProgressBy(int nDifference)
 	{
-		// Checked arithmetic throws on uint overflow; a negative nDifference wraps to a large uint
-		// and overflows unless Position covers it.
-		this.Position = checked(this.Position + (uint)nDifference);
+		// Checked arithmetic throws on uint overflow; the sum is formed as long so a negative
+		// nDifference moves the bar back and only a result below zero overflows.
+		this.Position = checked((uint)((long)this.Position + nDifference));
 	}
 
 	public override Vulcan.VO.Range Range
