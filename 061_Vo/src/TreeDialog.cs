@@ -47,8 +47,8 @@ public class TreeDialog : Vulcan.VO.DialogWindow {
         Vulcan.VO.TreeView oTreeView;
         TreeItemDesc oItemDesc;
         TreeItemFuncNoDesc oItemFuncNoDesc;
-        // The wait cursor and the redraw lock cover the whole scan; both are undone only on the
-        // normal path below, not on the early return.
+        // The wait cursor and the redraw lock cover the whole scan; both are undone on the
+        // normal path below and on the early return.
         this.Pointer = __Usual.op_Implicit(new Vulcan.VO.Pointer(new Vulcan.__Usual[]{5}));
         if (Functions.IsInstanceOf(oTreeWindow, "TREEWINDOWWITHITEMS"))
         {
@@ -63,10 +63,12 @@ public class TreeDialog : Vulcan.VO.DialogWindow {
 
         // Save the selected level names in SelectedLevels property.
         oTreeView = this.oTreeWindow.TreeView;
-        // Returning here leaves the dialog open with the wait cursor and the window update lock
-        // still in place.
+        // Returning here leaves the dialog open, with the wait cursor and the window update lock
+        // released.
         if (Functions.Empty(__Usual.op_Implicit(oTreeView)))
         {
+            VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+            this.Pointer = __Usual.op_Implicit(new Vulcan.VO.Pointer(new Vulcan.__Usual[]{6}));
             return;
         }
         // Style 0x100 is the check-box style that Checkboxes sets; with check boxes, every checked
