@@ -143,7 +143,12 @@ namespace Vo.Library
 				}
 				oCloseButton.Disable();
 				// Start long-wait actions:
-				DoActions();
+				try
+				{
+					DoActions();
+				}
+				finally
+				{
 				if (lAllowStopDuringActions)
 				{
 					// Turn Stop button back into Start button
@@ -157,6 +162,7 @@ namespace Vo.Library
 				}
 				oCloseButton.Enable();
 				lInProgress = false;
+				}
 			}
 		}
 	}
