@@ -37,8 +37,8 @@ namespace Vo.Library
         {
             __Symbol cParent;
             int i;
-            // The parent is taken as a symbol so the loop below can tell where the subtree ends; a
-            // root item gets the symbol "0" instead of a parent name.
+            // The parent is taken as a symbol; a root item gets the symbol "0" instead of a
+            // parent name.
             cParent = (__Symbol)(GetParentItem(new __Usual[] { (__Usual)xItem }) == __Usual._NIL
                 ? (__Usual)Rt.String2Symbol("0")
                 : Rt.IVarGet(__Usual.ToObject(GetParentItem(new __Usual[] { (__Usual)xItem })), "NameSym"));
@@ -46,11 +46,10 @@ namespace Vo.Library
             // AScan is 1-based and returns 0 when the symbol is absent, so i starts at the entry
             // after xItem, or at the first entry if xItem is not listed.
             i = (int)(Rt.AScan(new __Usual[] { (__Usual)aTreeItems, (__Usual)(Codeblock)new ItemSymbolBlock(xItem) }) + 1u);
-            // This walks forward through aTreeItems until it reaches an item whose parent is
-            // xItem's own parent (a sibling), which assumes descendants are stored directly after
-            // their ancestor.
+            // This walks forward through aTreeItems while each item lies under xItem, which
+            // assumes descendants are stored directly after their ancestor.
             while (i <= (int)Rt.Len(aTreeItems)
-                && (__Usual)cParent != Rt.IVarGet(__Usual.ToObject(GetParentItem(new __Usual[] { aTreeItems.__GetElement(new int[] { i - 1, 0 }) })), "NameSym"))
+                && IsBelow(aTreeItems.__GetElement(new int[] { i - 1, 0 }), xItem))
             {
                 Collapse(new __Usual[] { aTreeItems.__GetElement(new int[] { i - 1, 0 }) });
                 i++;
@@ -89,8 +88,7 @@ namespace Vo.Library
         }
 
         /// <summary>
-        /// Mirrors cCollapse: expands xItem, then every following entry up to the next item sharing
-        /// xItem's parent.
+        /// Mirrors cCollapse: expands xItem, then every following entry that lies under xItem.
         /// </summary>
         public override __Usual cExpand(__Symbol xItem)
         {
@@ -102,7 +100,7 @@ namespace Vo.Library
             Expand(new __Usual[] { (__Usual)xItem });
             i = (int)(Rt.AScan(new __Usual[] { (__Usual)aTreeItems, (__Usual)(Codeblock)new ItemSymbolBlock(xItem) }) + 1u);
             while (i <= (int)Rt.Len(aTreeItems)
-                && (__Usual)cParent != Rt.IVarGet(__Usual.ToObject(GetParentItem(new __Usual[] { aTreeItems.__GetElement(new int[] { i - 1, 0 }) })), "NameSym"))
+                && IsBelow(aTreeItems.__GetElement(new int[] { i - 1, 0 }), xItem))
             {
                 Expand(new __Usual[] { aTreeItems.__GetElement(new int[] { i - 1, 0 }) });
                 i++;
@@ -228,6 +226,22 @@ namespace Vo.Library
                 (__Usual)Rt.LoWord((uint)lParam),
                 Rt.IVarGet(__Usual.ToObject(Size), "Height") - (__Usual)Rt.HiWord((uint)lParam)
             });
+        }
+
+        private bool IsBelow(__Usual cItem, __Symbol xItem)
+        {
+            // True when xItem is found among the ancestors of cItem.
+            __Usual oParent = GetParentItem(new __Usual[] { cItem });
+            while (oParent != __Usual._NIL)
+            {
+                __Usual cName = Rt.IVarGet(__Usual.ToObject(oParent), "NameSym");
+                if (cName == (__Usual)xItem)
+                {
+                    return true;
+                }
+                oParent = GetParentItem(new __Usual[] { cName });
+            }
+            return false;
         }
 
         public override __Usual FocusChange(params __Usual[] args)
