@@ -32,7 +32,8 @@ namespace Vo.Library
 
 		public virtual bool ContainsKey(uint dwKey)
 		{
-			bool RetVal = this.oHashTable.FindValue(dwKey) != 0u;
+			uint nCurPos = this.oHashTable.FindValue(dwKey);
+			bool RetVal = nCurPos != 0u && !(Empty(this.aValues.__GetElement((int)nCurPos - 1)) && Empty(this.aKeys.__GetElement((int)nCurPos - 1)));
 			return(RetVal);
 		}
 
@@ -124,7 +125,7 @@ namespace Vo.Library
 		public virtual void Remove(uint dwKey)
 		{
 			uint nCurPos = this.oHashTable.FindValue(dwKey);
-			if (nCurPos == 0u)
+			if (nCurPos == 0u || (Empty(this.aValues.__GetElement((int)nCurPos - 1)) && Empty(this.aKeys.__GetElement((int)nCurPos - 1))))
 			{
 				return;
 			}
