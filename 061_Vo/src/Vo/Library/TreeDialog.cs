@@ -127,7 +127,7 @@ namespace Vo.Library
 			}
 			if (((Vulcan.VO.Control)oTreeView).HasStyle(TVS_CHECKBOXES))
 			{
-				while (i < VulcanRTFuncs.Functions.ALen(aTreeItems))
+				while (i <= VulcanRTFuncs.Functions.ALen(aTreeItems))
 				{
 					oTI = (TreeViewItem)__Usual.ToObject(aTreeItems.__GetElement((int)i - 1));
 					if (global::Library.Functions.TreeView_ItemChecked(oTreeWindow.TreeView, (__Symbol)oTI.NameSym))
