@@ -431,13 +431,14 @@ namespace Vo.Library
 			cData = (string)oCurrent.TextValue ;
 			// Item text has the form "number - name". At is 1-based and returns 0 when absent, so
 			// for "12 - Ground" it gives 4 and nSpace is 3, the length of the number part.
-			uint nSpace = checked(global::VulcanRTFuncs.Functions.At(" - " , cData) - 1) ;
+			uint nPos = global::VulcanRTFuncs.Functions.At(" - " , cData) ;
+			uint nSpace = nPos != (uint)0 ? checked(nPos - 1) : (uint)0 ;
 			// Despite its name, cValue holds the number part here ("12"). With no text before the
 			// separator it becomes empty.
 			cValue = (string)((uint)nSpace != (uint)0 ? global::VulcanRTFuncs.Functions.SubStr((global::Vulcan.__Usual)(cData) , (global::Vulcan.__Usual)(0) , (global::Vulcan.__Usual)(nSpace) ) :  "") ;
 			// Skips the number and the 3-character separator, so the name starts at nSpace + 4.
 			// For "12 - Ground" that is position 7, giving "Ground".
-			cID = (string)global::VulcanRTFuncs.Functions.SubStr((global::Vulcan.__Usual)cData , (global::Vulcan.__Usual)checked(nSpace + 4)) ;
+			cID = nPos != (uint)0 ? (string)global::VulcanRTFuncs.Functions.SubStr((global::Vulcan.__Usual)cData , (global::Vulcan.__Usual)checked(nSpace + 4)) : cData ;
 
 
 			global::Vulcan.__Usual[] aDialogArgs = new global::Vulcan.__Usual[9];// Initialize the array.
