@@ -151,7 +151,7 @@ namespace Vo.Library
 					{
 						if (oTI.StateImageIndex == (__Usual)1)
 						{
-							oTI.StateImageIndex = (__Usual)1;
+							oTI.StateImageIndex = (__Usual)2;
 							oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							// Clicks on an item's state image return here and never reach the base
 							// handler.
@@ -159,7 +159,7 @@ namespace Vo.Library
 						}
 						else if (oTI.StateImageIndex == (__Usual)2)
 						{
-							oTI.StateImageIndex = (__Usual)3;
+							oTI.StateImageIndex = (__Usual)1;
 							oTreeView.SetItemAttributes(new __Usual[] { new __Usual((object)oTI) });
 							return __Usual._NIL;
 						}
