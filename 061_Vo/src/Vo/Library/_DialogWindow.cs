@@ -169,18 +169,22 @@ namespace Vo.Library
 			if (nNumElems != (int)Functions.ALen(aTypes))
 			{
 				Functions.QOut("_DialogWindow:New() :: Error! number of labels and types must match.");
+				return this;
 			}
 			else if (!Functions.Empty((__Usual)aDefault) && nNumElems != (int)Functions.ALen(aDefault))
 			{
 				Functions.QOut("_DialogWindow:New() :: Error! default values must be empty or same length as lables.");
+				return this;
 			}
 			else if (!Functions.Empty((__Usual)aWidths) && nNumElems != (int)Functions.ALen(aWidths))
 			{
 				Functions.QOut("_DialogWindow:New() :: Error! width values must be empty or same length as lables.");
+				return this;
 			}
 			else if (!Functions.Empty((__Usual)aElemWidths) && nNumElems < (int)Functions.ALen(aElemWidths))
 			{
 				Functions.QOut("_DialogWindow:New() :: Error! Element width values must be empty or fewer elements than the lables.");
+				return this;
 			}
 
 			if (nDialogType == 1)
@@ -197,6 +201,7 @@ namespace Vo.Library
 					{
 						Functions.QOut("_DialogWindow:New() :: Error! ElementType : '" + Functions.AsString(cType) + "' not implemented.");
 						this.EndDialog((__Usual)0);
+						return this;
 					}
 
 					if (!Functions.Empty((__Usual)aWidths))
@@ -248,6 +253,7 @@ namespace Vo.Library
 					{
 						Functions.QOut("_DialogWindow:New() :: Error! ElementType : '" + Functions.AsString(cType) + "' not implemented.");
 						this.EndDialog((__Usual)0);
+						return this;
 					}
 
 					if (!Functions.Empty((__Usual)aWidths))
