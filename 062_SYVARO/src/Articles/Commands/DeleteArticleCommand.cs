@@ -55,13 +55,13 @@ namespace SYVARO.Articles.Commands
         public override bool CanExecute(object parameter)
         {
               // The command is enabled only when every selected article exists, has been saved and
-              // has a permission value no higher than PermissionLevel.Read.
+              // has a permission value no higher than PermissionLevel.Write.
               var selection = Scope.For<Article>().Selection.Get();
 
               // An empty selection disables the command.
               if (selection.Any())
               {
-                    return selection.All(a => a != null && !a.IsNew && a.UserPermission <= PermissionLevel.Read);
+                    return selection.All(a => a != null && !a.IsNew && a.UserPermission <= PermissionLevel.Write);
               }
               return false;
         }
