@@ -121,7 +121,8 @@ namespace SYVARO.Articles.Dialogs
             return
                 DbItemMapperBuilder.Create<Article>()
                     .GetDefaultAttributeDefinitions()
-                    .Cast<AttributeDefinition>();
+                    .Cast<AttributeDefinition>()
+                    .ToList();
         }
     }
 }
