@@ -280,7 +280,7 @@ namespace SYVARO.Articles.ViewModels
             new SimpleTypeSwitch()
                 .Case<Domain.Article>(() => OnArticleSelected(Scope.For<Domain.Article>().Selection.Get()))
                 .Case<ProjectBase>(() => OnArticleTopLevelSelected(Scope.For<ProjectBase>().Selection.Get()))
-                .Case<Firm>(() => OnClassificationTypeSelected(Scope.For<ClassificationType>().Selection.Get()))
+                .Case<ClassificationType>(() => OnClassificationTypeSelected(Scope.For<ClassificationType>().Selection.Get()))
                 .Case<ClassificationEntry>(() => OnClassificationEntrySelected(Scope.For<ClassificationEntry>().Selection.Get()))
                 .Case<ArticleLevel>(() => OnArticleLevelSelected(Scope.For<ArticleLevel>().Selection.Get()))
                 .Case<IExternalArticleLevel>(() => OnExternalGroupChanged(Scope.For<IExternalArticleLevel>().Selection.Get()))
