@@ -136,13 +136,22 @@ namespace SYVARO.Classification.ViewModels
 
         private void OnClassificationEntrySelected(IEnumerable<Domain.ClassificationEntry> entries)
         {
-            // Assumes TreeView has already been read; before that the field is null and this
-            // throws.
+            // Before TreeView has been read the field is null and there is no tree to update yet.
+            if (treeView == null)
+            {
+                return;
+            }
+
             treeView.Selection = entries;
         }
 
         private void OnClassificationSelected(IList<Domain.ClassificationType> classifications)
         {
+            if (treeView == null)
+            {
+                return;
+            }
+
             treeView.Selection = classifications;
         }
 
