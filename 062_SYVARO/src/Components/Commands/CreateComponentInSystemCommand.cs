@@ -159,9 +159,9 @@ namespace SYVARO.Components.Commands
                 selectedSystem = systemFactory.CreateSystemWithBaseComponent(occurrence,
                                                                              selectAndCreateModel.SystemSelector.NewSystemName,
                                                                              project.Id);
-                // A failed system save does not stop the components from being created and saved.
-                // It only suppresses the refresh that follows.
+                // A failed system save stops before any component is created or saved.
                 isSystemSaved = SaveChanges(selectedSystem);
+                if (!isSystemSaved) return;
             }
 
             IEnumerable<Occurrence> occurrences = componentFactory.CreateComponentsFromArticles(
@@ -265,8 +265,8 @@ namespace SYVARO.Components.Commands
         }
 
         /// <summary>
-        /// When either the selected occurrences or the selected systems are all writable, that is
-        /// enough; the other kind may be empty.
+        /// The selection Execute acts on must be writable: the selected systems when any are
+        /// selected, otherwise the selected occurrences.
         /// </summary>
         private bool HasSufficientPermissions()
         {
@@ -279,7 +279,7 @@ namespace SYVARO.Components.Commands
             bool hasValidSelectedSystem = selectedSystem.Any() &&
                                           selectedSystem.All(system => !system.IsReadOnly(currentUser));
 
-            bool hasValidSelection = hasValidSelectedOccurrence || hasValidSelectedSystem;
+            bool hasValidSelection = selectedSystem.Any() ? hasValidSelectedSystem : hasValidSelectedOccurrence;
             // This comparison depends on the order of the PermissionLevel values; it passes for
             // Read and any level ordered below it.
             bool userCanReadArticles = currentUser.EquipmentRights <= PermissionLevel.Read;
