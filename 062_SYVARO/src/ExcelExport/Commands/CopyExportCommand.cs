@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows;
 using Desktop.Common.Commands;
 using Domain;
 using Frontend.Infrastructure.Notification;
@@ -48,6 +49,12 @@ namespace SYVARO.ExcelExport.Commands
         /// </summary>
         protected override void ExecuteCore(object parameter)
         {
+            if (isDetailDirty())
+            {
+                MessageBox.Show(Language.GetLang("LANG_NEED_TO_SAVE_CHANGES_FIRST"));
+                return;
+            }
+
             // Copy the Export
             var toCopy = selection.Export;
 
