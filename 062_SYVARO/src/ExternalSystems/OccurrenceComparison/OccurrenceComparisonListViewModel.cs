@@ -156,8 +156,9 @@ namespace SYVARO.ExternalSystems.OccurrenceComparison
 
         protected override void OnUnsubscribeFromEvents()
         {
-            // Only these two handler sets are removed here; the other subscriptions made in the
-            // constructor are not.
+            // Removes the subscriptions made in the constructor.
+            this.externalDataSourceRegistry.ConnectionChanged -= ConnectedChanged;
+            this.Scope.For<ILinkedItem<IExternalArticle, Article>>().Selection.Changed.After -= OnLinkedItemSelectionChanged;
             SelectionEventHandler.RemoveAllHandlersFor<IExternalArticle>();
             SelectionEventHandler.RemoveAllHandlersFor<ArticleLevel>();
         }
