@@ -22,6 +22,9 @@ namespace SYVARO.ExternalSystems.ViewModels
 
         private readonly Project project;
 
+        // The connection the status handler is added to; on disconnect the project no longer holds it.
+        private EDMIConnection statusConnection;
+
         public IfcViewerViewModel(Mediator scope, Func<IIfcObjectStore> getObjectStore, IExternalDataSourceRegistry externalDataSourceRegistry) : base(new IfcViewerView(), scope)
         {
             View.StatusMessage = Language.GetLang("LANG_READING");
@@ -38,6 +41,7 @@ namespace SYVARO.ExternalSystems.ViewModels
             // in OnConnectedToIfcChanged.
             if(project.ConnectedToIfc)
             {
+                statusConnection = project.EDM;
                 project.EDM.SubscribeViewerModelStatus(ViewerModelStatusChanged);
             } else
             {
@@ -141,12 +145,14 @@ namespace SYVARO.ExternalSystems.ViewModels
         {
             if(project.ConnectedToIfc)
             {
+                statusConnection = project.EDM;
                 project.EDM.SubscribeViewerModelStatus(ViewerModelStatusChanged);
                 // Subscribing alone does not report the status that already exists, so the current
                 // status is applied right away.
                 ViewerModelStatusChanged(project.EDM.ViewerModelFileGenerationStatus);
             } else
             {
+                statusConnection?.UnSubscribeViewerModelStatus(ViewerModelStatusChanged);
                 Viewer.CloseOmxModel();
                 View.StatusMessage = Language.GetLang("LANG_CONNECT_TO_IFC");
             }
