@@ -85,8 +85,8 @@ namespace SYVARO.Files.Commands {
 
                 item.ParentId = parentItem.Id;
                 item.Parent = parentItem;
-                // The item is attached to the parent before the dialog opens and stays in
-                // Subclassifications even if the dialog is cancelled or the save fails.
+                // The item is attached to the parent before the dialog opens and is removed from
+                // Subclassifications again if the dialog is cancelled or the save fails.
                 parentItem.Subclassifications.Add(item);
             }
             else {
@@ -112,14 +112,20 @@ namespace SYVARO.Files.Commands {
                            new FileClassificationPropertyValidator());
 
             var util = new WpfUtilWrapper(Scope.Views.DialogOwner);
-            if (!util.ShowDialog(propertyDialog, viewModel))
+            if (!util.ShowDialog(propertyDialog, viewModel)) {
+                if (parentItem != null)
+                    parentItem.Subclassifications.Remove(item);
                 return;
+            }
 
             // The item is saved only after the dialog is confirmed; listeners are told and the
             // selection moves to the new item only when the save succeeds.
             var persister = new DbItemPersister<FileClassification>(null);
-            if (!persister.Save(item))
+            if (!persister.Save(item)) {
+                if (parentItem != null)
+                    parentItem.Subclassifications.Remove(item);
                 return;
+            }
 
             Scope.For<FileClassification>().Add.Fire(new List<FileClassification> {item});
             Scope.For<FileClassification>().Selection.Set(item);
