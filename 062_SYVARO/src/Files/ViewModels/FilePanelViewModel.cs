@@ -50,6 +50,7 @@ namespace SYVARO.Files.ViewModels {
     private FilePanelIconsViewModel icons;
     private FilePanelListViewModel list;
     private bool noEntitiesSelected;
+    private bool keepFileSelection;
 
     public FilePanelViewModel(Mediator scope, Func<PerspectiveTypes> getCurrentPerspective, IFileCreator fileCreator, IUncategorizedFilesService uncategorizedFilesService, IUser currentUser, IArticleFileService articleFileService, IFileClassificationService fileClassificationService, ISystemFileService systemFileService, IOccurrenceFileService occurrenceFileService, IProductFileService productFileService, Infrastructure.FileService.IFileServicePreferences preferences, ISqlExecuter executer, IProject project, IAsyncHelper asyncHelper)
       : base(new FilePanelView(), scope) {
@@ -289,8 +290,11 @@ namespace SYVARO.Files.ViewModels {
     /// of several owners, the lookup service receives just that first one.
     /// </summary>
     private void SelectionChangeHandler<T>(IList<T> newSelection) {
-      // Any previous file selection belongs to the old owners, so it is dropped before loading.
-      Scope.For<File>().Selection.Clear();
+      // Any previous file selection belongs to the old owners, so it is dropped before loading
+      // unless a refresh asked to keep it.
+      if (!keepFileSelection) {
+        Scope.For<File>().Selection.Clear();
+      }
       TitleController.UpdateTitleBasedOn(newSelection);
       if (!newSelection.Any()) {
         Clear();
@@ -370,6 +374,8 @@ namespace SYVARO.Files.ViewModels {
       if (clearSelection) {
         Scope.For<File>().Selection.Clear();
       }
+      keepFileSelection = !clearSelection;
+      try {
       new SimpleTypeSwitch()
         .Case<Article>(() => SelectionChangeHandler(Scope.For<Article>().Selection.Get()))
         .Case<Occurrence>(() => SelectionChangeHandler(Scope.For<Occurrence>().Selection.Get()))
@@ -380,6 +386,10 @@ namespace SYVARO.Files.ViewModels {
         .Case<File>(() => { })
         .CaseDefault(Clear)
         .Switch(type);
+      }
+      finally {
+        keepFileSelection = false;
+      }
     }
 
     private void Clear() {
