@@ -80,8 +80,9 @@ namespace SYVARO.Files.ViewModels {
     }
 
     private void InUIThread(Action action) {
-      // Invoke runs synchronously on the dispatcher of the calling thread.
-      Dispatcher.CurrentDispatcher.Invoke(action);
+      // Invoke runs synchronously on the application's UI dispatcher.
+      var dispatcher = Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
+      dispatcher.Invoke(action);
     }
 
     private void Refresh() {
