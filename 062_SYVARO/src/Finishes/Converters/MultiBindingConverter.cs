@@ -50,8 +50,9 @@ namespace SYVARO.Finishes.Converters
             // Category.Position.
             groups.OrderBy(g => g.Category.Position).ForEach(group => groupDescription.GroupNames.Add(group));
 
-            // A new description is added on every Convert, so repeated conversions on the same
-            // view stack up groupings.
+            // The previous description is replaced on every Convert, so repeated conversions on
+            // the same view keep a single grouping.
+            view.GroupDescriptions.Clear();
             view.GroupDescriptions.Add(groupDescription);
 
             return view;
