@@ -60,11 +60,9 @@ namespace SYVARO.Finishes.Reports
             // If the report's static choices contain &equipment-list-selection=2,3,..., the list must contain this equipment list type.
             if (report.StaticChoices.Contains("&equipment-list-selection="))
             {
-                // The lazy match stops at the next '&', so the list is read only when another
-                // choice follows it. For "&equipment-list-selection=2,3&x=1" with type 3 the
-                // result is true. If the list ends the string there is no match, the group is
-                // empty, and the report is filtered out.
-                var regex = new Regex(@"equipment-list-selection=(.*?)&");
+                // The match stops at the next '&' or at the end of the string. For
+                // "&equipment-list-selection=2,3&x=1" with type 3 the result is true.
+                var regex = new Regex(@"equipment-list-selection=([^&]*)");
                 return regex.Match(report.StaticChoices).Groups[1].ToString().Split(',').Any(i => i.Equals(this.equipmentListTypeId.ToString()));
             }
 
