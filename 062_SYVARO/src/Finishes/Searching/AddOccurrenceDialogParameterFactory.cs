@@ -52,8 +52,9 @@ namespace SYVARO.Finishes.Searching
 
 			// Only responsibilities in which the user holds Add permission are kept for the
 			// article filter, while the counts still use all configured responsibilities.
-			var articleResponsibilitiesWithPermission = category.EquipmentListType.Responsibilities.Where( p => user.HasResponsibilityPermission( p, (int) PermissionLevel.Add ) );
-			var responsibilityFilter2 = filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter( articleResponsibilitiesWithPermission );
+			var articleResponsibilitiesWithPermission = category.EquipmentListType.Responsibilities.Where( p => user.HasResponsibilityPermission( p, (int) PermissionLevel.Add ) ).ToList();
+			// With Add permission in none of them, the filter "false" matches no article.
+			var responsibilityFilter2 = articleResponsibilitiesWithPermission.Any() ? filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter( articleResponsibilitiesWithPermission ) : new DbFilter( "false" );
 
 			return GetArticleParams( mapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition( category.EquipmentListType.Responsibilities, PermissionLevel.Add ), responsibilityFilter2 );
 		}
