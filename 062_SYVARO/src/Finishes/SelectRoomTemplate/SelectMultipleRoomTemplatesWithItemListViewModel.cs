@@ -149,7 +149,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			var selectionList = RoomTemplatesSelection.ToList();
 
 			selectionList.ForEach(x => SelectedItems.Add(x));
-			selectionList.ForEach(x => RoomTemplates.Remove(x));
+			selectionList.ForEach(x => roomTemplates.Remove(x));
 			// Clearing the selection raises CollectionChanged, which also calls Refresh.
 			RoomTemplatesSelection.Clear();
 
@@ -165,8 +165,9 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 
 			// Every template currently listed is moved, so the result depends on the active search
 			// text.
-			RoomTemplates.ForEach(x => SelectedItems.Add(x));
-			RoomTemplates.Clear();
+			var listedTemplates = RoomTemplates.ToList();
+			listedTemplates.ForEach(x => SelectedItems.Add(x));
+			listedTemplates.ForEach(x => roomTemplates.Remove(x));
 			RoomTemplatesSelection.Clear();
 
 			Refresh();
@@ -197,6 +198,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			// SelectedItems.
 			OkCommand.RaiseCanExecuteChanged();
 
+			Notify(() => RoomTemplates);
 			Notify(() => AddAllEnabled);
 			Notify(() => AddEnabled);
 			Notify(() => RemoveAllEnabled);
@@ -214,7 +216,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			// bound grid.
 			var selectionList = SelectedItemsSelection.ToList();
 
-			selectionList.ForEach(x => RoomTemplates.Add(x));
+			selectionList.ForEach(x => roomTemplates.Add(x));
 			selectionList.ForEach(x => SelectedItems.Remove(x));
 
 			SelectedItemsSelection.Clear();
@@ -229,7 +231,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 				return;
 			}
 
-			SelectedItems.ForEach(x => RoomTemplates.Add(x));
+			SelectedItems.ForEach(x => roomTemplates.Add(x));
 			SelectedItems.Clear();
 			SelectedItemsSelection.Clear();
 
@@ -246,7 +248,7 @@ namespace SYVARO.Finishes.SelectRoomTemplate
 			}
 
 			SelectedItems.Add( roomTemplateViewModel );
-			RoomTemplates.Remove( roomTemplateViewModel );
+			roomTemplates.Remove( roomTemplateViewModel );
 			// Dropped from the selection too, so Add cannot move it a second time.
 			RoomTemplatesSelection.Remove( roomTemplateViewModel );
 
