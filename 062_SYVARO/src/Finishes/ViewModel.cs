@@ -407,6 +407,8 @@ namespace SYVARO.Finishes
             if (HasChanges && dialogService.ShowMessageBox(this, Language.GetLang("LANG_DATA_CHANGED_DESC"), Language.GetLang("LANG_DATA_CHANGED_CAPTION"),
                                                            MessageBoxButton.YesNo, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                 PerformSave();
+            else
+                Cleanup();
 
             // Definitions are added before reloading so the new attribute columns are included
             // when occurrences are fetched.
@@ -503,7 +505,7 @@ namespace SYVARO.Finishes
                 o.IsDeleted = false;
             });
 
-            deletedOccurrences.Clear();
+            deletedOccurrences.RemoveAll(selectedOccurrences.Contains);
             RaiseHasChanges();
         }
 
