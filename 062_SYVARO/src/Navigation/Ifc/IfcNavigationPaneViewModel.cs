@@ -81,7 +81,12 @@ namespace SYVARO.Navigation.Ifc
 
         private void OnLoadingArticlegroupsCompleted(object sender, RunWorkerCompletedEventArgs args)
         {
-            // If GetArticleGroups threw, reading args.Result throws here as well.
+            // If GetArticleGroups threw, the error is traced and the tree is left as it is.
+            if (args.Error != null)
+            {
+                System.Diagnostics.Trace.TraceError(args.Error.ToString());
+                return;
+            }
             var groups = (IEnumerable<IExternalArticleLevel>)args.Result;
             // The groups are captured, so the tree factory enumerates them only when the tree asks
             // for them.
