@@ -110,8 +110,8 @@ namespace SYVARO.Occurrences.Commands
             });
 
             // Closing the dialog without choosing may return a value other than these indexes,
-            // which reaches the default branch and throws.
-            if (deleteResult.CommandButtonResult == cancelButtonIndex)
+            // which is treated like cancel.
+            if (!(deleteResult.CommandButtonResult >= 0 && deleteResult.CommandButtonResult < cancelButtonIndex))
             {
                 return;
             }
