@@ -319,6 +319,7 @@ namespace SYVARO.Occurrences.ViewModels
 
         private void OnProjectSelected(IList<ProjectBase> projects)
         {
+            currentlyDisplayedType = typeof(ProjectBase);
             ClearList();
             TitleController.ClearSearchTitle();
             Notify(() => ContextMenuItems);
