@@ -125,10 +125,11 @@ namespace SYVARO.Occurrences.ViewModels
             // The title is updated even for a null article, so it reflects a cleared selection
             // too.
             TitleController.UpdateTitleBasedOn(new List<Article> { article });
-            // The cached article is kept on null, so reselecting the same article after a clear
-            // returns early at the id check and the list stays empty.
+            // The cached article is reset on null, so reselecting the same article after a clear
+            // loads its occurrences again.
             if (article == null)
             {
+                selectedArticle = null;
                 ClearContextFilter();
                 ClearList();
                 return;
