@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Torvoza.Galtenix.Library;
 using Language = Torvoza.Galtenix.Language.Language;
 using
@@ -52,7 +53,8 @@ namespace SYVARO.Pictures.Services
             // A null sorter skips renumbering, so loading has no side effects on stored positions.
             if (imageSorter != null)
             {
-                images = imageSorter.EnsurePositionIntegrity(images);
+                // Read-only parent pictures come first; only the article's own pictures are renumbered.
+                images = images.Where(i => i.Readonly).Concat(imageSorter.EnsurePositionIntegrity(images.Where(i => !i.Readonly).ToList())).ToList();
             }
             return images;
         }
