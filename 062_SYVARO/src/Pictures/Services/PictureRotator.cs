@@ -19,20 +19,20 @@ namespace SYVARO.Pictures.Services
 
         public void Rotate()
         {
-            var stream = new MemoryStream(info.Picture.Data);
-            Image image = Image.FromStream(stream);
-            // The decoded image is used after this stream is closed.
-            stream.Close();
+            var source = new MemoryStream(info.Picture.Data);
+            Image image = Image.FromStream(source);
+            // The decoded image needs this stream kept open until it is re-encoded.
 
             image.RotateFlip(RotateFlipType.Rotate90FlipNone);
 
-            stream = new MemoryStream();
+            var stream = new MemoryStream();
             // Re-encodes as PNG whatever the source format was.
             image.Save(stream, ImageFormat.Png);
 
             var buffer = stream.ToArray();
             info.Picture.SetData(buffer);
             stream.Close();
+            source.Close();
         }
     }
 }
