@@ -42,11 +42,14 @@ namespace SYVARO.Pictures.Views
             }
         
             // Each dropped path is read whole and fired separately, so dropping several files
-            // raises one event per file.
+            // raises one event per file; a folder or unreadable file is skipped.
             var s = (String[])e.Data.GetData(DataFormats.FileDrop);
-            foreach(var str in s)
+            foreach(var str in s ?? new String[0])
             {
-                FileDropped.Fire(System.IO.File.ReadAllBytes(str));
+                byte[] data;
+                try { data = System.IO.File.ReadAllBytes(str); }
+                catch (Exception) { continue; }
+                FileDropped.Fire(data);
             }
             e.Handled = true;
         }
@@ -55,7 +58,10 @@ namespace SYVARO.Pictures.Views
         {
             foreach (var file in files)
             {
-                FileDropped.Fire(System.IO.File.ReadAllBytes(file));
+                byte[] data;
+                try { data = System.IO.File.ReadAllBytes(file); }
+                catch (Exception) { continue; }
+                FileDropped.Fire(data);
             }
         }
 
