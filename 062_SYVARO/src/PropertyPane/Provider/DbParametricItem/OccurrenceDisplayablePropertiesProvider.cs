@@ -500,7 +500,7 @@ namespace SYVARO.PropertyPane.Provider.DbParametricItem
       public override bool CanExecute(object parameter)
       {
         // Allowed only when there is a placement and its article grants ReadWrite.
-        return this.occurrences != null && this.occurrences.Article.UserPermission == PermissionLevel.ReadWrite;
+        return this.occurrences != null && this.occurrences.Article != null && this.occurrences.Article.UserPermission == PermissionLevel.ReadWrite;
       }
 
       public override void Execute(object parameter)
