@@ -312,15 +312,14 @@ namespace SYVARO.Systems.SelectComponent
 
                             var articleMapper = occurrenceMapper.GetRelatedMapper(x => x.Article);
 
-                            // The Or terms chain after the And terms, so how DbFilter groups them
-                            // decides whether the exclusion and access conditions also bind the
-                            // article matches.
+                            // The Or terms are grouped into one filter, so the exclusion and
+                            // access conditions also bind the article matches.
                             return filter.And(userHasWriteAccessFilter).And(
-                                new DbFilter(new DbFilterAttribute(occurrenceMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText))))
+                                new DbFilter(new DbFilterAttribute(occurrenceMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText)))
                                    .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText))))
                                    .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.Number), "ILIKE", "%{0}%".FormatWith(searchText))))
                                    .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.Name), "ILIKE", "%{0}%".FormatWith(searchText))))
-                                   .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.BimId), "ILIKE", "%{0}%".FormatWith(searchText))));
+                                   .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.BimId), "ILIKE", "%{0}%".FormatWith(searchText)))));
                         });
 
             var listView = new SingleSuggestionDialogViewModel<Occurrence>(
