@@ -338,16 +338,14 @@ namespace SYVARO.Systems.SelectComponent
 
                                 var articleMapper = occurrenceMapper.GetRelatedMapper(x => x.Article);
 
-                                // Operator precedence depends on how And and Or group: as chained,
-                                // the four Or terms attach after the access and exclusion terms,
-                                // so an article match may not be held to the write-access and
-                                // not-self conditions.
+                                // The four Or terms are grouped into one text condition, so every
+                                // match is held to the write-access and not-self conditions.
                                 return filter.And(userHasWriteAccessFilter).And(
-                                    new DbFilter(new DbFilterAttribute(occurrenceMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText))))
+                                    new DbFilter(new DbFilterAttribute(occurrenceMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText)))
                                        .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.ClassificationNumber), "ILIKE", "%{0}%".FormatWith(searchText))))
                                        .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.Number), "ILIKE", "%{0}%".FormatWith(searchText))))
                                        .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.Name), "ILIKE", "%{0}%".FormatWith(searchText))))
-                                       .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.BimId), "ILIKE", "%{0}%".FormatWith(searchText))));
+                                       .Or(new DbFilter(new DbFilterAttribute(articleMapper.GetDbProperty(x => x.BimId), "ILIKE", "%{0}%".FormatWith(searchText)))));
                             });
 
             var listView = new SingleSuggestionDialogViewModel<Occurrence>(
