@@ -106,16 +106,16 @@ namespace SybeTra
         }
 
         /// <summary>
-        /// Only non-public instance methods bind, and parameters are passed without unwrapping, so
-        /// proxy arguments reach the target as proxies.
+        /// Public and non-public instance methods bind, and proxy arguments are unwrapped before
+        /// they reach the target.
         /// </summary>
         private static object CallMethodExplicit<TProxy>(TProxy target, string methodName, object[] parameterValues)
             where TProxy : ICSharpClassProxy
         {
             return GetMatchingType(typeof(TProxy)).InvokeMember(methodName,
-                BindingFlags.Instance | BindingFlags.NonPublic |
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
                 BindingFlags.InvokeMethod, null,
-                target.Origin, parameterValues);
+                target.Origin, UnwrappedParameters(parameterValues));
         }
 
         public static object GetFieldOrPropertyValue<T>(this T proxyObject,
@@ -130,17 +130,17 @@ namespace SybeTra
 
             var type = GetMatchingType(typeof(T));
 
-            // Fields are tried before properties, so a non-public field wins over a property with
-            // the same name; public members are not found.
+            // Fields are tried before properties, so a field wins over a property with
+            // the same name.
             var field = type.GetField(fieldOrPropertyName,
-                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField);
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField);
             if (field != null)
             {
                 return field.GetValue(proxyObject.Origin);
             }
 
             var property = type.GetProperty(fieldOrPropertyName,
-                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetProperty);
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty);
             if (property != null)
             {
                 return property.GetValue(proxyObject.Origin);
@@ -160,7 +160,7 @@ namespace SybeTra
             var type = GetMatchingType(typeof(T));
 
             var field = type.GetField(fieldOrPropertyName,
-                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField);
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField);
             if (field != null)
             {
                 field.SetValue(proxyObject.Origin, value);
@@ -168,7 +168,7 @@ namespace SybeTra
             }
 
             var property = type.GetProperty(fieldOrPropertyName,
-                BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetProperty);
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty);
             if (property != null)
             {
                 property.SetValue(proxyObject.Origin, value);
@@ -179,7 +179,7 @@ namespace SybeTra
         }
 
         /// <summary>
-        /// Unlike the instance accessors, public and non-public static members are both found here.
+        /// As with the instance accessors, public and non-public static members are both found here.
         /// </summary>
         public static object GetStaticFieldOrProperty(Type proxyType, string propertyName)
         {
@@ -262,7 +262,7 @@ namespace SybeTra
         }
 
         /// <summary>
-        /// Only public static methods bind, unlike the instance path which looks only at non-public
+        /// Only public static methods bind, unlike the instance path which also looks at non-public
         /// ones.
         /// </summary>
         private static object CallStaticMethodExplicit(Type proxyType, string methodName, object[] parameterValues,
