@@ -1829,10 +1829,10 @@ namespace VulcanVOGUIClasses
             byte* pbPos = (byte*)oRE.__StreamPos;
             Rt.MemCopy((void*)pbPos, (void*)pbBuff, (uint)cb);
             pbPos += cb;
-            // After the cursor has moved past the cb copied bytes, a zero is written one byte
-            // beyond it, so pbPos[0] is left as it was and the buffer needs at least cb + 2 bytes
+            // After the cursor has moved past the cb copied bytes, a zero is written at the new
+            // position, so the text stays terminated and the buffer needs at least cb + 1 bytes
             // free past the old position.
-            pbPos[1] = 0; // NULL
+            pbPos[0] = 0; // NULL
             *pcb = cb;
             oRE.__StreamPos = (void*)pbPos;
             return 0u;
