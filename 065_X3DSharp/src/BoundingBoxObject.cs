@@ -207,8 +207,8 @@ namespace X3DSharp
 
 		public bool Overlaps2D(Vec3f point, float epsilon, int xAxis, int yAxis)
 		{
-			return ((MaxX - epsilon) > point.X && (MinX + epsilon) < point.X &&
-					(MaxY - epsilon) > point.Y && (MinY + epsilon) < point.Y);
+			return ((this[xAxis, 1] - epsilon) > point[xAxis] && (this[xAxis, 0] + epsilon) < point[xAxis] &&
+					(this[yAxis, 1] - epsilon) > point[yAxis] && (this[yAxis, 0] + epsilon) < point[yAxis]);
 		}
 
 		public bool Overlaps(Vec3f point0, Vec3f point1, float epsilon)
@@ -332,7 +332,7 @@ namespace X3DSharp
 		}
 
 		/// <summary>
-		/// When the minima are equal, the else branch is taken and the result is max2 - min1.
+		/// When the minima are equal, the else branch is taken and the result is the smaller maximum minus min1.
 		/// </summary>
 		private float GetOverlap(float min1, float max1, float min2, float max2)
 		{
@@ -340,14 +340,14 @@ namespace X3DSharp
 			{
 				if(min2 < max1)
 				{
-					return max1 - min2;
+					return Math.Min(max1, max2) - min2;
 				}
 			}
 			else
 			{
 				if (min1 < max2)
 				{
-					return max2 - min1;
+					return Math.Min(max1, max2) - min1;
 				}
 			}
 			return float.NaN;
