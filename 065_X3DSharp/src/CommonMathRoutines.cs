@@ -255,11 +255,11 @@ namespace X3DSharp
         {
             Vec3f n = Vec3f.Cross(t1 - t0, t2 - t0);
             n.Normalize();
-            float distToPlane = Math.Abs(EpsilonToZero(n * point - n * t0)); //distance between triangle plane and the point
+            float signedDistToPlane = EpsilonToZero(n * point - n * t0);
+            float distToPlane = Math.Abs(signedDistToPlane); //distance between triangle plane and the point
 
-            // distToPlane is an absolute value, so this moves the point along +n only; it lands on
-            // the plane only when the point lies on the normal's positive side.
-            Vec3f pointOnPlane = (point - n * distToPlane); //point moved along n so its on the triangle plane
+            // The signed distance moves the point along n onto the plane from either side.
+            Vec3f pointOnPlane = (point - n * signedDistToPlane); //point moved along n so its on the triangle plane
 
             int x = 0, y = 1;
             GetProjections(n, ref x, ref y);
@@ -287,17 +287,16 @@ namespace X3DSharp
         }
 
         /// <summary>
-        /// Drops the vertex farthest from the point and measures to the edge formed by the other
-        /// two.
+        /// Picks the edge nearest to the point and measures to it.
         /// </summary>
         private static float CalcDistanceToTriangleSide(Vec3f point, Vec3f t0, Vec3f t1, Vec3f t2)
         {
             Vec3f a, b;
             float d0, d1, d2, maxUatLength;
-            d0 = point.Distance(t0);
-            d1 = point.Distance(t1);
-            d2 = point.Distance(t2);
-            maxUatLength = Math.Max(d0, Math.Max(d1, d2));
+            d0 = DistanceToEdge(point, t1, t2);
+            d1 = DistanceToEdge(point, t2, t0);
+            d2 = DistanceToEdge(point, t0, t1);
+            maxUatLength = Math.Min(d0, Math.Min(d1, d2));
             a = t0;
             b = t1;
 
@@ -334,6 +333,17 @@ namespace X3DSharp
                     return point.Distance(panPlane);
                 else
                     return Math.Min(d0, d1);
+        }
+        private static float DistanceToEdge(Vec3f point, Vec3f x1, Vec3f x2)
+        {
+            Vec3f x2tox1 = x2 - x1;
+            x2tox1.Normalize();
+            Vec3f panPlane = point - x1;
+            float panToX1 = panPlane * x2tox1;
+            panPlane = x2tox1 * panToX1 + x1;
+            if (PointOnSegment(panPlane, x1, x2, localTolerance))
+                return point.Distance(panPlane);
+            return Math.Min(point.Distance(x1), point.Distance(x2));
         }
         /// <summary>
         /// Unsigned distance from the point to the triangle's plane, snapped to zero within 0.01.
@@ -412,9 +422,9 @@ namespace X3DSharp
             float epsilon)
         {
             Vec3f normal = Vec3f.Cross(t1 - t0, t2 - t0);
+            normal.Normalize();
             float d = -(normal * t0);
-            // The normal is not normalized here, so this 0.01 snap scales with the triangle's
-            // size.
+            // The normal is normalized here, so this 0.01 snap is an absolute distance.
             float t0onPlane = EpsilonToZero(normal * s0 + d);
             float vs1 = EpsilonToZero(normal * s1 + d);
             if (t0onPlane == 0 || vs1 == 0) //If one of the segments ends is on the same plane as the triangle,
@@ -496,7 +506,7 @@ namespace X3DSharp
         }
         /// <summary>
         /// Picks the two axes to keep when projecting onto the plane, dropping the normal's largest
-        /// component; ties fall to dropping Z.
+        /// component; ties between X and Y drop X, ties involving Z drop Z.
         /// </summary>
         public static void GetProjections(Vec3f normal, ref int x, ref int y)
         {
@@ -504,7 +514,7 @@ namespace X3DSharp
             float aY = Math.Abs(normal.Y);
             float aZ = Math.Abs(normal.Z);
 
-            if (aX > aY && aX > aZ)
+            if (aX >= aY && aX > aZ)
             {
                 x = 1;
                 y = 2;
