@@ -15,13 +15,21 @@ namespace X3DSharp
         /// </summary>
         private Hashtable Points = new Hashtable();
         /// <summary>
+        /// Epsilon the cached points were enlarged with.
+        /// </summary>
+        private float pointsEpsilon = float.NaN;
+        /// <summary>
         /// Returns vertex i grown by epsilon within its triangle; i must be the first index of a
         /// triangle when first asked for, or i+1 and i+2 read the wrong corners.
         /// </summary>
         public Vec3f GetPoint(int i, float epsilon)
         {
-            // The first call's epsilon is cached for good; later calls with another epsilon get
-            // the old points.
+            // A call with another epsilon than the cached one empties the cache first.
+            if (epsilon != pointsEpsilon)
+            {
+                Points.Clear();
+                pointsEpsilon = epsilon;
+            }
             if (!Points.Contains(i))
             {
                 MFVec3f points = ((Coordinate) coord).Point;
@@ -165,9 +173,9 @@ namespace X3DSharp
                 p2 = GetPoint(i + 2, epsilon);
                 BoundingBoxObject bb = GetBBOfTriangle(i / 3);
 
-                // j runs over vertex positions of other, but GetPoint fills its cache by
-                // triangles, so cached entries depend on the order of first calls.
-                for (int j = 0; j < pointsOther.Count; j++)
+                // j runs over index positions of other in order, so GetPoint fills its cache a
+                // whole triangle at a time.
+                for (int j = 0; j < other.Index.Count; j++)
                 {
                     Vec3f point = other.GetPoint(j, epsilon);
 
@@ -178,7 +186,7 @@ namespace X3DSharp
                         )
                     {
                         float x = 0, y = 0, z = 0;
-                        MathRoutines.GetCollisionDepth(this, other, minTolerance, i, 0, ref x, ref y, ref z);
+                        MathRoutines.GetCollisionDepth(this, other, minTolerance, i, j - j % 3, ref x, ref y, ref z);
                         depth = Math.Min(x, y);
                         return true;
                     }
