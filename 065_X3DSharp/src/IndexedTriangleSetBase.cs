@@ -168,51 +168,39 @@ namespace X3DSharp
                 index.Add(3);
                 index.Add(2);
                 index.Add(1);
-                index.Add(-1);
                 index.Add(3);
                 index.Add(1);
                 index.Add(0);
-                index.Add(-1);
                 index.Add(7);
                 index.Add(2);
                 index.Add(3);
-                index.Add(-1);
                 index.Add(7);
                 index.Add(6);
                 index.Add(2);
-                index.Add(-1);
                 index.Add(4);
                 index.Add(6);
                 index.Add(7);
-                index.Add(-1);
                 index.Add(4);
                 index.Add(5);
                 index.Add(6);
-                index.Add(-1);
                 index.Add(0);
                 index.Add(5);
                 index.Add(4);
-                index.Add(-1);
                 index.Add(0);
                 index.Add(1);
                 index.Add(5);
-                index.Add(-1);
                 index.Add(2);
                 index.Add(5);
                 index.Add(1);
-                index.Add(-1);
                 index.Add(2);
                 index.Add(6);
                 index.Add(5);
-                index.Add(-1);
                 index.Add(7);
                 index.Add(0);
                 index.Add(4);
-                index.Add(-1);
                 index.Add(7);
                 index.Add(3);
                 index.Add(0);
-                index.Add(-1);
             }
         }
 
@@ -335,7 +323,7 @@ namespace X3DSharp
         /// </summary>
         public void Optimize()
         {
-            if (this.coord == null && this.normal == null)
+            if (this.coord == null || this.normal == null)
                 return;
 
             bool[] used = new bool[((Coordinate)coord).Point.Count];
