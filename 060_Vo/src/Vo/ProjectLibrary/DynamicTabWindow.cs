@@ -260,13 +260,13 @@ namespace Vo.ProjectLibrary
 		}
 
 		/// <summary>
-		/// SAVED is sent even if the dialog save fails, so the edited mark clears whatever lReturn
-		/// says.
+		/// SAVED is sent only when the dialog save succeeds, so a failed save keeps the edited mark.
 		/// </summary>
 		public virtual bool Save(params __Usual[] _p)
 		{
 			bool lReturn = oTabDialog.Save();
-			Notify((__Usual) new __Symbol("SAVED"));
+			if (lReturn)
+				Notify((__Usual) new __Symbol("SAVED"));
 
 			return lReturn;
 		}
