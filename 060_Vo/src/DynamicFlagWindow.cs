@@ -261,7 +261,11 @@ public class DynamicFlagWindow : TabDialogPage
 			}
 		}
 
-		if (nrOfCol > 1)
+		if (oDrawerProperties.DrawAllInFirstColumn)
+		{
+			x = nMaxWidth;
+		}
+		else if (nrOfCol > 1)
 		{
 			// Columns are separated by ColumnSpacing, so n columns have n-1 gaps.
 			x = x + (oDrawerProperties.ColumnSpacing * (nrOfCol - 1));
