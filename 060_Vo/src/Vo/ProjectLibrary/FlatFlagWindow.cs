@@ -237,7 +237,7 @@ namespace Vo.ProjectLibrary
 				if ((value != __Usual._NIL) && (this.ContextMenu != __Usual._NIL))
 				{
 					Functions.Send(new __Usual[] { this.ContextMenu, new __Symbol("DESTROY") });
-					this.ContextMenu = __Usual._NIL;
+					base.ContextMenu = __Usual._NIL;
 				}
 
 				// Set setter so that the Window-class itself holds the value as well
