@@ -343,11 +343,7 @@ namespace Vo.ProjectLibrary
         {
             _CheckBox oCheckBoxControl = (_CheckBox)oCon;
 
-            // Only sets the box when the value is true; a false value does not uncheck it.
-            if ((bool)OFD.Value)
-            {
-                oCheckBoxControl.Checked = (__Usual)true;
-            }
+            oCheckBoxControl.Checked = (__Usual)(bool)OFD.Value;
             lOrgValue = (bool)OFD.Value;
             if (lHasChildren)
             {
