@@ -54,7 +54,7 @@ namespace Vo.ProjectLibrary
                 // value that are both empty count as unchanged.
                 return (lDeleted || lForceChanged)
                     ? true
-                    : !(global::Library.Functions.StrEqualsNulls((__Usual)cOrgValue, (__Usual)AsString((__Usual)(float)oCon.Value))
+                    : !(global::Library.Functions.StrEqualsNulls((__Usual)cOrgValue, (__Usual)AsString(oCon.Value))
                         || (Empty((__Usual)cOrgValue) && Empty(oCon.Value)));
             }
         }
