@@ -76,6 +76,7 @@ namespace ProjectLibrary
 
         public override void Draw(Vulcan.VO.Window oOwner, Vulcan.VO.Point oPoint)
         {
+            __Usual uRolledBack = __Usual._NIL;
             // Placed 20 above the given point regardless of oSize height.
             MyDateTimePicker oDate = new MyDateTimePicker(oOwner, -1, new Point(oPoint.X, oPoint.Y - 20), this.oSize, (uint)WS.WS_CHILD | (uint)WS.WS_TABSTOP | 0x6u);
 
@@ -85,9 +86,10 @@ namespace ProjectLibrary
             {
                 if (!VulcanRTFuncs.Functions.Empty(oDate.SelectedDate))
                 {
-                    // Subtracts nRollbackDays from the initial date, but the date is cleared to
-                    // zero just below in this method.
+                    // Subtracts nRollbackDays from the initial date; it is set again after the
+                    // clearing below.
                     oDate.SelectedDate = oDate.SelectedDate - nRollbackDays;
+                    uRolledBack = oDate.SelectedDate;
                 }
             }
 
@@ -96,6 +98,10 @@ namespace ProjectLibrary
 
             this.oCon.Show();
             oDate.SelectedDate = new __VODate(0);
+            if (!VulcanRTFuncs.Functions.Empty(uRolledBack))
+            {
+                oDate.SelectedDate = uRolledBack;
+            }
 
             PostDraw();
         }
