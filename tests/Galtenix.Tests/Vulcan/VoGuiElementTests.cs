@@ -1,4 +1,9 @@
+using System.Reflection;
+using System.Runtime.Serialization;
+using Torvoza.Galtenix.Classes;
 using Vo.ProjectLibrary;
+using Vulcan;
+using Vulcan.VO;
 using Xunit;
 
 namespace Galtenix.Tests.Vulcan
@@ -6,6 +11,31 @@ namespace Galtenix.Tests.Vulcan
 	// The dynamic GUI's elements as a flag window loads them and asks, on close, whether they changed.
 	public class VoGuiElementTests
 	{
+		// The element's control, as its Draw makes it (Draw itself needs the Win32 owner).
+		static T Drawn<T>(T element, Control control) where T : GUIElement
+		{
+			typeof(GUIElement).GetField("oCon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(element, control);
+			return element;
+		}
+
+		// A field's loaded value (the record's other parts come from the database).
+		static DynamicFieldData Data(__Usual value)
+		{
+			var data = (DynamicFieldData)FormatterServices.GetUninitializedObject(typeof(OrderFieldData));
+			data.Value = value;
+			return data;
+		}
+
+		[Fact]
+		public void A_check_box_follows_each_record_loaded_into_it()
+		{
+			var box = Drawn(new GUIElementLogical(), new _CheckBox(new Window(), -1));
+			box.Load(Data(true));
+			box.Load(Data(false));
+			Assert.False(((_CheckBox)box.Control).Checked);
+			Assert.False(box.HasChanged);
+		}
+
 		[Fact]
 		public void A_button_only_element_is_unchanged_without_an_edit_box()
 		{
