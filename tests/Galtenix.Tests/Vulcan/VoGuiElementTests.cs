@@ -37,6 +37,14 @@ namespace Galtenix.Tests.Vulcan
 		}
 
 		[Fact]
+		public void An_unedited_number_of_many_digits_is_unchanged()
+		{
+			var number = Drawn(new GUIElementNumeric(12, 2), new SingleLineEdit(new Window(), -1));
+			number.Load(Data(12345678.25));
+			Assert.False(number.HasChanged);
+		}
+
+		[Fact]
 		public void A_button_only_element_is_unchanged_without_an_edit_box()
 		{
 			// Type 3 draws only the button: no edit box is made for it.
