@@ -540,12 +540,13 @@ namespace Vo.ProjectLibrary
 				oEvent = oE[0];
 			}
 			bool lRet;
-			// lClosing is set before the base and comment dialogs are asked. It stays true even if
-			// either of them refuses to close, so Resize stops laying out panes after that.
+			// lClosing is set before the base and comment dialogs are asked, and cleared again if
+			// either of them refuses to close.
 			lClosing = true;
 
 			// The "&&" means the comment dialog is only asked when the base close succeeds.
 			lRet = (bool)base.QueryClose(oEvent) && (bool)oCommentDialog.QueryClose(oEvent);
+			lClosing = lRet;
 
 			return lRet;
 		}
