@@ -572,11 +572,12 @@ namespace Torvoza.Galtenix
                 ((int)(this.oDCF_budgetgroup.CurrentItemNo - ((Vulcan.__Usual)1)) - 1),
                 1}));
                 }
-                // A failed save only shows a message. The return value below reflects lChanged,
-                // not whether the save worked.
+                // A failed save shows a message and returns false, keeping lChanged set.
                 if (!this.oArticle.Save())
                 {
                     global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), ((Vulcan.VO.Window)this));
+                    this.Pointer = new Vulcan.VO.Pointer(6);
+                    return false;
                 }
                 // True only when lChanged was set, which clears it.
                 if (this.lChanged)
