@@ -313,9 +313,8 @@ namespace Torvoza.Galtenix.Classes
 				if (nResult == 1)
 				{
                     __Usual[] __Usual2 = new __Usual[0];
-					// Close proceeds even if Save fails, since its result is not checked.
-					Save(__Usual2);
-					retvalue=(__Usual)true;
+					// Close proceeds only when Save succeeded.
+					retvalue=(__Usual)Save(__Usual2);
 					return retvalue;
 				}
 				if (nResult == 2)
@@ -339,11 +338,11 @@ namespace Torvoza.Galtenix.Classes
 		{
 			bool retvalue;
 			bool retc;
-			// A failed record save only shows an error; the flag reset and owner notification
-			// below still run.
+			// A failed record save shows an error and returns false, keeping the flag set.
 			if ((!((DBRecord)oItem).Save() ? 1 : 0) != 0)
 			{
 				global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_NOT_SAVED"), (Window)this);
+				return false;
 			}
 		    __Usual[] __Usual1 = new __Usual[0];
 			UpdateLastChanged(__Usual1);
