@@ -202,8 +202,10 @@ public class LogFilterDialog : DialogWindow
 					// part uses purchase_occurrence, the first matching "article-occurence-*"
 					// parameters get these values on every later pass as well.
 					if (VulcanRTFuncs.Functions.At("purchase_occurrence(?,?,?)",cSQL)!=0) {
-						aWhereparams[VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-type") - 1] = "all-only-room"; 
-						aWhereparams[VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-restriction") - 1] = 1; 
+						uint nPos = VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-type");
+						if (nPos != 0) aWhereparams[nPos - 1] = "all-only-room";
+						nPos = VulcanRTFuncs.Functions.AScan(aWhereparams,"article-occurence-restriction");
+						if (nPos != 0) aWhereparams[nPos - 1] = 1;
 					}
 				}
 			}
@@ -391,9 +393,8 @@ public class LogFilterDialog : DialogWindow
 	public virtual unsafe void MoveGroup(uint nFilterGroupIndex,int nDiffY) {
 		uint n;
 		uint j;
-		// The index is 1-based. An index past the last group only logs a message, so moving after
-		// the last group does nothing.
-		if (nFilterGroupIndex < 1 || nFilterGroupIndex > VulcanRTFuncs.Functions.ALen(aFilterGroups)) {
+		// The index is 1-based. One past the last group moves only the button and the summary.
+		if (nFilterGroupIndex < 1 || nFilterGroupIndex > VulcanRTFuncs.Functions.ALen(aFilterGroups) + 1) {
 			Library.Functions.DebugOutput(new __Usual[]{"ERROR. group index out of bounce"});
 		}
 		else {
