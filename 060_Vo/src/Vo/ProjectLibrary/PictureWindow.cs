@@ -824,7 +824,10 @@ namespace Vo.ProjectLibrary
             // From here on RefreshImageInfo and LoadFromItem may use the controls.
             lControlsDrawn = true;
 
-            SetReadOnly(lIsReadOnly);
+            EnableDragDropClient(new Vulcan.__Usual[] {
+                    ! lIsReadOnly
+                    });
+            RefreshImageInfo();
 
             // create contextmenu structure
             aContextMenuIdButtonMap = new Vulcan.__Array(new Vulcan.__Usual[0]);
