@@ -149,7 +149,7 @@ namespace Vo.ProjectLibrary
 						udElements = new GUIElementPassword(new __Usual(oDim));
 					}
 
-					if (nNoChWidths >= i)
+					if (nNoChWidths >= i && !VulcanRTFuncs.Functions.Empty(aCharacterWidths.__GetElement(nPos)))
 					{
 						udElements.FieldSpec = new FieldSpec(new __Usual(new HyperLabel((__Usual)new __Symbol("TEXTFIELD"), (__Usual)"", (__Usual)"", (__Usual)"")), (__Usual)"C", aCharacterWidths.__GetElement(nPos));
 					}
