@@ -79,7 +79,7 @@ else{
 				else
 					oElement=new GUIElementPassword(__Usual.op_Implicit((object)oElementDim));
 				
-				if (ncw>=i){
+				if (ncw>=i && !Empty(aCharacterWidths.__GetElement((int)i-1))){
 					__Usual[] oFieldSpecArray = new __Usual[] { __Usual.op_Implicit((object)new HyperLabel(new __Symbol("TEXTFIELD"),"","","")), "C" ,aCharacterWidths.__GetElement((int)i-1) };
 					oElement.FieldSpec=new FieldSpec(oFieldSpecArray);
 				}
