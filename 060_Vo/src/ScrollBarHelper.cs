@@ -254,12 +254,12 @@ using Win32 = VulcanVOWin32APILibrary.Functions;
 			bool lShowHorizontalScrollBar = oContentArea.Width > RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Width");
        
 			//go through a second time. see if the scrollebar is needed after enabling another one
-			if (lShowVerticalScrollBar && !lShowHorizontalScrollBar )
+			if ((lShowVerticalScrollBar || nStyle == ScrollBarHelperStyle.AlwaysShowVerticalScrollBar) && !lShowHorizontalScrollBar )
 			{
 				lShowHorizontalScrollBar = (oContentArea.Width  + 15) > RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Width");
 
 			}
-			else if (lShowHorizontalScrollBar && !lShowVerticalScrollBar)
+			if (lShowHorizontalScrollBar && !lShowVerticalScrollBar)
 			{
 				lShowVerticalScrollBar = (oContentArea.Height  + 15) > RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Height");
 
@@ -268,7 +268,7 @@ using Win32 = VulcanVOWin32APILibrary.Functions;
 			// Max is the overflow in pixels plus 15 when the other bar steals space; e.g. content
 			// 800 high, canvas 600, horizontal bar shown gives 215.
 			int nVerticalScrollBarMaxRange = (int)((oContentArea.Height - RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Height")) + (lShowHorizontalScrollBar ? 15 : 0));
-            int nHorizontalScrollBarMaxRange = (int)((oContentArea.Width - RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Width")) + (lShowVerticalScrollBar ? 15 : 0));
+            int nHorizontalScrollBarMaxRange = (int)((oContentArea.Width - RT.IVarGet(__Usual.ToObject(oWindow.CanvasArea), "Width")) + (lShowVerticalScrollBar || nStyle == ScrollBarHelperStyle.AlwaysShowVerticalScrollBar ? 15 : 0));
 
 			if (!RT.Empty(oVerticalScrollBar))
 			{
