@@ -122,11 +122,14 @@ public class IfcPropertiesListFloatWindow : DialogWindow
                 continue;
             }
         }
-        // With exactly one ID, _Fill is called directly and aIds keeps whatever list it held
-        // before.
+        // With exactly one ID, the stepping list is emptied and its controls hidden before _Fill.
         i = VulcanRTFuncs.Functions.ALen(aIDs);
         if (i == 1)
         {
+            this.aIds = new __Array(new __Usual[0]);
+            ((Control)oPBNext).Hide();
+            ((Control)oPBPrev).Hide();
+            ((Control)oFT).Hide();
             this._Fill((string)aIDs.__GetElement(0));
         }
         else if (VulcanRTFuncs.Functions.ALen(aIDs) > 1)
