@@ -810,7 +810,7 @@ namespace Vo.ProjectLibrary
                 {
                     // A non-numeric count becomes 0 and copies nothing. Each copy is made from the
                     // previous copy, not from the original record.
-                    nNoOfCols = (uint)Val((string)oDialog.Values.__GetElement((int)(1) - 1));
+                    nNoOfCols = (uint)Math.Max(0, (int)Val((string)oDialog.Values.__GetElement((int)(1) - 1)));
                     for (i = 1; i <= n; i++)
                     {
                         oRecord = (DBRecord)__Usual.ToObject(aSelectedItems.__GetElement((int)(i) - 1));
