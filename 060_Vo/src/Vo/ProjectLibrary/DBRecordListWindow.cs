@@ -404,7 +404,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		if (_Dialog.Result == 1)
 			{
 			// The count is typed as text; a text that Val reads as zero gives zero copies.
-			nCount = (uint)(VulcanRTFuncs.Functions.Val((string) (_Dialog.Values[0]) ) );
+			nCount = (uint)Math.Max(0, (int)VulcanRTFuncs.Functions.Val((string) (_Dialog.Values[0]) ) );
 			for (n = 1; n <= oDBLen; n++)
 				{
 				oItem     = (DBRecord) Vulcan.__Usual.ToObject(oDB[ (int)(n-1) ]);
@@ -413,6 +413,8 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				for (m = 1; m <= nCount; m++)
 					{
 					oItem = oItem.Copy();
+					if (oItem == null)
+						break;
 					oItem.Save();
 					this.AddAfterSelected(oItem);
 					}
