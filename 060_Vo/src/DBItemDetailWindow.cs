@@ -475,6 +475,14 @@ public class DBItemDetailWindow : ResizableDialog, IExport2Excel, IExport2Word
 				{
 					continue;
 				}
+				if (lValue)
+				{
+					oEach.Disable();
+				}
+				else
+				{
+					oEach.Enable();
+				}
 			}
 			// edit or colsel
 			else if (RtFunctions.IsInstanceOf(oEach, "SINGLELINEEDIT") || RtFunctions.IsInstanceOf(oEach, "MULTILINEEDIT"))
