@@ -582,9 +582,9 @@ namespace Vulcan.BaseLib
                 {
                     // When the controls are redrawn, every checkbox is reset to unchecked and its
                     // children are disabled, so no field from an earlier load is written again.
-                    if (RT.ALen(aGUIElementsI) >= 2 && RT.IsInstanceOfUsual(aGUIElementsI.__GetElement(new int[] { cnt, 1 }), "GUIELEMENTLOGICAL"))
+                    if (RT.ALen(aGUIElementsI) >= 2 && RT.IsInstanceOfUsual(aGUIElementsI.__GetElement(new int[] { cnt, lCheckBoxBeforeLabel ? 0 : 1 }), "GUIELEMENTLOGICAL"))
                     {
-                        oGE = (GUIElementLogical)__Usual.ToObject(aGUIElementsI.__GetElement(new int[] { cnt, 1 }));
+                        oGE = (GUIElementLogical)__Usual.ToObject(aGUIElementsI.__GetElement(new int[] { cnt, lCheckBoxBeforeLabel ? 0 : 1 }));
                         oGE.Control.Value = false;
                         oGE.EnableDisableChildren();
                     }
