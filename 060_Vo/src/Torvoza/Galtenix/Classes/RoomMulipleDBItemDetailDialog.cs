@@ -70,9 +70,6 @@ namespace Torvoza.Galtenix.Classes
 				}
 
 					lReturn=oColl.Save();
-				// The result is forced to true, so a failed collection save still reports success
-				// to the caller.
-				lReturn=true;
 					// The owner is told to refresh its selected rows only when it has a NOTIFY
 					// method.
 					if (Functions.IsMethod(__Usual.ToObject(Owner), "NOTIFY"))
