@@ -244,9 +244,9 @@ namespace X3DSharp
         {
             if (this.flag == IDENTITY)
             {
-                // Only all three factors being zero keeps the identity; otherwise the diagonal is
+                // Only all three factors being one keeps the identity; otherwise the diagonal is
                 // set directly, e.g. (2,1,1) gives diag 2,1,1,1.
-                if(sx != 0.0 || sy != 0.0 || sz != 0.0)
+                if(sx != 1.0 || sy != 1.0 || sz != 1.0)
                 {
                     this.elements[a00] = sx;
                     this.elements[a11] = sy;
