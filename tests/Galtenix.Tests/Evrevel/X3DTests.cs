@@ -144,5 +144,15 @@ namespace Galtenix.Tests.Evrevel
             Assert.False(box.Overlaps(new Vec3f(2.95f, 2, 2), 0.1f));
             Assert.False(box.Overlaps(new Vec3f(3.5f, 2, 2), 0.1f));
         }
+
+        [Fact]
+        public void A_box_inside_another_overlaps_by_its_own_size_and_a_2D_test_uses_the_axes_asked_for()
+        {
+            var outer = Cube(0, 4).GetBoundingBox();
+
+            Assert.Equal(1f, outer.Overlap(Cube(1, 1).GetBoundingBox()), 4);
+            Assert.True(outer.Overlaps2D(new Vec3f(2, 9, 2), 0.1f, 0, 2));   // the XZ plane: Y plays no part
+            Assert.False(outer.Overlaps2D(new Vec3f(2, 2, 9), 0.1f, 0, 2));
+        }
     }
 }
