@@ -154,5 +154,19 @@ namespace Galtenix.Tests.Evrevel
             Assert.True(outer.Overlaps2D(new Vec3f(2, 9, 2), 0.1f, 0, 2));   // the XZ plane: Y plays no part
             Assert.False(outer.Overlaps2D(new Vec3f(2, 2, 9), 0.1f, 0, 2));
         }
+
+        [Fact]
+        public void Distance_to_a_tilted_triangle_is_perpendicular_from_below_and_zero_on_a_45_degree_one()
+        {
+            var t0 = new Vec3f(0, 0, 0);
+            var t1 = new Vec3f(2, 0, 0);
+            var t2 = new Vec3f(0, 2, 1);
+            var n = Vec3f.Cross(t1 - t0, t2 - t0);
+            n.Normalize();
+            Assert.Equal(2f, CommonMathRoutines.DistanceToTriangle(new Vec3f(0.5f, 0.5f, 0.25f) - n * 2, t0, t1, t2), 3);
+
+            // a plane at 45 degrees between X and Y
+            Assert.Equal(0f, CommonMathRoutines.DistanceToTriangle(new Vec3f(0.5f, 0.5f, 0.5f), t0, new Vec3f(0, 0, 2), new Vec3f(2, 2, 0)), 3);
+        }
     }
 }
