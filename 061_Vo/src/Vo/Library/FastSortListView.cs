@@ -299,11 +299,11 @@ namespace Vo.Library
 				// same direction that SortRule uses.
 				if (lDescend)
 				{
-					forceValue = 1024u;
+					forceValue = 512u;
 				}
 				else
 				{
-					forceValue = 512u;
+					forceValue = 1024u;
 				}
 
 				SetSortColumn(dwSortColumn, forceValue);
