@@ -338,7 +338,7 @@ public class IfcConfiguration
             uint _I;
             for (_I=1; _I<=ALen(aCfg);_I++)
             {
-                _result.Add((string)aCfg[_I - 1]);
+                _result.Add(((IfcConfigurationAttribute)__Usual.ToObject((__Usual)(aCfg[_I - 1]))).AttributeName);
             }
         }
         Returnx = _result;
