@@ -48,7 +48,7 @@ namespace Vo.Library
                     // An array entry names the column by joining its first two elements. For
                     // example {"A", "Price"} becomes the symbol APRICE, which later serves as the
                     // query field name.
-                    oListViewColumn.NameSym = String2Symbol(AsString(aListViewColumFields[(int)i - 1, 1]) + AsString(aListViewColumFields[(int)i - 1, 2]));
+                    oListViewColumn.NameSym = String2Symbol(AsString(aListViewColumFields[(int)i - 1, 0]) + AsString(aListViewColumFields[(int)i - 1, 1]));
                 }
                 oListViewColumn.Caption = aListViewColumNames[(int)i - 1];
                 oListViewColumn.Width = aListViewColumWidth[(int)i - 1];
@@ -196,9 +196,8 @@ namespace Vo.Library
                         Send(this.Owner, new __Symbol("GenerateStatusBarInfo"), __Usual.op_Implicit(oQuery), this);
                     }
 
-                    // j here is one past the last column, since the inner loop has just ended.
-                    // With 4 columns every item gets ItemIndex 5.
-                    oListViewItem.ItemIndex = (int)j;
+                    // ItemIndex receives the row position the item takes when appended.
+                    oListViewItem.ItemIndex = (int)oListView.ItemCount + 1;
                     oListView.AddItem(oListViewItem);
 
                     // The query is advanced here and never rewound, so on return it is at EOF.
