@@ -82,16 +82,18 @@ namespace Library {
 			oFT=new Font(15);
 			Font=oFT;
 			nLen=(int)(ALen(aLabels));
-			// These checks only print a message and construction still goes on, so mismatched
-			// arrays can fail later when indexed by caption position.
 			if (nLen!=(int)(ALen(aTypes))) {
 				QOut("_DialogWindow:New() :: Error! number of labels and types must match.");
+				return this;
 			} else if (!Empty(aDefault) && (nLen!=(int)(ALen(aDefault)))) {
 				QOut("_DialogWindow:New() :: Error! default values must be empty or same length as lables.");
+				return this;
 			} else if (!Empty(aWidths) && (nLen!=(int)(ALen(aWidths)))) {
 				QOut("_DialogWindow:New() :: Error! width values must be empty or same length as lables.");
+				return this;
 			} else if (!Empty(aElemWidths) && ( (nLen) < ((int)ALen(aElemWidths)) )) {
 				QOut("_DialogWindow:New() :: Error! Element width values must be empty or fewer elements than the lables.");
+				return this;
 			}
 			if (nDialogType==Dialog_Vertical) {
 				// Calculate the length of the window.
