@@ -123,6 +123,8 @@ namespace Vo.Library
 			oTreeView = oTreeWindow.TreeView;
 			if (oTreeView == null)
 			{
+				VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+				global::Library.Functions.ShowNormalCursor();
 				return;
 			}
 			if (((Vulcan.VO.Control)oTreeView).HasStyle(TVS_CHECKBOXES))
