@@ -99,7 +99,7 @@ namespace Vo.Library
 						__Usual uNameSym = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(o.GetColumn((__Usual)j)), "NameSym");
 						if (VulcanRTFuncs.Functions.ALen(aColTypes) >= j && (aColTypes.__GetElement((int)j - 1) == (__Usual)"N" || aColTypes.__GetElement((int)j - 1) == (__Usual)"Price"))
 						{
-							if (j == 1)
+							if (j == 1 || VulcanRTFuncs.Functions.IsObject(oLVI.GetValue(uNameSym)))
 							{
 								if (aColTypes.__GetElement((int)j - 1) == (__Usual)"N")
 									VulcanRTFuncs.Functions.AAdd(aRow, oLVI.GetText(uNameSym));
