@@ -1,0 +1,17 @@
+using Vulcan;
+using Xunit;
+using LibraryFunctions = global::Library.Functions;
+
+namespace Galtenix.Tests.Vulcan
+{
+	// 061's Library.Functions helpers that the VO windows and exporters rest on.
+	public class VoLibraryFunctionsTests
+	{
+		[Fact]
+		public void An_option_list_split_at_its_commas_keeps_a_one_character_last_piece()
+		{
+			// The Excel exporters split an option's id list such as "12,3" this way.
+			Assert.Equal(new[] { "12", "3" }, LibraryFunctions.VoArray2StringArray(LibraryFunctions.SplitString("12,3", ",")));
+		}
+	}
+}
