@@ -13,5 +13,11 @@ namespace Galtenix.Tests.Vulcan
 			// The Excel exporters split an option's id list such as "12,3" this way.
 			Assert.Equal(new[] { "12", "3" }, LibraryFunctions.VoArray2StringArray(LibraryFunctions.SplitString("12,3", ",")));
 		}
+
+		[Fact]
+		public void A_number_read_from_the_database_converts_to_a_double()
+		{
+			Assert.Equal(7.0, LibraryFunctions.FromDBToDouble((__Usual)7));
+		}
 	}
 }
