@@ -19,5 +19,12 @@ namespace Galtenix.Tests.Vulcan
 		{
 			Assert.Equal(7.0, LibraryFunctions.FromDBToDouble((__Usual)7));
 		}
+
+		[Fact]
+		public void OK_in_the_OK_Cancel_box_answers_true()
+		{
+			// The stand-in box answers OK, as a user confirming a level rename or a room copy does.
+			Assert.True(LibraryFunctions.OkCancelBox("Rename level", "Rename it?", null));
+		}
 	}
 }
