@@ -1,0 +1,22 @@
+using Xunit;
+
+namespace Galtenix.Tests.Vulcan
+{
+	// 061's uint-keyed hash maps (Vo.Library.HashMap: the consignation status menus and orders; the global HashMap:
+	// the IFC room writer's exported rooms and articles).
+	public class VoHashMapTests
+	{
+		[Fact]
+		public void A_removed_key_is_gone_and_removing_it_again_keeps_the_size()
+		{
+			var map = new global::Vo.Library.HashMap();
+			map.Put(7u, "seven");
+			map.Put(8u, "eight");
+			map.Remove(7u);
+			Assert.False(map.ContainsKey(7u));
+			map.Remove(7u);
+			Assert.Equal(1u, map.Size);
+			Assert.True(map.ContainsKey(8u));
+		}
+	}
+}
