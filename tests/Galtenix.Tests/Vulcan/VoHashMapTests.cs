@@ -18,5 +18,18 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal(1u, map.Size);
 			Assert.True(map.ContainsKey(8u));
 		}
+
+		[Fact]
+		public void The_global_map_forgets_a_removed_key_too()
+		{
+			var map = new global::HashMap();
+			map.Put(7u, "seven");
+			map.Put(8u, "eight");
+			map.Remove(7u);
+			Assert.False(map.ContainsKey(7u));
+			map.Remove(7u);
+			Assert.Equal(1u, map.Size);
+			Assert.True(map.ContainsKey(8u));
+		}
 	}
 }
