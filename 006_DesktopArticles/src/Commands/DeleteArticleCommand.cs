@@ -12,7 +12,7 @@ namespace Desktop.Articles.Commands
 {
     /// <summary>
     /// Deletes the selected items after the user confirms (the item list's context menu and its
-    /// Delete key). Every selected item must be saved and the user's right on it at least Read.
+    /// Delete key). Every selected item must be saved and the user's right on it at least Write.
     /// </summary>
     public class DeleteArticleCommand : DesktopCommand
     {
@@ -32,7 +32,7 @@ namespace Desktop.Articles.Commands
         protected override bool CanExecuteCore(object parameter)
         {
             var selection = Scope.For<Article>().Selection.Get();
-            return selection.Any() && selection.All(a => a != null && !a.IsNew && a.UserPermission <= PermissionLevel.Read);
+            return selection.Any() && selection.All(a => a != null && !a.IsNew && a.UserPermission <= PermissionLevel.Write);
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions() =>
