@@ -490,10 +490,8 @@ namespace Desktop.Articles.ViewModels
                 {
                     OnArticleTopLevelSelected(Scope.For<ProjectEntity>().Selection.Get());
                 })
-                .Case<Firm>(() =>
+                .Case<ClassificationType>(() =>
                 {
-                    // A focus change on Firm refilters by the current classification type
-                    // selection.
                     OnClassificationTypeSelected(Scope.For<ClassificationType>().Selection.Get());
                 })
                 .Case<ClassificationEntry>(() =>
