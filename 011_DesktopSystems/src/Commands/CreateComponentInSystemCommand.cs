@@ -347,10 +347,10 @@ namespace Desktop.Systems.Commands
             var hasEquipmentLimitedOrBetterWritePermission =
                 this.currentUser.EquipmentRights <= PermissionLevel.Limited;
 
-            // System write rights and the equipment level are both required, plus at least one
-            // writable selection of either kind.
-            return (hasSystemWritePermission && (hasAnyNonRelatedDataReadOnlyOccurrenceSelected ||
-                hasAnyNonReadOnlySystemsSelected)) && hasEquipmentLimitedOrBetterWritePermission;
+            // System write rights and the equipment level are both required, and the selection
+            // Execute acts on must be writable: the systems when any are selected, else the occurrences.
+            return (hasSystemWritePermission && (systems.Any() ? hasAnyNonReadOnlySystemsSelected :
+                hasAnyNonRelatedDataReadOnlyOccurrenceSelected)) && hasEquipmentLimitedOrBetterWritePermission;
         }
 
         private void ReloadOccurrence(Occurrence occurrence)
