@@ -73,14 +73,13 @@ namespace Desktop.Common.FileClassifications.Commands
             {
                 Title = Language.GetLang("LANG_NEW_FILE_CLASSIFICATION")
             }, new FileClassificationPropertyValidator(propertyMapperFactory));
-            // Nothing is saved or announced if the dialog is cancelled.
-            if (!new WpfUtilWrapper().ShowDialog(view, propertyViewModel))
+            // Nothing is saved or announced if the dialog is cancelled or the save fails, and
+            // CreateNew's unsaved child leaves the parent's list again.
+            if (!new WpfUtilWrapper().ShowDialog(view, propertyViewModel) || !fileClassificationService.Save(newFileClassification))
+            {
+                selectedItem?.Subclassifications.Remove(newFileClassification);
                 return;
-
-            // A failed save leaves the scope untouched, so no add event fires and the selection
-            // stays as it was.
-            if (!fileClassificationService.Save(newFileClassification))
-                return;
+            }
 
             // The add event fires before the selection moves, so listeners already hold the new
             // item when it gets selected.
