@@ -92,9 +92,9 @@ namespace Desktop.Common.Files
 
 		private void InUIThread(Action action)
 		{
-			// The current thread's dispatcher is used, so the notification runs synchronously on
-			// whichever thread is calling.
-			Dispatcher.CurrentDispatcher.Invoke(action);
+			// Invoke runs synchronously on the application's UI dispatcher.
+			var dispatcher = Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
+			dispatcher.Invoke(action);
 		}
 
 		private void Refresh()
