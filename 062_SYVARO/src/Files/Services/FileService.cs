@@ -274,12 +274,17 @@ namespace SYVARO.Files.Services
                 // uses its result, so this call must finish first.
                 marshal.MarshallMethod(() => lastFileAdded = PrepareSaveFile(file, fileData), DispatcherPriority.Send);
                 var filePersister = new FilePersisterService(lastFileAdded, fileData, preferences);
-                // A failed storage upload skips the database save and the Add notification.
+                // A failed storage upload skips the database save and the Add notification and
+                // stops the batch as failed.
                 if (filePersister.SaveFileToStorage(fileProgress))
                 {
                     lastFileAdded = filePersister.SaveToDb();
                     // The notification carries the saved file returned by SaveToDb.
                     marshal.MarshallMethod(() => { scope.For<File>().Add.Fire(new[] { lastFileAdded }); }, DispatcherPriority.Send);
+                }
+                else
+                {
+                    return false;
                 }
             }
             return true;
