@@ -469,9 +469,13 @@ internal class FileService : IFileService
                 // The add event is raised with the saved file, and only when saving succeeded.
                 marshal.MarshallMethod(() => scope.For<File>().Add.FireAfter(lastFileAdded), DispatcherPriority.Send);
             }
+            else
+            {
+                // A failed upload stops the batch as failed, so the dialog does not finish as a success.
+                return false;
+            }
         }
 
-        // Always true; failures of single files do not change the result.
         return true;
     }
 }
