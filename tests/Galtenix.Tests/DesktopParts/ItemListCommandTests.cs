@@ -36,5 +36,24 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.True(command.CanExecute(null));
             }
         }
+
+        // D9 "delete item" is offered only for saved items the user may write, not only read.
+        [Fact]
+        public void Delete_item_is_offered_only_for_items_the_user_may_write()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                    new UserDataReader(kernel.Get<ISqlExecuter>()), null);
+                var scope = new global::Frontend.Infrastructure.Notification.Mediator("items");
+                var command = new DeleteArticleCommand(scope, user, kernel.Get<ISqlExecuter>());
+                var chair = new Article { Name = "Chair", IsNew = false, UserPermission = PermissionLevel.Write };
+
+                scope.For<Article>().Selection.Set(new[] { chair, new Article { Name = "Read only", IsNew = false, UserPermission = PermissionLevel.Read } });
+                Assert.False(command.CanExecute(null));
+                scope.For<Article>().Selection.Set(new[] { chair });
+                Assert.True(command.CanExecute(null));
+            }
+        }
     }
 }
