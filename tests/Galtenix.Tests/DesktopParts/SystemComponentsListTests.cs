@@ -81,5 +81,25 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.True(command.CanExecute(null));
             }
         }
+
+        // D11 new component in system: a selected system is the one the command adds to, so its rights decide.
+        [Fact]
+        public void New_component_in_a_selected_system_needs_a_system_the_user_may_change()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                    new UserDataReader(kernel.Get<ISqlExecuter>()), null);
+                var scope = new global::Frontend.Infrastructure.Notification.Mediator("systems");
+                var command = new CreateComponentInSystemCommand(scope, null, null, null, kernel.Get<IProject>(), user, null, kernel.Get<ISqlExecuter>(), null, null, null, null);
+                var readOnlyComponent = new Occurrence { Id = 3, UserPermission = PermissionLevel.Read };
+                scope.For<Occurrence>().Selection.Set(new[] { new Occurrence { Id = 2, UserPermission = PermissionLevel.Write } });
+                scope.For<global::Domain.System>().Selection.Set(new[] { new global::Domain.System { Id = 1, SystemComponent = readOnlyComponent } });
+
+                Assert.False(command.CanExecute(null));
+                scope.For<global::Domain.System>().Selection.Clear();
+                Assert.True(command.CanExecute(null));
+            }
+        }
     }
 }
