@@ -142,7 +142,8 @@ namespace Desktop.Rooms.Services
             }
             else
             {
-                var articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)));
+                var permitted = equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)).ToList();
+                var articlesFilter = permitted.Any() ? this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(permitted) : new DbFilter("false");
                 articleParams= GetArticleParams(articleLevelMapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(equipmentListType.Responsibilities, PermissionLevel.Write),
                                                  articlesFilter.And(ArticleFilters.ArticleCanAddToRoomFilter));
             }
