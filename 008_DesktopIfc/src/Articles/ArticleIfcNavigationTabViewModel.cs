@@ -59,7 +59,12 @@ namespace Desktop.Ifc.Articles
 			};
 			worker.RunWorkerCompleted += (sender, args) =>
 			{
-				// If GetArticleGroups threw, reading Result rethrows that exception here.
+				// If GetArticleGroups threw, the error is traced and the tree is left as it is.
+				if (args.Error != null)
+				{
+					System.Diagnostics.Trace.TraceError(args.Error.ToString());
+					return;
+				}
 				IEnumerable<IExternalArticleLevel> groups = (IEnumerable<IExternalArticleLevel>)args.Result;
 
 				this.TreeView.Source =
