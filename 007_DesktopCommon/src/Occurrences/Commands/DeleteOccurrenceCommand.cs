@@ -113,7 +113,7 @@ namespace Desktop.Common.Occurrences.Commands
                 CommandButtons = commandButtons.ToArray(),
                 DefaultButtonIndex = cancelIndex,
             });
-            if (firstDialog.CommandButtonResult == cancelIndex)
+            if (firstDialog.CommandButtonResult == null || firstDialog.CommandButtonResult == cancelIndex)
             {
                 return;
             }
