@@ -442,6 +442,7 @@ namespace Desktop.Common.Occurrences
         {
             // Changing project invalidates every shown occurrence, so the list and the search
             // title are cleared. Nothing is loaded until a new selection arrives.
+            LastRefreshedBy = typeof(ProjectEntity);
             ClearList();
             TitleController.ClearSearchTitle();
             Notify(() => ContextMenuItems);
