@@ -80,11 +80,13 @@ namespace Desktop.Common.Images.Views
                 return;
             }
 
-            // One FileDropped per file, in drop order. A read failure throws out of the handler,
-            // and files already sent stay sent.
+            // One FileDropped per file, in drop order. A file that cannot be read is skipped.
             foreach (var s in data)
             {
-                FileDropped.Fire(File.ReadAllBytes(s));
+                byte[] fileBytes;
+                try { fileBytes = File.ReadAllBytes(s); }
+                catch (Exception) { continue; }
+                FileDropped.Fire(fileBytes);
             }
             e.Handled = true;
         }
@@ -104,7 +106,10 @@ namespace Desktop.Common.Images.Views
 
             foreach (var s in files)
             {
-                FileDropped.Fire(File.ReadAllBytes(s));
+                byte[] fileBytes;
+                try { fileBytes = File.ReadAllBytes(s); }
+                catch (Exception) { continue; }
+                FileDropped.Fire(fileBytes);
             }
         }
 
