@@ -171,6 +171,8 @@ namespace SYVARO.Pictures.ViewModels
             foreach (var info in infos)
             {
                 var currentIndex = pictures.IndexOf(info);
+                if (currentIndex < 0)
+                    continue;
 
                 // After a delete, the previous picture is selected; when the first is deleted the
                 // next one takes its place, and null when it was the only one.
@@ -245,6 +247,11 @@ namespace SYVARO.Pictures.ViewModels
                 // shows as no selection.
                 SetPictureInfo(pictures.FirstOrDefault());
                 Controls.SetArticle(articles.First());
+            }
+            else if (articles.Count == 0)
+            {
+                pictures = new List<PictureInfo>();
+                SetPictureInfo(null);
             }
 
                 multiSelection = articles.Count > 1;
