@@ -111,8 +111,8 @@ namespace Torvoza.Galtenix.Excel
 					// exported, not by the bare article_func_no.
 					this.aOrderKeys = new Vulcan.__Array(new Vulcan.__Usual[] { "r.room_func_no", cArticleFuncNo, "po.quantity_id", "occ.occurrence_id" });
 					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute("oa_full.price", "agreed_price", Languages.Language.GetLang("LANG_AGREED") + " " + VulcanRTFuncs.Functions.Lower(Languages.Language.GetLang("LANG_PRICE")), 4, 3, "Price")));
-					// A scalar subquery; more than one consignation row per occurrence makes the
-					// whole statement fail.
+					// A scalar subquery; concat is the schema's aggregate, so the statuses of several
+					// consignation rows of the occurrence come back as one value.
 					cSql = "(SELECT concat(status) FROM consignation_equipment ce WHERE ce.occurrence_id = po.occurrence_id)";
 					VulcanRTFuncs.Functions.AAdd(this.aItemAttributes, Vulcan.__Usual.op_Implicit(new ExportAttribute(cSql, "delivery_status", Languages.Language.GetLang("LANG_CONSIGNATION_STATUS"), 4, 3, "C")));
 				}
