@@ -7,29 +7,23 @@ namespace Galtenix.Tests.Vulcan
 	public class VoHashMapTests
 	{
 		[Fact]
-		public void A_removed_key_is_gone_and_removing_it_again_keeps_the_size()
+		public void A_removed_key_is_gone_from_both_maps_and_removing_it_again_keeps_the_size()
 		{
 			var map = new global::Vo.Library.HashMap();
+			var globalMap = new global::HashMap();
 			map.Put(7u, "seven");
 			map.Put(8u, "eight");
+			globalMap.Put(7u, "seven");
+			globalMap.Put(8u, "eight");
 			map.Remove(7u);
+			globalMap.Remove(7u);
 			Assert.False(map.ContainsKey(7u));
+			Assert.False(globalMap.ContainsKey(7u));
 			map.Remove(7u);
+			globalMap.Remove(7u);
 			Assert.Equal(1u, map.Size);
-			Assert.True(map.ContainsKey(8u));
-		}
-
-		[Fact]
-		public void The_global_map_forgets_a_removed_key_too()
-		{
-			var map = new global::HashMap();
-			map.Put(7u, "seven");
-			map.Put(8u, "eight");
-			map.Remove(7u);
-			Assert.False(map.ContainsKey(7u));
-			map.Remove(7u);
-			Assert.Equal(1u, map.Size);
-			Assert.True(map.ContainsKey(8u));
+			Assert.Equal(1u, globalMap.Size);
+			Assert.True(map.ContainsKey(8u) && globalMap.ContainsKey(8u));
 		}
 	}
 }
