@@ -761,13 +761,9 @@ namespace VulcanRTFuncs
 		public static uint ProcLine() => ProcLine(0);
 		public static uint ProcLine(uint n) => (uint)(Frame(n)?.GetFileLineNumber() ?? 0);
 
-		public static unsafe void* MemAlloc(uint n) => Marshal.AllocHGlobal((int)Math.Max(n, 1)).ToPointer();
-		public static unsafe void* MemCAlloc(uint count, uint size)
-		{
-			void* p = MemAlloc(count * size);
-			MemSet(p, 0, count * size);
-			return p;
-		}
+		// The buffer comes zeroed: the VO hash tables read a 0 key as an empty bucket and a 0 link as a chain's end.
+		public static unsafe void* MemAlloc(uint n) => MemSet(Marshal.AllocHGlobal((int)Math.Max(n, 1)).ToPointer(), 0, n);
+		public static unsafe void* MemCAlloc(uint count, uint size) => MemAlloc(count * size);
 		public static unsafe uint MemFree(void* p) { if (p != null) Marshal.FreeHGlobal(new IntPtr(p)); return 0; }
 		public static unsafe void* MemSet(void* p, byte b, uint n) { for (uint i = 0; i < n; i++) ((byte*)p)[i] = b; return p; }
 		public static unsafe void* MemCopy(void* dest, void* src, uint n) { Buffer.MemoryCopy(src, dest, n, n); return dest; }
