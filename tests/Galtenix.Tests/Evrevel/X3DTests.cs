@@ -144,5 +144,29 @@ namespace Galtenix.Tests.Evrevel
             Assert.False(box.Overlaps(new Vec3f(2.95f, 2, 2), 0.1f));
             Assert.False(box.Overlaps(new Vec3f(3.5f, 2, 2), 0.1f));
         }
+
+        [Fact]
+        public void A_box_inside_another_overlaps_by_its_own_size_and_a_2D_test_uses_the_axes_asked_for()
+        {
+            var outer = Cube(0, 4).GetBoundingBox();
+
+            Assert.Equal(1f, outer.Overlap(Cube(1, 1).GetBoundingBox()), 4);
+            Assert.True(outer.Overlaps2D(new Vec3f(2, 9, 2), 0.1f, 0, 2));   // the XZ plane: Y plays no part
+            Assert.False(outer.Overlaps2D(new Vec3f(2, 2, 9), 0.1f, 0, 2));
+        }
+
+        [Fact]
+        public void Distance_to_a_tilted_triangle_is_perpendicular_from_below_and_zero_on_a_45_degree_one()
+        {
+            var t0 = new Vec3f(0, 0, 0);
+            var t1 = new Vec3f(2, 0, 0);
+            var t2 = new Vec3f(0, 2, 1);
+            var n = Vec3f.Cross(t1 - t0, t2 - t0);
+            n.Normalize();
+            Assert.Equal(2f, CommonMathRoutines.DistanceToTriangle(new Vec3f(0.5f, 0.5f, 0.25f) - n * 2, t0, t1, t2), 3);
+
+            // a plane at 45 degrees between X and Y
+            Assert.Equal(0f, CommonMathRoutines.DistanceToTriangle(new Vec3f(0.5f, 0.5f, 0.5f), t0, new Vec3f(0, 0, 2), new Vec3f(2, 2, 0)), 3);
+        }
     }
 }

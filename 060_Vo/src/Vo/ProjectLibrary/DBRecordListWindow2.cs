@@ -810,13 +810,15 @@ namespace Vo.ProjectLibrary
                 {
                     // A non-numeric count becomes 0 and copies nothing. Each copy is made from the
                     // previous copy, not from the original record.
-                    nNoOfCols = (uint)Val((string)oDialog.Values.__GetElement((int)(1) - 1));
+                    nNoOfCols = (uint)Math.Max(0, (int)Val((string)oDialog.Values.__GetElement((int)(1) - 1)));
                     for (i = 1; i <= n; i++)
                     {
                         oRecord = (DBRecord)__Usual.ToObject(aSelectedItems.__GetElement((int)(i) - 1));
                         for (uint j = 1; j <= nNoOfCols; j++)
                         {
                             oRecord = oRecord.Copy();
+                            if (Empty(__Usual.op_Implicit((object)oRecord)))
+                                break;
                             oRecord.Save();
                             AddAfterSelected(oRecord);
                         }

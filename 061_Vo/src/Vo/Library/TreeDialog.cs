@@ -123,11 +123,13 @@ namespace Vo.Library
 			oTreeView = oTreeWindow.TreeView;
 			if (oTreeView == null)
 			{
+				VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+				global::Library.Functions.ShowNormalCursor();
 				return;
 			}
 			if (((Vulcan.VO.Control)oTreeView).HasStyle(TVS_CHECKBOXES))
 			{
-				while (i < VulcanRTFuncs.Functions.ALen(aTreeItems))
+				while (i <= VulcanRTFuncs.Functions.ALen(aTreeItems))
 				{
 					oTI = (TreeViewItem)__Usual.ToObject(aTreeItems.__GetElement((int)i - 1));
 					if (global::Library.Functions.TreeView_ItemChecked(oTreeWindow.TreeView, (__Symbol)oTI.NameSym))
