@@ -466,26 +466,14 @@ public class DBItemDetailWindow : ResizableDialog, IExport2Excel, IExport2Word
 				continue;
 			}
 
-			// Ok and Cancel
-			if (RtFunctions.IsInstanceOf(oEach, "PUSHBUTTON"))
+			// Ok and Cancel: push buttons that end the window or dialog keep working, so a
+			// read-only dialog can still be closed; other push buttons go with "Other" below.
+			if (RtFunctions.IsInstanceOf(oEach, "PUSHBUTTON") && ((RtFunctions.IVarGet(Vulcan.__Usual.ToObject(oEach.HyperLabel), "NameSym") == (Vulcan.__Usual)new Vulcan.__Symbol("ENDWINDOW")) || (RtFunctions.IVarGet(Vulcan.__Usual.ToObject(oEach.HyperLabel), "NameSym") == (Vulcan.__Usual)new Vulcan.__Symbol("ENDDIALOG"))))
 			{
-				// Push buttons that end the window or dialog keep working, so a read-only dialog
-				// can still be closed.
-				if ((RtFunctions.IVarGet(Vulcan.__Usual.ToObject(oEach.HyperLabel), "NameSym") == (Vulcan.__Usual)new Vulcan.__Symbol("ENDWINDOW")) || (RtFunctions.IVarGet(Vulcan.__Usual.ToObject(oEach.HyperLabel), "NameSym") == (Vulcan.__Usual)new Vulcan.__Symbol("ENDDIALOG")))
-				{
-					continue;
-				}
-				if (lValue)
-				{
-					oEach.Disable();
-				}
-				else
-				{
-					oEach.Enable();
-				}
+				continue;
 			}
 			// edit or colsel
-			else if (RtFunctions.IsInstanceOf(oEach, "SINGLELINEEDIT") || RtFunctions.IsInstanceOf(oEach, "MULTILINEEDIT"))
+			if (RtFunctions.IsInstanceOf(oEach, "SINGLELINEEDIT") || RtFunctions.IsInstanceOf(oEach, "MULTILINEEDIT"))
 			{
 				// Edit controls get ReadOnly instead of Disable; every other control is disabled
 				// or enabled as a whole.

@@ -395,14 +395,20 @@ namespace Vo.ProjectLibrary
                 {
                     continue;
                 }
-                if (VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "PUSHBUTTON"))
+                // Close buttons stay enabled so the window can still be closed while it is
+                // read-only; every other push button is disabled or enabled below.
+                if (VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "PUSHBUTTON") && (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(a.oControl.HyperLabel), "NameSym") == (__Usual)new __Symbol("ENDWINDOW") || VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(a.oControl.HyperLabel), "NameSym") == (__Usual)new __Symbol("ENDDIALOG")))
                 {
-                    // Close buttons stay enabled so the window can still be closed while it is
-                    // read-only.
-                    if (VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(a.oControl.HyperLabel), "NameSym") == (__Usual)new __Symbol("ENDWINDOW") || VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(a.oControl.HyperLabel), "NameSym") == (__Usual)new __Symbol("ENDDIALOG"))
-                    {
-                        continue;
-                    }
+                    continue;
+                }
+                // Edit fields are made read-only instead of disabled, so their text can still
+                // be selected and copied.
+                if (VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "SINGLELINEEDIT") || VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "MULTILINEEDIT"))
+                {
+                    a.oControl.ReadOnly = lValue;
+                }
+                else
+                {
                     if (lValue)
                     {
                         a.oControl.Disable();
@@ -410,26 +416,6 @@ namespace Vo.ProjectLibrary
                     else
                     {
                         a.oControl.Enable();
-                    }
-                }
-                else
-                {
-                    // Edit fields are made read-only instead of disabled, so their text can still
-                    // be selected and copied.
-                    if (VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "SINGLELINEEDIT") || VulcanRTFuncs.Functions.IsInstanceOf(a.oControl, "MULTILINEEDIT"))
-                    {
-                        a.oControl.ReadOnly = lValue;
-                    }
-                    else
-                    {
-                        if (lValue)
-                        {
-                            a.oControl.Disable();
-                        }
-                        else
-                        {
-                            a.oControl.Enable();
-                        }
                     }
                 }
             }
