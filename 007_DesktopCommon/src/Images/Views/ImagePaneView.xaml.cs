@@ -80,14 +80,7 @@ namespace Desktop.Common.Images.Views
                 return;
             }
 
-            // One FileDropped per file, in drop order. A file that cannot be read is skipped.
-            foreach (var s in data)
-            {
-                byte[] fileBytes;
-                try { fileBytes = File.ReadAllBytes(s); }
-                catch (Exception) { continue; }
-                FileDropped.Fire(fileBytes);
-            }
+            FireFilesDropped(data);
             e.Handled = true;
         }
 
@@ -104,7 +97,13 @@ namespace Desktop.Common.Images.Views
                 return;
             }
 
-            foreach (var s in files)
+            FireFilesDropped(files);
+        }
+
+        // One FileDropped per file, in drop order. A file that cannot be read is skipped.
+        private void FireFilesDropped(System.Collections.IEnumerable files)
+        {
+            foreach (string s in files)
             {
                 byte[] fileBytes;
                 try { fileBytes = File.ReadAllBytes(s); }

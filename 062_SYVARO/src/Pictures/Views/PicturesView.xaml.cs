@@ -44,19 +44,13 @@ namespace SYVARO.Pictures.Views
             // Each dropped path is read whole and fired separately, so dropping several files
             // raises one event per file; a folder or unreadable file is skipped.
             var s = (String[])e.Data.GetData(DataFormats.FileDrop);
-            foreach(var str in s ?? new String[0])
-            {
-                byte[] data;
-                try { data = System.IO.File.ReadAllBytes(str); }
-                catch (Exception) { continue; }
-                FileDropped.Fire(data);
-            }
+            OnFilesCopyPasted(s ?? new String[0]);
             e.Handled = true;
         }
 
-        private void OnFilesCopyPasted(StringCollection files)
+        private void OnFilesCopyPasted(System.Collections.IEnumerable files)
         {
-            foreach (var file in files)
+            foreach (string file in files)
             {
                 byte[] data;
                 try { data = System.IO.File.ReadAllBytes(file); }
