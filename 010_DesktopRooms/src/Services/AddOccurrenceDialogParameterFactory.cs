@@ -49,43 +49,8 @@ namespace Desktop.Rooms.Services
         /// </summary>
         public TreeListSelectionDialogParameters<ArticleLevel, Article> BuildSearchAndTreeViewParameters(EquipmentListCategory category)
         {
-            var articleLevelMapper = (ArticleLevelMapper)DbItemMapperManager.GetInstance<ArticleLevel>();
-            TreeListSelectionDialogParameters<ArticleLevel, Article> articleParams;
-
             var equipmentListType = itemCache.Items<EquipmentListType>().ToList().First(elt => elt.Id == category.EquipmentListTypeId);
-
-            if (equipmentListType.Responsibilities.IsNullOrEmpty())
-            {
-                var articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(equipmentListType.Responsibilities);
-                var articleLeavesFilter = ArticleFilters.ArticleCanAddToRoomFilter;
-                articleParams = GetArticleParams(articleLevelMapper.GetArticleCountWithPermissionAttributeDefinition(PermissionLevel.Write),
-                                                 articlesFilter.And(articleLeavesFilter));
-            }
-            else
-            {
-                // Keeps only the responsibilities the user may write. The level counts below still
-                // use the full responsibility list.
-                var permissionGrantedForResponsibilities = equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)).ToList();
-
-                DbFilter articlesFilter;
-                // With no writable responsibility, the filter "false" matches no article, so the
-                // search and leaf lists stay empty.
-                if (!permissionGrantedForResponsibilities.Any())
-                {
-                    articlesFilter = new DbFilter("false");
-                }
-                else
-                {
-                    articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(permissionGrantedForResponsibilities);
-				}
-				
-				// Leaves are further limited to articles that may be added to a room.
-				var articleLeavesFilter = ArticleFilters.ArticleCanAddToRoomFilter;
-				articleParams = GetArticleParams(articleLevelMapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(equipmentListType.Responsibilities, PermissionLevel.Write),
-                                                 articlesFilter.And(articleLeavesFilter));
-            }
-
-            return articleParams;
+            return BuildSearchAndTreeViewParameters(equipmentListType);
         }
 
         /// <summary>
@@ -133,7 +98,7 @@ namespace Desktop.Rooms.Services
             var articleLevelMapper = (ArticleLevelMapper)DbItemMapperManager.GetInstance<ArticleLevel>();
             TreeListSelectionDialogParameters<ArticleLevel, Article> articleParams;
 
-            if (equipmentListType.Responsibilities == null || !equipmentListType.Responsibilities.Any())
+            if (equipmentListType.Responsibilities.IsNullOrEmpty())
             {
                 var articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(equipmentListType.Responsibilities);
                 var articleLeavesFilter = ArticleFilters.ArticleCanAddToRoomFilter;
@@ -142,10 +107,26 @@ namespace Desktop.Rooms.Services
             }
             else
             {
-                var permitted = equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)).ToList();
-                var articlesFilter = permitted.Any() ? this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(permitted) : new DbFilter("false");
-                articleParams= GetArticleParams(articleLevelMapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(equipmentListType.Responsibilities, PermissionLevel.Write),
-                                                 articlesFilter.And(ArticleFilters.ArticleCanAddToRoomFilter));
+                // Keeps only the responsibilities the user may write. The level counts below still
+                // use the full responsibility list.
+                var permissionGrantedForResponsibilities = equipmentListType.Responsibilities.Where(r => this.user.HasResponsibilityPermission(r, PermissionLevel.Write)).ToList();
+
+                DbFilter articlesFilter;
+                // With no writable responsibility, the filter "false" matches no article, so the
+                // search and leaf lists stay empty.
+                if (!permissionGrantedForResponsibilities.Any())
+                {
+                    articlesFilter = new DbFilter("false");
+                }
+                else
+                {
+                    articlesFilter = this.filterBuilder.BuildArticlesWithGivenResponsibilitiesFilter(permissionGrantedForResponsibilities);
+				}
+				
+				// Leaves are further limited to articles that may be added to a room.
+				var articleLeavesFilter = ArticleFilters.ArticleCanAddToRoomFilter;
+				articleParams = GetArticleParams(articleLevelMapper.GetArticleCountByResponsibilitiesWithPermissionAttributeDefinition(equipmentListType.Responsibilities, PermissionLevel.Write),
+                                                 articlesFilter.And(articleLeavesFilter));
             }
 
             return articleParams;
