@@ -153,21 +153,19 @@ namespace SYVARO.Components.Commands
             if (!dialogUtil.ShowDialog(selectAndCreateModel.View, selectAndCreateModel)) return;
 
             Domain.System selectedSystem = selectAndCreateModel.SystemSelector.SelectedSystem;
-            bool isSystemSaved = true;
             if (selectAndCreateModel.SystemSelector.CreateNewSystem)
             {
                 selectedSystem = systemFactory.CreateSystemWithBaseComponent(occurrence,
                                                                              selectAndCreateModel.SystemSelector.NewSystemName,
                                                                              project.Id);
                 // A failed system save stops before any component is created or saved.
-                isSystemSaved = SaveChanges(selectedSystem);
-                if (!isSystemSaved) return;
+                if (!SaveChanges(selectedSystem)) return;
             }
 
             IEnumerable<Occurrence> occurrences = componentFactory.CreateComponentsFromArticles(
                 selectAndCreateModel.ArticleSelector.SelectedArticles.ToList(),
                 project, selectedSystem);
-            if (SaveChanges(occurrences) && isSystemSaved)
+            if (SaveChanges(occurrences))
             {
                 Refresh(occurrences);
                 // The lazy relations of the source occurrence are invalidated so that

@@ -112,16 +112,9 @@ namespace SYVARO.Files.Commands {
                            new FileClassificationPropertyValidator());
 
             var util = new WpfUtilWrapper(Scope.Views.DialogOwner);
-            if (!util.ShowDialog(propertyDialog, viewModel)) {
-                if (parentItem != null)
-                    parentItem.Subclassifications.Remove(item);
-                return;
-            }
-
             // The item is saved only after the dialog is confirmed; listeners are told and the
             // selection moves to the new item only when the save succeeds.
-            var persister = new DbItemPersister<FileClassification>(null);
-            if (!persister.Save(item)) {
+            if (!util.ShowDialog(propertyDialog, viewModel) || !new DbItemPersister<FileClassification>(null).Save(item)) {
                 if (parentItem != null)
                     parentItem.Subclassifications.Remove(item);
                 return;
