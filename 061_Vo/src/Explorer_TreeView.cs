@@ -81,10 +81,7 @@ public class Explorer_TreeView : Vulcan.VO.TreeView {
         Vulcan.__Usual RetVal;
         af oScope = new af();
         oScope.xItem = xItem;
-        Vulcan.__Symbol symCurrItem;
         int nCounter;
-        // A top-level item has no parent, so the symbol for "0" stands for the root level.
-        symCurrItem = this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem}) == __Usual.op_Implicit((object)null) ? Functions.String2Symbol("0") : (Vulcan.__Symbol)Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem})), "NameSym");
         this.Collapse(new Vulcan.__Usual[]{(__Usual)oScope.xItem});
         // The scan starts one past the collapsed item and runs while items lie under it, so
         // this relies on aTreeItems listing each branch's items together, in tree order.
@@ -200,11 +197,7 @@ public class Explorer_TreeView : Vulcan.VO.TreeView {
         Vulcan.__Usual RetVal;
         ag oScope = new ag();
         oScope.xItem = xItem;
-        Vulcan.__Symbol symCurrItem;
         int nCounter;
-        // The same parent test as in cCollapse: a missing parent maps to the symbol for "0",
-        // marking the root level.
-        symCurrItem = this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem}) == __Usual.op_Implicit((object)null) ? Functions.String2Symbol("0") : (Vulcan.__Symbol)Functions.IVarGet(__Usual.ToObject(this.GetParentItem(new Vulcan.__Usual[]{(__Usual)oScope.xItem})), "NameSym");
         this.Expand(new Vulcan.__Usual[]{(__Usual)oScope.xItem});
         // Expansion walks forward from the named item over consecutive entries below it and
         // stops at the first item outside its subtree or at the end of aTreeItems.

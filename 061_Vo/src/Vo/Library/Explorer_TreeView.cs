@@ -35,13 +35,7 @@ namespace Vo.Library
 
         public override __Usual cCollapse(__Symbol xItem)
         {
-            __Symbol cParent;
             int i;
-            // The parent is taken as a symbol; a root item gets the symbol "0" instead of a
-            // parent name.
-            cParent = (__Symbol)(GetParentItem(new __Usual[] { (__Usual)xItem }) == __Usual._NIL
-                ? (__Usual)Rt.String2Symbol("0")
-                : Rt.IVarGet(__Usual.ToObject(GetParentItem(new __Usual[] { (__Usual)xItem })), "NameSym"));
             Collapse(new __Usual[] { (__Usual)xItem });
             // AScan is 1-based and returns 0 when the symbol is absent, so i starts at the entry
             // after xItem, or at the first entry if xItem is not listed.
@@ -92,11 +86,7 @@ namespace Vo.Library
         /// </summary>
         public override __Usual cExpand(__Symbol xItem)
         {
-            __Symbol cParent;
             int i;
-            cParent = (__Symbol)(GetParentItem(new __Usual[] { (__Usual)xItem }) == __Usual._NIL
-                ? (__Usual)Rt.String2Symbol("0")
-                : Rt.IVarGet(__Usual.ToObject(GetParentItem(new __Usual[] { (__Usual)xItem })), "NameSym"));
             Expand(new __Usual[] { (__Usual)xItem });
             i = (int)(Rt.AScan(new __Usual[] { (__Usual)aTreeItems, (__Usual)(Codeblock)new ItemSymbolBlock(xItem) }) + 1u);
             while (i <= (int)Rt.Len(aTreeItems)
