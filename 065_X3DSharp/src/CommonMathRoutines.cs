@@ -308,31 +308,7 @@ namespace X3DSharp
             {
                 b = t2; //t1 is not used.
             }
-                Vec3f x1; //collided vertex
-                Vec3f x2; //next vertex
-                Vec3f panPlane;
-                float panToX1;
-                Vec3f x2tox1; //the vector
-
-                d0 = point.Distance(a);
-                d1 = point.Distance(b);
-                x1 = a;
-                x2 = b;
-
-                x2tox1 = x2 - x1;
-                x2tox1.Normalize();
-
-                panPlane = point - x1;
-
-                // Projects the point onto the line through x1 and x2; if the foot falls off the
-                // edge, the nearer end is used.
-                panToX1 = panPlane * x2tox1;
-                panPlane = x2tox1 * panToX1 + x1;
-
-                if (PointOnSegment(panPlane, x1, x2, localTolerance))
-                    return point.Distance(panPlane);
-                else
-                    return Math.Min(d0, d1);
+            return DistanceToEdge(point, a, b);
         }
         private static float DistanceToEdge(Vec3f point, Vec3f x1, Vec3f x2)
         {
