@@ -328,14 +328,7 @@ public class GUIElementLogical : GUIElement
         _CheckBox oCheckBox = (_CheckBox)oCon;
         // The checkbox follows the loaded value, so a checked state left over from before is
         // cleared.
-        if ((bool)OFD.Value)
-        {
-            oCheckBox.Checked = true;
-        }
-        else
-        {
-            oCheckBox.Checked = false;
-        }
+        oCheckBox.Checked = (bool)OFD.Value;
         lOrgValue = (bool)OFD.Value;
         if (lHasChildren)
         {

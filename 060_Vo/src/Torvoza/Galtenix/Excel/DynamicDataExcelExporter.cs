@@ -1040,10 +1040,7 @@ namespace Torvoza.Galtenix.Excel
             if( nLevelCount > 0 )
             {
                 int k;
-                for( k = 0; k < nLevelCount; k++ )
-                {
-                    VulcanRTFuncs.Functions.AAdd( aParams, aLevelParams[k] );
-                }
+                global::Library.Functions.AAppend( aParams, aLevelParams );
                 for( k = aParams.Count - 1; k >= nParamStart + nLevelCount; k-- )
                 {
                     aParams[k] = aParams[k - nLevelCount];
