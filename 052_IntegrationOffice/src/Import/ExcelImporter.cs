@@ -114,7 +114,8 @@ namespace Integration.Office.Import
         {
             DataTable dataTable = new DataTable();
 
-            List<ImportAttributesRowViewModel> atts = importAttributesRowVms.ToList();
+            // Only rows marked for import are validated, widen the range and are read.
+            List<ImportAttributesRowViewModel> atts = importAttributesRowVms.Where(a => a.IsToImport).ToList();
             // The validity check runs first, so the range is only computed from letters already
             // checked.
             if (!ValidateImportAttributes(atts) || !SetsTheColumnsRange(atts))
@@ -128,7 +129,7 @@ namespace Integration.Office.Import
             var filteredDt = new DataTable();
 
             // Built once; every cell tested in the loop below is looked up in this list.
-            IEnumerable<string> columnsToImport = atts.Where(a => a.IsToImport).Select(a => a.ExcelColumn.ToUpperInvariant()).ToList();
+            IEnumerable<string> columnsToImport = atts.Select(a => a.ExcelColumn.ToUpperInvariant()).ToList();
 
             foreach (DataRow row in dt.Rows)
             {
@@ -152,7 +153,7 @@ namespace Integration.Office.Import
         private bool ValidateImportAttributes(IEnumerable<ImportAttributesRowViewModel> importAttributesRowVms)
         {
             var result = true;
-            foreach (var importAttributesRowVm in importAttributesRowVms.Where(r => r.IsToImport))
+            foreach (var importAttributesRowVm in importAttributesRowVms)
             {
                 bool valid = ExcelWrapperBase.IsValidColumnId(importAttributesRowVm.ExcelColumn);
                 result &= valid;
@@ -169,9 +170,8 @@ namespace Integration.Office.Import
         /// </summary>
         private bool SetsTheColumnsRange(IEnumerable<ImportAttributesRowViewModel> importAttributesRowVms)
         {
-            foreach (var importAttributesRowVm in importAttributesRowVms.Where(r => r.IsToImport))
+            foreach (var importAttributesRowVm in importAttributesRowVms)
             {
-                // Only rows marked for import are included here.
                 int colNr = ExcelWrapperBase.ColumnNumberFromAddress(importAttributesRowVm.ExcelColumn);
 
                 if (fromColumn == 0)
