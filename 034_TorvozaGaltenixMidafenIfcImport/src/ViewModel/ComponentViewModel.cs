@@ -552,15 +552,12 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
             {
                 // The first matching keyword decides. A name that contains both keywords gets
                 // "XS".
-                if(ifcType.Name != null && ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("MANUELL"))
+                var typeName = ifcType.Name != null ? ifcType.Name.ToString().ToUpper() : string.Empty;
+                if(typeName.Contains("MANUELL"))
                 {
                     return new ClassificationSuggestion("XS");
                 }
-                if (ifcType.Name != null && (
-                    ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("RØYK")
-                    ||
-                    ((IfcAlarmType)ifcType).Name.ToString().ToUpper().Contains("GASS")
-                    ))
+                if (typeName.Contains("RØYK") || typeName.Contains("GASS"))
                 {
                     return new ClassificationSuggestion("RY");
                 } else {
