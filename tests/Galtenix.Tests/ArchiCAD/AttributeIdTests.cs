@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Jobs A2-A4 rest on this: a configuration stores each ArchiCAD attribute as one id string, and the
+    // The add-in's configurations and syncs rest on this: a configuration stores each ArchiCAD attribute as one id string, and the
     // zone/object readers and writers route an id to the IFC property, IFC attribute or property
     // definition call by its form, then take its parts back out.
     public class AttributeIdTests

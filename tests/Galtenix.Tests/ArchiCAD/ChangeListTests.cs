@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A10 (change-list logging): GaltenixHandler.StartLoggingToChangeList opens ChangeListView, whose view
+    // Change-list logging: GaltenixHandler.StartLoggingToChangeList opens ChangeListView, whose view
     // model (007 ChangeListViewModel, session-wide) starts logging to the chosen change list for the add-in's
     // session state (ChangeListState.Instance, which the handler reports back to the add-on) - here on PostgreSQL;
     // the service's start/stop rules themselves are Domain/DomainServiceTests'.

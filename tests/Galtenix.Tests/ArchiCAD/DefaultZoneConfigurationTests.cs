@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A3 (sync zones with rooms) without a saved configuration runs on the add-in's default one:
+    // Syncing zones with rooms without a saved configuration runs on the add-in's default one:
     // a zone is paired with its room by the room id kept in the zone's user data, the measured values
     // and the number go from the model to the database, the name from the database to the model.
     public class DefaultZoneConfigurationTests

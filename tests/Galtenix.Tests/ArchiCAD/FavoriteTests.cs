@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A7 (create favourites from items): FavoriteService, with the native side of the add-on played by
+    // Create favourites from items: FavoriteService, with the native side of the add-on played by
     // FavoriteHost. A favourite belongs to an item by carrying the item's number as its name; the host work
     // waits for the host's next entry into the add-in context.
     public class FavoriteTests

@@ -22,7 +22,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A5 (link zones or objects): the property panel's link button as the add-in's container joins it
+    // Link zones or objects: the property panel's link button as the add-in's container joins it
     // (ArchiCadModule's mediator, external selection provider and linker provider, bound here as the module
     // binds them - the module itself can't load under Mono: it names WPF types; the linkers found by type
     // discovery as Configure binds IInstancesOf<>): the linker that accepts the one selected element opens its

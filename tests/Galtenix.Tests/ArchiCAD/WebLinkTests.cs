@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A8 (open the selected zone's room in the web client): 015's OpenRoomInWebCommand over the scope's external
+    // Open the selected zone's room in the web client: 015's OpenRoomInWebCommand over the scope's external
     // selection as ZoneSelectionState publishes it, with the link built by the domain services' web URI composer as
     // the add-in's container binds it (044's default convention) from the database's web address preference.
     public class WebLinkTests

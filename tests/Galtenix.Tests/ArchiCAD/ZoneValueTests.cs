@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ArchiCAD
 {
-    // Job A3 (sync zones with rooms): the values a zone gives and takes, by attribute id, through the
+    // Sync zones with rooms: the values a zone gives and takes, by attribute id, through the
     // add-in's zone reader and writer. The native side of the add-on (the host) is played by ZoneHost:
     // one zone with plain parameters, IFC properties, IFC attributes and element properties.
     public class ZoneValueTests

@@ -23,7 +23,7 @@ namespace Galtenix.Tests.Client
     {
         private static readonly Assembly ClientAssembly = typeof(client::Galtenix.Client.WCF.WcfServiceProvider).Assembly;
 
-        // D2: the start's updater (App.InitializeUpdateManager) is on when asked for, and its background update
+        // The start's updater (App.InitializeUpdateManager) is on when asked for, and its background update
         // run reads the update location's RELEASES list and reports the newest release above the installed one
         // (the install folder's packages\RELEASES) to the status query; the run fetches that release's package into
         // the install folder's packages, unpacks it as the version's app folder and records it, so the next check
@@ -69,7 +69,7 @@ namespace Galtenix.Tests.Client
             }
         }
 
-        // D41: a CAD program's request reaches the client's service (WcfServiceProvider.LaunchUri), goes as a
+        // A CAD program's request reaches the client's service (WcfServiceProvider.LaunchUri), goes as a
         // link to the link handler the client subscribes, and the answer tells whether the link was read,
         // why not, and which client process answered.
         [Fact]
@@ -92,7 +92,7 @@ namespace Galtenix.Tests.Client
             }
         }
 
-        // D36: "show in Revit" is offered for saved rooms while a Revit instance runs in this session
+        // "Show in Revit" is offered for saved rooms while a Revit instance runs in this session
         // (the named-pipe client's process lookup); a process named Revit stands in for it. (Running it
         // calls Revit over a named pipe and tells the outcome in a WPF message box, which Mono can't show.)
         [Fact]
@@ -122,7 +122,7 @@ namespace Galtenix.Tests.Client
             }
         }
 
-        // D27: the rooms perspective's bulk import of room documents asks the client for its import dialog (the
+        // The rooms perspective's bulk import of room documents asks the client for its import dialog (the
         // client's AppControllerEventListener starts RoomDocumentImporterDialogStarter on this request; its VO
         // dialog and the project can't run here), then has the room lists refreshed; only users who may write
         // rooms get the command.

@@ -11,7 +11,7 @@ using static Galtenix.Tests.Vulcan.VoActionTableTests;
 
 namespace Galtenix.Tests.Client
 {
-    // Issue 60, item 2: the function program's tree pane (FunctionProgramTopWindow makes FPFieldTreeSelectorWin with
+    // The function program's tree pane (FunctionProgramTopWindow makes FPFieldTreeSelectorWin with
     // itself as owner) gives its tree view an FPTreeContextMenu, the menu its MenuInit fills. The windows can't be
     // made under Mono (they hold a Project), so their code is read from the compiled client: VO hands a chosen
     // entry's method name to the window that has it, the tree pane or the top window above it.

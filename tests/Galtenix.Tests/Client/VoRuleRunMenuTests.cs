@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Client
 {
-    // Issue 60, item 3: the rule check results' context menu. RoomArticleQuantityWindow.OpenRuleRunWindow makes a
+    // The rule check results' context menu. RoomArticleQuantityWindow.OpenRuleRunWindow makes a
     // RuleRunWindow and runs its CheckRoom; the window gives its list a RuleRunWindowMenu, which MenuInit fills from the
     // selected row. The window and its menus hold a Project (Mono can't load it): the row is the check's on the schema,
     // the items MenuInit appends are read from the compiled code, and "equipment in room" runs its SQL on the row's ids.

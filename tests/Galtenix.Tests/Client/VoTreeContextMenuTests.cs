@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Client
 {
-    // Issue 60, item 1: the level trees' context menu. PurchaseViewWindow makes PurchaseTreeWindow (owner, project), as
+    // The level trees' context menu. PurchaseViewWindow makes PurchaseTreeWindow (owner, project), as
     // TdbSystemNavigationWindows makes the TDB trees; all are LevelItemTreeWindows. Mono can't make them (they hold a
     // Project), so what they run is read from their IL.
     public class VoTreeContextMenuTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Galtenix.Tests.ClientDiscovery
 {
-    // D1 (and the lists of D5-D12 behind it): the client's start (BootStrapper.Run) discovers types only in the
+    // The client's start (BootStrapper.Run) discovers types only in the
     // assemblies DesktopClientConfiguration names, and registers every INeedToRegisterItemPropertyMappers it finds.
     // 004's CsLibraryRegistrations holds the property mappers of Article, Room, Occurrence, Product, RoomLevel,
     // System ... (no other registrator has them), so the list names 004's assembly: CsLibrary.dll. (The discoverer's

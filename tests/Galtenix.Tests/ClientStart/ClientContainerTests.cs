@@ -12,7 +12,7 @@ using Xunit;
 namespace Galtenix.Tests.ClientStart
 {
     /// <summary>
-    /// D1: BootStrapper.Run configures the client over DesktopClientConfiguration's list; after its modules and
+    /// BootStrapper.Run configures the client over DesktopClientConfiguration's list; after its modules and
     /// configurators, the default convention binds what they left. Under Mono three of the client's modules
     /// (ArticleNinjectModule, RoomNinjectModule, GaltenixClientNinjectModule) name WPF types in Load, so its
     /// ContainerCreator's kernel is built here from the others, and the scan runs in a domain of its own (it leaves
@@ -68,7 +68,7 @@ namespace Galtenix.Tests.ClientStart
         }
 
         /// <summary>
-        /// D1 (issue 41): the kernel, made with no FuncModule, injects Func and Lazy (BootStrapper.Run's mapper registrations
+        /// The kernel, made with no FuncModule, injects Func and Lazy (BootStrapper.Run's mapper registrations
         /// take three Func) and binds what the jobs take; where the class takes the logged-in project its binding is read.
         /// Followed in the code, as their binding's module or class does not load here: Domain.IRoomRdsViewFilterManager
         /// (ClientWarmup) and IRoomOccurrences&lt;T&gt; (GlobalEventListener) are bound by RoomNinjectModule; SYVARO.Finishes'

@@ -8,7 +8,7 @@ using Registry = Desktop.Common.Registry.Registry;
 namespace Galtenix.Tests.ClientStart
 {
     /// <summary>
-    /// D1 (start, log in) headless: what of the client's start runs under Mono before the first WPF type. App.Start makes
+    /// Start and log-in, headless: what of the client's start runs under Mono before the first WPF type. App.Start makes
     /// LegacyAppController(new ClientProjectBuilder()); 060 AppControl's constructor then stops at SetLanguage (its WPF
     /// language metadata) and Login's LoginWindow, so the log-in view model is made here as Login makes it. What it does
     /// on its own - the remembered log-in and the saved password that decide whether Login shows the window - runs.

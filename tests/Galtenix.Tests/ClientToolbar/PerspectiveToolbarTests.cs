@@ -11,7 +11,7 @@ using Xunit;
 namespace Galtenix.Tests.ClientToolbar
 {
     /// <summary>
-    /// D5-D12, D25, D28, D29: the ribbon of a perspective. The client's container builds a perspective's
+    /// The ribbon of a perspective. The client's container builds a perspective's
     /// configuration with a Func of its toolbar configuration, whose constructor takes the tabs, and each tab
     /// makes its buttons' commands with the command factory (cmdFactory.Create&lt;T&gt;()) when its groups
     /// are built. The tabs' buttons are WPF-bound (Mono can't load ToolbarButtonViewModel), so that path is

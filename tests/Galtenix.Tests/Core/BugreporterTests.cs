@@ -10,7 +10,7 @@ namespace Galtenix.Tests.Core
 {
     public class BugreporterTests
     {
-        // D2: an unhandled error in the client (Functions.Start's catch) is filed as an issue with the Jira
+        // An unhandled error in the client (Functions.Start's catch) is filed as an issue with the Jira
         // the settings name (BugTracker, BugTrackerProject); the issue key Jira answers comes back.
         [Fact]
         public void An_error_is_filed_with_the_tracker_the_settings_name()

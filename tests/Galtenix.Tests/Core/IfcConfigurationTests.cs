@@ -8,7 +8,7 @@ using Xunit;
 namespace Galtenix.Tests.Core
 {
     /// <summary>
-    /// D33/D35 (the VO client's IFC attribute configurations, 061 Vo.Library.IfcConfiguration over the shipped domain
+    /// (The VO client's IFC attribute configurations, 061 Vo.Library.IfcConfiguration over the shipped domain
     /// schema, on the program's cSQLConnection to GALTENIX_TEST_PG): a configuration keeps its attributes through a
     /// rename (each attribute row moved with it), and a deleted one is no longer named.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace Galtenix.Tests.Core
 {
     /// <summary>
-    /// Job D40 (IFD concept lookup): 061's IFDWebServiceWrapper over 004's IFD client and 060's IFD rows, against
+    /// IFD concept lookup: 061's IFDWebServiceWrapper over 004's IFD client and 060's IFD rows, against
     /// the IFD stand-in (stubs/IfdService) on 127.0.0.1 searching the concept list it is given. The wrapper's Login
     /// makes the client at the service's internet address, so the test makes the same client at the stand-in's and
     /// logs in through it. IFDChooseDialog and its search tab (as FieldEditorPropWindow.IFDGuidButton makes them)

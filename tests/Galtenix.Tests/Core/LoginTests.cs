@@ -11,7 +11,7 @@ using Xunit;
 namespace Galtenix.Tests.Core
 {
     /// <summary>
-    /// Jobs D1/R2/A1 (log in, pick a project): what LoginViewModel.Connect runs, through the plug-ins'
+    /// Log in, pick a project: what LoginViewModel.Connect runs, through the plug-ins'
     /// PluginProjectBuilder, on a fresh database with the domain schema (server from GALTENIX_TEST_PG).
     /// Connect itself can't run under Mono: BaseAppData and ProjectBase use WPF types.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Galtenix.Tests.Core
 {
     /// <summary>
-    /// Job T1: the console tool ModelStoreUpload.Program.Main. No EDM model store can be had here,
+    /// The console tool ModelStoreUpload.Program.Main. No EDM model store can be had here,
     /// so the tests follow the paths that end before one is reached.
     /// </summary>
     public class ModelStoreUploadTests

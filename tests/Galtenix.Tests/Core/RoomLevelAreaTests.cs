@@ -5,7 +5,7 @@ using Xunit;
 namespace Galtenix.Tests.Core
 {
     /// <summary>
-    /// Jobs D5/D17 (the room levels' areas: the room window's area list, 021 RoomLevelAreaViewModel, and the graphical
+    /// (The room levels' areas: the room window's area list, 021 RoomLevelAreaViewModel, and the graphical
     /// function planner, 042 MainViewModel): the project's levels hung under the top item as the planner does, and their
     /// figures from GrossNetAreaManager/GrossNetAreaData.
     /// Project P1: level A (factor 1.2, one room of its own: 5 programmed, 4 designed) with A1 (no factor; rooms 10 and 20,

@@ -8,7 +8,7 @@ using Xunit;
 namespace Galtenix.Tests.Core2
 {
     /// <summary>
-    /// D37 (install the ArchiCAD add-on): where the installer copies an instance's add-on files. The
+    /// Install the ArchiCAD add-on: where the installer copies an instance's add-on files. The
     /// registry, language and disk reach GetAddOnFolderPathImpl through its delegates.
     /// </summary>
     public class ArchiCadAddOnFolderTests

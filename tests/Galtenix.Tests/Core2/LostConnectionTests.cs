@@ -9,7 +9,7 @@ using Xunit;
 namespace Galtenix.Tests.Core2
 {
     /// <summary>
-    /// The add-ins' error handlers (A1-A11) tell a lost database connection ("log in again") from a
+    /// The add-ins' error handlers tell a lost database connection ("log in again") from a
     /// failing statement (reported as a bug) with CSQLQuery.IsLostConnectionException; here on real
     /// failures of the server of GALTENIX_TEST_PG.
     /// </summary>

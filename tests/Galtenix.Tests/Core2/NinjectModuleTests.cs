@@ -14,7 +14,7 @@ using Xunit;
 namespace Galtenix.Tests.Core2
 {
     /// <summary>
-    /// Jobs D5-D12 (L4) as the client and the plug-ins join them: their containers load 004's
+    /// The desktop lists as the client and the plug-ins join them: their containers load 004's
     /// OrmNinjectModule, whose open generic bindings hand every domain item its builder, mapper and
     /// persister. Here the module is loaded with what the other modules bind (database, project,
     /// preferences, the domain's builder factory) against GALTENIX_TEST_PG.

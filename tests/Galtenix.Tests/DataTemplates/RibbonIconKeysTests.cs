@@ -8,7 +8,7 @@ using Xunit;
 namespace Galtenix.Tests.DataTemplates
 {
     /// <summary>
-    /// The Revit plug-in's start (R1, 026 GaltenixRevitPlugin.OnStartup; its change-list button's switch, R15, alike)
+    /// The Revit plug-in's start (026 GaltenixRevitPlugin.OnStartup; its change-list button's switch alike)
     /// builds its ribbon buttons' images through RevitIconHelper, whose lookup (GaltenixRevitApplication.FindResource) throws for a key the host's dictionaries
     /// lack, so one missing icon stops the start and no ribbon is built. The helper casts each resource to a Viewbox
     /// and adds an overlay into the icon's Canvas. WPF can't load under Mono: the names are read from the plug-in's

@@ -9,10 +9,10 @@ namespace Galtenix.Tests.DataTemplates
 {
     /// <summary>
     /// At start the client's BootStrapper merges the dictionaries of every IHaveResourceDictionariesToRegister
-    /// into the application's resources (D1); a pack URI that names no compiled page throws there. WPF can't
+    /// into the application's resources; a pack URI that names no compiled page throws there. WPF can't
     /// load under Mono (nor a type whose methods name its types), so the test reads the URI each registrator's
     /// GetDictionaries hands on from its IL and looks for that page in the named assembly's compiled resources. The
-    /// ArchiCAD start (A1) likewise: GaltenixHandler creates GaltenixArchiCadApplication, whose constructor merges the
+    /// ArchiCAD start likewise: GaltenixHandler creates GaltenixArchiCadApplication, whose constructor merges the
     /// add-in's own icon dictionary from the assembly its URI names (015 builds as dalveTro.dll).
     /// </summary>
     public class StartDictionariesTests

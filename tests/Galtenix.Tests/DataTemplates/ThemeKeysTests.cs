@@ -8,7 +8,7 @@ using Xunit;
 namespace Galtenix.Tests.DataTemplates
 {
     /// <summary>
-    /// Every list (D5-D12, and the plug-ins' lists) builds its columns with 039 GridListView, which looks up a
+    /// Every list (the client's and the plug-ins') builds its columns with 039 GridListView, which looks up a
     /// sort glyph and a header style by key in the resources around it; a missing glyph makes the column
     /// throw and a missing style leaves the header blank. Those keys must be in the theme page that 041's
     /// GaltenixApp merges and the plug-in hosts load. WPF can't load under Mono, so the test reads

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Desktop
 {
-    /// <summary>Job D14 (images on rooms, items and occurrences): the folder import of 007's image services.</summary>
+    /// <summary>Images on rooms, items and occurrences: the folder import of 007's image services.</summary>
     public class ImageImportTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "image-import-" + Guid.NewGuid().ToString("N"));

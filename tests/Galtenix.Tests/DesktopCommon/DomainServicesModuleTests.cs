@@ -23,7 +23,7 @@ namespace Galtenix.Tests.DesktopCommon
 {
     /// <summary>
     /// The client's container (014 ContainerCreator) loads DomainServicesNinjectModule beside the
-    /// other modules; the desktop jobs D5-D15 take their domain services from it.
+    /// other modules; the desktop perspectives take their domain services from it.
     /// </summary>
     public sealed class DomainServicesModuleTests : IDisposable
     {
@@ -59,8 +59,8 @@ namespace Galtenix.Tests.DesktopCommon
 
         public void Dispose() => db.Dispose();
 
-        // D5 (delete rooms) runs on the services the module binds; other jobs' services (D5 rooms,
-        // D9 items, D15 change lists, D12 firms) resolve, internal classes of Domain.Services too.
+        // Deleting rooms runs on the services the module binds; the other services (rooms,
+        // items, change lists, firms) resolve, internal classes of Domain.Services too.
         [Fact]
         public void The_client_modules_give_the_desktop_jobs_their_domain_services()
         {

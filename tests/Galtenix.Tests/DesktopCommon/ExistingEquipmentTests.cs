@@ -10,7 +10,7 @@ using Xunit;
 namespace Galtenix.Tests.DesktopCommon
 {
     /// <summary>
-    /// D10: in the existing equipment dialog the room is picked among the occurrences of the chosen
+    /// In the existing equipment dialog the room is picked among the occurrences of the chosen
     /// article; ExistingEquipmentDisplayablePropertiesProvider ties the room field to the article
     /// field through UpdateRoomFieldOnArticleChange, which the panel's change handler runs.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Galtenix.Tests.DesktopCommon
 {
     /// <summary>
-    /// The project's item cache (D1: ProjectBase builds it at log-in) against GALTENIX_TEST_PG.
+    /// The project's item cache (ProjectBase builds it at log-in) against GALTENIX_TEST_PG.
     /// </summary>
     public class ItemsCacheTests
     {

@@ -17,7 +17,7 @@ using Xunit;
 namespace Galtenix.Tests.DesktopCommon
 {
     /// <summary>
-    /// The property pane (D5, D9: a provider's groups of attribute rows) is drawn by the DynGui
+    /// The property pane (a provider's groups of attribute rows) is drawn by the DynGui
     /// engine through ElementGroupBuilder, which turns each attribute into a PropertyField.
     /// </summary>
     public class PropertyFieldTests
@@ -58,7 +58,7 @@ namespace Galtenix.Tests.DesktopCommon
             Assert.Equal(3, note.Height);
         }
 
-        // D9: a classification entry's type is optional (type_id may be empty); the pane of an entry
+        // A classification entry's type is optional (type_id may be empty); the pane of an entry
         // without one opens, without the due date that only some types ask for.
         [Fact]
         public void AClassificationEntryWithoutATypeShowsItsPaneWithoutTheDueDate()

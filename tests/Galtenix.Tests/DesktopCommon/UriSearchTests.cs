@@ -10,7 +10,7 @@ using Xunit;
 namespace Galtenix.Tests.DesktopCommon
 {
     /// <summary>
-    /// D3: a galtenix:// link's search goes, through the link handler base, to the search pane of
+    /// A galtenix:// link's search goes, through the link handler base, to the search pane of
     /// the perspective named in the link only (each perspective has its own messenger).
     /// </summary>
     public class UriSearchTests

@@ -14,7 +14,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class ArticleLevelTests
     {
-        // D9: what an item inherits from its item level is read once and kept; an item level edited
+        // What an item inherits from its item level is read once and kept; an item level edited
         // in the perspective makes the next lookup read the levels again.
         [Fact]
         public void An_edited_item_level_gives_its_items_what_it_names_now()

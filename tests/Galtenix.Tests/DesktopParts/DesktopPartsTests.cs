@@ -20,7 +20,7 @@ namespace Galtenix.Tests.DesktopParts
     // The parts of the desktop jobs that run without a window (WPF types can't be made under Mono).
     public class DesktopPartsTests
     {
-        // D7: deleting room templates is offered only with write rights on rooms, and only for a selection.
+        // Deleting room templates is offered only with write rights on rooms, and only for a selection.
         [Fact]
         public void Deleting_room_templates_needs_write_rights_on_rooms_and_a_selection()
         {
@@ -34,7 +34,7 @@ namespace Galtenix.Tests.DesktopParts
             Assert.False(limited.CanExecute(null));
         }
 
-        // D5: editing a room's gross area in the property pane keeps net area and the gross/net factor consistent.
+        // Editing a room's gross area in the property pane keeps net area and the gross/net factor consistent.
         [Fact]
         public void Room_gross_area_change_derives_the_factor_or_the_net_area()
         {
@@ -59,7 +59,7 @@ namespace Galtenix.Tests.DesktopParts
             Assert.Equal(0m, n.Value);
         }
 
-        // D21: a report option picked in the flag dialog is sent to the report as ids and shown as names;
+        // A report option picked in the flag dialog is sent to the report as ids and shown as names;
         // a saved favourite's text value wins over the picked items.
         [Fact]
         public void Report_flag_option_sends_ids_and_shows_names()
@@ -75,7 +75,7 @@ namespace Galtenix.Tests.DesktopParts
             Assert.True(FlagButtonValue.FromStringValue("ChooseFlags", "flags", "").IsEmpty);
         }
 
-        // D21: a report's saved zone option comes back as a two-part button value (zones and their type), and
+        // A report's saved zone option comes back as a two-part button value (zones and their type), and
         // zones picked in the dialog are sent by quoted name with the first zone's type; unknown buttons give nothing.
         [Fact]
         public void Report_zone_option_is_rebuilt_from_saved_text_or_from_picked_zones()
@@ -101,7 +101,7 @@ namespace Galtenix.Tests.DesktopParts
             Assert.Null(factory.GetButtonValue("NoSuchButton", "1"));
         }
 
-        // D38: the admin settings table reads VO logic values as true/false and tracks each row's state.
+        // The admin settings table reads VO logic values as true/false and tracks each row's state.
         [Fact]
         public void Settings_rows_normalise_logic_values_and_keep_their_state()
         {

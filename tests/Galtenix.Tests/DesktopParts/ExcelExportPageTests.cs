@@ -13,7 +13,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class ExcelExportPageTests
     {
-        // D22: the Excel export dialog's page details edit a copy of the sheet name and start cell; save
+        // The Excel export dialog's page details edit a copy of the sheet name and start cell; save
         // is offered only after an edit, writes the page and asks the export tree to reload.
         [Fact]
         public void Export_page_details_are_saved_only_after_an_edit()
@@ -40,7 +40,7 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
-        // D22: pasting a sheet copies its data sources; an attribute source that takes its rows from
+        // Pasting a sheet copies its data sources; an attribute source that takes its rows from
         // a source of the same sheet takes them from that source's copy, not from the original.
         [Fact]
         public void A_pasted_attribute_source_refers_to_the_copy_of_its_sheets_source()

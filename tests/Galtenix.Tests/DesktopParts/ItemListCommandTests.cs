@@ -9,7 +9,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class ItemListCommandTests
     {
-        // D9 "new occurrence" in the item list is offered only for saved items the user may at least
+        // "new occurrence" in the item list is offered only for saved items the user may at least
         // partly edit. (Running it shows the occurrence list pane, a WPF type Mono can't load, so the
         // roomless occurrences it saves are not checked here.)
         [Fact]
@@ -37,7 +37,7 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
-        // D9 "delete item" is offered only for saved items the user may write, not only read.
+        // "delete item" is offered only for saved items the user may write, not only read.
         [Fact]
         public void Delete_item_is_offered_only_for_items_the_user_may_write()
         {

@@ -14,7 +14,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class ReportFavoriteTests
     {
-        // D21: favourites of the report perspective. A user's own favourite counts for that user
+        // Favourites of the report perspective. A user's own favourite counts for that user
         // only; a shared one (an administrator's) for everyone; the favourites tree reads the
         // favourite reports by their ids; an Excel export favourite is told apart from a PDF one.
         [Fact]

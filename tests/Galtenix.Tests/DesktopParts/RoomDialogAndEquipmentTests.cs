@@ -14,7 +14,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class RoomDialogAndEquipmentTests
     {
-        // D6: the room dialog's next/previous buttons step through the rooms in scope; a refused
+        // The room dialog's next/previous buttons step through the rooms in scope; a refused
         // load (unsaved changes kept) leaves the current room, and the ends disable the buttons.
         [Fact]
         public void Room_dialog_steps_through_the_rooms_in_scope_and_stays_when_a_load_is_refused()
@@ -45,7 +45,7 @@ namespace Galtenix.Tests.DesktopParts
             Assert.False(locked.GoNextCommand.CanExecute(null));
         }
 
-        // D8: which equipment lists a room has is read from room_equipment_type and kept for the rooms
+        // Which equipment lists a room has is read from room_equipment_type and kept for the rooms
         // last asked for; asking for another room, or clearing, reads the database again.
         [Fact]
         public void Room_equipment_lists_are_cached_for_the_rooms_last_asked_for()
@@ -75,7 +75,7 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
-        // D8 copying items from or to rooms: the room dialog's tree offers, on each level, the rooms
+        // Copying items from or to rooms: the room dialog's tree offers, on each level, the rooms
         // that hold the chosen equipment list, less the room the copy starts from.
         [Fact]
         public void The_room_tree_for_an_equipment_list_offers_the_rooms_holding_it_less_the_room_to_ignore()
@@ -95,7 +95,7 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.Equal(new[] { 10 }, withoutStore.LeavesFilterFunc(ground).Select(r => r.Id));
             }
         }
-        // D8 adding items to rooms: the add command is offered only while every selected live room
+        // Adding items to rooms: the add command is offered only while every selected live room
         // keeps its own list of that type or one derived from its template; a list the room takes
         // unchanged from its template, or no list at all, refuses it. Deleted rooms do not count.
         [Fact]

@@ -12,7 +12,7 @@ using cSQLConnection = Torvoza.Galtenix.SQL.cSQLConnection;
 namespace Galtenix.Tests.DesktopParts
 {
     /// <summary>
-    /// D38 admin settings: a settings page (005's settings model) writes its rows through the default persisters and,
+    /// Admin settings: a settings page (005's settings model) writes its rows through the default persisters and,
     /// when the table has a position column, renumbers the positions of the page's rows 1..n per key group on save, as
     /// SettingsPageViewModel.SaveChanges does; on the program's cSQLConnection to GALTENIX_TEST_PG.
     /// </summary>

@@ -18,7 +18,7 @@ namespace Galtenix.Tests.DesktopParts
 {
     public class SystemComponentsListTests
     {
-        // D11 components list: the list under an item level reads the system components there, the
+        // Components list: the list under an item level reads the system components there, the
         // systems they lead and those systems' members, the way ComponentsListViewModel loads it.
         [Fact]
         public void The_components_list_reads_components_their_systems_and_members()
@@ -61,7 +61,7 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
-        // D11 add member: the rights are those of the focused list's selection, the one the command adds to.
+        // Add member: the rights are those of the focused list's selection, the one the command adds to.
         [Fact]
         public void Add_member_from_the_system_list_needs_a_system_the_user_may_change()
         {
@@ -82,7 +82,7 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
-        // D11 new component in system: a selected system is the one the command adds to, so its rights decide.
+        // New component in system: a selected system is the one the command adds to, so its rights decide.
         [Fact]
         public void New_component_in_a_selected_system_needs_a_system_the_user_may_change()
         {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // The plug-ins and dialogs (R6 import rooms, A6, D9) save with `new DbItemPersister<T>(null)`:
+    // The plug-ins and dialogs (the Revit room import) save with `new DbItemPersister<T>(null)`:
     // without an executer of its own the persister writes through the application container's.
     [Collection(ConfigureCollection.Name)]
     public sealed class DbItemPersisterTests : System.IDisposable

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // Jobs D5, D8 and D11: copies of rooms, room levels, item lists and systems through the
+    // Copies of rooms, room levels, item lists and systems through the
     // services, which run the schema's stored functions. The item list service takes the
     // project's item cache (process-wide, so these run apart from the other tests).
     [Collection(ConfigureCollection.Name)]
@@ -41,7 +41,7 @@ namespace Galtenix.Tests.Domain
             return services.Get<IDbItemBuilder<EquipmentListType>>().Get().Single();
         }
 
-        // D8: a room gets an item list of its own once; the list copies onto another room with its
+        // A room gets an item list of its own once; the list copies onto another room with its
         // occurrences, replacing the list there, and is deleted with them.
         [Fact]
         public void Item_lists_are_created_once_copied_with_their_occurrences_and_deleted_with_them()
@@ -67,7 +67,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1L, Count($"occurrence WHERE room_id = {meeting.Id}"));
         }
 
-        // D5: rooms copied onto another level take their item lists along and lose their function number;
+        // Rooms copied onto another level take their item lists along and lose their function number;
         // copying "as a move" marks the originals deleted with the reason in their log. A level
         // copy takes its sublevels and the rooms not deleted.
         [Fact]
@@ -104,7 +104,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, Count($"room r JOIN room_function_structure l ON l.id = r.level WHERE l.parent = {buildingCopy}"));
         }
 
-        // D5: merging a room into another pairs their occurrences by item; a pair's quantities add up in the
+        // Merging a room into another pairs their occurrences by item; a pair's quantities add up in the
         // room kept, a lone occurrence moves there, and the merged room is left empty.
         [Fact]
         public void Merging_rooms_adds_paired_quantities_and_moves_the_rest_into_the_room_kept()
@@ -125,7 +125,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(3L, Count($"occurrence WHERE room_id = {meeting.Id}"));
         }
 
-        // D11: a system copy gets a copy of its component, which leads it as its primary member;
+        // A system copy gets a copy of its component, which leads it as its primary member;
         // the original keeps its own. A system that does not exist gives no copy.
         [Fact]
         public void A_system_copy_gets_its_own_component_as_primary_member()
@@ -146,7 +146,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1L, Count($"primary_system WHERE system_id = {pump.Id} AND occurrence_id = {component.Id}"));
         }
 
-        // D6: a data sheet derived from a room template takes the template's values as the room's
+        // A data sheet derived from a room template takes the template's values as the room's
         // own (each remembering the template's); a copy of that sheet is the other room's own; a
         // sheet taken from the template keeps no values of the room's.
         [Fact]
@@ -173,7 +173,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(2L, Count($"rfp_values WHERE id = {meeting.Id}"));
         }
 
-        // D9: an item's sub-items are added to another item, leaving out those it has and the
+        // An item's sub-items are added to another item, leaving out those it has and the
         // item itself; a product copied under another item keeps its values; combining items hands
         // the occurrences of the one to the other.
         [Fact]
@@ -200,7 +200,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, Count($"occurrence WHERE article_id = {desk.Id}"));
         }
 
-        // D13: an item document is read with the user's best permission among its items and the
+        // An item document is read with the user's best permission among its items and the
         // number of its items the user may not see; such a document is read-only.
         [Fact]
         public void Item_documents_carry_the_users_permission_and_the_items_hidden_from_the_user()
@@ -224,7 +224,7 @@ namespace Galtenix.Tests.Domain
             Assert.True(plan.IsReadOnly(null));
         }
 
-        // D13: a responsibility's documents are those stored for it, not another responsibility's.
+        // A responsibility's documents are those stored for it, not another responsibility's.
         [Fact]
         public void A_responsibilitys_documents_are_the_ones_stored_for_it()
         {
@@ -245,7 +245,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("EL", electrical[0].Responsibility.Code);
         }
 
-        // D8: splitting an occurrence of quantity three leaves three occurrences of one in the same
+        // Splitting an occurrence of quantity three leaves three occurrences of one in the same
         // room and list; the original keeps its existing quantity.
         [Fact]
         public void Splitting_an_occurrence_leaves_one_occurrence_a_unit()
@@ -260,7 +260,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, Count($"occurrence WHERE occurrence_id <> {original} AND existing_quantity <> 0"));
         }
 
-        // D7: an item added to a room template goes to the most specific item list taking its
+        // An item added to a room template goes to the most specific item list taking its
         // responsibility (fewest responsibilities, then position), else to the first list that
         // takes any.
         [Fact]
@@ -275,7 +275,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("General", lists.GetBestListToAddTo(new RoomTemplate(), "VVS").Name);
         }
 
-        // D9: an item's sub-item categories are those of the nearest item level up its chain that
+        // An item's sub-item categories are those of the nearest item level up its chain that
         // names any (a parent's are not merged in); for several items, the categories all share.
         [Fact]
         public void Sub_item_categories_come_from_the_nearest_level_naming_them_and_are_shared_by_all_items()
@@ -294,7 +294,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Cushions" }, categories.GetSubArticleCategories(new[] { chair, new Article { ArticleLevelId = lamps.Id } }).Select(c => c.Name));
         }
 
-        // D8 copying items to rooms: a copy whose targets include the source room is refused with
+        // Copying items to rooms: a copy whose targets include the source room is refused with
         // a reason; no item list or no target room is an argument error.
         [Fact]
         public void Items_are_not_copied_onto_their_own_room()

@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D8, D11, D12 through the client's own modules (014 ContainerCreator's list, as far as it loads without a
+    // Through the client's own modules (014 ContainerCreator's list, as far as it loads without a
     // project: the item cache, executer, project and preferences the open project gives are bound here). The program's
     // shared property mapper factory and type discovery are process-wide: these run apart from the other tests.
     [Collection(ConfigureCollection.Name)]
@@ -53,7 +53,7 @@ namespace Galtenix.Tests.Domain
 
         public void Dispose() => db.Dispose();
 
-        // D8 (010 CreateRoomOccurrenceCommand, 007 DeleteOccurrenceCommand): the items picked for the selected rooms
+        // 010 CreateRoomOccurrenceCommand, 007 DeleteOccurrenceCommand: the items picked for the selected rooms
         // become one unsaved occurrence per item and room on each room's list, with the default priority; saving them
         // all reports Success, a change is saved the same way, and the delete removes only the occurrences given.
         // No room, or nothing to save, is refused.
@@ -92,7 +92,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Chair", creation.AddSaveOccurrence(chair.Id, 1).Article.Name);
         }
 
-        // D11 (011 CreateComponentInSystemCommand, a new system for a stored component): the system is made around the
+        // 011 CreateComponentInSystemCommand, a new system for a stored component: the system is made around the
         // component and saved through the persister factory, then renamed; deleting the system alone keeps the
         // component. (The command's ComponentFactory takes the occurrence property mapper the program registers from
         // the open project, which Mono can't load; DomainServiceTests covers the members' primary system.)
@@ -116,7 +116,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1L, db.Scalar("SELECT count(*) FROM occurrence"));
         }
 
-        // D12 (007 DeleteFirmCommand): a firm is renamed through its persister; a firm that is another's parent
+        // 007 DeleteFirmCommand: a firm is renamed through its persister; a firm that is another's parent
         // can't be deleted, also when it is not the first of the selected firms; a firm without children is deleted
         // as the command deletes its selection.
         [Fact]
@@ -141,7 +141,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Acme Group", db.Scalar("SELECT string_agg(name, ',') FROM supplier"));
         }
 
-        // D13 (007's document commands on a room): a document made for a room through the generic file service is
+        // 007's document commands on a room: a document made for a room through the generic file service is
         // stored and listed for the room to a user who may read rooms, to none without room access; a path that names
         // no file is refused. (The property mappers are the ones the program registers at start.)
         [Fact]

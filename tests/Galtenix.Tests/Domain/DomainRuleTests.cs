@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // Job L4 (domain rules that need no database): saved filters and export sources name their
+    // Domain rules that need no database: saved filters and export sources name their
     // target type, report values are written to the XSL documents.
     public class DomainRuleTests
     {
@@ -70,7 +70,7 @@ namespace Galtenix.Tests.Domain
             Assert.False(PermissionLevel.Limited.IsReadOnly());
         }
 
-        // D11: a user with read-only system rights can't edit a system.
+        // A user with read-only system rights can't edit a system.
         [Fact]
         public void A_system_is_read_only_to_a_user_with_read_rights()
         {
@@ -145,7 +145,7 @@ namespace Galtenix.Tests.Domain
             }
         }
 
-        // D38 search/filter editor: the conditions offered follow the attribute's kind. Every
+        // Search/filter editor: the conditions offered follow the attribute's kind. Every
         // numeric kind compares; a foreign key is compared as the kind it is stored as; dates
         // compare before/after; the rest is text.
         [Fact]

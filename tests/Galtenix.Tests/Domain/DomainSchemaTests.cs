@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // Job L4 (and the form layouts behind D6/D9): the domain schema that ships in 012_Domain/db loads
+    // The domain schema (and the form layouts of the data sheets) that ships in 012_Domain/db loads
     // into PostgreSQL, with the read views, tree closures and form layout tables the code queries.
     public class DomainSchemaTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // Jobs D5-D15: the domain services against PostgreSQL, joined as the program joins them
+    // The domain services against PostgreSQL, joined as the program joins them
     // (see DomainServiceKernel).
     public sealed class DomainServiceTests : System.IDisposable
     {
@@ -24,7 +24,7 @@ namespace Galtenix.Tests.Domain
         public void Dispose() => services.Dispose();
 
 
-        // D5's rules: a level number may appear once under one parent; rooms go only on levels
+        // Room level rules: a level number may appear once under one parent; rooms go only on levels
         // without child levels; new rooms cannot be deleted or marked deleted, and deleting stored
         // rooms removes only those; a room marked deleted can be reactivated.
         [Fact]
@@ -60,7 +60,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(false, services.Scalar($"SELECT deleted FROM room WHERE id = {kept.Id}"));
         }
 
-        // D5: an administrator deletes a level with rooms or sublevels (DeleteRoomLevelCommand's cascade through the
+        // An administrator deletes a level with rooms or sublevels (DeleteRoomLevelCommand's cascade through the
         // program's ISqlExecuter): the level, its sublevels and their rooms go; its parent and the parent's rooms stay.
         [Fact]
         public void A_cascaded_level_delete_takes_its_sublevels_and_their_rooms()
@@ -79,7 +79,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Lobby", services.Scalar("SELECT string_agg(name, ',') FROM room"));
         }
 
-        // D26/D11 (occurrences imported by classification number: 007 ImportOccurrenceFromExcelByClassificationNumberViewModel
+        // (Occurrences imported by classification number: 007 ImportOccurrenceFromExcelByClassificationNumberViewModel
         // asks 013 for the items of a component's code): the candidates are the items filed under that entry of the
         // number-giving item classification that the user may use, narrowed to a name whatever its case; an entry of
         // another classification gives none.
@@ -106,7 +106,7 @@ namespace Galtenix.Tests.Domain
             Assert.Empty(suggestions.GetSuggestionForClassification(Entry(10, groups)));
         }
 
-        // D12: copy a firm; the copy gets the next free " (n)" name, no organisation number, and
+        // Copy a firm; the copy gets the next free " (n)" name, no organisation number, and
         // copies of the contacts.
         [Fact]
         public void Copying_a_firm_numbers_the_copy_and_copies_its_contacts()
@@ -126,7 +126,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1L, services.Scalar($"SELECT count(*) FROM supplier_contact WHERE supplier_id = {copy.Id}"));
         }
 
-        // D5: room levels and rooms created through the ORM, read and counted by the room level
+        // Room levels and rooms created through the ORM, read and counted by the room level
         // service over the level tree.
         [Fact]
         public void Room_levels_and_rooms_are_stored_and_the_level_service_sees_the_tree()
@@ -146,7 +146,7 @@ namespace Galtenix.Tests.Domain
         }
     
 
-        // D8 and D11: occurrences created while being added to a system become its members and,
+        // Occurrences created while being added to a system become its members and,
         // having no primary system yet, take it as their primary one; deleting the system with its
         // members removes those primary members and the system.
         [Fact]
@@ -171,7 +171,7 @@ namespace Galtenix.Tests.Domain
         }
     
 
-        // D9: deleting items removes their room occurrences first, then the items; other items
+        // Deleting items removes their room occurrences first, then the items; other items
         // and their occurrences stay.
         [Fact]
         public void Deleting_items_removes_their_occurrences_and_them_only()
@@ -191,7 +191,7 @@ namespace Galtenix.Tests.Domain
         }
     
 
-        // D9: copying items gives new items with the same values and specification, in the order
+        // Copying items gives new items with the same values and specification, in the order
         // asked; a level's items are renumbered 1, 2, 3... in their present order.
         [Fact]
         public void Copied_items_keep_their_specification_and_levels_renumber_their_items()
@@ -213,7 +213,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("1,2,3", services.Scalar($"SELECT string_agg(no, ',' ORDER BY no) FROM article WHERE level_id = {level.Id}"));
         }
 
-        // D15: a session log to a change list. Start puts the list and the note where the log
+        // A session log to a change list. Start puts the list and the note where the log
         // triggers of this database session read them, and marks the session; a second start
         // fails while one is running; Stop ends it.
         [Fact]
@@ -234,7 +234,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar("SELECT count(*) FROM pg_tables WHERE tablename = 'log_to_change_list'"));
         }
 
-        // D6: a room gets a data sheet of its own, which leaves its template; deleting the sheet
+        // A room gets a data sheet of its own, which leaves its template; deleting the sheet
         // removes its values and leaves the room without one.
         [Fact]
         public void A_room_gets_its_own_data_sheet_and_loses_it_with_its_values()
@@ -255,7 +255,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar($"SELECT count(*) FROM rfp_values WHERE id = {room.Id}"));
         }
 
-        // D6 copying chosen data-sheet fields to other rooms: the chosen field's value replaces the
+        // Copying chosen data-sheet fields to other rooms: the chosen field's value replaces the
         // target's (its other fields stay), the target owns its sheet then, and the logical field the
         // copied field names in disabled_by gets its row there.
         [Fact]
@@ -288,7 +288,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("Received", delivery.Status.Name);
         }
 
-        // D10: the existing equipment reused for an occurrence is the equipment registered for
+        // The existing equipment reused for an occurrence is the equipment registered for
         // the same item, room and quantity row; an occurrence without a quantity row has none.
         [Fact]
         public void Existing_equipment_is_found_for_the_item_room_and_quantity_of_an_occurrence()
@@ -310,7 +310,7 @@ namespace Galtenix.Tests.Domain
             Assert.Empty(reuse.GetExistingEquipmentForOccurrence(new Occurrence { ArticleId = chair.Id }));
         }
 
-        // D8 rules (OccurrencePermissionService, the occurrence panes' read-only check): a counted existing quantity
+        // Occurrence rules (OccurrencePermissionService, the occurrence panes' read-only check): a counted existing quantity
         // is fixed; a tender lock fixes the quantities but leaves the name; an occurrence in a room without its
         // quantity row, or one the user may only read, is fixed altogether; no definition is never editable.
         [Fact]
@@ -351,7 +351,7 @@ namespace Galtenix.Tests.Domain
             Assert.True(rules.IsPropertyReadOnly(readOnly, name, user));
         }
 
-        // R14/A2 (the add-ins' attribute configurations): a configuration limited to some identifiers and its data-sheet
+        // The add-ins' attribute configurations: a configuration limited to some identifiers and its data-sheet
         // element are stored and read back through 046's mappers.
         [Fact]
         public void An_attribute_configuration_and_its_elements_are_stored_and_read_back()
@@ -373,7 +373,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(global::Integration.Concepts.AttributeConfigurationElementDirection.ToGaltenix, element.Direction);
         }
 
-        // D14: images uploaded for a room keep their data and come back in upload order; a room
+        // Images uploaded for a room keep their data and come back in upload order; a room
         // whose data sheet comes from a template also shows the template's images, read-only.
         [Fact]
         public void Room_images_are_stored_in_order_and_a_templated_room_shows_its_templates_images()
@@ -395,7 +395,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { false, false, true }, shown.Select(i => i.IsReadOnly));
         }
 
-        // D5 room groups (the room list's group type filter): a room is in a group type through a
+        // Room groups (the room list's group type filter): a room is in a group type through a
         // group of its own, or through its template's when its data sheet comes from the template;
         // a template group written by name (as the VO windows write it) counts like one written by id.
         [Fact]
@@ -416,7 +416,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Office", "Store" }, rooms.Select(r => r.Name).OrderBy(n => n));
         }
 
-        // D4 home view: the project's room levels as a tree, each with the count and the programmed
+        // Home view: the project's room levels as a tree, each with the count and the programmed
         // and designed net area of the rooms (not deleted) on it and on the levels below it; the
         // project's figures count the same rooms and the items.
         [Fact]
@@ -447,7 +447,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1m, figures["LANG_WEB_SUMMARY_ARTICLE_COUNT"]);
         }
 
-        // D4 home view's status summaries: a room on a root level that has sublevels counts once for its data
+        // Home view's status summaries: a room on a root level that has sublevels counts once for its data
         // sheet's status and once among the rooms without an item list.
         [Fact]
         public void The_status_summaries_count_a_room_on_a_root_level_with_sublevels_once()
@@ -465,7 +465,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(1, reports.GetEquipmentListUsageStatus().Single(s => s.Status == EquipmentStatus.NotCreated).NumberOfRooms);
         }
 
-        // D27 room template finishes (062 SwapArticleContextMenuItem): a template occurrence's item is offered its
+        // Room template finishes (062 SwapArticleContextMenuItem): a template occurrence's item is offered its
         // parent and child items to swap to.
         [Fact]
         public void A_template_occurrences_item_is_offered_its_parent_to_swap_to()
@@ -480,7 +480,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { "Table" }, suggestions.Select(a => a.Name));
         }
 
-        // D30/D32 (IFC sync and import): storing an occurrence's IFC GUIDs replaces the ones it had, and a
+        // IFC sync and import: storing an occurrence's IFC GUIDs replaces the ones it had, and a
         // GUID another occurrence held moves to the one it is stored for (one occurrence per GUID).
         [Fact]
         public void Stored_ifc_guids_replace_an_occurrences_guids_and_a_guid_moves_to_its_new_occurrence()
@@ -495,7 +495,7 @@ namespace Galtenix.Tests.Domain
                 services.Scalar("SELECT string_agg(occurrence_id || ':' || ifc_guid, ',' ORDER BY occurrence_id, ifc_guid) FROM occurrence_guid"));
         }
 
-        // D11 system browser: the system components under an item level are the occurrences that
+        // System browser: the system components under an item level are the occurrences that
         // lead a system and whose item is on that level or one below it.
         [Fact]
         public void The_system_components_of_an_item_level_include_its_sublevels_and_only_components()
@@ -515,7 +515,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(new[] { lampComponent.Id }, occurrences.Filter(lamps.SystemComponentsFilter).Get().Select(o => o.Id));
         }
 
-        // D22's rules: a user may run an export when he may read every data source's type (rooms
+        // Export rules: a user may run an export when he may read every data source's type (rooms
         // need room rights, occurrences room and equipment rights; a type without a rule counts for
         // nothing, so an export of only such types is refused); the author, an administrator, or
         // anyone while the export is new may edit it.

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D13 documents: the document classification tree, with the project's item cache as ProjectBase
+    // Documents: the document classification tree, with the project's item cache as ProjectBase
     // makes it (process-wide, so these run apart from the other tests) and an administrator.
     [Collection(ConfigureCollection.Name)]
     public sealed class FileClassificationTests : System.IDisposable

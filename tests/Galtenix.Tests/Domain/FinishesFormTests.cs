@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D6 (room surface treatments, the finishes tabs of the room and template windows): the project's
+    // Room surface treatments, the finishes tabs of the room and template windows: the project's
     // window cache for them is built by the client's WindowCacheFactory from the finishes form tables.
     [Collection(ConfigureCollection.Name)]
     public class FinishesFormTests

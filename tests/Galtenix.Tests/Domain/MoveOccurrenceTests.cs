@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D8 moving occurrences between rooms, with the project's item cache as ProjectBase makes it
+    // Moving occurrences between rooms, with the project's item cache as ProjectBase makes it
     // (process-wide, so these run apart from the other tests) and a user with full rights.
     [Collection(ConfigureCollection.Name)]
     public sealed class MoveOccurrenceTests : System.IDisposable
@@ -38,7 +38,7 @@ namespace Galtenix.Tests.Domain
         public void Dispose() => services.Dispose();
 
 
-        // D8: a new occurrence moves into another room's list only where that room keeps its own list or
+        // A new occurrence moves into another room's list only where that room keeps its own list or
         // one derived from its template; a list the room takes unchanged from its template refuses it.
         [Fact]
         public void Occurrences_move_only_into_a_rooms_own_or_derived_list()

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D7 room templates, with the project's item cache as ProjectBase makes it (the cache is
+    // Room templates, with the project's item cache as ProjectBase makes it (the cache is
     // process-wide, so these run apart from the other tests).
     [Collection(ConfigureCollection.Name)]
     public sealed class RoomTemplateTests : System.IDisposable
@@ -62,7 +62,7 @@ namespace Galtenix.Tests.Domain
             Assert.Null(template.TemplateType);
         }
 
-        // D7: a template copy is a new template with the original's items and data sheet values.
+        // A template copy is a new template with the original's items and data sheet values.
         [Fact]
         public void A_template_copy_takes_its_items_and_data_sheet_values()
         {
@@ -80,7 +80,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {copy.Id}"));
         }
 
-        // D7: a room's items and data sheet copy onto a template (its items kept as the template's, the room
+        // A room's items and data sheet copy onto a template (its items kept as the template's, the room
         // keeping its own); a room and a template are never the same room, whatever their ids.
         [Fact]
         public void A_rooms_items_and_data_sheet_copy_onto_a_template_and_the_room_keeps_its_own()
@@ -104,7 +104,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("oak", services.Scalar($"SELECT text_data FROM rfp_std_values WHERE room = {template.Id}"));
         }
 
-        // D7: switching rooms to a template: a room without a name or area takes the template's, every room takes
+        // Switching rooms to a template: a room without a name or area takes the template's, every room takes
         // the template's data sheet and, in place of its own, the template's item lists.
         [Fact]
         public void Switching_rooms_to_a_template_gives_them_its_data_sheet_and_item_lists()
@@ -122,7 +122,7 @@ namespace Galtenix.Tests.Domain
             Assert.Equal(0L, services.Scalar("SELECT count(*) FROM occurrence"));
         }
 
-        // D7 rules: each step is gated by the user's rights - limited room rights take the data sheet but leave name
+        // Template rules: each step is gated by the user's rights - limited room rights take the data sheet but leave name
         // and area; without limited item rights the rooms keep their own lists and items.
         [Fact]
         public void Switching_a_template_changes_only_what_the_users_rights_allow()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Domain
 {
-    // D9 sub-items and D7 template items are found again by the columns that name their row: a sub-item by its
+    // Sub-items and template items are found again by the columns that name their row: a sub-item by its
     // parent and sub article, a template item by its template, article and quantity row.
     [Collection(ConfigureCollection.Name)]
     public sealed class SubArticleTemplateItemSaveTests : System.IDisposable

@@ -42,7 +42,7 @@ namespace Galtenix.Tests.Evrevel
         public override void ShowItem(InputData item) { Shown.Add(item.Path); }
     }
 
-    // Job E1: the converter's steps - plug-in discovery (028), then the project processor (059) with
+    // The converter's steps - plug-in discovery (028), then the project processor (059) with
     // the project and its database (057). The native engine (licence, tesselation, project
     // database functions) is absent here, so the post-processing steps that call it fail.
     public class ConverterTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Evrevel
 {
-    // Job E1, geometry step (025): triangle sets go into the binary geometry buffers that the
+    // The converter's geometry step (025): triangle sets go into the binary geometry buffers that the
     // viewer reads - one descriptor (id, product, bounding box) per geometry and its coordinates
     // and indices appended to the buffer files.
     public class GeometryExportTests : IDisposable

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Evrevel
 {
-    // Job E3: streaming model updates through EnterpriseManager.Streaming (056). The streaming
+    // Streaming model updates through EnterpriseManager.Streaming (056). The streaming
     // controller of this version keeps no models: it initialises, updates and deletes none.
     public class ManagerTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Evrevel
 {
-    // Job L1: the X3D geometry model and its maths (065).
+    // The X3D geometry model and its maths (065).
     public class X3DTests
     {
         // Unit cube 0..1, triangles wound counter-clockwise seen from outside.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Frontend
 {
-    // The legacy Excel export's column page (D23; 014/021 ExcelExportGridListViewDialog): the export
+    // The legacy Excel export's column page (014/021 ExcelExportGridListViewDialog): the export
     // attributes are edited in place, and the included ones are read back in their order.
     public class ColumnEditorTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Frontend
 {
-    // File transfers (L7) report to an IFileProgress; the upload and download managers fall back to
+    // File transfers report to an IFileProgress; the upload and download managers fall back to
     // NoFileProgress when the caller hands none in.
     public class FileProgressTests
     {

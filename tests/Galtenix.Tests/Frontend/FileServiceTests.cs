@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Frontend
 {
-    // Job L7: the file-service client (FileUpload/Download/DeleteManager over the WCF proxies).
+    // The file-service client (FileUpload/Download/DeleteManager over the WCF proxies).
     public class FileServiceTests
     {
         private sealed class Preferences : IFileServicePreferences

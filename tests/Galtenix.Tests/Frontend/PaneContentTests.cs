@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Frontend
 {
-    // The CAD add-ins' property pane (R13, A9): LoginOrContentPaneView's view model shows the log-in
+    // The CAD add-ins' property pane: LoginOrContentPaneView's view model shows the log-in
     // while nobody is logged in, then the content for the host's external selection: the linked items'
     // properties when every selected element is linked, the link offer for an unlinked element, the
     // invalid-selection note when nothing is selected.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Frontend
 {
-    // The CAD plug-ins' property pane (R13, A9): its visibility notifier, bound by the ArchiCAD module as
+    // The CAD plug-ins' property pane: its visibility notifier, bound by the ArchiCAD module as
     // IPropertyPaneVisibilityNotifier, follows the log-in and tells the pane each change.
     public class PaneVisibilityTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Ifc
 {
-    /// <summary>Job L2: the IFC class model (036) read through an object store.</summary>
+    /// <summary>The IFC class model (036) read through an object store.</summary>
     public class IfcClassModelTests
     {
         private static (string, object)[] ProjectColumns(string name, string longName, long? units) => new (string, object)[]

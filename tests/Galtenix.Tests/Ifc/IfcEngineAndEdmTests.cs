@@ -11,7 +11,7 @@ using EdmStore = Torvoza.Edm.IfcObjectStore;
 
 namespace Galtenix.Tests.Ifc
 {
-    /// <summary>Job L2 (opening STEP files through the IFC engine, 043) and L3 (IFC on EDM, 054).</summary>
+    /// <summary>Opening STEP files through the IFC engine (043) and IFC on EDM (054).</summary>
     public class IfcEngineAndEdmTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "ifc-tests-" + Guid.NewGuid().ToString("N"));

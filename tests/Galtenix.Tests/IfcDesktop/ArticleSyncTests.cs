@@ -24,7 +24,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
 {
-    // D30: "synchronize with the model" on the article perspective brings the selected items in step with
+    // "Synchronize with the model" on the article perspective brings the selected items in step with
     // the model objects they are linked to: a small IFC model (the Ifc tests' table store) read by 049's
     // item handler as the registry hands it out, the items saved in PostgreSQL.
     public class ArticleSyncTests : IDisposable

@@ -14,9 +14,9 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
 {
-    // D29 (rooms import: the model's spaces grouped into the project's levels, which levels take rooms),
-    // D32 (systems import: system classification suggested from the components' codes) and
-    // D33 (choosing an IFC attribute configuration from the toolbar menu).
+    // Rooms import (the model's spaces grouped into the project's levels, which levels take rooms),
+    // systems import (system classification suggested from the components' codes) and
+    // choosing an IFC attribute configuration from the toolbar menu).
     public class IfcDesktopTests
     {
         [Fact]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
 {
-    // D28: "open" on the Bim tab opens a model file into the IFC data source (049's IfcEngineDataSource; the
+    // "Open" on the Bim tab opens a model file into the IFC data source (049's IfcEngineDataSource; the
     // file operations hand it a small model the test builds) and keeps the recent-file list, newest first.
     public class OpenModelTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcDesktop
 {
-    // D32: importing a component of a model system stores it as one occurrence of the chosen item that
+    // Importing a component of a model system stores it as one occurrence of the chosen item that
     // counts all its model instances, and links the instances' GUIDs to it; a component joins its system
     // once - through the component persister as the import dialog builds it, the project in PostgreSQL.
     [Collection(ConfigureCollection.Name)]

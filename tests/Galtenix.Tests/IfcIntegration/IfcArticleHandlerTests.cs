@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcIntegration
 {
-    // Job D30 for items: the elements of an open model (the Ifc tests' table store) read by 049's
+    // Model sync for items: the elements of an open model (the Ifc tests' table store) read by 049's
     // article handler as one item per key value, matched to the register's items on the configured
     // key and synced into them; the items saved in PostgreSQL.
     public class IfcArticleHandlerTests : IDisposable

@@ -32,7 +32,7 @@ namespace Galtenix.Tests.IfcIntegration
         }
     }
 
-    /// <summary>Job D31 (export a project to IFC): IfcProjectWriter, 049.</summary>
+    /// <summary>Export a project to IFC: IfcProjectWriter, 049.</summary>
     public class IfcProjectWriterTests
     {
         [Fact]

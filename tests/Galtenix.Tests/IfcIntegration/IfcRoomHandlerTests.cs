@@ -21,7 +21,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcIntegration
 {
-    // Jobs D29/D30: the spaces of an open model (the IFC object store, here the Ifc tests' table
+    // The spaces of an open model (the IFC object store, here the Ifc tests' table
     // store) read by 049's room handler, matched to register rooms on the configured key and synced
     // both ways by SyncService; the rooms saved in PostgreSQL.
     public class IfcRoomHandlerTests : IDisposable

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcIntegration
 {
-    // Job D30, the model side: values written to and read from model objects (049's GetSetIfcValue
+    // Model sync, the model side: values written to and read from model objects (049's GetSetIfcValue
     // with its UnitManager) are converted between the program's units and the model's default
     // units.
     public class IfcValueUnitTests

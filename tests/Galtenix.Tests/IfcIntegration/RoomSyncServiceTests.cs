@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.IfcIntegration
 {
-    // Job D30: register rooms matched to model spaces by the desktop sync manager (047's
+    // Register rooms matched to model spaces by the desktop sync manager (047's
     // SyncManager, as 049's room handler builds it) and synced by 049's SyncService, the rooms
     // saved in PostgreSQL.
     public class RoomSyncServiceTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Infrastructure
 {
-    // The program starts (D1 client, R1 plug-in) with Configure.DiscoverAndConfigure over the
+    // The program starts (client, plug-in) with Configure.DiscoverAndConfigure over the
     // assemblies it names: the one ICanCreateContainer makes the container, the configurators set
     // the frontend target, the default convention binds what is left, then the "configuration done" listeners run.
     [Collection(ConfigureCollection.Name)]

@@ -27,7 +27,7 @@ namespace Galtenix.Tests.Infrastructure
         }
     }
 
-    // Job L4 (domain and data access): the ORM's write path (DbItemPersisterBase) and read path (DbItemMapperBuilderBase
+    // Domain and data access: the ORM's write path (DbItemPersisterBase) and read path (DbItemMapperBuilderBase
     // with filters and sorting) against PostgreSQL.
     public class OrmTests : System.IDisposable
     {

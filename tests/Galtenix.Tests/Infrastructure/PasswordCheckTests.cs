@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Infrastructure
 {
-    // D1: a new password (change-password dialogs, the log-in's check of the current one) must be
+    // A new password (change-password dialogs, the log-in's check of the current one) must be
     // long enough, free of spaces and non-ASCII characters, and mix three kinds of characters.
     public class PasswordCheckTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Languages
 {
-    // Job L8: localisation through Language.GetLang.
+    // Localisation through Language.GetLang.
     public class LanguageTests
     {
         [Fact]

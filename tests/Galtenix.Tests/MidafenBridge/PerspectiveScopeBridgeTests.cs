@@ -15,7 +15,7 @@ namespace Galtenix.Tests.MidafenBridge
     [Collection(ConfigureCollection.Name)]
     public class PerspectiveScopeBridgeTests
     {
-        // D9 in the Midafen window: the window's panes select on the mediator of the toolbar's
+        // In the Midafen window: the window's panes select on the mediator of the toolbar's
         // perspective, 062's own "become parent" button reads the window's scope. What the panes of
         // the perspective the window shows select and focus reaches the button; after a switch of
         // perspective, what the panes of the previous one do no longer does, and coming back
@@ -55,7 +55,7 @@ namespace Galtenix.Tests.MidafenBridge
             }
         }
 
-        // D12 in the Midafen window: 062's "new firm" button stores the firm the dialog gives and
+        // In the Midafen window: 062's "new firm" button stores the firm the dialog gives and
         // puts it (added, focused, selected) on the window's scope; the firm list pane listens on
         // the perspective's mediator and gets the added firm, its selection - once: the bridge
         // does not hand the selection back and forth - and the focus.

@@ -7,7 +7,7 @@ namespace Galtenix.Tests.MidafenToolbar
 {
     public class ArticleTabCommandTests
     {
-        // D9 in the Midafen window: the article tab's "become parent" button (062's own command on
+        // In the Midafen window: the article tab's "become parent" button (062's own command on
         // the window's scope, as ArticlePerspectiveToolbarConfiguration builds it) is offered only
         // when every selected item has a parent and may be written.
         [Fact]

@@ -26,7 +26,7 @@ using ContainerFactory = Infrastructure.Framework.Ninject.ContainerFactory;
 
 namespace Galtenix.Tests.Office
 {
-    // D22: a saved Excel export (pages of data sources: item type, filter, columns) runs through 052's
+    // A saved Excel export (pages of data sources: item type, filter, columns) runs through 052's
     // ExcelExportService; each data source's exporter comes from the container (as ExcelExportFactory
     // resolves it) and writes into the spreadsheet writer. The workbook the user would be shown is saved
     // and read back.

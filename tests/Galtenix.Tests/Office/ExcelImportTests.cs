@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Office
 {
-    // Job D26 (reading side): the import dialog's ExcelImporter reads a workbook through the Excel wrapper
+    // Reading side: the import dialog's ExcelImporter reads a workbook through the Excel wrapper
     // that 014 binds to IWrapperForExcel (052's ExcelWrapperBase), finds the header row and keeps the
     // mapped columns of each data row.
     public class ExcelImportTests : IDisposable

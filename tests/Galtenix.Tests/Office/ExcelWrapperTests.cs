@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Office
 {
-    // Jobs L6 and D23: the late-bound Excel wrapper writes lists into a workbook and reads rows back (importers).
+    // The late-bound Excel wrapper writes lists into a workbook and reads rows back (importers).
     public class ExcelWrapperTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "galtenix-office-" + Guid.NewGuid().ToString("N"));

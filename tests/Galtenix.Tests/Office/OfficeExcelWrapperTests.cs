@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Office
 {
-    // Job D22/L6: 052's Excel writer (the ISpreadSheetWriter the exporter fills) keeps column formats,
+    // 052's Excel writer (the ISpreadSheetWriter the exporter fills) keeps column formats,
     // named sheets and Power Query queries; text columns ("C") stay text in the saved workbook.
     public class OfficeExcelWrapperTests : IDisposable
     {
@@ -50,7 +50,7 @@ namespace Galtenix.Tests.Office
             }
         }
 
-        // D22: a data source whose page names a sheet the workbook already holds writes its header to
+        // A data source whose page names a sheet the workbook already holds writes its header to
         // that sheet, below what is there.
         [Fact]
         public void A_header_for_an_existing_sheet_goes_to_that_sheet_and_keeps_its_content()

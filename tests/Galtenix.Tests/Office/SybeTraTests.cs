@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Office
 {
-    // Job L6 (063): the SybeTra proxies hand calls from the VO side on to the application's own types.
+    // The SybeTra proxies (063) hand calls from the VO side on to the application's own types.
     public class SybeTraTests
     {
         public SybeTraTests()

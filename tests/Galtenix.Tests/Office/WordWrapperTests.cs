@@ -9,7 +9,7 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Galtenix.Tests.Office
 {
-    // Jobs L6 and D24: the late-bound Word wrapper writes a heading, text and a table into a document.
+    // The late-bound Word wrapper writes a heading, text and a table into a document.
     public class WordWrapperTests : IDisposable
     {
         private readonly string path = Path.Combine(Path.GetTempPath(), "galtenix-word-" + Guid.NewGuid().ToString("N") + ".docx");
@@ -55,7 +55,7 @@ namespace Galtenix.Tests.Office
             }
         }
 
-        // D24: a list's Word export (ListWindowCommon.Export2Word's WordListWriter) puts the list's name in the
+        // A list's Word export (ListWindowCommon.Export2Word's WordListWriter) puts the list's name in the
         // header and in the footer who generated it and when.
         [Fact]
         public void List_export_footer_names_who_generated_it_and_when()

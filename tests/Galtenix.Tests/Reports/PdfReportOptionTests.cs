@@ -7,7 +7,7 @@ namespace Galtenix.Tests.Reports
 {
     public class PdfReportOptionTests
     {
-        // D21: a PDF report's print options live in its static choices beside options no field shows.
+        // A PDF report's print options live in its static choices beside options no field shows.
         // They come back on the options page; generating sends only what was changed (the report
         // server reads the saved ones; a saved one turned off is cleared), saving writes them all and keeps the other options.
         [Fact]

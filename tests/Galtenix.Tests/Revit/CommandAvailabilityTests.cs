@@ -25,7 +25,7 @@ namespace Galtenix.Tests.Revit
             Assert.True(availability.IsCommandAvailable(app, null));
         }
 
-        // Job R12 (open the RDS, item or occurrence in the desktop client): the RDS button while a room or space is
+        // Open the RDS, item or occurrence in the desktop client: the RDS button while a room or space is
         // selected, the item and occurrence buttons while a family instance is (CanOpenItem and CanOpenOccurrence
         // share the rule).
         [Fact]

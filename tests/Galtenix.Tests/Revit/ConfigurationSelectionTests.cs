@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // R14: the configurations a user picks for one sync split into one base configuration and
+    // The configurations a user picks for one sync split into one base configuration and
     // category overrides; each element is synced with the best override for its category.
     public class ConfigurationSelectionTests
     {

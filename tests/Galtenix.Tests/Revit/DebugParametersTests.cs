@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R20 (debug element parameters): the command writes its lines where a debug build's output goes; with nothing
+    // Debug element parameters: the command writes its lines where a debug build's output goes; with nothing
     // selected it says so and fails.
     public class DebugParametersTests
     {

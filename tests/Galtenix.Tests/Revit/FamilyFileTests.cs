@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // R10 (items and families): the Revit family of an item is its .rfa/.rvt item document, which the
+    // Items and families: the Revit family of an item is its .rfa/.rvt item document, which the
     // family library downloads and replaces; the shared material library is the one item document of
     // its name.
     public sealed class FamilyFileTests : System.IDisposable

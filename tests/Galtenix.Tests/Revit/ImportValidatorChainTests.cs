@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R11 (import components and link them to occurrences): the occurrence requests of one import
+    // Import components and link them to occurrences: the occurrence requests of one import
     // run through the validator chain ImportItemOccurrencesFactory builds; a link request for an
     // instance whose occurrence the same import created finds that occurrence in the execution context.
     public class ImportValidatorChainTests

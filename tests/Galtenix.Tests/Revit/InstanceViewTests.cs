@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R17 (upload instance images): the top view of an instance, made in the Revit stand-in's document.
+    // Upload instance images: the top view of an instance, made in the Revit stand-in's document.
     // It is a copy of a floor plan of the instance's level, cropped to the instance with a 200 mm margin,
     // named as asked and put under the plug-in's view template.
     public class InstanceViewTests

@@ -11,7 +11,7 @@ using ImportModel = Torvoza.Galtenix.Revit.ImportRooms.Model;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R7 (create rooms/spaces from linked models): each room of a linked model is placed on this model's level
+    // Create rooms/spaces from linked models: each room of a linked model is placed on this model's level
     // of the same name (026 DocumentLevelHelper, as CreateRoomsFromLinkedModelsCommand uses it with its 0.001
     // tolerance). A level at another elevation or missing here is asked about; the stand-in's task dialog is
     // dismissed, which aborts the copy.
@@ -38,7 +38,7 @@ namespace Galtenix.Tests.Revit
             Assert.Throws<GaltenixException>(() => helper.GetCorrespondingLevel(new Level(linked) { Name = "Roof", Elevation = 9 }, "room 3.01"));
         }
 
-        // Job R6 (import the model's rooms): in number-and-name mode the rooms are grouped by their level's number; each
+        // Import the model's rooms: in number-and-name mode the rooms are grouped by their level's number; each
         // group keeps that number as its number and the first level name that is not blank as its name.
         [Fact]
         public void Room_import_groups_by_level_number_and_names_each_group_by_its_level_name()

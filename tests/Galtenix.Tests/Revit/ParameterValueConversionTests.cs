@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R3 (sync rooms with the database): values cross between the database's units and the model's
+    // Sync rooms with the database: values cross between the database's units and the model's
     // internal units through the plug-in's unit converter (with its unit map and value parser), on a room
     // of the Revit stand-in's document.
     public class ParameterValueConversionTests

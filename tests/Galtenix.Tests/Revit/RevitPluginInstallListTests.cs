@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job T2: RevitPluginInstaller.exe installs, then /u removes, the plug-in for each Revit product set up on this
+    // RevitPluginInstaller.exe installs, then /u removes, the plug-in for each Revit product set up on this
     // machine (listed under HKCU\Software\galtenix\RevitProducts for the add-in utility stand-in).
     public class RevitPluginInstallListTests
     {

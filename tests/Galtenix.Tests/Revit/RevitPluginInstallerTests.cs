@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job T2: the console installer RevitPluginInstaller.Main /c (/? needs an entry assembly, which a test host has not). No Revit is installed here.
+    // The console installer RevitPluginInstaller.Main /c (/? needs an entry assembly, which a test host has not). No Revit is installed here.
     public class RevitPluginInstallerTests
     {
         private static int Run(string arg, out string output)

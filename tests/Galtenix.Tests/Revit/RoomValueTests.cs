@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R3 (sync rooms with the database): a room of the Revit stand-in's document as the sync sees it
+    // Sync rooms with the database: a room of the Revit stand-in's document as the sync sees it
     // (RevitSpatialElement), its values read and written by attribute definition: built-in parameters by
     // their id, shared ones by name, numbers through the unit converter the plug-in's container holds.
     [Collection(ConfigureCollection.Name)]

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R11 (systems and their components): the system components dialog's rows, as
+    // Systems and their components: the system components dialog's rows, as
     // OpenSystemComponentsDialogCommand gets them from the plug-in's container (ScopeModule with 045's
     // group factories; the UI mappers found by type discovery as Configure binds IInstancesOf<>): the
     // selected system's links are grouped system > item > room > occurrence and every level becomes a

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Revit
 {
-    // Job R11 (import MEP systems and their components): the system graph that ModelledScopeLoader walks,
+    // Import MEP systems and their components: the system graph that ModelledScopeLoader walks,
     // over a piping system held by the Revit stand-in: pump (base equipment) - pipe - terminal.
     public class SystemGraphTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job T3: the add-in asks its release server (the RELEASES list) whether a newer build than
+    // The add-in asks its release server (the RELEASES list) whether a newer build than
     // its own is out; the server is a listener on this machine.
     public class AddinUpdateTests
     {

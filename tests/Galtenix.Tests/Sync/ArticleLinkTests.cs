@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job L5 (R8/R11, the plug-ins' article step): each instance/occurrence pair is extended with its
+    // The plug-ins' article step: each instance/occurrence pair is extended with its
     // family type and planned item, and each side with the article the other side links to it on
     // the configured key (InstanceWithArticleLinksProvider over the modelled and planned article
     // repositories, as the plug-in's ScopeModule binds them). The loaders stand for the model and

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job L5, the step after grouping: a plan command runs through the command framework with
+    // The step after grouping: a plan command runs through the command framework with
     // 045's validators (FluentValidation), its security descriptor, its handlers and its command
     // context; the plan and model-link services it calls stand for the database side.
     public class ComponentCommandTests

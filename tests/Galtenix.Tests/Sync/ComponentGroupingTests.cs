@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job L5 (planned vs modelled components): the linked instance/occurrence pairs the matching
+    // Planned vs modelled components: the linked instance/occurrence pairs the matching
     // hands on are grouped through the chain the plug-in binds (system > article > room >
     // occurrence), and each group queues the plan and sync commands that bring plan and model
     // together.

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job L5 (merge): the room's planned equipment and the model's instances merged into one
+    // Merge: the room's planned equipment and the model's instances merged into one
     // equipment list (AddIns.MergeEquipment, as the ArchiCAD and Revit equipment lists call it).
     public class EquipmentMergeTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job D26: firms imported and updated from spreadsheet rows through 046's importer, with the
+    // Firms imported and updated from spreadsheet rows through 046's importer, with the
     // attributes the company import offers (CompanyImportAttributesFactory), the permission
     // validator and persister the client binds for it, saved in PostgreSQL.
     public class ExcelImportTests : IDisposable

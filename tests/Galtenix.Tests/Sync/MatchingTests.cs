@@ -64,7 +64,7 @@ namespace Galtenix.Tests.Sync
         public object Value(string parameter) => parameters[parameter];
     }
 
-    // Job L5: planned rooms and equipment paired with the model's spaces and instances on the key
+    // Planned rooms and equipment paired with the model's spaces and instances on the key
     // pair of an attribute configuration (Matcher, as SyncManagerBase.Match builds it).
     public class MatchingTests
     {

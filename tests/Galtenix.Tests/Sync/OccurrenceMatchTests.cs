@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Jobs R8/R9 (FF&E lists of a room or level: planned occurrences against the model's
+    // (FF&E lists of a room or level: planned occurrences against the model's
     // instances): OccurrenceMatcher as the plug-in's OpenEquipment builds it - the key matcher's
     // links first, then the instances grouped on the values they hand to galteNix and the groups
     // searched against the occurrences (MatchingMap).

@@ -15,7 +15,7 @@ using IExternalItem = Integration.Concepts.Model.IExternalItem;
 
 namespace Galtenix.Tests.Sync
 {
-    // Jobs A4/R8 (sync model instances with planned occurrences): one planned occurrence matched to
+    // Sync model instances with planned occurrences: one planned occurrence matched to
     // several groups of instances is split into one occurrence per group (SyncOccurrencesHelper, as
     // SyncInstancesMethod calls it), an occurrence's quantity follows the instance count, and
     // SyncInstancesMethod's run over a room's matches in either direction.
@@ -186,7 +186,7 @@ namespace Galtenix.Tests.Sync
             return new GroupOfInstancesContainer<Door, IAmPlannedOccurrence>(doors, doors.Take(linked).ToDictionary(d => d, d => linkedTo));
         }
 
-        // R8/A4 in the model's direction: the model is brought to the plan - surplus instances go
+        // In the model's direction: the model is brought to the plan - surplus instances go
         // (unlinked ones first), missing ones are placed, instances of no planned occurrence or item
         // are deleted, and what is left is linked and synced.
         [Fact]
@@ -254,7 +254,7 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(1 + 2, result.ExcessiveInstancesCount);
         }
 
-        // R8/A4 in the plan's direction: occurrences take the instance counts where they may (on an
+        // In the plan's direction: occurrences take the instance counts where they may (on an
         // equipment list, editable), an ambiguous match or one without a list is left alone, and
         // occurrences no instance matched are deleted where they may be.
         [Fact]

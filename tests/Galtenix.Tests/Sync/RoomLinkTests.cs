@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Sync
 {
-    // Job L5 (R3/R8, the plug-ins' room step): planned occurrences find their room, and model rooms
+    // The plug-ins' room step: planned occurrences find their room, and model rooms
     // and spaces the planned room their key links them to (045 PlannedRoomsRepository over its
     // cache, as ScopeModule binds it). The loader stands for the database.
     public class RoomLinkTests

@@ -35,7 +35,7 @@ namespace Galtenix.Tests.Sync
         }
     }
 
-    // Job L5: values of matched planned rooms and model spaces synced both ways through the
+    // Values of matched planned rooms and model spaces synced both ways through the
     // program's sync manager (the base the desktop IFC sync and the plug-ins derive from), the
     // plan side saved in PostgreSQL.
     public class ValueSyncTests : IDisposable

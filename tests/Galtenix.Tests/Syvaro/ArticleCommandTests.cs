@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Syvaro
 {
-    // Jobs D9/D8 (items and their occurrences), the Midafen window's item toolbar: "combine items"
+    // Items and their occurrences, the Midafen window's item toolbar: "combine items"
     // asks for one item through the desktop's item dialog (the container's ICommonArticleDialogs,
     // here one that answers at once) and moves the occurrences of the selected items to it; it is
     // offered only for saved items the user may change at least in a limited way.

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 57: the action table that _Menu.AppendItem(id), _ToolbarWithIcons.AppendItemAID and ContextMenu.AddAID
+    // The action table that _Menu.AppendItem(id), _ToolbarWithIcons.AppendItemAID and ContextMenu.AddAID
     // read through Project.Action(id - 1024). AppData is made without its constructor (that reads the database's
     // preferences); the windows can't be made under Mono, so the methods they hold are read from their metadata.
     public class VoActionTableTests

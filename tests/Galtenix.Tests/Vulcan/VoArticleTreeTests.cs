@@ -5,7 +5,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 65: the item tree's Rename level (061 TreeWindow.RenameLevel hands the manager the level's id, the name and
+    // The item tree's Rename level (061 TreeWindow.RenameLevel hands the manager the level's id, the name and
     // the number, as texts). The tree can't be made under Mono (it holds a Project), so ArticleManager.UpdateLevelInDB's
     // statement is read from the compiled code and run as it runs it on the domain schema.
     public class VoArticleTreeTests

@@ -10,7 +10,7 @@ using RT = VulcanRTFuncs.Functions;
 
 namespace Galtenix.Tests.Vulcan
 {
-	// Job D38 (the DynGui editor) and the IFD lookup (D40): selecting a field or group in DynamicTabWindowEditor fills
+	// The DynGui editor and the IFD lookup: selecting a field or group in DynamicTabWindowEditor fills
 	// its property pane with the cache as a CacheAsDBRecord; the pane's container (FieldPropDrawer's, and the group
 	// and number panes' rows) reads each bound property by name on Load and writes it on Save. The panes hold a
 	// Project (a WPF-bound type Mono can't load) and their number rows can't be drawn here (GUIElementNumeric asks

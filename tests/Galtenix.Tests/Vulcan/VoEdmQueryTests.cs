@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-	// D35/L3: the VO client's queries to the EDM model server (060's IFC readers and writers run them through 061's
+	// The VO client's queries to the EDM model server (060's IFC readers and writers run them through 061's
 	// EDMIConnection on 038's query API, as 005's EDMConnectionManager sets the connection up).
 	public class VoEdmQueryTests
 	{

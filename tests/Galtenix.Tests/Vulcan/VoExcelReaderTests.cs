@@ -8,7 +8,7 @@ using LibraryFunctions = global::Library.Functions;
 
 namespace Galtenix.Tests.Vulcan
 {
-	// Job D25 (reading side): the VO importers (060's ExcelUpdaterDialog and the 20 dialogs that derive it) open the
+	// Reading side: the VO importers (060's ExcelUpdaterDialog and the 20 dialogs that derive it) open the
 	// chosen file through 060's ExcelReader, list its sheets, read the chosen sheet's rows as VO values and turn the
 	// cells into the text and numbers they store with 061's FromExcelToString / FromExcelToInt.
 	public class VoExcelReaderTests : IDisposable

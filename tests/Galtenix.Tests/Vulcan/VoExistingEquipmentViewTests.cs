@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D10: the existing equipment view (ExistingEquipmentView, whose Init loads its list through the manager's GetAll and
+    // The existing equipment view (ExistingEquipmentView, whose Init loads its list through the manager's GetAll and
     // counts through GetNoItems) on the domain schema (server of GALTENIX_TEST_PG). VO windows can't be made here: the
     // SQL texts are read from the compiled code.
     public class VoExistingEquipmentViewTests
@@ -33,7 +33,7 @@ namespace Galtenix.Tests.Vulcan
             });
         }
 
-        // D18: the maintenance routine view as its Init fills it (TdbMaintenanceView._FillListView limited to the project: the
+        // The maintenance routine view as its Init fills it (TdbMaintenanceView._FillListView limited to the project: the
         // routines of the project's systems or components, the project's number put in).
         [Fact]
         public void The_maintenance_views_list_holds_the_routines_the_projects_systems_or_components_use()

@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 49: the data the room finishes window's date picker and the tender article specification window load, now that
+    // The data the room finishes window's date picker and the tender article specification window load, now that
     // their Inits make the flat window, picker and field data manager. The SQL texts are read from the compiled code and run
     // on the domain schema (server of GALTENIX_TEST_PG), as VoSurfaceTreatmentSqlTests does.
     public class VoFinishesWindowTests

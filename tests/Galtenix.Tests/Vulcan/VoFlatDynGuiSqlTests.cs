@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D23: the legacy VO Excel exports (060 DynamicDataExcelExporter and its exporters, EquipmentExcelExporter) flatten
+    // The legacy VO Excel exports (060 DynamicDataExcelExporter and its exporters, EquipmentExcelExporter) flatten
     // the items' data sheets into a temp table by create_flat_temp_table and the fill_flat_*_temp_table functions. Under
     // Mono the exporters can't be made (their Project holds a WPF type), so the texts their constructors set are read
     // from the compiled code and run as CreateDynDataTable runs them, on the program's SQLQuery against the domain schema

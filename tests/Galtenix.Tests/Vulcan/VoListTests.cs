@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-	// The VO client's lists (D10, D18-D20: 061's ListWindow under the procurement, consignation and TDB list windows;
+	// The VO client's lists (061's ListWindow under the procurement, consignation and TDB list windows;
 	// its ListSelectorDialog under 060's supplier picker and the evaluation-matrix copy dialog) on the program's
 	// SQLQuery over the server of GALTENIX_TEST_PG.
 	public class VoListTests

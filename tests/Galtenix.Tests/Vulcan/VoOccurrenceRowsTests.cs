@@ -11,9 +11,9 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 55: what the VO classes read by name from their rows and the ids and splits of item rows, through the
+    // What the VO classes read by name from their rows and the ids and splits of item rows, through the
     // callers' compiled texts: a room's equipment list, a template item added, a split in a copy, the data type list;
-    // issue 60: a template's rows' sub-item counts, a room's list taken from its template.
+    // A template's rows' sub-item counts, a room's list taken from its template.
     public class VoOccurrenceRowsTests
     {
         private const string Seed =

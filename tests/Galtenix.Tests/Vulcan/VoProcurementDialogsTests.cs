@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D19: the procurement windows and dialogs whose VO Inits were written from their callers (the statistics pages'
+    // The procurement windows and dialogs whose VO Inits were written from their callers (the statistics pages'
     // columns, the order's choose dialog, the supplier register, the offered article's specification tabs). Their
     // windows can't be made under Mono (see VoPurchaseViewTests); what runs is the SQL their lists and panes read,
     // taken from the compiled code, on the domain schema.

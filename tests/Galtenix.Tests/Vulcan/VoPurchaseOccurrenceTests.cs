@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // Issue 43: purchase_occurrence's rows for occurrences made in an addition order (no occurrence row), a tender
+    // purchase_occurrence's rows for occurrences made in an addition order (no occurrence row), a tender
     // occurrence's owner as the tender sets it, and a tender occurrence taken out of its tender, through the texts of 003 AdditionOrder and TenderOccurrence.
     public class VoPurchaseOccurrenceTests
     {

@@ -10,7 +10,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D19/D20: the procurement and consignation perspectives (BuildWindow -> StartPurchaseViewWindow /
+    // The procurement and consignation perspectives (BuildWindow -> StartPurchaseViewWindow /
     // StartConsignationViewWindow) make PurchaseViewWindow and ConsignationViewWindow, whose Init hands the VO
     // windows their data. Under Mono the path stops at those windows' classes: they (and the factories and
     // ConsignationManager) hold a Project, whose ProjectBase has a WPF ImageSource field Mono can't load. What runs

@@ -5,7 +5,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D21: the report option window's tree choosers (ReportOptionWindow.ChooseArticleLevel, ChooseRoomLevel,
+    // The report option window's tree choosers (ReportOptionWindow.ChooseArticleLevel, ChooseRoomLevel,
     // ChooseTdbSystemClassification, ChooseTenderGroup). Their dialogs can't be made under Mono (they hold a Project), so
     // the trees their Inits build are read from the compiled code and each factory's query (LevelItemTreeWindow's
     // _BuildLevelItems, the project number first) run on the domain schema.

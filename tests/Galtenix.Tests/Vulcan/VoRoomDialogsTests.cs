@@ -6,7 +6,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // The room dialogs' Inits (issue 49): StandardRoomSelectorDialog fills its list on opening (ConfigureDialog ->
+    // The room dialogs' Inits: StandardRoomSelectorDialog fills its list on opening (ConfigureDialog ->
     // FillListView) and SelectRoomNameDialog offers the project's room names and their descriptions
     // (RoomPreferencesManager.RoomNames, PossibleDescriptions). The dialogs hold a Project, which Mono can't load; what
     // runs is the SQL they run, read from the compiled code, on the domain schema.

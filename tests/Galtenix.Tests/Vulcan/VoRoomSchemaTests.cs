@@ -5,7 +5,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // The room functions the VO room classes call (issue 50): a room copied as RoomManager copies it, the integrity
+    // The room functions the VO room classes call: a room copied as RoomManager copies it, the integrity
     // rule check of RuleRunWindow, and a room template's item row split and read back as the template occurrence list
     // reads it; each runs the caller's compiled SQL text on the domain schema.
     public class VoRoomSchemaTests

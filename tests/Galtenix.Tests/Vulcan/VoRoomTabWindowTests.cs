@@ -4,7 +4,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D5/D6: the room list's room tab window (RoomTabWindow's Init) makes the room core detail pages and follows the
+    // The room list's room tab window (RoomTabWindow's Init) makes the room core detail pages and follows the
     // project's zones (RoomPreferencesManager.GetZoneTopItem, through ZoneTopItemFactory.GetAll): the zone types, then
     // the zones, each hung under the type it names. The window can't be made under Mono (it holds a Project); the two
     // queries are read from the compiled code and run on the domain schema.

@@ -5,7 +5,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D5-D8, D20: the RFP window's relation requirements page and the consignation equipment search pane now get their
+    // The RFP window's relation requirements page and the consignation equipment search pane now get their
     // project and fields from their Inits. The windows can't be made under Mono (they hold a Project); the SQL their
     // list runs is read from the compiled code and run on the domain schema.
     public class VoRoomWindowsTests

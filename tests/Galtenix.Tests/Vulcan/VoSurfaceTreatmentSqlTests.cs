@@ -8,8 +8,8 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D6/D8: the VO room surface treatment (finishes) windows and classes (003 Room, the RoomSurfaceTreatment field data
-    // managers, 021/014 RoomManager and the dependent list, 060's exporter) and D10's existing equipment data sheet
+    // The VO room surface treatment (finishes) windows and classes (003 Room, the RoomSurfaceTreatment field data
+    // managers, 021/014 RoomManager and the dependent list, 060's exporter) and the existing equipment data sheet
     // (ExistingArticleFieldDataManager) read and write the room_surface_treatment_* tables and functions and
     // get_existing_article_data of the domain schema. Their SQL texts are read from the compiled code, as VoTdbSqlTests
     // reads the TDB ones (server of GALTENIX_TEST_PG).

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D18: the system and component tab windows now make their maintenance and relation pages. The pages can't be made
+    // The system and component tab windows now make their maintenance and relation pages. The pages can't be made
     // under Mono (they hold a Project), so the SQL their Load and new-relation run - texts in the global namespace,
     // which VoTdbSqlTests leaves out, and the maintenance query put together from pieces - is read from the compiled
     // code and run on the domain schema.

@@ -5,7 +5,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D18, D21: what the TDB choosers, the file properties dialog and the report view window now list when they open.
+    // What the TDB choosers, the file properties dialog and the report view window now list when they open.
     // The windows can't be made under Mono (they hold a Project), so the SQL their Inits run is read from the compiled
     // code and run on the domain schema.
     public class VoTdbReportDialogsTests

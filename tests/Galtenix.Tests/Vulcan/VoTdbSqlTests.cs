@@ -10,7 +10,7 @@ using static Galtenix.Tests.Vulcan.VoDatabase;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D18: the Midafen/TDB windows (TdbViewWindow over 003 TdbManager, the Tdb* classes, 021's lists and maintenance
+    // The Midafen/TDB windows (TdbViewWindow over 003 TdbManager, the Tdb* classes, 021's lists and maintenance
     // windows, 060's Midafen dialogs and writers, 062/050's import) read and write the tdb_* tables and functions of the
     // domain schema. Under Mono the path stops at those classes (they hold a Project, whose ProjectBase has a WPF field),
     // so their SQL texts are read from the compiled code and run against the domain schema (server of GALTENIX_TEST_PG).

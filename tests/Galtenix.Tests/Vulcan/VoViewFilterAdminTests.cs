@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Galtenix.Tests.Vulcan
 {
-    // D38: the room data sheet view filter admin window (RfpViewAdminWindow) now makes its view type row and filter
+    // The room data sheet view filter admin window (RfpViewAdminWindow) now makes its view type row and filter
     // trees over the tables its Init names. The windows can't be made under Mono (they hold a Project), so the SQL
     // they put together with those tables is read from the compiled code and run on the domain schema.
     public class VoViewFilterAdminTests
@@ -40,7 +40,7 @@ namespace Galtenix.Tests.Vulcan
 
                 var delete = CompiledCode.Strings("Vo.ProjectLibrary", Base, "Delete", (m, il, i) => true).SkipWhile(t => t != "DELETE FROM ").Take(3).ToList();
                 Assert.True(CSQLQuery.ExecuteNoneQuery(vo, delete[0] + type + delete[1] + "type" + delete[2], new object[] { "Walls" }));
-                // The copy's flags are false as New's: the default type stays first in Load's order (issue 55).
+                // The copy's flags are false as New's: the default type stays first in Load's order.
                 Assert.Equal(new[] { "Basic", "Walls 2" }, VoDatabase.Rows(vo, Join("Galtenix", Detail, "Load", "SELECT * FROM ", type)).Select(r => (string)r["type"]));
             });
         }
