@@ -2470,7 +2470,7 @@ FROM room_function_structure l) s;
 CREATE VIEW article_table AS SELECT * FROM article;
 CREATE VIEW article_subs AS SELECT * FROM article_sub_article;
 
--- Midafen/TDB (D18: 003 TdbManager and the Tdb* classes, 021/014 TdbViewWindow and the Tdb list, maintenance and
+-- Midafen/TDB (003 TdbManager and the Tdb* classes, 021/014 TdbViewWindow and the Tdb list, maintenance and
 -- relation windows, 005's Midafen settings pages, 060's Midafen dialogs, Excel and IFC writers, 034/050's IFC import
 -- through TdbManager): technical systems under system classifications, their components (typed by a component
 -- classification, optionally taking their data and documents from a standard component), contracts, relations,
@@ -3557,10 +3557,10 @@ CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options tex
     FROM offered_article oa JOIN article a USING (article_id) LEFT JOIN supplier s USING (supplier_id)
     WHERE oa.tender_id = tender ORDER BY a.article_func_no, s.name $$;
 
--- Room surface treatment (finishes; D6/D8: 003 Room and StandardRoom, the RoomSurfaceTreatment*FieldData(Manager)
+-- Room surface treatment (finishes: 003 Room and StandardRoom, the RoomSurfaceTreatment*FieldData(Manager)
 -- classes, 021/014 RoomManager, DependentRoomSurfaceTreatmentListWindow, RoomSurfaceFlatWindow, the finishes Excel
 -- importers, 060 RoomSurfaceTreatmentExcelExporter and DynamicTabWindowEditor) and the existing equipment data sheet
--- (D10: ExistingArticleFieldDataManager). A room's finishes have a status in room.room_surface_treatment_type as
+-- (ExistingArticleFieldDataManager). A room's finishes have a status in room.room_surface_treatment_type as
 -- rfp_type has for the data sheet: 0 none, 1 its own, 2 taken from a room template (the template's values count, the
 -- room keeps none), 3 derived from a template (the room's own values override the template's, which stand for the
 -- rest), 4 copied from a template (the values became the room's own); room_surface_treatment_standard_room names the
