@@ -20,7 +20,7 @@ namespace VulcanRTFuncs
 	}
 
 	// The runtime library functions that the program and the files of this folder call and that
-	// Functions.cs / Functions.2.cs don't hold: arrays (1-based), late-bound calls, strings,
+	// Functions.cs / Functions.Conversion.cs don't hold: arrays (1-based), late-bound calls, strings,
 	// numbers, dates, settings and the low-level file functions.
 	public sealed partial class Functions
 	{
@@ -581,7 +581,7 @@ namespace VulcanRTFuncs
 				width = (n.IsFloat && f.Digits > 0 ? f.Digits : State.Digits) + (decimals > 0 ? decimals + 1 : 0);
 			}
 			if (width <= 0) return "";
-			// The field itself is written by the runtime's own formatters (er/es/et in Functions.2.cs).
+			// The field itself is written by the runtime's own formatters (er/es/et in Functions.Conversion.cs).
 			if (n.IsLong) return decimals == 0 ? er((long)n, width) : es((long)n, (uint)width, (uint)decimals);
 			return et((__VOFloat)n, (uint)width, (uint)decimals, width);
 		}
