@@ -12,6 +12,6 @@ internal class Module1
     public static void RunInitProcs()
     {
         // Must run before application code uses library functions.
-        global::VulcanRTFuncs.Functions.fr();
+        global::VulcanRTFuncs.Functions.InitSettings();
     }
 }

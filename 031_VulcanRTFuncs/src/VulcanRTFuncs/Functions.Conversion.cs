@@ -15,7 +15,7 @@ namespace VulcanRTFuncs
 	{
 		// Methods
         #region Transform
-        internal static string eo(string cPicture, ref TransformFunc nPicFunc)
+        internal static string SplitPicture(string cPicture, ref TransformFunc nPicFunc)
 		{
 			// Splits an "@..." picture into function flags and the template. The flags end at the
 			// first whitespace and the template is whatever follows it. A picture without a
@@ -104,7 +104,7 @@ namespace VulcanRTFuncs
 			string result = "";
 			DateTime time;
             string format = "";
-			eo(cPicture, ref nPicFunc);
+			SplitPicture(cPicture, ref nPicFunc);
 			// These are exact comparisons, so any extra flag, such as "@DZ", falls back to DToC.
 			if (nPicFunc == TransformFunc.Date)
 			{
@@ -138,7 +138,7 @@ namespace VulcanRTFuncs
 			bool flag = false;
 			string str = "";
 			string result = "";
-			str = eo(cPicture, ref nPicFunc);
+			str = SplitPicture(cPicture, ref nPicFunc);
 			if (str == "")
 			{
 				if (nPicFunc == TransformFunc.YesNo)
@@ -206,7 +206,7 @@ namespace VulcanRTFuncs
 		/// <param name="cPicture">Transform function/picture to format the float value.</param>
 		public static string Transform(__VOFloat nValue, string cPicture)
 		{
-			return ep(nValue, cPicture);
+			return TransformNumeric(nValue, cPicture);
 		}
 
 		/// <summary>Format STRING values.</summary>
@@ -219,7 +219,7 @@ namespace VulcanRTFuncs
 			string str2 = "";
 			string str3 = "";
 			string str4 = "";
-			str2 = eo(cPicture, ref nPicFunc);
+			str2 = SplitPicture(cPicture, ref nPicFunc);
 			if ((nPicFunc & TransformFunc.Upper) == TransformFunc.Upper)
 			{
 				c = c.ToUpper();
@@ -278,7 +278,7 @@ namespace VulcanRTFuncs
             __Usual result;
             if (expr.IsNumeric)
 			{
-				result = ep(expr, picture);
+				result = TransformNumeric(expr, picture);
 				resultstr = (string) result;
 				return resultstr;
 			}
@@ -320,7 +320,7 @@ namespace VulcanRTFuncs
 		/// the digits back into the original picture from right to left. Literals are kept and
 		/// commas become thousand separators.
 		/// </summary>
-		internal static string ep(__Usual nValue, string cPicture)
+		internal static string TransformNumeric(__Usual nValue, string cPicture)
 		{
 			TransformFunc nPicFunc = TransformFunc.None;
 			int num = 0;
@@ -349,7 +349,7 @@ namespace VulcanRTFuncs
 			}
 			ch2 = (char) Vulcan.Runtime.State.DecimalSep;
 			ch = (char) Vulcan.Runtime.State.ThousandSep;
-			r12 = eo(cPicture, ref nPicFunc);
+			r12 = SplitPicture(cPicture, ref nPicFunc);
 			flag3 = (nPicFunc & TransformFunc.British) == TransformFunc.British;
 			if ((nPicFunc & TransformFunc.Date) == TransformFunc.Date)
 			{
@@ -592,8 +592,8 @@ namespace VulcanRTFuncs
 		/// <param name="s">The string to trim.</param>
 		public static string Trim(string s)
 		{
-			// Despite its name, this strips trailing characters from the bq set only.
-			string result = s.TrimEnd(Functions.bq);
+			// Despite its name, this strips trailing characters from the blankChars set only.
+			string result = s.TrimEnd(Functions.blankChars);
 			return result;
 		}
 		
@@ -762,13 +762,13 @@ namespace VulcanRTFuncs
         #endregion
 
         #region STR
-        internal static string eq(long lVal) 
+        internal static string LongToString(long lVal) 
 		{
 			string lpsString;
 			string sZero = "";
 			try 
 			{
-				sZero = er(lVal, -1);
+				sZero = FormatLong(lVal, -1);
 			}
 			catch 
 			{
@@ -781,9 +781,9 @@ namespace VulcanRTFuncs
 		/// Writes a long right-aligned into a field of iStateDigits characters, or trims to fit
 		/// when the width is -1 (a 30-character work field). A value that does not fit gives
 		/// iStateDigits asterisks. With the dynamic width that would be new string('*', -1), which
-		/// throws, and eq catches it and returns "".
+		/// throws, and LongToString catches it and returns "".
 		/// </summary>
-		internal static string er(long iSource, int iStateDigits) 
+		internal static string FormatLong(long iSource, int iStateDigits) 
 		{
 			bool emptyDigit = false;
 			string result;
@@ -880,7 +880,7 @@ namespace VulcanRTFuncs
 		/// when at least one integer column is left after the point and the decimals, otherwise it
 		/// returns all asterisks. Any exception yields "".
 		/// </summary>
-		internal static string es(long lSource, uint uiLen, uint uiDec) 
+		internal static string FormatLongDecimals(long lSource, uint uiLen, uint uiDec) 
 		{
 			string result;
 			int iStateDigits;
@@ -892,7 +892,7 @@ namespace VulcanRTFuncs
 				{
 					if ((int) ((uiLen - uiDec) - 1) > 0) 
 					{
-						retVal = et((__VOFloat) lSource, uiLen, uiDec, iStateDigits);
+						retVal = FormatFloat((__VOFloat) lSource, uiLen, uiDec, iStateDigits);
 					}
 					else
 					{
@@ -901,7 +901,7 @@ namespace VulcanRTFuncs
 				}
 				else
 				{
-					retVal = er(lSource, iStateDigits);
+					retVal = FormatLong(lSource, iStateDigits);
 				}
 			}
 			catch 
@@ -916,7 +916,7 @@ namespace VulcanRTFuncs
 		/// The whole field becomes asterisks when the integer part does not fit, or when padding
 		/// moves the decimal point left.
 		/// </summary>
-		internal static string et(__VOFloat voflSource, uint uiLen, uint uiDec, int iStateDigits) 
+		internal static string FormatFloat(__VOFloat voflSource, uint uiLen, uint uiDec, int iStateDigits) 
 		{
 			string result;
 			uint uiPos;
@@ -939,7 +939,7 @@ namespace VulcanRTFuncs
 					start++;
 				}
 			}
-			source = (string) eu((double) voflSource, start, uiDec);
+			source = (string) FormatFixedPoint((double) voflSource, start, uiDec);
 			uiPos = (uint) (source.IndexOf('.')+1);
 			start = (uint) source.Length;
 			if (uiPos != 0)
@@ -984,8 +984,8 @@ namespace VulcanRTFuncs
 			else 
 			{
 				uiPos = (uint) (source.IndexOf('.')+1);
-				source = ev(source, uiLen, num3);
-				// A decimal point that ends up further left after ev means integer digits were
+				source = AlignNumber(source, uiLen, num3);
+				// A decimal point that ends up further left after AlignNumber means integer digits were
 				// lost to the width limit.
 				if ((uint) (source.IndexOf('.') + 1) < uiPos) 
 				{
@@ -993,11 +993,11 @@ namespace VulcanRTFuncs
 				}
 				else 
 				{
-					// Scientific output skips the separator swap, because ew does its own
+					// Scientific output skips the separator swap, because ToScientific does its own
 					// separator handling.
 					if (Vulcan.Runtime.State.Science) 
 					{
-						source = ew(source, iStateDigits);
+						source = ToScientific(source, iStateDigits);
 					}
 					else if ((Vulcan.Runtime.State.DecimalSep != (uint)'.') && (source.IndexOf('.') > -1))
 					{
@@ -1015,23 +1015,23 @@ namespace VulcanRTFuncs
 		/// Always uses en-US number formatting, so the point is '.'. Callers swap in the runtime
 		/// separator later. For nDec 3 the pattern is "0.000".
 		/// </summary>
-		internal static __Usual eu(double xd, uint nSize, uint nDec) 
+		internal static __Usual FormatFixedPoint(double xd, uint nSize, uint nDec) 
 		{
 			__Usual result;
 			string numberString = "";
-			if (ca == null)
+			if (enUsNumberFormat == null)
 			{
-				ca = CultureInfo.GetCultureInfo("en-us").NumberFormat;
+				enUsNumberFormat = CultureInfo.GetCultureInfo("en-us").NumberFormat;
 			}
 			if (nDec != 0)
 			{
 				StringBuilder temp = new StringBuilder("0.");
 				temp.Append('0',(int) nDec);
-				numberString = xd.ToString(temp.ToString(),ca);
+				numberString = xd.ToString(temp.ToString(),enUsNumberFormat);
 			}
 			else 
 			{
-				numberString = xd.ToString("0",ca);
+				numberString = xd.ToString("0",enUsNumberFormat);
 			}
 			result = numberString;
 			return result;
@@ -1042,7 +1042,7 @@ namespace VulcanRTFuncs
 		/// zeros up to uiDec digits and writing the runtime decimal separator. The field starts as
 		/// 256 blanks, so uiLen must stay below 256 for builder[dest] to be in range.
 		/// </summary>
-		internal static string ev(string lpbNum, uint uiLen, uint uiDec) 
+		internal static string AlignNumber(string lpbNum, uint uiLen, uint uiDec) 
 		{
 			string result;
 			StringBuilder builder = new StringBuilder(0x100);
@@ -1182,7 +1182,7 @@ namespace VulcanRTFuncs
 		/// to '.' while this runs and put back on every return path, so any new early return must
 		/// restore it too.
 		/// </summary>
-		internal static string ew(string pszRet, int iStateDigits) 
+		internal static string ToScientific(string pszRet, int iStateDigits) 
 		{
 			string result;
 			uint num4;
@@ -1420,9 +1420,9 @@ namespace VulcanRTFuncs
 			}
 			builder2[(int) num4] = 'e';
 			builder2[(int) num4 + 1] = ch;
-			// The exponent is rendered at width num5. es pads with blanks, so those blanks are
+			// The exponent is rendered at width num5. FormatLongDecimals pads with blanks, so those blanks are
 			// turned into zeros, for example " 3" becomes "03".
-			sExponent = es(num17, num5, 0);
+			sExponent = FormatLongDecimals(num17, num5, 0);
 			sExponent = sExponent.Replace(' ', '0');
 			i = (int) num4;
 			n = 0;

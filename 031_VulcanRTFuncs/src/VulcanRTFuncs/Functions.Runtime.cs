@@ -24,12 +24,12 @@ namespace VulcanRTFuncs
 	// numbers, dates, settings and the low-level file functions.
 	public sealed partial class Functions
 	{
-		private static NumberFormatInfo ca;
-		private static readonly char[] bq = { ' ' };
+		private static NumberFormatInfo enUsNumberFormat;
+		private static readonly char[] blankChars = { ' ' };
 		private static Regex _ValRegex;
 
 		/// <summary>The runtime's start hook: resets the settings to VO's defaults.</summary>
-		internal static void fr()
+		internal static void InitSettings()
 		{
 			State.Exact = false;
 			State.Digits = 10;
@@ -581,9 +581,9 @@ namespace VulcanRTFuncs
 				width = (n.IsFloat && f.Digits > 0 ? f.Digits : State.Digits) + (decimals > 0 ? decimals + 1 : 0);
 			}
 			if (width <= 0) return "";
-			// The field itself is written by the runtime's own formatters (er/es/et in Functions.Conversion.cs).
-			if (n.IsLong) return decimals == 0 ? er((long)n, width) : es((long)n, (uint)width, (uint)decimals);
-			return et((__VOFloat)n, (uint)width, (uint)decimals, width);
+			// The field itself is written by the runtime's own formatters (FormatLong/FormatLongDecimals/FormatFloat in Functions.Conversion.cs).
+			if (n.IsLong) return decimals == 0 ? FormatLong((long)n, width) : FormatLongDecimals((long)n, (uint)width, (uint)decimals);
+			return FormatFloat((__VOFloat)n, (uint)width, (uint)decimals, width);
 		}
 		public static string NTrim(__Usual n) => Str(n).Trim();
 		public static string StrZero(__Usual n, __Usual len) => StrZero(n, len, 0);
