@@ -315,7 +315,7 @@ namespace VulcanRTFuncs
 			throw Error.ArgumentError("VULCANRTFUNCS.FUNCTIONS:TRANSFORM", "expr", 1, SR.GetString("InvalidArgType"), new __Array(new __Usual[] { expr }));
 		}
 		/// <summary>
-		/// Numeric Transform core. It counts integer digits (num) and decimal digits (num2) from
+		/// Numeric Transform core. It counts integer digits (intDigits) and decimal digits (decDigits) from
 		/// the picture, formats the value through a .NET pattern built from those counts, then lays
 		/// the digits back into the original picture from right to left. Literals are kept and
 		/// commas become thousand separators.
@@ -323,213 +323,213 @@ namespace VulcanRTFuncs
 		internal static string TransformNumeric(__Usual nValue, string cPicture)
 		{
 			TransformFunc nPicFunc = TransformFunc.None;
-			int num = 0;
-			int num2 = 0;
-			bool flag = false;
-			string r10 = "";
+			int intDigits = 0;
+			int decDigits = 0;
+			bool isFloat = false;
+			string template = "";
 			StringBuilder builder;
-			string r12 = "";
-			string str4 = "";
-			bool flag2;
-			char ch;
-			char ch2;
-			bool flag3;
-			char ch3;
-			string str5 = "";
-			int num3;
-			int num4;
-			int num5;
+			string pattern = "";
+			string text = "";
+			bool inIntegerPart;
+			char thousandSep;
+			char decimalSep;
+			bool british;
+			char pictureChar;
+			string intText = "";
+			int lastPos;
+			int textPos;
+			int pos;
 			// Type 22 is treated as the integer path and formatted through Int64. All other
-			// numerics are converted to a float, and flag records that.
-			bool flag4 = UsualType(nValue) == 22;
-			if (! flag4)
+			// numerics are converted to a float, and isFloat records that.
+			bool isLong = UsualType(nValue) == 22;
+			if (! isLong)
 			{
 				nValue = (__VOFloat)nValue;
-				flag = true;
+				isFloat = true;
 			}
-			ch2 = (char) Vulcan.Runtime.State.DecimalSep;
-			ch = (char) Vulcan.Runtime.State.ThousandSep;
-			r12 = SplitPicture(cPicture, ref nPicFunc);
-			flag3 = (nPicFunc & TransformFunc.British) == TransformFunc.British;
+			decimalSep = (char) Vulcan.Runtime.State.DecimalSep;
+			thousandSep = (char) Vulcan.Runtime.State.ThousandSep;
+			pattern = SplitPicture(cPicture, ref nPicFunc);
+			british = (nPicFunc & TransformFunc.British) == TransformFunc.British;
 			if ((nPicFunc & TransformFunc.Date) == TransformFunc.Date)
 			{
-				r12 = GetDateFormat().ToUpper().Replace('D', '#').Replace('M', '#').Replace('Y', '#');
+				pattern = GetDateFormat().ToUpper().Replace('D', '#').Replace('M', '#').Replace('Y', '#');
 			}
-			if (r12.Length == 0)
+			if (pattern.Length == 0)
 			{
 				// With an empty picture the default is 10 digit slots, or 20 from 10^10 upwards,
 				// plus one '9' per stored decimal for floats.
-				r12 = new string('#', (nValue >= 10000000000L) ? 20 : 10);
-				if (flag)
+				pattern = new string('#', (nValue >= 10000000000L) ? 20 : 10);
+				if (isFloat)
 				{
 					if (((__VOFloat) nValue).Decimals != 0)
 					{
-						r12 = r12+ "."+ new string('9', ((__VOFloat) nValue).Decimals);
+						pattern = pattern+ "."+ new string('9', ((__VOFloat) nValue).Decimals);
 					}
 				}
-				r10 = r12;
+				template = pattern;
 			}
-			r10 = r12;
-			flag2 = true;
-			int upper = r12.Length - 1;
-			num5 = 0;
-			while (num5 <= upper)
+			template = pattern;
+			inIntegerPart = true;
+			int upper = pattern.Length - 1;
+			pos = 0;
+			while (pos <= upper)
 			{
-				ch3 = r12[num5];
-				if (((ch3 == '9') || (ch3 == '#')) || ((ch3 == '*') || (ch3 == '$')))
+				pictureChar = pattern[pos];
+				if (((pictureChar == '9') || (pictureChar == '#')) || ((pictureChar == '*') || (pictureChar == '$')))
 				{
-					if (flag2)
+					if (inIntegerPart)
 					{
-						num++;
+						intDigits++;
 					}
 					else
 					{
-						num2++;
+						decDigits++;
 					}
 				}
-				else if (ch3 == '.')
+				else if (pictureChar == '.')
 				{
-					if (flag2)
+					if (inIntegerPart)
 					{
-						flag2 = false;
+						inIntegerPart = false;
 					}
 					else
 					{
-						num2++;
+						decDigits++;
 					}
 				}
-				num5++;
+				pos++;
 			}
-			builder = new StringBuilder(num + num2 + 1);
-			if (num != 0)
+			builder = new StringBuilder(intDigits + decDigits + 1);
+			if (intDigits != 0)
 			{
 				// The last integer slot is '0', so values below one still show a leading zero.
 				// Three slots give "##0".
-				builder.Append('#', num - 1);
+				builder.Append('#', intDigits - 1);
 				builder.Append('0');
 			}
-			if (!flag2)
+			if (!inIntegerPart)
 			{
 				builder.Append('.');
 			}
-			if (num2 != 0)
+			if (decDigits != 0)
 			{
-				builder.Append('0', num2);
+				builder.Append('0', decDigits);
 			}
-			r12 = builder.ToString();
-			bool flag5;
-			__VOFloat nV = (__VOFloat) Round(nValue, num2);
+			pattern = builder.ToString();
+			bool overflow;
+			__VOFloat nV = (__VOFloat) Round(nValue, decDigits);
 			if (nV == new __VOFloat(0.0, 0, 1))
 			{
-				str5 = Str(nV, num, 0);
-				flag5 = str5.IndexOf('*') > -1;
+				intText = Str(nV, intDigits, 0);
+				overflow = intText.IndexOf('*') > -1;
 			}
 			else if (nV < new __VOFloat(0.0, 0, 1))
 			{
 				// A negative value needs one slot for the sign. A single slot cannot hold it, so
 				// it overflows to asterisks.
-				if (num <= 1)
+				if (intDigits <= 1)
 				{
-					flag5 = true;
+					overflow = true;
 				}
 				else
 				{
 					nV = (__VOFloat) (-nV.CastToInt64());
-					str5 = Str(nV, num - 1, 0);
-					flag5 = str5.IndexOf('*') > -1;
+					intText = Str(nV, intDigits - 1, 0);
+					overflow = intText.IndexOf('*') > -1;
 				}
 			}
 			else
 			{
 				nV = (__VOFloat) nV.CastToInt64();
-				str5 = Str(nV, num, 0);
-				flag5 = str5.IndexOf('*') > -1;
+				intText = Str(nV, intDigits, 0);
+				overflow = intText.IndexOf('*') > -1;
 			}
-			if (flag5)
+			if (overflow)
 			{
-				str4 = r12.Replace('#', '*').Replace('0', '*');
+				text = pattern.Replace('#', '*').Replace('0', '*');
 			}
-			else if (flag4)
+			else if (isLong)
 			{
-				str4 = ((Int64) nValue).ToString(r12);
+				text = ((Int64) nValue).ToString(pattern);
 			}
 			else
 			{
-				str4 = ((double) ((__VOFloat) nValue)).ToString(r12);
+				text = ((double) ((__VOFloat) nValue)).ToString(pattern);
 			}
-			if (!flag5 && ((nPicFunc & TransformFunc.ZeroBlank) == TransformFunc.ZeroBlank))
+			if (!overflow && ((nPicFunc & TransformFunc.ZeroBlank) == TransformFunc.ZeroBlank))
 			{
 				if (nValue == 0)
 				{
-					str4 = new string(' ', str4.Length);
+					text = new string(' ', text.Length);
 				}
-				else if (flag && (Math.Abs(((__VOFloat) nValue).Value) < 1.0))
+				else if (isFloat && (Math.Abs(((__VOFloat) nValue).Value) < 1.0))
 				{
 					// Zero-blanking a fraction blanks the integer part but keeps the decimals. A
 					// minus sign is kept just before the separator.
-					num5 = str4.IndexOf(ch2);
-					if (num5 == -1)
+					pos = text.IndexOf(decimalSep);
+					if (pos == -1)
 					{
-						str4 = new string(' ', str4.Length);
+						text = new string(' ', text.Length);
 					}
-					else if ((str4.IndexOf("-") != -1) && (num5 >= 2))
+					else if ((text.IndexOf("-") != -1) && (pos >= 2))
 					{
-						str4 = new string(' ', num5 - 2) + "- " + str4.Substring(num5);
+						text = new string(' ', pos - 2) + "- " + text.Substring(pos);
 					}
 					else
 					{
-						str4 = new string(' ', num5) + str4.Substring(num5);
+						text = new string(' ', pos) + text.Substring(pos);
 					}
 				}
 			}
-			num3 = r10.Length - 1;
-			builder = new StringBuilder(num3 + 1);
-			num4 = str4.Length - 1;
-			num5 = num3;
-			while (num5 >= 0)
+			lastPos = template.Length - 1;
+			builder = new StringBuilder(lastPos + 1);
+			textPos = text.Length - 1;
+			pos = lastPos;
+			while (pos >= 0)
 			{
-				ch3 = r10[num5];
-				if (((ch3 == '9') || (ch3 == '#')) || (((ch3 == '*') || (ch3 == '$')) || (ch3 == '.')))
+				pictureChar = template[pos];
+				if (((pictureChar == '9') || (pictureChar == '#')) || (((pictureChar == '*') || (pictureChar == '$')) || (pictureChar == '.')))
 				{
-					if (num4 >= 0)
+					if (textPos >= 0)
 					{
-						if (flag3 && (ch3 == '.'))
+						if (british && (pictureChar == '.'))
 						{
 							builder.Insert(0, ',');
 						}
 						else
 						{
-							builder.Insert(0, str4[num4]);
+							builder.Insert(0, text[textPos]);
 						}
 					}
-					else if ((ch3 == '*') || (ch3 == '$'))
+					else if ((pictureChar == '*') || (pictureChar == '$'))
 					{
-						builder.Insert(0, ch3);
+						builder.Insert(0, pictureChar);
 					}
 					else
 					{
 						builder.Insert(0, ' ');
 					}
-					num4--;
+					textPos--;
 				}
-				else if (ch3 == ',')
+				else if (pictureChar == ',')
 				{
-					if (num4 >= 0)
+					if (textPos >= 0)
 					{
 						// A minus sign that lands on a comma position takes that position instead
 						// of a separator.
-						if ((num4 == 0) && (str4[num4] == '-'))
+						if ((textPos == 0) && (text[textPos] == '-'))
 						{
-							builder.Insert(0, str4[num4]);
-							num4--;
+							builder.Insert(0, text[textPos]);
+							textPos--;
 						}
-						else if (flag3)
+						else if (british)
 						{
 							builder.Insert(0, '.');
 						}
 						else
 						{
-							builder.Insert(0, ch);
+							builder.Insert(0, thousandSep);
 						}
 					}
 					else
@@ -539,51 +539,51 @@ namespace VulcanRTFuncs
 				}
 				else
 				{
-					builder.Insert(0, ch3);
+					builder.Insert(0, pictureChar);
 				}
-				num5--;
+				pos--;
 			}
-			str4 = builder.ToString();
+			text = builder.ToString();
 			if (nValue < 0)
 			{
 				if ((nPicFunc & TransformFunc.ParenLeft) == TransformFunc.ParenLeft)
 				{
 					// Left-paren mode drops the first column, which is assumed to hold the sign or
 					// a blank, and wraps the rest in parentheses.
-					str4 = "("+(SubStr(str4, 2))+ ")";
+					text = "("+(SubStr(text, 2))+ ")";
 				}
 				else if ((nPicFunc & TransformFunc.ParenRight) == TransformFunc.ParenRight)
 				{
-					r10 = str4.Trim();
-					num = str4.Length - r10.Length;
-					if (num == 0)
+					string trimmed = text.Trim();
+					int blanks = text.Length - trimmed.Length;
+					if (blanks == 0)
 					{
-						r10 = SubStr(r10, 2);
+						trimmed = SubStr(trimmed, 2);
 					}
 					else
 					{
-						num--;
+						blanks--;
 					}
-					str4 = new string(' ', num)+ "(" + r10 + ")";
+					text = new string(' ', blanks)+ "(" + trimmed + ")";
 				}
 			}
 			if (nValue > 0)
 			{
 				if ((nPicFunc & TransformFunc.Credit) == TransformFunc.Credit)
 				{
-					str4 = str4 + " CR";
+					text = text + " CR";
 				}
 			}
 			else if ((nValue < 0) && ((nPicFunc & TransformFunc.Debit) == TransformFunc.Debit))
 			{
-				str4 += " DB";
+				text += " DB";
 			}
 			if ((nPicFunc & TransformFunc.Left) == TransformFunc.Left)
 			{
 				// Left-aligns the text while keeping its total width.
-				str4 = str4.TrimStart(new char[0]).PadRight(str4.Length);
+				text = text.TrimStart(new char[0]).PadRight(text.Length);
 			}
-			return str4;
+			return text;
 		}
 		#endregion
 		#region String Functions
