@@ -135,19 +135,19 @@ namespace VulcanRTFuncs
 		public static string Transform(bool lValue, string cPicture)
 		{
 			TransformFunc nPicFunc = TransformFunc.None;
-			bool flag = false;
-			string str = "";
+			bool slotFilled = false;
+			string template = "";
 			string result = "";
-			str = SplitPicture(cPicture, ref nPicFunc);
-			if (str == "")
+			template = SplitPicture(cPicture, ref nPicFunc);
+			if (template == "")
 			{
 				if (nPicFunc == TransformFunc.YesNo)
 				{
-					str = "Y";
+					template = "Y";
 				}
 				else
 				{
-					str = "L";
+					template = "L";
 				}
 			}
 
@@ -157,47 +157,47 @@ namespace VulcanRTFuncs
 			// blanks.
 			if (nPicFunc == TransformFunc.NonTemplate)
 			{
-				int num;
-				picLen = str.Length;
+				int pos;
+				picLen = template.Length;
 				builder = new StringBuilder(picLen);
 				picLen--;
-				num = 0;
-				while (num <= picLen)
+				pos = 0;
+				while (pos <= picLen)
 				{
-					char sType = str[num];
-					if ((sType == 'L') || (sType == 'l'))
+					char pictureChar = template[pos];
+					if ((pictureChar == 'L') || (pictureChar == 'l'))
 					{
-						builder.Append((char)(! flag ? (lValue ? 'T' : 'F') : ' '));
-						flag = true;
+						builder.Append((char)(! slotFilled ? (lValue ? 'T' : 'F') : ' '));
+						slotFilled = true;
 					}
-					else if ((sType == 'Y') || (sType == 'y'))
+					else if ((pictureChar == 'Y') || (pictureChar == 'y'))
 					{
-						builder.Append((char)(! flag ? (lValue ? 'Y' : 'N') : ' '));
-						flag = true;
+						builder.Append((char)(! slotFilled ? (lValue ? 'Y' : 'N') : ' '));
+						slotFilled = true;
 					}
 					else
 					{
-						builder.Append(sType);
+						builder.Append(pictureChar);
 					}
-					num++;
+					pos++;
 				}
 				result = builder.ToString();
 				return result;
 			}
 			// With a template only its first character is used, so a template like "X" returns
 			// just "X".
-			char ch = str[0];
-			if (((ch == 'Y') || (ch == 'y')) || ((nPicFunc == TransformFunc.YesNo) && ((ch == 'L') || (ch == 'l'))))
+			char first = template[0];
+			if (((first == 'Y') || (first == 'y')) || ((nPicFunc == TransformFunc.YesNo) && ((first == 'L') || (first == 'l'))))
 			{
 				result = ! lValue ? "N" : "Y";
 				return result;
 			}
-			if ((ch == 'L') || (ch == 'l'))
+			if ((first == 'L') || (first == 'l'))
 			{
 				result = ! lValue ? "F" : "T";
 				return result;
 			}
-			result = ch.ToString();
+			result = first.ToString();
 			return result;
 		}
 
@@ -216,10 +216,10 @@ namespace VulcanRTFuncs
 		{
 			TransformFunc nPicFunc = TransformFunc.None;
 			string result;
-			string str2 = "";
-			string str3 = "";
-			string str4 = "";
-			str2 = SplitPicture(cPicture, ref nPicFunc);
+			string template = "";
+			string formatted = "";
+			string templateChar = "";
+			template = SplitPicture(cPicture, ref nPicFunc);
 			if ((nPicFunc & TransformFunc.Upper) == TransformFunc.Upper)
 			{
 				c = c.ToUpper();
@@ -227,45 +227,45 @@ namespace VulcanRTFuncs
 
 
             int k;
-            int templ = str2.Length;
+            int templ = template.Length;
 			if (templ == 0)
 			{
-				str3 = c;
+				formatted = c;
 			}
 			else
 			{
 				// The input is padded to the template length so every slot has a character.
 				c = Functions.Pad(c, templ);
-				str3 = "";
-				int str3Index = 1;
+				formatted = "";
+				int inputPos = 1;
 				k = 1;
 				while (k <= templ)
 				{
-					str4 = Functions.SubStr(str2, k, 1);
-					if (str4 == "!")
+					templateChar = Functions.SubStr(template, k, 1);
+					if (templateChar == "!")
 					{
-						str3 = string.Concat(new object[] { str3, Functions.SubStr(c, str3Index, 1).ToUpper() });
-						str3Index++;
+						formatted = string.Concat(new object[] { formatted, Functions.SubStr(c, inputPos, 1).ToUpper() });
+						inputPos++;
 					}
-					else if (Functions.InStr(str4, "ANX9#"))
+					else if (Functions.InStr(templateChar, "ANX9#"))
 					{
-						str3 = str3 + Functions.SubStr(c, str3Index, 1);
-						str3Index++;
+						formatted = formatted + Functions.SubStr(c, inputPos, 1);
+						inputPos++;
 					}
 					else
 					{
-						str3 = str3 + str4;
+						formatted = formatted + templateChar;
 						// Literals take up an input position unless NonTemplate is set, in which
 						// case they are inserted between characters.
 						if ((nPicFunc & TransformFunc.NonTemplate) != TransformFunc.NonTemplate)
 						{
-							str3Index++;
+							inputPos++;
 						}
 					}
 					k++;
 				}
 			}
-			result = str3;
+			result = formatted;
 			return result;
 		}
 
