@@ -787,9 +787,9 @@ namespace VulcanRTFuncs
 		{
 			bool emptyDigit = false;
 			string result;
-			int num;
-			ulong num2;
-			uint num3;
+			int pos;
+			ulong magnitude;
+			uint digit;
 			bool isNegative;
 			int len;
 			uint iValLen;
@@ -808,10 +808,10 @@ namespace VulcanRTFuncs
 			if (iSource < 0L)
 			{
 				isNegative = true;
-				num2 = (ulong) ((-1L) * iSource);
+				magnitude = (ulong) ((-1L) * iSource);
                 // Negative values above 999,999,999 get one extra column so the minus sign does
                 // not take a digit's place. Any blanks in front are then stripped.
-                if (num2 > 999999999)
+                if (magnitude > 999999999)
                 {
                     len++;
                     emptyDigit = true;
@@ -819,30 +819,30 @@ namespace VulcanRTFuncs
 			}
 			else
 			{
-				num2 = (ulong) iSource;
+				magnitude = (ulong) iSource;
 			}
 			iValLen = (uint)len;
 			StringBuilder builder = new StringBuilder((int) iValLen);
 			builder.Append(' ', (int) iValLen);
-			num = ((int) iValLen) - 1;
-			if (num2 == 0)
+			pos = ((int) iValLen) - 1;
+			if (magnitude == 0)
 			{
-				builder[num] = '0';
+				builder[pos] = '0';
 				len--;
-				num--;
+				pos--;
 			}
-			while (num2 != 0)
+			while (magnitude != 0)
 			{
-				num3 = (uint) (num2 % 10);
-				num2 /= 10;
-				builder[num] = (char) ('0' + num3);
+				digit = (uint) (magnitude % 10);
+				magnitude /= 10;
+				builder[pos] = (char) ('0' + digit);
 				len--;
-				if ((len == 0) && (num2 != 0))
+				if ((len == 0) && (magnitude != 0))
 				{
 					result = new string('*', iStateDigits);
 					return result;
 				}
-				num--;
+				pos--;
 			}
 			if (isNegative)
 			{
@@ -852,24 +852,24 @@ namespace VulcanRTFuncs
 					result = new string('*', iStateDigits);
 					return result;
 				}
-				builder[num] = '-';
+				builder[pos] = '-';
                 if (emptyDigit)
                 {
-                    if (num > -1)
+                    if (pos > -1)
                     {
-                        builder.Remove(0, num);
-                        num = -1;
+                        builder.Remove(0, pos);
+                        pos = -1;
                     }
                 }
 			}
 			else
 			{
-				num++;
+				pos++;
 				len++;
 			}
-			if (dynLen && (num > -1))
+			if (dynLen && (pos > -1))
 			{
-				builder.Remove(0, num);
+				builder.Remove(0, pos);
 			}
 			result = builder.ToString();
 			return result;
@@ -921,9 +921,9 @@ namespace VulcanRTFuncs
 			string result;
 			uint uiPos;
 			uint start;
-			uint num3;
+			uint requestedDec;
 			string source = "";
-			num3 = uiDec;
+			requestedDec = uiDec;
 			uiDec = Math.Min((uint)15, uiDec);
 			// When the requested width exceeds the digit setting, the width is used as it is.
 			// Otherwise room is added for the decimals and the point.
@@ -984,7 +984,7 @@ namespace VulcanRTFuncs
 			else 
 			{
 				uiPos = (uint) (source.IndexOf('.')+1);
-				source = AlignNumber(source, uiLen, num3);
+				source = AlignNumber(source, uiLen, requestedDec);
 				// A decimal point that ends up further left after AlignNumber means integer digits were
 				// lost to the width limit.
 				if ((uint) (source.IndexOf('.') + 1) < uiPos) 
@@ -1050,15 +1050,15 @@ namespace VulcanRTFuncs
 			uint nDecPos = 0;
 			int end;
 			int dest;
-			uint num3;
-			bool flag2;
+			uint decimalCol;
+			bool zeroFill;
 			if (uiDec != 0)
 			{
-				num3 = (uiLen - uiDec) - 1;
+				decimalCol = (uiLen - uiDec) - 1;
 			}
 			else
 			{
-				num3 = 0;
+				decimalCol = 0;
 			}
 			if (!string.IsNullOrEmpty(lpbNum))
 			{
@@ -1066,9 +1066,9 @@ namespace VulcanRTFuncs
 				uint min = Math.Min(uiLen, lpbLen) - 1;
 				end = (int) min;
 				dest = (int) uiLen;
-				// num3 is the column of the decimal point inside the field, or zero when no
+				// decimalCol is the column of the decimal point inside the field, or zero when no
 				// decimals are wanted. For uiLen 8 and uiDec 2 it is 5.
-				if (num3 != 0)
+				if (decimalCol != 0)
 				{
 					for (uint j = (uint) (min + 1); j != 0; j--)
 					{
@@ -1089,12 +1089,12 @@ namespace VulcanRTFuncs
 					if (nDecPos != 0)
 					{
 						min = (uint) (nDecPos + uiDec);
-						num3 = (uint) (min - uiDec);
+						decimalCol = (uint) (min - uiDec);
 					}
 					else
 					{
 						min++;
-						num3 = min;
+						decimalCol = min;
 						min += uiDec;
 					}
 				}
@@ -1116,7 +1116,7 @@ namespace VulcanRTFuncs
 				dest--;
 				while (min > (uint) end)
 				{
-					if (min == num3)
+					if (min == decimalCol)
 					{
 						builder[dest] = (char) Vulcan.Runtime.State.DecimalSep;
 					}
@@ -1127,20 +1127,20 @@ namespace VulcanRTFuncs
 					dest--;
 					min--;
 				}
-				flag2 = num3 != 0;
+				zeroFill = decimalCol != 0;
 				end = (int) min;
 				while ((end >= 0) && (dest >= 0))
 				{
-					if (flag2)
+					if (zeroFill)
 					{
 						if ((lpbNum[end] == '-') || (lpbNum[end] == '+'))
 						{
 							builder[dest] = lpbNum[end];
-							flag2 = false;
+							zeroFill = false;
 						}
 						else if (lpbNum[end] == ' ')
 						{
-							if (end == num3)
+							if (end == decimalCol)
 							{
 								builder[dest] = (char) Vulcan.Runtime.State.DecimalSep;
 							}
@@ -1162,11 +1162,11 @@ namespace VulcanRTFuncs
 					{
 						builder[dest] = lpbNum[end];
 					}
-					// Once the source decimal column has been written, num3 moves to the output
+					// Once the source decimal column has been written, decimalCol moves to the output
 					// column so later checks use the output position.
-					if (end == num3)
+					if (end == decimalCol)
 					{
-						num3 = (uint) dest;
+						decimalCol = (uint) dest;
 					}
 					end--;
 					dest--;
