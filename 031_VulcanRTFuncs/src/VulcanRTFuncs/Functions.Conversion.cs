@@ -1185,136 +1185,136 @@ namespace VulcanRTFuncs
 		internal static string ToScientific(string pszRet, int iStateDigits) 
 		{
 			string result;
-			uint num4;
-			uint num5;
-			uint num6 = 0;
-			uint num12;
-			uint num7;
-			uint num8;
-			StringBuilder builder;
-			bool flag;
-			char ch;
+			uint outPos;
+			uint expWidth;
+			uint carryPos = 0;
+			uint mantissaStart;
+			uint pos;
+			uint digitCount;
+			StringBuilder input;
+			bool carry;
+			char expSign;
 			char digit;
 			string sExponent = "";
 			uint iLen;
 			uint iDecPos = 0;
-			uint num17;
+			uint exponent;
 			uint lenPoint;
-			bool flag2 = false;
+			bool foundDigit = false;
 			bool isNeg = false;
-			StringBuilder builder2;
-			num8 = (uint) pszRet.Length;
-			iLen = num8;
-			builder = new StringBuilder(pszRet);
+			StringBuilder output;
+			digitCount = (uint) pszRet.Length;
+			iLen = digitCount;
+			input = new StringBuilder(pszRet);
 			uint decimalSep = Vulcan.Runtime.State.DecimalSep;
 			Vulcan.Runtime.State.DecimalSep = (uint)'.';
-			num7 = 0;
-			while (num7 < iLen)
+			pos = 0;
+			while (pos < iLen)
 			{
-				char c = pszRet[(int) num7];
+				char c = pszRet[(int) pos];
 				if (c == ' ')
 				{
-					num8--;
-					builder.Remove(0, 1);
+					digitCount--;
+					input.Remove(0, 1);
 				}
 				else if (c == '-')
 				{
-					num8--;
-					builder.Remove(0, 1);
+					digitCount--;
+					input.Remove(0, 1);
 					isNeg = true;
 				}
 				else if (c == '.')
 				{
-					iDecPos = num7;
+					iDecPos = pos;
 				}
 				if (c == decimalSep)
 				{
-					iDecPos = num7;
+					iDecPos = pos;
 				}
-				num7++;
+				pos++;
 			}
 			// An input made only of blanks and a minus sign has no digits, so it is returned
 			// unchanged.
-			if (num8 == 0)
+			if (digitCount == 0)
 			{
 				Vulcan.Runtime.State.DecimalSep = decimalSep;
 				result = pszRet;
 				return result;
 			}
-			builder2 = new StringBuilder(60);
-			builder2.Append('\0', 60);
+			output = new StringBuilder(60);
+			output.Append('\0', 60);
 			lenPoint = iLen - iDecPos - 1;
-			iDecPos = num8 - lenPoint - 1;
-			num17 = iDecPos -1;
+			iDecPos = digitCount - lenPoint - 1;
+			exponent = iDecPos -1;
 			if (isNeg)
 			{
-				builder2[0] = '-';
-				num4 = 1;
-				num8++;
+				output[0] = '-';
+				outPos = 1;
+				digitCount++;
 			}
 			else
 			{
-				num4 = 0;
+				outPos = 0;
 			}
 			if (iLen < (uint) iStateDigits)
 			{
 				iLen = (uint) iStateDigits;
 			}
-			builder2[(int) num4] = builder[0];
-			num4++;
+			output[(int) outPos] = input[0];
+			outPos++;
 			// A leading zero means the value is below one, so the exponent is negative. Leading
-			// zeros after the point are skipped and counted into num17. For example "0.0012" gives
+			// zeros after the point are skipped and counted into exponent. For example "0.0012" gives
 			// a mantissa starting at 1 and an exponent of 3.
-			if (builder[0] == '0')
+			if (input[0] == '0')
 			{
-				num17 = 1;
-				ch = '-';
-				num8--;
-				builder.Remove(0, Math.Min(2, builder.Length));
-				while ((builder.Length > 0) && (num8 != 0))
+				exponent = 1;
+				expSign = '-';
+				digitCount--;
+				input.Remove(0, Math.Min(2, input.Length));
+				while ((input.Length > 0) && (digitCount != 0))
 				{
-					if (builder[0] != '0')
+					if (input[0] != '0')
 					{
-						flag2 = true;
+						foundDigit = true;
 						break;
 					}
-					builder.Remove(0, 1);
-					num8--;
-					num17++;
+					input.Remove(0, 1);
+					digitCount--;
+					exponent++;
 				}
 				// All digits were zero, so there is no significant digit to normalise and the
 				// input is returned as it came in.
-				if (! flag2)
+				if (! foundDigit)
 				{
 					Vulcan.Runtime.State.DecimalSep = decimalSep;
 					result = pszRet;
 					return result;
 				}
-				builder2[(int) num4-1] = builder[0];
+				output[(int) outPos-1] = input[0];
 				lenPoint = 0;
-				num12 = 1;
-				iDecPos = num8 - 1;
+				mantissaStart = 1;
+				iDecPos = digitCount - 1;
 			}
 			else
 			{
-				num12 = 1;
-				ch = '+';
+				mantissaStart = 1;
+				expSign = '+';
 			}
-			builder2[(int) num4] = '.';
-			num4++;
+			output[(int) outPos] = '.';
+			outPos++;
 			int i;
 			int n;
 			int j;
 			if (lenPoint != 0)
 			{
-				 i = (int) num4;
-				 n = (int) num12;
+				 i = (int) outPos;
+				 n = (int) mantissaStart;
 				 j = 1;
-				while ((j <= num8))
+				while ((j <= digitCount))
 				{
-					if ((i < builder2.Length) && (n < builder.Length))
+					if ((i < output.Length) && (n < input.Length))
 					{
-						builder2[i++] = builder[n++];
+						output[i++] = input[n++];
 					}
 					else
 					{
@@ -1322,8 +1322,8 @@ namespace VulcanRTFuncs
 					}
 					j++;
 				}
-				num4 = iDecPos + 1;
-                i = (int) num4;
+				outPos = iDecPos + 1;
+                i = (int) outPos;
                 n = (int) (iDecPos + 1);
 
                 j = 1;
@@ -1339,9 +1339,9 @@ namespace VulcanRTFuncs
 
                 while (j <= lenPoint)
                 {
-                    if ((i < builder2.Length) && (n < builder.Length))
+                    if ((i < output.Length) && (n < input.Length))
                     {
-                        builder2[i++] = builder[n++];
+                        output[i++] = input[n++];
                     }
                     else
                     {
@@ -1349,18 +1349,18 @@ namespace VulcanRTFuncs
                     }
                     j++;
                 }
-				num4 += lenPoint;
+				outPos += lenPoint;
 			}
 			else
 			{
-				 i = (int) num4;
-				 n = (int) num12;
+				 i = (int) outPos;
+				 n = (int) mantissaStart;
 				 j = 1;
-				while ((j <= num8))
+				while ((j <= digitCount))
 				{
-					if ((i < builder2.Length) && (n < builder.Length))
+					if ((i < output.Length) && (n < input.Length))
 					{
-						builder2[i++] = builder[n++];
+						output[i++] = input[n++];
 					}
 					else
 					{
@@ -1372,74 +1372,74 @@ namespace VulcanRTFuncs
 			// When the mantissa plus "e", sign and two exponent digits would exceed the target
 			// width, the mantissa is cut to iLen-4 characters and rounded half-up on the first
 			// dropped digit (0x34 is '4').
-			if ((num8 + 2 + 2) > iLen)
+			if ((digitCount + 2 + 2) > iLen)
 			{
-				num4 = (iLen - 2) - 2;
-				num5 = 2;
-				if (((int) builder2[(int) num4]) > 0x34)
+				outPos = (iLen - 2) - 2;
+				expWidth = 2;
+				if (((int) output[(int) outPos]) > 0x34)
 				{
-					flag = true;
-					num6 = num4-1;
+					carry = true;
+					carryPos = outPos-1;
 				}
 				else
 				{
-					flag = false;
+					carry = false;
 				}
 				// The carry ripples leftwards through the digits. When it reaches the decimal
 				// point, every digit was a 9, so the lead digit becomes '1' and the exponent grows
 				// by one.
-				while (flag && (num6 != 0))
+				while (carry && (carryPos != 0))
 				{
-					digit = builder2[(int) num6];
+					digit = output[(int) carryPos];
 					if (digit != Vulcan.Runtime.State.DecimalSep)
 					{
 						digit++;
 						if (digit <= '9')
 						{
-							flag = false;
+							carry = false;
 						}
 						else
 						{
 							digit = '0';
 						}
-						builder2[(int) num6] = digit;
-						num6--;
+						output[(int) carryPos] = digit;
+						carryPos--;
 					}
 					else
 					{
-						flag = false;
-						builder2[0] = '1';
-						num17++;
+						carry = false;
+						output[0] = '1';
+						exponent++;
 					}
 				}
 			}
 			else
 			{
-				num4 = iDecPos + lenPoint + 1;
-				num5 = iLen - (num4 + 2);
+				outPos = iDecPos + lenPoint + 1;
+				expWidth = iLen - (outPos + 2);
 			}
-			builder2[(int) num4] = 'e';
-			builder2[(int) num4 + 1] = ch;
-			// The exponent is rendered at width num5. FormatLongDecimals pads with blanks, so those blanks are
+			output[(int) outPos] = 'e';
+			output[(int) outPos + 1] = expSign;
+			// The exponent is rendered at width expWidth. FormatLongDecimals pads with blanks, so those blanks are
 			// turned into zeros, for example " 3" becomes "03".
-			sExponent = FormatLongDecimals(num17, num5, 0);
+			sExponent = FormatLongDecimals(exponent, expWidth, 0);
 			sExponent = sExponent.Replace(' ', '0');
-			i = (int) num4;
+			i = (int) outPos;
 			n = 0;
-			// An exponent wider than num5 would index past sExponent. The catch stops the copy
+			// An exponent wider than expWidth would index past sExponent. The catch stops the copy
 			// there and the result keeps only the digits that fit.
 			try
 			{
-				for (j = 1; j <= num5; j++)
+				for (j = 1; j <= expWidth; j++)
 				{
-					builder2[i++] = sExponent[n++];
+					output[i++] = sExponent[n++];
 				}
 			}
 			catch
 			{
 			}
 			Vulcan.Runtime.State.DecimalSep = decimalSep;
-			result = builder2.ToString(0, Math.Min(builder2.Length, (int) (num4 + num5)));
+			result = output.ToString(0, Math.Min(output.Length, (int) (outPos + expWidth)));
 			return result;
 		}
         #endregion
