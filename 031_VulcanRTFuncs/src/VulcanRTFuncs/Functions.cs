@@ -224,17 +224,17 @@ namespace VulcanRTFuncs
 	{
 		bool retValue;
 		// Probes the end by seeking there, then compares with the remembered position.
-		int i1 = FTell(pHandle);
-		int j = FSeek(pHandle, 0, 2U);
+		int position = FTell(pHandle);
+		int endPosition = FSeek(pHandle, 0, 2U);
 		// At end of file the pointer is already at the end, so no restore seek is needed.
-		bool b = (i1 == j);
-		if (!b)
+		bool atEnd = (position == endPosition);
+		if (!atEnd)
 		{
 			// Moves the pointer back so that calling FEof never changes where the next read
 			// starts.
-			FSeek(pHandle, i1, 0U);
+			FSeek(pHandle, position, 0U);
 		}
-		retValue = b;
+		retValue = atEnd;
 		return retValue;
 	}
 
@@ -608,9 +608,9 @@ namespace VulcanRTFuncs
 	{
 		void* voidPtrRet;
 		// The share mode, creation disposition and attributes all come from the mode object.
-		IntPtr ptr5 = CreateFile(cFile, oFileMode.dwAccess, oFileMode.dwShare, null, oFileMode.dwCreate, oFileMode.dwAttributes, IntPtr.Zero);
+		IntPtr handle = CreateFile(cFile, oFileMode.dwAccess, oFileMode.dwShare, null, oFileMode.dwCreate, oFileMode.dwAttributes, IntPtr.Zero);
 		// -1 is the invalid-handle value that CreateFile returns on failure.
-		if (ptr5.ToInt32() == -1L)
+		if (handle.ToInt32() == -1L)
 		{
 			__SetFError();
 		}
@@ -619,7 +619,7 @@ namespace VulcanRTFuncs
 			FError(0x0);
 		}
 		// The handle is returned even on failure, so callers must check for -1 or FError().
-		voidPtrRet = ptr5.ToPointer();
+		voidPtrRet = handle.ToPointer();
 		return voidPtrRet;
 	}
 
@@ -821,13 +821,13 @@ namespace VulcanRTFuncs
 		__Usual oNIL = __Usual._NIL;
 		if ((a != null) && (a.Length > 0))
 		{
-			__Usual a1 = a[0];
+			__Usual array = a[0];
 			if (a.Length > 1)
 			{
-				__Usual a0 = a[1];
+				__Usual symMethod = a[1];
 				if (a.Length > 2)
 				{
-					__Usual uAligned = a[2];
+					__Usual symClassName = a[2];
 				}
 			}
 		}
@@ -1199,12 +1199,12 @@ namespace VulcanRTFuncs
 				oBagname = a[1];
 			}
 		}
-		string str6 = "";
+		string previousOrder = "";
 		// A missing bag name becomes an empty string, which leaves the choice of bag to the
 		// order-focus call.
 		Default(ref oBagname, "");
-		// str6 receives the name of the previously focused order, which is discarded here.
-		flag = VODBOrdSetFocus((string) oBagname, oOrder, ref str6);
+		// previousOrder receives the name of the previously focused order, which is discarded here.
+		flag = VODBOrdSetFocus((string) oBagname, oOrder, ref previousOrder);
 		return flag;
 	}
 
