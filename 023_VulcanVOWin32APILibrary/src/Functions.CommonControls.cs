@@ -109,12 +109,12 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>3) {k = __args__[3]; }
 			}
 			// Example: c=1, m=2, y=3, k=4 gives 0x04030201.
-			var u16c = (ushort)((uint)(byte)(m) << 8);
-			var num = (uint)((byte)(y)) << 16;
-			var num2 = (uint)((byte)(k)) << 24;
-			var num3 = (uint)((byte)(c) | (uint)(u16c));
-			var num4 = num | num2;
-			RetVal = num3 | num4;
+			var mBits = (ushort)((uint)(byte)(m) << 8);
+			var yBits = (uint)((byte)(y)) << 16;
+			var kBits = (uint)((byte)(k)) << 24;
+			var lowBytes = (uint)((byte)(c) | (uint)(mBits));
+			var highBytes = yBits | kBits;
+			RetVal = lowBytes | highBytes;
 			return RetVal;
 		}
 		public static int MAKELPARAM(ushort l, ushort h)
@@ -157,9 +157,9 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {lgid = __args__[0]; }
 				if (__args__.Length>1) {srtid = __args__[1]; }
 			}
-			var num = (uint)((ushort)(srtid)) << 16;
-			var num2 = (uint)((ushort)(lgid));
-			RetVal = num | num2;
+			var srtidBits = (uint)((ushort)(srtid)) << 16;
+			var lgidBits = (uint)((ushort)(lgid));
+			RetVal = srtidBits | lgidBits;
 			return RetVal;
 		}
 		[ClipperCallingConvention()]
@@ -662,10 +662,10 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {fore = __args__[0]; }
 				if (__args__.Length>1) {back = __args__[1]; }
 			}
-			var u16c = (uint)(back) << 8;
-			var num = u16c & 4278190080u;
-			var num2 = (uint)((uint)(fore));
-			RetVal = num | num2;
+			var backShifted = (uint)(back) << 8;
+			var backBits = backShifted & 4278190080u;
+			var foreBits = (uint)((uint)(fore));
+			RetVal = backBits | foreBits;
 			return RetVal;
 		}
 		[ClipperCallingConvention("cmyk")]
@@ -694,8 +694,8 @@ namespace VulcanVOWin32APILibrary
 		public static byte GetRValue(uint rgb)
 		{
 			var RetVal = default(byte);
-			var num = (byte)(rgb);
-			RetVal = num;
+			var red = (byte)(rgb);
+			RetVal = red;
 			return RetVal;
 		}
 		public static byte GetGValue(uint rgb)
@@ -703,18 +703,18 @@ namespace VulcanVOWin32APILibrary
 			var RetVal = default(byte);
 			// Drops the high word first and then shifts down bits 8 to 15. Example: 0x00336699
 			// gives 0x66.
-			var u16 = (ushort)((uint)(ushort)rgb >> 8);
-			var num = unchecked((byte)(u16));
-			RetVal = num;
+			var shifted = (ushort)((uint)(ushort)rgb >> 8);
+			var green = unchecked((byte)(shifted));
+			RetVal = green;
 			return RetVal;
 		}
 		public static byte GetBValue(uint rgb)
 		{
 			var RetVal = default(byte);
 			// Bits 16 to 23. Any high byte is discarded by the byte cast.
-			var num = rgb >> 16;
-			var num2 = unchecked((byte)(num));
-			RetVal = num2;
+			var shifted = rgb >> 16;
+			var blue = unchecked((byte)(shifted));
+			RetVal = blue;
 			return RetVal;
 		}
 		[ClipperCallingConvention("a", "b")]
@@ -728,8 +728,8 @@ namespace VulcanVOWin32APILibrary
 			}
 			// Both variants convert a to double before shifting, so they behave identically here
 			// regardless of the arithmetic or logical naming.
-			var num = (double)(a);
-			RetVal = (double)((__Usual)(num) >> b);
+			var aValue = (double)(a);
+			RetVal = (double)((__Usual)(aValue) >> b);
 			return RetVal;
 		}
 		[ClipperCallingConvention("a", "b")]
@@ -741,8 +741,8 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {a = __args__[0]; }
 				if (__args__.Length>1) {b = __args__[1]; }
 			}
-			var num = (double)(a);
-			RetVal = (double)((__Usual)(num) >> b);
+			var aValue = (double)(a);
+			RetVal = (double)((__Usual)(aValue) >> b);
 			return RetVal;
 		}
 		[ClipperCallingConvention("p", "s")]
@@ -822,8 +822,8 @@ namespace VulcanVOWin32APILibrary
 			var RetVal = default(ushort);
 			var num = lcid;
 			// The sort id is bits 16 to 19. Example: 0x00010407 gives 1.
-			var num2 = 1048575 & num;
-			RetVal = (ushort)(num2 >> 16);
+			var sortBits = 1048575 & num;
+			RetVal = (ushort)(sortBits >> 16);
 			return RetVal;
 		}
 		[ClipperCallingConvention("i")]
@@ -929,9 +929,9 @@ namespace VulcanVOWin32APILibrary
 		{
 			int RetVal;
 			// Each coordinate keeps only its low 16 bits. Example: x=-1, y=2 gives 0x0002FFFF.
-			var i16 = unchecked((ushort)(pt->x));
-			var i17 = unchecked((ushort)(pt->y));
-			RetVal = VulcanRTFuncs.Functions.MakeLong(i16, i17);
+			var x = unchecked((ushort)(pt->x));
+			var y = unchecked((ushort)(pt->y));
+			RetVal = VulcanRTFuncs.Functions.MakeLong(x, y);
 			return RetVal;
 		}
 		public static bool PostAppMessage(uint idThread, uint wMsg, uint wParam, int lParam)
