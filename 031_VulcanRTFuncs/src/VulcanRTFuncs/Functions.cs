@@ -121,8 +121,7 @@ namespace VulcanRTFuncs
 	public static bool FCopy(string cSource, string cTarget)
 	{
 		// The two-argument form always overwrites an existing target.
-		bool flag = FCopy(cSource, cTarget, true);
-		return flag;
+		return FCopy(cSource, cTarget, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy2/*" />
@@ -183,8 +182,7 @@ namespace VulcanRTFuncs
 	public static unsafe void* FCreate(string cFile) 
 	{
 		// The default creation uses no attributes (0).
-		void* voidPtrRet = FCreate(cFile, 0U);
-		return voidPtrRet;
+		return FCreate(cFile, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
@@ -249,15 +247,13 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FGets2/*" />
 	public static unsafe string FGets2(void* pHandle, uint dwCount) 
 	{
-		string strRet = FGets(pHandle, dwCount);
-		return strRet;
+		return FGets(pHandle, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FOpen/*" />
 	public static unsafe void* FOpen(string cFile)
 	{
-		void* voidPtrRet = FOpen(cFile, 0U);
-		return voidPtrRet;
+		return FOpen(cFile, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FOpen2/*" />
@@ -274,29 +270,25 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPathName/*" />
 	public static string FPathName()
 	{
-		string strRet = Vulcan.Runtime.State.FPathName;
-		return strRet;
+		return Vulcan.Runtime.State.FPathName;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts/*" />
 	public static unsafe uint FPuts(void* pHandle, string c)
 	{
-		uint dwRet = FWriteLine(pHandle, c);
-		return dwRet;
+		return FWriteLine(pHandle, c);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts2/*" />
 	public static unsafe uint FPuts(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FWriteLine(pHandle, c, dwCount);
-		return dwRet;
+		return FWriteLine(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts3/*" />
 	public static unsafe uint FPuts3(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FPuts(pHandle, c, dwCount);
-		return dwRet;
+		return FPuts(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRead/*" />
@@ -304,8 +296,7 @@ namespace VulcanRTFuncs
 		uint dwCount)
 	{
 		// False selects a raw read with no character conversion.
-		uint dwRet = _FRead(pHandle, ref refC, dwCount, false);
-		return dwRet;
+		return _FRead(pHandle, ref refC, dwCount, false);
 	}
 
 	/// <summary>
@@ -336,23 +327,20 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecCount/*" />
 	public static uint RecCount()
 	{
-		uint dwRet = VODBLastRec();
-		return dwRet;
+		return VODBLastRec();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadLine/*" />
 	public unsafe static string FReadLine(void* pHandle)
 	{
 		// A count of zero is passed on as the line length for the single-argument form.
-		string strRet = FReadLine(pHandle, 0U);
-		return strRet;
+		return FReadLine(pHandle, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadLine2/*" />
 	public unsafe static string FReadLine2(void* pHandle, uint dwCount)
 	{
-		string strRet = FReadLine(pHandle, dwCount);
-		return strRet;
+		return FReadLine(pHandle, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadStr/*" />
@@ -371,8 +359,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'_VOLoadLibrary()' is not supported, use VulcanLoadLibrary() instead.", true)]
 	public unsafe static void* _VOLoadLibrary(string libPath)
 	{
-		void* voidPtrRet = null;
-		return voidPtrRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadText/*" />
@@ -380,8 +367,7 @@ namespace VulcanRTFuncs
 		uint dwCount)
 	{
 		// Text reads convert characters only when the ANSI setting is off.
-		uint dwRet = _FRead(pHandle, ref refC, dwCount, !SetAnsi());
-		return dwRet;
+		return _FRead(pHandle, ref refC, dwCount, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRename/*" />
@@ -442,53 +428,46 @@ namespace VulcanRTFuncs
 	public static unsafe int FSeek3(void* pHandle, int lOffset, 
 		uint dwOrigin) 
 	{
-		int intRet = FSeek(pHandle, lOffset, dwOrigin);
-		return intRet;
+		return FSeek(pHandle, lOffset, dwOrigin);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FTell/*" />
 	public static unsafe int FTell(void* pHandle) 
 	{
 		// A zero move from the current position reports the position without changing it.
-		int intRet = FSeek(pHandle, 0, 1U);
-		return intRet;
+		return FSeek(pHandle, 0, 1U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWrite/*" />
 	public static unsafe uint FWrite(void* pHandle, string c) 
 	{
 		// The string must not be null, because its length is read first.
-		uint wRet = FWrite(pHandle, c, (uint) c.Length);
-		return wRet;
+		return FWrite(pHandle, c, (uint) c.Length);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWrite2/*" />
 	public static unsafe uint FWrite(void* pHandle, string c, uint dwCount) 
 	{
-		uint wRet = _FWrite(pHandle, c, dwCount, false);
-		return wRet;
+		return _FWrite(pHandle, c, dwCount, false);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteLine3/*" />
 	public static unsafe uint FWriteLine3(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FWriteLine(pHandle, c, dwCount);
-		return dwRet;
+		return FWriteLine(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteText/*" />
 	public static unsafe uint FWriteText(void* pHandle, string c) 
 	{
 		// As with reading, conversion is applied only when the ANSI setting is off.
-		uint wRet = _FWrite(pHandle, c, (uint) c.Length, !SetAnsi());
-		return wRet;
+		return _FWrite(pHandle, c, (uint) c.Length, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteText2/*" />
 	public static unsafe uint FWriteText(void* pHandle, string c, uint dwCount) 
 	{
-		uint wRet = _FWrite(pHandle, c, dwCount, !SetAnsi());
-		return wRet;
+		return _FWrite(pHandle, c, dwCount, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/GetFAttr/*" />
@@ -557,15 +536,13 @@ namespace VulcanRTFuncs
 		{
 			cFileSpec += "*.*";
 		}
-		string strFileSpec = cFileSpec;
-		return strFileSpec;
+		return cFileSpec;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NetErr/*" />
 	public static bool NetErr()
 	{
-		bool flag = Vulcan.Runtime.State.NetErr;
-		return flag;
+		return Vulcan.Runtime.State.NetErr;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NetErr2/*" />
@@ -583,8 +560,7 @@ namespace VulcanRTFuncs
 	public static int RecSize()
 	{
 		// Info code 7 is read from the current work area and narrowed to int.
-		int cnt = (int) DBInfo(7);
-		return cnt;
+		return (int) DBInfo(7);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/WorkDir/*" />
@@ -633,22 +609,19 @@ namespace VulcanRTFuncs
 	{
 		// The true flag is shared by AsSymbol, String2Symbol and the UpperA variants; String2Atom
 		// and SysAddAtom leave it out.
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol2/*" />
 	public static __Symbol AsSymbol(__Symbol s) 
 	{
-		__Symbol symRet = s;
-		return symRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol3/*" />
 	public static __Symbol AsSymbol(__Psz p) 
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p), true);
-		return symRet;
+		return new __Symbol(Psz2String(p), true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol4/*" />
@@ -680,85 +653,73 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ConcatAtom/*" />
 	public static __Symbol ConcatAtom(__Symbol s1, __Symbol s2)
 	{
-		__Symbol symRet = new __Symbol(s1, s2);
-		return symRet;
+		return new __Symbol(s1, s2);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ConcatAtom3/*" />
 	public static __Symbol ConcatAtom3(__Symbol s1, __Symbol s2, __Symbol s3)
 	{
-		__Symbol symRet = new __Symbol(s1, s2, s3);
-		return symRet;
+		return new __Symbol(s1, s2, s3);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MaxAtom/*" />
 	public static uint MaxAtom() 
 	{
-		uint dwRet = __Symbol.MaxAtom();
-		return dwRet;
+		return __Symbol.MaxAtom();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/String2Atom/*" />
 	public static __Symbol String2Atom(string s) 
 	{
-		__Symbol symRet = new __Symbol(s);
-		return symRet;
+		return new __Symbol(s);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NewLocks/*" />
 	public static bool NewLocks()
 	{
-		bool flag = NewIndexLock();
-		return flag;
+		return NewIndexLock();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/String2Symbol/*" />
 	public static __Symbol String2Symbol(string s) 
 	{
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Symbol2String/*" />
 	public static string Symbol2String(__Symbol s) 
 	{
-		string strRet = s.ToString();
-		return strRet;
+		return s.ToString();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtom(string s)
 	{
-		__Symbol symRet = new __Symbol(s);
-		return symRet;
+		return new __Symbol(s);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtom(__Psz p)
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p));
-		return symRet;
+		return new __Symbol(Psz2String(p));
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtomUpperA/*" />
 	public static __Symbol SysAddAtomUpperA(string s)
 	{
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtomUpperA(__Psz p)
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p), true);
-		return symRet;
+		return new __Symbol(Psz2String(p), true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysGetAtomName/*" />
 	public static __Psz SysGetAtomName(__Symbol s)
 	{
-		__Psz pRet = s.SysGetAtomName();
-		return pRet;
+		return s.SysGetAtomName();
 	}
 
 	#endregion
@@ -768,8 +729,7 @@ namespace VulcanRTFuncs
 	public static uint _GetCmdShow()
 	{
 		// 1 is SW_SHOWNORMAL, as the attribute text states.
-		uint dwRet = 1;
-		return dwRet;
+		return 1;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_GetFirstParam/*" />
@@ -777,39 +737,34 @@ namespace VulcanRTFuncs
 	public unsafe static __Usual _GetFirstParam(ref void* pptrStart,
 		void* ptrFirst, uint dwTypeFirst, uint dwType)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_GetNextParam/*" />
 	[Obsolete("'_GetNextParam()' is not supported", true)]
 	public unsafe static __Usual _GetNextParam(ref void* pptrStart, uint dwType)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsCodeBlock/*" />
 	public static bool IsCodeBlock(__Usual u)
 	{
-		bool flag = u.IsCodeBlock;
-		return flag;
+		return u.IsCodeBlock;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_VOFreeLibrary/*" />
 	[Obsolete("'_VOFreeLibrary()' is not supported. Assemblies cannot be unloaded.", true)]
 	public unsafe static bool _VOFreeLibrary(void* hModule) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Ansi2OemA/*" />
 	[Obsolete("'Ansi2OemA()' is not supported, use Ansi2Oem() or Ansi2OemBuff() instead", true)]
 	public static string Ansi2OemA(string c) 
 	{
-		string strRet = c;
-		return strRet;
+		return c;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ASendClass/*" />
@@ -839,8 +794,7 @@ namespace VulcanRTFuncs
 	[Obsolete("Bin2F() is not supported, use Bin2Real8() instead", true)]
 	public static __VOFloat Bin2F(string c) 
 	{
-		__VOFloat fRet = new __VOFloat(0.0, 0, 0);
-		return fRet;
+		return new __VOFloat(0.0, 0, 0);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Collect/*" />
@@ -853,8 +807,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'CollectCount()' is not supported", true)]
 	public static uint CollectCount() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/CollectForced/*" />
@@ -867,8 +820,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'CreateGCDump()' is not supported", true)]
 	public unsafe static uint CreateGCDump(void* pDump, uint nValType)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/CreateVOThread/*" />
@@ -877,56 +829,49 @@ namespace VulcanRTFuncs
 		uint nStackSize, void* pFunc, void* pParam, uint dwFlags,
 		uint* pdwID) 
 	{
-		void* voidPtrRet = null;
-		return voidPtrRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DBToSB/*" />
 	[Obsolete("'DBToSB()' is not supported", true)]
 	public static string DBToSB(string s)
 	{
-		string strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynCheckError/*" />
 	[Obsolete("'DynCheckError()' is not supported and always returns 0")]
 	public static uint DynCheckError() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoFree/*" />
 	[Obsolete("'DynInfoFree()' is not supported", true)]
 	public static uint DynInfoFree() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoMax/*" />
 	[Obsolete("'DynInfoMax()' is not supported", true)]
 	public static uint DynInfoMax() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoSize/*" />
 	[Obsolete("'DynInfoSize()' is not supported", true)]
 	public static uint DynInfoSize()
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoUsed/*" />
 	[Obsolete("'DynInfoUsed()' is not supported", true)]
 	public static uint DynInfoUsed() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	internal static RDDBase CheckWorkareaOpen(string sFuncName)
@@ -950,48 +895,42 @@ namespace VulcanRTFuncs
 	[Obsolete("'DynProtect()' is not supported", true)]
 	public static bool DynProtect(bool lSet) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynSize/*" />
 	[Obsolete("'DynSize()' is not supported", true)]
 	public static uint DynSize()
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceArray/*" />
 	[Obsolete("DynToOldSpaceArray() is not supported", true)]
 	public static __Array DynToOldSpaceArray(__Array a) 
 	{
-		__Array aRet = null;
-		return aRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceFloat/*" />
 	[Obsolete("DynToOldSpaceFloat() is not supported (FLOAT is not a reference type in Vulcan.NET)", true)]
 	public static __VOFloat DynToOldSpaceFloat(__VOFloat f) 
 	{
-		__VOFloat fRet = new __VOFloat(0.0, 0, 0);
-		return fRet;
+		return new __VOFloat(0.0, 0, 0);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceObject/*" />
 	[Obsolete("DynToOldSpaceObject() is not supported", true)]
 	public static object DynToOldSpaceObject(object o) 
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceString/*" />
 	[Obsolete("DynToOldSpaceString() is not supported (System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi() may be a possible alternative)", true)]
 	public static string DynToOldSpaceString(string s)
 	{
-		string strRet = null;
-		return strRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynUnlock/*" />
@@ -1018,8 +957,7 @@ namespace VulcanRTFuncs
 	[Obsolete("ErrorFunc() is not supported", true)]
 	public unsafe static __Usual ErrorFunc(void* ptrErrInfo) 
 	{
-		__Usual uRet = __Usual._NIL;
-		return uRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ErrorGen/*" />
@@ -1051,8 +989,7 @@ namespace VulcanRTFuncs
 	[Obsolete("F2Bin() is not supported, use Real82Bin() instead", true)]
 	public static string F2Bin(__VOFloat n)
 	{
-		string strRet = "";
-		return strRet;
+		return "";
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FxOpen/*" />
@@ -1060,24 +997,21 @@ namespace VulcanRTFuncs
 	public unsafe static void* FxOpen(string cFile, uint dwMode,
 		string cPath) 
 	{
-		void* voidPtrRet = (void*)-1;
-		return voidPtrRet;
+		return (void*)-1;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/InCollect/*" />
 	[Obsolete("'InCollect()' is not supported and always returns FALSE")]
 	public static bool InCollect()
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsDynPtr/*" />
 	[Obsolete("'IsDynPtr()' is not supported", true)]
 	public unsafe static bool IsDynPtr(void* ptrVar) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FieldGetArea/*" />
@@ -1110,16 +1044,14 @@ namespace VulcanRTFuncs
 	[Obsolete("'IsOldSpace()' is not supported and always returns FALSE")]
 	public static bool IsOldSpace(__Usual u) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceArray/*" />
 	[Obsolete("'IsOldSpaceArray()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceArray(__Array a) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FieldGetAlias/*" />
@@ -1156,32 +1088,28 @@ namespace VulcanRTFuncs
 	[Obsolete("'IsOldSpaceFloat()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceFloat(__VOFloat f) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceObject/*" />
 	[Obsolete("'IsOldSpaceObject()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceObject(object o) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceString/*" />
 	[Obsolete("'IsOldSpaceString()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceString(string c) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MAssign/*" />
 	[Obsolete("'MAssign()' is not supported", true)]
 	public static __Usual MAssign(string cExp, __Usual xValue)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DBSetOrder/*" />
@@ -1212,24 +1140,21 @@ namespace VulcanRTFuncs
 	[Obsolete("'MCShort()' is not supported", true)]
 	public static bool MCShort()
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MCShort2/*" />
 	[Obsolete("'MCShort()' is not supported", true)]
 	public static bool MCShort(bool l) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpAlloc/*" />
 	[Obsolete("'MemGrpAlloc()' is not supported, returning MemAlloc in stead", true)]
 	public unsafe static void* MemGrpAlloc(uint nGroup, uint nSize) 
 	{
-		void* voidPtrRet = MemAlloc(nSize);
-		return voidPtrRet;
+		return MemAlloc(nSize);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpCAlloc/*" />
@@ -1237,88 +1162,77 @@ namespace VulcanRTFuncs
 	public unsafe static void* MemGrpCAlloc(uint nGroup, uint wCount,
 		uint wElSize) 
 	{
-		void* voidPtrRet = MemCAlloc(wCount, wElSize);
-		return voidPtrRet;
+		return MemCAlloc(wCount, wElSize);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpClose/*" />
 	[Obsolete("'MemGrpClose()' is not supported", true)]
 	public static uint MemGrpClose(uint dwGroup) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpOpen/*" />
 	[Obsolete("'MemGrpOpen()' is not supported", true)]
 	public static uint MemGrpOpen() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Memory/*" />
 	[Obsolete("'Memory()' is not supported", true)]
 	public static uint Memory(int iFunc) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarBlock/*" />
 	[Obsolete("'MemVarBlock()' is not supported", true)]
 	public static object MemVarBlock(string cVar) 
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetMaxDynSize/*" />
 	[Obsolete("'SetMaxDynSize()' is not supported and has no effect", false)]
 	public static uint SetMaxDynSize(uint dwBytes)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarBlockSym/*" />
 	[Obsolete("'MemVarBlockSym()' is not supported", true)]
 	public static object MemVarBlockSym(__Symbol cVar)
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarGet/*" />
 	[Obsolete("'MemVarGet()' is not supported", true)]
 	public static __Usual MemVarGet(string cVar) 
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarPut/*" />
 	[Obsolete("'MemVarPut()' is not supported", true)]
 	public static __Usual MemVarPut(string cVar, __Usual uValue) 
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemWalk/*" />
 	[Obsolete("'MemWalk()' is not supported and always returns TRUE")]
 	public static bool MemWalk() 
 	{
-		bool flag = true;
-		return flag;
+		return true;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Oem2OAnsiA/*" />
 	[Obsolete("'Oem2OAnsiA()' is not supported, use Oem2Ansi() or Oem2AnsiBuff() instead", true)]
 	public static string Oem2OAnsiA(string c)
 	{
-		string strRet = c;
-		return strRet;
+		return c;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/OldSpaceFreeArray/*" />
@@ -1343,8 +1257,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'SBToDB()' is not supported", true)]
 	public static string SBToDB(string s)
 	{
-		string strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SendClass/*" />
@@ -1374,8 +1287,7 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { })]
 	public static bool SetErrorLog(params __Usual[] a)
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetDefaultDir/*" />
@@ -1390,24 +1302,21 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { })]
 	public static string GetDefaultDir(params __Usual[] a)
 	{
-		string strRet = "";
-		return strRet;
+		return "";
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetKidStackSize/*" />
 	[Obsolete("'SetKidStackSize()' is not supported and has no effect", false)]
 	public static uint SetKidStackSize(uint dwBytes)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetMaxDynSpace/*" />
 	[Obsolete("'SetMaxDynSpace()' is not supported and has no effect", false)]
 	public static uint SetMaxDynSpace(uint dwBytes) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 	}
 }
