@@ -215,7 +215,6 @@ namespace VulcanRTFuncs
 		public static string Transform(string c, string cPicture)
 		{
 			TransformFunc nPicFunc = TransformFunc.None;
-			string result;
 			string template = "";
 			string formatted = "";
 			string templateChar = "";
@@ -265,8 +264,7 @@ namespace VulcanRTFuncs
 					k++;
 				}
 			}
-			result = formatted;
-			return result;
+			return formatted;
 		}
 
 		/// <summary>Format USUAL values.</summary>
@@ -764,7 +762,6 @@ namespace VulcanRTFuncs
         #region STR
         internal static string LongToString(long lVal) 
 		{
-			string lpsString;
 			string sZero = "";
 			try 
 			{
@@ -773,8 +770,7 @@ namespace VulcanRTFuncs
 			catch 
 			{
 			}
-			lpsString = sZero;
-			return lpsString;
+			return sZero;
 		}
 	
 		/// <summary>
@@ -882,7 +878,6 @@ namespace VulcanRTFuncs
 		/// </summary>
 		internal static string FormatLongDecimals(long lSource, uint uiLen, uint uiDec) 
 		{
-			string result;
 			int iStateDigits;
 			string retVal = "";
 			iStateDigits = (int) uiLen;
@@ -907,8 +902,7 @@ namespace VulcanRTFuncs
 			catch 
 			{
 			}
-			result = retVal;
-			return result;
+			return retVal;
 		}
 	
 		/// <summary>
@@ -1017,7 +1011,6 @@ namespace VulcanRTFuncs
 		/// </summary>
 		internal static __Usual FormatFixedPoint(double xd, uint nSize, uint nDec) 
 		{
-			__Usual result;
 			string numberString = "";
 			if (enUsNumberFormat == null)
 			{
@@ -1033,8 +1026,7 @@ namespace VulcanRTFuncs
 			{
 				numberString = xd.ToString("0",enUsNumberFormat);
 			}
-			result = numberString;
-			return result;
+			return numberString;
 		}
 	
 		/// <summary>
@@ -1044,7 +1036,6 @@ namespace VulcanRTFuncs
 		/// </summary>
 		internal static string AlignNumber(string lpbNum, uint uiLen, uint uiDec) 
 		{
-			string result;
 			StringBuilder builder = new StringBuilder(0x100);
 			builder.Append(' ', 0x100);
 			uint nDecPos = 0;
@@ -1172,8 +1163,7 @@ namespace VulcanRTFuncs
 					dest--;
 				}
 			}
-			result = builder.ToString(0, Math.Min((int) uiLen, 0x100));
-			return result;
+			return builder.ToString(0, Math.Min((int) uiLen, 0x100));
 		}
 	
 		/// <summary>

@@ -69,7 +69,6 @@ namespace VulcanRTFuncs
 	///				</summary>
 	public static string FAttr2String(uint dwAttributes)
 	{
-		string retValue;
 		string c = "";
 		// Maps the standard Win32 attribute bits to letters in a fixed order: D(16), V(8), A(32),
 		// H(2), R(1), S(4). For example 0x23 (archive, hidden, read-only) gives "AHR". Other bits
@@ -98,8 +97,7 @@ namespace VulcanRTFuncs
 		{
 			c += "S";
 		}
-		retValue = c;
-		return retValue;
+		return c;
 	}
 
 	/// <summary>
@@ -108,13 +106,11 @@ namespace VulcanRTFuncs
 	[SuppressUnmanagedCodeSecurity]
 	public static unsafe bool FCommit(void* pHandle) 
 	{
-		bool retValue;
 		// The old handle is a raw Win32 handle, so it is wrapped in an IntPtr for the native call.
 		bool b = FlushFileBuffers(new IntPtr(pHandle));
 		// NetErr is set to true when the flush fails and cleared when it succeeds.
 		NetErr(!b);
-		retValue = b;
-		return retValue;
+		return b;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy/*" />
@@ -127,7 +123,6 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy2/*" />
 	public static bool FCopy(string cSource, string cTarget, bool lOverWrite)
 	{
-		bool flag1;
 		bool result = false;
 		// Any exception (missing source, existing target without overwrite, access denied, bad
 		// path) becomes a false result; no error details are kept.
@@ -139,14 +134,12 @@ namespace VulcanRTFuncs
 		catch
 		{
 		}
-		flag1 = result;
-		return flag1;
+		return result;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DeleteRTRegKey/*" />
 	public static bool DeleteRTRegKey(string cSubKey)
 	{
-		bool flag;
 		RegistryKey key = null;
 		// Both hives are tried independently, so a failure in the machine hive does not stop the
 		// current-user attempt.
@@ -174,8 +167,7 @@ namespace VulcanRTFuncs
 		catch
 		{
 		}
-		flag = key != null;
-		return flag;
+		return key != null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate/*" />
@@ -188,39 +180,32 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, uint dwAttributes)
 	{
-		void* voidPtrRet;
 		// The same access mode value is used by every FCreate overload; only the attribute part
 		// differs.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, dwAttributes);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, int dwAttributes)
 	{
-		void* voidPtrRet;
 		// A negative int keeps its bit pattern when cast, so callers may pass attribute masks
 		// either as int or uint.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, (uint) dwAttributes);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, __Usual uAttributes) 
 	{
-		void* voidPtrRet;
 		// String, numeric or NIL attributes are accepted; see GetFAttr for the letter mapping.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, GetFAttr(uAttributes));
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FEof/*" />
 	public static unsafe bool FEof(void* pHandle) 
 	{
-		bool retValue;
 		// Probes the end by seeking there, then compares with the remembered position.
 		int position = FTell(pHandle);
 		int endPosition = FSeek(pHandle, 0, 2U);
@@ -232,8 +217,7 @@ namespace VulcanRTFuncs
 			// starts.
 			FSeek(pHandle, position, 0U);
 		}
-		retValue = atEnd;
-		return retValue;
+		return atEnd;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FFlush/*" />
@@ -259,12 +243,10 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FOpen2/*" />
 	public static unsafe void* FOpen(string cFile, uint dwAttributes)
 	{
-		void* voidPtrRet;
 		// Open passes the caller's value as the access mode and zero attributes; creation also
 		// goes through InternalFCreate.
 		VulcanFileMode accessMode = new VulcanFileMode(dwAttributes, 0U);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPathName/*" />
@@ -305,7 +287,6 @@ namespace VulcanRTFuncs
 	/// </summary>
 	internal unsafe static __Psz _String2Psz(string s) 
 	{
-		__Psz bRet;
 		// The string must not be null.
 		int num = s.Length;
 		Vulcan.Runtime.State.ScratchDataSize = num + 1;
@@ -320,8 +301,7 @@ namespace VulcanRTFuncs
 		voidPtrBuffer[num] = 0;
 		// The returned pointer refers to the shared scratch buffer, not to memory owned by the
 		// result.
-		bRet = new __Psz((IntPtr) voidPtrBuffer);
-		return bRet;
+		return new __Psz((IntPtr) voidPtrBuffer);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecCount/*" />
@@ -346,13 +326,11 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadStr/*" />
 	public unsafe static string FreadStr(void* pHandle, uint dwCount)
 	{
-		string strRet;
 		string s = "";
 		// The byte count read is discarded; the caller only gets the text, which may be shorter
 		// than requested.
 		_FRead(pHandle, ref s, dwCount, false);
-		strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_VOLoadLibrary/*" />
@@ -373,7 +351,6 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRename/*" />
 	public static bool FRename(string cSource, string cTarget)
 	{
-		bool flag1;
 		bool flag = false;
 		try
 		{
@@ -383,8 +360,7 @@ namespace VulcanRTFuncs
 		catch
 		{
 		}
-		flag1 = flag;
-		return flag1;
+		return flag;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRewind/*" />
@@ -404,7 +380,6 @@ namespace VulcanRTFuncs
 	[SuppressUnmanagedCodeSecurity]
 	public static unsafe int FSeek(void* pHandle, int lOffset, uint dwOrigin)
 	{
-		int intRet;
 		// Origins follow SetFilePointer: 0 from start, 1 from current position, 2 from end.
 		// Passing IntPtr.Zero for the high part limits offsets to 32 bits.
 		uint ret = SetFilePointer(new IntPtr(pHandle), lOffset, 
@@ -420,8 +395,7 @@ namespace VulcanRTFuncs
 			FError(0x0);
 		}
 		// Positions above 2 GB come back negative after the cast.
-		intRet = (int) ret;
-		return intRet;
+		return (int) ret;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FSeek3/*" />
@@ -548,12 +522,10 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NetErr2/*" />
 	public static bool NetErr(bool l) 
 	{
-		bool flag1;
 		// Returns the previous flag so callers can save and restore it.
 		bool netError = Vulcan.Runtime.State.NetErr;
 		Vulcan.Runtime.State.NetErr = l;
-		flag1 = netError;
-		return flag1;
+		return netError;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecSize/*" />
@@ -566,7 +538,6 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/WorkDir/*" />
 	public static string WorkDir()
 	{
-		string strRet;
 		string cDir = "";
 		// Uses the folder of the assembly that called this method, not the current directory.
 		cDir = Path.GetDirectoryName(Assembly.GetCallingAssembly().ManifestModule.FullyQualifiedName);
@@ -575,14 +546,12 @@ namespace VulcanRTFuncs
 		{
 			cDir += Path.DirectorySeparatorChar.ToString();
 		}
-		strRet = cDir;
-		return strRet;
+		return cDir;
 	}
 
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static void* InternalFCreate(string cFile, VulcanFileMode oFileMode)
 	{
-		void* voidPtrRet;
 		// The share mode, creation disposition and attributes all come from the mode object.
 		IntPtr handle = CreateFile(cFile, oFileMode.dwAccess, oFileMode.dwShare, null, oFileMode.dwCreate, oFileMode.dwAttributes, IntPtr.Zero);
 		// -1 is the invalid-handle value that CreateFile returns on failure.
@@ -595,8 +564,7 @@ namespace VulcanRTFuncs
 			FError(0x0);
 		}
 		// The handle is returned even on failure, so callers must check for -1 or FError().
-		voidPtrRet = handle.ToPointer();
-		return voidPtrRet;
+		return handle.ToPointer();
 	}
 
 	#endregion
@@ -772,7 +740,6 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { "a", "symMethod", "symClassName" })]
 	public static __Array ASendClass(params __Usual[] a)
 	{
-		__Array aRet;
 		__Usual oNIL = __Usual._NIL;
 		if ((a != null) && (a.Length > 0))
 		{
@@ -786,8 +753,7 @@ namespace VulcanRTFuncs
 				}
 			}
 		}
-		aRet = (__Array) oNIL;
-		return aRet;
+		return (__Array) oNIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Bin2F/*" />
@@ -944,13 +910,11 @@ namespace VulcanRTFuncs
 	[Obsolete("ErrorCount() is not supported", true)]
 	public static uint ErrorCount(params __Usual[] a)
 	{
-		uint dwRet;
 		if ((a != null) && (a.Length > 0))
 		{
 			__Usual w = a[0];
 		}
-		dwRet = 0x00;
-		return dwRet;
+		return 0x00;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ErrorFunc/*" />
@@ -1265,7 +1229,6 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { "o", "symMethod", "symClassName" })]
 	public static __Usual SendClass(params __Usual[] a)
 	{
-		__Usual xRet;
 		if ((a != null) && (a.Length > 0))
 		{
 			__Usual o = a[0];
@@ -1278,8 +1241,7 @@ namespace VulcanRTFuncs
 				}
 			}
 		}
-		xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetErrorLog/*" />
