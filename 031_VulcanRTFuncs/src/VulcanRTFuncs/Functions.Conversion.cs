@@ -22,10 +22,10 @@ namespace VulcanRTFuncs
 			// leading '@' is returned as the template with no flags. Unknown flag letters are
 			// ignored.
 			string picture;
-			char pictureType;
+			char flagChar;
             int pictureLen;
-			string functions = "";
-            functions = "";
+			string template = "";
+            template = "";
             pictureLen = cPicture.Length;
 			nPicFunc = TransformFunc.None;
 			if ((pictureLen <= 1) || (cPicture[0] != '@'))
@@ -33,66 +33,66 @@ namespace VulcanRTFuncs
 				picture = cPicture;
 				return picture;
 			}
-			for (int num = 1; num <= (pictureLen - 1); num++)
+			for (int pos = 1; pos <= (pictureLen - 1); pos++)
 			{
-				pictureType = cPicture[num];
-				if (! char.IsWhiteSpace(pictureType))
+				flagChar = cPicture[pos];
+				if (! char.IsWhiteSpace(flagChar))
 				{
-					if ((pictureType == 'B') || (pictureType == 'b'))
+					if ((flagChar == 'B') || (flagChar == 'b'))
 					{
 						nPicFunc |= TransformFunc.Left;
 					}
-					else if ((pictureType == 'C') || (pictureType == 'c'))
+					else if ((flagChar == 'C') || (flagChar == 'c'))
 					{
 						nPicFunc |= TransformFunc.Credit;
 					}
-					else if ((pictureType == 'D') || (pictureType == 'd'))
+					else if ((flagChar == 'D') || (flagChar == 'd'))
 					{
 						nPicFunc |= TransformFunc.Date;
 					}
-					else if ((pictureType == 'E') || (pictureType == 'e'))
+					else if ((flagChar == 'E') || (flagChar == 'e'))
 					{
 						nPicFunc |= TransformFunc.British;
 					}
-					else if ((pictureType == 'R') || (pictureType == 'r'))
+					else if ((flagChar == 'R') || (flagChar == 'r'))
 					{
 						nPicFunc |= TransformFunc.NonTemplate;
 					}
-					else if ((pictureType == 'X') || (pictureType == 'x'))
+					else if ((flagChar == 'X') || (flagChar == 'x'))
 					{
 						nPicFunc |= TransformFunc.Debit;
 					}
-					else if ((pictureType == 'Z') || (pictureType == 'z'))
+					else if ((flagChar == 'Z') || (flagChar == 'z'))
 					{
 						nPicFunc |= TransformFunc.ZeroBlank;
 					}
-					else if (pictureType == '(')
+					else if (flagChar == '(')
 					{
 						nPicFunc |= TransformFunc.ParenLeft;
 					}
-					else if (pictureType == ')')
+					else if (flagChar == ')')
 					{
 						nPicFunc |= TransformFunc.ParenRight;
 					}
-					else if (pictureType == '!')
+					else if (flagChar == '!')
 					{
 						nPicFunc |= TransformFunc.Upper;
 					}
-					else if ((pictureType == 'Y') || (pictureType == 'y'))
+					else if ((flagChar == 'Y') || (flagChar == 'y'))
 					{
 						nPicFunc |= TransformFunc.YesNo;
 					}
 					continue;
 				}
 				// Whitespace as the last character leaves the template empty.
-				if (num + 1 < pictureLen)
+				if (pos + 1 < pictureLen)
 				{
-					functions = cPicture.Substring(num + 1);
+					template = cPicture.Substring(pos + 1);
 				}
-				picture = functions;
+				picture = template;
 				return picture;
 			}
-			picture = functions;
+			picture = template;
 			return picture;
 		}
 		/// <summary>Format VODate values.</summary>

@@ -107,10 +107,10 @@ namespace VulcanRTFuncs
 	public static unsafe bool FCommit(void* pHandle) 
 	{
 		// The old handle is a raw Win32 handle, so it is wrapped in an IntPtr for the native call.
-		bool b = FlushFileBuffers(new IntPtr(pHandle));
+		bool flushed = FlushFileBuffers(new IntPtr(pHandle));
 		// NetErr is set to true when the flush fails and cleared when it succeeds.
-		NetErr(!b);
-		return b;
+		NetErr(!flushed);
+		return flushed;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy/*" />
