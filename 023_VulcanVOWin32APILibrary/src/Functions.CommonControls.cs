@@ -17,8 +17,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static short SQL_POSITION_TO(void* hstmt, ushort irow)
 		{
-			var RetVal = SQLSetPos(hstmt, irow, (ushort)(0), (ushort)(0));
-			return RetVal;
+			return SQLSetPos(hstmt, irow, (ushort)(0), (ushort)(0));
 		}
 		/// <summary>
 		/// Same operation code as SQL_POSITION_TO, but the caller's lock type is forwarded instead
@@ -26,72 +25,60 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static short SQL_LOCK_RECORD(void* hstmt, ushort irow, ushort fLock)
 		{
-			var RetVal = SQLSetPos(hstmt, irow, (ushort)(0), fLock);
-			return RetVal;
+			return SQLSetPos(hstmt, irow, (ushort)(0), fLock);
 		}
 		public static short SQL_REFRESH_RECORD(void* hstmt, ushort irow, ushort fLock)
 		{
-			var RetVal = SQLSetPos(hstmt, irow, (ushort)(1), fLock);
-			return RetVal;
+			return SQLSetPos(hstmt, irow, (ushort)(1), fLock);
 		}
 		public static short SQL_UPDATE_RECORD(void* hstmt, ushort irow)
 		{
-			var RetVal = SQLSetPos(hstmt, irow, (ushort)(2), (ushort)(0));
-			return RetVal;
+			return SQLSetPos(hstmt, irow, (ushort)(2), (ushort)(0));
 		}
 		public static short SQL_ADD_RECORD(void* hstmt, ushort irow)
 		{
-			var RetVal = SQLSetPos(hstmt, irow, (ushort)(4), (ushort)(0));
-			return RetVal;
+			return SQLSetPos(hstmt, irow, (ushort)(4), (ushort)(0));
 		}
 		public static ushort Get_Device_lParam(uint lParam)
 		{
 			// Keeps only the top four bits of the high word (mask 0xF000). Example: lParam
 			// 0x80050000 gives high word 0x8005, which becomes 0x8000.
-			var RetVal = (ushort)(VulcanRTFuncs.Functions.HiWord(lParam) & (int)(61440));
-			return RetVal;
+			return (ushort)(VulcanRTFuncs.Functions.HiWord(lParam) & (int)(61440));
 		}
 		public static ushort Get_Flags_lParam(uint lParam)
 		{
-			var RetVal = VulcanRTFuncs.Functions.LoWord(lParam);
-			return RetVal;
+			return VulcanRTFuncs.Functions.LoWord(lParam);
 		}
 		public static ushort Get_KeyState_lParam(uint lParam)
 		{
 			// Same value as Get_Flags_lParam: the key state is the low word of lParam.
-			var RetVal = Get_Flags_lParam(lParam);
-			return RetVal;
+			return Get_Flags_lParam(lParam);
 		}
 		public static uint Get_AppCommand_lParam(uint lParam)
 		{
 			// The mask is 0xFFFF0FFF, so bits 12 to 15 of the high word are cleared and the upper
 			// 16 bits of the result are always zero. Example: high word 0x8005 gives 0x0005.
-			var RetVal = VulcanRTFuncs.Functions.HiWord(lParam) & 4294905855;
-			return RetVal;
+			return VulcanRTFuncs.Functions.HiWord(lParam) & 4294905855;
 		}
 		public static bool Header_SetItem(void* hwndHD, int i, _winHD_ITEM* phdi)
 		{
 			// The item pointer is truncated to a 32-bit lParam, so this only round-trips in a
 			// 32-bit process.
-			var RetVal = SendMessage((void*)hwndHD, 4612, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndHD, 4612, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
 		}
 		public static bool TreeView_GetItem(void* hwnd, _winTV_ITEM* pitem)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4364, 0, (int)(void*)(nint)(pitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4364, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static uint ListView_GetItemState(void* hwndLV, uint i, int mask)
 		{
-			var RetVal = (uint)SendMessage((void*)hwndLV, 4140, i, mask);
-			return RetVal;
+			return (uint)SendMessage((void*)hwndLV, 4140, i, mask);
 		}
 		public static ushort LANGIDFROMLCID(uint lcid)
 		{
 			// The mask is 0xFFFFF, but the ushort cast keeps only the low 16 bits, which is the
 			// language id. Example: 0x00000409 gives 0x0409.
-			var RetVal = (ushort)(lcid & 1048575);
-			return RetVal;
+			return (ushort)(lcid & 1048575);
 		}
 		/// <summary>
 		/// Packs four bytes as c | m&lt;&lt;8 | y&lt;&lt;16 | k&lt;&lt;24. Each argument is
@@ -119,30 +106,25 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static int MAKELPARAM(ushort l, ushort h)
 		{
-			var RetVal = VulcanRTFuncs.Functions.MakeLong(l, h);
-			return RetVal;
+			return VulcanRTFuncs.Functions.MakeLong(l, h);
 		}
 		public static bool ListView_Arrange(void* hwndLV, uint _code)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4118, _code, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4118, _code, 0) != 0;
 		}
 		public static bool FreeModule(void* hLibModule)
 		{
-			var RetVal = FreeLibrary((void*)hLibModule);
-			return RetVal;
+			return FreeLibrary((void*)hLibModule);
 		}
 		public static void* GlobalDiscard(void* h)
 		{
 			// Reallocating to size 0 with flag value 2 discards the block but keeps the handle.
 			// The result is the handle, or null on failure.
-			var hrslt = GlobalReAlloc((void*)h, 0, 2);
-			return hrslt;
+			return GlobalReAlloc((void*)h, 0, 2);
 		}
 		public static void* LocalDiscard(void* h)
 		{
-			var hrslt = LocalReAlloc((void*)h, 0, 2);
-			return hrslt;
+			return LocalReAlloc((void*)h, 0, 2);
 		}
 		/// <summary>
 		/// Builds the locale id as srtid&lt;&lt;16 | lgid. Both parts are cut to 16 bits first.
@@ -167,18 +149,15 @@ namespace VulcanVOWin32APILibrary
 		{
 			// Reads the error the marshaller saved for the last P/Invoke, not the native thread's
 			// live value. Any arguments are ignored.
-			var RetVal = (uint)Marshal.GetLastWin32Error();
-			return RetVal;
+			return (uint)Marshal.GetLastWin32Error();
 		}
 		public static int ListView_GetStringWidth(void* hwndLV, __Psz _psz)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4113, 0, (int)_psz);
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4113, 0, (int)_psz);
 		}
 		public static void* TreeView_SetImageList(void* hwnd, void* himl, uint iImage)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4361, iImage, (int)(void*)(nint)(himl));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4361, iImage, (int)(void*)(nint)(himl));
 		}
 		public static void TabCtrl_RemoveImage(void* hwnd, uint i)
 		{
@@ -187,55 +166,45 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static int TabCtrl_AdjustRect(void* hwnd, bool bLarger, _winRECT* prc)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4904, (uint)(bLarger ? 1 : 0), (int)(void*)(nint)(prc));
-			return RetVal;
+			return SendMessage((void*)hwnd, 4904, (uint)(bLarger ? 1 : 0), (int)(void*)(nint)(prc));
 		}
 		public static bool TabCtrl_GetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4869, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4869, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static int TabCtrl_GetRowCount(void* hwnd)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4908, 0, 0);
-			return RetVal;
+			return SendMessage((void*)hwnd, 4908, 0, 0);
 		}
 		public static bool TreeView_SortChildren(void* hwnd, void* hitem, uint recurse)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4371, recurse, (int)(void*)(nint)(hitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4371, recurse, (int)(void*)(nint)(hitem)) != 0;
 		}
 		public static void* CreateDialogIndirect(void* hInstance, _winDLGTEMPLATE* lpTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			var RetVal = CreateDialogIndirectParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
-			return RetVal;
+			return CreateDialogIndirectParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
 		}
 		public static int TabCtrl_GetItemCount(void* hwnd)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4868, 0, 0);
-			return RetVal;
+			return SendMessage((void*)hwnd, 4868, 0, 0);
 		}
 		public static int WSAMAKEASYNCREPLY(ushort buflen, ushort error)
 		{
-			var RetVal = VulcanRTFuncs.Functions.MakeLong(buflen, error);
-			return RetVal;
+			return VulcanRTFuncs.Functions.MakeLong(buflen, error);
 		}
 		public static bool ISTAG(uint x)
 		{
-			var RetVal = x == 10 || x == 12 || x == 15;
-			return RetVal;
+			return x == 10 || x == 12 || x == 15;
 		}
 		public static uint SECURITY_INTERNET_MASK()
 		{
-			var RetVal = 61440u;
-			return RetVal;
+			return 61440u;
 		}
 		public static bool Animate_Play(void* hwnd, ushort wFrom, ushort wTo, uint dwRep)
 		{
 			// wParam is the repeat count, and the first and last frames are packed into lParam as
 			// low and high words.
-			var RetVal = SendMessage((void*)hwnd, 1125, dwRep, VulcanRTFuncs.Functions.MakeLong(wFrom, wTo)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 1125, dwRep, VulcanRTFuncs.Functions.MakeLong(wFrom, wTo)) != 0;
 		}
 		public static void LPSERVICE_MAIN_FUNCTION(uint dwNumServicesArgs, void* lpServiceArgVectors)
 		{
@@ -243,24 +212,20 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool Animate_Open(void* hwnd, __Psz szName)
 		{
-			var RetVal = SendMessage((void*)hwnd, 1124, 0, (int)szName) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 1124, 0, (int)szName) != 0;
 		}
 		public static uint FTP_TRANSFER_TYPE_MASK()
 		{
-			var RetVal = 3u;
-			return RetVal;
+			return 3u;
 		}
 		public static int INTERNET_MAX_URL_LENGTH()
 		{
-			var RetVal = 2083;
-			return RetVal;
+			return 2083;
 		}
 		public static uint INTERNET_FLAGS_MASK()
 		{
 			// The value is 0xFFFFFFFB: every bit set except bit 2.
-			var RetVal = 4294967291u;
-			return RetVal;
+			return 4294967291u;
 		}
 		public static void InternetStatusCallback(void* hInternet, uint dwContext, uint dwInternetStatus, void* pStatusInformation, uint dwStatusInfoLength)
 		{
@@ -270,121 +235,99 @@ namespace VulcanVOWin32APILibrary
 		{
 			// Index -1 makes ImageList_ReplaceIcon append the icon instead of replacing one. The
 			// return value is the new index, or -1 on failure.
-			var RetVal = ImageList_ReplaceIcon((void*)himl, -1, (void*)hicon);
-			return RetVal;
+			return ImageList_ReplaceIcon((void*)himl, -1, (void*)hicon);
 		}
 		public static void* ImageList_ExtractIcon(void* hi, void* himl, int i)
 		{
 			// The instance argument hi is not used.
-			var RetVal = ImageList_GetIcon((void*)himl, i, 0);
-			return RetVal;
+			return ImageList_GetIcon((void*)himl, i, 0);
 		}
 		public static int TabCtrl_GetCurSel(void* hwnd)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4875, 0, 0);
-			return RetVal;
+			return SendMessage((void*)hwnd, 4875, 0, 0);
 		}
 		public static void* ImageList_LoadBitmap(void* hi, __Psz lpbmp, int cx, int cGrow, uint crMask)
 		{
-			var RetVal = ImageList_LoadImage((void*)hi, lpbmp, cx, cGrow, crMask, 0, 0);
-			return RetVal;
+			return ImageList_LoadImage((void*)hi, lpbmp, cx, cGrow, crMask, 0, 0);
 		}
 		public static bool Header_GetItem(void* hwndHD, int i, _winHD_ITEM* phdi)
 		{
-			var RetVal = SendMessage((void*)hwndHD, 4611, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndHD, 4611, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
 		}
 		public static void* ListView_GetImageList(void* hwnd, int iImageList)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4098, (uint)(iImageList), 0);
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4098, (uint)(iImageList), 0);
 		}
 		public static uint INDEXTOSTATEIMAGEMASK(ushort i)
 		{
 			// Shifts the 1-based state image index into bits 12 to 15. Example: 2 becomes 0x2000.
 			// Indexes above 15 spill past the state image bits.
-			var RetVal = (uint)(i) * (uint)(ushort)(4096);
-			return RetVal;
+			return (uint)(i) * (uint)(ushort)(4096);
 		}
 		public static bool ListView_DeleteItem(void* hwnd, int i)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4104, (uint)(i), 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4104, (uint)(i), 0) != 0;
 		}
 		public static int ListView_GetNextItem(void* hwnd, int i, ushort flags)
 		{
 			// The flags go in the low word of lParam with the high word zero.
-			var RetVal = SendMessage((void*)hwnd, 4108, (uint)(i), MAKELPARAM((ushort)(flags), (ushort)(0)));
-			return RetVal;
+			return SendMessage((void*)hwnd, 4108, (uint)(i), MAKELPARAM((ushort)(flags), (ushort)(0)));
 		}
 		public static int ListView_FindItem(void* hwnd, int iStart, _winLV_FINDINFO* plvfi)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4109, (uint)(iStart), (int)(void*)(nint)(plvfi));
-			return RetVal;
+			return SendMessage((void*)hwnd, 4109, (uint)(iStart), (int)(void*)(nint)(plvfi));
 		}
 		public static bool ListView_SetItemPosition(void* hwndLV, int i, ushort x, ushort y)
 		{
 			// Coordinates are 16-bit. Negative positions cannot be passed through the ushort
 			// parameters.
-			var RetVal = SendMessage((void*)hwndLV, 4111, (uint)(i), MAKELPARAM((ushort)(x), (ushort)(y))) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4111, (uint)(i), MAKELPARAM((ushort)(x), (ushort)(y))) != 0;
 		}
 		public static bool ListView_EnsureVisible(void* hwndLV, int i, ushort fPartialOK)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4115, (uint)(i), MAKELPARAM((ushort)(fPartialOK), (ushort)(0))) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4115, (uint)(i), MAKELPARAM((ushort)(fPartialOK), (ushort)(0))) != 0;
 		}
 		public static void* ListView_EditLabel(void* hwndLV, int i)
 		{
-			var RetVal = (void*)SendMessage((void*)hwndLV, 4119, (uint)(i), 0);
-			return RetVal;
+			return (void*)SendMessage((void*)hwndLV, 4119, (uint)(i), 0);
 		}
 		public static void* ListView_GetEditControl(void* hwndLV)
 		{
-			var RetVal = (void*)SendMessage((void*)hwndLV, 4120, 0, 0);
-			return RetVal;
+			return (void*)SendMessage((void*)hwndLV, 4120, 0, 0);
 		}
 		public static void* RtlZeroMemory(void* Destination, int Length)
 		{
 			// MemSet takes an unsigned length, so a negative Length would become a very large
 			// count.
-			var RetVal = VulcanRTFuncs.Functions.MemSet(Destination, 0, (uint)(Length));
-			return RetVal;
+			return VulcanRTFuncs.Functions.MemSet(Destination, 0, (uint)(Length));
 		}
 		public static int ListView_InsertColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4123, (uint)(iCol), (int)(void*)(nint)(pcol));
-			return RetVal;
+			return SendMessage((void*)hwnd, 4123, (uint)(iCol), (int)(void*)(nint)(pcol));
 		}
 		public static bool ListView_DeleteColumn(void* hwnd, int iCol)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4124, (uint)(iCol), 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4124, (uint)(iCol), 0) != 0;
 		}
 		public static int ListView_GetColumnWidth(void* hwnd, int iCol)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4125, (uint)(iCol), 0);
-			return RetVal;
+			return SendMessage((void*)hwnd, 4125, (uint)(iCol), 0);
 		}
 		public static uint ListView_GetTextBkColor(void* hwnd)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4133, 0, 0);
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4133, 0, 0);
 		}
 		public static bool ListView_SetTextBkColor(void* hwnd, uint clrTextBk)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4134, 0, (int)clrTextBk) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4134, 0, (int)clrTextBk) != 0;
 		}
 		public static int ListView_GetCountPerPage(void* hwndLV)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4136, 0, 0);
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4136, 0, 0);
 		}
 		public static bool ListView_Update(void* hwndLV, uint i)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4138, i, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4138, i, 0) != 0;
 		}
 		public static void ListView_SetItemCount(void* hwndLV, uint cItems)
 		{
@@ -393,107 +336,87 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool ListView_GetISearchString(void* hwndLV, __Psz lpsz)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4148, 0, (int)lpsz) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4148, 0, (int)lpsz) != 0;
 		}
 		public static void* TreeView_InsertItem(void* hwnd, _winTV_INSERTSTRUCT* lpis)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4352, 0, (int)(void*)(nint)(lpis));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4352, 0, (int)(void*)(nint)(lpis));
 		}
 		public static bool TreeView_DeleteAllItems(void* hwnd)
 		{
 			// The lParam is TVI_ROOT (0xFFFF0000 reinterpreted as an int), which selects every
 			// item.
-			var RetVal = SendMessage((void*)hwnd, 4353, 0, unchecked((int)4294901760L)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4353, 0, unchecked((int)4294901760L)) != 0;
 		}
 		public static bool TreeView_Expand(void* hwnd, void* hitem, uint _code)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4354, _code, (int)(void*)(nint)(hitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4354, _code, (int)(void*)(nint)(hitem)) != 0;
 		}
 		public static uint TreeView_GetCount(void* hwnd)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4357, 0, 0);
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4357, 0, 0);
 		}
 		public static uint TreeView_GetIndent(void* hwnd)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4358, 0, 0);
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4358, 0, 0);
 		}
 		public static bool TreeView_SetIndent(void* hwnd, uint indent)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4359, indent, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4359, indent, 0) != 0;
 		}
 		public static void* TreeView_GetChild(void* hwnd, void* hitem)
 		{
 			// The relationship code passed to TreeView_GetNextItem selects which neighbour is
 			// returned. A null result means there is none.
-			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 4);
-			return RetVal;
+			return TreeView_GetNextItem((void*)hwnd, hitem, 4);
 		}
 		public static void* TreeView_GetParent(void* hwnd, void* hitem)
 		{
-			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 3);
-			return RetVal;
+			return TreeView_GetNextItem((void*)hwnd, hitem, 3);
 		}
 		public static void* TreeView_GetNextVisible(void* hwnd, void* hitem)
 		{
-			var RetVal = TreeView_GetNextItem((void*)hwnd, hitem, 6);
-			return RetVal;
+			return TreeView_GetNextItem((void*)hwnd, hitem, 6);
 		}
 		public static void* TreeView_SelectDropTarget(void* hwnd, void* hitem)
 		{
-			var RetVal = TreeView_Select((void*)hwnd, hitem, 8);
-			return RetVal;
+			return TreeView_Select((void*)hwnd, hitem, 8);
 		}
 		public static void* TreeView_SelectSetFirstVisible(void* hwnd, void* hitem)
 		{
-			var RetVal = TreeView_Select((void*)hwnd, hitem, 5);
-			return RetVal;
+			return TreeView_Select((void*)hwnd, hitem, 5);
 		}
 		public static void* TreeView_GetEditControl(void* hwnd)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4367, 0, 0);
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4367, 0, 0);
 		}
 		public static uint TreeView_GetVisibleCount(void* hwnd)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4368, 0, 0);
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4368, 0, 0);
 		}
 		public static void* TabCtrl_GetImageList(void* hwnd)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4866, 0, 0);
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4866, 0, 0);
 		}
 		public static bool TabCtrl_DeleteAllItems(void* hwnd)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4873, 0, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4873, 0, 0) != 0;
 		}
 		public static bool TabCtrl_GetItemRect(void* hwnd, int i, _winRECT* prc)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4874, (uint)(i), (int)(void*)(nint)(prc)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4874, (uint)(i), (int)(void*)(nint)(prc)) != 0;
 		}
 		public static int TabCtrl_SetCurSel(void* hwnd, uint i)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4876, i, 0);
-			return RetVal;
+			return SendMessage((void*)hwnd, 4876, i, 0);
 		}
 		public static bool TabCtrl_SetItemExtra(void* hwndTC, uint cb)
 		{
-			var RetVal = SendMessage((void*)hwndTC, 4878, cb, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndTC, 4878, cb, 0) != 0;
 		}
 		public static uint TabCtrl_SetItemSize(void* hwnd, ushort x, ushort y)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4905, 0, MAKELPARAM((ushort)(x), (ushort)(y)));
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4905, 0, MAKELPARAM((ushort)(x), (ushort)(y)));
 		}
 		public static void TabCtrl_SetPadding(void* hwnd, ushort cx, ushort cy)
 		{
@@ -512,97 +435,79 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool Animate_Stop(void* hwnd)
 		{
-			var RetVal = SendMessage((void*)hwnd, 1126, 0, 0) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 1126, 0, 0) != 0;
 		}
 		public static bool Animate_Close(void* hwnd)
 		{
 			// Opening with a null name closes any clip that is currently open.
-			var RetVal = Animate_Open((void*)hwnd, new __Psz((string)null));
-			return RetVal;
+			return Animate_Open((void*)hwnd, new __Psz((string)null));
 		}
 		public static bool Animate_Seek(void* hwnd, ushort frame)
 		{
 			// Playing from a frame to the same frame once shows that single frame.
-			var RetVal = Animate_Play((void*)hwnd, frame, frame, 1);
-			return RetVal;
+			return Animate_Play((void*)hwnd, frame, frame, 1);
 		}
 		public static bool ListView_SetBkColor(void* hwnd, uint clrBk)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4097, 0, (int)clrBk) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4097, 0, (int)clrBk) != 0;
 		}
 		public static void* ListView_SetImageList(void* hwnd, void* himl, uint iImageList)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4099, iImageList, (int)(void*)(nint)(himl));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4099, iImageList, (int)(void*)(nint)(himl));
 		}
 		public static bool ListView_GetItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4101, 0, (int)(void*)(nint)(pitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4101, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static uint ListView_GetCallbackMask(void* hwnd)
 		{
-			var RetVal = (uint)SendMessage((void*)hwnd, 4106, 0, 0);
-			return RetVal;
+			return (uint)SendMessage((void*)hwnd, 4106, 0, 0);
 		}
 		public static bool ListView_GetItemPosition(void* hwndLV, int i, _winPOINT* ppt)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4112, (uint)(i), (int)(void*)(nint)(ppt)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4112, (uint)(i), (int)(void*)(nint)(ppt)) != 0;
 		}
 		public static int ListView_HitTest(void* hwndLV, _winLV_HITTESTINFO* pinfo)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4114, 0, (int)(void*)(nint)(pinfo));
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4114, 0, (int)(void*)(nint)(pinfo));
 		}
 		public static bool ListView_Scroll(void* hwndLV, int dx, int dy)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4116, (uint)(dx), dy) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4116, (uint)(dx), dy) != 0;
 		}
 		public static bool ListView_RedrawItems(void* hwndLV, int iFirst, int iLast)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4117, (uint)(iFirst), iLast) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4117, (uint)(iFirst), iLast) != 0;
 		}
 		public static bool ListView_SetColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4122, (uint)(iCol), (int)(void*)(nint)(pcol)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4122, (uint)(iCol), (int)(void*)(nint)(pcol)) != 0;
 		}
 		public static bool ListView_SetColumnWidth(void* hwnd, int iCol, short cx)
 		{
 			// The width is cut to 16 bits. Negative sentinel widths survive, because the
 			// two's-complement low word is preserved.
-			var RetVal = SendMessage((void*)hwnd, 4126, (uint)(iCol), MAKELPARAM((ushort)(cx), (ushort)(0))) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4126, (uint)(iCol), MAKELPARAM((ushort)(cx), (ushort)(0))) != 0;
 		}
 		public static void* ListView_CreateDragImage(void* hwnd, int i, _winPOINT* lpptUpLeft)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4129, (uint)(i), (int)(void*)(nint)(lpptUpLeft));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4129, (uint)(i), (int)(void*)(nint)(lpptUpLeft));
 		}
 		public static bool ListView_GetViewRect(void* hwnd, _winRECT* prc)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4130, 0, (int)(void*)(nint)(prc)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4130, 0, (int)(void*)(nint)(prc)) != 0;
 		}
 		public static bool ListView_SetTextColor(void* hwnd, uint clrText)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4132, 0, (int)clrText) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4132, 0, (int)clrText) != 0;
 		}
 		public static bool ListView_GetOrigin(void* hwndLV, _winPOINT* ppt)
 		{
-			var RetVal = SendMessage((void*)hwndLV, 4137, 0, (int)(void*)(nint)(ppt)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwndLV, 4137, 0, (int)(void*)(nint)(ppt)) != 0;
 		}
 		public static bool TreeView_SetItem(void* hwnd, _winTV_ITEM* pitem)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		/// <summary>
 		/// The SDK macro: sets the item's state image to 2 (checked) or 1 (unchecked) through
@@ -616,38 +521,31 @@ namespace VulcanVOWin32APILibrary
 			item.hItem = (System.IntPtr)hitem;
 			item.stateMask = 61440;
 			item.state = (uint)(fCheck ? 2 : 1) << 12;
-			var RetVal = TreeView_SetItem(hwnd, &item);
-			return RetVal;
+			return TreeView_SetItem(hwnd, &item);
 		}
 		public static void* TreeView_EditLabel(void* hwnd, void* hitem)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4366, 0, (int)(void*)(nint)(hitem));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4366, 0, (int)(void*)(nint)(hitem));
 		}
 		public static void* TreeView_HitTest(void* hwnd, _winTV_HITTESTINFO* lpht)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4369, 0, (int)(void*)(nint)(lpht));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4369, 0, (int)(void*)(nint)(lpht));
 		}
 		public static void* TreeView_CreateDragImage(void* hwnd, void* hitem)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4370, 0, (int)(void*)(nint)(hitem));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4370, 0, (int)(void*)(nint)(hitem));
 		}
 		public static bool TreeView_SortChildrenCB(void* hwnd, _winTV_SORTCB* psort, uint recurse)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4373, recurse, (int)(void*)(nint)(psort)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4373, recurse, (int)(void*)(nint)(psort)) != 0;
 		}
 		public static void* TabCtrl_SetImageList(void* hwnd, void* himl)
 		{
-			var RetVal = (void*)SendMessage((void*)hwnd, 4867, 0, (int)(void*)(nint)(himl));
-			return RetVal;
+			return (void*)SendMessage((void*)hwnd, 4867, 0, (int)(void*)(nint)(himl));
 		}
 		public static bool TabCtrl_SetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
 		{
-			var RetVal = SendMessage((void*)hwnd, 4870, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
-			return RetVal;
+			return SendMessage((void*)hwnd, 4870, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
 		}
 		/// <summary>
 		/// Keeps only the top byte of back&lt;&lt;8 and ORs fore in unmasked. If fore uses the high
@@ -787,31 +685,26 @@ namespace VulcanVOWin32APILibrary
 		public static ushort SORTVERSIONFROMLCID(uint lcid)
 		{
 			// The sort version lives in bits 20 to 23.
-			var RetVal = (ushort)(lcid >> 20 & 15);
-			return RetVal;
+			return (ushort)(lcid >> 20 & 15);
 		}
 		public static uint MAKESORTLCID(uint lgid, uint srtid, uint ver)
 		{
 			// The mask leaves up to 20 bits, but after the shift only the low 12 survive in a
 			// 32-bit result. That means version bits beyond bit 3 spill past bit 23.
 			ver &= 1048575;
-			var RetVal = ver << 20 | MAKELCID(lgid, srtid);
-			return RetVal;
+			return ver << 20 | MAKELCID(lgid, srtid);
 		}
 		public static void* RtlCopyMemory(void* Destination, void* Source, uint Length)
 		{
-			var RetVal = VulcanRTFuncs.Functions.MemCopy(Destination, (void*)Source, Length);
-			return RetVal;
+			return VulcanRTFuncs.Functions.MemCopy(Destination, (void*)Source, Length);
 		}
 		public static void* RtlFillMemory(void* Destination, int Length, uint Fill)
 		{
-			var RetVal = VulcanRTFuncs.Functions.MemSet(Destination, (byte)(Fill), (uint)(Length));
-			return RetVal;
+			return VulcanRTFuncs.Functions.MemSet(Destination, (byte)(Fill), (uint)(Length));
 		}
 		public static uint WorkItemFunc(void* pvContext)
 		{
-			var RetVal = 0u;
-			return RetVal;
+			return 0u;
 		}
 		public static void WaitOrTimerCallback(void* pvContext, bool lTimerOrWaitFired)
 		{
@@ -867,15 +760,13 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* CreateWindow(__Psz lpClassName, __Psz lpWindowName, uint dwStyle, int x, int y, int nWidth, int nHeight, void* hwndParent, void* hMenu, void* hInstance, void* lpParam)
 		{
-			var RetVal = CreateWindowEx(0, lpClassName, lpWindowName, dwStyle, x, y, nWidth, nHeight, (void*)hwndParent, (void*)hMenu, (void*)hInstance, lpParam);
-			return RetVal;
+			return CreateWindowEx(0, lpClassName, lpWindowName, dwStyle, x, y, nWidth, nHeight, (void*)hwndParent, (void*)hMenu, (void*)hInstance, lpParam);
 		}
 		public static uint _IO(uint x, uint y)
 		{
 			// The constant 0x20000000 marks a request with no data. x is the group, shifted into
 			// bits 8 and up, and y is the number. Example: x=0x66, y=1 gives 0x20006601.
-			var RetVal = 536870912u | (x << 8 | y);
-			return RetVal;
+			return 536870912u | (x << 8 | y);
 		}
 		public static uint IN_CLASSC(int i)
 		{
@@ -895,35 +786,29 @@ namespace VulcanVOWin32APILibrary
 		{
 			// Both parameters are ignored. ExitWindowsEx is always called with flags 0 and reason
 			// 0xFFFFFFFF.
-			var RetVal = ExitWindowsEx(0, uint.MaxValue);
-			return RetVal;
+			return ExitWindowsEx(0, uint.MaxValue);
 		}
 		public static void* CreateDialog(void* hInstance, __Psz lpName, void* hwndParent, void* lpDialogFunc)
 		{
-			var RetVal = CreateDialogParam((void*)hInstance, lpName, (void*)hwndParent, lpDialogFunc, 0);
-			return RetVal;
+			return CreateDialogParam((void*)hInstance, lpName, (void*)hwndParent, lpDialogFunc, 0);
 		}
 		public static int DialogBox(void* hInstance, __Psz lpTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			var RetVal = DialogBoxParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
-			return RetVal;
+			return DialogBoxParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
 		}
 		public static void* GetNextWindow(void* hwnd, uint cCmd)
 		{
-			var RetVal = GetWindow((void*)hwnd, cCmd);
-			return RetVal;
+			return GetWindow((void*)hwnd, cCmd);
 		}
 		public static void* GetWindowTask(void* hwnd)
 		{
 			// The result is the thread id returned as a pointer-sized value, not a real handle.
 			// The process id is not requested.
-			var RetVal = (void*)GetWindowThreadProcessId((void*)hwnd, null);
-			return RetVal;
+			return (void*)GetWindowThreadProcessId((void*)hwnd, null);
 		}
 		public static void* CopyCursor(void* pcur)
 		{
-			var RetVal = CopyIcon((void*)pcur);
-			return RetVal;
+			return CopyIcon((void*)pcur);
 		}
 		public static int POINTTOPOINTS(_winPOINT* pt)
 		{
@@ -936,16 +821,14 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool PostAppMessage(uint idThread, uint wMsg, uint wParam, int lParam)
 		{
-			var RetVal = PostThreadMessage(idThread, wMsg, wParam, lParam);
-			return RetVal;
+			return PostThreadMessage(idThread, wMsg, wParam, lParam);
 		}
 		/// <summary>
 		/// hTask is passed on as a thread id.
 		/// </summary>
 		public static bool EnumTaskWindows(uint hTask, void* lpfn, int lParam)
 		{
-			var RetVal = EnumThreadWindows(hTask, (void*)lpfn, lParam);
-			return RetVal;
+			return EnumThreadWindows(hTask, (void*)lpfn, lParam);
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 TabCtrl_GetCurFocus(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4911, (UInt32)0, 0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 4911, (UInt32)0, 0);
 		}
 		
 		
@@ -31,15 +30,13 @@ namespace VulcanVOWin32APILibrary
 		{
 			// fCancel is sent as given. A nonzero value means the label edit is thrown away
 			// instead of kept.
-			bool RetCode = SendMessage((void*)hwnd, 4374, (UInt32)fCancel, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4374, (UInt32)fCancel, 0) != 0;
 		}
 		
 		
 		public static UInt32 SECURITY_SET_MASK()
 		{
-			UInt32 RetCode = (UInt32)61440;
-			return RetCode;
+			return (UInt32)61440;
 		}
 		
 		
@@ -48,36 +45,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEWPARAM(UInt16 l, UInt16 h)
 		{
-			UInt32 RetCode = (UInt32)VulcanRTFuncs.Functions.MakeLong((UInt16)l, (UInt16)h);
-			return RetCode;
+			return (UInt32)VulcanRTFuncs.Functions.MakeLong((UInt16)l, (UInt16)h);
 		}
 		
 		
 		public unsafe static bool Header_Layout(void* hwndHD, _winHD_LAYOUT* playout)
 		{
-			bool RetCode = SendMessage((void*)hwndHD, 4613, (UInt32)0U, (Int32)playout) != 0;
-			return RetCode;
+			return SendMessage((void*)hwndHD, 4613, (UInt32)0U, (Int32)playout) != 0;
 		}
 		
 		
 		public unsafe static Int32 ListView_InsertItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4103, (UInt32)0U, (Int32)pitem);
-			return RetCode;
+			return SendMessage((void*)hwnd, 4103, (UInt32)0U, (Int32)pitem);
 		}
 		
 		
 		public unsafe static void* TreeView_GetPrevSibling(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUS);
-			return RetCode;
+			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUS);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetSpeed(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1137, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1137, (UInt32)0, (Int32)0);
 		}
 		
 		
@@ -109,8 +101,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static __Usual MCIWndNew(void* hwnd, void* lp)
 		{
-			__Usual RetCode = (__Usual)SendMessage((void*)hwnd, 1158, (UInt32)0, (Int32)lp);
-			return RetCode;
+			return (__Usual)SendMessage((void*)hwnd, 1158, (UInt32)0, (Int32)lp);
 		}
 		
 		
@@ -119,8 +110,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt16 WHashValOfLHashVal(UInt32 lhashval)
 		{
-			UInt16 RetCode = (UInt16)((UInt32)65535 & lhashval);
-			return RetCode;
+			return (UInt16)((UInt32)65535 & lhashval);
 		}
 		
 		
@@ -131,15 +121,13 @@ namespace VulcanVOWin32APILibrary
 		public unsafe static Int32 MCIWndPlayFromTo(__Usual hwnd, Int32 lStart, Int32 lEnd)
 		{
 			MCIWndSeek((void*)hwnd, (Int32)lStart);
-			Int32 RetCode = MCIWndPlayTo((void*)hwnd, (Int32)lEnd);
-			return RetCode;
+			return MCIWndPlayTo((void*)hwnd, (Int32)lEnd);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderPath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1126, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage((void*)_hdlg, 1126, (UInt32)_cbmax, (Int32)_psz);
 		}
 		
 		
@@ -151,36 +139,31 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool ListView_GetColumn(void* hwnd, Int32 iCol, _winLV_COLUMN* pcol)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetLength(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1128, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1128, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetSpec(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1124, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage((void*)_hdlg, 1124, (UInt32)_cbmax, (Int32)_psz);
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetBkColor(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 4096, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 4096, (UInt32)0U, 0);
 		}
 		
 		
 		public unsafe static Int32 TabCtrl_InsertItem(void* hwnd, Int32 iItem, _winTC_ITEM* pitem)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4871, (UInt32)iItem, (Int32)pitem);
-			return RetCode;
+			return SendMessage((void*)hwnd, 4871, (UInt32)iItem, (Int32)pitem);
 		}
 		
 		
@@ -189,15 +172,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static bool ImageList_RemoveAll(void* himl)
 		{
-			bool RetCode = ImageList_Remove((void*)himl, (Int32)(-1));
-			return RetCode;
+			return ImageList_Remove((void*)himl, (Int32)(-1));
 		}
 		
 		
 		public unsafe static bool TreeView_EnsureVisible(void* hwnd, void* hitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4372, (UInt32)0U, (Int32)hitem) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4372, (UInt32)0U, (Int32)hitem) != 0;
 		}
 		
 		
@@ -227,29 +208,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool ListView_DeleteAllItems(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4105, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4105, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool Header_DeleteItem(void* hwndHD, Int32 i)
 		{
-			bool RetCode = SendMessage((void*)hwndHD, 4610, (UInt32)i, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwndHD, 4610, (UInt32)i, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetItemSpacing(void* hwndLV, UInt32 fSmall)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwndLV, 4147, (UInt32)fSmall, 0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwndLV, 4147, (UInt32)fSmall, 0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFilePath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1125, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage((void*)_hdlg, 1125, (UInt32)_cbmax, (Int32)_psz);
 		}
 		
 		
@@ -258,15 +235,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		internal unsafe static Int32 DeferredFillIn(_winEXCEPINFO* lpExcepInfo)
 		{
-			Int32 RetCode = 0;
-			return RetCode;
+			return 0;
 		}
 		
 		
 		public unsafe static Int32 LHashValOfName(UInt32 lcid, void* szName)
 		{
-			Int32 RetCode = LHashValOfNameSys((UInt32)1U, (UInt32)lcid, (void*)szName);
-			return RetCode;
+			return LHashValOfNameSys((UInt32)1U, (UInt32)lcid, (void*)szName);
 		}
 		
 		
@@ -276,8 +251,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt16 INDEXTOOVERLAYMASK(UInt16 i)
 		{
-			UInt16 RetCode = (UInt16)((UInt32)i << 8);
-			return RetCode;
+			return (UInt16)((UInt32)i << 8);
 		}
 		
 		
@@ -292,8 +266,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderIDList(void* _hdlg, Int32 _pidl, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1127, (UInt32)_cbmax, (Int32)_pidl);
-			return RetCode;
+			return (UInt32)SendMessage((void*)_hdlg, 1127, (UInt32)_cbmax, (Int32)_pidl);
 		}
 		
 		
@@ -328,29 +301,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int16 SQL_DELETE_RECORD(void* hstmt, UInt16 irow)
 		{
-			Int16 RetCode = SQLSetPos((void*)hstmt, (UInt16)irow, (UInt16)SQL_DELETE, (UInt16)0U);
-			return RetCode;
+			return SQLSetPos((void*)hstmt, (UInt16)irow, (UInt16)SQL_DELETE, (UInt16)0U);
 		}
 		
 		
 		public static UInt16 Get_MouseOrKey_lParam(UInt32 lParam)
 		{
-			UInt16 RetCode = (UInt16)Get_Device_lParam((UInt32)lParam);
-			return RetCode;
+			return (UInt16)Get_Device_lParam((UInt32)lParam);
 		}
 		
 		
 		public unsafe static Int32 ListView_GetTopIndex(void* hwndLV)
 		{
-			Int32 RetCode = SendMessage((void*)hwndLV, 4135, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage((void*)hwndLV, 4135, (UInt32)0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextSibling(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_NEXT);
-			return RetCode;
+			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_NEXT);
 		}
 		
 		
@@ -378,36 +347,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static Int32 DIBINDEX(UInt16 n)
 		{
-			Int32 RetCode = VulcanRTFuncs.Functions.MakeLong((UInt16)n, (UInt16)4351);
-			return RetCode;
+			return VulcanRTFuncs.Functions.MakeLong((UInt16)n, (UInt16)4351);
 		}
 		
 		
 		public unsafe static void* TreeView_Select(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
-			return RetCode;
+			return (void*)SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
 		}
 		
 		
 		public unsafe static bool TreeView_DeleteItem(void* hwnd, void* hitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4353, (UInt32)0U, (Int32)hitem) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4353, (UInt32)0U, (Int32)hitem) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndEject(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1131, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1131, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static void* TabCtrl_GetToolTips(void* hwnd)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
-			return RetCode;
+			return (void*)SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
 		}
 		
 		
@@ -466,64 +430,55 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool MCIWndCanRecord(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1170, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1170, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanSave(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1171, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1171, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanWindow(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1169, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1169, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public static Byte GetCValue(__Usual cmyk)
 		{
-			Byte RetCode = (Byte)cmyk;
-			return RetCode;
+			return (Byte)cmyk;
 		}
 		
 		
 		public unsafe static bool MCIWndCanEject(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1172, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1172, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanConfig(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1173, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1173, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndPaletteKick(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1174, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1174, (UInt32)0U, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetDeviceID(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1124, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1124, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetAlias(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1161, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1161, (UInt32)0, (Int32)0);
 		}
 		
 		
@@ -538,8 +493,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 MCIWndGetZoom(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1133, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1133, (UInt32)0, (Int32)0);
 		}
 		
 		
@@ -551,8 +505,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool MCIWndGetRepeat(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1139, (UInt32)0, (Int32)0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1139, (UInt32)0, (Int32)0) != 0;
 		}
 		
 		
@@ -590,36 +543,31 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 MCIWndGetActiveTimer(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1156, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1156, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetInactiveTimer(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1157, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1157, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static void* MCIWndGetPalette(void* hwnd)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (void*)SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetStyles(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1160, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 1160, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static bool MCIWndCanPlay(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1168, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 1168, (UInt32)0U, 0) != 0;
 		}
 
 		
@@ -648,15 +596,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSaveDialog(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSave((__Usual)(IntPtr)hwnd, (__Usual)(__Psz)(-1));
-			return RetCode;
+			return MCIWndSave((__Usual)(IntPtr)hwnd, (__Usual)(__Psz)(-1));
 		}
 		
 		
 		public unsafe static Int32 MCIWndRecord(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2063, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2063, (UInt32)0, (Int32)0);
 		}
 		
 		
@@ -687,8 +633,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 MCIWndOpen(__Usual hwnd, __Psz sz, UInt32 f)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1177, (UInt32)f, (Int32)sz);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1177, (UInt32)f, (Int32)sz);
 		}
 		
 		
@@ -697,50 +642,43 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndOpenDialog(void* hwnd)
 		{
-			Int32 RetCode = MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), (UInt32)0U);
-			return RetCode;
+			return MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), (UInt32)0U);
 		}
 		
 		
 		public unsafe static Int32 MCIWndClose(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2052, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2052, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlay(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2054, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2054, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStop(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2056, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2056, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPause(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2057, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2057, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndResume(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2133, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2133, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSeek(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2055, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2055, (UInt32)0, (Int32)lPos);
 		}
 		
 		
@@ -750,71 +688,61 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndHome(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSeek((void*)hwnd, (Int32)(-1));
-			return RetCode;
+			return MCIWndSeek((void*)hwnd, (Int32)(-1));
 		}
 		
 		
 		public unsafe static Int32 MCIWndEnd(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSeek((void*)hwnd, (Int32)(-2));
-			return RetCode;
+			return MCIWndSeek((void*)hwnd, (Int32)(-2));
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetSource(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1164, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1164, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPutSource(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1165, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1165, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetDest(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1166, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1166, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPutDest(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1167, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1167, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayReverse(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1163, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1163, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayFrom(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1146, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1146, (UInt32)0, (Int32)lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayTo(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1147, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1147, (UInt32)0, (Int32)lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetMode(void* hwnd, __Psz lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1130, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1130, (UInt32)len, (Int32)lp);
 		}
 
 		
@@ -823,15 +751,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DialogBoxIndirect(void* hInstance, _winDLGTEMPLATE* hDialogTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			Int32 RetCode = DialogBoxIndirectParam((void*)hInstance, (_winDLGTEMPLATE*)hDialogTemplate, (void*)hwndParent, (void*)lpDialogFunc, (Int32)0);
-			return RetCode;
+			return DialogBoxIndirectParam((void*)hInstance, (_winDLGTEMPLATE*)hDialogTemplate, (void*)hwndParent, (void*)lpDialogFunc, (Int32)0);
 		}
 
 		
 		public unsafe static Int32 MCIWndGetPosition(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1126, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1126, (UInt32)0, (Int32)0);
 		}
 		
 		
@@ -841,29 +767,25 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndGetPositionString(void* hwnd, __Psz lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1126, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1126, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetStart(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1127, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1127, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetEnd(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1129, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1129, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStep(void* hwnd, Int32 n)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2062, (UInt32)0, (Int32)n);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2062, (UInt32)0, (Int32)n);
 		}
 		
 		
@@ -875,36 +797,31 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 MCIWndSetVolume(void* hwnd, Int32 iVol)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1134, (UInt32)0, (Int32)iVol);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1134, (UInt32)0, (Int32)iVol);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetVolume(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1135, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1135, (UInt32)0, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetSpeed(void* hwnd, Int32 iSpeed)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1136, (UInt32)0, (Int32)iSpeed);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1136, (UInt32)0, (Int32)iSpeed);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetTimeFormat(void* hwnd, __Psz lp)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1143, (UInt32)0, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1143, (UInt32)0, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetTimeFormat(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1144, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1144, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -928,29 +845,25 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndRealize(void* hwnd, bool fBkgnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSendString(void* hwnd, __Psz sz)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1125, (UInt32)0, (Int32)sz);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1125, (UInt32)0, (Int32)sz);
 		}
 		
 		
 		public unsafe static Int32 MCIWndReturnString(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1162, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1162, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetError(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1152, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1152, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -959,36 +872,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetPalette(void* hwnd, void* hpal)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1151, (UInt32)(UInt32)hpal, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1151, (UInt32)(UInt32)hpal, (Int32)0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetFileName(void* hwnd, void* lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1148, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1148, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetDevice(void* hwnd, void* lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1149, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1149, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndChangeStyles(void* hwnd, UInt32 mask, Int32 value)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1159, (UInt32)mask, (Int32)value);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1159, (UInt32)mask, (Int32)value);
 		}
 		
 		
 		public unsafe static Int32 MCIWndOpenInterface(void* hwnd, void* pUnk)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1175, (UInt32)0U, (Int32)pUnk);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1175, (UInt32)0U, (Int32)pUnk);
 		}
 		
 		
@@ -997,8 +905,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetOwner(void* hwnd, void* hwndP)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1176, (UInt32)(UInt32)hwndP, (Int32)0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1176, (UInt32)(UInt32)hwndP, (Int32)0);
 		}
 		
 		
@@ -1029,22 +936,19 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 ListView_GetTextColor(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 4131, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwnd, 4131, (UInt32)0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetFirstVisible(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_FIRSTVISIBLE);
-			return RetCode;
+			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_FIRSTVISIBLE);
 		}
 		
 		
 		public static Int32 WSAMAKESELECTREPLY(UInt16 @event, UInt16 error)
 		{
-			Int32 RetCode = VulcanRTFuncs.Functions.MakeLong((UInt16)@event, (UInt16)error);
-			return RetCode;
+			return VulcanRTFuncs.Functions.MakeLong((UInt16)@event, (UInt16)error);
 		}
 		
 		
@@ -1062,15 +966,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* RtlMoveMemory(void* Destination, void* Source, UInt32 Length)
 		{
-			void* RetCode = (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove((void*)Destination, (void*)Source, (UInt32)Length);
-			return RetCode;
+			return (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove((void*)Destination, (void*)Source, (UInt32)Length);
 		}
 		
 		
 		public unsafe static void* TreeView_SelectItem(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_Select((void*)hwnd, (void*)hitem, (UInt32)TVGN_CARET);
-			return RetCode;
+			return TreeView_Select((void*)hwnd, (void*)hitem, (UInt32)TVGN_CARET);
 		}
 		
 		
@@ -1109,15 +1011,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public static Byte MCI_MSF_FRAME(UInt32 msf)
 		{
-			Byte RetCode = (Byte)(msf >> 16);
-			return RetCode;
+			return (Byte)(msf >> 16);
 		}
 		
 		
 		public static Byte MCI_MSF_SECOND(UInt32 msf)
 		{
-			Byte RetCode = (Byte)(msf >> 8);
-			return RetCode;
+			return (Byte)(msf >> 8);
 		}
 		
 		
@@ -1128,8 +1028,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_MSF(Int32 m, Int32 s, Int32 f)
 		{
-			UInt32 RetCode = (UInt32)(m | (s << 8) | (f << 16));
-			return RetCode;
+			return (UInt32)(m | (s << 8) | (f << 16));
 		}
 		
 
@@ -1152,29 +1051,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public static Byte MCI_TMSF_MINUTE(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 8);
-			return RetCode;
+			return (Byte)(tmsf >> 8);
 		}
 		
 		
 		public unsafe static Int32 ListView_GetItemCount(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4100, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage((void*)hwnd, 4100, (UInt32)0U, 0);
 		}
 		
 		
 		public static Byte MCI_TMSF_SECOND(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 16);
-			return RetCode;
+			return (Byte)(tmsf >> 16);
 		}
 		
 		
 		public static Byte MCI_TMSF_FRAME(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 24);
-			return RetCode;
+			return (Byte)(tmsf >> 24);
 		}
 		
 		
@@ -1184,8 +1079,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_TMSF(Int32 t, Int32 m, Int32 s, Int32 f)
 		{
-			UInt32 RetCode = (UInt32)(t | (m << 8) | (s << 16) | (f << 24));
-			return RetCode;
+			return (UInt32)(t | (m << 8) | (s << 16) | (f << 24));
 		}
 
 		
@@ -1205,8 +1099,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public static Byte MCI_HMS_SECOND(UInt32 hms)
 		{
-			Byte RetCode = (Byte)(hms >> 16);
-			return RetCode;
+			return (Byte)(hms >> 16);
 		}
 		
 		
@@ -1216,8 +1109,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_HMS(Int32 h, Int32 m, Int32 s)
 		{
-			UInt32 RetCode = (UInt32)(h | (m << 8) | (s << 16));
-			return RetCode;
+			return (UInt32)(h | (m << 8) | (s << 16));
 		}
 		
 		
@@ -1239,22 +1131,19 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MEVT_EVENTPARM(UInt32 x)
 		{
-			UInt32 RetCode = x & 16777215U;
-			return RetCode;
+			return x & 16777215U;
 		}
 		
 		
 		public unsafe static Int32 TabCtrl_HitTest(void* hwndTC, _winTC_HITTESTINFO* pinfo)
 		{
-			Int32 RetCode = SendMessage((void*)hwndTC, 4877, (UInt32)0, (Int32)pinfo);
-			return RetCode;
+			return SendMessage((void*)hwndTC, 4877, (UInt32)0, (Int32)pinfo);
 		}
 		
 		
 		public unsafe static bool ListView_SetCallbackMask(void* hwnd, UInt32 mask)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4107, (UInt32)mask, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4107, (UInt32)mask, 0) != 0;
 		}
 		
 		
@@ -1265,29 +1154,25 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 GetCurrentTime(params __Usual[] Args)
 		{
-			UInt32 RetCode = GetTickCount();
-			return RetCode;
+			return GetTickCount();
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetSelectedCount(void* hwndLV)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwndLV, 4146, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage((void*)hwndLV, 4146, (UInt32)0U, 0);
 		}
 		
 		
 		public unsafe static Int32 Header_GetItemCount(void* hwndHD)
 		{
-			Int32 RetCode = SendMessage((void*)hwndHD, 4608, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage((void*)hwndHD, 4608, (UInt32)0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetImageList(void* hwnd, UInt32 iImage)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
-			return RetCode;
+			return (void*)SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
 		}
 		
 		
@@ -1296,8 +1181,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static bool RASADFUNC(__Psz P1, __Psz P2, _winRASADPARAMS* P3, UInt32* P4)
 		{
-			bool RetCode = false;
-			return RetCode;
+			return false;
 		}
 		
 		
@@ -1339,15 +1223,13 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 GetShellMajorVersion(params __Usual[] Args)
 		{
-			UInt32 RetCode = GetDLLMajorVersion((String)"SHELL32.DLL");
-			return RetCode;
+			return GetDLLMajorVersion((String)"SHELL32.DLL");
 		}
 		
 		
 		public unsafe static bool ListView_SetItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4102, (UInt32)0U, (Int32)pitem) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4102, (UInt32)0U, (Int32)pitem) != 0;
 		}
 		
 		
@@ -1383,15 +1265,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TreeView_GetPrevVisible(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUSVISIBLE);
-			return RetCode;
+			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUSVISIBLE);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextItem(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
-			return RetCode;
+			return (void*)SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
 		}
 		
 		
@@ -1400,22 +1280,19 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DefHookProc(Int32 nCode, UInt32 wParam, Int32 lParam, void* phhk)
 		{
-			Int32 RetCode = CallNextHookEx((void*)phhk, (Int32)nCode, (UInt32)wParam, (Int32)lParam);
-			return RetCode;
+			return CallNextHookEx((void*)phhk, (Int32)nCode, (UInt32)wParam, (Int32)lParam);
 		}
 		
 		
 		public unsafe static bool TabCtrl_DeleteItem(void* hwnd, Int32 i)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4872, (UInt32)i, 0) != 0;
-			return RetCode;
+			return SendMessage((void*)hwnd, 4872, (UInt32)i, 0) != 0;
 		}
 
 
 		public unsafe static bool TreeView_GetISearchString(void* hwndTV, __Psz lpsz)
 		{
-			bool RetCode = SendMessage((void*)hwndTV, 4375, (UInt32)0U, (Int32)lpsz) != 0;
-			return RetCode;
+			return SendMessage((void*)hwndTV, 4375, (UInt32)0U, (Int32)lpsz) != 0;
 		}
 
 	}
