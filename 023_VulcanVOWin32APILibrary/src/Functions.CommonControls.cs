@@ -812,12 +812,10 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static int POINTTOPOINTS(_winPOINT* pt)
 		{
-			int RetVal;
 			// Each coordinate keeps only its low 16 bits. Example: x=-1, y=2 gives 0x0002FFFF.
 			var x = unchecked((ushort)(pt->x));
 			var y = unchecked((ushort)(pt->y));
-			RetVal = VulcanRTFuncs.Functions.MakeLong(x, y);
-			return RetVal;
+			return VulcanRTFuncs.Functions.MakeLong(x, y);
 		}
 		public static bool PostAppMessage(uint idThread, uint wMsg, uint wParam, int lParam)
 		{

@@ -81,7 +81,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static Double UInt32x32To64(params __Usual[] Args)
 		{
-			Double RetCode;
 			__Usual a = default(__Usual);
 			__Usual b = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -94,8 +93,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			UInt32 x = (UInt32)a;
 			UInt32 y = (UInt32)b;
-			RetCode = (Double)x * (Double)y;
-			return RetCode;
+			return (Double)x * (Double)y;
 		}
 		
 		
@@ -189,7 +187,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static UInt32 Int64ShllMod32(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual a = default(__Usual);
 			__Usual n = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -201,8 +198,7 @@ namespace VulcanVOWin32APILibrary
 				}
 			}
 			UInt32 ul = (UInt32)a;
-			RetCode = (UInt32)((__Usual)ul << n);
-			return RetCode;
+			return (UInt32)((__Usual)ul << n);
 		}
 		
 		
@@ -257,10 +253,8 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 Header_InsertItem(void* hwndHD, Int32 i, _winHD_ITEM* phdi)
 		{
-			Int32 RetCode;
 			Int32 _ret = SendMessage((void*)hwndHD, 4609, (UInt32)i, (Int32)phdi);
-			RetCode = _ret;
-			return RetCode;
+			return _ret;
 		}
 		
 		
@@ -288,14 +282,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "msf" })]
 		public static Byte MCI_MSF_MINUTE(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual msf = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				msf = Args[0];
 			}
-			RetCode = (Byte)msf;
-			return RetCode;
+			return (Byte)msf;
 		}
 		
 		
@@ -330,14 +322,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "hms" })]
 		public static Byte MCI_HMS_MINUTE(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual hms = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				hms = Args[0];
 			}
-			RetCode = (Byte)((UInt16)hms >> 8);
-			return RetCode;
+			return (Byte)((UInt16)hms >> 8);
 		}
 		
 		
@@ -382,7 +372,6 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		internal unsafe static void* FOpenWithRetry(String cName, UInt32 nMode)
 		{
-			void* RetCode;
 			// All bits set in the low 32 bits is the failure value that FOpen returns. Starting
 			// with it makes the loop try at least once.
 			void* nFile = (void*)unchecked(4294967295UL);
@@ -423,8 +412,7 @@ namespace VulcanVOWin32APILibrary
 					break;
 				}
 			}
-			RetCode = (void*)nFile;
-			return RetCode;
+			return (void*)nFile;
 		}
 		
 		
@@ -522,7 +510,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "i" })]
 		public static UInt32 PALETTEINDEX(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual i = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
@@ -530,8 +517,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			// The cast to UInt16 drops any bits of the argument above bit 15.
 			UInt32 ul = (UInt16)i;
-			RetCode = (UInt32)16777216 + (UInt32)ul;
-			return RetCode;
+			return (UInt32)16777216 + (UInt32)ul;
 		}
 		
 		
@@ -574,7 +560,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "hwnd", "szFile" })]
 		public unsafe static Int32 MCIWndSave(params __Usual[] Args)
 		{
-			Int32 RetCode;
 			__Usual hwnd = default(__Usual);
 			__Usual szFile = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -585,8 +570,7 @@ namespace VulcanVOWin32APILibrary
 					szFile = Args[1];
 				}
 			}
-			RetCode = SendMessage((void*)hwnd, 2067, (UInt32)0, (Int32)szFile);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2067, (UInt32)0, (Int32)szFile);
 		}
 		
 		
@@ -613,7 +597,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static Double Int32x32To64(params __Usual[] Args)
 		{
-			Double RetCode;
 			__Usual a = default(__Usual);
 			__Usual b = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -626,8 +609,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			Int32 l = (Int32)a;
 			Int32 m = (Int32)b;
-			RetCode = (Double)l * (Double)m;
-			return RetCode;
+			return (Double)l * (Double)m;
 		}
 		
 		
@@ -914,10 +896,8 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 sndAlias(Byte ch0, Byte ch1)
 		{
-			UInt32 RetCode;
 			UInt32 _ret = 0U + ch0 + ((UInt32)ch1 << 8);
-			RetCode = _ret;
-			return RetCode;
+			return _ret;
 		}
 		
 		
@@ -927,10 +907,8 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 RASSECURITYPROC(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			UInt32 _ret = 0U;
-			RetCode = _ret;
-			return RetCode;
+			return _ret;
 		}
 		
 		
@@ -957,10 +935,8 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static Byte MEVT_EVENTTYPE(UInt32 x)
 		{
-			Byte RetCode;
 			UInt32 _ret = x >> 24 & 255U;
-			RetCode = (Byte)_ret;
-			return RetCode;
+			return (Byte)_ret;
 		}
 		
 		
@@ -982,7 +958,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "ch0", "ch1", "ch2", "ch3" })]
 		public static UInt32 mmioFOURCC(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual ch0 = default(__Usual);
 			__Usual ch1 = default(__Usual);
 			__Usual ch2 = default(__Usual);
@@ -1004,8 +979,7 @@ namespace VulcanVOWin32APILibrary
 				}
 			}
 			UInt32 ul = MAKEFOURCC((Byte)ch0, (Byte)ch1, (Byte)ch2, (Byte)ch3);
-			RetCode = ul;
-			return RetCode;
+			return ul;
 		}
 		
 		
@@ -1038,14 +1012,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "tmsf" })]
 		public static Byte MCI_TMSF_TRACK(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual tmsf = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				tmsf = Args[0];
 			}
-			RetCode = (Byte)tmsf;
-			return RetCode;
+			return (Byte)tmsf;
 		}
 		
 		
@@ -1086,14 +1058,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "hms" })]
 		public static Byte MCI_HMS_HOUR(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual hms = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				hms = Args[0];
 			}
-			RetCode = (Byte)hms;
-			return RetCode;
+			return (Byte)hms;
 		}
 		
 		
@@ -1119,10 +1089,8 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEFOURCC(Byte ch0, Byte ch1, Byte ch2, Byte ch3)
 		{
-			UInt32 RetCode;
 			UInt32 _ret = (UInt32)ch0 | ((UInt32)ch1 << 8) | ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24);
-			RetCode = _ret;
-			return RetCode;
+			return _ret;
 		}
 		
 		
@@ -1196,14 +1164,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "x" })]
 		public static Int32 EIRESID(params __Usual[] Args)
 		{
-			Int32 RetCode;
 			__Usual x = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				x = Args[0];
 			}
-			RetCode = (Int32)x * (Int32)(-1);
-			return RetCode;
+			return (Int32)x * (Int32)(-1);
 		}
 		
 		
@@ -1213,10 +1179,8 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 GetDLLMajorVersion(String cDLL)
 		{
-			UInt32 RetCode;
 			WinDLLVersion aVersion = new WinDLLVersion((__Usual)cDLL);
-			RetCode = aVersion.MajorVersion;
-			return RetCode;
+			return aVersion.MajorVersion;
 		}
 		
 		
@@ -1241,7 +1205,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 SizeOfNotifyIconData(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			// This reads the shell library version each time it is called, and nothing here caches
 			// the result.
 			UInt32 nDll = GetShellMajorVersion(new __Usual[0]);
@@ -1258,8 +1221,7 @@ namespace VulcanVOWin32APILibrary
 			{
 				_tmp = 88U;
 			}
-			RetCode = _tmp;
-			return RetCode;
+			return _tmp;
 		}
 		
 		
