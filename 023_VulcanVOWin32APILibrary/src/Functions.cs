@@ -253,8 +253,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 Header_InsertItem(void* hwndHD, Int32 i, _winHD_ITEM* phdi)
 		{
-			Int32 _ret = SendMessage((void*)hwndHD, 4609, (UInt32)i, (Int32)phdi);
-			return _ret;
+			return SendMessage((void*)hwndHD, 4609, (UInt32)i, (Int32)phdi);
 		}
 		
 		
@@ -896,8 +895,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 sndAlias(Byte ch0, Byte ch1)
 		{
-			UInt32 _ret = 0U + ch0 + ((UInt32)ch1 << 8);
-			return _ret;
+			return 0U + ch0 + ((UInt32)ch1 << 8);
 		}
 		
 		
@@ -907,8 +905,7 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 RASSECURITYPROC(params __Usual[] Args)
 		{
-			UInt32 _ret = 0U;
-			return _ret;
+			return 0U;
 		}
 		
 		
@@ -978,8 +975,7 @@ namespace VulcanVOWin32APILibrary
 					}
 				}
 			}
-			UInt32 ul = MAKEFOURCC((Byte)ch0, (Byte)ch1, (Byte)ch2, (Byte)ch3);
-			return ul;
+			return MAKEFOURCC((Byte)ch0, (Byte)ch1, (Byte)ch2, (Byte)ch3);
 		}
 		
 		
@@ -1089,8 +1085,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEFOURCC(Byte ch0, Byte ch1, Byte ch2, Byte ch3)
 		{
-			UInt32 _ret = (UInt32)ch0 | ((UInt32)ch1 << 8) | ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24);
-			return _ret;
+			return (UInt32)ch0 | ((UInt32)ch1 << 8) | ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24);
 		}
 		
 		
