@@ -591,15 +591,13 @@ namespace VulcanRTFuncs
 		public static string Trim(string s)
 		{
 			// Despite its name, this strips trailing characters from the blankChars set only.
-			string result = s.TrimEnd(Functions.blankChars);
-			return result;
+			return s.TrimEnd(Functions.blankChars);
 		}
 		
 		/// <summary>Convert to UpperCase.</summary>
 		public static string Upper(string s)
 		{
-			string result = s.ToUpper();
-			return result;
+			return s.ToUpper();
 		}
 
 		/// <summary>Convert a string to UpperCase (passed by ref).</summary>
@@ -607,8 +605,7 @@ namespace VulcanRTFuncs
 		public static string UpperA(ref string c)
 		{
 			c = c.ToUpper();
-			string result = c;
-			return result;
+			return c;
 		}
 		#endregion		
 
