@@ -20,13 +20,11 @@ public class FabMouseTrackSelection {
             VulcanVOWin32APILibrary.Functions.LineTo(hDC, (*rcClip).right, (*rcClip).bottom);
          }
       }
-      object result = this;
-      return result;
+      return this;
    }
    public virtual bool LineMode {
       get {
-         bool result =lLineMode;
-         return result;
+         return lLineMode;
       }
       set {
          lLineMode = value;
@@ -56,8 +54,7 @@ public class FabMouseTrackSelection {
       rcClip = (Vulcan.VO._winRECT *)(nuint)0U;
       hDC = (void *)(nuint)0U;
       VulcanRTFuncs.Functions.UnregisterAxit(this);
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    ~FabMouseTrackSelection() {
       Destroy(new Vulcan.__Usual[0]);
@@ -65,8 +62,7 @@ public class FabMouseTrackSelection {
    }
    public virtual bool ShowCoords {
       get {
-         bool result =lShowCoords;
-         return result;
+         return lShowCoords;
       }
       set {
          lShowCoords = value;

@@ -155,8 +155,7 @@ public class FabPaintLibCtrl
          oImg.Destroy();
       }
       base.Destroy();
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oEvent"})]
    public override unsafe Vulcan.__Usual Dispatch(params Vulcan.__Usual[] args) {
@@ -206,13 +205,11 @@ public class FabPaintLibCtrl
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual Vulcan.__Usual ForceDrawBackground(params Vulcan.__Usual[] args) {
       lForceRedraw = true;
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual bool ImageFit {
       get {
-         bool result =lFit;
-         return result;
+         return lFit;
       }
       set {
          lFit = value;
@@ -266,8 +263,7 @@ public class FabPaintLibCtrl
    }
    public virtual FabPaintLib Image {
       get {
-         FabPaintLib result = oImg;
-         return result;
+         return oImg;
       }
       set {
          bool lIsImage;
@@ -292,8 +288,7 @@ public class FabPaintLibCtrl
    }
    public virtual bool WantScrollBar {
       get {
-         bool result =lWantScrollBar;
-         return result;
+         return lWantScrollBar;
       }
       set {
          lWantScrollBar = value;
@@ -306,22 +301,19 @@ public class FabPaintLibCtrl
    public virtual int ImageHeight {
       get {
          double rZoom = this.__RealZoom;
-         int result = System.Convert.ToInt32((double)oImg.Height * rZoom);
-         return result;
+         return System.Convert.ToInt32((double)oImg.Height * rZoom);
       }
    }
    public virtual int ImageWidth {
       get {
          double rZoom = this.__RealZoom;
-         int result = System.Convert.ToInt32((double)oImg.Width * rZoom);
-         return result;
+         return System.Convert.ToInt32((double)oImg.Width * rZoom);
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe Vulcan.__Usual Invalidate(params Vulcan.__Usual[] args) {
       VulcanVOWin32APILibrary.Functions.InvalidateRect(this.Handle(0), null, true);
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual MouseButtonDown(params Vulcan.__Usual[] args) {
@@ -381,8 +373,7 @@ public class FabPaintLibCtrl
    }
    public virtual bool TrackSelection {
       get {
-         bool result =lTrackSelection;
-         return result;
+         return lTrackSelection;
       }
       set {
          lTrackSelection = value;
@@ -420,8 +411,7 @@ public class FabPaintLibCtrl
    }
    public virtual Vulcan.__Usual Zoom {
       get {
-         Vulcan.__Usual result = r8Zoom;
-         return result;
+         return r8Zoom;
       }
       set {
          r8Zoom = (double)value;
