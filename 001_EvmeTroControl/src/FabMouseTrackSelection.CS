@@ -32,7 +32,6 @@ public class FabMouseTrackSelection {
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe object __NormalizeRect(params Vulcan.__Usual[] args) {
-      object result;
       int iTemp;
       if ((*rcClip).right < (*rcClip).left) {
          iTemp = (*rcClip).right;
@@ -44,8 +43,7 @@ public class FabMouseTrackSelection {
          (*rcClip).bottom = (*rcClip).top;
          (*rcClip).top = iTemp;
       }
-      result = this;
-      return result;
+      return this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe Vulcan.__Usual Destroy(params Vulcan.__Usual[] args) {

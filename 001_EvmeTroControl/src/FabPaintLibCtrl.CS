@@ -110,7 +110,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual KeyDown(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -146,8 +145,7 @@ public class FabPaintLibCtrl
             }
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public override Vulcan.__Usual Destroy(params Vulcan.__Usual[] args) {
@@ -187,7 +185,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual MouseButtonUp(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -199,8 +196,7 @@ public class FabPaintLibCtrl
             VulcanVOWin32APILibrary.Functions.PostMessage(this.Handle(), 32, 0, 0);
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual Vulcan.__Usual ForceDrawBackground(params Vulcan.__Usual[] args) {
@@ -222,18 +218,15 @@ public class FabPaintLibCtrl
    }
    public virtual Vulcan.__Usual IsValid {
       get {
-         Vulcan.__Usual result;
          bool lValid = false;
          if (oImg != null) {
             lValid = oImg.IsValid;
          }
-         result = lValid;
-         return result;
+         return lValid;
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public virtual Vulcan.__Usual HorizontalScroll(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -258,8 +251,7 @@ public class FabPaintLibCtrl
          }
          this.__ValidateScrolling(true);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual FabPaintLib Image {
       get {
@@ -317,7 +309,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual MouseButtonDown(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -347,12 +338,10 @@ public class FabPaintLibCtrl
             }
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oFabPaintLib", "symEvent"})]
    public virtual Vulcan.__Usual OnFabPaintLib(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oFabPaintLib, symEvent = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oFabPaintLib = args[0];
@@ -368,8 +357,7 @@ public class FabPaintLibCtrl
          aSendArgs[3] = symEvent;
          VulcanRTFuncs.Functions.Send(aSendArgs);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual bool TrackSelection {
       get {
@@ -381,7 +369,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public virtual Vulcan.__Usual VerticalScroll(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -406,8 +393,7 @@ public class FabPaintLibCtrl
          }
          this.__ValidateScrolling(false);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual Vulcan.__Usual Zoom {
       get {
