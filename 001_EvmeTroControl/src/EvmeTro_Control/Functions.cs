@@ -9,7 +9,7 @@ public sealed class Functions {
       return;
    }
    [ System.Runtime.CompilerServices.SpecialName ]
-   public static void c() {
+   public static void InitProcs() {
       return;
    }
 }
