@@ -11,8 +11,7 @@ namespace Codeblocks
         /// </summary>
         public override __Usual Eval(params __Usual[] args)
         {
-            __Usual result = this.Unlink(Codeblock._BlockArg(args, 0));
-            return result;
+            return this.Unlink(Codeblock._BlockArg(args, 0));
         }
 
         private __Usual Unlink(__Usual oDC)
@@ -36,8 +35,7 @@ namespace Codeblocks
     {
         public override __Usual Eval(params __Usual[] args)
         {
-            __Usual result = this.PerformValidations(Codeblock._BlockArg(args, 0));
-            return result;
+            return this.PerformValidations(Codeblock._BlockArg(args, 0));
         }
 
         private __Usual PerformValidations(__Usual oControl)
