@@ -43,7 +43,7 @@ namespace VulcanVOWin32APILibrary
 		{
 			// Keeps only the top four bits of the high word (mask 0xF000). Example: lParam
 			// 0x80050000 gives high word 0x8005, which becomes 0x8000.
-			return (ushort)(VulcanRTFuncs.Functions.HiWord(lParam) & (int)(61440));
+			return (ushort)(VulcanRTFuncs.Functions.HiWord(lParam) & 61440);
 		}
 		public static ushort Get_Flags_lParam(uint lParam)
 		{
@@ -64,15 +64,15 @@ namespace VulcanVOWin32APILibrary
 		{
 			// The item pointer is truncated to a 32-bit lParam, so this only round-trips in a
 			// 32-bit process.
-			return SendMessage((void*)hwndHD, 4612, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
+			return SendMessage(hwndHD, 4612, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
 		}
 		public static bool TreeView_GetItem(void* hwnd, _winTV_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4364, 0, (int)(void*)(nint)(pitem)) != 0;
+			return SendMessage(hwnd, 4364, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static uint ListView_GetItemState(void* hwndLV, uint i, int mask)
 		{
-			return (uint)SendMessage((void*)hwndLV, 4140, i, mask);
+			return (uint)SendMessage(hwndLV, 4140, i, mask);
 		}
 		public static ushort LANGIDFROMLCID(uint lcid)
 		{
@@ -110,21 +110,21 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool ListView_Arrange(void* hwndLV, uint _code)
 		{
-			return SendMessage((void*)hwndLV, 4118, _code, 0) != 0;
+			return SendMessage(hwndLV, 4118, _code, 0) != 0;
 		}
 		public static bool FreeModule(void* hLibModule)
 		{
-			return FreeLibrary((void*)hLibModule);
+			return FreeLibrary(hLibModule);
 		}
 		public static void* GlobalDiscard(void* h)
 		{
 			// Reallocating to size 0 with flag value 2 discards the block but keeps the handle.
 			// The result is the handle, or null on failure.
-			return GlobalReAlloc((void*)h, 0, 2);
+			return GlobalReAlloc(h, 0, 2);
 		}
 		public static void* LocalDiscard(void* h)
 		{
-			return LocalReAlloc((void*)h, 0, 2);
+			return LocalReAlloc(h, 0, 2);
 		}
 		/// <summary>
 		/// Builds the locale id as srtid&lt;&lt;16 | lgid. Both parts are cut to 16 bits first.
@@ -153,40 +153,40 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static int ListView_GetStringWidth(void* hwndLV, __Psz _psz)
 		{
-			return SendMessage((void*)hwndLV, 4113, 0, (int)_psz);
+			return SendMessage(hwndLV, 4113, 0, (int)_psz);
 		}
 		public static void* TreeView_SetImageList(void* hwnd, void* himl, uint iImage)
 		{
-			return (void*)SendMessage((void*)hwnd, 4361, iImage, (int)(void*)(nint)(himl));
+			return (void*)SendMessage(hwnd, 4361, iImage, (int)(void*)(nint)(himl));
 		}
 		public static void TabCtrl_RemoveImage(void* hwnd, uint i)
 		{
-			SendMessage((void*)hwnd, 4906, i, 0);
+			SendMessage(hwnd, 4906, i, 0);
 			return ;
 		}
 		public static int TabCtrl_AdjustRect(void* hwnd, bool bLarger, _winRECT* prc)
 		{
-			return SendMessage((void*)hwnd, 4904, (uint)(bLarger ? 1 : 0), (int)(void*)(nint)(prc));
+			return SendMessage(hwnd, 4904, (uint)(bLarger ? 1 : 0), (int)(void*)(nint)(prc));
 		}
 		public static bool TabCtrl_GetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4869, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
+			return SendMessage(hwnd, 4869, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static int TabCtrl_GetRowCount(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4908, 0, 0);
+			return SendMessage(hwnd, 4908, 0, 0);
 		}
 		public static bool TreeView_SortChildren(void* hwnd, void* hitem, uint recurse)
 		{
-			return SendMessage((void*)hwnd, 4371, recurse, (int)(void*)(nint)(hitem)) != 0;
+			return SendMessage(hwnd, 4371, recurse, (int)(void*)(nint)(hitem)) != 0;
 		}
 		public static void* CreateDialogIndirect(void* hInstance, _winDLGTEMPLATE* lpTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			return CreateDialogIndirectParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
+			return CreateDialogIndirectParam(hInstance, lpTemplate, hwndParent, lpDialogFunc, 0);
 		}
 		public static int TabCtrl_GetItemCount(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4868, 0, 0);
+			return SendMessage(hwnd, 4868, 0, 0);
 		}
 		public static int WSAMAKEASYNCREPLY(ushort buflen, ushort error)
 		{
@@ -204,7 +204,7 @@ namespace VulcanVOWin32APILibrary
 		{
 			// wParam is the repeat count, and the first and last frames are packed into lParam as
 			// low and high words.
-			return SendMessage((void*)hwnd, 1125, dwRep, VulcanRTFuncs.Functions.MakeLong(wFrom, wTo)) != 0;
+			return SendMessage(hwnd, 1125, dwRep, VulcanRTFuncs.Functions.MakeLong(wFrom, wTo)) != 0;
 		}
 		public static void LPSERVICE_MAIN_FUNCTION(uint dwNumServicesArgs, void* lpServiceArgVectors)
 		{
@@ -212,7 +212,7 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool Animate_Open(void* hwnd, __Psz szName)
 		{
-			return SendMessage((void*)hwnd, 1124, 0, (int)szName) != 0;
+			return SendMessage(hwnd, 1124, 0, (int)szName) != 0;
 		}
 		public static uint FTP_TRANSFER_TYPE_MASK()
 		{
@@ -235,28 +235,28 @@ namespace VulcanVOWin32APILibrary
 		{
 			// Index -1 makes ImageList_ReplaceIcon append the icon instead of replacing one. The
 			// return value is the new index, or -1 on failure.
-			return ImageList_ReplaceIcon((void*)himl, -1, (void*)hicon);
+			return ImageList_ReplaceIcon(himl, -1, hicon);
 		}
 		public static void* ImageList_ExtractIcon(void* hi, void* himl, int i)
 		{
 			// The instance argument hi is not used.
-			return ImageList_GetIcon((void*)himl, i, 0);
+			return ImageList_GetIcon(himl, i, 0);
 		}
 		public static int TabCtrl_GetCurSel(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4875, 0, 0);
+			return SendMessage(hwnd, 4875, 0, 0);
 		}
 		public static void* ImageList_LoadBitmap(void* hi, __Psz lpbmp, int cx, int cGrow, uint crMask)
 		{
-			return ImageList_LoadImage((void*)hi, lpbmp, cx, cGrow, crMask, 0, 0);
+			return ImageList_LoadImage(hi, lpbmp, cx, cGrow, crMask, 0, 0);
 		}
 		public static bool Header_GetItem(void* hwndHD, int i, _winHD_ITEM* phdi)
 		{
-			return SendMessage((void*)hwndHD, 4611, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
+			return SendMessage(hwndHD, 4611, (uint)(i), (int)(void*)(nint)(phdi)) != 0;
 		}
 		public static void* ListView_GetImageList(void* hwnd, int iImageList)
 		{
-			return (void*)SendMessage((void*)hwnd, 4098, (uint)(iImageList), 0);
+			return (void*)SendMessage(hwnd, 4098, (uint)(iImageList), 0);
 		}
 		public static uint INDEXTOSTATEIMAGEMASK(ushort i)
 		{
@@ -266,34 +266,34 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static bool ListView_DeleteItem(void* hwnd, int i)
 		{
-			return SendMessage((void*)hwnd, 4104, (uint)(i), 0) != 0;
+			return SendMessage(hwnd, 4104, (uint)(i), 0) != 0;
 		}
 		public static int ListView_GetNextItem(void* hwnd, int i, ushort flags)
 		{
 			// The flags go in the low word of lParam with the high word zero.
-			return SendMessage((void*)hwnd, 4108, (uint)(i), MAKELPARAM((ushort)(flags), (ushort)(0)));
+			return SendMessage(hwnd, 4108, (uint)(i), MAKELPARAM(flags, (ushort)(0)));
 		}
 		public static int ListView_FindItem(void* hwnd, int iStart, _winLV_FINDINFO* plvfi)
 		{
-			return SendMessage((void*)hwnd, 4109, (uint)(iStart), (int)(void*)(nint)(plvfi));
+			return SendMessage(hwnd, 4109, (uint)(iStart), (int)(void*)(nint)(plvfi));
 		}
 		public static bool ListView_SetItemPosition(void* hwndLV, int i, ushort x, ushort y)
 		{
 			// Coordinates are 16-bit. Negative positions cannot be passed through the ushort
 			// parameters.
-			return SendMessage((void*)hwndLV, 4111, (uint)(i), MAKELPARAM((ushort)(x), (ushort)(y))) != 0;
+			return SendMessage(hwndLV, 4111, (uint)(i), MAKELPARAM(x, y)) != 0;
 		}
 		public static bool ListView_EnsureVisible(void* hwndLV, int i, ushort fPartialOK)
 		{
-			return SendMessage((void*)hwndLV, 4115, (uint)(i), MAKELPARAM((ushort)(fPartialOK), (ushort)(0))) != 0;
+			return SendMessage(hwndLV, 4115, (uint)(i), MAKELPARAM(fPartialOK, (ushort)(0))) != 0;
 		}
 		public static void* ListView_EditLabel(void* hwndLV, int i)
 		{
-			return (void*)SendMessage((void*)hwndLV, 4119, (uint)(i), 0);
+			return (void*)SendMessage(hwndLV, 4119, (uint)(i), 0);
 		}
 		public static void* ListView_GetEditControl(void* hwndLV)
 		{
-			return (void*)SendMessage((void*)hwndLV, 4120, 0, 0);
+			return (void*)SendMessage(hwndLV, 4120, 0, 0);
 		}
 		public static void* RtlZeroMemory(void* Destination, int Length)
 		{
@@ -303,211 +303,211 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static int ListView_InsertColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
 		{
-			return SendMessage((void*)hwnd, 4123, (uint)(iCol), (int)(void*)(nint)(pcol));
+			return SendMessage(hwnd, 4123, (uint)(iCol), (int)(void*)(nint)(pcol));
 		}
 		public static bool ListView_DeleteColumn(void* hwnd, int iCol)
 		{
-			return SendMessage((void*)hwnd, 4124, (uint)(iCol), 0) != 0;
+			return SendMessage(hwnd, 4124, (uint)(iCol), 0) != 0;
 		}
 		public static int ListView_GetColumnWidth(void* hwnd, int iCol)
 		{
-			return SendMessage((void*)hwnd, 4125, (uint)(iCol), 0);
+			return SendMessage(hwnd, 4125, (uint)(iCol), 0);
 		}
 		public static uint ListView_GetTextBkColor(void* hwnd)
 		{
-			return (uint)SendMessage((void*)hwnd, 4133, 0, 0);
+			return (uint)SendMessage(hwnd, 4133, 0, 0);
 		}
 		public static bool ListView_SetTextBkColor(void* hwnd, uint clrTextBk)
 		{
-			return SendMessage((void*)hwnd, 4134, 0, (int)clrTextBk) != 0;
+			return SendMessage(hwnd, 4134, 0, (int)clrTextBk) != 0;
 		}
 		public static int ListView_GetCountPerPage(void* hwndLV)
 		{
-			return SendMessage((void*)hwndLV, 4136, 0, 0);
+			return SendMessage(hwndLV, 4136, 0, 0);
 		}
 		public static bool ListView_Update(void* hwndLV, uint i)
 		{
-			return SendMessage((void*)hwndLV, 4138, i, 0) != 0;
+			return SendMessage(hwndLV, 4138, i, 0) != 0;
 		}
 		public static void ListView_SetItemCount(void* hwndLV, uint cItems)
 		{
-			SendMessage((void*)hwndLV, 4143, cItems, 0);
+			SendMessage(hwndLV, 4143, cItems, 0);
 			return ;
 		}
 		public static bool ListView_GetISearchString(void* hwndLV, __Psz lpsz)
 		{
-			return SendMessage((void*)hwndLV, 4148, 0, (int)lpsz) != 0;
+			return SendMessage(hwndLV, 4148, 0, (int)lpsz) != 0;
 		}
 		public static void* TreeView_InsertItem(void* hwnd, _winTV_INSERTSTRUCT* lpis)
 		{
-			return (void*)SendMessage((void*)hwnd, 4352, 0, (int)(void*)(nint)(lpis));
+			return (void*)SendMessage(hwnd, 4352, 0, (int)(void*)(nint)(lpis));
 		}
 		public static bool TreeView_DeleteAllItems(void* hwnd)
 		{
 			// The lParam is TVI_ROOT (0xFFFF0000 reinterpreted as an int), which selects every
 			// item.
-			return SendMessage((void*)hwnd, 4353, 0, unchecked((int)4294901760L)) != 0;
+			return SendMessage(hwnd, 4353, 0, unchecked((int)4294901760L)) != 0;
 		}
 		public static bool TreeView_Expand(void* hwnd, void* hitem, uint _code)
 		{
-			return SendMessage((void*)hwnd, 4354, _code, (int)(void*)(nint)(hitem)) != 0;
+			return SendMessage(hwnd, 4354, _code, (int)(void*)(nint)(hitem)) != 0;
 		}
 		public static uint TreeView_GetCount(void* hwnd)
 		{
-			return (uint)SendMessage((void*)hwnd, 4357, 0, 0);
+			return (uint)SendMessage(hwnd, 4357, 0, 0);
 		}
 		public static uint TreeView_GetIndent(void* hwnd)
 		{
-			return (uint)SendMessage((void*)hwnd, 4358, 0, 0);
+			return (uint)SendMessage(hwnd, 4358, 0, 0);
 		}
 		public static bool TreeView_SetIndent(void* hwnd, uint indent)
 		{
-			return SendMessage((void*)hwnd, 4359, indent, 0) != 0;
+			return SendMessage(hwnd, 4359, indent, 0) != 0;
 		}
 		public static void* TreeView_GetChild(void* hwnd, void* hitem)
 		{
 			// The relationship code passed to TreeView_GetNextItem selects which neighbour is
 			// returned. A null result means there is none.
-			return TreeView_GetNextItem((void*)hwnd, hitem, 4);
+			return TreeView_GetNextItem(hwnd, hitem, 4);
 		}
 		public static void* TreeView_GetParent(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, hitem, 3);
+			return TreeView_GetNextItem(hwnd, hitem, 3);
 		}
 		public static void* TreeView_GetNextVisible(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, hitem, 6);
+			return TreeView_GetNextItem(hwnd, hitem, 6);
 		}
 		public static void* TreeView_SelectDropTarget(void* hwnd, void* hitem)
 		{
-			return TreeView_Select((void*)hwnd, hitem, 8);
+			return TreeView_Select(hwnd, hitem, 8);
 		}
 		public static void* TreeView_SelectSetFirstVisible(void* hwnd, void* hitem)
 		{
-			return TreeView_Select((void*)hwnd, hitem, 5);
+			return TreeView_Select(hwnd, hitem, 5);
 		}
 		public static void* TreeView_GetEditControl(void* hwnd)
 		{
-			return (void*)SendMessage((void*)hwnd, 4367, 0, 0);
+			return (void*)SendMessage(hwnd, 4367, 0, 0);
 		}
 		public static uint TreeView_GetVisibleCount(void* hwnd)
 		{
-			return (uint)SendMessage((void*)hwnd, 4368, 0, 0);
+			return (uint)SendMessage(hwnd, 4368, 0, 0);
 		}
 		public static void* TabCtrl_GetImageList(void* hwnd)
 		{
-			return (void*)SendMessage((void*)hwnd, 4866, 0, 0);
+			return (void*)SendMessage(hwnd, 4866, 0, 0);
 		}
 		public static bool TabCtrl_DeleteAllItems(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4873, 0, 0) != 0;
+			return SendMessage(hwnd, 4873, 0, 0) != 0;
 		}
 		public static bool TabCtrl_GetItemRect(void* hwnd, int i, _winRECT* prc)
 		{
-			return SendMessage((void*)hwnd, 4874, (uint)(i), (int)(void*)(nint)(prc)) != 0;
+			return SendMessage(hwnd, 4874, (uint)(i), (int)(void*)(nint)(prc)) != 0;
 		}
 		public static int TabCtrl_SetCurSel(void* hwnd, uint i)
 		{
-			return SendMessage((void*)hwnd, 4876, i, 0);
+			return SendMessage(hwnd, 4876, i, 0);
 		}
 		public static bool TabCtrl_SetItemExtra(void* hwndTC, uint cb)
 		{
-			return SendMessage((void*)hwndTC, 4878, cb, 0) != 0;
+			return SendMessage(hwndTC, 4878, cb, 0) != 0;
 		}
 		public static uint TabCtrl_SetItemSize(void* hwnd, ushort x, ushort y)
 		{
-			return (uint)SendMessage((void*)hwnd, 4905, 0, MAKELPARAM((ushort)(x), (ushort)(y)));
+			return (uint)SendMessage(hwnd, 4905, 0, MAKELPARAM(x, y));
 		}
 		public static void TabCtrl_SetPadding(void* hwnd, ushort cx, ushort cy)
 		{
-			SendMessage((void*)hwnd, 4907, 0, MAKELPARAM((ushort)(cx), (ushort)(cy)));
+			SendMessage(hwnd, 4907, 0, MAKELPARAM(cx, cy));
 			return ;
 		}
 		public static void TabCtrl_SetToolTips(void* hwnd, uint hwndTT)
 		{
-			SendMessage((void*)hwnd, 4910, hwndTT, 0);
+			SendMessage(hwnd, 4910, hwndTT, 0);
 			return ;
 		}
 		public static void TabCtrl_SetCurFocus(void* hwnd, uint i)
 		{
-			SendMessage((void*)hwnd, 4912, i, 0);
+			SendMessage(hwnd, 4912, i, 0);
 			return ;
 		}
 		public static bool Animate_Stop(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1126, 0, 0) != 0;
+			return SendMessage(hwnd, 1126, 0, 0) != 0;
 		}
 		public static bool Animate_Close(void* hwnd)
 		{
 			// Opening with a null name closes any clip that is currently open.
-			return Animate_Open((void*)hwnd, new __Psz((string)null));
+			return Animate_Open(hwnd, new __Psz((string)null));
 		}
 		public static bool Animate_Seek(void* hwnd, ushort frame)
 		{
 			// Playing from a frame to the same frame once shows that single frame.
-			return Animate_Play((void*)hwnd, frame, frame, 1);
+			return Animate_Play(hwnd, frame, frame, 1);
 		}
 		public static bool ListView_SetBkColor(void* hwnd, uint clrBk)
 		{
-			return SendMessage((void*)hwnd, 4097, 0, (int)clrBk) != 0;
+			return SendMessage(hwnd, 4097, 0, (int)clrBk) != 0;
 		}
 		public static void* ListView_SetImageList(void* hwnd, void* himl, uint iImageList)
 		{
-			return (void*)SendMessage((void*)hwnd, 4099, iImageList, (int)(void*)(nint)(himl));
+			return (void*)SendMessage(hwnd, 4099, iImageList, (int)(void*)(nint)(himl));
 		}
 		public static bool ListView_GetItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4101, 0, (int)(void*)(nint)(pitem)) != 0;
+			return SendMessage(hwnd, 4101, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		public static uint ListView_GetCallbackMask(void* hwnd)
 		{
-			return (uint)SendMessage((void*)hwnd, 4106, 0, 0);
+			return (uint)SendMessage(hwnd, 4106, 0, 0);
 		}
 		public static bool ListView_GetItemPosition(void* hwndLV, int i, _winPOINT* ppt)
 		{
-			return SendMessage((void*)hwndLV, 4112, (uint)(i), (int)(void*)(nint)(ppt)) != 0;
+			return SendMessage(hwndLV, 4112, (uint)(i), (int)(void*)(nint)(ppt)) != 0;
 		}
 		public static int ListView_HitTest(void* hwndLV, _winLV_HITTESTINFO* pinfo)
 		{
-			return SendMessage((void*)hwndLV, 4114, 0, (int)(void*)(nint)(pinfo));
+			return SendMessage(hwndLV, 4114, 0, (int)(void*)(nint)(pinfo));
 		}
 		public static bool ListView_Scroll(void* hwndLV, int dx, int dy)
 		{
-			return SendMessage((void*)hwndLV, 4116, (uint)(dx), dy) != 0;
+			return SendMessage(hwndLV, 4116, (uint)(dx), dy) != 0;
 		}
 		public static bool ListView_RedrawItems(void* hwndLV, int iFirst, int iLast)
 		{
-			return SendMessage((void*)hwndLV, 4117, (uint)(iFirst), iLast) != 0;
+			return SendMessage(hwndLV, 4117, (uint)(iFirst), iLast) != 0;
 		}
 		public static bool ListView_SetColumn(void* hwnd, int iCol, _winLV_COLUMN* pcol)
 		{
-			return SendMessage((void*)hwnd, 4122, (uint)(iCol), (int)(void*)(nint)(pcol)) != 0;
+			return SendMessage(hwnd, 4122, (uint)(iCol), (int)(void*)(nint)(pcol)) != 0;
 		}
 		public static bool ListView_SetColumnWidth(void* hwnd, int iCol, short cx)
 		{
 			// The width is cut to 16 bits. Negative sentinel widths survive, because the
 			// two's-complement low word is preserved.
-			return SendMessage((void*)hwnd, 4126, (uint)(iCol), MAKELPARAM((ushort)(cx), (ushort)(0))) != 0;
+			return SendMessage(hwnd, 4126, (uint)(iCol), MAKELPARAM((ushort)(cx), (ushort)(0))) != 0;
 		}
 		public static void* ListView_CreateDragImage(void* hwnd, int i, _winPOINT* lpptUpLeft)
 		{
-			return (void*)SendMessage((void*)hwnd, 4129, (uint)(i), (int)(void*)(nint)(lpptUpLeft));
+			return (void*)SendMessage(hwnd, 4129, (uint)(i), (int)(void*)(nint)(lpptUpLeft));
 		}
 		public static bool ListView_GetViewRect(void* hwnd, _winRECT* prc)
 		{
-			return SendMessage((void*)hwnd, 4130, 0, (int)(void*)(nint)(prc)) != 0;
+			return SendMessage(hwnd, 4130, 0, (int)(void*)(nint)(prc)) != 0;
 		}
 		public static bool ListView_SetTextColor(void* hwnd, uint clrText)
 		{
-			return SendMessage((void*)hwnd, 4132, 0, (int)clrText) != 0;
+			return SendMessage(hwnd, 4132, 0, (int)clrText) != 0;
 		}
 		public static bool ListView_GetOrigin(void* hwndLV, _winPOINT* ppt)
 		{
-			return SendMessage((void*)hwndLV, 4137, 0, (int)(void*)(nint)(ppt)) != 0;
+			return SendMessage(hwndLV, 4137, 0, (int)(void*)(nint)(ppt)) != 0;
 		}
 		public static bool TreeView_SetItem(void* hwnd, _winTV_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
+			return SendMessage(hwnd, 4365, 0, (int)(void*)(nint)(pitem)) != 0;
 		}
 		/// <summary>
 		/// The SDK macro: sets the item's state image to 2 (checked) or 1 (unchecked) through
@@ -525,27 +525,27 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* TreeView_EditLabel(void* hwnd, void* hitem)
 		{
-			return (void*)SendMessage((void*)hwnd, 4366, 0, (int)(void*)(nint)(hitem));
+			return (void*)SendMessage(hwnd, 4366, 0, (int)(void*)(nint)(hitem));
 		}
 		public static void* TreeView_HitTest(void* hwnd, _winTV_HITTESTINFO* lpht)
 		{
-			return (void*)SendMessage((void*)hwnd, 4369, 0, (int)(void*)(nint)(lpht));
+			return (void*)SendMessage(hwnd, 4369, 0, (int)(void*)(nint)(lpht));
 		}
 		public static void* TreeView_CreateDragImage(void* hwnd, void* hitem)
 		{
-			return (void*)SendMessage((void*)hwnd, 4370, 0, (int)(void*)(nint)(hitem));
+			return (void*)SendMessage(hwnd, 4370, 0, (int)(void*)(nint)(hitem));
 		}
 		public static bool TreeView_SortChildrenCB(void* hwnd, _winTV_SORTCB* psort, uint recurse)
 		{
-			return SendMessage((void*)hwnd, 4373, recurse, (int)(void*)(nint)(psort)) != 0;
+			return SendMessage(hwnd, 4373, recurse, (int)(void*)(nint)(psort)) != 0;
 		}
 		public static void* TabCtrl_SetImageList(void* hwnd, void* himl)
 		{
-			return (void*)SendMessage((void*)hwnd, 4867, 0, (int)(void*)(nint)(himl));
+			return (void*)SendMessage(hwnd, 4867, 0, (int)(void*)(nint)(himl));
 		}
 		public static bool TabCtrl_SetItem(void* hwnd, int iItem, _winTC_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4870, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
+			return SendMessage(hwnd, 4870, (uint)(iItem), (int)(void*)(nint)(pitem)) != 0;
 		}
 		/// <summary>
 		/// Keeps only the top byte of back&lt;&lt;8 and ORs fore in unmasked. If fore uses the high
@@ -696,7 +696,7 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* RtlCopyMemory(void* Destination, void* Source, uint Length)
 		{
-			return VulcanRTFuncs.Functions.MemCopy(Destination, (void*)Source, Length);
+			return VulcanRTFuncs.Functions.MemCopy(Destination, Source, Length);
 		}
 		public static void* RtlFillMemory(void* Destination, int Length, uint Fill)
 		{
@@ -760,7 +760,7 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* CreateWindow(__Psz lpClassName, __Psz lpWindowName, uint dwStyle, int x, int y, int nWidth, int nHeight, void* hwndParent, void* hMenu, void* hInstance, void* lpParam)
 		{
-			return CreateWindowEx(0, lpClassName, lpWindowName, dwStyle, x, y, nWidth, nHeight, (void*)hwndParent, (void*)hMenu, (void*)hInstance, lpParam);
+			return CreateWindowEx(0, lpClassName, lpWindowName, dwStyle, x, y, nWidth, nHeight, hwndParent, hMenu, hInstance, lpParam);
 		}
 		public static uint _IO(uint x, uint y)
 		{
@@ -790,25 +790,25 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* CreateDialog(void* hInstance, __Psz lpName, void* hwndParent, void* lpDialogFunc)
 		{
-			return CreateDialogParam((void*)hInstance, lpName, (void*)hwndParent, lpDialogFunc, 0);
+			return CreateDialogParam(hInstance, lpName, hwndParent, lpDialogFunc, 0);
 		}
 		public static int DialogBox(void* hInstance, __Psz lpTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			return DialogBoxParam((void*)hInstance, lpTemplate, (void*)hwndParent, lpDialogFunc, 0);
+			return DialogBoxParam(hInstance, lpTemplate, hwndParent, lpDialogFunc, 0);
 		}
 		public static void* GetNextWindow(void* hwnd, uint cCmd)
 		{
-			return GetWindow((void*)hwnd, cCmd);
+			return GetWindow(hwnd, cCmd);
 		}
 		public static void* GetWindowTask(void* hwnd)
 		{
 			// The result is the thread id returned as a pointer-sized value, not a real handle.
 			// The process id is not requested.
-			return (void*)GetWindowThreadProcessId((void*)hwnd, null);
+			return (void*)GetWindowThreadProcessId(hwnd, null);
 		}
 		public static void* CopyCursor(void* pcur)
 		{
-			return CopyIcon((void*)pcur);
+			return CopyIcon(pcur);
 		}
 		public static int POINTTOPOINTS(_winPOINT* pt)
 		{
@@ -826,7 +826,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static bool EnumTaskWindows(uint hTask, void* lpfn, int lParam)
 		{
-			return EnumThreadWindows(hTask, (void*)lpfn, lParam);
+			return EnumThreadWindows(hTask, lpfn, lParam);
 		}
 	}
 }

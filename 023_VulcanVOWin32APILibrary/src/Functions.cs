@@ -22,7 +22,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 TabCtrl_GetCurFocus(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4911, (UInt32)0, 0);
+			return SendMessage(hwnd, 4911, (UInt32)0, 0);
 		}
 		
 		
@@ -30,7 +30,7 @@ namespace VulcanVOWin32APILibrary
 		{
 			// fCancel is sent as given. A nonzero value means the label edit is thrown away
 			// instead of kept.
-			return SendMessage((void*)hwnd, 4374, (UInt32)fCancel, 0) != 0;
+			return SendMessage(hwnd, 4374, fCancel, 0) != 0;
 		}
 		
 		
@@ -45,31 +45,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEWPARAM(UInt16 l, UInt16 h)
 		{
-			return (UInt32)VulcanRTFuncs.Functions.MakeLong((UInt16)l, (UInt16)h);
+			return (UInt32)VulcanRTFuncs.Functions.MakeLong(l, h);
 		}
 		
 		
 		public unsafe static bool Header_Layout(void* hwndHD, _winHD_LAYOUT* playout)
 		{
-			return SendMessage((void*)hwndHD, 4613, (UInt32)0U, (Int32)playout) != 0;
+			return SendMessage(hwndHD, 4613, 0U, (Int32)playout) != 0;
 		}
 		
 		
 		public unsafe static Int32 ListView_InsertItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4103, (UInt32)0U, (Int32)pitem);
+			return SendMessage(hwnd, 4103, 0U, (Int32)pitem);
 		}
 		
 		
 		public unsafe static void* TreeView_GetPrevSibling(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUS);
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_PREVIOUS);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetSpeed(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1137, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1137, (UInt32)0, 0);
 		}
 		
 		
@@ -99,7 +99,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static __Usual MCIWndNew(void* hwnd, void* lp)
 		{
-			return (__Usual)SendMessage((void*)hwnd, 1158, (UInt32)0, (Int32)lp);
+			return (__Usual)SendMessage(hwnd, 1158, (UInt32)0, (Int32)lp);
 		}
 		
 		
@@ -118,50 +118,50 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndPlayFromTo(__Usual hwnd, Int32 lStart, Int32 lEnd)
 		{
-			MCIWndSeek((void*)hwnd, (Int32)lStart);
-			return MCIWndPlayTo((void*)hwnd, (Int32)lEnd);
+			MCIWndSeek((void*)hwnd, lStart);
+			return MCIWndPlayTo((void*)hwnd, lEnd);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderPath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			return (UInt32)SendMessage((void*)_hdlg, 1126, (UInt32)_cbmax, (Int32)_psz);
+			return (UInt32)SendMessage(_hdlg, 1126, _cbmax, _psz);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_SetControlText(void* _hdlg, UInt32 _id, Int32 _text)
 		{
-			SendMessage((void*)_hdlg, 1128, (UInt32)_id, (Int32)_text);
+			SendMessage(_hdlg, 1128, _id, _text);
 		}
 		
 		
 		public unsafe static bool ListView_GetColumn(void* hwnd, Int32 iCol, _winLV_COLUMN* pcol)
 		{
-			return SendMessage((void*)hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
+			return SendMessage(hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetLength(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1128, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1128, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetSpec(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			return (UInt32)SendMessage((void*)_hdlg, 1124, (UInt32)_cbmax, (Int32)_psz);
+			return (UInt32)SendMessage(_hdlg, 1124, _cbmax, _psz);
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetBkColor(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 4096, (UInt32)0U, 0);
+			return (UInt32)SendMessage(hwnd, 4096, 0U, 0);
 		}
 		
 		
 		public unsafe static Int32 TabCtrl_InsertItem(void* hwnd, Int32 iItem, _winTC_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4871, (UInt32)iItem, (Int32)pitem);
+			return SendMessage(hwnd, 4871, (UInt32)iItem, (Int32)pitem);
 		}
 		
 		
@@ -170,13 +170,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static bool ImageList_RemoveAll(void* himl)
 		{
-			return ImageList_Remove((void*)himl, (Int32)(-1));
+			return ImageList_Remove(himl, -1);
 		}
 		
 		
 		public unsafe static bool TreeView_EnsureVisible(void* hwnd, void* hitem)
 		{
-			return SendMessage((void*)hwnd, 4372, (UInt32)0U, (Int32)hitem) != 0;
+			return SendMessage(hwnd, 4372, 0U, (Int32)hitem) != 0;
 		}
 		
 		
@@ -204,25 +204,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool ListView_DeleteAllItems(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4105, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 4105, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool Header_DeleteItem(void* hwndHD, Int32 i)
 		{
-			return SendMessage((void*)hwndHD, 4610, (UInt32)i, 0) != 0;
+			return SendMessage(hwndHD, 4610, (UInt32)i, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetItemSpacing(void* hwndLV, UInt32 fSmall)
 		{
-			return (UInt32)SendMessage((void*)hwndLV, 4147, (UInt32)fSmall, 0);
+			return (UInt32)SendMessage(hwndLV, 4147, fSmall, 0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFilePath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			return (UInt32)SendMessage((void*)_hdlg, 1125, (UInt32)_cbmax, (Int32)_psz);
+			return (UInt32)SendMessage(_hdlg, 1125, _cbmax, _psz);
 		}
 		
 		
@@ -237,7 +237,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 LHashValOfName(UInt32 lcid, void* szName)
 		{
-			return LHashValOfNameSys((UInt32)1U, (UInt32)lcid, (void*)szName);
+			return LHashValOfNameSys(1U, lcid, szName);
 		}
 		
 		
@@ -253,25 +253,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 Header_InsertItem(void* hwndHD, Int32 i, _winHD_ITEM* phdi)
 		{
-			return SendMessage((void*)hwndHD, 4609, (UInt32)i, (Int32)phdi);
+			return SendMessage(hwndHD, 4609, (UInt32)i, (Int32)phdi);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderIDList(void* _hdlg, Int32 _pidl, UInt32 _cbmax)
 		{
-			return (UInt32)SendMessage((void*)_hdlg, 1127, (UInt32)_cbmax, (Int32)_pidl);
+			return (UInt32)SendMessage(_hdlg, 1127, _cbmax, _pidl);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_HideControl(void* _hdlg, UInt32 _id)
 		{
-			SendMessage((void*)_hdlg, 1129, (UInt32)_id, (Int32)0);
+			SendMessage(_hdlg, 1129, _id, 0);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_SetDefExt(void* _hdlg, Int32 _pszext)
 		{
-			SendMessage((void*)_hdlg, 1130, (UInt32)0U, (Int32)_pszext);
+			SendMessage(_hdlg, 1130, 0U, _pszext);
 		}
 		
 		
@@ -292,25 +292,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int16 SQL_DELETE_RECORD(void* hstmt, UInt16 irow)
 		{
-			return SQLSetPos((void*)hstmt, (UInt16)irow, (UInt16)SQL_DELETE, (UInt16)0U);
+			return SQLSetPos(hstmt, irow, SQL_DELETE, (UInt16)0U);
 		}
 		
 		
 		public static UInt16 Get_MouseOrKey_lParam(UInt32 lParam)
 		{
-			return (UInt16)Get_Device_lParam((UInt32)lParam);
+			return (UInt16)Get_Device_lParam(lParam);
 		}
 		
 		
 		public unsafe static Int32 ListView_GetTopIndex(void* hwndLV)
 		{
-			return SendMessage((void*)hwndLV, 4135, (UInt32)0U, 0);
+			return SendMessage(hwndLV, 4135, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextSibling(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_NEXT);
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_NEXT);
 		}
 		
 		
@@ -336,31 +336,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static Int32 DIBINDEX(UInt16 n)
 		{
-			return VulcanRTFuncs.Functions.MakeLong((UInt16)n, (UInt16)4351);
+			return VulcanRTFuncs.Functions.MakeLong(n, (UInt16)4351);
 		}
 		
 		
 		public unsafe static void* TreeView_Select(void* hwnd, void* hitem, UInt32 _code)
 		{
-			return (void*)SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
+			return (void*)SendMessage(hwnd, 4363, _code, (Int32)hitem);
 		}
 		
 		
 		public unsafe static bool TreeView_DeleteItem(void* hwnd, void* hitem)
 		{
-			return SendMessage((void*)hwnd, 4353, (UInt32)0U, (Int32)hitem) != 0;
+			return SendMessage(hwnd, 4353, 0U, (Int32)hitem) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndEject(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1131, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1131, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void* TabCtrl_GetToolTips(void* hwnd)
 		{
-			return (void*)SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
+			return (void*)SendMessage(hwnd, 4909, 0U, 0);
 		}
 		
 		
@@ -383,7 +383,7 @@ namespace VulcanVOWin32APILibrary
 				{
 					break;
 				}
-				nFile = VulcanRTFuncs.Functions.FOpen((String)cName, (UInt32)nMode);
+				nFile = VulcanRTFuncs.Functions.FOpen(cName, nMode);
 				if ((UInt64)nFile == 4294967295UL)
 				{
 					// Only a network error such as a lock or sharing conflict is worth a retry.
@@ -391,7 +391,7 @@ namespace VulcanVOWin32APILibrary
 					if (VulcanRTFuncs.Functions.NetErr())
 					{
 						RetryCount--;
-						Sleep((UInt32)1U);
+						Sleep(1U);
 					}
 					else
 					{
@@ -417,19 +417,19 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool MCIWndCanRecord(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1170, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1170, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanSave(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1171, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1171, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanWindow(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1169, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1169, 0U, 0) != 0;
 		}
 		
 		
@@ -441,31 +441,31 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool MCIWndCanEject(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1172, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1172, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanConfig(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1173, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1173, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndPaletteKick(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1174, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1174, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetDeviceID(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1124, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1124, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetAlias(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1161, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1161, (UInt32)0, 0);
 		}
 		
 		
@@ -474,31 +474,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static void MCIWndDestroy(void* hwnd)
 		{
-			SendMessage((void*)hwnd, 16, (UInt32)0, (Int32)0);
+			SendMessage(hwnd, 16, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetZoom(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1133, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1133, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void MCIWndValidateMedia(void* hwnd)
 		{
-			SendMessage((void*)hwnd, 1145, (UInt32)0, (Int32)0);
+			SendMessage(hwnd, 1145, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static bool MCIWndGetRepeat(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1139, (UInt32)0, (Int32)0) != 0;
+			return SendMessage(hwnd, 1139, (UInt32)0, 0) != 0;
 		}
 		
 		
 		public unsafe static void MCIWndSetActiveTimer(void* hwnd, UInt32 active)
 		{
-			SendMessage((void*)hwnd, 1154, (UInt32)active, (Int32)0);
+			SendMessage(hwnd, 1154, active, 0);
 		}
 		
 		
@@ -522,37 +522,37 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void MCIWndSetInactiveTimer(void* hwnd, UInt32 inactive)
 		{
-			SendMessage((void*)hwnd, 1155, (UInt32)inactive, (Int32)0);
+			SendMessage(hwnd, 1155, inactive, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetActiveTimer(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1156, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1156, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetInactiveTimer(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1157, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1157, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void* MCIWndGetPalette(void* hwnd)
 		{
-			return (void*)SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
+			return (void*)SendMessage(hwnd, 1150, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetStyles(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 1160, (UInt32)0, (Int32)0);
+			return (UInt32)SendMessage(hwnd, 1160, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static bool MCIWndCanPlay(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1168, (UInt32)0U, 0) != 0;
+			return SendMessage(hwnd, 1168, 0U, 0) != 0;
 		}
 
 		
@@ -585,7 +585,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 MCIWndRecord(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2063, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2063, (UInt32)0, 0);
 		}
 		
 		
@@ -614,7 +614,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 MCIWndOpen(__Usual hwnd, __Psz sz, UInt32 f)
 		{
-			return SendMessage((void*)hwnd, 1177, (UInt32)f, (Int32)sz);
+			return SendMessage((void*)hwnd, 1177, f, (Int32)sz);
 		}
 		
 		
@@ -623,43 +623,43 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndOpenDialog(void* hwnd)
 		{
-			return MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), (UInt32)0U);
+			return MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), 0U);
 		}
 		
 		
 		public unsafe static Int32 MCIWndClose(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2052, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2052, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlay(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2054, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2054, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStop(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2056, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2056, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPause(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2057, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2057, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndResume(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 2133, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 2133, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSeek(void* hwnd, Int32 lPos)
 		{
-			return SendMessage((void*)hwnd, 2055, (UInt32)0, (Int32)lPos);
+			return SendMessage(hwnd, 2055, (UInt32)0, lPos);
 		}
 		
 		
@@ -669,13 +669,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndHome(void* hwnd)
 		{
-			return MCIWndSeek((void*)hwnd, (Int32)(-1));
+			return MCIWndSeek(hwnd, -1);
 		}
 		
 		
 		public unsafe static Int32 MCIWndEnd(void* hwnd)
 		{
-			return MCIWndSeek((void*)hwnd, (Int32)(-2));
+			return MCIWndSeek(hwnd, -2);
 		}
 		
 		
@@ -705,25 +705,25 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 MCIWndPlayReverse(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1163, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1163, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayFrom(void* hwnd, Int32 lPos)
 		{
-			return SendMessage((void*)hwnd, 1146, (UInt32)0, (Int32)lPos);
+			return SendMessage(hwnd, 1146, (UInt32)0, lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayTo(void* hwnd, Int32 lPos)
 		{
-			return SendMessage((void*)hwnd, 1147, (UInt32)0, (Int32)lPos);
+			return SendMessage(hwnd, 1147, (UInt32)0, lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetMode(void* hwnd, __Psz lp, UInt32 len)
 		{
-			return SendMessage((void*)hwnd, 1130, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1130, len, (Int32)lp);
 		}
 
 		
@@ -732,13 +732,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DialogBoxIndirect(void* hInstance, _winDLGTEMPLATE* hDialogTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			return DialogBoxIndirectParam((void*)hInstance, (_winDLGTEMPLATE*)hDialogTemplate, (void*)hwndParent, (void*)lpDialogFunc, (Int32)0);
+			return DialogBoxIndirectParam(hInstance, (_winDLGTEMPLATE*)hDialogTemplate, hwndParent, lpDialogFunc, 0);
 		}
 
 		
 		public unsafe static Int32 MCIWndGetPosition(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1126, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1126, (UInt32)0, 0);
 		}
 		
 		
@@ -748,61 +748,61 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndGetPositionString(void* hwnd, __Psz lp, UInt32 len)
 		{
-			return SendMessage((void*)hwnd, 1126, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1126, len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetStart(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1127, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1127, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetEnd(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1129, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1129, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStep(void* hwnd, Int32 n)
 		{
-			return SendMessage((void*)hwnd, 2062, (UInt32)0, (Int32)n);
+			return SendMessage(hwnd, 2062, (UInt32)0, n);
 		}
 		
 		
 		public unsafe static void MCIWndSetZoom(void* hwnd, Int32 iZoom)
 		{
-			SendMessage((void*)hwnd, 1132, (UInt32)0, (Int32)iZoom);
+			SendMessage(hwnd, 1132, (UInt32)0, iZoom);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetVolume(void* hwnd, Int32 iVol)
 		{
-			return SendMessage((void*)hwnd, 1134, (UInt32)0, (Int32)iVol);
+			return SendMessage(hwnd, 1134, (UInt32)0, iVol);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetVolume(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 1135, (UInt32)0, (Int32)0);
+			return SendMessage(hwnd, 1135, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetSpeed(void* hwnd, Int32 iSpeed)
 		{
-			return SendMessage((void*)hwnd, 1136, (UInt32)0, (Int32)iSpeed);
+			return SendMessage(hwnd, 1136, (UInt32)0, iSpeed);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetTimeFormat(void* hwnd, __Psz lp)
 		{
-			return SendMessage((void*)hwnd, 1143, (UInt32)0, (Int32)lp);
+			return SendMessage(hwnd, 1143, (UInt32)0, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetTimeFormat(void* hwnd, __Psz lp, Int32 len)
 		{
-			return SendMessage((void*)hwnd, 1144, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1144, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -811,13 +811,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static void MCIWndSetRepeat(void* hwnd, bool f)
 		{
-			SendMessage((void*)hwnd, 1138, (UInt32)0, f ? 1 : 0);
+			SendMessage(hwnd, 1138, (UInt32)0, f ? 1 : 0);
 		}
 		
 		
 		public unsafe static void MCIWndSetTimers(void* hwnd, UInt32 active, UInt32 inactive)
 		{
-			SendMessage((void*)hwnd, 1153, (UInt32)active, (Int32)inactive);
+			SendMessage(hwnd, 1153, active, (Int32)inactive);
 		}
 		
 		
@@ -826,25 +826,25 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndRealize(void* hwnd, bool fBkgnd)
 		{
-			return SendMessage((void*)hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
+			return SendMessage(hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSendString(void* hwnd, __Psz sz)
 		{
-			return SendMessage((void*)hwnd, 1125, (UInt32)0, (Int32)sz);
+			return SendMessage(hwnd, 1125, (UInt32)0, (Int32)sz);
 		}
 		
 		
 		public unsafe static Int32 MCIWndReturnString(void* hwnd, __Psz lp, Int32 len)
 		{
-			return SendMessage((void*)hwnd, 1162, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1162, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetError(void* hwnd, __Psz lp, Int32 len)
 		{
-			return SendMessage((void*)hwnd, 1152, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1152, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -853,31 +853,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetPalette(void* hwnd, void* hpal)
 		{
-			return SendMessage((void*)hwnd, 1151, (UInt32)(UInt32)hpal, (Int32)0);
+			return SendMessage(hwnd, 1151, (UInt32)(UInt32)hpal, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetFileName(void* hwnd, void* lp, Int32 len)
 		{
-			return SendMessage((void*)hwnd, 1148, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1148, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetDevice(void* hwnd, void* lp, UInt32 len)
 		{
-			return SendMessage((void*)hwnd, 1149, (UInt32)len, (Int32)lp);
+			return SendMessage(hwnd, 1149, len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndChangeStyles(void* hwnd, UInt32 mask, Int32 value)
 		{
-			return SendMessage((void*)hwnd, 1159, (UInt32)mask, (Int32)value);
+			return SendMessage(hwnd, 1159, mask, value);
 		}
 		
 		
 		public unsafe static Int32 MCIWndOpenInterface(void* hwnd, void* pUnk)
 		{
-			return SendMessage((void*)hwnd, 1175, (UInt32)0U, (Int32)pUnk);
+			return SendMessage(hwnd, 1175, 0U, (Int32)pUnk);
 		}
 		
 		
@@ -886,7 +886,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetOwner(void* hwnd, void* hwndP)
 		{
-			return SendMessage((void*)hwnd, 1176, (UInt32)(UInt32)hwndP, (Int32)0);
+			return SendMessage(hwnd, 1176, (UInt32)(UInt32)hwndP, 0);
 		}
 		
 		
@@ -911,19 +911,19 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 ListView_GetTextColor(void* hwnd)
 		{
-			return (UInt32)SendMessage((void*)hwnd, 4131, (UInt32)0U, 0);
+			return (UInt32)SendMessage(hwnd, 4131, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetFirstVisible(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_FIRSTVISIBLE);
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_FIRSTVISIBLE);
 		}
 		
 		
 		public static Int32 WSAMAKESELECTREPLY(UInt16 @event, UInt16 error)
 		{
-			return VulcanRTFuncs.Functions.MakeLong((UInt16)@event, (UInt16)error);
+			return VulcanRTFuncs.Functions.MakeLong((UInt16)@event, error);
 		}
 		
 		
@@ -939,13 +939,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* RtlMoveMemory(void* Destination, void* Source, UInt32 Length)
 		{
-			return (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove((void*)Destination, (void*)Source, (UInt32)Length);
+			return (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove(Destination, Source, Length);
 		}
 		
 		
 		public unsafe static void* TreeView_SelectItem(void* hwnd, void* hitem)
 		{
-			return TreeView_Select((void*)hwnd, (void*)hitem, (UInt32)TVGN_CARET);
+			return TreeView_Select(hwnd, hitem, TVGN_CARET);
 		}
 		
 		
@@ -1025,7 +1025,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 ListView_GetItemCount(void* hwnd)
 		{
-			return SendMessage((void*)hwnd, 4100, (UInt32)0U, 0);
+			return SendMessage(hwnd, 4100, 0U, 0);
 		}
 		
 		
@@ -1100,13 +1100,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 TabCtrl_HitTest(void* hwndTC, _winTC_HITTESTINFO* pinfo)
 		{
-			return SendMessage((void*)hwndTC, 4877, (UInt32)0, (Int32)pinfo);
+			return SendMessage(hwndTC, 4877, (UInt32)0, (Int32)pinfo);
 		}
 		
 		
 		public unsafe static bool ListView_SetCallbackMask(void* hwnd, UInt32 mask)
 		{
-			return SendMessage((void*)hwnd, 4107, (UInt32)mask, 0) != 0;
+			return SendMessage(hwnd, 4107, mask, 0) != 0;
 		}
 		
 		
@@ -1123,19 +1123,19 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static UInt32 ListView_GetSelectedCount(void* hwndLV)
 		{
-			return (UInt32)SendMessage((void*)hwndLV, 4146, (UInt32)0U, 0);
+			return (UInt32)SendMessage(hwndLV, 4146, 0U, 0);
 		}
 		
 		
 		public unsafe static Int32 Header_GetItemCount(void* hwndHD)
 		{
-			return SendMessage((void*)hwndHD, 4608, (UInt32)0U, 0);
+			return SendMessage(hwndHD, 4608, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetImageList(void* hwnd, UInt32 iImage)
 		{
-			return (void*)SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
+			return (void*)SendMessage(hwnd, 4360, iImage, 0);
 		}
 		
 		
@@ -1164,7 +1164,7 @@ namespace VulcanVOWin32APILibrary
 			{
 				x = Args[0];
 			}
-			return (Int32)x * (Int32)(-1);
+			return (Int32)x * (-1);
 		}
 		
 		
@@ -1188,7 +1188,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static bool ListView_SetItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			return SendMessage((void*)hwnd, 4102, (UInt32)0U, (Int32)pitem) != 0;
+			return SendMessage(hwnd, 4102, 0U, (Int32)pitem) != 0;
 		}
 		
 		
@@ -1222,13 +1222,13 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static void* TreeView_GetPrevVisible(void* hwnd, void* hitem)
 		{
-			return TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUSVISIBLE);
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_PREVIOUSVISIBLE);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextItem(void* hwnd, void* hitem, UInt32 _code)
 		{
-			return (void*)SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
+			return (void*)SendMessage(hwnd, 4362, _code, (Int32)hitem);
 		}
 		
 		
@@ -1237,19 +1237,19 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DefHookProc(Int32 nCode, UInt32 wParam, Int32 lParam, void* phhk)
 		{
-			return CallNextHookEx((void*)phhk, (Int32)nCode, (UInt32)wParam, (Int32)lParam);
+			return CallNextHookEx(phhk, nCode, wParam, lParam);
 		}
 		
 		
 		public unsafe static bool TabCtrl_DeleteItem(void* hwnd, Int32 i)
 		{
-			return SendMessage((void*)hwnd, 4872, (UInt32)i, 0) != 0;
+			return SendMessage(hwnd, 4872, (UInt32)i, 0) != 0;
 		}
 
 
 		public unsafe static bool TreeView_GetISearchString(void* hwndTV, __Psz lpsz)
 		{
-			return SendMessage((void*)hwndTV, 4375, (UInt32)0U, (Int32)lpsz) != 0;
+			return SendMessage(hwndTV, 4375, 0U, (Int32)lpsz) != 0;
 		}
 
 	}
