@@ -1889,11 +1889,11 @@ namespace VulcanVOGUIClasses
             // The count is the remaining string length clamped to the control's buffer size; for
             // example, with 300 bytes left and cb = 128, three calls hand over 128, 128 and 44
             // bytes, and a fourth reports 0, which ends the stream.
-            int x = (int)Rt.PszLen(new __Psz((IntPtr)pbPos));
-            x = Math.Min(x, cb);
-            Rt.MemCopy((void*)pbBuff, (void*)pbPos, (uint)x);
-            pbPos += x;
-            *pcb = x;
+            int byteCount = (int)Rt.PszLen(new __Psz((IntPtr)pbPos));
+            byteCount = Math.Min(byteCount, cb);
+            Rt.MemCopy((void*)pbBuff, (void*)pbPos, (uint)byteCount);
+            pbPos += byteCount;
+            *pcb = byteCount;
             // The cursor moves forward only by what was copied, so the next call resumes where
             // this one stopped.
             oRE.__StreamPos = (void*)pbPos;
