@@ -384,7 +384,7 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static void* TreeView_SelectSetFirstVisible(void* hwnd, void* hitem)
 		{
-			return TreeView_Select(hwnd, hitem, 5);
+			return TreeView_Select(hwnd, hitem, TVGN_FIRSTVISIBLE);
 		}
 		public static void* TreeView_GetEditControl(void* hwnd)
 		{
