@@ -339,8 +339,8 @@ namespace VulcanRTFuncs
 			int pos;
 			// Type 22 is treated as the integer path and formatted through Int64. All other
 			// numerics are converted to a float, and isFloat records that.
-			bool isLong = UsualType(nValue) == 22;
-			if (! isLong)
+			bool isInt64 = UsualType(nValue) == 22;
+			if (! isInt64)
 			{
 				nValue = (__VOFloat)nValue;
 				isFloat = true;
@@ -447,7 +447,7 @@ namespace VulcanRTFuncs
 			{
 				text = pattern.Replace('#', '*').Replace('0', '*');
 			}
-			else if (isLong)
+			else if (isInt64)
 			{
 				text = ((Int64) nValue).ToString(pattern);
 			}
