@@ -339,7 +339,7 @@ namespace VulcanRTFuncs
 			int pos;
 			// Type 22 is treated as the integer path and formatted through Int64. All other
 			// numerics are converted to a float, and isFloat records that.
-			bool isInt64 = UsualType(nValue) == 22;
+			bool isInt64 = UsualType(nValue) == (uint)Vulcan.UsualType.INT64;
 			if (! isInt64)
 			{
 				nValue = (__VOFloat)nValue;
