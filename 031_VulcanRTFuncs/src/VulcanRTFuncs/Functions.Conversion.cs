@@ -1058,7 +1058,7 @@ namespace VulcanRTFuncs
 				// decimals are wanted. For uiLen 8 and uiDec 2 it is 5.
 				if (decimalCol != 0)
 				{
-					for (uint j = (uint) (min + 1); j != 0; j--)
+					for (uint j = min + 1; j != 0; j--)
 					{
 						if (lpbNum[(int) j-1] != ' ')
 						{
@@ -1066,18 +1066,18 @@ namespace VulcanRTFuncs
 						}
 						min--;
 					}
-					for (uint i = (uint) (min + 1); i != 0; i--)
+					for (uint i = min + 1; i != 0; i--)
 					{
 						if (lpbNum[(int) i-1] == '.')
 						{
-							nDecPos = (uint) (i - 1);
+							nDecPos = i - 1;
 							break;
 						}
 					}
 					if (nDecPos != 0)
 					{
-						min = (uint) (nDecPos + uiDec);
-						decimalCol = (uint) (min - uiDec);
+						min = nDecPos + uiDec;
+						decimalCol = min - uiDec;
 					}
 					else
 					{
@@ -1088,7 +1088,7 @@ namespace VulcanRTFuncs
 				}
 				else if (min != 0)
 				{
-					for (uint k = (uint) (min + 1); k != 0; k--)
+					for (uint k = min + 1; k != 0; k--)
 					{
 						if (lpbNum[(int) k-1] == ' ')
 						{
