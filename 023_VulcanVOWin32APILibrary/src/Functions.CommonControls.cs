@@ -562,7 +562,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			var backShifted = (uint)(back) << 8;
 			var backBits = backShifted & 4278190080u;
-			var foreBits = (uint)((uint)(fore));
+			var foreBits = (uint)(fore);
 			RetVal = backBits | foreBits;
 			return RetVal;
 		}
@@ -667,7 +667,7 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {lgid = __args__[0]; }
 			}
 			// Example: 0x0409 gives 9.
-			RetVal = (ushort)((ushort)((ushort)(lgid)) & 1023);
+			RetVal = (ushort)((ushort)(lgid) & 1023);
 			return RetVal;
 		}
 		[ClipperCallingConvention("lgid")]
@@ -679,7 +679,7 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {lgid = __args__[0]; }
 			}
 			// Example: 0x0409 gives 1.
-			RetVal = (ushort)((ushort)((ushort)(lgid)) >> 10);
+			RetVal = (ushort)((ushort)(lgid) >> 10);
 			return RetVal;
 		}
 		public static ushort SORTVERSIONFROMLCID(uint lcid)
@@ -729,7 +729,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			// Class A means the top bit of the address is 0. The value is read as a host-order
 			// uint, so the caller must pass host byte order.
-			if ((uint)((uint)(i) & 2147483648u) == 0)
+			if (((uint)(i) & 2147483648u) == 0)
 			{
 				RetVal = 1;
 			}
@@ -748,7 +748,7 @@ namespace VulcanVOWin32APILibrary
 				if (__args__.Length>0) {i = __args__[0]; }
 			}
 			// Class B means the top two bits are 10.
-			if ((uint)((uint)(i) & 3221225472u) == 2147483648u)
+			if (((uint)(i) & 3221225472u) == 2147483648u)
 			{
 				RetVal = 1;
 			}
@@ -772,7 +772,7 @@ namespace VulcanVOWin32APILibrary
 		{
 			var RetVal = default(uint);
 			// Class C means the top three bits are 110.
-			if ((uint)((uint)(i) & 3758096384u) == 3221225472u)
+			if (((uint)(i) & 3758096384u) == 3221225472u)
 			{
 				RetVal = 1;
 			}

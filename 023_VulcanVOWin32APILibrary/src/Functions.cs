@@ -853,7 +853,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetPalette(void* hwnd, void* hpal)
 		{
-			return SendMessage(hwnd, 1151, (UInt32)(UInt32)hpal, 0);
+			return SendMessage(hwnd, 1151, (UInt32)hpal, 0);
 		}
 		
 		
@@ -886,7 +886,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetOwner(void* hwnd, void* hwndP)
 		{
-			return SendMessage(hwnd, 1176, (UInt32)(UInt32)hwndP, 0);
+			return SendMessage(hwnd, 1176, (UInt32)hwndP, 0);
 		}
 		
 		
