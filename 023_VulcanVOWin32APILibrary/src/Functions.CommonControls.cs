@@ -87,7 +87,7 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConvention("c", "m", "y", "k")]
 		public static uint CMYK(params __Usual[] __args__)
 		{
-			var RetVal=uint.MaxValue; __Usual c=default; __Usual m=default; __Usual y=default; __Usual k=default;
+			__Usual c=default; __Usual m=default; __Usual y=default; __Usual k=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {c = __args__[0]; }
@@ -101,8 +101,7 @@ namespace VulcanVOWin32APILibrary
 			var kBits = (uint)((byte)(k)) << 24;
 			var lowBytes = (uint)((byte)(c) | (uint)(mBits));
 			var highBytes = yBits | kBits;
-			RetVal = lowBytes | highBytes;
-			return RetVal;
+			return lowBytes | highBytes;
 		}
 		public static int MAKELPARAM(ushort l, ushort h)
 		{
@@ -133,7 +132,7 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConvention("lgid", "srtid")]
 		public static uint MAKELCID(params __Usual[] __args__)
 		{
-			var RetVal=uint.MaxValue; __Usual lgid=default; __Usual srtid=default;
+			__Usual lgid=default; __Usual srtid=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {lgid = __args__[0]; }
@@ -141,8 +140,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			var srtidBits = (uint)((ushort)(srtid)) << 16;
 			var lgidBits = (uint)((ushort)(lgid));
-			RetVal = srtidBits | lgidBits;
-			return RetVal;
+			return srtidBits | lgidBits;
 		}
 		[ClipperCallingConvention()]
 		public static uint GetLastError(params __Usual[] __args__)
@@ -554,7 +552,7 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConvention("fore", "back")]
 		public static uint MAKEROP4(params __Usual[] __args__)
 		{
-			var RetVal=uint.MaxValue; __Usual fore=default; __Usual back=default;
+			__Usual fore=default; __Usual back=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {fore = __args__[0]; }
@@ -563,62 +561,53 @@ namespace VulcanVOWin32APILibrary
 			var backShifted = (uint)(back) << 8;
 			var backBits = backShifted & 4278190080u;
 			var foreBits = (uint)(fore);
-			RetVal = backBits | foreBits;
-			return RetVal;
+			return backBits | foreBits;
 		}
 		[ClipperCallingConvention("cmyk")]
 		public static byte GetMValue(params __Usual[] __args__)
 		{
-			var RetVal = default(byte); __Usual cmyk=default;
+			__Usual cmyk=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {cmyk = __args__[0]; }
 			}
 			// The magenta byte is bits 8 to 15, matching CMYK's packing.
-			RetVal = (byte)((ushort)(cmyk) >> 8);
-			return RetVal;
+			return (byte)((ushort)(cmyk) >> 8);
 		}
 		[ClipperCallingConvention("cmyk")]
 		public static byte GetYValue(params __Usual[] __args__)
 		{
-			var RetVal = default(byte); __Usual cmyk=default;
+			__Usual cmyk=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {cmyk = __args__[0]; }
 			}
-			RetVal = (byte)((uint)(cmyk) >> 16);
-			return RetVal;
+			return (byte)((uint)(cmyk) >> 16);
 		}
 		public static byte GetRValue(uint rgb)
 		{
-			var RetVal = default(byte);
 			var red = (byte)(rgb);
-			RetVal = red;
-			return RetVal;
+			return red;
 		}
 		public static byte GetGValue(uint rgb)
 		{
-			var RetVal = default(byte);
 			// Drops the high word first and then shifts down bits 8 to 15. Example: 0x00336699
 			// gives 0x66.
 			var shifted = (ushort)((uint)(ushort)rgb >> 8);
 			var green = unchecked((byte)(shifted));
-			RetVal = green;
-			return RetVal;
+			return green;
 		}
 		public static byte GetBValue(uint rgb)
 		{
-			var RetVal = default(byte);
 			// Bits 16 to 23. Any high byte is discarded by the byte cast.
 			var shifted = rgb >> 16;
 			var blue = unchecked((byte)(shifted));
-			RetVal = blue;
-			return RetVal;
+			return blue;
 		}
 		[ClipperCallingConvention("a", "b")]
 		public static double Int64ShraMod32(params __Usual[] __args__)
 		{
-			var RetVal = default(double); __Usual a=default; __Usual b=default;
+			__Usual a=default; __Usual b=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {a = __args__[0]; }
@@ -627,26 +616,24 @@ namespace VulcanVOWin32APILibrary
 			// Both variants convert a to double before shifting, so they behave identically here
 			// regardless of the arithmetic or logical naming.
 			var aValue = (double)(a);
-			RetVal = (double)((__Usual)(aValue) >> b);
-			return RetVal;
+			return (double)((__Usual)(aValue) >> b);
 		}
 		[ClipperCallingConvention("a", "b")]
 		public static double Int64ShrlMod32(params __Usual[] __args__)
 		{
-			var RetVal = default(double); __Usual a=default; __Usual b=default;
+			__Usual a=default; __Usual b=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {a = __args__[0]; }
 				if (__args__.Length>1) {b = __args__[1]; }
 			}
 			var aValue = (double)(a);
-			RetVal = (double)((__Usual)(aValue) >> b);
-			return RetVal;
+			return (double)((__Usual)(aValue) >> b);
 		}
 		[ClipperCallingConvention("p", "s")]
 		public static ushort MAKELANGID(params __Usual[] __args__)
 		{
-			var RetVal = default(ushort); __Usual p=default; __Usual s=default;
+			__Usual p=default; __Usual s=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {p = __args__[0]; }
@@ -655,32 +642,29 @@ namespace VulcanVOWin32APILibrary
 			// The sublanguage goes in bits 10 to 15 and the primary language in bits 0 to 9.
 			// Example: p=9, s=1 gives 0x0409. The primary value is not masked, so p above 1023
 			// overwrites sublanguage bits.
-			RetVal = (ushort)((ushort)((ushort)(s) << 10) | (ushort)(p));
-			return RetVal;
+			return (ushort)((ushort)((ushort)(s) << 10) | (ushort)(p));
 		}
 		[ClipperCallingConvention("lgid")]
 		public static ushort PRIMARYLANGID(params __Usual[] __args__)
 		{
-			var RetVal = default(ushort); __Usual lgid=default;
+			__Usual lgid=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {lgid = __args__[0]; }
 			}
 			// Example: 0x0409 gives 9.
-			RetVal = (ushort)((ushort)(lgid) & 1023);
-			return RetVal;
+			return (ushort)((ushort)(lgid) & 1023);
 		}
 		[ClipperCallingConvention("lgid")]
 		public static ushort SUBLANGID(params __Usual[] __args__)
 		{
-			var RetVal = default(ushort); __Usual lgid=default;
+			__Usual lgid=default;
 			if (__args__ != null)
 			{
 				if (__args__.Length>0) {lgid = __args__[0]; }
 			}
 			// Example: 0x0409 gives 1.
-			RetVal = (ushort)((ushort)(lgid) >> 10);
-			return RetVal;
+			return (ushort)((ushort)(lgid) >> 10);
 		}
 		public static ushort SORTVERSIONFROMLCID(uint lcid)
 		{
@@ -712,12 +696,10 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static ushort SORTIDFROMLCID(uint lcid)
 		{
-			var RetVal = default(ushort);
 			var num = lcid;
 			// The sort id is bits 16 to 19. Example: 0x00010407 gives 1.
 			var sortBits = 1048575 & num;
-			RetVal = (ushort)(sortBits >> 16);
-			return RetVal;
+			return (ushort)(sortBits >> 16);
 		}
 		[ClipperCallingConvention("i")]
 		public static uint IN_CLASSA(params __Usual[] __args__)
