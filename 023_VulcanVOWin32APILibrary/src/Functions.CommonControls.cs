@@ -586,23 +586,20 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static byte GetRValue(uint rgb)
 		{
-			var red = (byte)(rgb);
-			return red;
+			return (byte)(rgb);
 		}
 		public static byte GetGValue(uint rgb)
 		{
 			// Drops the high word first and then shifts down bits 8 to 15. Example: 0x00336699
 			// gives 0x66.
 			var shifted = (ushort)((uint)(ushort)rgb >> 8);
-			var green = unchecked((byte)(shifted));
-			return green;
+			return unchecked((byte)(shifted));
 		}
 		public static byte GetBValue(uint rgb)
 		{
 			// Bits 16 to 23. Any high byte is discarded by the byte cast.
 			var shifted = rgb >> 16;
-			var blue = unchecked((byte)(shifted));
-			return blue;
+			return unchecked((byte)(shifted));
 		}
 		[ClipperCallingConvention("a", "b")]
 		public static double Int64ShraMod32(params __Usual[] __args__)
@@ -696,9 +693,8 @@ namespace VulcanVOWin32APILibrary
 		}
 		public static ushort SORTIDFROMLCID(uint lcid)
 		{
-			var num = lcid;
 			// The sort id is bits 16 to 19. Example: 0x00010407 gives 1.
-			var sortBits = 1048575 & num;
+			var sortBits = 1048575 & lcid;
 			return (ushort)(sortBits >> 16);
 		}
 		[ClipperCallingConvention("i")]
