@@ -47,36 +47,36 @@ namespace Torvoza.Galtenix.Classes
         public Action(params __Usual[] args)
         {
             this.cTipText = "";
-            __Usual usual = default(__Usual);
-            __Usual usual2 = default(__Usual);
-            __Usual usual3 = default(__Usual);
-            __Usual usual4 = default(__Usual);
-            __Usual usual5 = default(__Usual);
-            __Usual usual6 = default(__Usual);
-            __Usual usual7 = default(__Usual);
+            __Usual nAID = default(__Usual);
+            __Usual nBID = default(__Usual);
+            __Usual nBPOS = default(__Usual);
+            __Usual cTipText = default(__Usual);
+            __Usual nP = default(__Usual);
+            __Usual nPG = default(__Usual);
+            __Usual oHyperLabel = default(__Usual);
             // The nested length checks read only as many arguments as were passed, so a short or
             // null argument list never indexes past the end.
             if ((args != null) && (args.Length > 0))
             {
-                usual = args[0];
+                nAID = args[0];
                 if (args.Length > 1)
                 {
-                    usual2 = args[1];
+                    nBID = args[1];
                     if (args.Length > 2)
                     {
-                        usual3 = args[2];
+                        nBPOS = args[2];
                         if (args.Length > 3)
                         {
-                            usual4 = args[3];
+                            cTipText = args[3];
                             if (args.Length > 4)
                             {
-                                usual5 = args[4];
+                                nP = args[4];
                                 if (args.Length > 5)
                                 {
-                                    usual6 = args[5];
+                                    nPG = args[5];
                                     if (args.Length > 6)
                                     {
-                                        usual7 = args[6];
+                                        oHyperLabel = args[6];
                                     }
                                 }
                             }
@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Classes
             }
             // All seven positional values go through New, so a subclass that overrides New also
             // controls construction.
-            this.New((int) usual, (int) usual2, (int) usual3, (string) usual4, (int) usual5, (int) usual6, (HyperLabel) __Usual.ToObject(usual7));
+            this.New((int) nAID, (int) nBID, (int) nBPOS, (string) cTipText, (int) nP, (int) nPG, (HyperLabel) __Usual.ToObject(oHyperLabel));
         }
 
         /// <summary>
