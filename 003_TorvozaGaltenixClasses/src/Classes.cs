@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nAID;
-                return num;
+                return this.nAID;
             }
         }
 
@@ -25,8 +24,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nBID;
-                return num;
+                return this.nBID;
             }
         }
 
@@ -34,8 +32,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nBPOS;
-                return num;
+                return this.nBPOS;
             }
         }
 
@@ -109,8 +106,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                HyperLabel label = this.oHyperLabel;
-                return label;
+                return this.oHyperLabel;
             }
         }
 
@@ -118,8 +114,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nP;
-                return num;
+                return this.nP;
             }
         }
 
@@ -127,8 +122,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nPG;
-                return num;
+                return this.nPG;
             }
         }
 
@@ -179,16 +173,14 @@ namespace Torvoza.Galtenix.Classes
         public virtual int NextRow(params __Usual[] args)
         {
             this.nRowNo++;
-            int nRowNo = this.nRowNo;
-            return nRowNo;
+            return this.nRowNo;
         }
 
         public virtual bool CurrentRowAffected
         {
             get
             {
-                bool lCurrentRowAffected = this.lCurrentRowAffected;
-                return lCurrentRowAffected;
+                return this.lCurrentRowAffected;
             }
             set
             {
@@ -268,8 +260,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nNoErrors = this.nNoErrors;
-                return nNoErrors;
+                return this.nNoErrors;
             }
         }
 
@@ -277,8 +268,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nNoWarnings = this.nNoWarnings;
-                return nNoWarnings;
+                return this.nNoWarnings;
             }
         }
 
@@ -286,8 +276,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nRowNo = this.nRowNo;
-                return nRowNo;
+                return this.nRowNo;
             }
             set
             {
@@ -346,8 +335,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cTest = "it";
-                return cTest;
+                return "it";
             }
         }
 
@@ -355,8 +343,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cTest = "it";
-                return cTest;
+                return "it";
             }
         }
 
