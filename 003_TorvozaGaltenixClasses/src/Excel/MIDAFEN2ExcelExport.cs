@@ -27,8 +27,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                int nRet = this.nExportId;
-                return nRet;
+                return this.nExportId;
             }
         }
 
