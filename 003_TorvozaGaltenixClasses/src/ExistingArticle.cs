@@ -365,16 +365,14 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Room result = this.oRoom;
-                return result;
+                return this.oRoom;
             }
         }
         public virtual Article Article
         {
             get
             {
-                Article result = this.oArticle;
-                return result;
+                return this.oArticle;
             }
             set
             {
@@ -401,8 +399,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cStatus;
-                return result;
+                return this.cStatus;
             }
             set
             {
@@ -417,8 +414,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cCurrentRoom;
-                return result;
+                return this.cCurrentRoom;
             }
             set
             {
@@ -433,8 +429,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cCurrentBuilding;
-                return result;
+                return this.cCurrentBuilding;
             }
             set
             {
@@ -449,8 +444,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cLevel1;
-                return result;
+                return this.cLevel1;
             }
             set
             {
@@ -465,8 +459,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cLevel2;
-                return result;
+                return this.cLevel2;
             }
             set
             {
@@ -481,8 +474,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cLevel3;
-                return result;
+                return this.cLevel3;
             }
             set
             {
@@ -497,8 +489,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cCode;
-                return result;
+                return this.cCode;
             }
             set
             {
@@ -513,8 +504,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cModel;
-                return result;
+                return this.cModel;
             }
             set
             {
@@ -529,8 +519,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cManufacture;
-                return result;
+                return this.cManufacture;
             }
             set
             {
@@ -545,8 +534,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cSupplier;
-                return result;
+                return this.cSupplier;
             }
             set
             {
@@ -561,8 +549,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __VOFloat result = this.nPrice;
-                return result;
+                return this.nPrice;
             }
             set
             {
@@ -577,8 +564,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __VOFloat result = this.nValue;
-                return result;
+                return this.nValue;
             }
             set
             {
@@ -593,8 +579,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                uint result = this.nBarcode;
-                return result;
+                return this.nBarcode;
             }
             set
             {
@@ -609,8 +594,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __VOFloat result = this.nTransfercost;
-                return result;
+                return this.nTransfercost;
             }
             set
             {
@@ -625,8 +609,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __VOFloat result = this.nUpgradeCost;
-                return result;
+                return this.nUpgradeCost;
             }
             set
             {
@@ -641,8 +624,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __VODate result = this.dPurchaseDate;
-                return result;
+                return this.dPurchaseDate;
             }
             set
             {
@@ -657,8 +639,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cComment;
-                return result;
+                return this.cComment;
             }
             set
             {
@@ -673,8 +654,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cRegistrationNo;
-                return result;
+                return this.cRegistrationNo;
             }
             set
             {
@@ -689,8 +669,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool result = this.lDifferentSpec;
-                return result;
+                return this.lDifferentSpec;
             }
             set
             {
@@ -705,8 +684,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = this.cDifferentSpecComment;
-                return result;
+                return this.cDifferentSpecComment;
             }
             set
             {
