@@ -224,8 +224,7 @@ namespace Torvoza.Galtenix.Classes
 
         virtual public string GetRoomDescription(string cType)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         virtual public string RFPTypeText
