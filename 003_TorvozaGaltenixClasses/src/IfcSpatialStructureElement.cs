@@ -45,8 +45,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cRet = "";
-				return cRet;
+				return "";
 			}
 		}
 
