@@ -38,8 +38,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cID = "";
-				return cID;
+				return "";
 			}
 		}
 
