@@ -43,8 +43,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cRet = "";
-				return cRet;
+				return "";
 			}
 		}
 
@@ -93,8 +92,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				__Array aRes = this.aComponents;
-				return aRes;
+				return this.aComponents;
 			}
 		}
 
