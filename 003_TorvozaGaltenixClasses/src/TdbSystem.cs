@@ -59,8 +59,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = "";
-				return cValue;
+				return "";
 			}
 			set
 			{
@@ -259,8 +258,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = "";
-				return cValue;
+				return "";
 			}
 			set
 			{
@@ -465,8 +463,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cValue = "";
-                return cValue;
+                return "";
             }
         }
 		virtual public string Location
@@ -649,16 +646,14 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = "";
-				return cValue;
+				return "";
 			}
 		}
 		virtual public string QuantityUnit
 		{
 			get
 			{
-				string cValue = "";
-				return cValue;
+				return "";
 			}
 			set
 			{
