@@ -18,8 +18,7 @@ public class ConfigurationDefinition : IEquatable<ConfigurationDefinition>, IEqu
     {
         get
         {
-            bool l = this._builtIn;
-            return l;
+            return this._builtIn;
         }
         set
         {
@@ -31,8 +30,7 @@ public class ConfigurationDefinition : IEquatable<ConfigurationDefinition>, IEqu
     {
         get
         {
-            String l = this._name;
-            return l;
+            return this._name;
         }
         set
         {
