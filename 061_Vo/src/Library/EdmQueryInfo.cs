@@ -29,8 +29,7 @@ namespace Library
 		{
 			get
 			{
-				bool result = this.needsForceRegeneration;
-				return result;
+				return this.needsForceRegeneration;
 			}
 			set
 			{
@@ -42,8 +41,7 @@ namespace Library
 		{
 			get
 			{
-				string result = this.viewerPath;
-				return result;
+				return this.viewerPath;
 			}
 			set
 			{
@@ -55,8 +53,7 @@ namespace Library
 		{
 			get
 			{
-				bool result = this.needsRegeneration;
-				return result;
+				return this.needsRegeneration;
 			}
 			set
 			{
