@@ -746,15 +746,15 @@ namespace Torvoza.Galtenix.Classes
             bool result;
             // Zero stands for no room and no planned article in the room_id and article_id
             // columns.
-            int num = 0;
-            int num2 = 0;
+            int nRoomID = 0;
+            int nArticleID = 0;
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oRoom)))
             {
-                num = this.oRoom.ID;
+                nRoomID = this.oRoom.ID;
             }
             if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oArticle)))
             {
-                num2 = this.oArticle.ID;
+                nArticleID = this.oArticle.ID;
             }
             SQLQuery sQLQuery;
             if (this.lNew)
@@ -792,8 +792,8 @@ namespace Torvoza.Galtenix.Classes
 					this.cRegistrationNo,
 					this.nUpgradeCost,
 					this.cComment,
-					num,
-					num2,
+					nRoomID,
+					nArticleID,
 					this.nQuantityID,
 					this.CurrentLevel1,
 					this.CurrentLevel2,
@@ -876,8 +876,8 @@ namespace Torvoza.Galtenix.Classes
 					this.cRegistrationNo,
 					this.nUpgradeCost,
 					this.cComment,
-					num,
-					num2,
+					nRoomID,
+					nArticleID,
 					this.nQuantityID,
 					this.cLevel1,
 					this.cLevel2,
