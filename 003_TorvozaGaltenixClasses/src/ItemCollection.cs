@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
 			__Array aAttributes;
 			aAttributes = new __Array( new __Usual[]{} );
 			int i;
-			int i2;
+			int nMapRow;
 			int upper;
 			DBItem oItem;
 			Vo.Library.SQLQuery oQuery;
@@ -143,14 +143,14 @@ namespace Torvoza.Galtenix.Classes
 					}
 
 					sSym = (__Symbol)(this.aAssignableValues.__GetElement( new int[]{ i - 1 , 0 } ));
-					i2 = (int)(Functions.AScan( 
+					nMapRow = (int)(Functions.AScan( 
 						(__Usual)this.aAssignAttributeMap , 
 						(__Usual)new SymbolMatchBlock( sSym ) ));
-					if ( i2 > 0 )
+					if ( nMapRow > 0 )
 					{
-						cSet = (string)((__Usual)cSet + (this.aAssignAttributeMap.__GetElement( new int[]{ i2 - 1 , 1 } ) + (__Usual)"=?"));
+						cSet = (string)((__Usual)cSet + (this.aAssignAttributeMap.__GetElement( new int[]{ nMapRow - 1 , 1 } ) + (__Usual)"=?"));
 						Functions.AAdd( aValues , this.aAssignableValues.__GetElement( new int[]{ i - 1 , 1 } ) );
-						Functions.AAdd( aAttributes , this.aAssignAttributeMap.__GetElement( new int[]{ i2 - 1 , 2 } ) );
+						Functions.AAdd( aAttributes , this.aAssignAttributeMap.__GetElement( new int[]{ nMapRow - 1 , 2 } ) );
 					} 
 
 					// The queued value is also written into each item in memory, so the objects
