@@ -169,10 +169,10 @@ namespace Vo.Library
         else if (uType == __Usual.op_Implicit(typeof(string[])))
         {
           string[] strArray = (string[]) oValue;
-          int num1 = strArray.Length;
+          int nCount = strArray.Length;
           // String arrays become positional children numbered from 1, with each entry trimmed. A
           // null entry would fail on Trim.
-          for (int index = 1; index <= num1; index = checked (index + 1))
+          for (int index = 1; index <= nCount; index = checked (index + 1))
             _AddParam((__Usual) strArray[index - 1].Trim(), checked ((uint) index), oDoc, xmlElement);
         }
         else if (uType == __Usual.op_Implicit(typeof(__Array)))
@@ -255,19 +255,19 @@ namespace Vo.Library
       }
       else
       {
-        int num1;
+        int nNotEmpty;
         // Decimal is checked only on non-empty values, so an empty usual never reaches the GetType
         // send.
         if (!Functions.Empty(uParam))
-          num1 = 1;
+          nNotEmpty = 1;
         else
-          num1 = 0;
-        int num2;
-        if (num1 != 0)
-          num2 = Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(decimal)) ? 1 : 0;
+          nNotEmpty = 0;
+        int nIsDecimal;
+        if (nNotEmpty != 0)
+          nIsDecimal = Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(decimal)) ? 1 : 0;
         else
-          num2 = 0;
-        if (num2 != 0)
+          nIsDecimal = 0;
+        if (nIsDecimal != 0)
         {
           name = "double-wrapper";
           cValue = XmlConvert.ToString((decimal) __Usual.ToObject(uParam));
@@ -413,8 +413,8 @@ namespace Vo.Library
       // A failed query writes nothing, not even the aggregate, and returns 0.
       if (!oQuery.Success)
         return 0;
-      uint num1 = 1U;
-      uint num2 = checked ((uint) oQuery.FCount);
+      uint nRow = 1U;
+      uint nFieldCount = checked ((uint) oQuery.FCount);
       bool lUseViewEntity = !Functions.Empty((__Usual) cViewEntityName);
       var xmlElement1 = oDoc.CreateElement("aggregate-wrapper");
       xmlElement1.SetAttribute("ex:pos", "1");
@@ -426,21 +426,21 @@ namespace Vo.Library
           xmlElement2 = oDoc.CreateElement(cViewEntityName);
         else
           xmlElement2 = oDoc.CreateElement("aggregate-wrapper");
-        xmlElement2.SetAttribute("ex:pos", Functions.AsString((__Usual) num1));
+        xmlElement2.SetAttribute("ex:pos", Functions.AsString((__Usual) nRow));
         xmlElement1.AppendChild((XmlNode) xmlElement2);
-        for (uint num3 = 1U; num3 <= num2; num3 = checked (num3 + 1U))
+        for (uint nField = 1U; nField <= nFieldCount; nField = checked (nField + 1U))
         {
           if (lUseViewEntity)
-            _AddParamByName(oQuery.FieldName(checked ((int) num3)), oQuery.FieldGetObject(checked ((int) num3)), oDoc, xmlElement2);
+            _AddParamByName(oQuery.FieldName(checked ((int) nField)), oQuery.FieldGetObject(checked ((int) nField)), oDoc, xmlElement2);
           else
-            _AddParam(oQuery.FieldGet(checked ((int) num3)), num3, oDoc, xmlElement2);
+            _AddParam(oQuery.FieldGet(checked ((int) nField)), nField, oDoc, xmlElement2);
         }
         // The query is left at EOF afterwards. Callers that need the rows again must reposition it
         // themselves.
         oQuery.Skip(1);
-        num1 = checked (num1 + 1U);
+        nRow = checked (nRow + 1U);
       }
-      return checked (num1 - 1U);
+      return checked (nRow - 1U);
     }
 
     /// <summary>
@@ -487,12 +487,12 @@ namespace Vo.Library
       // The options element is always written, even when empty, so the session shape stays fixed.
       if (!Functions.Empty((__Usual) oSessionOptions))
       {
-        for (uint num2 = 1U; num2 <= Functions.ALen(oSessionOptions); num2 = checked (num2 + 1U))
+        for (uint nOption = 1U; nOption <= Functions.ALen(oSessionOptions); nOption = checked (nOption + 1U))
         {
           XmlElement xmlElement3 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_session_option");
-          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) num2));
+          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) nOption));
           xmlElement4.AppendChild((XmlNode) xmlElement3);
-          int nElement = checked ((int) num2 - 1);
+          int nElement = checked ((int) nOption - 1);
           // Keys are lowercased, so "Mode" and "mode" reach the server as the same key.
           _AddParamByName("key", Functions.Lower((string) oSessionOptions.__GetElement(new int[2]{ nElement, 0 })), oDoc, xmlElement3);
           _AddParamByName("val", __Usual.ToObject(oSessionOptions.__GetElement(new int[2]{ nElement, 1 })), oDoc, xmlElement3);
@@ -766,17 +766,17 @@ namespace Vo.Library
       get
       {
         string configName = oConfig == null ? "NO CONFIG" : oConfig.Name;
-        string str2 = " [" + configName + "]";
-        string str1;
+        string cConfigSuffix = " [" + configName + "]";
+        string cConnection;
         if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.LOCALDB)
-          str1 = Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_FROM_FILE") + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + str2;
+          cConnection = Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_FROM_FILE") + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + cConfigSuffix;
         else if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.MODELSERVER)
-          str1 = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ServerName + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + str2;
+          cConnection = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ServerName + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + cConfigSuffix;
         else if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.MODELSTORE)
-          str1 = "MODELSTORE/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + str2;
+          cConnection = "MODELSTORE/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + cConfigSuffix;
         else
-          str1 = "";
-        return str1;
+          cConnection = "";
+        return cConnection;
       }
     }
 
