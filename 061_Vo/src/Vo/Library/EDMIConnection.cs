@@ -50,8 +50,7 @@ namespace Vo.Library
       __Array aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, true);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, true);
     }
 
     public virtual unsafe soltaDex.edmiCOM.QueryResult ExecuteQueryXmlParam(
@@ -757,8 +756,7 @@ namespace Vo.Library
       __Array aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, false);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, false);
     }
 
     public virtual string ConnectionString
@@ -846,8 +844,7 @@ namespace Vo.Library
       object[] aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, global::Library.Functions.ToVoArray(aParams), lOpenWithWriteAccess, false);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, global::Library.Functions.ToVoArray(aParams), lOpenWithWriteAccess, false);
     }
 
     /// <summary>
