@@ -429,13 +429,13 @@ namespace Torvoza.Galtenix.Library
                 int numberOfRows = data.GetLength(0);
                 int numberOfCols = data.GetLength(1);
 
-                string s1, s2;
+                string topLeftCell, bottomRightCell;
                 // The block runs from (offsetColumn+1, offsetRow+startRow) to (offsetColumn+cols,
                 // offsetRow+startRow+rows-1). For 3x4 data at startRow 7 with no offset, that is
                 // A7:D9.
-                s1 = ColumnAddressFromNumber(offsetColumnStart + 1) + (offsetRowStart + startRow);
-                s2 = ColumnAddressFromNumber(offsetColumnStart + numberOfCols) + (offsetRowStart + startRow + numberOfRows - 1);
-                Ex.Range xlRange = (Ex.Range)worksheet.get_Range(s1, s2);
+                topLeftCell = ColumnAddressFromNumber(offsetColumnStart + 1) + (offsetRowStart + startRow);
+                bottomRightCell = ColumnAddressFromNumber(offsetColumnStart + numberOfCols) + (offsetRowStart + startRow + numberOfRows - 1);
+                Ex.Range xlRange = (Ex.Range)worksheet.get_Range(topLeftCell, bottomRightCell);
 
                 string croppedText = Language.GetLang("LANG_WARNING_EXCEL_EXPORT_SHORTENED_TEXT") + " ";
 
