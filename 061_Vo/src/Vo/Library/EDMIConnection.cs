@@ -59,7 +59,7 @@ namespace Vo.Library
       string xml,
       bool lOpenWithWriteAccess)
     {
-      long num;
+      long options;
       // Inputs longer than 10000 characters go through a temporary file; the query then gets the
       // file path as argument 1 instead of the XML text.
       if ((uint) xml.Length > 10000U)
@@ -108,18 +108,18 @@ namespace Vo.Library
           return (soltaDex.edmiCOM.QueryResult) null;
         // 4096 tells ExecuteQuery that argument 1 holds a file path; the plain XML branch uses 256
         // instead. Write access adds 1024 to either.
-        num = 4096L;
+        options = 4096L;
       }
       else
       {
         ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, xml, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
         if ((!Success() ? 1 : 0) != 0)
           return (soltaDex.edmiCOM.QueryResult) null;
-        num = 256L;
+        options = 256L;
       }
       if (lOpenWithWriteAccess)
-        num |= 1024L;
-      var result = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", num, "", 0L, 0L);
+        options |= 1024L;
+      var result = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
       return result;
     }
 
@@ -177,8 +177,8 @@ namespace Vo.Library
         else if (uType == __Usual.op_Implicit(typeof(__Array)))
         {
           __Array dbParams = (__Array) oValue;
-          int num = (int) dbParams.Length;
-          for (int index = 1; index <= num; index = checked (index + 1))
+          int nCount = (int) dbParams.Length;
+          for (int index = 1; index <= nCount; index = checked (index + 1))
             _AddParam(dbParams.__GetElement(checked (index - 1)), checked ((uint) index), oDoc, xmlElement);
         }
         else
@@ -515,14 +515,14 @@ namespace Vo.Library
       long options = 0;
       if (lOpenWithWriteAccess)
         options = 1024L;
-      int num;
+      int nHasParams;
       // Empty or NIL parameters skip the argument and the 256 flag entirely, so no session block
       // is sent either, even when lAddSession is true.
       if (!Functions.Empty((__Usual) aParams))
-        num = 1;
+        nHasParams = 1;
       else
-        num = 0;
-      if (num != 0)
+        nHasParams = 0;
+      if (nHasParams != 0)
       {
         options = options | 256L;
         oParent = BuildXMLParamsSimple(aParams, lAddSession);
@@ -534,15 +534,15 @@ namespace Vo.Library
       if (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 0)
       {
         string message = string.Format("Error executing EDM query. Error: '{5}', ErrorText: '{0}', Query Schema: '{1}', Query Function: '{2}'. Workspace: '{3}', Model: '{4}'", (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastErrorText, (object) cSchema, (object) cFunction, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError);
-        bool flag;
+        bool lConnectionLost;
         // These error codes are treated as a lost connection. When a handler is set, they go to
         // OnEdmConnectionDown and oRes is returned as is. Every other error code, and every error
         // when no handler is set, throws EdmException.
         if (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155781 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155782 && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155788 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11544387) && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11020 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 9447237 && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 9447238 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11544401)))
-          flag = false;
+          lConnectionLost = false;
         else
-          flag = true;
-        if (flag && oExceptionHandler != null)
+          lConnectionLost = true;
+        if (lConnectionLost && oExceptionHandler != null)
           oExceptionHandler.OnEdmConnectionDown("Connection with the IFC server has been lost. Please ask a support team to reboot the server if you are not able to reconnect.");
         else
           throw new Torvoza.Galtenix.Library.EdmException((soltaDex.edmiCOM.edmiCOMapi) Query, message);
