@@ -162,10 +162,10 @@ public virtual string CreatedAt
 	{
 		get
 		{
-			bool flag;
+			bool lEditable;
 			if (lBuiltIn)
 			{
-				flag = false;
+				lEditable = false;
 			}
 			else
 			{
@@ -173,9 +173,9 @@ public virtual string CreatedAt
 				{
 					return true;
 				}
-				flag = cCreatedBy == oProject.User.UserName;
+				lEditable = cCreatedBy == oProject.User.UserName;
 			}
-			return flag;
+			return lEditable;
 		}
 	}
 
@@ -332,16 +332,16 @@ public virtual bool ExportHasExportOptions
 {
 	get
 	{
-		bool flag;
+		bool lHasOptions;
 		if (oExportType == ExportType.RoomFunction2Excel)
 		{
-			flag = false;
+			lHasOptions = false;
 		}
 		else
 		{
-			flag = true;
+			lHasOptions = true;
 		}
-		return flag;
+		return lHasOptions;
 	}
 }
 
