@@ -140,9 +140,9 @@ namespace Services.Domain {
 		public void SplitOutOccurrence(int occurrenceId, int quantityToSplitOut) {
 			var occurrence = this.GetOccurrence(occurrenceId);
 
-			var array = new object[] { occurrence.QuantityId, quantityToSplitOut, 0 };
+			var parameters = new object[] { occurrence.QuantityId, quantityToSplitOut, 0 };
 			var query = "SELECT copy_article_occurrence(?, ?, ?)";
-			CSQLQuery.ExecuteNoneQuery(query, array);
+			CSQLQuery.ExecuteNoneQuery(query, parameters);
 
 			occurrence.Quantity = occurrence.Quantity - quantityToSplitOut;
 			var currentOccurrencePersister = new DbItemPersister<Occurrence>(null);
