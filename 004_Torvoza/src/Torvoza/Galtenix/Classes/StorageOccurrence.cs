@@ -352,8 +352,8 @@ namespace Torvoza.Galtenix.Classes
         protected IAmPlannedOccurrence Encapsulate(global::Domain.Occurrence occurrence)
         {
             // A missing count is read as zero, which means the item has no sub-articles.
-            var num = (int?)occurrence.GetValue(AttributeDefinitionNumberOfSubArticles);
-            return new OccurrenceSyncItem(occurrence) { HasSubArticles = (num ?? 0) > 0 };
+            var subArticleCount = (int?)occurrence.GetValue(AttributeDefinitionNumberOfSubArticles);
+            return new OccurrenceSyncItem(occurrence) { HasSubArticles = (subArticleCount ?? 0) > 0 };
         }
     }
 }
