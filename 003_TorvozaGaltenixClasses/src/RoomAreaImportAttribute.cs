@@ -23,33 +23,33 @@ namespace Torvoza.Galtenix.Classes
 		protected override bool DoImportData(DBItem oItem, __Usual uValue, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUType, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUName, [Vulcan.Internal.DefaultParameterValue(null, 0)] string cUPrefix)
 		{
 			bool r;
-			__Usual u1 = uValue;
+			__Usual uArea = uValue;
 			// An empty cell is imported as 0.
-			if (u1 == __Usual._NIL)
+			if (uArea == __Usual._NIL)
 			{
-				u1 = 0;
+				uArea = 0;
 			}
 			// Numeric strings are converted so text cells holding numbers are accepted.
-			if (VulcanRTFuncs.Functions.IsString(u1) && this.IsStringNumeric((string)u1))
+			if (VulcanRTFuncs.Functions.IsString(uArea) && this.IsStringNumeric((string)uArea))
 			{
-				u1 = double.Parse((string)u1);
+				uArea = double.Parse((string)uArea);
 			}
-            if (VulcanRTFuncs.Functions.IsNumeric(u1))
+            if (VulcanRTFuncs.Functions.IsNumeric(uArea))
             {
-                __VOFloat f1 = (__VOFloat)VulcanRTFuncs.Functions.IVarGet(oItem, (string)this.symAssign);
-                __VOFloat f2 = (__VOFloat)u1;
+                __VOFloat fCurrent = (__VOFloat)VulcanRTFuncs.Functions.IVarGet(oItem, (string)this.symAssign);
+                __VOFloat fNew = (__VOFloat)uArea;
                 // Negative values are logged and reject the row.
-                if (f2 < new __VOFloat(0d, 0, 0))
+                if (fNew < new __VOFloat(0d, 0, 0))
                 {
-                    this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_FIELD_MUST_BE_POSITIVE") + ": " + VulcanRTFuncs.Functions.AsString(f2));
+                    this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_FIELD_MUST_BE_POSITIVE") + ": " + VulcanRTFuncs.Functions.AsString(fNew));
                     r = false;
                     return r;
                 }
                 // Writes and marks the row changed only when the value differs, so unchanged rows
                 // are not counted as affected.
-                if ((f1 != f2))
+                if ((fCurrent != fNew))
                 {
-                    VulcanRTFuncs.Functions.IVarPut(oItem, (string)this.symAssign, f2);
+                    VulcanRTFuncs.Functions.IVarPut(oItem, (string)this.symAssign, fNew);
                     this.oLogger.CurrentRowAffected = true;
                 }
             }
@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // A non-numeric value is only logged; the method still returns true, so the row is
                 // not rejected.
-                this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + VulcanRTFuncs.Functions.AsString(u1));
+                this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + VulcanRTFuncs.Functions.AsString(uArea));
             }
             r = true;
 			return r;
