@@ -24,31 +24,31 @@ namespace Torvoza.Galtenix.Classes
 		{
 			bool r;
 			Room oRoom = (Room) oItem;
-			__Usual u1 = uValue;
+			__Usual uArea = uValue;
 			// Empty cells count as 0 and numeric strings are parsed, as in the plain area import.
-			if (u1 == __Usual._NIL)
+			if (uArea == __Usual._NIL)
 			{
-				u1 = 0;
+				uArea = 0;
 			}
-			if (VulcanRTFuncs.Functions.IsString(u1) && this.IsStringNumeric((string)u1))
+			if (VulcanRTFuncs.Functions.IsString(uArea) && this.IsStringNumeric((string)uArea))
 			{
-				u1 = double.Parse((string)u1);
+				uArea = double.Parse((string)uArea);
 			}
-            if (VulcanRTFuncs.Functions.IsNumeric(u1))
+            if (VulcanRTFuncs.Functions.IsNumeric(uArea))
             {
-                __VOFloat f1 = oRoom.GetSqm(this.cType);
-                __VOFloat f2 = (__VOFloat)u1;
+                __VOFloat fCurrent = oRoom.GetSqm(this.cType);
+                __VOFloat fNew = (__VOFloat)uArea;
                 // Negative values are logged and reject the row.
-                if (f2 < new __VOFloat(0d, 0, 0))
+                if (fNew < new __VOFloat(0d, 0, 0))
                 {
-                    this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_FIELD_MUST_BE_POSITIVE") + ": " + VulcanRTFuncs.Functions.AsString(f2));
+                    this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_FIELD_MUST_BE_POSITIVE") + ": " + VulcanRTFuncs.Functions.AsString(fNew));
                     r = false;
                     return r;
                 }
-                if ((f1 != f2))
+                if ((fCurrent != fNew))
                 {
                     // A failed SetSqm rejects the row without marking it affected.
-                    if (((oRoom.SetSqm(this.cType, f2)) == false))
+                    if (((oRoom.SetSqm(this.cType, fNew)) == false))
                     {
                         r = false;
                         return r;
@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
             else
             {
                 // Non-numeric values are logged but do not reject the row.
-                this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + VulcanRTFuncs.Functions.AsString(u1));
+                this.oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + VulcanRTFuncs.Functions.AsString(uArea));
             }
             r = true;
 			return r;
