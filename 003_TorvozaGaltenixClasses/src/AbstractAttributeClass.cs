@@ -16,11 +16,9 @@ namespace Torvoza.Galtenix.Classes {
 		/// Never reads from the query and always reports failure.
 		/// </summary>
 		public override bool Load( Vo.Library.SQLQuery oQuery ) {
-			bool oReturn = false;
-			return oReturn; }
+			return false; }
 
 		public override bool Save(  ) {
-			bool oReturn = false;
-			return oReturn; }
+			return false; }
 	} // AbstractAttributeClass
 } // nameSpace
