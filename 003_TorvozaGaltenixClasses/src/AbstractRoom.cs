@@ -512,8 +512,7 @@ protected string cRoomDescriptionTable= "";
 }
     public virtual bool SetZone(string cType, string cName)
 {
-    var ret = false;
-    return ret;
+    return false;
 }
     public virtual bool DescriptionsRead
 {
