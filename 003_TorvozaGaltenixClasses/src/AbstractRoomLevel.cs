@@ -27,8 +27,7 @@ namespace Torvoza.Galtenix.Classes {
 				if ( Empty( cColor ) ) {
 					// Generated from nID, so one id always gets the same colour until it is set.
 					cColor = Frontend.WPF.Utils.WpfUtil.GenerateRandomStringColor( nID ); }
-				var oRet = cColor;
-				return oRet; }
+				return cColor; }
 			set {
 				// Raises the change notification only when the value really changes.
 				if ( cColor != value ) {
@@ -44,8 +43,7 @@ namespace Torvoza.Galtenix.Classes {
 		public sealed override __Array Images {
 			get {
 				// Only show notes that are not for groups or group elements
-				__Array oRet = GetImages( false, null );
-				return oRet; }
+				return GetImages( false, null ); }
 		} // Images
 
 
@@ -55,14 +53,12 @@ namespace Torvoza.Galtenix.Classes {
 		public __Array ImagesAssignedToGroupElements {
 			get {
 				// Only show notes that are for groups or group elements
-				__Array oRet = GetImages( true, null );
-				return oRet; }
+				return GetImages( true, null ); }
 		} // ImagesAssignedToGroupElements
 
 
 		public __Array GetImagesForGroupElement( Domain.DynGui.GroupElementCache oGEC ) {
-			__Array oRet = GetImages( true, oGEC );
-			return oRet; }
+			return GetImages( true, oGEC ); }
 
 
 
