@@ -18,13 +18,11 @@ namespace Torvoza.Galtenix.Classes {
 			return; }
 
 		public virtual string GetWhereCondition( __Array aParams, string cOperator, __Usual uValue ) {
-			string oReturn = (string) BuildWhereCondition( aParams, cOperator, uValue, this.cDataAttribute );
-			return oReturn; }
+			return (string) BuildWhereCondition( aParams, cOperator, uValue, this.cDataAttribute ); }
 
 		public virtual __Array OperatorOptions {
 			get {
-				__Array oReturn = oOperatorClass.Operators;
-				return oReturn; }
+				return oOperatorClass.Operators; }
 		} // OperatorOptions
 
 
@@ -68,26 +66,22 @@ namespace Torvoza.Galtenix.Classes {
 			return oReturn; }
 		public virtual ValueFieldType ValueFieldType {
 			get {
-				ValueFieldType oReturn = oOperatorClass.ValueFieldType;
-				return oReturn; }
+				return oOperatorClass.ValueFieldType; }
 		} // ValueFieldType
 
 
 		public virtual __Array ValueOptions {
 			get {
-				__Array oReturn = aValueOptions;
-				return oReturn; }
+				return aValueOptions; }
 		} // ValueOptions
 
 
 		public virtual string GetFromJoinClause( __Array aParams ) {
 			DebugOutput("ERROR: Must be overwritten");
-			var oReturn = "";
-			return oReturn; }
+			return ""; }
 
 		public virtual string GetFromLeftJoinClause( __Array aParams ) {
 			DebugOutput("ERROR: Must be overwritten");
-			var oReturn = "";
-			return oReturn; }
+			return ""; }
 	} // AbstractSearchAttribute
 } // nameSpace
