@@ -108,8 +108,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                var oOffAr = (OfferedArticle)oItem;
-                return oOffAr;
+                return (OfferedArticle)oItem;
             }
 
         }
