@@ -19,14 +19,12 @@ namespace Torvoza.Galtenix.Classes
 		
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
-			DynamicFieldData oDFD = this._Append(new DynamicAgreementFieldData(oQuery, this.oProject, this.oItem));
-			return oDFD;
+			return this._Append(new DynamicAgreementFieldData(oQuery, this.oProject, this.oItem));
 		}
 		
 		public override DynamicFieldData Create(FieldCache oFieldCache)
 		{
-			DynamicFieldData oDFD = this._Append(new DynamicAgreementFieldData(oFieldCache, this.oProject, this.oItem));
-			return oDFD;
+			return this._Append(new DynamicAgreementFieldData(oFieldCache, this.oProject, this.oItem));
 		}
 		
 		public override __Array Get(String cFlagNo)
@@ -192,8 +190,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool lReturnValue = false;
-			return lReturnValue;
+			return false;
 		}
 		
 		public override bool Save()
