@@ -25,14 +25,12 @@ namespace Torvoza.Galtenix.Classes {
 		/// Always null: this attribute has no search form.
 		/// </summary>
 		public override AbstractSimpleSearchAttribute AsAbstractSimpleSearchAttribute( Project oProject, string cTablePrefix ) {
-			AbstractSimpleSearchAttribute oReturn = null;
-			return oReturn; }
+			return null; }
 
 		/// <summary>
 		/// Always null: this attribute has no list column.
 		/// </summary>
 		public override DBRecordListColumn AsDBRecordListColumn( string cTablePrefix ) {
-			DBRecordListColumn oReturn = null;
-			return oReturn; }
+			return null; }
 	} // AllAttribInfoExcelOnly
 } // nameSpace
