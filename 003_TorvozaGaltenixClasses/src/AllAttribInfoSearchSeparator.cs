@@ -20,8 +20,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override AbstractSimpleSearchAttribute AsAbstractSimpleSearchAttribute(Project oProject, string cTablePrefix)
 		{
-			AbstractSimpleSearchAttribute r = new SearchSeparatorAttribute();
-			return r;
+			return new SearchSeparatorAttribute();
 		}
         /// <summary>
         /// Returns null because a separator has no list column; callers must skip null.
