@@ -32,15 +32,13 @@ public class ArticleFieldDataManager : FieldDataManager, IArticleFieldDataManage
         get
         {
             // Values are marked only when the article has a parent to inherit from.
-            bool retVal = ((Article)oItem).ParentArticle != null;
-            return retVal;
+            return ((Article)oItem).ParentArticle != null;
         }
     }
 
     public override DynamicFieldData Create(SQLQuery oQuery)
     {
-        DynamicFieldData retVal = _Append(new ArticleFieldData(oQuery, oProject, oItem));
-        return retVal;
+        return _Append(new ArticleFieldData(oQuery, oProject, oItem));
     }
     public override DynamicFieldData Create(Domain.DynGui.FieldCache oFieldCache) {
         DynamicFieldData retVal  = _Append(new ArticleFieldData(oFieldCache, oProject, oItem));
