@@ -64,20 +64,17 @@ namespace Torvoza.Galtenix.Classes
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public virtual string GetQuery(params __Usual[] a)
         {
-            string result = cWhere;
-            return result;
+            return cWhere;
         }
 
 		public override bool Load(SQLQuery oQuery)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
 		public override bool Save()
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
 		/// <summary>
@@ -220,8 +217,7 @@ namespace Torvoza.Galtenix.Classes
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public virtual Vulcan.__Array GetParams(params __Usual[] a)
         {
-            Vulcan.__Array result = aParams;
-            return result;
+            return aParams;
         }
 
 		#endregion Methods
