@@ -112,8 +112,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cAdditionOrderEquipmentAccumulatedQuery + _cEquipmentAccumulatedGroupOrderPart;
-                return result;
+                return cAdditionOrderEquipmentAccumulatedQuery + _cEquipmentAccumulatedGroupOrderPart;
             }
         }
 
@@ -121,8 +120,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vo.Library.HashMap result = oAgreements;
-                return result;
+                return oAgreements;
             }
         }
 
@@ -187,8 +185,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cEquipmentAdditionOrderQuery;
-                return result;
+                return cEquipmentAdditionOrderQuery;
             }
         }
 
@@ -196,8 +193,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cEquipmentOrderQuery;
-                return result;
+                return cEquipmentOrderQuery;
             }
         }
 
@@ -205,8 +201,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cEquipmentOrderSearchQuery;
-                return result;
+                return cEquipmentOrderSearchQuery;
             }
         }
 
@@ -214,8 +209,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cEquipmentAdditionOrderSearchQuery;
-                return result;
+                return cEquipmentAdditionOrderSearchQuery;
             }
         }
 
@@ -223,8 +217,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cOrderEquipmentAccumulatedQuery + _cEquipmentAccumulatedGroupOrderPart;
-                return result;
+                return cOrderEquipmentAccumulatedQuery + _cEquipmentAccumulatedGroupOrderPart;
             }
         }
 
@@ -232,8 +225,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vo.Library.HashMap result = oOrders;
-                return result;
+                return oOrders;
             }
         }
 
@@ -245,8 +237,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cAdditionOrderEquipmentAccumulatedQuery + " AND oa.offered_article_id=?" + _cEquipmentAccumulatedGroupOrderPart;
-                return result;
+                return cAdditionOrderEquipmentAccumulatedQuery + " AND oa.offered_article_id=?" + _cEquipmentAccumulatedGroupOrderPart;
             }
         }
 
@@ -254,8 +245,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string result = cOrderEquipmentAccumulatedQuery + " AND oa.offered_article_id=?" + _cEquipmentAccumulatedGroupOrderPart;
-                return result;
+                return cOrderEquipmentAccumulatedQuery + " AND oa.offered_article_id=?" + _cEquipmentAccumulatedGroupOrderPart;
             }
         }
 
@@ -263,8 +253,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vo.Library.HashMap result = oSuppliers;
-                return result;
+                return oSuppliers;
             }
         }
 
@@ -272,8 +261,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vo.Library.HashMap result = oTenders;
-                return result;
+                return oTenders;
             }
         }
 
