@@ -314,8 +314,7 @@ lSetStatus = true;
                 /// </summary>
                 public override bool Load(Vo.Library.SQLQuery oQuery)
         {
-            var lRetVal = default(bool);
-            return lRetVal;
+            return default(bool);
         }
     }
 }
