@@ -15,7 +15,6 @@ namespace Torvoza.Galtenix.Classes {
 		/// Always succeeds so the import row is never rejected here.
 		/// </summary>
 		protected override bool DoImportData (DBItem oItem, __Usual uValue, [DefaultParameterValue( null, 0 )] string cUType, [DefaultParameterValue( null, 0 )] string cUName, [DefaultParameterValue( null, 0 )] string cUPrefix  ) {
-			bool oReturn = true;
-			return oReturn; }
+			return true; }
 	} // CustomImportAttribute
 } // nameSpace
