@@ -155,8 +155,7 @@ namespace Torvoza.Galtenix.Classes
 			aCloneArgs[6] = cType;
 			aCloneArgs[7] = nIncludeOption;
 			aCloneArgs[8] = nPermissionGroup;
-			DBRecordListColumn copiedCol = new DBRecordListColumn(aCloneArgs);
-			return copiedCol;
+			return new DBRecordListColumn(aCloneArgs);
 		}
 
 		public virtual string Type
