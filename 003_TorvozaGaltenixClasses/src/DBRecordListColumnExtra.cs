@@ -82,8 +82,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}
-			DBRecordListColumn r = new DBRecordListColumnExtra(this.cName, (__Symbol) this.cVar, this.nWidth, this.cType, this.nIncludeOption, this.nPermissionGroup, this.cSelectDataAttribute, this.cGetDataAttribute, this.cTableAndJoin, this.lLeftJoin, this.aJoinParams);
-			return r;
+			return new DBRecordListColumnExtra(this.cName, (__Symbol) this.cVar, this.nWidth, this.cType, this.nIncludeOption, this.nPermissionGroup, this.cSelectDataAttribute, this.cGetDataAttribute, this.cTableAndJoin, this.lLeftJoin, this.aJoinParams);
 		}
 
 		/// <summary>
