@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes
 		public static __Array Build(WindowCache oCache, string cJoin)
 		{
 			// Without a method name the plain column type is used, with "f" as the default prefix.
-			__Array r = Build(oCache, cJoin, new __Symbol((string)null), "f");
-			return r;
+			return Build(oCache, cJoin, new __Symbol((string)null), "f");
 		}
 
 		public static __Array Build(WindowCache oCache, string cJoin, __Symbol sMethodName, string cPrefix)
