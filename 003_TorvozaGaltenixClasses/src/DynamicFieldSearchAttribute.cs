@@ -97,8 +97,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual DynamicFieldSearchAttribute GetSearchAttribute(Vulcan.VO.Window oOwnerWin)
         {
             global::Library.Functions.DebugOutput("ERROR: must be overwritten");
-            DynamicFieldSearchAttribute r = null;
-            return r;
+            return null;
         }
     }
 
