@@ -335,8 +335,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool lReturn = false;
-			return lReturn;
+			return false;
 		}
 
 		public virtual __Array CostTypes
