@@ -60,8 +60,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                string cText = Languages.Language.GetLang("LANG_EXCEL_EXPORT");
-                return cText;
+                return Languages.Language.GetLang("LANG_EXCEL_EXPORT");
             }
         }
 
@@ -69,8 +68,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                bool lRet = this.oConfig.Editable;
-                return lRet;
+                return this.oConfig.Editable;
             }
         }
 
@@ -114,8 +112,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                int nImage = 5;
-                return nImage;
+                return 5;
             }
         }
 
@@ -124,8 +121,7 @@ namespace Torvoza.Galtenix.Classes.Excel
             // The stored configuration is deleted before the tree node is removed, whatever the
             // base removal then returns.
             this.oConfig.Delete();
-            bool lRet = base.Remove();
-            return lRet;
+            return base.Remove();
         }
 
         private ExportConfiguration oConfig;
