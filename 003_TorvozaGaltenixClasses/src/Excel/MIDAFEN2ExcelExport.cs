@@ -19,8 +19,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         public override ExcelExport CreateCopy()
         {
             // Always returns null, so callers of CreateCopy must handle a missing copy.
-            ExcelExport oClone = null;
-            return oClone;
+            return null;
         }
 
         public virtual int ExportId
@@ -35,8 +34,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                __Array aRet = null;
-                return aRet;
+                return null;
             }
         }
 
@@ -44,8 +42,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                string cText = Languages.Language.GetLang("LANG_EXCEL_EXPORT");
-                return cText;
+                return Languages.Language.GetLang("LANG_EXCEL_EXPORT");
             }
         }
 
@@ -53,23 +50,20 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             get
             {
-                bool lRet = false;
-                return lRet;
+                return false;
             }
         }
 
         public override bool Save()
         {
-            bool lRet = false;
-            return lRet;
+            return false;
         }
 
         public override int TreeImageIndex
         {
             get
             {
-                int nImage = 5;
-                return nImage;
+                return 5;
             }
         }
 
@@ -77,8 +71,7 @@ namespace Torvoza.Galtenix.Classes.Excel
         {
             // Reports failure without touching the configuration or calling the base removal, so
             // the node stays in the tree.
-            bool lRet = false;
-            return lRet;
+            return false;
         }
 
         private int nExportId;
