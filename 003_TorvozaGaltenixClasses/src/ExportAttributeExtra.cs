@@ -20,8 +20,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual string TableAndJoin {
 			get {
-				string oReturn = cTableAndJoin;
-				return oReturn; }
+				return cTableAndJoin; }
 		} // TableAndJoin
 
 
