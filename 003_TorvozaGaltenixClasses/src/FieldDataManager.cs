@@ -476,8 +476,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         protected virtual bool SkipSavingFlag(string cFlagNo)
         {
-            bool lSkip = false;
-            return lSkip;
+            return false;
         }
 
         /// <summary>
