@@ -142,8 +142,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				bool RetVal = lReadOnly;
-				return RetVal;
+				return lReadOnly;
 			}
 			set
 			{
@@ -358,8 +357,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				long RetVal = nCompressedSize;
-				return RetVal;
+				return nCompressedSize;
 			}
 		}
 		public override void Delete()
@@ -382,8 +380,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string RetVal = cDescription;
-				return RetVal;
+				return cDescription;
 			}
 			set
 			{
@@ -396,8 +393,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		public virtual bool UploadFile(string cFilename)
 		{
-			bool RetVal = UploadFile(cFilename, true);
-			return RetVal;
+			return UploadFile(cFilename, true);
 		}
 		public virtual bool UploadFile(string cFilename, bool lProgress)
 		{
@@ -420,32 +416,28 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string RetVal = cDocType;
-				return RetVal;
+				return cDocType;
 			}
 		}
 		public virtual string FileTable
 		{
 			get
 			{
-				string RetVal = cFileTable;
-				return RetVal;
+				return cFileTable;
 			}
 		}
 		public virtual Icon LargeIcon
 		{
 			get
 			{
-				Icon RetVal = GetAssociatedIcon("*." + DocType, true);
-				return RetVal;
+				return GetAssociatedIcon("*." + DocType, true);
 			}
 		}
 		public virtual bool FileOperationFailed
 		{
 			get
 			{
-				bool RetVal = lFileOperationFailed;
-				return RetVal;
+				return lFileOperationFailed;
 			}
 		}
 		public virtual FileServiceManager FileServiceManager
@@ -459,8 +451,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int RetVal = nOverlayIconIndex;
-				return RetVal;
+				return nOverlayIconIndex;
 			}
 			set
 			{
@@ -471,30 +462,26 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string RetVal = cUploadedBy;
-				return RetVal;
+				return cUploadedBy;
 			}
 		}
 		public virtual string RevisionText
 		{
 			get
 			{
-				string RetVal = AsString(nRevision);
-				return RetVal;
+				return AsString(nRevision);
 			}
 		}
 		public virtual string UpdatedBy
 		{
 			get
 			{
-				string RetVal = cUpdatedBy;
-				return RetVal;
+				return cUpdatedBy;
 			}
 		}
 		public virtual bool ReplaceFile(string cFilename)
 		{
-			bool RetVal = ReplaceFile(cFilename, true);
-			return RetVal;
+			return ReplaceFile(cFilename, true);
 		}
 		public virtual bool ReplaceFile(string cFilename, bool lProgress)
 		{
@@ -541,16 +528,14 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int RetVal = nRevision;
-				return RetVal;
+				return nRevision;
 			}
 		}
 		public virtual Icon SmallIcon
 		{
 			get
 			{
-				Icon RetVal = GetAssociatedIcon("*." + DocType, false);
-				return RetVal;
+				return GetAssociatedIcon("*." + DocType, false);
 			}
 		}
 		public override bool Save()
@@ -619,8 +604,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				long RetVal = nSize;
-				return RetVal;
+				return nSize;
 			}
 		}
 		public virtual string SizeAsText
@@ -636,32 +620,28 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string RetVal = GetFileType(cName);
-				return RetVal;
+				return GetFileType(cName);
 			}
 		}
 		public virtual string Updated
 		{
 			get
 			{
-				string RetVal = cUpdated;
-				return RetVal;
+				return cUpdated;
 			}
 		}
 		public virtual string Uploaded
 		{
 			get
 			{
-				string RetVal = cUploaded;
-				return RetVal;
+				return cUploaded;
 			}
 		}
 		public virtual string UploadedLong
 		{
 			get
 			{
-				string RetVal = Uploaded + " " + UploadedBy;
-				return RetVal;
+				return Uploaded + " " + UploadedBy;
 			}
 		}
 	}
