@@ -29,8 +29,7 @@ namespace Torvoza.Galtenix.Classes
 		public override Usual _GetItemId(DBItem oItem)
 		{
 			// Any item passed in is ignored.
-			Usual nItemId = oProject.Number;
-			return nItemId;
+			return oProject.Number;
 		}
 
 		public FunctionProgramProjectPicture(Project oProject, int nID, string cTime, string cUser, string cNote, int nPosition, string cFlagNo, string cGroupNo, string cGroupElementNo) : base(oProject, nID, cTime, cUser, cNote, nPosition, cFlagNo, cGroupNo, cGroupElementNo)
