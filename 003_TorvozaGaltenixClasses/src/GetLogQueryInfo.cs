@@ -23,8 +23,7 @@ namespace Torvoza.Galtenix.Classes {
 			
 			public virtual string FromPart {
 				get {
-					string result = cFromPart;
-					return result;
+					return cFromPart;
 				}
 				set {
 					cFromPart = value;
@@ -32,8 +31,7 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			public virtual string SelectPart {
 				get {
-					string result = cSelectPart;
-					return result;
+					return cSelectPart;
 				}
 				set {
 					cSelectPart = value;
@@ -41,8 +39,7 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			public virtual string WherePart {
 				get {
-					string result = cWherePart;
-					return result;
+					return cWherePart;
 				}
 				set {
 					cWherePart = value;
@@ -50,8 +47,7 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			public virtual Vulcan.__Array FromWhereParams {
 				get {
-					Vulcan.__Array result = aFromWhereParams;
-					return result;
+					return aFromWhereParams;
 				}
 				set {
 					aFromWhereParams = value;
@@ -60,8 +56,7 @@ namespace Torvoza.Galtenix.Classes {
 
 			public virtual Vulcan.__Array SelectParams {
 				get {
-					Vulcan.__Array result = aSelectParams;
-					return result;
+					return aSelectParams;
 				}
 				set {
 					aSelectParams = value;
