@@ -26,8 +26,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         virtual public Usual GetProperty(Symbol sSym)
         {
-            Usual result = "";
-            return result;
+            return "";
         }
 
         /// <summary>
