@@ -144,8 +144,7 @@ namespace Torvoza.Galtenix.Classes
 
         virtual public Roommeasurement GetMeasurement(int nType)
         {
-            Roommeasurement result = null;
-            return result;
+            return null;
         }
 
         /// <summary>
