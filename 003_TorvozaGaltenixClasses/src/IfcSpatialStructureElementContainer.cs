@@ -180,8 +180,7 @@ namespace Torvoza.Galtenix.Classes
         /// <returns></returns>
         public sealed override bool Load(SQLQuery oQuery)
         {
-            bool lResult = false;
-            return lResult;
+            return false;
 
         }
 
@@ -302,8 +301,7 @@ namespace Torvoza.Galtenix.Classes
         /// <returns></returns>
         public sealed override bool Save()
         {
-            bool lResult = false;
-            return lResult;
+            return false;
         }
 
 
