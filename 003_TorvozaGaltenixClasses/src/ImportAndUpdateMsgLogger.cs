@@ -25,8 +25,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public override int AffectedRows {
 			get {
-				int nRet = nImportedRows + nUpdatedRows;
-				return nRet; }
+				return nImportedRows + nUpdatedRows; }
 		} // AffectedRows
 
 
