@@ -34,8 +34,7 @@ namespace Torvoza.Galtenix.Classes
 		public bool lProjectIDParam;
 		public virtual LevelItem Create(SQLQuery oQuery, Project oProject)
 		{
-			LevelItem oLevelItem = null;
-			return oLevelItem;
+			return null;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[]{
@@ -125,8 +124,7 @@ namespace Torvoza.Galtenix.Classes
 		[Vulcan.Internal.ClipperCallingConvention(new string[]{})]
 		public virtual LevelItem GetAll( params Usual[] aArgs)
 		{
-			LevelItem oLevelItem = null;
-			return oLevelItem;
+			return null;
 		}
 
 		public LevelItemFactory()
