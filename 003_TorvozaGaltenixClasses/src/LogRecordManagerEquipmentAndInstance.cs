@@ -14,15 +14,13 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerEquipmentAndInstance	: LogRecordManagerMultipleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.ArticleInstanceWindowCache;
-				return result;
+				return oProject.ArticleInstanceWindowCache;
 			}
 		}
 
 		public override string LogTableToGetActionsFrom {
 			get {
-				var result = "log_article_room_quantity_actions";
-				return result;
+				return "log_article_room_quantity_actions";
 			}
 		}
 
