@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleExistingEquipment	: LogRecordManagerSimpleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.ArticleTypeWindowCache;
-				return result;
+				return oProject.ArticleTypeWindowCache;
 			}
 		}
 
