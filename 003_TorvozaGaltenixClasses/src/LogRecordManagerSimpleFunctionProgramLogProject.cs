@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleFunctionProgramLogProject	: LogRecordManagerSimpleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.FunctionProgramWindowCache;
-				return result;
+				return oProject.FunctionProgramWindowCache;
 			}
 		}
 
