@@ -17,8 +17,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleFunctionProgramLogRoomLevel	: LogRecordManagerSimpleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.FunctionProgramWindowCache;
-				return result;
+				return oProject.FunctionProgramWindowCache;
 			}
 		}
 
