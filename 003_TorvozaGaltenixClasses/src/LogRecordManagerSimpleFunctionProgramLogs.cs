@@ -14,8 +14,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleFunctionProgramLogs	: LogRecordManagerMultipleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.FunctionProgramWindowCache;
-				return result;
+				return oProject.FunctionProgramWindowCache;
 			}
 		}
         public LogRecordManagerSimpleFunctionProgramLogs(Project oProject) : base(oProject)
