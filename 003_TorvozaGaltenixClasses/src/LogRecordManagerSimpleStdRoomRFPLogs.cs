@@ -13,8 +13,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class LogRecordManagerSimpleStdRoomRFPLogs	: LogRecordManagerSimpleStdRoomLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.RFPWindowCache;
-				return result;
+				return oProject.RFPWindowCache;
 			}
 		}
         public LogRecordManagerSimpleStdRoomRFPLogs(Project oProject) : base(oProject)
