@@ -55,36 +55,31 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual string ChangelistName {
 			get {
-				string result = cChangelistName;
-				return result;
+				return cChangelistName;
 			}
 		}
 
 		public virtual string LogName {
 			get {
-				string result = cLogName;
-				return result;
+				return cLogName;
 			}
 		}
 
 		public virtual string NewValue {
 			get {
-				string result = cNewValue;
-				return result;
+				return cNewValue;
 			}
 		}
 
 		public virtual string What {
 			get {
-				string result = cWhat;
-				return result;
+				return cWhat;
 			}
 		}
 
 		public virtual string Comment {
 			get {
-				string result = cComment;
-				return result;
+				return cComment;
 			}
 			set {
 				// The comment is assigned only when it really differs, so reassigning the same
@@ -113,20 +108,17 @@ namespace Torvoza.Galtenix.Classes {
 			}
 			// Loading resets the change flag, so a freshly loaded record saves nothing.
 			lHasChanged = false;
-			bool loadSuccess = true;
-			return loadSuccess;
+			return true;
 		}
 
 		public virtual string OldValue {
 			get {
-				string result = cOldValue;
-				return result;
+				return cOldValue;
 			}
 		}
 
 		public override bool Save() {
-			var result = Save(cTable, "id");
-			return result;
+			return Save(cTable, "id");
 		}
 
 		/// <summary>
@@ -170,23 +162,20 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual string User {
 			get {
-				string result = cUser;
-				return result;
+				return cUser;
 			}
 		}
 
 		public virtual DateTime When {
 			get {
-				DateTime result = oWhen;
-				return result;
+				return oWhen;
 			}
 		}
 
 		public virtual string WhenFormatted {
 			get {
 				// Formatted with "f", the full date with short time in the current culture.
-				string result = oWhen.ToString("f");
-				return result;
+				return oWhen.ToString("f");
 			}
 		}
 	}
