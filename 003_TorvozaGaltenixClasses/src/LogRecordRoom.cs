@@ -27,8 +27,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual Room Room {
 			get {
-				var result = oRoom;
-				return result;
+				return oRoom;
 			}
 		}
 	}
