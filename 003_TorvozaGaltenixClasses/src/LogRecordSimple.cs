@@ -21,15 +21,13 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual string Action {
 			get {
-				var result = cAction;
-				return result;
+				return cAction;
 			}
 		}
 
 		public virtual string ItemNo {
 			get {
-				var result = cItemNo;
-				return result;
+				return cItemNo;
 			}
 		}
 
