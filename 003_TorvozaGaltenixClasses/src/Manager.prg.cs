@@ -79,8 +79,7 @@ namespace Torvoza.Galtenix.Classes {
 		[ClipperCallingConvention(new string[] { })]
 		public virtual SearchViewWindowResult GetAdvancedSearch(params __Usual[] _u) {
 			global::Library.Functions.DebugOutput((__Usual)"ERROR. Must be implemented by all sublcasses supporting this");
-			SearchViewWindowResult RETURN = null;
-			return RETURN;
+			return null;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -92,13 +91,11 @@ namespace Torvoza.Galtenix.Classes {
 
 		[ClipperCallingConvention(new string[] { })]
 		public virtual TreeItemDesc GetLevelValue(params __Usual[] _u) {
-			TreeItemDesc RETURN = null;
-			return RETURN;
+			return null;
 		}
 
 		public virtual bool GetItems(string cQuery) {
-			bool RETURN = false;
-			return RETURN;
+			return false;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -131,8 +128,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		[ClipperCallingConvention(new string[] { })]
 		public virtual TreeItemDesc GetItemValue(params __Usual[] _u) {
-			TreeItemDesc RETURN = null;
-			return RETURN;
+			return null;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -300,8 +296,7 @@ namespace Torvoza.Galtenix.Classes {
 		[ClipperCallingConvention(new string[] { })]
 		public virtual __Array _BuildAttribs(params __Usual[] _u) {
 			global::Library.Functions.DebugOutput((__Usual)"ERROR - must be overwritten");
-			__Array RETURN = null;
-			return RETURN;
+			return null;
 		}
 
 		public override __Array DbRecordColumnsVAR(__Array aDontIncludeSyms, __Array aDefaultOnSyms) {
