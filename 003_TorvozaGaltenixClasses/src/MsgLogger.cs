@@ -15,8 +15,7 @@ namespace Torvoza.Galtenix.Classes {
 			this.nAffectedRows = 0; }
 		public override int AffectedRows {
 			get {
-				int nret = nAffectedRows;
-				return nret; }
+				return nAffectedRows; }
 		} // AffectedRows
 
 
