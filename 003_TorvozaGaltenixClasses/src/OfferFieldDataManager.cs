@@ -28,14 +28,12 @@ namespace Torvoza.Galtenix.Classes
         {
             // _Append registers the new data with the manager; callers receive the registered
             // object.
-            DynamicFieldData oFieldData = _Append(new OfferFieldData(oQuery, oProject, oItem));
-            return oFieldData;
+            return _Append(new OfferFieldData(oQuery, oProject, oItem));
         }
 
         public override DynamicFieldData Create(FieldCache oFieldCache)
         {
-            DynamicFieldData oFieldData = _Append(new OfferFieldData(oFieldCache, oProject, oItem));
-            return oFieldData;
+            return _Append(new OfferFieldData(oFieldCache, oProject, oItem));
         }
 
         public override Vulcan.__Array Get(string cFlagNo)
