@@ -53,8 +53,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lRet = false;
-                return lRet;
+                return false;
             }
         }
     }
