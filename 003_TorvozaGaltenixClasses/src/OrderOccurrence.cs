@@ -127,8 +127,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Load(Vo.Library.SQLQuery oQuery)
 		{
-			bool lRet = false;
-			return lRet;
+			return false;
 		}
 	}
 }
