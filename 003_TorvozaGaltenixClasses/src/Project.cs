@@ -467,8 +467,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 // When no preference is set, the area unit defaults to "m2".
-                string cAreaUnit = UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)oAppData, "area-unit", "m2");
-                return cAreaUnit;
+                return UserPreferenceServiceExtensions.GetPreferenceValue((IUserPreferenceService)oAppData, "area-unit", "m2");
             }
         }
 
