@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public override bool Load(params __Usual[] a)
         {
-            bool bOk = true;
-            return bOk;
+            return true;
         }
     }
 }
