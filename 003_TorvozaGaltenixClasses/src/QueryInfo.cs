@@ -33,24 +33,21 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vulcan.__Array retVal = aParams;
-                return retVal;
+                return aParams;
             }
         }
         public virtual string Query
         {
             get
             {
-                string retVal = cQuery;
-                return retVal;
+                return cQuery;
             }
         }
         public virtual string Type
         {
             get
             {
-                string retVal = cType;
-                return retVal;
+                return cType;
             }
         }
 
@@ -58,8 +55,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                Vulcan.__Array retVal = aReplaceEmptyWithNull;
-                return retVal;
+                return aReplaceEmptyWithNull;
             }
         }
     }
