@@ -86,8 +86,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lMark = ((Room)this.oItem).RFPType == 3;
-                return lMark;
+                return ((Room)this.oItem).RFPType == 3;
             }
         }
 
