@@ -60,8 +60,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lMark = true;
-                return lMark;
+                return true;
             }
         }
     }
