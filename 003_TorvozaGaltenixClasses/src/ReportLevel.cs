@@ -181,8 +181,7 @@ namespace Torvoza.Galtenix.Classes
         {
 			get
             {
-                String result = cDescription;
-                return result;
+                return cDescription;
 			}
 			set 
             {
