@@ -1290,8 +1290,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 		public virtual bool HasEquipmentList(Domain.EquipmentListType equipmentList) {
 			// Only a type value above zero counts as having the list. The seeded value 0 and the
 			// value -1 for an empty or unknown type do not.
-			bool bReturn = EquipmentTypeFor(equipmentList) > 0;
-			return bReturn;
+			return EquipmentTypeFor(equipmentList) > 0;
 		}
 
 
@@ -1545,8 +1544,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 		public override DBItemPicture NewImageObject {
 			get {
-				DBItemPicture pRoomPicture = new RoomPicture(this.oProject, 0, "", "", "", 0);
-				return pRoomPicture;
+				return new RoomPicture(this.oProject, 0, "", "", "", 0);
 			}
 		}
 
@@ -1942,8 +1940,7 @@ LEFT JOIN article swapped_article ON (ps.original_article_id = swapped_article.a
 
 		public virtual __Array Sqm {
 			get {
-				__Array aReturn = null;
-				return aReturn;
+				return null;
 			}
 			set {
 				uint i, j;
