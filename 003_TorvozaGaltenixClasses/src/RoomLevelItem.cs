@@ -50,8 +50,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 // Throws if Room has not been set, because the label reads it directly.
-                string cName = oRoom.RoomFunctionNumber + " - " + oRoom.FullName;
-                return cName;
+                return oRoom.RoomFunctionNumber + " - " + oRoom.FullName;
             }
         }
 
