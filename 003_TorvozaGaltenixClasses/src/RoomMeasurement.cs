@@ -121,8 +121,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // The stored value is returned formatted to 2 decimals, for example 12.3456 reads
                 // as 12.35, while Save writes the unformatted value.
-                Vulcan.__VOFloat n = Functions.FloatFormat(this.nValue, -1, 2);
-                return n;
+                return Functions.FloatFormat(this.nValue, -1, 2);
             }
             set
             {
