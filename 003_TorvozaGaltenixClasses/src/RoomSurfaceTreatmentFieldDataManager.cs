@@ -13,14 +13,12 @@ namespace Torvoza.Galtenix.Classes
 	{
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
-			DynamicFieldData oRet = this._Append(new RoomSurfaceTreatmentFieldData(oQuery, oProject, oItem));
-			return oRet;
+			return this._Append(new RoomSurfaceTreatmentFieldData(oQuery, oProject, oItem));
 		}
 
 		public override DynamicFieldData Create(FieldCache oFieldCache)
 		{
-			DynamicFieldData oRet = this._Append(new RoomSurfaceTreatmentFieldData(oFieldCache, oProject, oItem));
-			return oRet;
+			return this._Append(new RoomSurfaceTreatmentFieldData(oFieldCache, oProject, oItem));
 		}
 
 		public override __Array Get(string cFlagNo)
@@ -38,8 +36,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				bool lRet = false;
-				return lRet;
+				return false;
 			}
 		}
 
