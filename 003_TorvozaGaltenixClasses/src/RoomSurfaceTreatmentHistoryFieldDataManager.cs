@@ -15,14 +15,12 @@ namespace Torvoza.Galtenix.Classes
 
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
-			DynamicFieldData oRet = this._Append(new RoomSurfaceTreatmentHistoryFieldData(oQuery, oProject, oItem));
-			return oRet;
+			return this._Append(new RoomSurfaceTreatmentHistoryFieldData(oQuery, oProject, oItem));
 		}
 
 		public override DynamicFieldData Create(FieldCache oFieldCache)
 		{
-			DynamicFieldData oRet = this._Append(new RoomSurfaceTreatmentHistoryFieldData(oFieldCache, oProject, oItem));
-			return oRet;
+			return this._Append(new RoomSurfaceTreatmentHistoryFieldData(oFieldCache, oProject, oItem));
 		}
 
 		public override __Array Get(string cFlagNo)
@@ -46,8 +44,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				bool lRet = true;
-				return lRet;
+				return true;
 			}
 		}
 	}
