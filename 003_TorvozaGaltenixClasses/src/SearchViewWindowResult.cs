@@ -183,8 +183,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cReturn = _GetPartAsText(cFromPart, aFromParams);
-				return cReturn;
+				return _GetPartAsText(cFromPart, aFromParams);
 			}
 		}
 
@@ -192,8 +191,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cReturn = _GetPartAsText(cLeftFromPart, aLeftFromParams);
-				return cReturn;
+				return _GetPartAsText(cLeftFromPart, aLeftFromParams);
 			}
 		}
 
@@ -209,8 +207,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cReturn = cWhereConditionDescription;
-				return cReturn;
+				return cWhereConditionDescription;
 			}
 		}
 
@@ -218,8 +215,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				__Array aReturn = aWhereParams;
-				return aReturn;
+				return aWhereParams;
 			}
 		}
 
@@ -244,8 +240,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cReturn = _GetPartAsText(WherePart, aWhereParams);
-				return cReturn;
+				return _GetPartAsText(WherePart, aWhereParams);
 			}
 		}
 
