@@ -14,14 +14,12 @@ namespace Torvoza.Galtenix.Classes
 	{
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
-			DynamicFieldData oRet = this._Append(new StdRoomSurfaceTreatmentFieldData(oQuery, oProject, oItem));
-			return oRet;
+			return this._Append(new StdRoomSurfaceTreatmentFieldData(oQuery, oProject, oItem));
 		}
 
 		public override DynamicFieldData Create(FieldCache oFieldCache)
 		{
-			DynamicFieldData oRet = this._Append(new StdRoomSurfaceTreatmentFieldData(oFieldCache, oProject, oItem));
-			return oRet;
+			return this._Append(new StdRoomSurfaceTreatmentFieldData(oFieldCache, oProject, oItem));
 		}
 
 		public override __Array Get(string cFlagNo)
@@ -39,8 +37,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				bool lRet = false;
-				return lRet;
+				return false;
 			}
 		}
 
