@@ -24,8 +24,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public override int AffectedRows {
 			get {
-				int nRet = nUpdatedComponents + nUpdatedSystems;
-				return nRet; }
+				return nUpdatedComponents + nUpdatedSystems; }
 		} // AffectedRows
 
 
