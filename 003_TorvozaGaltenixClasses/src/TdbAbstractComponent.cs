@@ -40,8 +40,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cDescription;
-				return ret;
+				return cDescription;
 			}
 			set
 			{
@@ -58,8 +57,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cAlternativeNo;
-				return ret;
+				return cAlternativeNo;
 			}
 			set
 			{
@@ -76,8 +74,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cNS3420SubText;
-				return ret;
+				return cNS3420SubText;
 			}
 			set
 			{
@@ -149,8 +146,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int ret = nManufacturerId;
-				return ret;
+				return nManufacturerId;
 			}
 			set
 			{
@@ -183,8 +179,7 @@ namespace Torvoza.Galtenix.Classes
 			cCreatedBy = Functions.FromDBToString(oQuery.FieldGetByName("created_by"));
 			// Creation time is stored as a formatted string, not as a date value.
 			cCreated = Functions.FormatDateTimeString(((Library.CSQLQuery)oQuery).FieldGetDateTimeByName("created"));
-			bool ret = true;
-			return ret;
+			return true;
 		}
 
 		/// <summary>
@@ -196,8 +191,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cManufacturerName;
-				return ret;
+				return cManufacturerName;
 			}
 			set
 			{
@@ -209,8 +203,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int ret = nNS3420PostNo;
-				return ret;
+				return nNS3420PostNo;
 			}
 			set
 			{
@@ -227,8 +220,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cManufacturerOrgNo;
-				return ret;
+				return cManufacturerOrgNo;
 			}
 			set
 			{
@@ -240,8 +232,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cNS3420Code;
-				return ret;
+				return cNS3420Code;
 			}
 			set
 			{
@@ -258,8 +249,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cNS3420Version;
-				return ret;
+				return cNS3420Version;
 			}
 			set
 			{
@@ -276,8 +266,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cNS3420Text;
-				return ret;
+				return cNS3420Text;
 			}
 			set
 			{
@@ -294,8 +283,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cProductName;
-				return ret;
+				return cProductName;
 			}
 			set
 			{
@@ -312,8 +300,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int ret = nSupplierId;
-				return ret;
+				return nSupplierId;
 			}
 			set
 			{
@@ -330,8 +317,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cSupplierName;
-				return ret;
+				return cSupplierName;
 			}
 			set
 			{
@@ -343,8 +329,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string ret = cSupplierOrgNo;
-				return ret;
+				return cSupplierOrgNo;
 			}
 			set
 			{
