@@ -147,8 +147,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cRet = cNumber + " - " + cName;
-				return cRet;
+				return cNumber + " - " + cName;
 			}
 		}
 
