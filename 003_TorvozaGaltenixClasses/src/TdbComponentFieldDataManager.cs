@@ -47,8 +47,7 @@ namespace Torvoza.Galtenix.Classes
             get
             {
                 // Non-unique components get marked elements.
-                bool lMark = !((TdbComponent)this.oItem).IsUnique;
-                return lMark;
+                return !((TdbComponent)this.oItem).IsUnique;
             }
         }
     }
