@@ -52,8 +52,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cRet = cContractNo;
-                return cRet;
+                return cContractNo;
             }
             set
             {
@@ -200,8 +199,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cRet = cContractText;
-                return cRet;
+                return cContractText;
             }
         }
 
@@ -209,8 +207,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cRet = cFilePath;
-                return cRet;
+                return cFilePath;
             }
             set
             {
@@ -281,8 +278,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                __Array aRet = aFolders;
-                return aRet;
+                return aFolders;
             }
             set
             {
@@ -551,8 +547,7 @@ namespace Torvoza.Galtenix.Classes
                     this.aTdbItemsIn = this.aTdbItems;
                 }
                 this.lItemsHasChanged = true;
-                __Array aRet = aTdbItems;
-                return aRet;
+                return aTdbItems;
             }
             set
             {
