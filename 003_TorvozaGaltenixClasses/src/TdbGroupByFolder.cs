@@ -115,8 +115,7 @@ namespace Torvoza.Galtenix.Classes
 			public virtual Array GetSuggestionForTdbItems(params Vulcan.__Usual[] a)
 			{
 				global::Library.Functions.DebugOutput("WARNING - must be implemented by subclasses");
-				Array aItemsPlaceholderFolders = new Array();
-				return aItemsPlaceholderFolders;
+				return new Array();
 			}
 			
 			public virtual int LimitToFileFolder
