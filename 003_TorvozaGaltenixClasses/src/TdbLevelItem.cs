@@ -31,8 +31,7 @@ namespace Torvoza.Galtenix.Classes
 			get
 			{
 				global::Library.Functions.DebugOutput(VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this)) + " must be implemented");
-				__Array aRes = new __Array(new __Usual[0]);
-				return aRes;
+				return new __Array(new __Usual[0]);
 			}
 		}
 
@@ -82,8 +81,7 @@ namespace Torvoza.Galtenix.Classes
 			get
 			{
 				global::Library.Functions.DebugOutput(VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(this)) + "NA");
-				LevelItemFactory oRes = null;
-				return oRes;
+				return null;
 			}
 		}
 
@@ -91,8 +89,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cRet = oProject.Name;
-				return cRet;
+				return oProject.Name;
 			}
 		}
 
