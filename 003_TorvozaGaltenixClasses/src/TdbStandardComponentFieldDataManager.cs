@@ -41,8 +41,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lMark = false;
-                return lMark;
+                return false;
             }
         }
     }
