@@ -221,8 +221,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cNS3420Code;
-				return cValue;
+				return cNS3420Code;
 			}
 			set
 			{
@@ -235,15 +234,13 @@ namespace Torvoza.Galtenix.Classes
 		}
 		virtual public object[] GetComponents()
 		{
-			object[] aComponents = global::Library.Functions.ToDotNetArray(Components);
-			return aComponents;
+			return global::Library.Functions.ToDotNetArray(Components);
 		}
 		virtual public string ContractNo
 		{
 			get
 			{
-				string cValue = cContractNo;
-				return cValue;
+				return cContractNo;
 			}
 			set
 			{
@@ -283,8 +280,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cManufacturerName;
-				return cValue;
+				return cManufacturerName;
 			}
 			// Manufacturer and supplier names and organisation numbers are not stored by Save, so
 			// setting them does not mark the system changed.
@@ -297,8 +293,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = nNS3420PostNo;
-				return nValue;
+				return nNS3420PostNo;
 			}
 			set
 			{
@@ -313,8 +308,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				__Array aAIDs = new __Array {new __Array {1230, __Usual._NIL, true}, new __Array {1247, __Usual._NIL, true}};
-				return aAIDs;
+				return new __Array {new __Array {1230, __Usual._NIL, true}, new __Array {1247, __Usual._NIL, true}};
 			}
 		}
 		virtual public string RoomName
@@ -343,8 +337,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cContractText;
-				return cValue;
+				return cContractText;
 			}
 		}
 		override public DBRecord Copy(params __Usual[] _p)
@@ -470,8 +463,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cLocation;
-				return cValue;
+				return cLocation;
 			}
 			set
 			{
@@ -486,8 +478,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cLocationDescription;
-				return cValue;
+				return cLocationDescription;
 			}
 			set
 			{
@@ -529,8 +520,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = nManufacturerId;
-				return nValue;
+				return nManufacturerId;
 			}
 			set
 			{
@@ -545,8 +535,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cManufacturerOrgNo;
-				return cValue;
+				return cManufacturerOrgNo;
 			}
 			set
 			{
@@ -557,8 +546,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cNS3420SubText;
-				return cValue;
+				return cNS3420SubText;
 			}
 			set
 			{
@@ -600,8 +588,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cNS3420Version;
-				return cValue;
+				return cNS3420Version;
 			}
 			set
 			{
@@ -616,8 +603,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cNS3420Text;
-				return cValue;
+				return cNS3420Text;
 			}
 			set
 			{
@@ -772,8 +758,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = nDocumentCount;
-				return nValue;
+				return nDocumentCount;
 			}
 		}
 		virtual public string RoomUserRoomNo
@@ -834,8 +819,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cResponsibility;
-				return cValue;
+				return cResponsibility;
 			}
 			set
 			{
@@ -850,8 +834,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = nSupplierId;
-				return nValue;
+				return nSupplierId;
 			}
 			set
 			{
@@ -899,8 +882,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = nRoomId;
-				return nValue;
+				return nRoomId;
 			}
 			// Setting only the id leaves any loaded room object in place. The room name getters
 			// may then show the old room until the next load.
@@ -917,8 +899,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cStatus;
-				return cValue;
+				return cStatus;
 			}
 			set
 			{
@@ -934,16 +915,14 @@ namespace Torvoza.Galtenix.Classes
 			get
 			{
 				// Example: id 15 gives "TdbSystem15".
-				string cId = "TdbSystem" + Functions.AsString(nID);
-				return cId;
+				return "TdbSystem" + Functions.AsString(nID);
 			}
 		}
 		virtual public string SupplierName
 		{
 			get
 			{
-				string cValue = cSupplierName;
-				return cValue;
+				return cSupplierName;
 			}
 			set
 			{
@@ -954,8 +933,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				string cValue = cSupplierOrgNo;
-				return cValue;
+				return cSupplierOrgNo;
 			}
 			set
 			{
@@ -966,16 +944,14 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				int nValue = 2;
-				return nValue;
+				return 2;
 			}
 		}
 		override public string TypeText
 		{
 			get
 			{
-				string cLang = Language.GetLang("LANG_SYSTEM");
-				return cLang;
+				return Language.GetLang("LANG_SYSTEM");
 			}
 		}
 
