@@ -43,8 +43,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lMark = false;
-                return lMark;
+                return false;
             }
         }
     }
