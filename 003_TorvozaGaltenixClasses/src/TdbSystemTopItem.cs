@@ -40,8 +40,7 @@ namespace Torvoza.Galtenix.Classes
         public override bool Save()
         {
             // Top item - not possible to save
-            bool lRet = false;
-            return lRet;
+            return false;
         }
     }
 }
