@@ -373,8 +373,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Builds a fresh Article from the plain article id on every call, without the
 				// tender-specific values.
-				var oArticle = new Article(this.nID, this.oProject, null, true);
-				return oArticle;
+				return new Article(this.nID, this.oProject, null, true);
 			}
 		}
 
