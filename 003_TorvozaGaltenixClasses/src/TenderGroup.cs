@@ -208,8 +208,7 @@ namespace Torvoza.Galtenix.Classes
 		{ 
 			// Saving right away writes the new type with the existing change rules.
 			Type = TYPE_MAIN_GROUP;
-			bool lOk = Save();
-			return lOk;
+			return Save();
 		}
 
 		public override bool MoveTo(DBRecord oLI) {
