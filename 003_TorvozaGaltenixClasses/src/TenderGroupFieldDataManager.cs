@@ -38,8 +38,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                bool lMark = false;
-                return lMark;
+                return false;
             }
         }
     }
