@@ -17,8 +17,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Load(Vo.Library.SQLQuery oQuery)
         {
-            bool lRet = true;
-            return lRet;
+            return true;
         }
 
         /// <summary>
@@ -26,8 +25,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Save()
         {
-            bool lRet = true;
-            return lRet;
+            return true;
         }
     }
 }
