@@ -32,8 +32,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var cResult = this.cDescription;
-				return cResult;
+				return this.cDescription;
 			}
 			set
 			{
@@ -57,24 +56,21 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Rooms record the zone by zone type name and zone name, not by reference; the zone
 			// type comes from the parent, so a detached zone fails here.
-			var lResult = oRoom.SetZone(this.ZoneType.Name, this.cName);
-			return lResult;
+			return oRoom.SetZone(this.ZoneType.Name, this.cName);
 		}
 
 		public override LevelItemFactory Factory
 		{
 			get 
 			{
-				var oResult = (LevelItemFactory) null;
-				return oResult;
+				return (LevelItemFactory) null;
 			}
 		}
 		public override string Label
 		{
 			get
 			{
-				var cResult = this.PostGetLabel ( this.cName   );
-				return cResult;
+				return this.PostGetLabel ( this.cName   );
 			}
 		}
 
@@ -100,15 +96,13 @@ namespace Torvoza.Galtenix.Classes
 			this.cColor = global::Library.Functions.FromDBToString(  oQuery.FieldGetByName(  "color"   )   );
 			this.cClassificationReference = global::Library.Functions.FromDBToString(  oQuery.FieldGetByName(  "classification_reference"   )   );
 					
-			var lLoaded = true;
-			return lLoaded;
+			return true;
 		}
 		
 
 		public virtual bool AddRooms(__Array aRooms)
 		{
-			var lResult = false;
-			return lResult;
+			return false;
 		}
 
 		public override __Array ContextMenuAIDs
@@ -130,8 +124,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Without a parent the zone type name read from the database is used; once
 				// attached, the parent's name wins.
-				var cResult = VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oParent)) ? this.cZoneType : this.oParent.Name;
-				return cResult;
+				return VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oParent)) ? this.cZoneType : this.oParent.Name;
 			}
 		}
 
@@ -143,8 +136,7 @@ namespace Torvoza.Galtenix.Classes
 			get
 			{
 				// Assumes the parent is a ZoneType; a different parent makes the cast throw.
-				ZoneType oResult = (ZoneType ) oParent;
-				return oResult;
+				return (ZoneType ) oParent;
 			}
 		}
 
@@ -155,8 +147,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Assigning an empty zone name under this zone type is how a room is taken out of the
 			// zone.
-			var lResult = oRoom.SetZone(this.cZoneType, "");
-			return lResult;
+			return oRoom.SetZone(this.cZoneType, "");
 		}
 
 		
@@ -260,8 +251,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var cResult = this.TypeText;
-				return cResult;
+				return this.TypeText;
 			}
 		}
 
@@ -312,8 +302,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var cQuery = "SELECT * FROM zone ORDER BY zone_type, name";
-				return cQuery;
+				return "SELECT * FROM zone ORDER BY zone_type, name";
 			}
 		}
 		
@@ -348,8 +337,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var cId = "ZoneRootItem";
-				return cId;
+				return "ZoneRootItem";
 			}
 		}
 
@@ -357,8 +345,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var oResult = new ZoneTopItemFactory(this.oProject);
-				return oResult;
+				return new ZoneTopItemFactory(this.oProject);
 			}
 		}
 		
@@ -370,16 +357,14 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var cResult = Language.GetLang("LANG_ZONES");
-				return cResult;
+				return Language.GetLang("LANG_ZONES");
 			}
 		}
 		
 
 		public override bool Load(SQLQuery oQuery)
 		{
-			var lLoaded = false;
-			return lLoaded;
+			return false;
 		}
 		
 
@@ -403,8 +388,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override bool Save()
 		{
-			var lSaved = false;
-			return lSaved;
+			return false;
 		}
 
 		/// <summary>
