@@ -19,8 +19,7 @@ namespace Torvoza.Galtenix.Classes {
 	public class ZoneLog	: LogRecordManagerSimpleLogs {
 		public override WindowCache WindowCache {
 			get {
-				var result = oProject.RFPWindowCache;
-				return result;
+				return oProject.RFPWindowCache;
 			}
 		}
 
