@@ -23,8 +23,7 @@ namespace Torvoza.Galtenix.Classes
 			System.Drawing.ColorConverter oConv = new System.Drawing.ColorConverter();
 			// The colour string must be in a form ColorConverter accepts, or the conversion
 			// throws.
-			System.Drawing.Color cSysCol = (System.Drawing.Color)oConv.ConvertFromString(this.Color);
-			return cSysCol;
+			return (System.Drawing.Color)oConv.ConvertFromString(this.Color);
 		}
 		
 		public virtual string Color
