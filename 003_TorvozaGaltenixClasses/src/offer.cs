@@ -421,8 +421,7 @@ namespace Torvoza.Galtenix.Classes{
 					oSupplier = new Supplier(__Usual.op_Implicit(oProject), nSupplierId);
 					oSupplier.LoadFromDB();
 				}
-				Supplier result = oSupplier;
-				return result;
+				return oSupplier;
 			}
 			
 		}
@@ -457,8 +456,7 @@ namespace Torvoza.Galtenix.Classes{
 		
 		public override string ParentStrId {
 			get {
-				string result = "Tender" + VulcanRTFuncs.Functions.AsString(nParentID);
-				return result;
+				return "Tender" + VulcanRTFuncs.Functions.AsString(nParentID);
 			}
 		}
 		virtual public int TenderID {
@@ -492,8 +490,7 @@ namespace Torvoza.Galtenix.Classes{
 		}
 		public override string StrId {
 			get {
-				string result = "Offer" + VulcanRTFuncs.Functions.AsString(nParentID) + "Supplier" + VulcanRTFuncs.Functions.AsString(nSupplierId);
-				return result;
+				return "Offer" + VulcanRTFuncs.Functions.AsString(nParentID) + "Supplier" + VulcanRTFuncs.Functions.AsString(nSupplierId);
 			}
 		}
 		
@@ -590,8 +587,7 @@ namespace Torvoza.Galtenix.Classes{
 		}
 		override public int TreeImageIndex {
 			get {
-				int result = 5;
-				return result;
+				return 5;
 			}
 		}
 
