@@ -33,8 +33,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Rows come back ordered by flag, group, group element and field number, so callers
 			// see fields in layout order.
-			__Array aFieldData = _Get(cFlagNo, "SELECT d.*, f.type FROM tender_data d NATURAL JOIN purchase_field f WHERE tender_id=? ORDER BY flag_no, group_no, group_element_no, field_no", new __Array(new __Usual[] { oItem.ID }));
-			return aFieldData;
+			return _Get(cFlagNo, "SELECT d.*, f.type FROM tender_data d NATURAL JOIN purchase_field f WHERE tender_id=? ORDER BY flag_no, group_no, group_element_no, field_no", new __Array(new __Usual[] { oItem.ID }));
 		}
 
 		public override bool MarkElements
