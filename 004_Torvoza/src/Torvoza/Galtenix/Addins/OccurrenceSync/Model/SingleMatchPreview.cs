@@ -45,8 +45,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
 				    || !origin.GaltenixItem.IsEditable
 				    || origin.GroupsOfExternalItems.Any())
 					return Enumerable.Empty<int>();
-				IEnumerable<int> e = new[] { origin.GaltenixItem.GrossQuantity };
-				return e;
+				return new[] { origin.GaltenixItem.GrossQuantity };
 			}
 		}
 
