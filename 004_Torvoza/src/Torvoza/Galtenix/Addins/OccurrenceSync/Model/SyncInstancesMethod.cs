@@ -462,8 +462,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 totalResultContainer.NestedRoomResults.Add(roomResult);
             } //End of each room
 
-            var result = new SyncInstancesMethod.SyncResultContainer {Changes = syncChanges, ResultNotes = totalResultContainer};
-            return result;
+            return new SyncInstancesMethod.SyncResultContainer {Changes = syncChanges, ResultNotes = totalResultContainer};
         }
 
         /// <summary>
