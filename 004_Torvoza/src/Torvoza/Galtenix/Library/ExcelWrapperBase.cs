@@ -937,8 +937,7 @@ namespace Torvoza.Galtenix.Library
                 Ex.Range rng = worksheet.UsedRange;
                 // UsedRange can start after A1, so its first column is added. If UsedRange is
                 // C1:E5, this returns 5.
-                int doEnd = rng.Column + rng.Columns.Count - 1;
-                return doEnd;
+                return rng.Column + rng.Columns.Count - 1;
             }
             catch (Exception ex)
             {
@@ -962,8 +961,7 @@ namespace Torvoza.Galtenix.Library
                 worksheet = (Ex._Worksheet)this.excelApp.ActiveSheet;
 
                 Ex.Range rng = worksheet.UsedRange;
-                int doEnd = rng.Row + rng.Rows.Count - 1;
-                return doEnd;
+                return rng.Row + rng.Rows.Count - 1;
             }
             catch (Exception ex)
             {
