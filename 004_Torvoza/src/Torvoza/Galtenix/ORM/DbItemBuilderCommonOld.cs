@@ -149,8 +149,7 @@ namespace Torvoza.Galtenix.ORM
 		public IEnumerable<TDbItem> Get(int limit, int offset)
 		{
 			var attributesToLoad = GetDefaultAttributeDefinitions();
-			var items = GetItems(attributesToLoad, (DbFilter)null, limit, offset);
-			return items;
+			return GetItems(attributesToLoad, (DbFilter)null, limit, offset);
 		}
 
 		public TDbItem GetItem(object keyValue, IEnumerable<AttributeDefinition> attributesToLoad)
