@@ -62,8 +62,7 @@ namespace Torvoza.Wpf.Controls
                 // Marking the message handled stops WPF's default answer, so the host window
                 // leaves arrows and other navigation keys to this control.
                 handled = true;
-                var retVal = (IntPtr)(DLGC_HASSETSEL | DLGC_WANTALLKEYS | DLGC_WANTARROWS | DLGC_WANTCHARS);
-                return retVal;
+                return (IntPtr)(DLGC_HASSETSEL | DLGC_WANTALLKEYS | DLGC_WANTARROWS | DLGC_WANTCHARS);
             }
 
             // For every other message, handled stays false so normal processing continues.
