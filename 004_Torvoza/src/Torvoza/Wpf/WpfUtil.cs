@@ -76,8 +76,7 @@ namespace Torvoza.Wpf
                         Convert.ToByte(rand.Next(0, 255)),
                         Convert.ToByte(rand.Next(0, 255)));
 
-            var str = new ColorConverter().ConvertToString(col);
-            return str;
+            return new ColorConverter().ConvertToString(col);
         }
 
         private static object ExitFrame(object state)
