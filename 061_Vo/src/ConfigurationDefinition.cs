@@ -40,8 +40,7 @@ public class ConfigurationDefinition : IEquatable<ConfigurationDefinition>, IEqu
 
     public override String ToString()
     {
-        String l = this.Name;
-        return l;
+        return this.Name;
     }
 
     public virtual String Label
@@ -73,22 +72,19 @@ public class ConfigurationDefinition : IEquatable<ConfigurationDefinition>, IEqu
     public override int GetHashCode()
     {
         // Throws if Name is null.
-        int l = this.Name.GetHashCode();
-        return l;
+        return this.Name.GetHashCode();
     }
 
     public virtual bool Equals(String cOther)
     {
-        bool l = this.Name.Equals(cOther);
-        return l;
+        return this.Name.Equals(cOther);
     }
 
     public virtual bool Equals(ConfigurationDefinition oOther)
     {
         // Throws if oOther is null or if this Name is null. The comparison is ordinal and case
         // sensitive.
-        bool l = this.Name.Equals(oOther.Name);
-        return l;
+        return this.Name.Equals(oOther.Name);
     }
 }
 #pragma warning restore 1591
