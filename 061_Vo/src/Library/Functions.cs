@@ -501,8 +501,7 @@ namespace Library
 			if (d == DateTime.MinValue)
 				return "";
 
-			string ret = d.ToString("yyyy-MM-dd HH:mm:ss");
-			return ret;
+			return d.ToString("yyyy-MM-dd HH:mm:ss");
 		}
 
 		[ClipperCallingConvention(new string[] { "d" })]
@@ -1112,8 +1111,7 @@ namespace Library
 				{
 					cText += ", ";
 				}
-				string cRet = cText + cAppend;
-				return cRet;
+				return cText + cAppend;
 			}
 		}
 
