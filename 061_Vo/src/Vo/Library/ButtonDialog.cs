@@ -43,8 +43,7 @@ namespace Vo.Library
         {
             // Stays null until a button has been clicked, for example when the dialog is closed
             // another way.
-            string RetVal = cResult;
-            return RetVal;
+            return cResult;
         }
 
         public virtual void DrawButtons()
