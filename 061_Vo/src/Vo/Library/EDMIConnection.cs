@@ -39,8 +39,7 @@ namespace Vo.Library
     {
       get
       {
-        var obj = oEDMIQueryExecInfo;
-        return obj;
+        return oEDMIQueryExecInfo;
       }
     }
 
@@ -119,16 +118,14 @@ namespace Vo.Library
       }
       if (lOpenWithWriteAccess)
         options |= 1024L;
-      var result = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
-      return result;
+      return ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
     }
 
     public virtual string RemotePassword
     {
       get
       {
-        var obj = cRemotePassword;
-        return obj;
+        return cRemotePassword;
       }
       set
       {
@@ -211,8 +208,7 @@ namespace Vo.Library
     {
       get
       {
-        var ednConnectionType = nConnectionType;
-        return ednConnectionType;
+        return nConnectionType;
       }
       set
       {
@@ -331,8 +327,7 @@ namespace Vo.Library
     {
       get
       {
-        var ifcConfiguration = oConfig;
-        return ifcConfiguration;
+        return oConfig;
       }
       set
       {
@@ -344,8 +339,7 @@ namespace Vo.Library
     {
       get
       {
-        var remoteQuery = oQuery;
-        return remoteQuery;
+        return oQuery;
       }
       set
       {
@@ -680,8 +674,7 @@ namespace Vo.Library
     {
       get
       {
-        var flag = ViewerModelFileGenerationStatus == ViewerModelFileGenerationStatus.Valid;
-        return flag;
+        return ViewerModelFileGenerationStatus == ViewerModelFileGenerationStatus.Valid;
       }
     }
 
@@ -689,8 +682,7 @@ namespace Vo.Library
     {
       get
       {
-        var str = cLocalPath;
-        return str;
+        return cLocalPath;
       }
       set
       {
@@ -902,8 +894,7 @@ namespace Vo.Library
     {
       get
       {
-        var local = cViewerModelFile;
-        return local;
+        return cViewerModelFile;
       }
     }
 
@@ -911,8 +902,7 @@ namespace Vo.Library
     {
       get
       {
-        var iexceptionHandler = oExceptionHandler;
-        return iexceptionHandler;
+        return oExceptionHandler;
       }
       set
       {
@@ -924,8 +914,7 @@ namespace Vo.Library
     {
       get
       {
-        var flag = lReadOnly;
-        return flag;
+        return lReadOnly;
       }
       set
       {
@@ -970,8 +959,7 @@ namespace Vo.Library
     {
       get
       {
-        var fileGenerationStatus = nViewerModelFileGenerationStatus;
-        return fileGenerationStatus;
+        return nViewerModelFileGenerationStatus;
       }
     }
 
