@@ -83,8 +83,7 @@ namespace Vo.Library
 				RT.Send(new __Usual[] { this.Owner, (__Usual)new __Symbol("LISTVIEWFOCUSCHANGED"), new __Usual((object)this), oFocusChangeEvent });
 			}
 
-			__Usual uResult = base.FocusChange(new __Usual[] { oFocusChangeEvent });
-			return uResult;
+			return base.FocusChange(new __Usual[] { oFocusChangeEvent });
 		}
 
 		public override __Usual ContextMenu
@@ -210,8 +209,7 @@ namespace Vo.Library
 				}
 			}
 
-			__Usual uResult = base.Dispatch(new __Usual[] { oEvent });
-			return uResult;
+			return base.Dispatch(new __Usual[] { oEvent });
 		}
 
 		public override __Array GetCheckedArray(bool lChecked)
