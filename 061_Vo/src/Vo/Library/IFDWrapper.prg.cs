@@ -38,8 +38,7 @@ namespace Vo.Library
 
 		public virtual IfdConcept GetConceptByGuid(string cGuid)
 		{
-			IfdConcept oResult = oService.getConceptSimple(cGuid);
-			return oResult;
+			return oService.getConceptSimple(cGuid);
 		}
 
 		public virtual string Login(string cUsername, string cPassword)
