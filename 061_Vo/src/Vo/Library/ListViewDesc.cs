@@ -20,8 +20,7 @@ namespace Vo.Library
         // Methods
         public override bool IncludeItem(int nType)
         {
-            bool retValue = true;
-            return retValue;
+            return true;
         }
     }
 
@@ -59,8 +58,7 @@ namespace Vo.Library
         public virtual bool IncludeItem(int nType)
         {
             // Base descriptor rejects all types; subclasses widen this.
-            bool retValue = false;
-            return retValue;
+            return false;
         }
 
         // Properties
