@@ -45,8 +45,7 @@ namespace Vo.Library
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
         public virtual Vulcan.__Usual NS3420IndexDBStep(params Vulcan.__Usual[] a)
         {
-            Vulcan.__Usual res = Vulcan.__Usual._NIL;
-            return res;
+            return Vulcan.__Usual._NIL;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{"nSteps"})]
@@ -60,8 +59,7 @@ namespace Vo.Library
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
         public virtual Vulcan.__Usual NS3420IndexDBEnd(params Vulcan.__Usual[] a)
         {
-            Vulcan.__Usual res = Vulcan.__Usual._NIL;
-            return res;
+            return Vulcan.__Usual._NIL;
         }
 
         public virtual void SetActiveCode(string cCode)
