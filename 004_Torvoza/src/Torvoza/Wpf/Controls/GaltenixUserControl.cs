@@ -31,7 +31,7 @@ namespace Torvoza.Wpf.Controls
         {
             // The hook is attached on Loaded because a PresentationSource exists only once the
             // control is in a visual tree hosted by a window.
-            this.Loaded += (param0, param1) =>
+            this.Loaded += (sender, e) =>
             {
                 var hwndSource = (PresentationSource.FromVisual(this) as HwndSource);
                 // No hook is added when the control is not hosted in an HwndSource.
@@ -44,7 +44,7 @@ namespace Torvoza.Wpf.Controls
 
         }
 
-        private void OnLoaded(object param0, RoutedEventArgs param1)
+        private void OnLoaded(object sender, RoutedEventArgs e)
         {
             var hwndSource = (PresentationSource.FromVisual(this) as HwndSource);
             if (hwndSource != null) // null check
