@@ -1410,8 +1410,8 @@ namespace Torvoza.Galtenix.Library
 
                 for (int i = 0; i < numberOfRows; i++)
                 {
-                    string s1 = ColumnAddressFromNumber(offsetColumnStart + column) + (offsetRowStart + startRow + i);
-                    Ex.Range xlRange = (Ex.Range)worksheet.get_Range(s1, s1);
+                    string cellAddress = ColumnAddressFromNumber(offsetColumnStart + column) + (offsetRowStart + startRow + i);
+                    Ex.Range xlRange = (Ex.Range)worksheet.get_Range(cellAddress, cellAddress);
 
                     string colorString = (string)data[i, column - 1];
                     object colorObject = ColorConverter.ConvertFromString(colorString);
