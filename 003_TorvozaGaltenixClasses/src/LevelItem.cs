@@ -468,34 +468,34 @@ namespace Torvoza.Galtenix.Classes {
 		/// Names are compared case-sensitively.
 		/// </summary>
 		public virtual string GetValidChildName(string cBaseName) {
-			bool l = default(bool);
+			bool lBaseNameTaken = default(bool);
 			if (((bool)(Functions.Empty((Vulcan.__Usual)(this.aChildren))))) {
 				return cBaseName;
 			}
 			else {
-				l = (bool)(false);
+				lBaseNameTaken = (bool)(false);
 				int nCount = (int)Functions.ALen(this.aChildren);
 				for (int i = 1; i <= nCount; i++) {
 					global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
 					if (oChild.Name == cBaseName) {
-						l = (bool)(true);
+						lBaseNameTaken = (bool)(true);
 						break;
 					}
 				}
-				if ((bool)(!(l))) {
+				if ((bool)(!(lBaseNameTaken))) {
 					return cBaseName;
 				}
 				for (int j = 2; j <= nCount + 1; j++) {
 					string cName = (string)(cBaseName + " " + ((string)(Functions.AsString((Vulcan.__Usual)(j)))));
-					bool l2 = (bool)(false);
+					bool lNameTaken = (bool)(false);
 					for (int k = 1; k <= nCount; k++) {
 						global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[k - 1]);
 						if (oChild.Name == cName) {
-							l2 = (bool)(true);
+							lNameTaken = (bool)(true);
 							break;
 						}
 					}
-					if ((bool)(!(l2))) {
+					if ((bool)(!(lNameTaken))) {
 						return cName;
 					}
 				}
