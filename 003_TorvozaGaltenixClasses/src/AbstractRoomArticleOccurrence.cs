@@ -37,9 +37,9 @@ namespace Torvoza.Galtenix.Classes {
 			this.cOwner = (string)("");
 			this.cComment = (string)("");
 			this.nID = (int)(0);
-			this.lFromStandardRoom = (bool)(false);
-			this.lSubArticle = (bool)(false);
-			this.lToTender = (bool)(false);
+			this.lFromStandardRoom = false;
+			this.lSubArticle = false;
+			this.lToTender = false;
 		}
 		
 		public virtual string ArticleNumber {
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Classes {
 			set {
 				if ((bool)(!(global::Library.Functions.StrEquals(value, this.cOwner)))) {
 					this.cOwner = (string)(value);
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 				}
 			}
 			get {
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Classes {
 				value = (string)(Functions.AllTrim(value));
 				if ((value != this.cPriority)) {
 					this.cPriority = (string)(value);
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 				}
 			}
 			get {
@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Classes {
 			set {
 				if ((value != this.cComment)) {
 					this.cComment = (string)(value);
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 				}
 			}
 			get {
@@ -172,7 +172,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// Always reports failure, so a query load through this type never succeeds.
 		/// </summary>
 		public override bool Load(global::Vo.Library.SQLQuery oQuery) {
-			bool lOk = (bool)(false);
+			bool lOk = false;
 			return (bool)(lOk);
 		}
 	}
