@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.Classes {
 				// Compares by ID, so assigning a different instance of the same article is not
 				// counted as a change. Both oItem and value must be non-null.
 				if ((((DBRecord)oItem).ID != ((DBRecord)value).ID)) {
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 					this.oItem = (global::Torvoza.Galtenix.Classes.DBItem)(value);
 				}
 			}
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes {
 			set {
 				if ((value != this.nQuantity)) {
 					this.nQuantity = (int)(value);
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 				}
 			}
 			get {
