@@ -236,7 +236,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// successful save.
 		/// </summary>
 		public virtual bool Remove() {
-			this.lDeleted = (bool)(true);
+			this.lDeleted = true;
 			if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
 				// A top-level item has no parent to unlink from, so it counts as removed.
 				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this))) {
@@ -245,7 +245,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			else {
-				this.lDeleted = (bool)(false);
+				this.lDeleted = false;
 			}
 			return false;
 		}
@@ -473,29 +473,29 @@ namespace Torvoza.Galtenix.Classes {
 				return cBaseName;
 			}
 			else {
-				lBaseNameTaken = (bool)(false);
+				lBaseNameTaken = false;
 				int nCount = (int)Functions.ALen(this.aChildren);
 				for (int i = 1; i <= nCount; i++) {
 					global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
 					if (oChild.Name == cBaseName) {
-						lBaseNameTaken = (bool)(true);
+						lBaseNameTaken = true;
 						break;
 					}
 				}
-				if ((bool)(!(lBaseNameTaken))) {
+				if (!(lBaseNameTaken)) {
 					return cBaseName;
 				}
 				for (int j = 2; j <= nCount + 1; j++) {
 					string cName = (string)(cBaseName + " " + ((string)(Functions.AsString((Vulcan.__Usual)(j)))));
-					bool lNameTaken = (bool)(false);
+					bool lNameTaken = false;
 					for (int k = 1; k <= nCount; k++) {
 						global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[k - 1]);
 						if (oChild.Name == cName) {
-							lNameTaken = (bool)(true);
+							lNameTaken = true;
 							break;
 						}
 					}
-					if ((bool)(!(lNameTaken))) {
+					if (!(lNameTaken)) {
 						return cName;
 					}
 				}
