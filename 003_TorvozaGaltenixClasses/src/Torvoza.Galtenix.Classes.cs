@@ -387,7 +387,7 @@ namespace Torvoza.Galtenix.Classes
 					cStatus = (string)((string)("Flyttet i bestilling fra ") + oAgreedInRoom.RoomFunctionNumber + (string)(" til ") + oOrderedInRoom.RoomFunctionNumber);
 				}
 			} 
-			return (bool)(true);
+			return true;
 		}
 
 		public virtual global::Torvoza.Galtenix.Classes.OfferedArticle OfferedArticle
@@ -497,7 +497,7 @@ namespace Torvoza.Galtenix.Classes
 
 			cType = (string)(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("type"))
 				);
-			return (bool)(true);
+			return true;
 		}
 
 		/// <summary>
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Save()
 		{
-			return (bool)(false);
+			return false;
 		} 
 
 	} 
