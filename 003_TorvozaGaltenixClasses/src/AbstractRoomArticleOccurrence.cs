@@ -33,10 +33,10 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public AbstractRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
 				base(oItem, oOccursIn, oListType, oProject) {
-			this.cPriority = (string)("0");
-			this.cOwner = (string)("");
-			this.cComment = (string)("");
-			this.nID = (int)(0);
+			this.cPriority = "0";
+			this.cOwner = "";
+			this.cComment = "";
+			this.nID = 0;
 			this.lFromStandardRoom = false;
 			this.lSubArticle = false;
 			this.lToTender = false;
