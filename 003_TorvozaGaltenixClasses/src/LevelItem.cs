@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix.Classes {
 						this.nParentID = (int)(((global::Torvoza.Galtenix.Classes.DBRecord)oValue).ID);
 					}
 					else {
-						this.nParentID = (int)(0);
+						this.nParentID = 0;
 					}
 					this.OnPropertyChanged("Parent", false);
 					if ((nTemp != this.nParentID)) {
@@ -415,7 +415,7 @@ namespace Torvoza.Galtenix.Classes {
 						}
 						else {
 							// Without a top level, an orphan has nowhere to attach.
-							throw new System.ApplicationException((string)(string.Format((string)"Unable to get get parent for report level {0}", (object)(oLevel.Name))));
+							throw new System.ApplicationException((string)(string.Format("Unable to get get parent for report level {0}", (object)(oLevel.Name))));
 						}
 						continue;
 					}
