@@ -238,7 +238,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				nStatus = (11);
 			} 
-			cStatus = (string)("");
+			cStatus = "";
 			
 			nPlannedInRoomID = (global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("planned_room")));
 			
@@ -367,14 +367,14 @@ namespace Torvoza.Galtenix.Classes
 				
 				
 				{
-					cStatus = (string)((string)("Flyttet i avtale fra ") + oPlannedInRoom.RoomFunctionNumber + (string)(" til ") + oAgreedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i avtale fra " + oPlannedInRoom.RoomFunctionNumber + " til " + oAgreedInRoom.RoomFunctionNumber);
 				}
 				if(!global::VulcanRTFuncs.Functions.Empty(nOrderedInRoomID)
 					 && (nPlannedInRoomID
 					!= nOrderedInRoomID))
 				
 				{
-					cStatus = (string)((string)("Flyttet i bestilling fra ") + oPlannedInRoom.RoomFunctionNumber + (string)(" til ") + oOrderedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i bestilling fra " + oPlannedInRoom.RoomFunctionNumber + " til " + oOrderedInRoom.RoomFunctionNumber);
 				}
 			}
 			if(!global::VulcanRTFuncs.Functions.Empty(nAgreedInRoomID))
@@ -384,7 +384,7 @@ namespace Torvoza.Galtenix.Classes
 					)
 				
 				{
-					cStatus = (string)((string)("Flyttet i bestilling fra ") + oAgreedInRoom.RoomFunctionNumber + (string)(" til ") + oOrderedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i bestilling fra " + oAgreedInRoom.RoomFunctionNumber + " til " + oOrderedInRoom.RoomFunctionNumber);
 				}
 			} 
 			return true;
@@ -411,7 +411,7 @@ namespace Torvoza.Galtenix.Classes
 					return (string)(cPlannedQuantityGross + cPlannedQuantityNet);
 				} 
 				else {
-					return (string)(cPlannedQuantityGross + (string)("/") + cPlannedQuantityNet);
+					return (string)(cPlannedQuantityGross + "/" + cPlannedQuantityNet);
 				}
 			 }
 		}            
