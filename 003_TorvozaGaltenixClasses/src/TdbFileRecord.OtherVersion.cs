@@ -40,8 +40,7 @@ public class TdbFileRecord : FileRecord
     {
         get
         {
-            string cContractNo = this.cContractNo;
-            return cContractNo;
+            return this.cContractNo;
         }
         set
         {
@@ -98,8 +97,7 @@ public class TdbFileRecord : FileRecord
     {
         get
         {
-            string cContractText = this.cContractText;
-            return cContractText;
+            return this.cContractText;
         }
     }
 
@@ -159,8 +157,7 @@ public class TdbFileRecord : FileRecord
     {
         get
         {
-            __Array aFolders = this.aFolders;
-            return aFolders;
+            return this.aFolders;
         }
         set
         {
@@ -565,8 +562,7 @@ public class TdbFileRecord : FileRecord
                 this.aTdbItemsIn = this.aTdbItems;
             }
             this.lItemsHasChanged = true;
-            __Array aTdbItems = this.aTdbItems;
-            return aTdbItems;
+            return this.aTdbItems;
         }
         set
         {
@@ -598,8 +594,7 @@ public class TdbFileRecord : FileRecord
     {
         get
         {
-            string cFilePath = this.cFilePath;
-            return cFilePath;
+            return this.cFilePath;
         }
         set
         {
