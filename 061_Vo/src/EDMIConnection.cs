@@ -194,8 +194,7 @@ public class EDMIConnection
     {
         get 
         {
-            EDMIQueryExecInfo ret = this.oEDMIQueryExecInfo;
-            return ret;
+            return this.oEDMIQueryExecInfo;
         }
     }
 
@@ -1229,8 +1228,7 @@ public class EDMIConnection
     {
         get
         {
-            IEdmExceptionHandler ret = this.oExceptionHandler;
-            return ret;
+            return this.oExceptionHandler;
         }
 
         set
@@ -1280,8 +1278,7 @@ public class EDMIConnection
     {
         get 
         {
-            ViewerModelFileGenerationStatus ret = this.nViewerModelFileGenerationStatus;
-            return ret;
+            return this.nViewerModelFileGenerationStatus;
         }
     }
     
