@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Configuration
 
             // Bound by no module, one class each; the plug-ins (and the client) load this module: 015/026 attribute
             // configuration dialogs and sync view models, 026 ArticleSync/SystemSync/OpenEquipment, OpenOccurrenceCommand,
-            // RevitExternalRoomAttributeManager.Create (R3's room values).
+            // RevitExternalRoomAttributeManager.Create (the room values of the Revit room sync).
             Bind<ViewModel.IAttributeConfigurationEditViewModelFactory>().To<ViewModel.AttributeConfigurationEditViewModelFactory>();
             Bind<Addins.Syncing.ICategoryConfigurationGroupFactory>().To<Addins.Syncing.CategoryConfigurationGroupFactory>();
             Bind<Addins.Syncing.ICategorySelectionRegistryPersister>().To<Addins.Syncing.CategorySelectionRegistryPersister>();
