@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// or a top-level item, gives false.
 		/// </summary>
 		public virtual bool _IsAnyParent(global::Torvoza.Galtenix.Classes.LevelItem oLI) {
-			if ((bool)(Functions.Empty(__Usual.op_Implicit((oLI))) || Functions.Empty(__Usual.op_Implicit((this.Parent))))) {
+			if (Functions.Empty(__Usual.op_Implicit((oLI))) || Functions.Empty(__Usual.op_Implicit((this.Parent)))) {
 				return false;
 			}
 			if ((object)(oLI) == (object)(this.Parent)) {
@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int Depth {
 			get {
-				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
+				if (Functions.Empty(__Usual.op_Implicit((this.oParent)))) {
 					return 0;
 				}
 				return (int)((this.oParent.Depth + 1));
@@ -239,7 +239,7 @@ namespace Torvoza.Galtenix.Classes {
 			this.lDeleted = true;
 			if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
 				// A top-level item has no parent to unlink from, so it counts as removed.
-				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this))) {
+				if (Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this)) {
 					this.HandleLevelItemRemoved();
 					return true;
 				}
@@ -348,7 +348,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int ClassDepth {
 			get {
-				if (((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent)))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
+				if ((Functions.Empty(__Usual.op_Implicit((this.oParent))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
 					return 0;
 				}
 				return (int)((this.oParent.ClassDepth + 1));
@@ -469,7 +469,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual string GetValidChildName(string cBaseName) {
 			bool lBaseNameTaken = default(bool);
-			if (((bool)(Functions.Empty((Vulcan.__Usual)(this.aChildren))))) {
+			if ((Functions.Empty((Vulcan.__Usual)(this.aChildren)))) {
 				return cBaseName;
 			}
 			else {
