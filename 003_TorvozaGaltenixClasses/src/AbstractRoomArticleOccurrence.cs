@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual string Owner {
 			set {
 				if ((bool)(!(global::Library.Functions.StrEquals(value, this.cOwner)))) {
-					this.cOwner = (string)(value);
+					this.cOwner = value;
 					this.lHasChanged = true;
 				}
 			}
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string OrderString {
 			set {
-				this.__OrderString = (string)(value);
+				this.__OrderString = value;
 			}
 			get {
 				return (string)(this.__OrderString);
@@ -92,9 +92,9 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual string Priority {
 			set {
-				value = (string)(Functions.AllTrim(value));
+				value = Functions.AllTrim(value);
 				if ((value != this.cPriority)) {
-					this.cPriority = (string)(value);
+					this.cPriority = value;
 					this.lHasChanged = true;
 				}
 			}
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override string Status {
 			set {
-				this.cStatus = (string)(value);
+				this.cStatus = value;
 			}
 			get {
 				string cVar1a = base.Status;
@@ -120,7 +120,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool FromStandardRoom {
 			set {
-				this.lFromStandardRoom = (bool)(value);
+				this.lFromStandardRoom = value;
 			}
 			get {
 				return (bool)(this.lFromStandardRoom);
@@ -129,7 +129,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public bool SubArticle {
 			set {
-				this.lSubArticle = (bool)(value);
+				this.lSubArticle = value;
 			}
 			get {
 				return (bool)(this.lSubArticle);
@@ -139,7 +139,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual string Comment {
 			set {
 				if ((value != this.cComment)) {
-					this.cComment = (string)(value);
+					this.cComment = value;
 					this.lHasChanged = true;
 				}
 			}
