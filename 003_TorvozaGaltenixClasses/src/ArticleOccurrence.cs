@@ -75,7 +75,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual int Quantity {
 			set {
 				if ((value != this.nQuantity)) {
-					this.nQuantity = (int)(value);
+					this.nQuantity = value;
 					this.lHasChanged = true;
 				}
 			}
@@ -86,7 +86,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool ToTender {
 			set {
-				this.lToTender = (bool)(value);
+				this.lToTender = value;
 			}
 			get {
 				return (bool)(this.lToTender);
