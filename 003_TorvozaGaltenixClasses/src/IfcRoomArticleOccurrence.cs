@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual Vulcan.__Array IfcElements {
 			set {
-				this.aIfcElements = (Vulcan.__Array)(value);
+				this.aIfcElements = value;
 			}
 			get {
 				return (Vulcan.__Array)(this.aIfcElements);
