@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// could form a cycle.
 		/// </summary>
 		public virtual bool MoveTo(global::Torvoza.Galtenix.Classes.DBRecord o) {
-			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((o)), "LEVELITEM"))) {
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((o)), "LEVELITEM")) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)o;
 				if ((object)(oLevelItem.Parent) == (object)(this)) {
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Classes {
 				oLevelItem.HasChanged = true;
 				this.AppendChild(oLevelItem);
 				// If Save fails, the in-memory move stays in place and the method returns false.
-				if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)oLevelItem).Save()) {
+				if (((global::Torvoza.Galtenix.Classes.DBRecord)oLevelItem).Save()) {
 					return true;
 				}
 			}
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix.Classes {
 			for (int i = 1; i <= nCount; i++) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
-				if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((oLevel)), (string)symType))) {
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((oLevel)), (string)symType)) {
 					Functions.AAdd(aLevels, __Usual.op_Implicit((oLevel)));
 				}
 				oLevel.RecursiveGetChildrenLevelsOfType(aLevels, symType);
@@ -198,7 +198,7 @@ namespace Torvoza.Galtenix.Classes {
 			if ((bool)global::Library.Functions.StrEquals(this.TypeText, cType)) {
 				return this;
 			}
-			if ((bool)((bool)!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
+			if (!(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
 				return (global::Torvoza.Galtenix.Classes.LevelItem)this.oParent.GetItemForType(cType);
 			}
 			return null;
@@ -237,7 +237,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual bool Remove() {
 			this.lDeleted = true;
-			if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
+			if (((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
 				// A top-level item has no parent to unlink from, so it counts as removed.
 				if (Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this)) {
 					this.HandleLevelItemRemoved();
@@ -256,10 +256,10 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual string ParentStrId {
 			set {
-				this.cParentStrId = (string)(value);
+				this.cParentStrId = value;
 			}
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
 					return this.oParent.StrId;
 				}
 				return this.cParentStrId;
@@ -268,7 +268,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string StrId {
 			set {
-				this.cStrId = (string)(value);
+				this.cStrId = value;
 			}
 			get {
 				return this.cStrId;
@@ -290,7 +290,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual int ParentID {
 			set {
 				if ((value != this.nParentID)) {
-					this.nParentID = (int)(value);
+					this.nParentID = value;
 					this.OnPropertyChanged("ParentID", true);
 				}
 			}
@@ -391,10 +391,10 @@ namespace Torvoza.Galtenix.Classes {
 			int nCount = (int)Functions.ALen(aLevels);
 			for (i = 1; i <= nCount; i++) {
 				oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[i - 1]);
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 					// Prefixes the top level's StrId to the ID. For example, "P" and ID 12 give
 					// "P12".
-					oLevel.StrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ID)))));
+					oLevel.StrId = oTopLevel.StrId + Functions.AsString((Vulcan.__Usual)(oLevel.ID));
 				}
 				if ((oLevel.ParentID == 0)) {
 					if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
@@ -421,8 +421,8 @@ namespace Torvoza.Galtenix.Classes {
 					}
 					{
 						global::Torvoza.Galtenix.Classes.LevelItem oLevelItem1 = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[nPos - 1]);
-						if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) ) {
-							oLevel.ParentStrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ParentID)))));
+						if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+							oLevel.ParentStrId = oTopLevel.StrId + Functions.AsString((Vulcan.__Usual)(oLevel.ParentID));
 						}
 						oLevelItem1.AppendChild(oLevel);
 					}
@@ -455,7 +455,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string GetLabelForType(string cType) {
 			global::Torvoza.Galtenix.Classes.LevelItem oItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetItemForType(cType);
-			if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oItem)))))) {
+			if (!(Functions.Empty(__Usual.op_Implicit((oItem))))) {
 				return oItem.Label;
 			}
 			return "";
@@ -486,7 +486,7 @@ namespace Torvoza.Galtenix.Classes {
 					return cBaseName;
 				}
 				for (int j = 2; j <= nCount + 1; j++) {
-					string cName = (string)(cBaseName + " " + ((string)(Functions.AsString((Vulcan.__Usual)(j)))));
+					string cName = cBaseName + " " + Functions.AsString((Vulcan.__Usual)(j));
 					bool lNameTaken = false;
 					for (int k = 1; k <= nCount; k++) {
 						global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[k - 1]);
