@@ -44,10 +44,10 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleNumber {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					// Sub-articles are indented by four spaces so they show nested under their
 					// parent article.
-					if ((bool)(this.SubArticle)) {
+					if (this.SubArticle) {
 						return (string)Functions.PadL(__Usual.op_Implicit((object)("")), 4) + (string)this.Article.ArticleNumber;
 					}
 					return (string)(this.Article.ArticleNumber);
@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public override string Name {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oItem)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oItem))))) {
 					return (string)this.oItem.Name;
 				}
 				return "";
@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string Owner {
 			set {
-				if ((bool)(!(global::Library.Functions.StrEquals(value, this.cOwner)))) {
+				if (!(global::Library.Functions.StrEquals(value, this.cOwner))) {
 					this.cOwner = value;
 					this.lHasChanged = true;
 				}
@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.lFromStandardRoom = value;
 			}
 			get {
-				return (bool)(this.lFromStandardRoom);
+				return this.lFromStandardRoom;
 			}
 		}
 		
@@ -132,7 +132,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.lSubArticle = value;
 			}
 			get {
-				return (bool)(this.lSubArticle);
+				return this.lSubArticle;
 			}
 		}
 		
@@ -153,8 +153,8 @@ namespace Torvoza.Galtenix.Classes {
 		/// missing access, it returns an empty string.
 		/// </summary>
 		public virtual Vulcan.__Usual GetArticleAttribute(Vulcan.__Symbol symAccess) {
-			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE"))) {
-				if ((bool)(Functions.IsAccess((object)(this.oItem), (string)(symAccess)))) {
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE")) {
+				if (Functions.IsAccess((object)(this.oItem), (string)(symAccess))) {
 					return (Vulcan.__Usual)(Functions.IVarGet((object)(this.oItem), (string)(symAccess)));
 				}
 				global::Library.Functions.DebugOutput((Vulcan.__Usual)("ERROR: no access in article: "), (Vulcan.__Usual)(symAccess));
@@ -173,7 +173,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override bool Load(global::Vo.Library.SQLQuery oQuery) {
 			bool lOk = false;
-			return (bool)(lOk);
+			return lOk;
 		}
 	}
 }
