@@ -36,10 +36,10 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual OccurrenceStatusColor StatusColor {
 			get {
-				if ((bool)(((bool)!(this.Editable)) && ((bool)!(this.HasChanged)))) {
+				if ((!(this.Editable)) && (!(this.HasChanged))) {
 					return OccurrenceStatusColor.Grey;
 				}
-				if ((bool)this.IsNew || (bool)(this.IsDeleted || this.HasChanged)) {
+				if (this.IsNew || (this.IsDeleted || this.HasChanged)) {
 					return OccurrenceStatusColor.Red;
 				}
 				return OccurrenceStatusColor.Black;
@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Classes {
 				lTenderLocked = value;
 			}
 			get {
-				return (bool)(this.lTenderLocked);
+				return this.lTenderLocked;
 			}
 		}
 		
@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				if ((bool)(!(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE")))) {
+				if (!(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE"))) {
 					return null;
 				}
 				return (global::Torvoza.Galtenix.Classes.Article)(global::Torvoza.Galtenix.Classes.Article)this.oItem;
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.lToTender = value;
 			}
 			get {
-				return (bool)(this.lToTender);
+				return this.lToTender;
 			}
 		}
 
