@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleBipText {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.BIPText);
 				}
 				return "";
@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticlePriceReference {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.PriceReference);
 				}
 				return "";
@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleToBeDrawnText {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.ToBeDrawnText);
 				}
 				return "";
@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix.Classes {
 
 		public virtual string RoomProjectName {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oOccursIn)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((oOccursIn))))) {
 					// CAST
 					global::Torvoza.Galtenix.Classes.Room oRoom = (global::Torvoza.Galtenix.Classes.Room)oOccursIn;
 					return (string)(oRoom.ProjectName);
@@ -60,8 +60,8 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool ArticleToBeDrawn {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
-					return (bool)(this.Article.ToBeDrawn);
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
+					return this.Article.ToBeDrawn;
 				}
 				return false;
 			}
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleBudgetGroup {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.BudgetGroup);
 				}
 				return "";
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleName {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oItem)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oItem))))) {
 					return (string)this.oItem.Name;
 				}
 				return "";
@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual Vulcan.__VOFloat ArticlePrice {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (Vulcan.__VOFloat)(Vulcan.__VOFloat)(this.Article.Price);
 				}
 				return (Vulcan.__VOFloat)(Vulcan.__VOFloat)(0f);
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleBimID {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.BimID);
 				}
 				return "";
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string ArticleResponsibility {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					return (string)(this.Article.Responsibility);
 				}
 				return "";
@@ -133,7 +133,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string RoomFunctionNumber {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oOccursIn)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oOccursIn))))) {
 					return (string)(this.Room.RoomFunctionNumber);
 				}
 				return "";
@@ -142,7 +142,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string RoomName {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oOccursIn)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oOccursIn))))) {
 					return (string)this.Room.Name;
 				}
 				return "";
