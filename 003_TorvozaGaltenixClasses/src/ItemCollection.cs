@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes
 				oItem = (DBItem)__Usual.ToObject( this.aItems.__GetElement( i - 1 ) );
 				// The && does not short-circuit the call: every item is saved even after an
 				// earlier failure.
-				lSuccess = (bool)(oItem.Save()) && lSuccess;
+				lSuccess = oItem.Save() && lSuccess;
 				if ( i == 1 )
 				{
 					cSQL = cSQL + oItem.ID.ToString();
@@ -166,7 +166,7 @@ namespace Torvoza.Galtenix.Classes
 					cSet + cSQL , 
 					aValues , 
 					(__Usual)aAttributes );
-				lSuccess = lSuccess && (bool)(oQuery.Success);
+				lSuccess = lSuccess && oQuery.Success;
 				oQuery.Close();
 				upper = (int)(Functions.ALen( this.aItems ));
 				for ( i = 1 ; i <= upper ; i ++ )
