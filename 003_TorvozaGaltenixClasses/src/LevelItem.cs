@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes {
 			if ((object)(oLI) == (object)(this.Parent)) {
 				return true;
 			}
-			return (bool)this.Parent._IsAnyParent(oLI);
+			return this.Parent._IsAnyParent(oLI);
 		}
 		
 		public virtual string Label {
@@ -98,12 +98,12 @@ namespace Torvoza.Galtenix.Classes {
 				if ((object)(oLevelItem) == (object)(this)) {
 					return false;
 				}
-				if ((bool)this._IsAnyParent(oLevelItem)) {
+				if (this._IsAnyParent(oLevelItem)) {
 					return false;
 				}
 				// The item is detached from its old parent first, so it never appears in two child
 				// lists.
-				if ((bool)!(Functions.Empty(__Usual.op_Implicit((oLevelItem.Parent))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((oLevelItem.Parent))))) {
 					oLevelItem.Parent.RemoveChild(oLevelItem);
 				}
 				oLevelItem.HasChanged = true;
@@ -195,7 +195,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// cType. Returns null if none matches.
 		/// </summary>
 		public virtual global::Torvoza.Galtenix.Classes.LevelItem GetItemForType(string cType) {
-			if ((bool)global::Library.Functions.StrEquals(this.TypeText, cType)) {
+			if (global::Library.Functions.StrEquals(this.TypeText, cType)) {
 				return this;
 			}
 			if (!(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual global::Torvoza.Galtenix.Classes.DBRecord FirstChild {
 			get {
-				if (((bool)((bool)!(Functions.Empty((Vulcan.__Usual)(this.aChildren)))) && Functions.ALen(this.aChildren) != 0)) {
+				if ((!(Functions.Empty((Vulcan.__Usual)(this.aChildren))) && Functions.ALen(this.aChildren) != 0)) {
 					return (global::Torvoza.Galtenix.Classes.DBRecord)Vulcan.__Usual.ToObject(this.aChildren[0]);
 				}
 				return null;
@@ -397,9 +397,9 @@ namespace Torvoza.Galtenix.Classes {
 					oLevel.StrId = oTopLevel.StrId + Functions.AsString((Vulcan.__Usual)(oLevel.ID));
 				}
 				if ((oLevel.ParentID == 0)) {
-					if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
+					if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 						oTopLevel.AppendChild(oLevel);
-						if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+						if (!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 							oLevel.ParentStrId = (string)(oTopLevel.StrId);
 						}
 					}
@@ -407,9 +407,9 @@ namespace Torvoza.Galtenix.Classes {
 				else {
 					nPos = (int)(Functions.AScan((Vulcan.__Usual)(aLevels), (Vulcan.__Usual)((Vulcan.Codeblock)(new ParentIdMatchBlock(oLevel)))));
 					if ((nPos == 0)) {
-						if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
+						if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 							oTopLevel.AppendChild(oLevel);
-							if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+							if (!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 								oLevel.ParentStrId = (string)(oTopLevel.StrId);
 							}
 						}
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool HasChildren {
 			get {
-				return (bool)((bool)!(Functions.Empty((Vulcan.__Usual)(this.aChildren))));
+				return !(Functions.Empty((Vulcan.__Usual)(this.aChildren)));
 			}
 		}
 	}
