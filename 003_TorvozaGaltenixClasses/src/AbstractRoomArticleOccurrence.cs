@@ -73,7 +73,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				return (string)(this.cOwner);
+				return this.cOwner;
 			}
 		}
 		
@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.__OrderString = value;
 			}
 			get {
-				return (string)(this.__OrderString);
+				return this.__OrderString;
 			}
 		}
 		
@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				return (string)(this.cPriority);
+				return this.cPriority;
 			}
 		}
 		
@@ -144,7 +144,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				return (string)(this.cComment);
+				return this.cComment;
 			}
 		}
 		
