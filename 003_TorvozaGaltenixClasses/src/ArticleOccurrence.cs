@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				return (int)(this.nQuantity);
+				return this.nQuantity;
 			}
 		}
 		
