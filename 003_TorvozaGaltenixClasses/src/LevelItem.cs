@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.nNoMembers = value;
 			}
 			get {
-				return (int)(this.nNoMembers);
+				return this.nNoMembers;
 			}
 		}
 		
@@ -295,7 +295,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 			get {
-				return (int)(this.nParentID);
+				return this.nParentID;
 			}
 		}
 		
