@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAgreedQuantity);
+				return cAgreedQuantity;
 			 }
 		}            
 
@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cOrderedQuantity);
+				return cOrderedQuantity;
 			 }
 		}            
 
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAdditionOrderedQuantity);
+				return cAdditionOrderedQuantity;
 			 }
 		}            
 
@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cReceivedQuantity);
+				return cReceivedQuantity;
 			 }
 		}            
 
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAgreedQuantityOption);
+				return cAgreedQuantityOption;
 			 }
 		}            
 
@@ -420,7 +420,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cPlannedQuantityGross);
+				return cPlannedQuantityGross;
 			 }
 		}            
 
@@ -428,7 +428,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cPlannedQuantityNet);
+				return cPlannedQuantityNet;
 			 }
 		}             
 
@@ -440,7 +440,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cStatus);
+				return cStatus;
 			 }
 		}
 
@@ -448,7 +448,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cTenderQuantity);
+				return cTenderQuantity;
 			 }
 		}            
 
@@ -456,7 +456,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cTenderQuantityOption);
+				return cTenderQuantityOption;
 			 }
 		}            
 
@@ -464,7 +464,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cWasPlannedQuantity);
+				return cWasPlannedQuantity;
 			 }
 		} 
 	} 
