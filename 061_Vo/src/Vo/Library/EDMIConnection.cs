@@ -310,16 +310,16 @@ namespace Vo.Library
         return "";
       var oDoc = new XmlDocument();
       oDoc.AppendChild((XmlNode) oDoc.CreateXmlDeclaration("1.0", "iso-8859-1", ""));
-      var xmlElement1 = oDoc.CreateElement("ex:iso_10303_28");
-      oDoc.AppendChild((XmlNode) xmlElement1);
-      var xmlElement2 = oDoc.CreateElement("ex:uos");
-      xmlElement1.AppendChild((XmlNode) xmlElement2);
+      var rootElement = oDoc.CreateElement("ex:iso_10303_28");
+      oDoc.AppendChild((XmlNode) rootElement);
+      var uosElement = oDoc.CreateElement("ex:uos");
+      rootElement.AppendChild((XmlNode) uosElement);
       string cViewEntityName1 = ((soltaDex.edmiCOM.edmiCOMapi) this.oQuery).Schema + "." + cViewEntityName;
-      _AddParamsFromSQLQuery(oQuery, oDoc, xmlElement2, 1, cViewEntityName1);
+      _AddParamsFromSQLQuery(oQuery, oDoc, uosElement, 1, cViewEntityName1);
       // Extra params continue numbering from 1, after the SQL aggregate. The session then follows
       // them.
-      uint oParent = _AddParams(aExtraParams, oDoc, xmlElement2, 1U);
-      _AddSession(oDoc, xmlElement2, oParent);
+      uint oParent = _AddParams(aExtraParams, oDoc, uosElement, 1U);
+      _AddSession(oDoc, uosElement, oParent);
       return oDoc.OuterXml;
     }
 
@@ -409,24 +409,24 @@ namespace Vo.Library
       uint nRow = 1U;
       uint nFieldCount = checked ((uint) oQuery.FCount);
       bool lUseViewEntity = !Functions.Empty((__Usual) cViewEntityName);
-      var xmlElement1 = oDoc.CreateElement("aggregate-wrapper");
-      xmlElement1.SetAttribute("ex:pos", "1");
-      oAddToParent.AppendChild((XmlNode) xmlElement1);
+      var aggregateElement = oDoc.CreateElement("aggregate-wrapper");
+      aggregateElement.SetAttribute("ex:pos", "1");
+      oAddToParent.AppendChild((XmlNode) aggregateElement);
       while (!oQuery.EOF)
       {
-        XmlElement xmlElement2;
+        XmlElement rowElement;
         if (lUseViewEntity)
-          xmlElement2 = oDoc.CreateElement(cViewEntityName);
+          rowElement = oDoc.CreateElement(cViewEntityName);
         else
-          xmlElement2 = oDoc.CreateElement("aggregate-wrapper");
-        xmlElement2.SetAttribute("ex:pos", Functions.AsString((__Usual) nRow));
-        xmlElement1.AppendChild((XmlNode) xmlElement2);
+          rowElement = oDoc.CreateElement("aggregate-wrapper");
+        rowElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nRow));
+        aggregateElement.AppendChild((XmlNode) rowElement);
         for (uint nField = 1U; nField <= nFieldCount; nField = checked (nField + 1U))
         {
           if (lUseViewEntity)
-            _AddParamByName(oQuery.FieldName(checked ((int) nField)), oQuery.FieldGetObject(checked ((int) nField)), oDoc, xmlElement2);
+            _AddParamByName(oQuery.FieldName(checked ((int) nField)), oQuery.FieldGetObject(checked ((int) nField)), oDoc, rowElement);
           else
-            _AddParam(oQuery.FieldGet(checked ((int) nField)), nField, oDoc, xmlElement2);
+            _AddParam(oQuery.FieldGet(checked ((int) nField)), nField, oDoc, rowElement);
         }
         // The query is left at EOF afterwards. Callers that need the rows again must reposition it
         // themselves.
@@ -445,50 +445,50 @@ namespace Vo.Library
       if (oEDMIQueryExecInfo == null)
         global::Library.Functions.DebugOutput(new __Usual[1]{ (__Usual) "ERROR: No userinfo set - unable to add session" });
       nLastAttribIndex = checked (nLastAttribIndex + 1U);
-      var xmlElement1 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galteNix_session");
-      xmlElement1.SetAttribute("ex:pos", Functions.AsString((__Usual) nLastAttribIndex));
-      oAddToParent.AppendChild((XmlNode) xmlElement1);
-      _AddParamByName("username", oEDMIQueryExecInfo.Username, oDoc, xmlElement1);
-      _AddParamByName("firstname", oEDMIQueryExecInfo.FirstName, oDoc, xmlElement1);
-      _AddParamByName("lastname", oEDMIQueryExecInfo.LastName, oDoc, xmlElement1);
-      _AddParamByName("email", oEDMIQueryExecInfo.Email, oDoc, xmlElement1);
-      _AddParamByName("role", oEDMIQueryExecInfo.Role, oDoc, xmlElement1);
-      _AddParamByName("groupname", oEDMIQueryExecInfo.Groupname, oDoc, xmlElement1);
-      _AddParamByName("org", oEDMIQueryExecInfo.Organization, oDoc, xmlElement1);
-      _AddParamByName("galtenixVersion", Infrastructure.GaltenixInfo.GetVersion(), oDoc, xmlElement1);
-      XmlElement xmlElement2 = oDoc.CreateElement("entity_configuration");
-      xmlElement1.AppendChild((XmlNode) xmlElement2);
+      var sessionElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galteNix_session");
+      sessionElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nLastAttribIndex));
+      oAddToParent.AppendChild((XmlNode) sessionElement);
+      _AddParamByName("username", oEDMIQueryExecInfo.Username, oDoc, sessionElement);
+      _AddParamByName("firstname", oEDMIQueryExecInfo.FirstName, oDoc, sessionElement);
+      _AddParamByName("lastname", oEDMIQueryExecInfo.LastName, oDoc, sessionElement);
+      _AddParamByName("email", oEDMIQueryExecInfo.Email, oDoc, sessionElement);
+      _AddParamByName("role", oEDMIQueryExecInfo.Role, oDoc, sessionElement);
+      _AddParamByName("groupname", oEDMIQueryExecInfo.Groupname, oDoc, sessionElement);
+      _AddParamByName("org", oEDMIQueryExecInfo.Organization, oDoc, sessionElement);
+      _AddParamByName("galtenixVersion", Infrastructure.GaltenixInfo.GetVersion(), oDoc, sessionElement);
+      XmlElement entityConfigurationElement = oDoc.CreateElement("entity_configuration");
+      sessionElement.AppendChild((XmlNode) entityConfigurationElement);
       if (oConfig != null)
       {
         var attributeConfigurations = oConfig.ConfigurationAttributes;
         for (int index = 0; index < attributeConfigurations.Count; index = checked (index + 1))
         {
-          XmlElement xmlElement3 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_entity_configuration");
-          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) checked ((uint) (index + 1))));
-          xmlElement2.AppendChild((XmlNode) xmlElement3);
+          XmlElement configAttributeElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_entity_configuration");
+          configAttributeElement.SetAttribute("ex:pos", Functions.AsString((__Usual) checked ((uint) (index + 1))));
+          entityConfigurationElement.AppendChild((XmlNode) configAttributeElement);
           var cfgAttr = attributeConfigurations[index];
           // Object and attribute names are lowercased before sending. Select statements and flags
           // are sent unchanged.
-          _AddParamByName("object_name", Functions.Lower(cfgAttr.IfcObjectName), oDoc, xmlElement3);
-          _AddParamByName("attribute", Functions.Lower(cfgAttr.AttributeName), oDoc, xmlElement3);
-          _AddParamByName("edm_select", cfgAttr.SelectStatement, oDoc, xmlElement3);
-          _AddParamByName("to_galtenix", cfgAttr.CanUpdateDatabase, oDoc, xmlElement3);
+          _AddParamByName("object_name", Functions.Lower(cfgAttr.IfcObjectName), oDoc, configAttributeElement);
+          _AddParamByName("attribute", Functions.Lower(cfgAttr.AttributeName), oDoc, configAttributeElement);
+          _AddParamByName("edm_select", cfgAttr.SelectStatement, oDoc, configAttributeElement);
+          _AddParamByName("to_galtenix", cfgAttr.CanUpdateDatabase, oDoc, configAttributeElement);
         }
       }
-      XmlElement xmlElement4 = oDoc.CreateElement("options");
-      xmlElement1.AppendChild((XmlNode) xmlElement4);
+      XmlElement optionsElement = oDoc.CreateElement("options");
+      sessionElement.AppendChild((XmlNode) optionsElement);
       // The options element is always written, even when empty, so the session shape stays fixed.
       if (!Functions.Empty((__Usual) oSessionOptions))
       {
         for (uint nOption = 1U; nOption <= Functions.ALen(oSessionOptions); nOption = checked (nOption + 1U))
         {
-          XmlElement xmlElement3 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_session_option");
-          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) nOption));
-          xmlElement4.AppendChild((XmlNode) xmlElement3);
+          XmlElement optionElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_session_option");
+          optionElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nOption));
+          optionsElement.AppendChild((XmlNode) optionElement);
           int nElement = checked ((int) nOption - 1);
           // Keys are lowercased, so "Mode" and "mode" reach the server as the same key.
-          _AddParamByName("key", Functions.Lower((string) oSessionOptions.__GetElement(new int[2]{ nElement, 0 })), oDoc, xmlElement3);
-          _AddParamByName("val", __Usual.ToObject(oSessionOptions.__GetElement(new int[2]{ nElement, 1 })), oDoc, xmlElement3);
+          _AddParamByName("key", Functions.Lower((string) oSessionOptions.__GetElement(new int[2]{ nElement, 0 })), oDoc, optionElement);
+          _AddParamByName("val", __Usual.ToObject(oSessionOptions.__GetElement(new int[2]{ nElement, 1 })), oDoc, optionElement);
         }
       }
       return nLastAttribIndex;
