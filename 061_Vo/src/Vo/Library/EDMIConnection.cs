@@ -318,8 +318,8 @@ namespace Vo.Library
       _AddParamsFromSQLQuery(oQuery, oDoc, uosElement, 1, cViewEntityName1);
       // Extra params continue numbering from 1, after the SQL aggregate. The session then follows
       // them.
-      uint oParent = _AddParams(aExtraParams, oDoc, uosElement, 1U);
-      _AddSession(oDoc, uosElement, oParent);
+      uint nLastAttrib = _AddParams(aExtraParams, oDoc, uosElement, 1U);
+      _AddSession(oDoc, uosElement, nLastAttrib);
       return oDoc.OuterXml;
     }
 
@@ -501,7 +501,7 @@ namespace Vo.Library
       bool lOpenWithWriteAccess,
       bool lAddSession)
     {
-      string oParent = "";
+      string cXmlParams = "";
       // Unlike the builders, this throws rather than returning an empty result. The message
       // includes the connection type to show which setup never assigned a query.
       if (oQuery == null)
@@ -519,8 +519,8 @@ namespace Vo.Library
       if (nHasParams != 0)
       {
         options = options | 256L;
-        oParent = BuildXMLParamsSimple(aParams, lAddSession);
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, oParent, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        cXmlParams = BuildXMLParamsSimple(aParams, lAddSession);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, cXmlParams, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
       }
       var oRes = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
       // GetLastError is read straight after ExecuteQuery. Any later call on oQuery could replace
