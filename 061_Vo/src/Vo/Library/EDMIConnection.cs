@@ -100,7 +100,7 @@ namespace Vo.Library
           ((TextBox) errorBox).Show(new __Usual[1]{ (__Usual) 3 });
           return (soltaDex.edmiCOM.QueryResult) null;
         }
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, tempFile, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, tempFile, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
         // Success() has already shown an error box, so returning null here only tells the caller
         // to stop.
         if ((!Success() ? 1 : 0) != 0)
@@ -111,7 +111,7 @@ namespace Vo.Library
       }
       else
       {
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, xml, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, xml, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
         if ((!Success() ? 1 : 0) != 0)
           return (soltaDex.edmiCOM.QueryResult) null;
         options = 256L;
@@ -520,7 +520,7 @@ namespace Vo.Library
       {
         options = options | 256L;
         cXmlParams = BuildXMLParamsSimple(aParams, lAddSession);
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, cXmlParams, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, cXmlParams, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
       }
       var oRes = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
       // GetLastError is read straight after ExecuteQuery. Any later call on oQuery could replace
