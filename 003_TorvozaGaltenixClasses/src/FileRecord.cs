@@ -202,7 +202,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		public virtual unsafe bool SaveAS(string cNewFileName)
 		{
-			var psz0 = new System.Collections.Generic.List<IntPtr>();
+			var allocatedPsz = new System.Collections.Generic.List<IntPtr>();
 			try
 			{
 				string cTmpFile = "";
@@ -258,14 +258,14 @@ namespace Torvoza.Galtenix.Classes
 				}
 				// 0x80 is FILE_ATTRIBUTE_NORMAL, which clears read-only and other flags the copy
 				// may carry over.
-				VulcanVOWin32APILibrary.Functions.SetFileAttributes(new __Psz(Vulcan.Internal.CompilerServices.String2Psz(cNewFileName, psz0)), 0x80U);
+				VulcanVOWin32APILibrary.Functions.SetFileAttributes(new __Psz(Vulcan.Internal.CompilerServices.String2Psz(cNewFileName, allocatedPsz)), 0x80U);
 				return true;
 			}
 			finally
 			{
 				unsafe
 				{
-					Vulcan.Internal.CompilerServices.String2PszRelease(psz0);
+					Vulcan.Internal.CompilerServices.String2PszRelease(allocatedPsz);
 				}
 			}
 		}
@@ -486,7 +486,7 @@ namespace Torvoza.Galtenix.Classes
 		public virtual bool ReplaceFile(string cFilename, bool lProgress)
 		{
 
-			var psz0 = new System.Collections.Generic.List<IntPtr>();
+			var allocatedPsz = new System.Collections.Generic.List<IntPtr>();
 			try
 			{
 				bool lSuccess;
@@ -496,7 +496,7 @@ namespace Torvoza.Galtenix.Classes
 				if (oCachefile.Find())
 				{
 					DebugOutput("Erasing previous cached version");
-					VulcanVOWin32APILibrary.Functions.SetFileAttributes(new __Psz(Vulcan.Internal.CompilerServices.String2Psz(cCache, psz0)), 0x80U);
+					VulcanVOWin32APILibrary.Functions.SetFileAttributes(new __Psz(Vulcan.Internal.CompilerServices.String2Psz(cCache, allocatedPsz)), 0x80U);
 					if (!FErase(cCache))
 					{
 						DebugOutput("Delete failed: ", DosErrString(FError()), cCache);
@@ -519,7 +519,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				unsafe
 				{
-					Vulcan.Internal.CompilerServices.String2PszRelease(psz0);
+					Vulcan.Internal.CompilerServices.String2PszRelease(allocatedPsz);
 				}
 			}
 		}
