@@ -1,4 +1,4 @@
-// The members of RoomItemListWindow that stand only in 014's pieces (RoomItemListWindow.2/.3/.4/.prg.cs and
+// The members of RoomItemListWindow that stand only in 014's pieces (RoomItemListWindow.SelectedRooms/.ListView/.Commands/.prg.cs and
 // Torvoza/Galtenix/Room/RoomItemListWindow.cs): the IFC space links, the model selection handed on, the room
 // surface treatment commands and the menu ids. The rest of the class is
 // 021's RoomItemListWindow.cs; 014's pieces, which repeat its other members, stay out (other copies).

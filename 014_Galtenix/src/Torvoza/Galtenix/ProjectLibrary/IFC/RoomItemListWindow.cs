@@ -17,7 +17,7 @@ using Vo.ProjectLibrary;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Language = Torvoza.Galtenix.Language;
 
-// A piece of the global RoomItemListWindow (021 RoomItemListWindow.cs, 014 RoomItemListWindow.5.cs): the
+// A piece of the global RoomItemListWindow (021 RoomItemListWindow.cs, 014 RoomItemListWindow.IfcSpaces.cs): the
 // automatic assignment of model spaces to rooms.
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
