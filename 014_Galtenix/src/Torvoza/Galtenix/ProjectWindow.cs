@@ -1117,7 +1117,6 @@ namespace Torvoza.Galtenix
                     
 
                     //Set projects configuration. If the config is still empty open configuration window.
-                    // Issue 136
                     string cConfigurationName = oProject.ReadRegistryProjectPreference("IfcLastUsedConfiguration");
                     if (!Empty(cConfigurationName))
                     {
