@@ -216,7 +216,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 		// Focus goes back to the list view only when the owner is a project window.
 		if (IsInstanceOf(Usual.ToObject(this.Owner), "PROJECTWINDOW"))
 		{
-			// Ticket 3104: Fokus wieder auf das ListView!!!
+			// Fokus wieder auf das ListView!!!
 			oListView.SetFocus();
 		}
 
@@ -315,7 +315,7 @@ public abstract partial class ArticleQuantityWindow : NextPrevSplitWindow
 			}
 			else
 			{
-				// V1.16.54.108 natürlich nach der Artikelbezeichnung und nicht nach der Bestellnummer öffnen!!! Ticket 3538
+				// V1.16.54.108 natürlich nach der Artikelbezeichnung und nicht nach der Bestellnummer öffnen!!!
 				oArticleManager.OpenArticle(oRAOcc.Article, oItemsListWindow);
 			}
 		}
