@@ -197,7 +197,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			// import.
 			if ((oLogger.AffectedRows > 0) && (IncludeDynamicAttributeInImport()))
 			{
-				// FS-36995 - if no value has filled-in for field "only if" field, then it will be "Inherit" - update logic field accordingly
+				// If no value has filled-in for field "only if" field, then it will be "Inherit" - update logic field accordingly
 				ln_SQLCommand =
 					"INSERT INTO room_surface_treatment_data_std_room(flag_no, group_no, group_element_no, " +
 					"field_no, logical_data, room) " +
