@@ -65,8 +65,8 @@ public class ArticleWindow : DynamicTabWindow
         Load(oArticle, true, true);
 
 
-        __Array array = oFieldDataManager.GetAllDerivedData();
-        if (ALen(array) == 0)
+        __Array aDerivedData = oFieldDataManager.GetAllDerivedData();
+        if (ALen(aDerivedData) == 0)
         {
             global::System.Windows.MessageBox.Show(Language.GetLang("LANG_NO_OVERWRITTEN_VALUES"));
             return;
@@ -74,7 +74,7 @@ public class ArticleWindow : DynamicTabWindow
 
         OverwrittenDataView overwrittenDataView = new OverwrittenDataView();
         overwrittenDataView.Title = Language.GetLang("LANG_OVERWRITTEN_VALUES");
-        OverwrittenDataViewModel overwrittenDataViewModel = new OverwrittenDataViewModel((global::System.Collections.Generic.IEnumerable<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>)Infrastructure.Utils.ObjectArrayToList <DynamicDerivedFieldData>((object[])Functions.ToDotNetArray(array)), oProject.ArticleWindowCache, true, oArticle.Editable);
+        OverwrittenDataViewModel overwrittenDataViewModel = new OverwrittenDataViewModel((global::System.Collections.Generic.IEnumerable<Torvoza.Galtenix.Classes.DynamicDerivedFieldData>)Infrastructure.Utils.ObjectArrayToList <DynamicDerivedFieldData>((object[])Functions.ToDotNetArray(aDerivedData)), oProject.ArticleWindowCache, true, oArticle.Editable);
         Frontend.WPF.Dialogs.DialogHelper.ShowModalDialog((global::System.Windows.Window)overwrittenDataView, overwrittenDataViewModel);
 
         // The dialog may have changed stored values, so the change stamp is refreshed and the
@@ -135,15 +135,15 @@ public class ArticleWindow : DynamicTabWindow
 
 
         Pointer = new Pointer((__Usual)5);
-        __Array array = articleChooseDialog.ChoosenItems;
+        __Array aChosenArticles = articleChooseDialog.ChoosenItems;
         if (articleChooseDialog.Result == (__Usual)1)
         {
 
-            uint num = ALen(array);
+            uint nChosen = ALen(aChosenArticles);
             // The __Array is 1-based; element i is read at index i - 1.
-            for (uint i = 1u; i <= num; i = checked(i + 1))
+            for (uint i = 1u; i <= nChosen; i = checked(i + 1))
             {
-                Article article = (Article)__Usual.ToObject(array.__GetElement(checked((int)i - 1)));
+                Article article = (Article)__Usual.ToObject(aChosenArticles.__GetElement(checked((int)i - 1)));
                 oArticle.CopySpecTo(((DBRecord)article).ID);
             }
         }
@@ -284,21 +284,21 @@ public class ArticleWindow : DynamicTabWindow
         }
         // The tab layout is only reconsidered when the article's ArticleFuncLevel differs from the
         // item already shown; with the same level the existing tabs and view filter are kept.
-        bool flag = false;
+        bool lSameFuncLevel = false;
         if (!Empty(__Usual.op_Implicit(this.oFieldDataManager)) && !Empty(__Usual.op_Implicit(this.oFieldDataManager.Item)))
         {
 
             Article article = (Article)(object)this.oFieldDataManager.Item;
             if (this.oArticle.ArticleFuncLevel == article.ArticleFuncLevel)
             {
-                flag = true;
+                lSameFuncLevel = true;
             }
         }
-        bool flag2 = false;
+        bool lViewFilterChanged = false;
         // The article is loaded before its view filter is looked up, so the filter is chosen from
         // current data.
         this.oArticle.Load(null);
-        if (!flag)
+        if (!lSameFuncLevel)
         {
             ArticleManager articleManager = (ArticleManager)oProject.ArticleManager;
             IDynamicCacheFilter dynamicCacheFilter = this.oDynamicCacheFilter;
@@ -308,13 +308,13 @@ public class ArticleWindow : DynamicTabWindow
             // hands back a different filter object.
             if (!object.ReferenceEquals(this.oDynamicCacheFilter, dynamicCacheFilter))
             {
-                flag2 = true;
+                lViewFilterChanged = true;
             }
         }
         // If the window is already drawn and the filter changed, pending edits must be saved or
         // kept before Redraw throws the old tab dialog away; declining the save leaves the window
         // on the previous article.
-        if (flag2 && this.lDrawn)
+        if (lViewFilterChanged && this.lDrawn)
         {
             if (!this._QuerySave())
             {
@@ -322,7 +322,7 @@ public class ArticleWindow : DynamicTabWindow
             }
             this.Redraw();
         }
-        else if (flag2 || !this.lDrawn)
+        else if (lViewFilterChanged || !this.lDrawn)
         {
             this.DrawDynamicTabDialog();
         }
@@ -538,10 +538,10 @@ public class ArticleWindow : DynamicTabWindow
         }
         else
         {
-            string text = "";
-            text = oReport.ExtraOption;
-            text = text + "&article-number=" + oArticle.ArticleNumber;
-            jRxmlReportManager.RunReport(oReport.ReportID, text);
+            string cReportOptions = "";
+            cReportOptions = oReport.ExtraOption;
+            cReportOptions = cReportOptions + "&article-number=" + oArticle.ArticleNumber;
+            jRxmlReportManager.RunReport(oReport.ReportID, cReportOptions);
         }
     }
 
@@ -553,14 +553,14 @@ public class ArticleWindow : DynamicTabWindow
     public override unsafe void Redraw(params __Usual[] uParams)
     {
 
-        string text = "";
+        string cSelectedFlagNo = "";
         Pointer = new Pointer((__Usual)5);
 
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle());
         if (IsInstanceOfUsual(oTabDialog.TabControl.SelectedTabPage, "DYNAMICFLAGWINDOW"))
         {
             DynamicFlagWindow dynamicFlagWindow = (DynamicFlagWindow)__Usual.ToObject(oTabDialog.TabControl.SelectedTabPage);
-            text = dynamicFlagWindow.FlagNo;
+            cSelectedFlagNo = dynamicFlagWindow.FlagNo;
         }
         DynamicTabDialog dynamicTabDialog = oTabDialog;
         dynamicTabDialog.EndDialog((__Usual)1);
@@ -571,9 +571,9 @@ public class ArticleWindow : DynamicTabWindow
             __Usual.op_Implicit(this.oProject)
         });
         DrawDynamicTabDialog();
-        if (!Empty((__Usual)text))
+        if (!Empty((__Usual)cSelectedFlagNo))
         {
-            this.oTabDialog.SelectFlag(text);
+            this.oTabDialog.SelectFlag(cSelectedFlagNo);
         }
 
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
@@ -598,18 +598,18 @@ public class ArticleWindow : DynamicTabWindow
         }
         // A non-empty result means another user changed the data. Yes saves over their changes; No
         // discards local edits by reloading.
-        string text = this.oArticle.TabWindowUpdatedByOtherUser();
-        bool flag = true;
-        bool flag2 = false;
-        if (!Empty((__Usual)text))
+        string cOtherUser = this.oArticle.TabWindowUpdatedByOtherUser();
+        bool lSaveChanges = true;
+        bool lChangedByOtherUser = false;
+        if (!Empty((__Usual)cOtherUser))
         {
-            string text2 = Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_1") + " " + text + " " + Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_2");
-            flag = Functions.YesNoBox(Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), text2, this);
-            flag2 = true;
+            string cMessage = Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_1") + " " + cOtherUser + " " + Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_2");
+            lSaveChanges = Functions.YesNoBox(Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), cMessage, this);
+            lChangedByOtherUser = true;
         }
-        if (flag2)
+        if (lChangedByOtherUser)
         {
-            if (flag)
+            if (lSaveChanges)
             {
                 base.Save();
             }
@@ -625,7 +625,7 @@ public class ArticleWindow : DynamicTabWindow
         // The core window is saved in both cases, including after the reload.
         this.oCoreWindow.Save();
         // The list window is only updated when this window's data was saved.
-        if (flag)
+        if (lSaveChanges)
         {
             if (IsInstanceOfUsual(this.ListWindow, "ARTICLELISTWINDOW"))
             {
