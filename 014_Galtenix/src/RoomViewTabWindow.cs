@@ -53,30 +53,30 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   }
   
   public virtual bool _NeedToChangeLayout(string cLayout) {
-    bool flag;
+    bool lNeedToChange;
     // Returns false when the layout is already active, so callers skip rebuilding and the existing
     // tab pages and their state are left as they are.
     if (this.cCurrentLayout == cLayout) {
-      flag = false;
-      return flag;
+      lNeedToChange = false;
+      return lNeedToChange;
     }
     // The new layout name is recorded before the tabs are cleared, so a later call with the same
     // name returns false even if the caller adds no pages.
     this.cCurrentLayout = cLayout;
-    int num;
+    int nTab;
     int tabCount = (int) this.oTabControl.TabCount;
     // Walks from the last tab down to 1 so that deleting a page does not shift the index of pages
     // still to be visited. The ROOMLIST page is always kept, so after a layout change only the
     // room list remains until the new layout appends its own pages.
-    for (num = tabCount; num >= 1; num = checked(num - 1)) {
-      Vulcan.__Symbol tabPageSymName = this.oTabControl.GetTabPageSymName(num);
+    for (nTab = tabCount; nTab >= 1; nTab = checked(nTab - 1)) {
+      Vulcan.__Symbol tabPageSymName = this.oTabControl.GetTabPageSymName(nTab);
       if (tabPageSymName == new Vulcan.__Symbol("ROOMLIST")) {
         continue;
       }
       this.oTabControl.DeleteTab((Vulcan.__Usual) tabPageSymName);
     }
-    flag = true;
-    return flag;
+    lNeedToChange = true;
+    return lNeedToChange;
   }
   
   [ClipperCallingConvention(new string[] {})]
@@ -182,7 +182,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       }
     }
     
-    bool flag = false;
+    bool lLoaded = false;
     LevelItem levelItem;
     string cTxt = "";
     SearchViewWindowResult searchViewWindowResult = null;
@@ -190,10 +190,10 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     // Search level items are refused before anything else, so the heading, icon and tabs stay
     // unchanged and Load returns false.
     if (VulcanRTFuncs.Functions.IsInstanceOfUsual(_oItem, "SEARCHLEVELITEM")) {
-      flag = false;
-      return flag;
+      lLoaded = false;
+      return lLoaded;
     }
-    bool flag2 = true;
+    bool lLoadItem = true;
     // The heading reads "Type: Label" when the level item has a type text, and just the label
     // otherwise. Items that are not level items keep an empty heading unless the search branch
     // below sets one.
@@ -211,10 +211,10 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       icon = new Icon((Vulcan.__Usual) new Resource_IDT_ZONES(), Vulcan.__Usual._NIL, (Vulcan.__Usual) 32, (Vulcan.__Usual) 32);
       this._SetZoneLayout();
     } else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(_oItem, "ZONETOPITEM")) {
-      // The zone top item hides the tab control and skips loading entirely (flag2 false), so Load
+      // The zone top item hides the tab control and skips loading entirely (lLoadItem false), so Load
       // returns false for it.
       this.TabControl.Hide();
-      flag2 = false;
+      lLoadItem = false;
     } else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(_oItem, "ZONETYPE")) {
       icon = new Icon((Vulcan.__Usual) new Resource_IDT_ZONES(), Vulcan.__Usual._NIL, (Vulcan.__Usual) 32, (Vulcan.__Usual) 32);
       this._SetZoneTypeLayout();
@@ -233,21 +233,21 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       // heading, icon or status bar are touched.
       new ErrorBox(Vulcan.__Usual._NIL, (Vulcan.__Usual) ("Load with unknown item in RoomViewTabWindow:Load()" + VulcanRTFuncs.Functions.AsString(_oItem))).Show();
       Library.Functions.DebugCallStack();
-      flag = false;
-      return flag;
+      lLoaded = false;
+      return lLoaded;
     }
     if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(_oItem, "ZONETOPITEM")) {
       this.oTabControl.Show();
     }
-    if (flag2) {
+    if (lLoadItem) {
       // Search results are not loaded through the base class. The room list loads them directly
       // and oItem is cleared, so the window does not hold the search result as its current item.
       if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(searchViewWindowResult))) {
-        flag = base.Load(new Vulcan.__Usual[] {_oItem, _lForceReload});
+        lLoaded = base.Load(new Vulcan.__Usual[] {_oItem, _lForceReload});
       } else {
         // The second argument must be a logical value here, because it is cast straight to bool
         // when a search result is loaded.
-        flag = this.oRoomListWindow.Load((DBRecord) searchViewWindowResult, (bool) _lForceReload);
+        lLoaded = this.oRoomListWindow.Load((DBRecord) searchViewWindowResult, (bool) _lForceReload);
         this.oItem = null;
       }
     }
@@ -266,7 +266,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       this.oFixedIcon.SetIcon((Vulcan.__Usual) icon);
       this.oFixedIcon.Show();
     }
-    return flag;
+    return lLoaded;
   }
   
   public virtual Vulcan.__Symbol CurrentTab
@@ -315,9 +315,9 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     // Tab pages are numbered from 1. Any page that exposes an IFCVIEWER assign receives the
     // viewer, and all other pages are skipped.
     for (nI = 1u; nI <= tabCount; nI = checked (nI + 1u)) {
-      Vulcan.VO.Window window1 = (Vulcan.VO.Window) Vulcan.__Usual.ToObject(this.oTabControl.GetTabPage((Vulcan.__Usual) nI));
-      if (VulcanRTFuncs.Functions.IsAssign(window1, "IFCVIEWER")) {
-        VulcanRTFuncs.Functions.IVarPut(window1, "IFCVIEWER", (Vulcan.__Usual) oViewer);
+      Vulcan.VO.Window oTabPage = (Vulcan.VO.Window) Vulcan.__Usual.ToObject(this.oTabControl.GetTabPage((Vulcan.__Usual) nI));
+      if (VulcanRTFuncs.Functions.IsAssign(oTabPage, "IFCVIEWER")) {
+        VulcanRTFuncs.Functions.IVarPut(oTabPage, "IFCVIEWER", (Vulcan.__Usual) oViewer);
       }
     }
   }
@@ -328,9 +328,9 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     // Pushes the flag to every tab page that has a SHOWIFCDATA assign. Pages without it are left
     // unchanged.
     for (nI = 1u; nI <= tabCount; nI = checked (nI + 1u)) {
-      Vulcan.VO.Window window1 = (Vulcan.VO.Window) Vulcan.__Usual.ToObject(this.oTabControl.GetTabPage((Vulcan.__Usual) nI));
-      if (VulcanRTFuncs.Functions.IsAssign(window1, "SHOWIFCDATA")) {
-        VulcanRTFuncs.Functions.IVarPut(window1, "SHOWIFCDATA", (Vulcan.__Usual) lShow);
+      Vulcan.VO.Window oTabPage = (Vulcan.VO.Window) Vulcan.__Usual.ToObject(this.oTabControl.GetTabPage((Vulcan.__Usual) nI));
+      if (VulcanRTFuncs.Functions.IsAssign(oTabPage, "SHOWIFCDATA")) {
+        VulcanRTFuncs.Functions.IVarPut(oTabPage, "SHOWIFCDATA", (Vulcan.__Usual) lShow);
       }
     }
   }
