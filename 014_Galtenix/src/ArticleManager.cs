@@ -176,8 +176,7 @@ public class ArticleManager : NewManager {
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override string GetItemFuncNo(params Vulcan.__Usual[] a) {
 		// Reads from the current row of the query set by GetItems.
-		string cResult = (Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no")));
-		return cResult;
+		return (Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no")));
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
@@ -189,14 +188,12 @@ public class ArticleManager : NewManager {
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override string GetItemId(params Vulcan.__Usual[] a) {
-		string cResult = (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("article_id")))).ToString();
-		return cResult;
+		return (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("article_id")))).ToString();
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override string GetItemParentLevelId(params Vulcan.__Usual[] a) {
-		string cResult = (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("level_id")))).ToString();
-		return cResult;
+		return (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("level_id")))).ToString();
 	}
 	
 	public override bool GetItems(string cString) {
@@ -227,8 +224,7 @@ public class ArticleManager : NewManager {
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override string GetParentLevelId(params Vulcan.__Usual[] a) {
 		// An empty string here marks a top-level level.
-		string cResult = (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("parent")))).ToString();
-		return cResult;
+		return (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("parent")))).ToString();
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
@@ -245,8 +241,7 @@ public class ArticleManager : NewManager {
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public override string GetLevelId(params Vulcan.__Usual[] a) {
 		// The level id column is aliased as id in GetLevels.
-		string cResult = (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("id")))).ToString();
-		return cResult;
+		return (VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(this.oCurrentQuery.FieldGetByName("id")))).ToString();
 	}
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
