@@ -153,8 +153,7 @@ public class ArticleWindow : DynamicTabWindow
 
     public override DBItem CreateDbItemFromId(int nId)
     {
-        DBItem result = new Article(nId, oProject);
-        return result;
+        return new Article(nId, oProject);
     }
 
     [ClipperCallingConventionAttribute(new string[] { })]
@@ -521,8 +520,7 @@ public class ArticleWindow : DynamicTabWindow
                 1125
             });
         }
-        __Usual uRetValue = __Usual._NIL;
-        return uRetValue;
+        return __Usual._NIL;
     }
 
     public virtual void PrintCustomReport(JrxmlReportInfo oReport)
