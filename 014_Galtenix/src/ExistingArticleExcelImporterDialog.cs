@@ -43,8 +43,7 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog, Desktop.Co
     {
         // The list is reset for each import, so NotifyImportDone only adds rows from this run.
         aEAImported = new Array();
-        bool retval = true;
-        return retval;
+        return true;
     }
     public override Array BuildImportAttributes(params Usual[] a)
     {
