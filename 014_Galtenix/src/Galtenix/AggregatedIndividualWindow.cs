@@ -60,8 +60,7 @@ namespace galteNix
 		/// </summary>
 		public override int GetOverlayImageIndex(DBRecord oItem)
 		{
-			int nIndex = 0;
-			return nIndex;
+			return 0;
 		}
 		#endregion
 		#region AggregatedIndividualWindow
