@@ -214,8 +214,7 @@ namespace galteNix
 		{
 			get
 			{
-				bool lResult = lFinished;
-				return lResult;
+				return lFinished;
 			}
 		}
 
