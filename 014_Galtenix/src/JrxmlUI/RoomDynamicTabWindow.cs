@@ -61,8 +61,7 @@ namespace JrxmlUI
 		{
 			get
 			{
-				InfoWindowDrawer result = oInfoWindow;
-				return result;
+				return oInfoWindow;
 			}
 		}
 
@@ -87,8 +86,7 @@ namespace JrxmlUI
 				RfpViewFilterMenu rfpViewFilterMenu = (RfpViewFilterMenu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "Menu"));
 				rfpViewFilterMenu.Rebuild(this, (_Menu)__Usual.ToObject(((Window)this).Menu));
 			}
-			__Usual result = base.MenuInit(oEvent);
-			return result;
+			return base.MenuInit(oEvent);
 		}
 
 		public override __Usual MenuCommand(params __Usual[] _)
@@ -131,8 +129,7 @@ namespace JrxmlUI
 					PrintReport((JrxmlReportInfo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oHyperLabel), "Cargo")));
 				}
 			}
-			__Usual result = base.MenuCommand(oEvent);
-			return result;
+			return base.MenuCommand(oEvent);
 		}
 
 		public virtual void PrintReport(JrxmlReportInfo oReport)
@@ -207,16 +204,14 @@ namespace JrxmlUI
 				oNoteWindow.Save();
 				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Vulcan.__Usual.op_Implicit(Room));
 			}
-			__Usual result = base.QueryClose(oEvent);
-			return result;
+			return base.QueryClose(oEvent);
 		}
 
 		public virtual AbstractRoom Room
 		{
 			get
 			{
-				AbstractRoom result = oRoom;
-				return result;
+				return oRoom;
 			}
 		}
 
