@@ -19,8 +19,7 @@ namespace JrxmlUI
 			{
 				// With no room loaded nothing counts as changed, so Save and QueryClose do
 				// nothing.
-				bool result = ((!Functions.Empty(__Usual.op_Implicit(oRoom))) && (!Library.Functions.StrEquals((string)oMLE.TextValue, oRoom.Note)));
-				return result;
+				return ((!Functions.Empty(__Usual.op_Implicit(oRoom))) && (!Library.Functions.StrEquals((string)oMLE.TextValue, oRoom.Note)));
 			}
 		}
 
@@ -39,8 +38,7 @@ namespace JrxmlUI
 					Load(oRoom, true);
 				}
 			}
-			__Usual result = true;
-			return result;
+			return true;
 		}
 
 		public virtual bool Load(AbstractRoom oRoom, bool lForceReload)
