@@ -22,8 +22,7 @@ namespace JrxmlUI
 		{
 			get
 			{
-				bool result = false;
-				return result;
+				return false;
 			}
 		}
 
@@ -34,8 +33,7 @@ namespace JrxmlUI
 		{
 			get
 			{
-				int result = 5;
-				return result;
+				return 5;
 			}
 		}
 	}
