@@ -166,8 +166,7 @@ namespace ProjectLibrary
         {
             get
             {
-                string result = cTitle;
-                return result;
+                return cTitle;
             }
         }
 
@@ -175,8 +174,7 @@ namespace ProjectLibrary
         {
             get
             {
-                DelegateCommand result = oCommand;
-                return result;
+                return oCommand;
             }
         }
     }
