@@ -42,7 +42,6 @@ public class RFPFieldTreeWindowBoolAndNumAndRadio : FieldTreeWindow
 	{
 		// Sends RFPFIELDCHOOSEN to the owner, so the owner must provide a method of that name.
 		VulcanRTFuncs.Functions.Send(oOwner, new __Symbol("RFPFIELDCHOOSEN"));
-		__Usual result = __Usual._NIL;
-		return result;
+		return __Usual._NIL;
 	}
 }
