@@ -313,8 +313,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 
 	public virtual Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] args)
 	{
-		Vulcan.__Array oRetval = _DoGetSelectedRooms(false);
-		return oRetval;
+		return _DoGetSelectedRooms(false);
 	}
 
 	public override bool Highlight(DBItem oItem)
