@@ -233,8 +233,7 @@ public partial class RoomItemListWindow
 	
 	public virtual Vulcan.__Array GetSelectedRoomsWithoutIfcSpaces(params Vulcan.__Usual[] args)
 	{
-		Vulcan.__Array oRetval = _DoGetSelectedRooms(true);
-		return oRetval;
+		return _DoGetSelectedRooms(true);
 	}
 
 	
