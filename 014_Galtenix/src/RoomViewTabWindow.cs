@@ -157,8 +157,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   {
     get
     {
-      RoomItemListWindow roomItemListWindow = this.oRoomListWindow;
-      return roomItemListWindow;
+      return this.oRoomListWindow;
     }
   }
   
@@ -166,8 +165,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   {
     get
     {
-      string currentLayout = this.cCurrentLayout;
-      return currentLayout;
+      return this.cCurrentLayout;
     }
   }
   
@@ -273,8 +271,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
   {
     get
     {
-      Vulcan.__Symbol tmpCurrentTab = (Vulcan.__Symbol) this.oTabControl.SelectedTab;
-      return tmpCurrentTab;
+      return (Vulcan.__Symbol) this.oTabControl.SelectedTab;
     }
   }
   
@@ -285,8 +282,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual) this.oTabControl) && !VulcanRTFuncs.Functions.Empty(this.oTabControl.SelectedTabPage)) {
       VulcanRTFuncs.Functions.__InternalSend(this.oTabControl.SelectedTabPage, "SetFocus");
     }
-    Vulcan.__Usual result = Vulcan.__Usual._NIL;
-    return result;
+    return Vulcan.__Usual._NIL;
   }
   
   [ClipperCallingConvention(new string[] {"oControl", "lNext"})]
@@ -301,8 +297,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
     }
     
     this.oViewWindow.OnTabKey(new Vulcan.__Usual[] {_oControl, _lNext});
-    Vulcan.__Usual result = Vulcan.__Usual._NIL;
-    return result;
+    return Vulcan.__Usual._NIL;
   }
   
   public virtual void SelectTabPage(string cTabName) {
@@ -348,8 +343,7 @@ public class RoomViewTabWindow : Vo.ProjectLibrary.DbItemTabWindow {
       VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle());
       base.TabSelect(new Vulcan.__Usual[] {_oCNE});
       VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-      Vulcan.__Usual result = Vulcan.__Usual._NIL;
-      return result;
+      return Vulcan.__Usual._NIL;
     }
   }
   
