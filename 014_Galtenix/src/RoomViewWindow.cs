@@ -696,8 +696,7 @@ public class RoomViewWindow : SplitWindowWithIfcPane
 	{
         get
         {
-            RoomViewTabWindow val=oRoomViewTabWindow;
-            return val;
+            return oRoomViewTabWindow;
         }
 	}
 
