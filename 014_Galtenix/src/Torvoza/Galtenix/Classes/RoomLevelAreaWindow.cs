@@ -41,8 +41,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual bool Load(LevelItem oObject, bool lForceReload)
         {
             // lForceReload is ignored; every call reloads through the view model.
-            bool flag = this.oViewModel.Load(oObject);
-            return flag;
+            return this.oViewModel.Load(oObject);
         }
 
         public override bool HasChanged
@@ -51,8 +50,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // The area figures are read-only here, so closing or switching levels never
                 // prompts to save.
-                bool result = false;
-                return result;
+                return false;
             }
         }
 
