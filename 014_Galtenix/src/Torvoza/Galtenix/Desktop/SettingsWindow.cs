@@ -22,8 +22,7 @@ namespace Torvoza.Galtenix.Desktop
 
 
             oWin.RefreshSettings();
-            __Usual res1 = base.Close(nEvent);
-            return res1;
+            return base.Close(nEvent);
         }
     }
 }
