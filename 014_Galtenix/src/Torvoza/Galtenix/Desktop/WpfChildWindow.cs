@@ -96,8 +96,7 @@ namespace Torvoza.Galtenix.Desktop
                 oReg.WriteInt(this.cWindowKey, "Width", (int)Functions.IVarGet(__Usual.ToObject(this.Size), "Width"));
                 oReg.WriteInt(this.cWindowKey, "Height", (int)Functions.IVarGet(__Usual.ToObject(this.Size), "Height"));
             }
-            __Usual result = base.Close(nEvent);
-            return result;
+            return base.Close(nEvent);
         }
 
         public override __Usual QueryClose(params __Usual[] args)
