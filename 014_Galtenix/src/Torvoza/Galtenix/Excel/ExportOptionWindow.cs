@@ -113,8 +113,7 @@ namespace Torvoza.Galtenix.Excel
 
 		public virtual Array GetResult()
 		{
-			Array aResult = AllDrawedFlatNoFixedTextGUIElements;
-			return aResult;
+			return AllDrawedFlatNoFixedTextGUIElements;
 		}
 
 		public virtual Array GetResult(Usual lIncludeEmpty)
@@ -162,8 +161,7 @@ namespace Torvoza.Galtenix.Excel
 			cItem = (string)((ListBox)(ComboBox)(object)oControlEvent.Control).CurrentItem;
 			// The selected text serves as both the shown label and the stored value.
 			SetMethodResult(new Symbol("CHOOSEONLYUSEDOPTION"), cItem, cItem);
-			Usual result = Usual._NIL;
-			return result;
+			return Usual._NIL;
 		}
 	}
 }
