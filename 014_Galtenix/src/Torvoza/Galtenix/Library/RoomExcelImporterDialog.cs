@@ -461,8 +461,7 @@ namespace Torvoza.Galtenix.Library
 			{
 				// Used with AScan to find the first DynamicImportAttribute among the chosen
 				// attributes.
-				__Usual result = this.IsDynamicAttribute(_BlockArg(aArgs, 0));
-				return result;
+				return this.IsDynamicAttribute(_BlockArg(aArgs, 0));
 			}
 		}
 	}
