@@ -52,8 +52,7 @@ namespace Torvoza.Galtenix.Library
         [ClipperCallingConvention(new string[] { })]
         public virtual bool Save(params Vulcan.__Usual[] a)
         {
-            bool lRetVal = true;
-            return lRetVal;
+            return true;
         }
 
 
