@@ -152,8 +152,7 @@ namespace Torvoza.Galtenix.Library
         public virtual __Usual Cancel(params Vulcan.__Usual[] a)
         {
             this.EndDialog(0);
-            __Usual retVal = __Usual._NIL;
-            return retVal;
+            return __Usual._NIL;
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
@@ -174,8 +173,7 @@ namespace Torvoza.Galtenix.Library
         public virtual __Usual OK(params Vulcan.__Usual[] a)
         {
             this.EndDialog(1);
-            __Usual retVal = __Usual._NIL;
-            return retVal;
+            return __Usual._NIL;
         }
 
         /// <summary>
@@ -186,8 +184,7 @@ namespace Torvoza.Galtenix.Library
         {
             get
             {
-                __Array retVal = oArticleWin.Items;
-                return retVal;
+                return oArticleWin.Items;
             }
         }
 
