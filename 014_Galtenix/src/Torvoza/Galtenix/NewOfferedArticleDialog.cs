@@ -89,8 +89,7 @@ public class NewOfferedArticleDialog : Vulcan.VO.DialogWindow
 	{
 		get
 		{
-			Classes.OfferedArticle oOffAr=(Classes.OfferedArticle)this.oContainer.Item;
-			return oOffAr;
+			return (Classes.OfferedArticle)this.oContainer.Item;
 		}
 	}
 	#endregion
