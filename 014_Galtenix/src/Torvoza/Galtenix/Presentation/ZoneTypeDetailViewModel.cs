@@ -119,8 +119,7 @@ namespace Torvoza.Galtenix.Presentation
 
         private bool CanEditZoneType(object oParam)
         {
-            bool flag = this.IsNotReadOnly;
-            return flag;
+            return this.IsNotReadOnly;
         }
 
         public virtual DelegateCommand BuildLevelItemVMsCommand => this.oBuildLevelItemVMsCommand;
@@ -150,8 +149,7 @@ namespace Torvoza.Galtenix.Presentation
             {
                 // Editing is allowed only for room rights of 1 or less. This also decides whether
                 // the classification and colour columns get editors.
-                bool flag = (int)this.oProject.User.RoomRights <= 1;
-                return flag;
+                return (int)this.oProject.User.RoomRights <= 1;
             }
         }
 
@@ -159,8 +157,7 @@ namespace Torvoza.Galtenix.Presentation
         {
             get
             {
-                bool flag = !this.IsNotReadOnly;
-                return flag;
+                return !this.IsNotReadOnly;
             }
         }
         public virtual List<LevelItemAreaViewModel> LevelItemVMs => this.oAllZoneVMs;
