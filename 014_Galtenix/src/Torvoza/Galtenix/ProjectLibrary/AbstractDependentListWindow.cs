@@ -19,8 +19,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 		public virtual __Array GetExtraDataFor(Torvoza.Galtenix.Classes.Room oRoom, SQLQuery oQuery)
 		{
 
-			__Array result = null;
-			return result;
+			return null;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oQueryIn" })]
@@ -64,8 +63,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
 		public virtual Vulcan.__Usual CanSeeEquipmentType(SQLQuery oQuery)
 		{
-			__Usual result = (__Usual)(true);
-			return result;
+			return (__Usual)(true);
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
