@@ -274,8 +274,7 @@ namespace Torvoza.Galtenix
                 this.DoBuildSubMenu(oMenu);
             }
 
-            __Usual retVal = __Usual._NIL;
-            return retVal;
+            return __Usual._NIL;
         }
 
         private void DoBuildSubMenu(RuleRunWindowSubContextMenu oSubMenu)
@@ -337,8 +336,7 @@ namespace Torvoza.Galtenix
             }
             // The base handler still runs after an equipment-list item has been handled, so
             // commands such as EDITRFP and EDITARTICLE reach their methods through it.
-            __Usual retVal = base.MenuCommand(oEvent);
-            return retVal;
+            return base.MenuCommand(oEvent);
         }
     }
 
