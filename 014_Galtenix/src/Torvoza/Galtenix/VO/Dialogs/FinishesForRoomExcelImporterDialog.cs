@@ -330,8 +330,7 @@ namespace Torvoza.Galtenix.VO.Dialogs
 
         protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
         {
-            MsgLoggerShowsMessagesBase oLogger = new ImportAndUpdateMsgLogger(Torvoza.Galtenix.Language.Language.GetLang("LANG_FINISHES_FOR_ROOMS_WERE_IMPORTED"));
-            return oLogger;
+            return new ImportAndUpdateMsgLogger(Torvoza.Galtenix.Language.Language.GetLang("LANG_FINISHES_FOR_ROOMS_WERE_IMPORTED"));
         }
 
         public override void NotifyImportDone(bool lCommitted)
