@@ -29,8 +29,7 @@ namespace WindowsLib.ProjectWindows
 		/// </summary>
 		public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
 		{
-			bool lReturn = true;
-			return lReturn;
+			return true;
 		}
 
 	}
@@ -117,8 +116,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				AbstractRoom _tmp2 = this.oRoom;
-				return _tmp2;
+				return this.oRoom;
 			}
 		}
 
@@ -135,8 +133,7 @@ namespace WindowsLib.ProjectWindows
 
 		public virtual AbstractRoom CreateDbItemFromId(int nId)
 		{
-			AbstractRoom _tmp2 = null;
-			return _tmp2;
+			return null;
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
@@ -174,8 +171,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				__Array _tmp14 = new __Array();
-				return _tmp14;
+				return new __Array();
 			}
 		}
 
@@ -183,8 +179,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				string _tmp2 = Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL");
-				return _tmp2;
+				return Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL");
 			}
 		}
 
@@ -203,8 +198,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				string _tmp2 = this.cName;
-				return _tmp2;
+				return this.cName;
 			}
 		}
 
