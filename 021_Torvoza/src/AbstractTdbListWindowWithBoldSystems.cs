@@ -19,7 +19,6 @@ public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
     /// </summary>
     public virtual DBRecord __GetTdbItem(ListViewItem oLVI)
     {
-        DBRecord RetVal = GetDBRecord(oLVI);
-        return RetVal;
+        return GetDBRecord(oLVI);
     }
 }
