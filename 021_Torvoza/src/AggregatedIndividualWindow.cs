@@ -45,8 +45,7 @@ this.Refresh();
 /// </summary>
 public override System.Int32 GetOverlayImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
 unchecked {
-System.Int32 RetVal = 0;
-return RetVal;
+return 0;
 }
 }
 
