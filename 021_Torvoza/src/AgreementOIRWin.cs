@@ -205,8 +205,7 @@ public class AgreementOIRWin : PurchaseOccurrenceInRoomWindow
 
         // The base handler is called even after handling alternatives, so shared menu commands
         // keep working.
-        __Usual res = base.MenuCommand(oEvent);
-        return res;
+        return base.MenuCommand(oEvent);
         
     }
 
