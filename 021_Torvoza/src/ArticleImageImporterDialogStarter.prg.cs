@@ -20,8 +20,7 @@ public class ArticleImageImporterDialogStarter
 	/// </summary>
 	public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
 	{
-		IVulcanDialog result = new ArticleImageImporterDialog(oParentPointer, this.oProject);
-		return result;
+		return new ArticleImageImporterDialog(oParentPointer, this.oProject);
 	}
 	
 	public ArticleImageImporterDialogStarter()
