@@ -24,8 +24,7 @@ using Torvoza.Galtenix.Library;
 	{
 		get
 		{
-			__Array xRet = aChecedItems;
-			return xRet;
+			return aChecedItems;
 		}
 	}
 
