@@ -87,8 +87,7 @@ public class ArticleManagerOpenArticle
 	{
 		get
 		{
-			__Usual result = __Usual.op_Implicit((object)null);
-			return result;
+			return __Usual.op_Implicit((object)null);
 		}
 	}
 	
@@ -101,8 +100,7 @@ public class ArticleManagerOpenArticle
 	
 	private IArticleFieldDataManager GetArticleFieldDataManager()
 	{
-		IArticleFieldDataManager result = new ArticleFieldDataManager(this.oProject);
-		return result;
+		return new ArticleFieldDataManager(this.oProject);
 	}
 	
 	/// <summary>
@@ -125,8 +123,7 @@ public class ArticleManagerOpenArticle
 	
 	public virtual System.Windows.Window GetMainWindow()
 	{
-		System.Windows.Window result = GaltenixClient.Current.MainWindow;
-		return result;
+		return GaltenixClient.Current.MainWindow;
 	}
 	
 	/// <summary>
@@ -145,8 +142,7 @@ public class ArticleManagerOpenArticle
 	/// </summary>
 	public virtual bool CanGoNext(object o)
 	{
-		bool result = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oContainer)) ? this.oContainer.CanGoNext() : false;
-		return result;
+		return !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oContainer)) ? this.oContainer.CanGoNext() : false;
 	}
 	
 	public virtual void GoPrev(object o)
@@ -158,14 +154,12 @@ public class ArticleManagerOpenArticle
 	
 	public virtual bool CanGoPrev(object o)
 	{
-		bool result = !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oContainer)) ? this.oContainer.CanGoPrev() : false;
-		return result;
+		return !VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(this.oContainer)) ? this.oContainer.CanGoPrev() : false;
 	}
 	
 	public virtual bool CheckListItemDesc(Vo.Library.ListItemDesc oLID)
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 	
 	/// <summary>
@@ -190,8 +184,7 @@ public class ArticleManagerOpenArticle
 		this.oDialog.Load(this.oArticle.ID);
 		this.GoNextCommand.RaiseCanExecuteChanged();
 		this.GoPrevCommand.RaiseCanExecuteChanged();
-		bool result = true;
-		return result;
+		return true;
 	}
 	
 	protected OpenDialog oDialog;
