@@ -48,8 +48,7 @@ public class ClassificationTypeInfo
 	{
 		get
 		{
-			int result = this.nTypeID;
-			return result;
+			return this.nTypeID;
 		}
 	}
 	
@@ -57,8 +56,7 @@ public class ClassificationTypeInfo
 	{
 		get
 		{
-			System.Collections.Generic.Dictionary<string, int> result = this.oEntries;
-			return result;
+			return this.oEntries;
 		}
 	}
 }
