@@ -57,8 +57,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     {
         get
         {
-            EventHandler<int> result = eDialogClosingEvent;
-            return result;
+            return eDialogClosingEvent;
         }
         set
         {
@@ -77,8 +76,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
 
     public unsafe override IntPtr GetHandle()
     {
-        IntPtr result = (IntPtr)Handle();
-        return result;
+        return (IntPtr)Handle();
     }
 
     public override void AddExtraSettings(DynamicGUIDrawer oDrawer)
@@ -260,8 +258,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     [ClipperCallingConvention(new string[] { })]
     public override bool AfterImport(params __Usual[] a)
     {
-        bool result = base.AfterImport();
-        return result;
+        return base.AfterImport();
     }
 
     /// <summary>
@@ -344,8 +341,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
 
     public override string GetCaption()
     {
-        string result = (string)Caption;
-        return result;
+        return (string)Caption;
     }
 
     /// <summary>
@@ -360,8 +356,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         {
             eventHandler(this, 0);
         }
-        __Usual result = base.Destroy();
-        return result;
+        return base.Destroy();
     }
 
     [ClipperCallingConvention(new string[] { })]
@@ -405,8 +400,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oBarcodeAttribute));
         VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oStatusAttribute));
         VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oCommentAttribute));
-        __Array result = array;
-        return result;
+        return array;
     }
 
     [ClipperCallingConvention(new string[] { "oControlEvent" })]
@@ -422,8 +416,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             cSelectedIndividualIdOption = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
             consignationExcelUpdaterDialog.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
         }
-        __Usual result = __Usual._NIL;
-        return result;
+        return __Usual._NIL;
     }
 
     /// <summary>
@@ -462,8 +455,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
 
     protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
     {
-        MsgLoggerShowsMessagesBase result = new ImportAndUpdateMsgLogger(Languages.Language.GetLang("LANG_INDIVIDUALS_WERE_UPDATED2"));
-        return result;
+        return new ImportAndUpdateMsgLogger(Languages.Language.GetLang("LANG_INDIVIDUALS_WERE_UPDATED2"));
     }
 
     /// <summary>
