@@ -27,8 +27,7 @@ public class ConsignationExcelUpdaterDialogStarter
     public virtual  Desktop.Common.Dialogs.Legacy.IVulcanDialog  BuildWindow (IntPtr oParentPointer, IEnumerable<object> oDialogParams) 
         
     {
-        Desktop.Common.Dialogs.Legacy.IVulcanDialog oDialog = new ConsignationExcelUpdaterDialog(oParentPointer, this.oProject);
-        return oDialog;
+        return new ConsignationExcelUpdaterDialog(oParentPointer, this.oProject);
         
     }
     
