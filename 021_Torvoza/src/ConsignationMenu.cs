@@ -64,8 +64,7 @@ public class ConsignationMenu : Vo.ProjectLibrary.ContextMenu
     {
         get
         {
-            HashMap value = oHM;
-            return value;
+            return oHM;
         }
     }
 }
