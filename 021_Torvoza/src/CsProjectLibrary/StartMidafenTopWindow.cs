@@ -22,8 +22,7 @@ namespace CsProjectLibrary
             oWindow = new TdbViewWindow((IntPtr)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit((Torvoza.Galtenix.Classes.Project)ProjectBase.CurrentInstance));
             oWindow.Show();
             // The handle passes through int, so it is cut to 32 bits in a 64-bit process.
-            IntPtr result = new IntPtr((int)(IntPtr)oWindow.Handle());
-            return result;
+            return new IntPtr((int)(IntPtr)oWindow.Handle());
         }
         /// <summary>
         /// Start must have been called first, otherwise oWindow is null.
