@@ -108,7 +108,6 @@ public class DependentRFPListWindow : AbstractDependentListWindow
     public override __Usual ListViewMouseButtonDoubleClick(__Usual[] a)
     {
         // A double-click behaves the same as the open menu entry.
-        __Usual RetVal = this.OpenRFP(new __Usual[0]);
-        return RetVal;
+        return this.OpenRFP(new __Usual[0]);
     }
 }
