@@ -18,8 +18,7 @@ public class ExistingEquipmentViewStarter
     /// </summary>
     public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
     {
-        IVulcanDialog result = new ExistingEquipmentView(oParentPointer, __Usual.op_Implicit(this.oProject));
-        return result;
+        return new ExistingEquipmentView(oParentPointer, __Usual.op_Implicit(this.oProject));
     }
 
     public virtual void Start(Torvoza.Galtenix.Classes.Project oProject)
@@ -223,14 +222,12 @@ public class ExistingEquipmentView : Vo.ProjectLibrary.ListAndTabWindow, IVulcan
 
     public override unsafe IntPtr GetHandle()
     {
-        IntPtr result = (IntPtr)this.Handle();
-        return result;
+        return (IntPtr)this.Handle();
     }
 
     public override string GetCaption()
     {
-        string result = (string)this.Caption;
-        return result;
+        return (string)this.Caption;
     }
 
     [ClipperCallingConvention(new string[] { "nResult" })]
