@@ -65,14 +65,12 @@ namespace galteNix.VO
         public unsafe override IntPtr GetHandle()
         {
 
-            IntPtr RetVal = (IntPtr)this.Handle();
-            return RetVal;
+            return (IntPtr)this.Handle();
         }
 
         public override string GetCaption()
         {
-            string RetVal = (string)this.Caption;
-            return RetVal;
+            return (string)this.Caption;
         }
 
         [ClipperCallingConvention]
