@@ -259,7 +259,6 @@ public class RuleRunWindowDialog : DialogWindow
     [ClipperCallingConvention(new string[] { })]
     public override Vulcan.__Usual ExecModal(params Vulcan.__Usual[] a)
     {
-        Vulcan.__Usual __Usual = Vulcan.__Usual._NIL;
-        return __Usual;
+        return Vulcan.__Usual._NIL;
     }
 }
