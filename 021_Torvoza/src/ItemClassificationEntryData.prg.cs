@@ -37,8 +37,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			int result = this.nArticleId;
-			return result;
+			return this.nArticleId;
 		}
 	}
 	
@@ -46,8 +45,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			int result = this.nClassificationEntryId;
-			return result;
+			return this.nClassificationEntryId;
 		}
 		// Assigning the same value does not count as a change.
 		set
@@ -64,8 +62,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			int result = this.nClassificationTypeId;
-			return result;
+			return this.nClassificationTypeId;
 		}
 	}
 	
@@ -73,8 +70,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			bool result = this.lHasChanged;
-			return result;
+			return this.lHasChanged;
 		}
 	}
 	
@@ -82,8 +78,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			string result = this.cItemNumber;
-			return result;
+			return this.cItemNumber;
 		}
 	}
 	
@@ -91,8 +86,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			bool result = this.lNewEntry;
-			return result;
+			return this.lNewEntry;
 		}
 		set
 		{
@@ -104,8 +98,7 @@ public class ItemClassificationEntryData
 	{
 		get
 		{
-			bool result = this.lDeleted;
-			return result;
+			return this.lDeleted;
 		}
 		set
 		{
