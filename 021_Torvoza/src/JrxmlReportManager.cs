@@ -35,8 +35,7 @@ public class JrxmlReportManager : ReportManager
 
     public virtual bool RunReport(int nReportID, string cExtraOptions)
     {
-        bool _result = this.DoRunReport(nReportID, cExtraOptions);
-        return _result;
+        return this.DoRunReport(nReportID, cExtraOptions);
     }
 
     public virtual bool RunReport(int nReportID, DynamicFlagWindow oDynFlagWin)
@@ -179,8 +178,7 @@ public class JrxmlReportManager : ReportManager
 
     public virtual bool RunReportArticleShowDialog(int nReportID, Article oArticle)
     {
-        bool _result = this.DoRunReportShowDialog(nReportID, "ChooseArticleItems", oArticle.ArticleNumber, oArticle.ArticleNumber, string.Empty);
-        return _result;
+        return this.DoRunReportShowDialog(nReportID, "ChooseArticleItems", oArticle.ArticleNumber, oArticle.ArticleNumber, string.Empty);
     }
     private bool DoRunReportShowDialog(int nReportID, string cSetMethodResultType, string cResText, string cResValue, string cExtraOptions)
     {
