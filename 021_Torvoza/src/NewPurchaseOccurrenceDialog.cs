@@ -194,8 +194,7 @@ public class NewPurchaseOccurrenceDialog : VO.DialogWindow
             {
                 get
                 {
-                    PurchaseOccurrence ret = oNewOccurrence;
-                    return ret;
+                    return oNewOccurrence;
                 }
             }
     #endregion
