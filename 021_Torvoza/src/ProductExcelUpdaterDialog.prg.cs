@@ -93,8 +93,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
 
     public unsafe override IntPtr GetHandle()
     {
-        IntPtr functionReturnValue = ((IntPtr)(this.Handle()));
-        return functionReturnValue;
+        return ((IntPtr)(this.Handle()));
     }
 
     public override void AddExtraSettings(Vo.ProjectLibrary.DynamicGUIDrawer oDrawer)
@@ -145,8 +144,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
     public override bool ImportRow(Vulcan.__Array aRowData, Vulcan.__Array aAttributes)
     {
         this.ExtractProductData(aRowData, aAttributes);
-        bool functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     public override void Focus()
@@ -248,8 +246,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
 
     public override string GetCaption()
     {
-        string functionReturnValue = ((string)(this.Caption));
-        return functionReturnValue;
+        return ((string)(this.Caption));
     }
 
     private void SelectedImportOptionChanged(string cSelectedOption)
@@ -534,8 +531,7 @@ public class ProductExcelUpdaterDialog : Vo.ProjectLibrary.ExcelUpdaterDialog, D
     {
         // One logger carries both the import and the update caption. IsImporting chooses between
         // them later.
-        Torvoza.Galtenix.Classes.MsgLoggerShowsMessagesBase functionReturnValue = new Torvoza.Galtenix.Classes.ImportOrUpdateMessageLogger(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCTS_WERE_IMPORTED"), Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCTS_WERE_UPDATED"));
-        return functionReturnValue;
+        return new Torvoza.Galtenix.Classes.ImportOrUpdateMessageLogger(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCTS_WERE_IMPORTED"), Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCTS_WERE_UPDATED"));
     }
 
     private Integration.Concepts.Import.UpdateConfiguration CreateProductUpdateConfiguration(Vulcan.__Array aAttributes)
