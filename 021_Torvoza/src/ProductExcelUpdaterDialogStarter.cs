@@ -14,8 +14,7 @@ public class ProductExcelUpdaterDialogStarter
    {
       // The dialog parameters are ignored; only the parent handle and stored project reach the
       // dialog.
-      IVulcanDialog oVulcanUserDialog = new ProductExcelUpdaterDialog(oParentPointer, this.oProject);
-      return oVulcanUserDialog;
+      return new ProductExcelUpdaterDialog(oParentPointer, this.oProject);
    }
 
    public virtual void Start(Project oProject)
