@@ -415,8 +415,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
     {
         get
         {
-            ReportLevel functionReturnValue = oCustomPDFLevel;
-            return functionReturnValue;
+            return oCustomPDFLevel;
         }
     }
 
