@@ -512,8 +512,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
 	{
-		__Usual listItemDesc = __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
-		return listItemDesc;
+		return __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
 	}
 
 	[ClipperCallingConvention(new string[] { })]
@@ -530,8 +529,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			sendArgs[3] = __Usual.op_Implicit(oItem);
 			VulcanRTFuncs.Functions.Send(sendArgs);
 		}
-		bool result = base.Save(new __Usual[0]);
-		return result;
+		return base.Save(new __Usual[0]);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
@@ -803,8 +801,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			// which publishes only on a successful save.
 			Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish<CurrentRoomCoreChanged>(new CurrentRoomCoreChanged((AbstractRoom)(object)oItem));
 		}
-		__Usual result = base.QueryClose(new __Usual[0]);
-		return result;
+		return base.QueryClose(new __Usual[0]);
 	}
 
 	public virtual void MoveOccurrences()
