@@ -378,8 +378,7 @@ public class RoomCoreDialog : Vo.ProjectLibrary.RoomMulipleDBItemDetailDialog
                 this.oProject.RoomPreferencesManager.CollectionChanged -= this.oRoomNameAndDescriptionEventHandler;
                 this.oRoomNameAndDescriptionEventHandler = null;
             }
-            __Usual uResult = base.Destroy(new __Usual[0]);
-            return uResult;
+            return base.Destroy(new __Usual[0]);
         }
         [ClipperCallingConvention(new string[] { "oResizeEvent" })]
         public override __Usual Resize(params __Usual[] a)
