@@ -627,8 +627,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
 
     public override unsafe System.IntPtr GetHandle()
     {
-        System.IntPtr handle = (System.IntPtr)this.Handle();
-        return handle;
+        return (System.IntPtr)this.Handle();
     }
 
     public override Vulcan.__Array BuildImportAttributes(params Vulcan.__Usual[] ExParams)
@@ -735,8 +734,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
 
     public override string GetCaption()
     {
-        string cEquipmentListCategoryName = (string)this.Caption;
-        return cEquipmentListCategoryName;
+        return (string)this.Caption;
     }
 
     /// <summary>
@@ -766,8 +764,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
         {
             eDialogClosingEvent(this, nResult);
         }
-        Vulcan.__Usual result = base.EndDialog(uParam);
-        return result;
+        return base.EndDialog(uParam);
     }
 
     /// <summary>
@@ -857,8 +854,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog, Deskto
             this.cSelectedRoomIDOption = (string)((Vulcan.VO.ComboBox)oRoomOptions.Control).CurrentItem;
             this.SelectedRoomOptionChanged(this.cSelectedRoomIDOption);
         }
-        Vulcan.__Usual result = Vulcan.__Usual._NIL;
-        return result;
+        return Vulcan.__Usual._NIL;
     }
 
     public override void NotifyImportDone(bool lCommitted)
@@ -1198,8 +1194,7 @@ sealed class PriorityBlock : Vulcan.Codeblock
     }
     public override Vulcan.__Usual Eval(params Vulcan.__Usual[] aArgs)
     {
-        Vulcan.__Usual uResult = this.GetPrioritySymbol(Vulcan.Codeblock._BlockArg(aArgs, 0));
-        return uResult;
+        return this.GetPrioritySymbol(Vulcan.Codeblock._BlockArg(aArgs, 0));
     }
     [System.Diagnostics.DebuggerNonUserCode]
     internal PriorityBlock() : base(1)
@@ -1217,8 +1212,7 @@ sealed class OwnerBlock : Vulcan.Codeblock
     }
     public override Vulcan.__Usual Eval(params Vulcan.__Usual[] aArgs)
     {
-        Vulcan.__Usual uResult = this.GetOwnerName(Vulcan.Codeblock._BlockArg(aArgs, 0));
-        return uResult;
+        return this.GetOwnerName(Vulcan.Codeblock._BlockArg(aArgs, 0));
     }
     [System.Diagnostics.DebuggerNonUserCode]
     internal OwnerBlock() : base(1)
@@ -1237,8 +1231,7 @@ sealed class DynamicAttributeBlock : Vulcan.Codeblock
     }
     public override Vulcan.__Usual Eval(params Vulcan.__Usual[] aArgs)
     {
-        Vulcan.__Usual uResult = this.IsDynamicImportAttribute(Vulcan.Codeblock._BlockArg(aArgs, 0));
-        return uResult;
+        return this.IsDynamicImportAttribute(Vulcan.Codeblock._BlockArg(aArgs, 0));
     }
     [System.Diagnostics.DebuggerNonUserCode]
     internal DynamicAttributeBlock() : base(1)
