@@ -149,15 +149,13 @@ public partial class RoomImageImporterDialog : RoomImporterDialog, IVulcanDialog
 	//Method GetHandle
 	public override unsafe IntPtr GetHandle()
 	{
-		IntPtr result = (IntPtr)this.Handle();
-		return result;
+		return (IntPtr)this.Handle();
 	}
 	
 	//Method GetCaption
 	public override string GetCaption()
 	{
-		string result = (string)this.Caption;
-		return result;
+		return (string)this.Caption;
 	}
 	
 	//Method EndDialog
