@@ -14,8 +14,7 @@ public class RoomImageImporterDialogStarter
 
     public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
     {
-        IVulcanDialog oDialog = new RoomImageImporterDialog(oParentPointer, oProject);
-        return oDialog;
+        return new RoomImageImporterDialog(oParentPointer, oProject);
     }
 
     public virtual void Start(Project oProject)
