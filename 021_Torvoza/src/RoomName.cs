@@ -613,8 +613,7 @@ public class SelectRoomNameDialog : DynamicGUIDialog
         // readable afterwards.
         cSelectedName = (string)((ComboBox)oGERoomName.Control).CurrentText;
         cSelectedDescription = (string)((ComboBox)oGEDescription.Control).CurrentText;
-        Usual result = base.OKButton();
-        return result;
+        return base.OKButton();
     }
     
     public virtual string SelectedDescription
