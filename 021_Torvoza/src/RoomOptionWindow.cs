@@ -28,8 +28,7 @@ public class RoomDocumentImporterDialogStarter
 
     public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
     {
-        IVulcanDialog oDlg = new RoomDocumentImporterDialog( oParentPointer, oProject );
-        return oDlg;
+        return new RoomDocumentImporterDialog( oParentPointer, oProject );
     }
     /// <summary>
     /// The project is stored before the check so that BuildWindow can pass it to the dialog later.
@@ -58,8 +57,7 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
     {
         get
         {
-            EventHandler<Int32> EventCopy = eDialogClosingEvent;
-            return EventCopy;
+            return eDialogClosingEvent;
         }
         set
         {
@@ -82,13 +80,11 @@ public class RoomDocumentImporterDialog : RoomImporterDialog, IVulcanDialog
 
     public override unsafe System.IntPtr GetHandle()
     {
-        System.IntPtr handle = (System.IntPtr)Handle();
-        return handle;
+        return (System.IntPtr)Handle();
     }
     public override string GetCaption()
     {
-        string caption = (string)Caption;
-        return caption;
+        return (string)Caption;
     }
 
     /// <summary>
