@@ -292,8 +292,7 @@ public class RoomTemplateExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
 
     public override string GetCaption()
     {
-        string result = (string)this.Caption;
-        return result;
+        return (string)this.Caption;
     }
 
     [ClipperCallingConvention("nResult")]
