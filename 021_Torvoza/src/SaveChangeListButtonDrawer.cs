@@ -59,8 +59,7 @@ public class SaveChangeListButtonDrawer
     {
         get
         {
-            SaveChangeListSplitButtonController result = this.oSaveButtonController;
-            return result;
+            return this.oSaveButtonController;
         }
     }
 
