@@ -382,8 +382,7 @@ public class StandardRoomTabWindow : ChildAppWindow
         get
         {
             // Only the core tab decides whether there are unsaved changes.
-            bool l = oRoomCore.HasChanged;
-            return l;
+            return oRoomCore.HasChanged;
         }
     }
 
