@@ -14,8 +14,7 @@ public class StandardRoomEquipmentExcelImportDialogStarter
 
     public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
     {
-        IVulcanDialog oDialog = new StandardRoomEquipmentExcelImportDialog(oParentPointer, oProject);
-        return oDialog;
+        return new StandardRoomEquipmentExcelImportDialog(oParentPointer, oProject);
     }
 
     public virtual void Start(Project oProject)
