@@ -13,8 +13,7 @@ public class StartPurchaseViewWindow
         oWin = new PurchaseViewWindow((IntPtr)ptrOwner.ToPointer(), Vulcan.__Usual.op_Implicit(Torvoza.Galtenix.Classes.ProjectBase.CurrentInstance));
         oWin.Show();
         // The handle is narrowed to int, so it is returned as a 32-bit value.
-        IntPtr ptrWinHandle = new IntPtr((int)(System.IntPtr)oWin.Handle());
-        return ptrWinHandle;
+        return new IntPtr((int)(System.IntPtr)oWin.Handle());
     }
 
     public static void Dispose()
