@@ -41,8 +41,7 @@ public class StdRoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
     public override bool Save(params Vulcan.__Usual[] a)
     {
         SaveNote();
-        bool retval = base.Save();
-        return retval;
+        return base.Save();
     }
 
 
