@@ -94,8 +94,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow
 
 	public override __Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra)
 	{
-		__Array aOccurrences = ((Article)oItem).GetOccurrences(oExtra);
-		return aOccurrences;
+		return ((Article)oItem).GetOccurrences(oExtra);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
