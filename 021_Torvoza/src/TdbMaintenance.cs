@@ -57,8 +57,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = Functions.PadL(Functions.AsString(nDurationMinutes), 2, "0").ToString();
-            return __funcReturn;
+            return Functions.PadL(Functions.AsString(nDurationMinutes), 2, "0").ToString();
         }
         set
         {
@@ -86,8 +85,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cInternalControlType;
-            return __funcReturn;
+            return cInternalControlType;
         }
         set
         {
@@ -103,8 +101,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cResponsibleStaff;
-            return __funcReturn;
+            return cResponsibleStaff;
         }
         set
         {
@@ -124,8 +121,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cMaintenanceIntervalAction;
-            return __funcReturn;
+            return cMaintenanceIntervalAction;
         }
         set
         {
@@ -169,8 +165,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            int __funcReturn = nCost;
-            return __funcReturn;
+            return nCost;
         }
         set
         {
@@ -186,8 +181,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            int __funcReturn = nDurationHours;
-            return __funcReturn;
+            return nDurationHours;
         }
         set
         {
@@ -201,8 +195,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            int __funcReturn = nMaintenanceInterval;
-            return __funcReturn;
+            return nMaintenanceInterval;
         }
         set
         {
@@ -263,8 +256,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = Functions.AsString(nMaintenanceInterval);
-            return __funcReturn;
+            return Functions.AsString(nMaintenanceInterval);
         }
         set
         {
@@ -279,8 +271,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cIntervalType;
-            return __funcReturn;
+            return cIntervalType;
         }
         set
         {
@@ -341,8 +332,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cMaintenanceDescription;
-            return __funcReturn;
+            return cMaintenanceDescription;
         }
         set
         {
@@ -358,8 +348,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            int __funcReturn = nMaintenanceIntervalHours;
-            return __funcReturn;
+            return nMaintenanceIntervalHours;
         }
         set
         {
@@ -626,8 +615,7 @@ public class TdbMaintenance : DBItem
     {
         get
         {
-            string __funcReturn = cUsedFor;
-            return __funcReturn;
+            return cUsedFor;
         }
     }
     
@@ -667,8 +655,7 @@ public class TdbMaintenance : DBItem
         /// </summary>
         public override __Usual Eval(params __Usual[] a)
         {
-            __Usual __funcReturn = IsLower(Codeblock._BlockArg(a, 0), Codeblock._BlockArg(a, 1));
-            return __funcReturn;
+            return IsLower(Codeblock._BlockArg(a, 0), Codeblock._BlockArg(a, 1));
         }
         
         private __Usual IsLower(__Usual x, __Usual y)
