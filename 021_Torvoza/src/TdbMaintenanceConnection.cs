@@ -35,16 +35,14 @@ public partial class TdbMaintenanceConnection : DBRecord
     /// </summary>
     public override bool Load(SQLQuery oQuery)
     {
-        bool __funcReturn = false;
-        return __funcReturn;
+        return false;
     }
     
     public virtual DBItem Item
     {
         get
         {
-            DBItem __funcReturn = oItem;
-            return __funcReturn;
+            return oItem;
         }
     }
     
@@ -52,8 +50,7 @@ public partial class TdbMaintenanceConnection : DBRecord
     {
         get
         {
-            TdbMaintenance __funcReturn = oMaintenance;
-            return __funcReturn;
+            return oMaintenance;
         }
     }
     
