@@ -96,8 +96,7 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
             return 0;
         }
         TdbMaintenanceConnection oMC = (TdbMaintenanceConnection)(object)oItem;
-        int value = base.GetImageIndex(oMC.Item);
-        return value;
+        return base.GetImageIndex(oMC.Item);
 	}
 	[ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
 	public override __Usual MenuInit(params __Usual[] a)
