@@ -107,8 +107,7 @@ public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
     {
         get
         {
-            EventHandler<int> value = eDialogClosingEvent;
-            return value;
+            return eDialogClosingEvent;
         }
         set
         {
@@ -117,13 +116,11 @@ public class TdbMaintenanceView : ListAndTabWindow, IVulcanDialog
     }
     public override unsafe IntPtr GetHandle()
     {
-        IntPtr value = (IntPtr)this.Handle(new __Usual[ 0 ]);
-        return value;
+        return (IntPtr)this.Handle(new __Usual[ 0 ]);
     }
     public override string GetCaption()
     {
-        string value = (string)this.Caption;
-        return value;
+        return (string)this.Caption;
     }
     /// <summary>
     /// Shows only the given routine, as when it is opened from a system or component list.
