@@ -103,8 +103,7 @@ using Torvoza.Galtenix.Library;
 		{
 			get
 			{
-				bool xRet = lIsReadOnly;
-				return xRet;
+				return lIsReadOnly;
 			}
 		}
 
