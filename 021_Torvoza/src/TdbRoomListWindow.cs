@@ -14,8 +14,7 @@ protected Font ptrFontBold;
 
 public override bool CheckListItemDesc(ListItemDesc oLID)
 {
-	bool lSelect = true;
-	return lSelect;
+	return true;
 }
 
 
