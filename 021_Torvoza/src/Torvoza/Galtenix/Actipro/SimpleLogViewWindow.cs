@@ -16,14 +16,12 @@ namespace Torvoza.Galtenix.Actipro
 
         public override bool Export2Excel()
         {
-            bool bRes = oLogWin.Export2Excel();
-            return bRes;
+            return oLogWin.Export2Excel();
         }
 
         public override bool Export2Word()
         { 
-            bool bRes = ((Vo.Library.ListWindowCommon)oLogWin).Export2Word();
-            return bRes;
+            return ((Vo.Library.ListWindowCommon)oLogWin).Export2Word();
         }
 
 
