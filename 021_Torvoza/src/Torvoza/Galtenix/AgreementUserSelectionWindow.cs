@@ -44,8 +44,7 @@ namespace Torvoza.Galtenix
 			{
 				offeredArticleSpesificationWindow.SetReadOnly(true);
 			}
-			IVulcanDialog result = offeredArticleSpesificationWindow;
-			return result;
+			return offeredArticleSpesificationWindow;
 		}
 
 		public virtual void Start(Project oProject, DBItem oItem, ListWindowCommon oListWindow, bool lForceReload, bool lSetReadOnly, string cType = "")
@@ -123,20 +122,17 @@ namespace Torvoza.Galtenix
 
 		public override bool CheckListItemDesc(ListItemDesc oLID)
 		{
-			bool result = oLID.IncludeItem(2);
-			return result;
+			return oLID.IncludeItem(2);
 		}
 
 		public unsafe override IntPtr GetHandle()
 		{
-			IntPtr result = (IntPtr)this.Handle(new __Usual[0]);
-			return result;
+			return (IntPtr)this.Handle(new __Usual[0]);
 		}
 
 		public override string GetCaption()
 		{
-			string result = (string)base.Caption;
-			return result;
+			return (string)base.Caption;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -148,8 +144,7 @@ namespace Torvoza.Galtenix
 			{
 				this.eDialogClosingEvent((object)this, 0);
 			}
-			__Usual result = base.Destroy(new __Usual[0]);
-			return result;
+			return base.Destroy(new __Usual[0]);
 		}
 
 		public override bool FillDataSavingFirst(__Usual xIn)
@@ -244,8 +239,7 @@ namespace Torvoza.Galtenix
 		{
 			// The detail window saves only if the base save succeeded, because && stops at the
 			// first false.
-			bool result = base.Save(new __Usual[0]) && this.oDetailWindow.Save(new __Usual[0]);
-			return result;
+			return base.Save(new __Usual[0]) && this.oDetailWindow.Save(new __Usual[0]);
 		}
 
 		public override void SetReadOnly(bool lValue)
@@ -332,8 +326,7 @@ namespace Torvoza.Galtenix
 			// redrawing.
 			this.aItems = this.oParentArticle.GetSubComponents(new __Usual[0]);
 			this.RefreshListView(new __Usual[0]);
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -508,8 +501,7 @@ namespace Torvoza.Galtenix
 			// Reloads the list from the article's price corrections and redraws it.
 			this.aItems = this.oOfferedArticle.GetPriceCorrections(new __Usual[0]);
 			this.RefreshListView(new __Usual[0]);
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
