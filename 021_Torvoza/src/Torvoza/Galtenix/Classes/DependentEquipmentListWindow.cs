@@ -82,8 +82,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // Rows whose equipment_list_type_id the project's preferences manager does not return
             // are left out of the list.
-            Vulcan.__Usual retVal = !VulcanRTFuncs.Functions.Empty(oProject.RoomPreferencesManager.EquipmentListTypeByID(((Library.CSQLQuery)oQuery).FieldGetIntByName("equipment_list_type_id")));
-            return retVal;
+            return !VulcanRTFuncs.Functions.Empty(oProject.RoomPreferencesManager.EquipmentListTypeByID(((Library.CSQLQuery)oQuery).FieldGetIntByName("equipment_list_type_id")));
         }
 
         public override __Array GetExtraDataFor(Room oRoom, Vo.Library.SQLQuery oQuery)
@@ -126,8 +125,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 OpenRoomArticleQuantityWindow(oListType);
             }
-            Vulcan.__Usual _Returnvalue = Vulcan.__Usual._NIL;
-            return _Returnvalue;
+            return Vulcan.__Usual._NIL;
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
@@ -152,8 +150,7 @@ namespace Torvoza.Galtenix.Classes
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public override Vulcan.__Usual ListViewMouseButtonDoubleClick(params Vulcan.__Usual[] a)
         {
-            Vulcan.__Usual _Returnvalue = OpenEquipmentList();
-            return _Returnvalue;
+            return OpenEquipmentList();
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oME" })]
