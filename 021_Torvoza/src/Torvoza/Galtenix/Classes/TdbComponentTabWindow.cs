@@ -99,8 +99,7 @@ namespace Torvoza.Galtenix.Classes
         }
         public override bool SaveAll(params Vulcan.__Usual[] uArgs)
         {
-            bool lRet = base.SaveAll();
-            return lRet;
+            return base.SaveAll();
         }
     }
 }
