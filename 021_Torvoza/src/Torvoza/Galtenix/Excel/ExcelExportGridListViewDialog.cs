@@ -109,8 +109,7 @@ using Vulcan.Internal;
             oView = null;
             oViewModel = null;
 
-            __Usual uRet = base.Destroy();
-            return uRet;
+            return base.Destroy();
         }
 
 
