@@ -42,16 +42,14 @@ namespace Vo
 		public virtual __Usual Cancel(params __Usual[] args)
 		{
 			EndDialog((__Usual)0);
-			__Usual retVal = __Usual._NIL;
-			return retVal;
+			return __Usual._NIL;
 		}
 
 		public virtual __Usual OK(params __Usual[] args)
 		{
 			oWin.Save();
 			EndDialog((__Usual)1);
-			__Usual retVal = __Usual._NIL;
-			return retVal;
+			return __Usual._NIL;
 		}
 
 		#endregion       
@@ -66,8 +64,7 @@ namespace Vo
 			this.Caption = (__Usual)(Language.GetLang("LANG_EXISTING_EQUIPMENT") + ": " + aArticle.Name +
 				(!Functions.Empty((__Usual)aArticle.Model) ? " - " + aArticle.Model : "") +
 				" (" + aArticle.Article.ArticleNumber + " - " + aArticle.Article.Name + ")");
-           	bool returnValue = oWin.Load(oItem, lSavingFirst, lForceReload);
-			return returnValue;
+           	return oWin.Load(oItem, lSavingFirst, lForceReload);
 		}
 	}
 }
