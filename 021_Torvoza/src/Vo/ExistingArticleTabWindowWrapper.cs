@@ -42,8 +42,7 @@ namespace Vo
 		public virtual __Usual Cancel(params __Usual[] args)
 		{
 			EndDialog((__Usual)0);
-			__Usual retVal = __Usual._NIL;
-			return retVal;
+			return __Usual._NIL;
 		}
 
 		public virtual __Usual OK(params __Usual[] args)
@@ -52,21 +51,18 @@ namespace Vo
 			// Saves before EndDialog(1), so the dialog result 1 follows a save.
 			ablespenn.Save();
 			EndDialog((__Usual)1);
-			__Usual retVal = __Usual._NIL;
-			return retVal;
+			return __Usual._NIL;
 		}
 
 		public override __Usual QueryClose(params __Usual[] args)
 		{
-			__Usual retVal = oWin.QueryClose();
-			return retVal;
+			return oWin.QueryClose();
 		}
 
 		public virtual bool Save(params __Usual[] args)
 		{
 			// Uses SaveAll on the tab window, which differs from the Save call made by OK.
-			bool retVal = oWin.SaveAll();
-			return retVal;
+			return oWin.SaveAll();
 		}
 	}
 }
