@@ -33,8 +33,7 @@ namespace Vo
 
 		public virtual __Usual ListViewSelectionChanged(params __Usual[] args)
 		{
-			__Usual retVal = __Usual._NIL;
-			return retVal;
+			return __Usual._NIL;
 		}
 
 
