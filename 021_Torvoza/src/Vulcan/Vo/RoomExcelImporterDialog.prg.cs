@@ -35,8 +35,7 @@ namespace Vulcan.Vo
         {
             [MethodImpl(MethodImplOptions.NoOptimization)] get
             {
-                EventHandler<int> dialogClosingEvent = this.eDialogClosingEvent;
-                return dialogClosingEvent;
+                return this.eDialogClosingEvent;
             }
             set
             {
@@ -216,14 +215,12 @@ namespace Vulcan.Vo
 
         public override unsafe IntPtr GetHandle()
         {
-            IntPtr handle = (IntPtr) this.Handle(new __Usual[0]);
-            return handle;
+            return (IntPtr) this.Handle(new __Usual[0]);
         }
 
         public override string GetCaption()
         {
-            string caption = (string) this.Caption;
-            return caption;
+            return (string) this.Caption;
         }
 
         [ClipperCallingConvention(new string[] { "nResult" })]
