@@ -16,8 +16,7 @@ namespace Vulcan.Vo
 
         public virtual Desktop.Common.Dialogs.Legacy.IVulcanDialog BuildWindow(IntPtr oParentPointer, System.Collections.Generic.IEnumerable<object> oDialogParams)
         {
-            Desktop.Common.Dialogs.Legacy.IVulcanDialog window = new RoomExcelImporterDialog(oParentPointer, this.oProject);
-            return window;
+            return new RoomExcelImporterDialog(oParentPointer, this.oProject);
         }
 
         public virtual void Start(Project oProject)
