@@ -17,8 +17,7 @@ namespace renraVo{
 		/// </summary>
 		public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
 		{
-			IVulcanDialog oWindow = new ChangeEvaluationMatrixDialog(oParentPointer, Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.oItem));
-			return oWindow;
+			return new ChangeEvaluationMatrixDialog(oParentPointer, Vulcan.__Usual.op_Implicit(this.oProject), Vulcan.__Usual.op_Implicit(this.oItem));
 		}
 		
 		public virtual void Start(Project oProject, DBRecord oItem)
