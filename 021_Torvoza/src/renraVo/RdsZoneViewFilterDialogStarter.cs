@@ -16,8 +16,7 @@ namespace renraVo
 
         public virtual IVulcanDialog BuildWindow(IntPtr oParentPointer, IEnumerable<object> oDialogParams)
         {
-            IVulcanDialog wnd = new RfpZoneAdminWindow(oParentPointer, oProject);
-            return wnd;
+            return new RfpZoneAdminWindow(oParentPointer, oProject);
         }
 
         public virtual void Start(Project oProject)
