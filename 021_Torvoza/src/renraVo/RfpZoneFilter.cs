@@ -16,8 +16,7 @@ namespace renraVo
           // The filter view type is chosen by the zone's type name, so the item must be a Zone
           // with a zone type.
           Zone oZone = (Zone)oItem;
-          bool lRet = SetViewType(oZone.ZoneType.Name);
-          return lRet;
+          return SetViewType(oZone.ZoneType.Name);
         }
     }
 }
