@@ -40,8 +40,7 @@ namespace renraVo
          oWindow = new FunctionProgramTopWindow((IntPtr)ptrOwner.ToPointer(), __Usual.op_Implicit((Project)ProjectBase.CurrentInstance));
          oWindow.Show();
          // The handle is cast through int, so it is cut to 32 bits in a 64-bit process.
-         IntPtr ptrHandle = new IntPtr((int)oWindow.Handle());
-         return ptrHandle;
+         return new IntPtr((int)oWindow.Handle());
       }
 
       public virtual void Dispose()
