@@ -242,8 +242,7 @@ namespace renraVo{
 			Properties();
 			
 			
-			Vulcan.__Usual ReturnValue = Vulcan.__Usual._NIL;
-			return ReturnValue;
+			return Vulcan.__Usual._NIL;
 		}
 		
 		/// <summary>
