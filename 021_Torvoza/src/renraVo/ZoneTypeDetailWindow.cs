@@ -83,8 +83,7 @@ namespace renraVo
       /// </summary>
       public virtual bool Load(LevelItem oObject, bool lForceReload)
         {
-          bool blnSuccess = this.oViewModel.Load(oObject);
-          return blnSuccess;
+          return this.oViewModel.Load(oObject);
         }
     }
 }
