@@ -520,9 +520,9 @@ namespace Torvoza.Galtenix.Presentation
             }
 
             var oRoomReader = new IfcRoomReader(__Usual.op_Implicit(this.oProject));
-            var num = this.LevelItemVMs.Count - 1;
+            var nLastRow = this.LevelItemVMs.Count - 1;
             // LevelItemVMs is the same list as oAllZoneVMs, so both index the same row.
-            for (int i = 0; i <= num; i++)
+            for (int i = 0; i <= nLastRow; i++)
             {
                 if (Functions.IsInstanceOf(oAllZoneVMs[i], "ZONETYPEVIEWMODEL"))
                 {
@@ -532,19 +532,19 @@ namespace Torvoza.Galtenix.Presentation
                 currentzonevm = (ZoneViewModel)this.LevelItemVMs[i];
                 currentzonevm.IfcSpaces = oRoomReader._GetSpacesForRooms(currentzonevm.Rooms);
                 __Array aIfcSpaces = currentzonevm.IfcSpaces;
-                int num2 = (int)Functions.ALen(aIfcSpaces);
-                currentzonevm.IfcSpaceCount = num2;
+                int nSpaces = (int)Functions.ALen(aIfcSpaces);
+                currentzonevm.IfcSpaceCount = nSpaces;
                 // The counter runs from 1 to the array length, while __GetElement is zero-based,
-                // hence the num3 - 1.
-                int num3 = 1;
-                while (num3 <= num2)
+                // hence the nSpace - 1.
+                int nSpace = 1;
+                while (nSpace <= nSpaces)
                 {
-                    IfcSpace oSpace = (IfcSpace)__Usual.ToObject(aIfcSpaces.__GetElement(num3 - 1));
+                    IfcSpace oSpace = (IfcSpace)__Usual.ToObject(aIfcSpaces.__GetElement(nSpace - 1));
                     // This adds to BimArea rather than setting it. That is correct only because
                     // the row objects are created fresh in RefreshListView. For example, spaces of
                     // 12.5 and 20 give a total of 32.5.
                     currentzonevm.BimArea += global::Library.Functions.FromFloatToSystemDecimal(oSpace.GetProperty(new __Symbol("ACTUALSQM")));
-                    num3 += 1;
+                    nSpace += 1;
                 }
             }
         }
@@ -573,10 +573,10 @@ namespace Torvoza.Galtenix.Presentation
                 return;
             }
 
-            // Children is 1-based in this loop, converted with num - 1 for __GetElement.
-            for (uint num = 1u; num <= checked((uint)oZoneType.Children.Count); num += 1u)
+            // Children is 1-based in this loop, converted with nChild - 1 for __GetElement.
+            for (uint nChild = 1u; nChild <= checked((uint)oZoneType.Children.Count); nChild += 1u)
             {
-                Zone oZone = (Zone)__Usual.ToObject(oZoneType.Children.__GetElement(unchecked((int)num) - 1));
+                Zone oZone = (Zone)__Usual.ToObject(oZoneType.Children.__GetElement(unchecked((int)nChild) - 1));
                 oZone.PropertyChanged += this.oZoneChangedEventHandler;
                 ZoneViewModel oZoneVM = new ZoneViewModel(this, oZone);
                 this.oAllZoneVMs.Add(oZoneVM);
