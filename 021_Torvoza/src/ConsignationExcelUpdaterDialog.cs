@@ -82,12 +82,12 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     public override void AddExtraSettings(DynamicGUIDrawer oDrawer)
     {
         cSelectedIndividualIdOption = OPTION_INDIVIDUAL_ID;
-        __Array array = new __Array();
-        VulcanRTFuncs.Functions.AAdd(array, new __Array(new __Usual[] { OPTION_INDIVIDUAL_ID, OPTION_INDIVIDUAL_ID }));
-        VulcanRTFuncs.Functions.AAdd(array, new __Array(new __Usual[] { OPTION_INDIVIDUAL_NO, OPTION_INDIVIDUAL_NO }));
+        __Array aIdOptions = new __Array();
+        VulcanRTFuncs.Functions.AAdd(aIdOptions, new __Array(new __Usual[] { OPTION_INDIVIDUAL_ID, OPTION_INDIVIDUAL_ID }));
+        VulcanRTFuncs.Functions.AAdd(aIdOptions, new __Array(new __Usual[] { OPTION_INDIVIDUAL_NO, OPTION_INDIVIDUAL_NO }));
         oIndividualIdOptions = new GUIElementComboBox(new __Usual[]
         {
-            array,
+            aIdOptions,
             4,
             new Dimension(new __Usual[] { 210, 20 }),
             "",
@@ -111,14 +111,14 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     {
         ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
         ((MsgLoggerBase)oLogger).CurrentRowAffected = false;
-        string text = "";
+        string cIndividualKey = "";
         if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_ID)
         {
-            text = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualIdAttribute).DataColInRow - 1));
+            cIndividualKey = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualIdAttribute).DataColInRow - 1));
         }
         else if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_NO)
         {
-            text = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualNumberAttribute).DataColInRow - 1));
+            cIndividualKey = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oIndividualNumberAttribute).DataColInRow - 1));
         }
         else
         {
@@ -127,7 +127,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         }
         // A row without an identifier is skipped; the warning appears only when the row still
         // holds other values, so fully blank rows in the sheet pass silently.
-        if (VulcanRTFuncs.Functions.Empty(text))
+        if (VulcanRTFuncs.Functions.Empty(cIndividualKey))
         {
             if (!consignationExcelUpdaterDialog.IsEmptyRow(aRowData))
             {
@@ -137,23 +137,23 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         }
         // A key seen on two or more equipment rows is ambiguous, so the row is logged as an error
         // and skipped rather than written to whichever entry was loaded first.
-        if (oDuplicateDeliveryEquipment.ContainsKey(text))
+        if (oDuplicateDeliveryEquipment.ContainsKey(cIndividualKey))
         {
-            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_MORE_THAN_ONE_INDIVIDUAL_HAS"), cSelectedIndividualIdOption, text));
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_MORE_THAN_ONE_INDIVIDUAL_HAS"), cSelectedIndividualIdOption, cIndividualKey));
             return true;
         }
         ConsignationOrderEquipment consignationOrderEquipment = null;
-        if (oAllDeliveryEquipment.ContainsKey(text))
+        if (oAllDeliveryEquipment.ContainsKey(cIndividualKey))
         {
-            consignationOrderEquipment = oAllDeliveryEquipment[text];
+            consignationOrderEquipment = oAllDeliveryEquipment[cIndividualKey];
         }
         else
         {
-            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_FIND_AN_INDIVIDUAL_WITH"), cSelectedIndividualIdOption, text));
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_FIND_AN_INDIVIDUAL_WITH"), cSelectedIndividualIdOption, cIndividualKey));
             return true;
         }
-        int num = (int)VulcanRTFuncs.Functions.ALen(aAttributes);
-        for (int i = 1; i <= num; i = checked(i + 1))
+        int nAttributes = (int)VulcanRTFuncs.Functions.ALen(aAttributes);
+        for (int i = 1; i <= nAttributes; i = checked(i + 1))
         {
             ImportAttribute importAttribute = (ImportAttribute)__Usual.ToObject(aAttributes.__GetElement(i - 1));
             if (consignationExcelUpdaterDialog.SkipImportAttribute(importAttribute))
@@ -167,7 +167,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             {
                 if (!importAttribute.ImportData(consignationOrderEquipment.Individ, aRowData))
                 {
-                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, cIndividualKey));
                     return false;
                 }
             }
@@ -175,38 +175,38 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             {
                 if (!importAttribute.ImportData(consignationOrderEquipment, aRowData))
                 {
-                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, cIndividualKey));
                     return false;
                 }
             }
             else if (importAttribute == oStatusAttribute)
             {
                 __Usual val = aRowData.__GetElement(importAttribute.DataColInRow - 1);
-                string text3;
+                string cStatus;
                 if (VulcanRTFuncs.Functions.IsNil(val) || VulcanRTFuncs.Functions.Empty(val))
                 {
-                    text3 = string.Empty;
+                    cStatus = string.Empty;
                 }
                 else
                 {
-                    text3 = VulcanRTFuncs.Functions.AsString(val);
+                    cStatus = VulcanRTFuncs.Functions.AsString(val);
                 }
                 // An empty status cell leaves the stored status and the received flag untouched.
-                if (!VulcanRTFuncs.Functions.Empty(text3))
+                if (!VulcanRTFuncs.Functions.Empty(cStatus))
                 {
                     // The lookup ignores case: "Returned" and "returned" both hit the same entry,
                     // and the cell is rewritten with the spelling stored in the status table
                     // before import.
-                    string text4 = text3.ToLower();
-                    if (!oDeliveryEquipmentStatusCodes.ContainsKey(text4))
+                    string cStatusKey = cStatus.ToLower();
+                    if (!oDeliveryEquipmentStatusCodes.ContainsKey(cStatusKey))
                     {
-                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), text3));
+                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), cStatus));
                         return false;
                     }
-                    aRowData.__SetElement(oDeliveryEquipmentStatusCodes[text4], importAttribute.DataColInRow - 1);
+                    aRowData.__SetElement(oDeliveryEquipmentStatusCodes[cStatusKey], importAttribute.DataColInRow - 1);
                     if (!importAttribute.ImportData(consignationOrderEquipment, aRowData))
                     {
-                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                        ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, cIndividualKey));
                         return false;
                     }
                     // Setting a status counts as receipt, so the equipment is marked received
@@ -218,7 +218,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             {
                 if (!importAttribute.ImportData(consignationOrderEquipment.Item, aRowData))
                 {
-                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, text));
+                    ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_COULD_NOT_UPDATE_ATTRIBUTE_FOR_INDIVIDUAL"), importAttribute.Name, cIndividualKey));
                     return false;
                 }
             }
@@ -226,7 +226,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         bool result;
         // Change flags are read before saving, because a row counts as updated only if something
         // actually changed; an unchanged row is still saved but not counted.
-        bool flag = consignationOrderEquipment.HasChanged || consignationOrderEquipment.Individ.HasChanged || consignationOrderEquipment.Item.HasChanged;
+        bool lChanged = consignationOrderEquipment.HasChanged || consignationOrderEquipment.Individ.HasChanged || consignationOrderEquipment.Item.HasChanged;
         // Equipment, individual and item are saved in this order and the first failure stops the
         // rest, so earlier objects may already be stored when a later save fails.
         if (!consignationOrderEquipment.Save())
@@ -246,7 +246,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         }
         else
         {
-            if (flag)
+            if (lChanged)
             {
                 ((ImportAndUpdateMsgLogger)oLogger).IncreaseImportedRows(1);
             }
@@ -294,47 +294,47 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         ConsignationManager consignationManager = (ConsignationManager)oProject.ConsignationManager;
         ConsignationEquipmentFilter consignationEquipmentFilter = new ConsignationEquipmentFilter();
         __Array equipmentWithFilter = consignationManager.GetEquipmentWithFilter(consignationEquipmentFilter);
-        bool flag = false;
-        bool flag2 = false;
+        bool lByIndividualId = false;
+        bool lByIndividualNo = false;
         // If the option matches neither choice, both flags stay false and every entry gets the
         // empty key; ImportRow never looks that key up because it skips empty identifiers.
         if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_ID)
         {
-            flag = true;
+            lByIndividualId = true;
         }
         else if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_NO)
         {
-            flag2 = true;
+            lByIndividualNo = true;
         }
         oAllDeliveryEquipment = new Dictionary<string, ConsignationOrderEquipment>();
         oDuplicateDeliveryEquipment = new Dictionary<string, ConsignationOrderEquipment>();
-        string text = "";
-        int num = (int)VulcanRTFuncs.Functions.ALen(equipmentWithFilter);
-        for (int i = 1; i <= num; i = checked(i + 1))
+        string cIndividualKey = "";
+        int nEquipment = (int)VulcanRTFuncs.Functions.ALen(equipmentWithFilter);
+        for (int i = 1; i <= nEquipment; i = checked(i + 1))
         {
             ConsignationOrderEquipment consignationOrderEquipment = (ConsignationOrderEquipment)__Usual.ToObject(equipmentWithFilter.__GetElement(i - 1));
             if (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(consignationOrderEquipment.Individ)))
             {
                 continue;
             }
-            if (flag)
+            if (lByIndividualId)
             {
-                text = VulcanRTFuncs.Functions.AsString(((Occurrence)consignationOrderEquipment.Individ).ID);
+                cIndividualKey = VulcanRTFuncs.Functions.AsString(((Occurrence)consignationOrderEquipment.Individ).ID);
             }
-            else if (flag2)
+            else if (lByIndividualNo)
             {
-                text = consignationOrderEquipment.Individ.ArticleNo;
+                cIndividualKey = consignationOrderEquipment.Individ.ArticleNo;
             }
-            if (oAllDeliveryEquipment.ContainsKey(text))
+            if (oAllDeliveryEquipment.ContainsKey(cIndividualKey))
             {
-                if (!oDuplicateDeliveryEquipment.ContainsKey(text))
+                if (!oDuplicateDeliveryEquipment.ContainsKey(cIndividualKey))
                 {
-                    oDuplicateDeliveryEquipment.Add(text, consignationOrderEquipment);
+                    oDuplicateDeliveryEquipment.Add(cIndividualKey, consignationOrderEquipment);
                 }
             }
             else
             {
-                oAllDeliveryEquipment.Add(text, consignationOrderEquipment);
+                oAllDeliveryEquipment.Add(cIndividualKey, consignationOrderEquipment);
             }
         }
     }
@@ -389,18 +389,18 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         oCommentAttribute = new SimpleImportAttribute(Languages.Language.GetLang("LANG_COMMENT"), new __Symbol("COMMENT"), "C", oProject);
         oCommentAttribute.IsMandatory = false;
         // This order sets the order in which attributes are listed and processed for each row.
-        __Array array = new __Array();
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oIndividualIdAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oIndividualNumberAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oArticleNameAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oModelNameAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oFabricateAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oRegistrationNumberAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oSerialNumberAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oBarcodeAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oStatusAttribute));
-        VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(oCommentAttribute));
-        return array;
+        __Array aAttributes = new __Array();
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oIndividualIdAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oIndividualNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oArticleNameAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oModelNameAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oFabricateAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oRegistrationNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oSerialNumberAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oBarcodeAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oStatusAttribute));
+        VulcanRTFuncs.Functions.AAdd(aAttributes, __Usual.op_Implicit(oCommentAttribute));
+        return aAttributes;
     }
 
     [ClipperCallingConvention(new string[] { "oControlEvent" })]
@@ -435,22 +435,22 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     public override bool _ValidateImportAttributes(__Array aAttribs)
     {
         ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
-        bool flag = base._ValidateImportAttributes(aAttribs);
-        string text = "";
-        text = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
+        bool lValid = base._ValidateImportAttributes(aAttribs);
+        string cOption = "";
+        cOption = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
         // An unrecognised option stops the import before any row is read.
-        if (text == OPTION_INDIVIDUAL_ID || text == OPTION_INDIVIDUAL_NO)
+        if (cOption == OPTION_INDIVIDUAL_ID || cOption == OPTION_INDIVIDUAL_NO)
         {
-            cSelectedIndividualIdOption = text;
+            cSelectedIndividualIdOption = cOption;
         }
         else
         {
-            ((MsgLoggerBase)oLogger).LogErr("Invalid individual identification option selected: '" + text + "'");
+            ((MsgLoggerBase)oLogger).LogErr("Invalid individual identification option selected: '" + cOption + "'");
             return false;
         }
         consignationExcelUpdaterDialog.LoadDeliveryEquipmentStatuses();
         consignationExcelUpdaterDialog.LoadDeliveryEquipmentMaps();
-        return flag;
+        return lValid;
     }
 
     protected override MsgLoggerShowsMessagesBase CreateMsgLogger()
@@ -477,16 +477,16 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     /// </summary>
     private bool GetValidatedStatus(ImportAttribute oAttribute, __Array aRowData)
     {
-        string text = "";
-        text = VulcanRTFuncs.Functions.AsString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
+        string cStatus = "";
+        cStatus = VulcanRTFuncs.Functions.AsString(aRowData.__GetElement(oAttribute.DataColInRow - 1));
         bool result;
-        if (oDeliveryEquipmentStatusCodes.ContainsKey(text))
+        if (oDeliveryEquipmentStatusCodes.ContainsKey(cStatus))
         {
             result = true;
         }
         else
         {
-            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), text));
+            ((MsgLoggerBase)oLogger).LogErr(string.Format(Languages.Language.GetLang("LANG_INVALID_STATUS_FOR_INDIVIDUAL"), cStatus));
             result = false;
         }
         return result;
@@ -514,23 +514,23 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     /// </summary>
     private void LoadDeliveryEquipmentStatuses()
     {
-        string text = "";
+        string cQuery = "";
         oDeliveryEquipmentStatusCodes = new Dictionary<string, string>();
-        text = "SELECT status FROM consignation_equipment_status_option ORDER BY position ASC";
-        SQLQuery sQLQuery = new SQLQuery(oProject.Connection, text, new __Array(new __Usual[] { oProject.Number }), false);
-        if (!sQLQuery.Success)
+        cQuery = "SELECT status FROM consignation_equipment_status_option ORDER BY position ASC";
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, cQuery, new __Array(new __Usual[] { oProject.Number }), false);
+        if (!oQuery.Success)
         {
-            sQLQuery.Close();
+            oQuery.Close();
             return;
         }
-        while (!sQLQuery.EOF)
+        while (!oQuery.EOF)
         {
-            string text2 = Library.Functions.FromDBToString(sQLQuery.FieldGetByName("status"));
-            string text3 = text2.ToLower();
-            oDeliveryEquipmentStatusCodes.Add(text3, text2);
-            sQLQuery.Skip(1);
+            string cStatus = Library.Functions.FromDBToString(oQuery.FieldGetByName("status"));
+            string cStatusKey = cStatus.ToLower();
+            oDeliveryEquipmentStatusCodes.Add(cStatusKey, cStatus);
+            oQuery.Skip(1);
         }
-        sQLQuery.Close();
+        oQuery.Close();
     }
 
     /// <summary>
