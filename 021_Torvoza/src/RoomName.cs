@@ -659,10 +659,10 @@ public abstract class FileImportDialog : DialogWithProgressWindow
     /// </summary>
     public virtual void _GetFiles(string cPath, bool lFollowSubDirs, string cFileExtentions, Array aFilesRes)
     {
-        Array array;
-        uint num;
-        string text = "";
-        string text2 = "";
+        Array aEntries;
+        uint nEntry;
+        string cFilePath = "";
+        string cExtension = "";
         // A trailing backslash is ensured so that names can be appended directly.
         if (Functions.Right(cPath, 1u) != "\\")
         {
@@ -671,29 +671,29 @@ public abstract class FileImportDialog : DialogWithProgressWindow
 
         // The 16 attribute makes the listing include directories, which are recognised by "D" in
         // column 5 and recursed into only when lFollowSubDirs is set.
-        array = Functions.Directory(cPath, 16u);
-        uint num2 = Functions.ALen(array);
-        for (num = 1u; num <= num2; num += 1u)
+        aEntries = Functions.Directory(cPath, 16u);
+        uint nEntries = Functions.ALen(aEntries);
+        for (nEntry = 1u; nEntry <= nEntries; nEntry += 1u)
         {
             // Skipping "." and ".." stops endless recursion.
-            if (array.__GetElement(new int[] { (int)num - 1, 0 }) != "." && array.__GetElement(new int[] { (int)num - 1, 0 }) != "..")
+            if (aEntries.__GetElement(new int[] { (int)nEntry - 1, 0 }) != "." && aEntries.__GetElement(new int[] { (int)nEntry - 1, 0 }) != "..")
             {
-                text = (string)((Usual)cPath + array.__GetElement(new int[] { (int)num - 1, 0 }));
-                if (array.__GetElement(new int[] { (int)num - 1, 4 }) == "D")
+                cFilePath = (string)((Usual)cPath + aEntries.__GetElement(new int[] { (int)nEntry - 1, 0 }));
+                if (aEntries.__GetElement(new int[] { (int)nEntry - 1, 4 }) == "D")
                 {
                     if (lFollowSubDirs)
                     {
                         // The trailing backslash is passed in, so the check above does not add a
                         // second one.
-                        _GetFiles(text + "\\", lFollowSubDirs, cFileExtentions, aFilesRes);
+                        _GetFiles(cFilePath + "\\", lFollowSubDirs, cFileExtentions, aFilesRes);
                     }
                 }
                 else
                 {
-                    text2 = Functions.Upper(Path.GetExtension(text));
-                    if (Functions.InStr(text2, cFileExtentions) || cFileExtentions == "")
+                    cExtension = Functions.Upper(Path.GetExtension(cFilePath));
+                    if (Functions.InStr(cExtension, cFileExtentions) || cFileExtentions == "")
                     {
-                        Functions.AAdd(aFilesRes, text);
+                        Functions.AAdd(aFilesRes, cFilePath);
                     }
                 }
             }
