@@ -42,8 +42,8 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
         if(oMaitenance.IsNew) {
             oMaitenance.Save();
         }
-        __Usual[] value = new __Usual[] { new __Usual(this), new __Usual(this.oProject) };
-		TdbChooseSystemAndComponentDialog oSysAndCompWin = new TdbChooseSystemAndComponentDialog(value);
+        __Usual[] aDialogArgs = new __Usual[] { new __Usual(this), new __Usual(this.oProject) };
+		TdbChooseSystemAndComponentDialog oSysAndCompWin = new TdbChooseSystemAndComponentDialog(aDialogArgs);
         // Only editable systems and components are offered for linking.
         oSysAndCompWin.SearchOnlyEditable = true;
         oSysAndCompWin.Caption = "Velg system / komponent å knytte vedlikeholdsrutinen til";
@@ -53,8 +53,8 @@ public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldS
             uint upperBound = VulcanRTFuncs.Functions.ALen(aItems);
             // The array is 1-based, so element i is read at index i - 1.
             for(uint i = 1; i <= upperBound; i = i + 1) {
-                __Usual[] value2 = new __Usual[] { aItems.__GetElement((int)i - 1), new __Usual(oMaitenance), new __Usual(this.oProject) };
-                TdbMaintenanceConnection oC = new TdbMaintenanceConnection(value2);
+                __Usual[] aConnectionArgs = new __Usual[] { aItems.__GetElement((int)i - 1), new __Usual(oMaitenance), new __Usual(this.oProject) };
+                TdbMaintenanceConnection oC = new TdbMaintenanceConnection(aConnectionArgs);
                 if(oC.Save()) {
                     // Each connection takes the editable flag of the item it was made for.
                     oC.Editable = (bool)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(aItems.__GetElement((int)i - 1)), "Editable");
