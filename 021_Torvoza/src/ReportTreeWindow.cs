@@ -493,9 +493,9 @@ public class ReportTreeWindow : LevelItemTreeWindow
         }
         IList<MIDAFEN2ExcelExport> exports = LoadNewExcelExports();
 
-        for (Int32 i2 = 0; i2 <= exports.Count - 1; i2++)
+        for (Int32 nExport = 0; nExport <= exports.Count - 1; nExport++)
         {
-            MIDAFEN2ExcelExport oExcelExport = exports[i2];
+            MIDAFEN2ExcelExport oExcelExport = exports[nExport];
             // New items need an explicit parent id, because AddLevelItem places them by
             // ParentStrId.
             oExcelExport.ParentStrId = ((LevelItem) oProjectExcelExportLevel).StrId;
