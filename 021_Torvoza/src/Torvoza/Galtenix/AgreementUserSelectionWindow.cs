@@ -99,19 +99,19 @@ namespace Torvoza.Galtenix
 		public override __Usual QueryClose(params __Usual[] a)
 		{
 			__Usual result;
-			__Usual u_Usual = default(__Usual);
+			__Usual uEvent = default(__Usual);
 			if (a != null && a.Length > 0)
 			{
-				u_Usual = a[0];
+				uEvent = a[0];
 			}
 			// The detail window is asked only if the tab window agrees to close, so a refusal from
 			// the base stops the check early.
-			bool num = (bool)base.QueryClose(u_Usual);
-			if (num)
+			bool lCanClose = (bool)base.QueryClose(uEvent);
+			if (lCanClose)
 			{
-				num = (bool)this.oDetailWindow.QueryClose(new __Usual[0]);
+				lCanClose = (bool)this.oDetailWindow.QueryClose(new __Usual[0]);
 			}
-			result = (__Usual)num;
+			result = (__Usual)lCanClose;
 			return result;
 		}
 
@@ -176,7 +176,7 @@ namespace Torvoza.Galtenix
 
 		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
-			bool flag = base.Load(oItem, lSavingFirst, lForceReload);
+			bool lLoaded = base.Load(oItem, lSavingFirst, lForceReload);
 			// The item must be an OfferedArticle; any other DBItem throws here.
 			OfferedArticle offeredArticle = (OfferedArticle)oItem;
 
@@ -204,7 +204,7 @@ namespace Torvoza.Galtenix
 				(__Usual) 1090
 				});
 			}
-			return flag;
+			return lLoaded;
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
