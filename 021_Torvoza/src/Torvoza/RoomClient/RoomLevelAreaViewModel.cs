@@ -719,18 +719,18 @@ namespace Torvoza.RoomClient
 
     private void UpdateVisibleLevelItemVMs(params __Usual[] aArgs)
     {
-      __Usual usual = (__Usual) false;
+      __Usual uWholeProject = (__Usual) false;
       if (Functions.IsInstanceOfUsual((__Usual) (object) this.oLoadedRoomLevel, "ROOMLEVELTOPITEM"))
-        usual = (__Usual) true;
+        uWholeProject = (__Usual) true;
       this.oVisibleLevelItemVMs = new List<LevelItemAreaViewModel>();
       foreach (LevelItemAreaViewModel oAllLevelItemVm in this.oAllLevelItemVMs)
       {
         // Top item and non-matching rows are shown only in whole-project mode with the top-item
         // toggle on. Room levels are shown when their depth is within the selected structure
         // depth.
-        if (Functions.IsInstanceOfUsual((__Usual) (object) oAllLevelItemVm, "NONMATCHINGSPACESVIEWMODEL") && (bool) usual && this.lShowRoomLevelTopItem)
+        if (Functions.IsInstanceOfUsual((__Usual) (object) oAllLevelItemVm, "NONMATCHINGSPACESVIEWMODEL") && (bool) uWholeProject && this.lShowRoomLevelTopItem)
           this.oVisibleLevelItemVMs.Add(oAllLevelItemVm);
-        else if (Functions.IsInstanceOfUsual((__Usual) (object) oAllLevelItemVm, "ROOMLEVELTOPITEMVIEWMODEL") && (bool) usual && this.lShowRoomLevelTopItem)
+        else if (Functions.IsInstanceOfUsual((__Usual) (object) oAllLevelItemVm, "ROOMLEVELTOPITEMVIEWMODEL") && (bool) uWholeProject && this.lShowRoomLevelTopItem)
           this.oVisibleLevelItemVMs.Add(oAllLevelItemVm);
         else if (Functions.IsInstanceOfUsual((__Usual) (object) oAllLevelItemVm, "ROOMLEVELVIEWMODEL") && oAllLevelItemVm.Level.Depth <= this.nSelectedFunctionStructureDepth)
           this.oVisibleLevelItemVMs.Add(oAllLevelItemVm);
