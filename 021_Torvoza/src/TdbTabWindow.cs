@@ -47,10 +47,10 @@ using Functions = VulcanRTFuncs.Functions;
 
             flags = oWindow.GetFlagsWithPlacement(cPlacement);
 
-            int num = flags.Count - 1;
+            int nLastFlag = flags.Count - 1;
             // Flags are walked in list order, so a later flag's InsertTab position is applied to
             // the tabs left by earlier ones.
-            for (int i = 0; i <= num; i++)
+            for (int i = 0; i <= nLastFlag; i++)
             {
                 oFlag = flags[i];
 
