@@ -111,11 +111,11 @@ public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialog
         }
         // The row id comes from the ID column of the selected item; the delete removes only that
         // one row.
-        int num = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
+        int nRuleId = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
         cSQLConnection connection = oProject!.Connection;
-        string sQLEXPR = "DELETE FROM rfp_article_constraint WHERE id=?";
-        __Array __ArrayInitializer = new __Array(new __Usual[] { (__Usual)num });
-        SQLQuery cSQLQuery = new SQLQuery(connection, sQLEXPR, __ArrayInitializer, (__Usual)false);
+        string cQuery = "DELETE FROM rfp_article_constraint WHERE id=?";
+        __Array aParams = new __Array(new __Usual[] { (__Usual)nRuleId });
+        SQLQuery cSQLQuery = new SQLQuery(connection, cQuery, aParams, (__Usual)false);
         ((CSQLQuery)cSQLQuery)!.Close();
         // The list is reloaded from the database after the delete rather than removing the item
         // locally.
