@@ -96,14 +96,12 @@ namespace WindowsLib.ProjectWindows
 		{
 			this.oRoom = (AbstractRoom) oRoom;
 			this.Caption = (__Usual) (Language.GetLang("LANG_ROOM_SURFACE_TREATMENT")+": "+this.oRoom.RoomFunctionNumber);
-			bool _tmp9 = default(bool);
 			// Room and caption are set before the flat window loads, so they change even when its
 			// load returns false.
 			bool lReturn = this.oFlatWindow.Load((DBItem) this.oRoom, lSaveFirst);
 			// Runs after the load so the toolbar state reflects the newly loaded room.
 			this.DisableEnableToolBarItems();
-			_tmp9 = lReturn;
-			return _tmp9;
+			return lReturn;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -141,11 +139,9 @@ namespace WindowsLib.ProjectWindows
 		{
 			// oEvent is optional; with no argument the default value is passed on.
 			__Usual oEvent = (_ != null && _.Length>=1 ? _[0] : default(__Usual));
-			__Usual _tmp19 = default(__Usual);
 			// The flat window alone decides whether closing may go ahead.
 			__Usual lReturn = this.oFlatWindow.QueryClose(oEvent);
-			_tmp19 = lReturn;
-			return _tmp19;
+			return lReturn;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -207,16 +203,12 @@ namespace WindowsLib.ProjectWindows
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool _tmp2 = default(bool);
-			_tmp2 = false;
-			return _tmp2;
+			return false;
 		}
 
 		public override bool Save()
 		{
-			bool _tmp2 = default(bool);
-			_tmp2 = false;
-			return _tmp2;
+			return false;
 		}
 
 	}
