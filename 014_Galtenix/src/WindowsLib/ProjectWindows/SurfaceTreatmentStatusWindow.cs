@@ -79,17 +79,17 @@ namespace WindowsLib.ProjectWindows
 					oRoom = oIfcSpace.Room;
 				}
 			}
-			bool _tmp15 = default(bool);
+			bool lLoaded = default(bool);
 			if (VulcanRTFuncs.Functions.Empty((__Usual) (object) oRoom))
 			{
-				_tmp15 = false;
+				lLoaded = false;
 			}
 			else
 			{
 				// A resolved room is always loaded with the save-first flag set.
-				_tmp15 = this.Load((DBItem) oRoom, true);
+				lLoaded = this.Load((DBItem) oRoom, true);
 			}
-			return _tmp15;
+			return lLoaded;
 		}
 
 		public virtual bool Load(DBItem oRoom, bool lSaveFirst)
