@@ -145,16 +145,16 @@ namespace JrxmlUI
 				jrxmlReportManager.RunReportShowDialog(oReport.ReportID, oRoom);
 				return;
 			}
-			string str = "";
-			str = oReport.ExtraOption;
+			string cReportOptions = "";
+			cReportOptions = oReport.ExtraOption;
 			// Report options are passed as a query-style string: the report's own options, then
 			// the room number, then the filter if one is active.
-			str += "&room-number=" + oRoom.RoomFunctionNumber;
+			cReportOptions += "&room-number=" + oRoom.RoomFunctionNumber;
 			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter)))
 			{
-				str = str + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
+				cReportOptions = cReportOptions + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
 			}
-			jrxmlReportManager.RunReport(oReport.ReportID, str);
+			jrxmlReportManager.RunReport(oReport.ReportID, cReportOptions);
 		}
 
 		public virtual void Export2Word()
@@ -229,8 +229,8 @@ namespace JrxmlUI
 				}
 				else
 				{
-					bool flag = base.Save();
-					if (flag)
+					bool lSaved = base.Save();
+					if (lSaved)
 					{
 						changeListManager.CommitLogToChangeList();
 					}
@@ -238,7 +238,7 @@ namespace JrxmlUI
 					{
 						changeListManager.RollbackLogToChangeList();
 					}
-					result = flag;
+					result = lSaved;
 				}
 			}
 			else
