@@ -48,8 +48,8 @@ public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialog
         cSQLConnection connection = oProject!.Connection;
         // The placeholders %1 and %2 are filled with the localized yes/no words, so
         // lang_count_down shows text instead of the boolean count_down.
-        string sQLEXPR = "SELECT get_rfp_field_name(rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no) as rfp_field, get_article_field_name(article_flag_no, article_group_no, article_group_element_no, article_field_no) as article_field, (CASE WHEN count_down=TRUE THEN '%1' ELSE '%2' END) AS lang_count_down, * FROM rfp_article_constraint ORDER BY id";
-        SQLQuery sqlQuery = new SQLQuery(connection, global::Library.Functions.StringMergeArray(sQLEXPR, new __Array(new __Usual[] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ANSWER_NO") })), (__Array)null, (__Usual)false);
+        string cQuery = "SELECT get_rfp_field_name(rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no) as rfp_field, get_article_field_name(article_flag_no, article_group_no, article_group_element_no, article_field_no) as article_field, (CASE WHEN count_down=TRUE THEN '%1' ELSE '%2' END) AS lang_count_down, * FROM rfp_article_constraint ORDER BY id";
+        SQLQuery sqlQuery = new SQLQuery(connection, global::Library.Functions.StringMergeArray(cQuery, new __Array(new __Usual[] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ANSWER_NO") })), (__Array)null, (__Usual)false);
         // The cursor stays at Pointer(5) when the query fails; it is only reset on success.
         if (!((CSQLQuery)sqlQuery!).Success)
         {
