@@ -327,9 +327,9 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		if (((MsgLoggerBase)oLogger).AffectedRows > 0 && IncludeDynamicAttributeInImport())
 		{
 			string cmdTxt = "INSERT INTO rfp_data_std_room(flag_no, group_no, group_element_no, field_no, logical_data, room) SELECT DISTINCT f1.flag_no, f1.group_no, f1.group_element_no, f1.field_no, true, d2.room FROM rfp_field f1, rfp_field f2, rfp_data_std_room d2 WHERE f1.type='l' AND f1.flag_no=f2.flag_no AND trim(f2.disabled_by[3])=f1.group_no and trim(f2.disabled_by[2]) = f1.group_element_no and trim(f2.disabled_by[1]) = f1.field_no AND d2.flag_no=f2.flag_no and d2.group_no=f2.group_no AND d2.group_element_no=f2.group_element_no AND d2.field_no=f2.field_no AND NOT EXISTS (select * from rfp_data_std_room d1 WHERE d1.flag_no=f1.flag_no and d1.group_no=f1.group_no AND d1.group_element_no=f1.group_element_no AND d1.field_no=f1.field_no AND d1.room=d2.room)";
-			Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, cmdTxt, (__Array)null);
-			lSuccess = sQLQuery.Success;
-			((CSQLQuery)sQLQuery).Close();
+			Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, cmdTxt, (__Array)null);
+			lSuccess = oQuery.Success;
+			((CSQLQuery)oQuery).Close();
 		}
 		// The sequence is written back even if earlier steps failed. Because of the && order, it
 		// is skipped only when base.AfterImport fails first.
@@ -482,7 +482,7 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 	[ClipperCallingConvention(new string[] { })]
 	private void LoadRoomMaps(params __Usual[] a)
 	{
-		string sQL = "";
+		string cQuery = "";
 		// The maps are rebuilt on each validation. oAllRoomsByKey keeps the first room for each
 		// key and oDuplicateRooms records keys seen again. oAllRoomsByCode is always keyed by
 		// code, whatever the chosen option.
@@ -504,17 +504,17 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 		{
 			lByCode = true;
 		}
-		sQL = "SELECT * FROM standard_room s ORDER BY room_func_no";
-		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, sQL, null, false);
+		cQuery = "SELECT * FROM standard_room s ORDER BY room_func_no";
+		Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, cQuery, null, false);
 		// On query failure the maps stay empty. ImportRow then sees no rooms and no duplicates.
-		if (!sQLQuery.Success)
+		if (!oQuery.Success)
 		{
-			((CSQLQuery)sQLQuery).Close();
+			((CSQLQuery)oQuery).Close();
 			return;
 		}
-		while (!((CSQLQuery)sQLQuery).EOF)
+		while (!((CSQLQuery)oQuery).EOF)
 		{
-			StandardRoom standardRoom = new StandardRoom(global::Library.Functions.FromDBToInt(sQLQuery.FieldGetByName("id")), oProject);
+			StandardRoom standardRoom = new StandardRoom(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("id")), oProject);
 			string roomFunctionNumber = ((AbstractRoom)standardRoom).RoomFunctionNumber;
 			string cKey = "";
 			if (lByCode)
@@ -540,23 +540,23 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 			{
 				oAllRoomsByCode.Add(roomFunctionNumber, standardRoom);
 			}
-			((CSQLQuery)sQLQuery).Skip(1);
+			((CSQLQuery)oQuery).Skip(1);
 		}
-		((CSQLQuery)sQLQuery).Close();
+		((CSQLQuery)oQuery).Close();
 	}
 
 	private bool ReadCurrentId(string cSequenceName)
 	{
 		// nextval hands out a fresh id. Each new room adds 1, so after three imports nCurrentId is
 		// the starting value + 3.
-		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT nextval(?)", new __Array(new __Usual[] { cSequenceName }));
-		if (!sQLQuery.Success)
+		Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT nextval(?)", new __Array(new __Usual[] { cSequenceName }));
+		if (!oQuery.Success)
 		{
-			((CSQLQuery)sQLQuery).Close();
+			((CSQLQuery)oQuery).Close();
 			return false;
 		}
-		nCurrentId = (int)sQLQuery.FieldGet(1);
-		((CSQLQuery)sQLQuery).Close();
+		nCurrentId = (int)oQuery.FieldGet(1);
+		((CSQLQuery)oQuery).Close();
 		return true;
 	}
 
@@ -564,13 +564,13 @@ public class StandardRoomExcelImporterDialog : ExcelUpdaterDialog
 	{
 		// setval stores the next unused id, so the next nextval returns one past it and the last
 		// handed-out value is skipped.
-		Vo.Library.SQLQuery sQLQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT setval(?,?)", new __Array(new __Usual[] { cSequenceName, nCurrentId }));
-		if (!sQLQuery.Success)
+		Vo.Library.SQLQuery oQuery = new Vo.Library.SQLQuery(((ProjectBase)oProject).Connection, "SELECT setval(?,?)", new __Array(new __Usual[] { cSequenceName, nCurrentId }));
+		if (!oQuery.Success)
 		{
-			((CSQLQuery)sQLQuery).Close();
+			((CSQLQuery)oQuery).Close();
 			return false;
 		}
-		((CSQLQuery)sQLQuery).Close();
+		((CSQLQuery)oQuery).Close();
 		return true;
 	}
 
