@@ -313,11 +313,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Room)))
 				{
 					string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-					string text = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
+					string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
 					__Usual[] values = new __Usual[2];
 					values[0] = (__Usual)((AbstractRoom)existingArticle.Room).RoomFunctionNumber;
 					values[1] = (__Usual)((AbstractRoom)(Room)(object)oItem).RoomFunctionNumber;
-					if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+					if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 					{
 						return;
 					}
@@ -386,11 +386,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			if (articleDiffers)
 			{
 				string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-				string text = Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE");
+				string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE");
 				__Usual[] values = new __Usual[2];
 				values[0] = (__Usual)existingArticle.Article.ArticleNumber;
 				values[1] = (__Usual)((ArticleOccurrence)occurrence).Article.ArticleNumber;
-				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 				{
 					return;
 				}
@@ -407,11 +407,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			if (roomDiffers)
 			{
 				string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-				string text = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
+				string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
 				__Usual[] values = new __Usual[2];
 				values[0] = (__Usual)((AbstractRoom)existingArticle.Room).RoomFunctionNumber;
 				values[1] = (__Usual)((AbstractRoomArticleOccurrence)occurrence).Room.RoomFunctionNumber;
-				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 				{
 					return;
 				}
