@@ -87,9 +87,9 @@ public class ArticleDocumentImporterDialog : ArticleImporterDialog, IVulcanDialo
 			cArticleNrComplete = System.IO.Path.GetFileNameWithoutExtension(cFilePath);
 			aArticles = null;
 			if (string.IsNullOrEmpty(splitChars[0]) == false) {
-				foreach (string str in cArticleNrComplete.Split(splitChars, StringSplitOptions.RemoveEmptyEntries)) {
-					if (oAllArticles.ContainsKey(str))
-						aArticles = oAllArticles[str] as Vulcan.__Array;
+				foreach (string cArticleNr in cArticleNrComplete.Split(splitChars, StringSplitOptions.RemoveEmptyEntries)) {
+					if (oAllArticles.ContainsKey(cArticleNr))
+						aArticles = oAllArticles[cArticleNr] as Vulcan.__Array;
 				}
 			}
 			else if (oAllArticles.ContainsKey(cArticleNrComplete)) {
