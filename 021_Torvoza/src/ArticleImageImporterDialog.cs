@@ -89,9 +89,9 @@ using ArticleImporterDialog = Torvoza.Galtenix.Desktop.Articles.ArticleImporterD
 				// and the last part that matches wins. For example "A1_B2.jpg" split on "_" uses
 				// B2 if both exist.
 				if (string.IsNullOrEmpty(splitChars[0]) == false) {
-					foreach (string str in cArticleNrComplete.Split(splitChars, StringSplitOptions.RemoveEmptyEntries)) {
-						if (oAllArticles.ContainsKey(str))
-							aArticles = oAllArticles[str] as Vulcan.__Array;
+					foreach (string cArticleNr in cArticleNrComplete.Split(splitChars, StringSplitOptions.RemoveEmptyEntries)) {
+						if (oAllArticles.ContainsKey(cArticleNr))
+							aArticles = oAllArticles[cArticleNr] as Vulcan.__Array;
 					}
 				}
 				else if (oAllArticles.ContainsKey(cArticleNrComplete)) {
