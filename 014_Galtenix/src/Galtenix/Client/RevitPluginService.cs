@@ -120,8 +120,8 @@ namespace Galtenix.Client
             catch (Exception e)
             {
                 // Shows the inner exception's message when there is one, else the outer message.
-                string text = e.InnerException != null ? e.InnerException.Message : e.Message;
-                messageBoxService.Error($"Revit registration failed:\n{text}");
+                string errorMessage = e.InnerException != null ? e.InnerException.Message : e.Message;
+                messageBoxService.Error($"Revit registration failed:\n{errorMessage}");
             }
         }
 
@@ -142,8 +142,8 @@ namespace Galtenix.Client
             }
             catch (Exception e)
             {                     
-                string text = e.InnerException != null ? e.InnerException.Message : e.Message;
-                messageBoxService.Error($"Revit unregistration failed:\n{text}");
+                string errorMessage = e.InnerException != null ? e.InnerException.Message : e.Message;
+                messageBoxService.Error($"Revit unregistration failed:\n{errorMessage}");
             }
         }
 
