@@ -867,7 +867,7 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual bool CreateCopiedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
         bool result;
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         int nStandardRoomID = this.SelectStandardRoomSurfaceTreatmentTemplate(new __Usual[0]);
         if (nStandardRoomID == 0)
         {
@@ -875,10 +875,10 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         }
         else
         {
-            uint aLen = VulcanRTFuncs.Functions.ALen(array);
+            uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
             for (uint i = 1; i <= aLen; i += 1)
             {
-                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
                 // Only rooms with no surface treatment (type 0) get a copy. The first room that
                 // already has one stops the loop, but only if a window is given. Rooms copied
                 // before that stay copied.
@@ -899,13 +899,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateDerivedEquipment(__Usual uRoom, EquipmentListType oListType)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Type 0 rooms share one template, which is chosen only for the first such room.
             // Cancelling that choice returns false, and rooms handled earlier stay changed. Type 2
             // rooms are rebuilt from their own current standard room. Any other type stops the
@@ -944,13 +944,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateDerivedRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Type 0 rooms take one shared template, type 2 rooms keep their own RFPStandardRoom,
             // and other types are errors.
             if (room.RFPType == 0)
@@ -984,13 +984,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateDerivedRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Type 0 rooms share one chosen template, and type 2 rooms are rebuilt from their own
             // standard room.
             if (room.RoomSurfaceTreatmentType == 0)
@@ -1093,8 +1093,8 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual bool CreateStandardAll(__Usual uRooms)
     {
         bool result;
-        __Array array = this.RoomInputArray(uRooms);
-        if (VulcanRTFuncs.Functions.Empty(array))
+        __Array aRooms = this.RoomInputArray(uRooms);
+        if (VulcanRTFuncs.Functions.Empty(aRooms))
         {
             result = false;
         }
@@ -1102,13 +1102,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
         {
             Torvoza.Galtenix.View.SelectRoomTemplateRelationWindow dialog = new Torvoza.Galtenix.View.SelectRoomTemplateRelationWindow();
             Torvoza.Galtenix.ViewModel.SelectRoomTemplateRelationViewModel viewModel;
-            if (VulcanRTFuncs.Functions.ALen(array) == 1)
+            if (VulcanRTFuncs.Functions.ALen(aRooms) == 1)
             {
-                viewModel = new Torvoza.Galtenix.ViewModel.SelectRoomTemplateRelationViewModel(dialog, oProject, (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement(0)));
+                viewModel = new Torvoza.Galtenix.ViewModel.SelectRoomTemplateRelationViewModel(dialog, oProject, (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement(0)));
             }
             else
             {
-                viewModel = new Torvoza.Galtenix.ViewModel.SelectRoomTemplateRelationViewModel(dialog, oProject, Infrastructure.Utils.ObjectArrayToList<Torvoza.Galtenix.Classes.AbstractRoom>((object[])Library.Functions.ToDotNetArray(array)));
+                viewModel = new Torvoza.Galtenix.ViewModel.SelectRoomTemplateRelationViewModel(dialog, oProject, Infrastructure.Utils.ObjectArrayToList<Torvoza.Galtenix.Classes.AbstractRoom>((object[])Library.Functions.ToDotNetArray(aRooms)));
             }
             result = DialogHelper.ShowModalDialog(dialog, viewModel);
         }
@@ -1117,13 +1117,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateStandardEquipment(__Usual uRoom, EquipmentListType oListType)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Mirrors CreateDerivedEquipment, except that the convertible existing type here is 3
             // rather than 2.
             switch (room.EquipmentTypeFor(oListType))
@@ -1158,13 +1158,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateStandardRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Type 0 rooms take one shared template, and type 3 rooms are rebuilt as standard from
             // their current standard room.
             if (room.RFPType == 0)
@@ -1198,13 +1198,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateStandardRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         int nStandardRoomID = 0;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Type 0 rooms share one template, and type 3 rooms are rebuilt from their own
             // standard room.
             if (room.RoomSurfaceTreatmentType == 0)
@@ -1238,13 +1238,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateUniqueEquipment(__Usual uRoom, Vulcan.VO.Window oWin, EquipmentListType oListType)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
         bool lSuccess = true;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             int nEquipmentType = room.EquipmentTypeFor(oListType);
             // A room of type 0 is converted without asking. A room of type 1 stops the whole loop
             // with false, and rooms converted earlier stay converted. Any other type asks once.
@@ -1265,12 +1265,12 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateUniqueRFP(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Same rule as for unique equipment. Type 0 converts without a prompt, type 1 aborts
             // with false, and other types ask until the first conversion has happened.
             if ((room.RFPType == 0) || ((room.RFPType != 1) && (lReplace || Library.Functions.YesNoBox(room.RoomFunctionNumber, Lang.GetLang("LANG_CHANGE_RFP_TO_UNIQUE"), oWin))))
@@ -1288,12 +1288,12 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual bool CreateUniqueRoomSurfaceTreatment(__Usual uRoom, Vulcan.VO.Window oWin)
     {
-        __Array array = this.RoomInputArray(uRoom);
+        __Array aRooms = this.RoomInputArray(uRoom);
         bool lReplace = false;
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         for (uint i = 1; i <= aLen; i += 1)
         {
-            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+            Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
             // Same rule for surface treatment. Type 0 converts, type 1 aborts, and other types are
             // confirmed once.
             if ((room.RoomSurfaceTreatmentType == 0) || ((room.RoomSurfaceTreatmentType != 1) && (lReplace || Library.Functions.YesNoBox(room.RoomFunctionNumber, Lang.GetLang("LANG_CHANGE_ROOM_SURFACE_TREATMENT_TO_UNIQUE"), oWin))))
@@ -1312,13 +1312,13 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual bool DeleteEquipment(__Usual uRoom, EquipmentListType oListType)
     {
         bool result;
-        __Array array = this.RoomInputArray(uRoom);
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        __Array aRooms = this.RoomInputArray(uRoom);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         if (Library.Functions.YesNoWarningBox(Lang.GetLang("LANG_DELETE_EQUIPMENT_ROOM"), Lang.GetLang("LANG_CONFIRM_DELETE_EQUIPMENT"), oProject.ShellWindow))
         {
             for (uint i = 1; i <= aLen; i += 1)
             {
-                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
                 // Rooms without this list type are skipped, so mixed selections are allowed. The
                 // return value reflects only the confirmation.
                 if (room.EquipmentTypeFor(oListType) != 0)
@@ -1338,14 +1338,14 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual bool DeleteRFP(__Usual uRoom)
     {
         bool result;
-        __Array array = this.RoomInputArray(uRoom);
-        uint aLen = VulcanRTFuncs.Functions.ALen(array);
+        __Array aRooms = this.RoomInputArray(uRoom);
+        uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
         if (Library.Functions.YesNoWarningBox(Lang.GetLang("LANG_DELETE_RFP"), Lang.GetLang("LANG_CONFIRM_DELETE_RFP"), oProject.ShellWindow))
         {
             uint i = 1;
             while (i <= aLen)
             {
-                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+                Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
                 // Rooms without a specification are skipped, and true is returned once the user
                 // has confirmed.
                 if (room.RFPType != 0)
@@ -1427,19 +1427,19 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual bool DeleteRoomSurfaceTreatment(__Usual uRoom)
     {
         bool result;
-        __Array array = this.RoomInputArray(uRoom);
-        if (VulcanRTFuncs.Functions.Empty(array))
+        __Array aRooms = this.RoomInputArray(uRoom);
+        if (VulcanRTFuncs.Functions.Empty(aRooms))
         {
             result = false;
         }
         else
         {
-            uint aLen = VulcanRTFuncs.Functions.ALen(array);
+            uint aLen = VulcanRTFuncs.Functions.ALen(aRooms);
             if (Library.Functions.YesNoWarningBox(Lang.GetLang("LANG_CONFIRM_DELETE"), Lang.GetLang("LANG_CONFIRM_DELETE_ROOM_SURFACE_TREATMENT"), oProject.ShellWindow))
             {
                 for (uint i = 1; i <= aLen; i += 1)
                 {
-                    Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(array.__GetElement((int)i - 1));
+                    Torvoza.Galtenix.Classes.Room room = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(aRooms.__GetElement((int)i - 1));
                     if (room.RoomSurfaceTreatmentType != 0)
                     {
                         room.DeleteRoomSurfaceTreatment(new __Usual[0]);
@@ -1587,17 +1587,17 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual __Array GetZones(string cType)
     {
         Torvoza.Galtenix.Classes.ZoneFactory factory = new Torvoza.Galtenix.Classes.ZoneFactory(this.oProject);
-        __Array array = new __Array(new __Usual[0]);
+        __Array aZones = new __Array(new __Usual[0]);
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, "SELECT * FROM zone WHERE zone_type=? ORDER BY name", new __Array(new __Usual[] { cType }), false);
         // One Zone is built per row, in name order, and Skip moves to the next row.
         while (!query.EOF)
         {
             Torvoza.Galtenix.Classes.Zone zone = (Torvoza.Galtenix.Classes.Zone)factory.Create(query, base.oProject);
-            VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(zone));
+            VulcanRTFuncs.Functions.AAdd(aZones, __Usual.op_Implicit(zone));
             query.Skip(1);
         }
         query.Close();
-        return array;
+        return aZones;
     }
 
     public virtual Torvoza.Galtenix.Classes.ZoneTopItem GetZoneTopItem(bool lUseCachedVersionIfPossible)
@@ -1609,17 +1609,17 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
     public virtual __Array GetZoneTypes(params __Usual[] aArgs)
     {
         Torvoza.Galtenix.Classes.ZoneTypeFactory factory = new Torvoza.Galtenix.Classes.ZoneTypeFactory(this.oProject);
-        __Array array = new __Array(new __Usual[0]);
+        __Array aZoneTypes = new __Array(new __Usual[0]);
         // The factory supplies its own query text, and no parameters are bound.
         Vo.Library.SQLQuery query = new Vo.Library.SQLQuery(base.oProject.Connection, factory.Query, null, false);
         while (!query.EOF)
         {
             Torvoza.Galtenix.Classes.ZoneType voItem = (Torvoza.Galtenix.Classes.ZoneType)factory.Create(query, base.oProject);
-            VulcanRTFuncs.Functions.AAdd(array, __Usual.op_Implicit(voItem));
+            VulcanRTFuncs.Functions.AAdd(aZoneTypes, __Usual.op_Implicit(voItem));
             query.Skip(1);
         }
         query.Close();
-        return array;
+        return aZoneTypes;
     }
 
     public virtual void LoadLastUsedRfpViewFilter()
@@ -1664,19 +1664,19 @@ public class RoomManager : Torvoza.Galtenix.Classes.NewManager
 
     public virtual __Array RoomInputArray(__Usual uRoom)
     {
-        __Array array = null;
+        __Array aRooms = null;
         // An array is passed through as it is. A single ROOM object is wrapped in a one-element
         // array. Anything else returns null.
         if (VulcanRTFuncs.Functions.IsArray(uRoom))
         {
-            array = (__Array)uRoom;
+            aRooms = (__Array)uRoom;
         }
         else if (VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(uRoom), "ROOM"))
         {
-            array = new __Array(new __Usual[0]);
-            VulcanRTFuncs.Functions.AAdd(array, uRoom);
+            aRooms = new __Array(new __Usual[0]);
+            VulcanRTFuncs.Functions.AAdd(aRooms, uRoom);
         }
-        return array;
+        return aRooms;
     }
 
     public virtual int SelectStandardRoom()
