@@ -140,8 +140,7 @@ namespace WindowsLib.ProjectWindows
 			// oEvent is optional; with no argument the default value is passed on.
 			__Usual oEvent = (_ != null && _.Length>=1 ? _[0] : default(__Usual));
 			// The flat window alone decides whether closing may go ahead.
-			__Usual lReturn = this.oFlatWindow.QueryClose(oEvent);
-			return lReturn;
+			return this.oFlatWindow.QueryClose(oEvent);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
