@@ -12,7 +12,7 @@ using static VulcanRTFuncs.Functions;
 namespace Vo.ProjectLibrary
 {
     /// <summary>
-    /// Base of the VO dialogs that import or update records from an Excel sheet (D25). The dialog
+    /// Base of the VO dialogs that import or update records from an Excel sheet. The dialog
     /// shows the file and sheet to read, the first data row, the subclass's extra settings and one
     /// row per import attribute (a tick to include it and the sheet column it reads). Start reads
     /// the sheet row by row into ImportRow inside one transaction, which is committed only when
