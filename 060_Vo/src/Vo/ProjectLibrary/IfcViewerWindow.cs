@@ -103,7 +103,6 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "oE" })]
 		public override unsafe __Usual Close(params __Usual[] a)
 		{
-			__Usual __u;
 			__Usual vulcanUsual = default;
 			if (a != null && (int)a.Length > 0)
 			{
@@ -112,9 +111,6 @@ namespace Vo.ProjectLibrary
 			// Stores whether the viewer is wired in the registry before closing, so the setting is
 			// written even if the base close is then cancelled.
 			FabRegistry fabRegistry = new FabRegistry("Software\\\\galteNix\\\\IFC\\", (void *)2147483649u);
-			FabRegistry fabRegistry1 = fabRegistry;
-			string str = "";
-			string str1 = "viewer-wired";
 			int num;
 			if (oViewerForm.Wired)
 			{
@@ -124,7 +120,7 @@ namespace Vo.ProjectLibrary
 			{
 				num = 0;
 			}
-			fabRegistry1.WriteInt(str, str1, num);
+			fabRegistry.WriteInt("", "viewer-wired", num);
 			int num1;
 			if (!Empty(__Usual.op_Implicit(oProject.EDM)))
 			{
@@ -140,9 +136,7 @@ namespace Vo.ProjectLibrary
 			{
 				oProject.EDM.UnSubscribeViewerModelStatus(new ViewerModelFileGenerationCallback(ViewerModelFileUpdated));
 			}
-			__Usual[] objArray = new __Usual[] { vulcanUsual };
-			__u = base.Close(objArray);
-			return __u;
+			return base.Close(new __Usual[] { vulcanUsual });
 		}
 
 		/// <summary>
@@ -203,8 +197,7 @@ namespace Vo.ProjectLibrary
 		public virtual bool CreateImageOfCurrentView(string cFileName)
 		{
 			// Not guarded by IsValid, so this throws if the viewer form was never created.
-			bool flag = oViewerForm.CreateImageOfCurrentView(cFileName);
-			return flag;
+			return oViewerForm.CreateImageOfCurrentView(cFileName);
 		}
 
 		public virtual bool HideInstancesOfClasses(string[] aIfcClasses)
@@ -228,8 +221,7 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void IfcViewerReady()
 		{
-			IfcViewerWindow ifcViewerWindow = this;
-			ifcViewerWindow.HideStatusDialog();
+			this.HideStatusDialog();
 			if (!Empty((__Usual)this.cInitialView))
 			{
 				this.SetView((string)this.cInitialView);
@@ -263,8 +255,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				string str = this.cView;
-				return str;
+				return this.cView;
 			}
 		}
 
@@ -400,9 +391,8 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void ViewerModelFileUpdated(ViewerModelFileGenerationStatus nType)
 		{
-			IfcViewerWindow ifcViewerWindow = this;
 			oViewerForm.HideAllObjects();
-			ifcViewerWindow.ShowStatusDialog(nType);
+			this.ShowStatusDialog(nType);
 			if (nType != ViewerModelFileGenerationStatus.Success)
 			{
 				return;
@@ -459,8 +449,7 @@ namespace Vo.ProjectLibrary
 
 		public virtual uint HighlightObjects(__Array aObjects)
 		{
-			uint num = this.HighlightObjects(aObjects, Color.Red, true);
-			return num;
+			return this.HighlightObjects(aObjects, Color.Red, true);
 		}
 
 		/// <summary>
