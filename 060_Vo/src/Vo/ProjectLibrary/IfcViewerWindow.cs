@@ -65,17 +65,17 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				int num;
+				int hasViewerForm;
 				if (!Empty(__Usual.op_Implicit(oViewerForm)))
 				{
-					num = 1;
+					hasViewerForm = 1;
 				}
 				else
 				{
-					num = 0;
+					hasViewerForm = 0;
 				}
 				bool isInitialized;
-				if (num != 0)
+				if (hasViewerForm != 0)
 				{
 					isInitialized = oViewerForm.IsInitialized();
 				}
@@ -103,40 +103,40 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "oE" })]
 		public override unsafe __Usual Close(params __Usual[] a)
 		{
-			__Usual vulcanUsual = default;
+			__Usual oE = default;
 			if (a != null && (int)a.Length > 0)
 			{
-				vulcanUsual = a[0];
+				oE = a[0];
 			}
 			// Stores whether the viewer is wired in the registry before closing, so the setting is
 			// written even if the base close is then cancelled.
 			FabRegistry fabRegistry = new FabRegistry("Software\\\\galteNix\\\\IFC\\", (void *)2147483649u);
-			int num;
+			int isWired;
 			if (oViewerForm.Wired)
 			{
-				num = 1;
+				isWired = 1;
 			}
 			else
 			{
-				num = 0;
+				isWired = 0;
 			}
-			fabRegistry.WriteInt("", "viewer-wired", num);
-			int num1;
+			fabRegistry.WriteInt("", "viewer-wired", isWired);
+			int hasEdmConnection;
 			if (!Empty(__Usual.op_Implicit(oProject.EDM)))
 			{
-				num1 = 1;
+				hasEdmConnection = 1;
 			}
 			else
 			{
-				num1 = 0;
+				hasEdmConnection = 0;
 			}
 			// Unsubscribes from model status callbacks so the server connection no longer calls
 			// into a closed window.
-			if (num1 != 0)
+			if (hasEdmConnection != 0)
 			{
 				oProject.EDM.UnSubscribeViewerModelStatus(new ViewerModelFileGenerationCallback(ViewerModelFileUpdated));
 			}
-			return base.Close(new __Usual[] { vulcanUsual });
+			return base.Close(new __Usual[] { oE });
 		}
 
 		/// <summary>
@@ -162,28 +162,28 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual bool ShowOnlyObjects(__Array aObjects)
 		{
-			bool flag;
+			bool result;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				flag = false;
+				result = false;
 			}
 			else
 			{
 				IfcRoot ifcRoot;
-				uint num;
-				uint num1;
-				List<string> strs = new List<string>();
-				num1 = ALen(aObjects);
-				num = 1;
-				while (num <= num1)
+				uint index;
+				uint count;
+				List<string> guids = new List<string>();
+				count = ALen(aObjects);
+				index = 1;
+				while (index <= count)
 				{
-					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num - 1));
-					strs.Add(ifcRoot.GUID);
-					num++;
+					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)index - 1));
+					guids.Add(ifcRoot.GUID);
+					index++;
 				}
-				flag = ShowOnlyGuids(strs.ToArray());
+				result = ShowOnlyGuids(guids.ToArray());
 			}
-			return flag;
+			return result;
 		}
 
 		public virtual void UnSubscribeOnViewerSelectionChanged(IfcViewerSelectionChanged oM)
@@ -202,17 +202,17 @@ namespace Vo.ProjectLibrary
 
 		public virtual bool HideInstancesOfClasses(string[] aIfcClasses)
 		{
-			bool flag;
+			bool result;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				flag = false;
+				result = false;
 			}
 			else
 			{
 				oViewerForm.HideInstancesOfClasses(aIfcClasses);
-				flag = true;
+				result = true;
 			}
-			return flag;
+			return result;
 		}
 
 		/// <summary>
@@ -238,17 +238,17 @@ namespace Vo.ProjectLibrary
 			{
 				return;
 			}
-			List<string> strs = new List<string>();
-			uint num;
-			uint num1 = ALen(aObjects);
-			num = 1;
-			while (num <= num1)
+			List<string> guids = new List<string>();
+			uint index;
+			uint count = ALen(aObjects);
+			index = 1;
+			while (index <= count)
 			{
-				IfcRoot ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num - 1));
-				strs.Add(ifcRoot.GUID);
-				num++;
+				IfcRoot ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)index - 1));
+				guids.Add(ifcRoot.GUID);
+				index++;
 			}
-			oViewerForm.LookAtObjectsFromTop(strs);
+			oViewerForm.LookAtObjectsFromTop(guids);
 		}
 
 		public virtual string CurrentView
@@ -316,16 +316,16 @@ namespace Vo.ProjectLibrary
 
 		private void HideStatusDialog()
 		{
-			int num;
+			int hasWaitDialog;
 			if (!Empty(__Usual.op_Implicit(oWaitDialog)))
 			{
-				num = 1;
+				hasWaitDialog = 1;
 			}
 			else
 			{
-				num = 0;
+				hasWaitDialog = 0;
 			}
-			if (num != 0)
+			if (hasWaitDialog != 0)
 			{
 				oWaitDialog.Hide(new __Usual[0]);
 			}
@@ -339,17 +339,17 @@ namespace Vo.ProjectLibrary
 
 		public virtual bool SetView(string cView)
 		{
-			bool flag;
+			bool result;
 			// Before the viewer is ready the view is remembered and applied later in
 			// IfcViewerReady; false means it was deferred.
 			if ((IsValid ? 0 : 1) != 0)
 			{
 				this.cInitialView = cView;
-				flag = false;
+				result = false;
 			}
 			else if ((this.cView != cView ? false : cView != "Home"))
 			{
-				flag = true;
+				result = true;
 			}
 			else
 			{
@@ -357,32 +357,32 @@ namespace Vo.ProjectLibrary
 				if (cView == "SPACES")
 				{
 					oViewerForm.SetViewPoint("Perspective");
-					flag = ShowOnlyInstancesOfClasses(new string[] { "IfcSpace" });
+					result = ShowOnlyInstancesOfClasses(new string[] { "IfcSpace" });
 				}
 				else if (cView == "ALL")
 				{
 					oViewerForm.SetViewPoint("Perspective");
 					oViewerForm.ShowAllObjects();
-					flag = true;
+					result = true;
 				}
 				else if (cView == "STOREY")
 				{
 					oViewerForm.SetViewPoint("Plan");
-					flag = true;
+					result = true;
 				}
 				else if (cView != "SPACEDETAIL")
 				{
 					oViewerForm.SetViewPoint(cView);
-					flag = false;
+					result = false;
 				}
 				else
 				{
 					oViewerForm.SetViewPoint("SpaceDetail");
 					oViewerForm.ShowAllObjects();
-					flag = true;
+					result = true;
 				}
 			}
-			return flag;
+			return result;
 		}
 
 		/// <summary>
@@ -402,16 +402,16 @@ namespace Vo.ProjectLibrary
 			{
 				return;
 			}
-			int num;
+			int hasViewerModelPath;
 			if (!Empty((__Usual)eDM.ViewerModelPath))
 			{
-				num = 1;
+				hasViewerModelPath = 1;
 			}
 			else
 			{
-				num = 0;
+				hasViewerModelPath = 0;
 			}
-			if (num != 0)
+			if (hasViewerModelPath != 0)
 			{
 				oViewerForm.SetTargetModel(eDM.ViewerModelPath);
 			}
@@ -419,32 +419,32 @@ namespace Vo.ProjectLibrary
 
 		public virtual bool ShowOnlyGuids(string[] aGuids)
 		{
-			bool flag;
+			bool result;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				flag = false;
+				result = false;
 			}
 			else
 			{
 				oViewerForm.ShowOnlyObjects(aGuids);
-				flag = true;
+				result = true;
 			}
-			return flag;
+			return result;
 		}
 
 		public virtual bool ShowOnlyInstancesOfClasses(string[] aIfcClasses)
 		{
-			bool flag;
+			bool result;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				flag = false;
+				result = false;
 			}
 			else
 			{
 				oViewerForm.ShowOnlyInstancesOfClasses(aIfcClasses);
-				flag = true;
+				result = true;
 			}
-			return flag;
+			return result;
 		}
 
 		public virtual uint HighlightObjects(__Array aObjects)
@@ -458,10 +458,10 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual uint HighlightObjects(__Array aObjects, Color oColor, bool lClearColors)
 		{
-			uint num;
+			uint highlightedCount;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				num = 0;
+				highlightedCount = 0;
 			}
 			else
 			{
@@ -470,20 +470,20 @@ namespace Vo.ProjectLibrary
 					oColor = Color.Red;
 				}
 				IfcRoot ifcRoot;
-				uint num1;
-				uint num2 = ALen(aObjects);
-				List<string> strs = new List<string>();
-				num1 = 1;
-				while (num1 <= num2)
+				uint index;
+				uint count = ALen(aObjects);
+				List<string> guids = new List<string>();
+				index = 1;
+				while (index <= count)
 				{
-					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)num1 - 1));
-					strs.Add(ifcRoot.GUID);
-					num1++;
+					ifcRoot = (IfcRoot)__Usual.ToObject(aObjects.__GetElement((int)index - 1));
+					guids.Add(ifcRoot.GUID);
+					index++;
 				}
-				oViewerForm.ColorObjects(strs.ToArray(), oColor, lClearColors);
-				num = (uint)strs.Count;
+				oViewerForm.ColorObjects(guids.ToArray(), oColor, lClearColors);
+				highlightedCount = (uint)guids.Count;
 			}
-			return num;
+			return highlightedCount;
 		}
 
 		public virtual void ColorAllObjects(Color oColor)
@@ -534,17 +534,17 @@ namespace Vo.ProjectLibrary
 
 		public virtual bool SetAnimateNavigation()
 		{
-			bool flag;
+			bool result;
 			if ((IsValid ? 0 : 1) != 0)
 			{
-				flag = false;
+				result = false;
 			}
 			else
 			{
 				oViewerForm.NavigationStyle = Torvoza.Galtenix.EvrevelViewerForm.NavigationType.Animate;
-				flag = true;
+				result = true;
 			}
-			return flag;
+			return result;
 		}
 	}
 }
