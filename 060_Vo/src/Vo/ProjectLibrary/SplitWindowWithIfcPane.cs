@@ -45,8 +45,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				bool flag = this.lShowIfcDataView;
-				return flag;
+				return this.lShowIfcDataView;
 			}
 		}
 
@@ -99,9 +98,7 @@ namespace Vo.ProjectLibrary
 			if (num != 0)
 			{
 				this.oIfcViewer.UnSubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
-				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
-				__Usual[] vulcanUsual = new __Usual[] { true };
-				ifcViewerWindow.EndWindow(vulcanUsual);
+				this.oIfcViewer.EndWindow(new __Usual[] { true });
 				this.oIfcViewer = null;
 			}
 		}
@@ -110,8 +107,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = this.oIfcPropertiesWindow;
-				return ifcPropertiesListFloatWindow;
+				return this.oIfcPropertiesWindow;
 			}
 		}
 
@@ -131,8 +127,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
-				return ifcViewerWindow;
+				return this.oIfcViewer;
 			}
 		}
 
@@ -142,7 +137,6 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			__Array empty = new __Array(new __Usual[0]);
 			__Array empty1;
 			if (Empty(__Usual.op_Implicit(oSelected)))
@@ -153,13 +147,12 @@ namespace Vo.ProjectLibrary
 			{
 				empty1 = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
 			}
-			splitWindowWithIfcPane.SelectedObjectsChanged(empty, empty1, this.oIfcViewer, Color.Empty);
+			this.SelectedObjectsChanged(empty, empty1, this.oIfcViewer, Color.Empty);
 		}
 
 		private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
 		{
-			IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = new IfcPropertiesListFloatWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
-			return ifcPropertiesListFloatWindow;
+			return new IfcPropertiesListFloatWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
 		}
 
 		public virtual void NotifyIfcDisconnect()
@@ -214,7 +207,6 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "kState", "nPane" })]
 		public override __Usual Show(params __Usual[] a)
 		{
-			__Usual __u;
 			__Usual vulcanUsual = default;
 			__Usual vulcanUsual1 = default;
 			if (a != null && (int)a.Length > 0)
@@ -225,10 +217,9 @@ namespace Vo.ProjectLibrary
 					vulcanUsual1 = a[1];
 				}
 			}
-			__Usual[] objArray = new __Usual[] { vulcanUsual, vulcanUsual1 };
 			// Panes start hidden after the base show, and the data view is switched on only when a
 			// server connection already exists.
-			base.Show(objArray);
+			base.Show(new __Usual[] { vulcanUsual, vulcanUsual1 });
 			int num;
 			if (!this.lShowIfcDataView)
 			{
@@ -240,9 +231,7 @@ namespace Vo.ProjectLibrary
 			}
 			if (num != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane.HidePane(vulcanUsual2);
+				this.HidePane(new __Usual[] { this.nPropertyPane });
 			}
 			int num1;
 			if (!this.lShowIFcViewer)
@@ -255,9 +244,7 @@ namespace Vo.ProjectLibrary
 			}
 			if (num1 != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane1.HidePane(vulcanUsual3);
+				this.HidePane(new __Usual[] { this.nViewerPane });
 			}
 			int num2;
 			if (!Empty(__Usual.op_Implicit(this.oProject)))
@@ -288,16 +275,14 @@ namespace Vo.ProjectLibrary
 			{
 				this.SwitchIfcDataView();
 			}
-			__u = __Usual._NIL;
-			return __u;
+			return __Usual._NIL;
 		}
 
 		public virtual bool ShowIfcPropertyWindow
 		{
 			get
 			{
-				bool flag = this.lShowIFcPropertyWindow;
-				return flag;
+				return this.lShowIFcPropertyWindow;
 			}
 		}
 
@@ -305,8 +290,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				bool flag = this.lShowIFcViewer;
-				return flag;
+				return this.lShowIFcViewer;
 			}
 		}
 
@@ -317,7 +301,6 @@ namespace Vo.ProjectLibrary
 		public virtual unsafe bool SwitchIfcDataView()
 		{
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle(new __Usual[0]));
-			bool flag;
 			if (this.lShowIfcDataView)
 			{
 				if (this.lShowIFcViewer)
@@ -343,8 +326,7 @@ namespace Vo.ProjectLibrary
 					if (Empty(__Usual.op_Implicit(this.oProject.EDM)))
 					{
 						VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-						flag = false;
-						return flag;
+						return false;
 					}
 				}
 				// Turning the data view on only sets the flag; the viewer and property panes are
@@ -352,39 +334,29 @@ namespace Vo.ProjectLibrary
 				this.lShowIfcDataView = true;
 			}
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-			flag = true;
-			return flag;
+			return true;
 		}
 
 		public virtual void SwitchIfcPropertyWindow()
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if (this.lShowIFcPropertyWindow)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane1.HidePane(vulcanUsual);
-				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
+				this.HidePane(new __Usual[] { this.nPropertyPane });
 				// Hiding the property pane gives its height to pane 1, which keeps its own width
 				// and takes the full window height.
-				__Usual[] vulcanUsual1 = new __Usual[] { __Usual.op_Implicit(new Dimension(new __Usual[] { IVarGet(__Usual.ToObject(splitWindowWithIfcPane.GetPaneSize(new __Usual[] { 1 })), "Width"), IVarGet(__Usual.ToObject(this.Size), "Height") })), 1 };
-				splitWindowWithIfcPane2.SetPaneSize(vulcanUsual1);
+				this.SetPaneSize(new __Usual[] { __Usual.op_Implicit(new Dimension(new __Usual[] { IVarGet(__Usual.ToObject(this.GetPaneSize(new __Usual[] { 1 })), "Width"), IVarGet(__Usual.ToObject(this.Size), "Height") })), 1 });
 				this.lShowIFcPropertyWindow = false;
 			}
 			else
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane3.ShowPane(vulcanUsual2);
+				this.ShowPane(new __Usual[] { this.nPropertyPane });
 				if (Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
 				{
 					// The property window is created lazily and reused on later toggles; it is
 					// refilled from the cached selection.
 					this.oIfcPropertiesWindow = this._GetIfcPropertyWindow();
 				}
-				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { __Usual.op_Implicit(this.oIfcPropertiesWindow), this.nPropertyPane };
-				splitWindowWithIfcPane4.SetPaneClient(vulcanUsual3);
+				this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oIfcPropertiesWindow), this.nPropertyPane });
 				this.lShowIFcPropertyWindow = true;
 				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
 			}
@@ -401,49 +373,36 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual bool SwitchIfcViewer()
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if ((!this.lShowIFcViewer ? 1 : 0) != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual = new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) };
-				splitWindowWithIfcPane1.oIfcViewer = new IfcViewerWindow(vulcanUsual);
-				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
-				__Usual[] vulcanUsual1 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane2.ShowPane(vulcanUsual1);
+				this.oIfcViewer = new IfcViewerWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
+				this.ShowPane(new __Usual[] { this.nViewerPane });
 				this.lShowIFcViewer = true;
-				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { __Usual.op_Implicit(this.oIfcViewer), this.nViewerPane };
-				splitWindowWithIfcPane3.SetPaneClient(vulcanUsual2);
+				this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oIfcViewer), this.nViewerPane });
 				this.oIfcViewer.SubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
 				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
 			}
 			else
 			{
-				splitWindowWithIfcPane.DisposeIfcViewer();
-				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane4.HidePane(vulcanUsual3);
+				this.DisposeIfcViewer();
+				this.HidePane(new __Usual[] { this.nViewerPane });
 				this.lShowIFcViewer = false;
 			}
 			this.NotifyShowIfcPropertiesChanged();
-			bool flag = true;
-			return flag;
+			return true;
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { "oE" })]
 		public override __Usual Close(params __Usual[] a)
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
-			__Usual __u;
 			__Usual vulcanUsual = default;
 			if (a != null && (int)a.Length > 0)
 			{
 				vulcanUsual = a[0];
 			}
 			// The viewer is released before the base close so its callbacks are detached first.
-			splitWindowWithIfcPane.DisposeIfcViewer();
-			__u = base.Close(new __Usual[] { vulcanUsual });
-			return __u;
+			this.DisposeIfcViewer();
+			return base.Close(new __Usual[] { vulcanUsual });
 		}
 	}
 }
