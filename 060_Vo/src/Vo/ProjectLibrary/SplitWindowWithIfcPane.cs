@@ -52,31 +52,31 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "oSelectedGUID" })]
 		public virtual void ZoomIfcViewerToInstance(params __Usual[] a)
 		{
-			__Usual __u = default;
+			__Usual oSelectedGUID = default;
 			if (a != null && (int)a.Length > 0)
 			{
-				__u = a[0];
+				oSelectedGUID = a[0];
 			}
-			int num;
+			int canZoom;
 			// Zooms only while the data view is on, a GUID was passed and a viewer exists.
-			if ((!this.lShowIfcDataView ? false : !Empty(__u)))
+			if ((!this.lShowIfcDataView ? false : !Empty(oSelectedGUID)))
 			{
 				if (!Empty(__Usual.op_Implicit(oIfcViewer)))
 				{
-					num = 1;
+					canZoom = 1;
 				}
 				else
 				{
-					num = 0;
+					canZoom = 0;
 				}
 			}
 			else
 			{
-				num = 0;
+				canZoom = 0;
 			}
-			if (num != 0)
+			if (canZoom != 0)
 			{
-				this.oIfcViewer.Zoom((string)__u);
+				this.oIfcViewer.Zoom((string)oSelectedGUID);
 			}
 		}
 
@@ -86,16 +86,16 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		private void DisposeIfcViewer()
 		{
-			int num;
+			int hasViewer;
 			if (!Empty(__Usual.op_Implicit(this.oIfcViewer)))
 			{
-				num = 1;
+				hasViewer = 1;
 			}
 			else
 			{
-				num = 0;
+				hasViewer = 0;
 			}
-			if (num != 0)
+			if (hasViewer != 0)
 			{
 				this.oIfcViewer.UnSubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
 				this.oIfcViewer.EndWindow(new __Usual[] { true });
@@ -137,17 +137,17 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
 		{
-			__Array empty = new __Array(new __Usual[0]);
-			__Array empty1;
+			__Array objectsSelected = new __Array(new __Usual[0]);
+			__Array ifcObjectsSelected;
 			if (Empty(__Usual.op_Implicit(oSelected)))
 			{
-				empty1 = new __Array(new __Usual[0]);
+				ifcObjectsSelected = new __Array(new __Usual[0]);
 			}
 			else
 			{
-				empty1 = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
+				ifcObjectsSelected = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
 			}
-			this.SelectedObjectsChanged(empty, empty1, this.oIfcViewer, Color.Empty);
+			this.SelectedObjectsChanged(objectsSelected, ifcObjectsSelected, this.oIfcViewer, Color.Empty);
 		}
 
 		private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
@@ -171,34 +171,34 @@ namespace Vo.ProjectLibrary
 		{
 			this.aObjectsSelected = aObjectsSelected;
 			this.aIfcSelectedObjects = aIfcObjectsSelected;
-			int num;
+			int hasPropertiesWindow;
 			if (!Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
 			{
-				num = 1;
+				hasPropertiesWindow = 1;
 			}
 			else
 			{
-				num = 0;
+				hasPropertiesWindow = 0;
 			}
-			bool flag;
-			if (num != 0)
+			bool refillPropertiesWindow;
+			if (hasPropertiesWindow != 0)
 			{
 				// Does not refill the property window when it is itself the source, which avoids
 				// feedback loops.
 				if ((this.oIfcPropertiesWindow != oSource ? 1 : 0) != 0)
 				{
-					flag = this.lShowIFcPropertyWindow;
+					refillPropertiesWindow = this.lShowIFcPropertyWindow;
 				}
 				else
 				{
-					flag = false;
+					refillPropertiesWindow = false;
 				}
 			}
 			else
 			{
-				flag = false;
+				refillPropertiesWindow = false;
 			}
-			if (flag)
+			if (refillPropertiesWindow)
 			{
 				this.oIfcPropertiesWindow.FillByIfcObjects(aIfcObjectsSelected);
 			}
@@ -207,71 +207,71 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "kState", "nPane" })]
 		public override __Usual Show(params __Usual[] a)
 		{
-			__Usual vulcanUsual = default;
-			__Usual vulcanUsual1 = default;
+			__Usual kState = default;
+			__Usual nPane = default;
 			if (a != null && (int)a.Length > 0)
 			{
-				vulcanUsual = a[0];
+				kState = a[0];
 				if ((int)a.Length > 1)
 				{
-					vulcanUsual1 = a[1];
+					nPane = a[1];
 				}
 			}
 			// Panes start hidden after the base show, and the data view is switched on only when a
 			// server connection already exists.
-			base.Show(new __Usual[] { vulcanUsual, vulcanUsual1 });
-			int num;
+			base.Show(new __Usual[] { kState, nPane });
+			int hidePropertyPane;
 			if (!this.lShowIfcDataView)
 			{
-				num = 1;
+				hidePropertyPane = 1;
 			}
 			else
 			{
-				num = 0;
+				hidePropertyPane = 0;
 			}
-			if (num != 0)
+			if (hidePropertyPane != 0)
 			{
 				this.HidePane(new __Usual[] { this.nPropertyPane });
 			}
-			int num1;
+			int hideViewerPane;
 			if (!this.lShowIFcViewer)
 			{
-				num1 = 1;
+				hideViewerPane = 1;
 			}
 			else
 			{
-				num1 = 0;
+				hideViewerPane = 0;
 			}
-			if (num1 != 0)
+			if (hideViewerPane != 0)
 			{
 				this.HidePane(new __Usual[] { this.nViewerPane });
 			}
-			int num2;
+			int hasProject;
 			if (!Empty(__Usual.op_Implicit(this.oProject)))
 			{
-				num2 = 1;
+				hasProject = 1;
 			}
 			else
 			{
-				num2 = 0;
+				hasProject = 0;
 			}
-			int num3;
-			if (num2 != 0)
+			int hasEdmConnection;
+			if (hasProject != 0)
 			{
 				if (!Empty(__Usual.op_Implicit(this.oProject.EDM)))
 				{
-					num3 = 1;
+					hasEdmConnection = 1;
 				}
 				else
 				{
-					num3 = 0;
+					hasEdmConnection = 0;
 				}
 			}
 			else
 			{
-				num3 = 0;
+				hasEdmConnection = 0;
 			}
-			if (num3 != 0)
+			if (hasEdmConnection != 0)
 			{
 				this.SwitchIfcDataView();
 			}
@@ -395,14 +395,14 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "oE" })]
 		public override __Usual Close(params __Usual[] a)
 		{
-			__Usual vulcanUsual = default;
+			__Usual oE = default;
 			if (a != null && (int)a.Length > 0)
 			{
-				vulcanUsual = a[0];
+				oE = a[0];
 			}
 			// The viewer is released before the base close so its callbacks are detached first.
 			this.DisposeIfcViewer();
-			return base.Close(new __Usual[] { vulcanUsual });
+			return base.Close(new __Usual[] { oE });
 		}
 	}
 }
