@@ -166,33 +166,33 @@ namespace Vo.ProjectLibrary{
 				oRE = p[0];
 			}
 			base.Resize(oRE); 
-			int num;
+			int canLayOut;
 			// The layout is applied only when the new width is over 40 and both trees exist,
 			// because narrower widths would give negative tree sizes.
 			if((VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") > (__Usual)40)) {
 				if(this.oFieldTree != null) {
-					num = this.oSelectedTree != null ? 1 : 0;
+					canLayOut = this.oSelectedTree != null ? 1 : 0;
 				} else {
-					num = 0;
+					canLayOut = 0;
 				}
 			} else {
-				num = 0;
+				canLayOut = 0;
 			}
-			if(num != 0) {
+			if(canLayOut != 0) {
 				// Each tree gets half the width less 20. Example: a width of 400 gives trees 180
 				// wide at x=0 and x=220, with buttons at x=185.
-				int num2 = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") / (__Usual)2);
-				this.oFieldTree.Size = (__Usual)new Dimension((__Usual)(num2 - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
+				int halfWidth = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") / (__Usual)2);
+				this.oFieldTree.Size = (__Usual)new Dimension((__Usual)(halfWidth - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
 				this.oFieldTree.Origin = (__Usual)new Point((__Usual)0, (__Usual)0);
-				int num3 = num2 - 15;
+				int buttonX = halfWidth - 15;
 				// The four buttons are stacked upward 30 apart from 40 above the bottom edge. With
 				// a height of 300 they sit at y=260, 230, 200 and 170.
-				this.oPB1.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)0);
-				this.oPB2.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)30);
-				this.oPB3.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)60);
-				this.oPB4.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)90);
-				this.oSelectedTree.Size = (__Usual)new Dimension((__Usual)(num2 - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
-				this.oSelectedTree.Origin = (__Usual)new Point((__Usual)(num2 + 20), (__Usual)0);
+				this.oPB1.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)0);
+				this.oPB2.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)30);
+				this.oPB3.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)60);
+				this.oPB4.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)90);
+				this.oSelectedTree.Size = (__Usual)new Dimension((__Usual)(halfWidth - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
+				this.oSelectedTree.Origin = (__Usual)new Point((__Usual)(halfWidth + 20), (__Usual)0);
 			}
 			return __Usual._NIL; 
 		}
