@@ -78,12 +78,12 @@ public class EnableByWindow : Vulcan.VO.DialogWindow
 			this.oTreeView.AddItem(new __Usual[] { new __Symbol("ROOT"), oTVIn });
 			// One counter names every node, so each symbol is unique across the whole tree.
 			int iTag = 0;
-			uint num = ALen((__Array)this.oFlag.aColumns);
-			for (uint columnCount = 1u; columnCount <= num; columnCount++)
+			uint totalColumns = ALen((__Array)this.oFlag.aColumns);
+			for (uint columnCount = 1u; columnCount <= totalColumns; columnCount++)
 			{
 				__Array aColumn = (__Array)this.oFlag.aColumns.__GetElement((int)columnCount - 1);
-				uint num2 = ALen(aColumn);
-				for (uint groupCount = 1u; groupCount <= num2; groupCount++)
+				uint totalGroups = ALen(aColumn);
+				for (uint groupCount = 1u; groupCount <= totalGroups; groupCount++)
 				{
 					GroupCache oGroup = (GroupCache)__Usual.ToObject(aColumn.__GetElement((int)groupCount - 1));
 					if (oGroup.IsDeleted)
