@@ -309,10 +309,10 @@ public abstract class ExcelExporter
 	{
 		int nI = default(int);
 		var result = new System.Text.StringBuilder();
-		string result2;
+		string selectClause;
 		if (VulcanRTFuncs.Functions.Empty((__Usual)this.aOrderKeys))
 		{
-			result2 = string.Empty;
+			selectClause = string.Empty;
 		}
 		else
 		{
@@ -325,9 +325,9 @@ public abstract class ExcelExporter
 				result.Append(" AS order_key_");
 				result.Append(VulcanRTFuncs.Functions.AsString((__Usual)nI));
 			}
-			result2 = result.ToString();
+			selectClause = result.ToString();
 		}
-		return result2;
+		return selectClause;
 	}
 
 	protected void ConfigureExportAttributes(__Array aExportAttributes, string[] oDefaultIncludedColumns)
