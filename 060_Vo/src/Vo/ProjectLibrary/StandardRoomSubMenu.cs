@@ -24,15 +24,15 @@ namespace Vo.ProjectLibrary {
 			this.AppendItem(new __Usual[] {(__Usual) 1095});
 			// Shortcut numbers start at 1 and follow enumeration order, giving labels such as
 			// "Name\tCTRL + 1", "Name\tCTRL + 2".
-			int num2 = 1;
+			int shortcutNumber = 1;
 			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> enumerator = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
 					item = enumerator.Current;
-					this.aMenus.Add(this.AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), item.Name + "\tCTRL + " + RuntimeFunctions.AsString((__Usual) num2), item, true, 3));
-					num2++;
+					this.aMenus.Add(this.AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), item.Name + "\tCTRL + " + RuntimeFunctions.AsString((__Usual) shortcutNumber), item, true, 3));
+					shortcutNumber++;
 				}
 			}
 			finally
