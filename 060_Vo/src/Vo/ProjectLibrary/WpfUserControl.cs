@@ -34,9 +34,9 @@ namespace Vo.ProjectLibrary
 				// The WPF child is detached only on the main UI thread, since WPF elements belong
 				// to the thread that created them; any error is swallowed so the base Destroy
 				// always runs.
-				bool flag = (!Functions.Empty(__Usual.op_Implicit(this.oHost)) ? true : false);
-				bool flag1 = (!flag ? false : !Functions.Empty(__Usual.op_Implicit(this.oHost.Child)));
-				if ((!flag1 ? false : ThreadUtil.IsCurrentThreadMainUiThread))
+				bool hasHost = (!Functions.Empty(__Usual.op_Implicit(this.oHost)) ? true : false);
+				bool hasHostChild = (!hasHost ? false : !Functions.Empty(__Usual.op_Implicit(this.oHost.Child)));
+				if ((!hasHostChild ? false : ThreadUtil.IsCurrentThreadMainUiThread))
 				{
 					this.oHost.Child = null;
 				}
