@@ -45,33 +45,33 @@ namespace Vo.ProjectLibrary {
 			Torvoza.Galtenix.Classes.Action action;
 			Vo.Library.HyperLabelWithCargo objHyperLabel;
 			int nId;
-			int num = 0;
-			System.Collections.Generic.IEnumerator<int> enumerator = this.aIds.Values.GetEnumerator();
+			int nOldId = 0;
+			System.Collections.Generic.IEnumerator<int> idEnumerator = this.aIds.Values.GetEnumerator();
 			try
 			{
-				while (enumerator.MoveNext())
+				while (idEnumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.DeleteItem(new __Usual[] {(__Usual) num});
+					nOldId = idEnumerator.Current;
+					this.DeleteItem(new __Usual[] {(__Usual) nOldId});
 				}
 			}
 			finally
 			{
-				System.IDisposable disposable = enumerator as System.IDisposable;
-				if (disposable != null)
+				System.IDisposable idDisposable = idEnumerator as System.IDisposable;
+				if (idDisposable != null)
 				{
-					disposable.Dispose();
+					idDisposable.Dispose();
 				}
 			}
 			// A fresh dictionary is needed because the old ids were just deleted; keeping them
 			// would let Enable or Disable act on ids that no longer exist.
 			this.aIds = new System.Collections.Generic.Dictionary<Domain.EquipmentListType, int>();
-			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> enumerator2 = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
+			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> listTypeEnumerator = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
 			try
 			{
-				while (enumerator2.MoveNext())
+				while (listTypeEnumerator.MoveNext())
 				{
-					Domain.EquipmentListType item = enumerator2.Current;
+					Domain.EquipmentListType item = listTypeEnumerator.Current;
 					// The id is read before AppendItem so the same value can be stored in aIds and
 					// used for EnableItem.
 					nId = this._NextMenuId;
@@ -108,10 +108,10 @@ namespace Vo.ProjectLibrary {
 			}
 			finally
 			{
-				System.IDisposable disposable2 = enumerator2 as System.IDisposable;
-				if (disposable2 != null)
+				System.IDisposable listTypeDisposable = listTypeEnumerator as System.IDisposable;
+				if (listTypeDisposable != null)
 				{
-					disposable2.Dispose();
+					listTypeDisposable.Dispose();
 				}
 			}
 		}
