@@ -194,19 +194,19 @@ namespace Vo.ProjectLibrary
                             checked(nRow - 1),
                             checked(nCol - 1)
                         }));
-                        bool flag;
+                        bool lFollowsFixedText;
                         // A check box placed right after a fixed text takes that text as its
                         // FixedText when it has no Label of its own, linking the two elements.
                         if (IsInstanceOf(guiElem, "GUIELEMENTLOGICAL"))
-                            flag = nCol > 1 && IsInstanceOf(
+                            lFollowsFixedText = nCol > 1 && IsInstanceOf(
                                        __Usual.ToObject(aGUIElements.__GetElement(new int[]
                                        {
                                            checked(nRow - 1), checked(nCol - 1 - 1)
                                        })),
                                        "GUIELEMENTFIXEDTEXT");
                         else
-                            flag = false;
-                        if (flag)
+                            lFollowsFixedText = false;
+                        if (lFollowsFixedText)
                         {
                             GUIElementLogical oLogical = (GUIElementLogical)guiElem;
                             if (Empty(new __Usual(oLogical.Label)))
@@ -747,12 +747,12 @@ namespace Vo.ProjectLibrary
         public virtual void AddFlagCache(FlagCache oFlagCache, IDynamicCacheFilter oFilter, VO.Window oWindow,
             bool lAddCheckBoxBeforeLabel)
         {
-            bool flag;
+            bool lIncludeHeading;
             if (oFilter != null)
-                flag = oFilter.Include(oFlagCache);
+                lIncludeHeading = oFilter.Include(oFlagCache);
             else
-                flag = true;
-            if (flag)
+                lIncludeHeading = true;
+            if (lIncludeHeading)
             {
                 // The heading row is added only when the filter includes the flag. Its groups are
                 // still added regardless, each filtered on its own.
@@ -785,17 +785,17 @@ namespace Vo.ProjectLibrary
             {
                 if (lAddGroupHeaderAsGuiElement)
                 {
-                    bool flag;
+                    bool lAddHeading;
                     if (!Empty((__Usual)((DynDataCache)oGroupCache).Label))
                     {
                         if (oFilter != null)
-                            flag = oFilter.Include(oGroupCache);
+                            lAddHeading = oFilter.Include(oGroupCache);
                         else
-                            flag = true;
+                            lAddHeading = true;
                     }
                     else
-                        flag = false;
-                    if (flag)
+                        lAddHeading = false;
+                    if (lAddHeading)
                     {
                         GUIElementHeader guiElementHeader =
                             new GUIElementHeader(((DynDataCache)oGroupCache).Label, GUIElementHeaderStyle.Header2);
@@ -847,16 +847,16 @@ namespace Vo.ProjectLibrary
                 return new __Array(new __Usual[0]);
             FieldCache oFieldFirst = null;
             string fieldDatabaseValue = "";
-            string str = "";
+            string cText = "";
             string description = "";
-            // flag is cleared by field types that show the group label themselves (radio fallback,
-            // labelled multi-line), so the group label is not repeated in the row.
-            bool flag = true;
+            // lShowGroupLabel is cleared by field types that show the group label themselves
+            // (radio fallback, labelled multi-line), so the group label is not repeated in the row.
+            bool lShowGroupLabel = true;
             bool lHasEditableField = false;
-            __Array array = new __Array(new __Usual[0]);
-            GUIElement guiElementFixedText1 = new GUIElementFixedText((__Usual)((DynDataCache)oGEC).Label);
-            guiElementFixedText1.GroupElementCache = oGEC;
-            guiElementFixedText1.OwnerAlignment = (__Usual)oGEC.OwnerAlignment;
+            __Array aRow = new __Array(new __Usual[0]);
+            GUIElement groupLabel = new GUIElementFixedText((__Usual)((DynDataCache)oGEC).Label);
+            groupLabel.GroupElementCache = oGEC;
+            groupLabel.OwnerAlignment = (__Usual)oGEC.OwnerAlignment;
             IList<FieldCache> fields = oGEC.Fields;
             foreach (FieldCache current in fields)
             {
@@ -864,13 +864,13 @@ namespace Vo.ProjectLibrary
                     oFieldFirst = current;
                 fieldDatabaseValue = FieldDataTypeHelper.GetFieldDatabaseValue(current.Type);
                 description = current.Description;
-                GUIElementFixedText guiElementFixedText2 = null;
-                GUIElementFixedText guiElementFixedText3 = null;
-                GUIElement guiElement2;
+                GUIElementFixedText labelBefore = null;
+                GUIElementFixedText labelAfter = null;
+                GUIElement fieldElement;
                 if (current.LabelShow == 1)
                 {
-                    guiElementFixedText2 = new GUIElementFixedText((__Usual)((DynDataCache)current).Label);
-                    guiElementFixedText2.OwnerAlignment = (__Usual)current.OwnerAlignment;
+                    labelBefore = new GUIElementFixedText((__Usual)((DynDataCache)current).Label);
+                    labelBefore.OwnerAlignment = (__Usual)current.OwnerAlignment;
                 }
 
                 VO.Dimension dimension;
@@ -885,26 +885,26 @@ namespace Vo.ProjectLibrary
 
                 if (__StringEquals(fieldDatabaseValue, "B"))
                 {
-                    guiElement2 = new GUIElementButton((__Usual)current.GuiText, (__Usual)current.GuiNumber,
+                    fieldElement = new GUIElementButton((__Usual)current.GuiText, (__Usual)current.GuiNumber,
                         (__Usual)current.DefaultText, (__Usual)description, new __Usual(dimension));
                 }
                 else if (__StringEquals(fieldDatabaseValue, "C"))
                 {
-                    guiElement2 = new GUIElementText(new __Usual(dimension), (__Usual)description);
+                    fieldElement = new GUIElementText(new __Usual(dimension), (__Usual)description);
                 }
                 else if (__StringEquals(fieldDatabaseValue, "l"))
                 {
-                    guiElement2 = new GUIElementLogical((__Usual)current.GuiLogic, (__Usual)description);
+                    fieldElement = new GUIElementLogical((__Usual)current.GuiLogic, (__Usual)description);
                 }
                 else if (__StringEquals(fieldDatabaseValue, "P"))
                 {
-                    guiElement2 = new GUIElementDateTimePicker((__Usual)description, (__Usual)current.GuiNumber,
+                    fieldElement = new GUIElementDateTimePicker((__Usual)description, (__Usual)current.GuiNumber,
                         __Usual._NIL, new __Usual(dimension));
                 }
                 else if (__StringEquals(fieldDatabaseValue, "d"))
                 {
-                    str = current.GuiText;
-                    guiElement2 = new GUIElementFixedText((__Usual)str, new __Usual(dimension),
+                    cText = current.GuiText;
+                    fieldElement = new GUIElementFixedText((__Usual)cText, new __Usual(dimension),
                         (__Usual)description, (__Usual)current.GuiLogic);
                 }
                 else if (__StringEquals(fieldDatabaseValue, "N"))
@@ -949,7 +949,7 @@ namespace Vo.ProjectLibrary
                         decimals = 2;
                     }
 
-                    guiElement2 = new GUIElementNumeric((__Usual)length, (__Usual)decimals, __Usual._NIL,
+                    fieldElement = new GUIElementNumeric((__Usual)length, (__Usual)decimals, __Usual._NIL,
                         new __Usual(dimension), (__Usual)description);
                 }
                 else if (__StringEquals(fieldDatabaseValue, "R"))
@@ -959,7 +959,7 @@ namespace Vo.ProjectLibrary
                     // anything else a labelled radio group of type 1.
                     if (current.GuiNumber == 2 || current.GuiNumber == 3)
                     {
-                        guiElement2 = new GUIElementRadio(
+                        fieldElement = new GUIElementRadio(
                             (__Usual)global::Library.Functions.ToVoArray((IEnumerable)(object[])current.DataEnum),
                             (__Usual)"", (__Usual)current.GuiLogic, (__Usual)current.GuiText,
                             (__Usual)current.GuiNumber, (__Usual)description);
@@ -968,55 +968,55 @@ namespace Vo.ProjectLibrary
                     {
                         if (current.GuiLogic)
                         {
-                            guiElement2 = new GUIElementComboBox(
+                            fieldElement = new GUIElementComboBox(
                                 (__Usual)global::Library.Functions.ToVoArray((IEnumerable)(object[])current.DataEnum),
                                 (__Usual)5, new __Usual(dimension), (__Usual)description);
                         }
                         else
                         {
-                            guiElement2 = new GUIElementComboBox(
+                            fieldElement = new GUIElementComboBox(
                                 (__Usual)global::Library.Functions.ToVoArray((IEnumerable)(object[])current.DataEnum),
                                 (__Usual)4, new __Usual(dimension), (__Usual)description);
                         }
                     }
                     else if (current.GuiNumber == 6 || current.GuiNumber == 7)
                     {
-                        guiElement2 = new GUIElementComboBox(
+                        fieldElement = new GUIElementComboBox(
                             (__Usual)global::Library.Functions.ToVoArray((IEnumerable)(object[])current.DataEnum),
                             (__Usual)current.GuiNumber, new __Usual(dimension), (__Usual)description);
                     }
                     else
                     {
-                        guiElement2 = new GUIElementRadio(
+                        fieldElement = new GUIElementRadio(
                             (__Usual)global::Library.Functions.ToVoArray((IEnumerable)(object[])current.DataEnum),
                             (__Usual)((DynDataCache)oGEC).Label, (__Usual)current.GuiLogic, (__Usual)current.GuiText,
                             (__Usual)1, (__Usual)description);
-                        flag = false;
+                        lShowGroupLabel = false;
                     }
                 }
                 else if (fieldDatabaseValue == "D" || fieldDatabaseValue == "X")
                 {
                     if (current.GuiLogic)
                     {
-                        str = ((DynDataCache)oGEC).Label;
-                        flag = false;
+                        cText = ((DynDataCache)oGEC).Label;
+                        lShowGroupLabel = false;
                     }
                     else
                     {
-                        str = "";
+                        cText = "";
                     }
                     if (Empty((__Usual)((DynDataCache)oGEC).Label))
-                        flag = false;
+                        lShowGroupLabel = false;
                     int nLines = current.GuiNumber;
                     if (Empty((__Usual)nLines))
                         nLines = 1;
                     GUIElementMultiLine guiElementMultiLine = new GUIElementMultiLine(
                         (__Usual)new __Array(new __Usual[] { (__Usual)current.Width, (__Usual)current.Height }),
-                        (__Usual)nLines, (__Usual)str, (__Usual)description, new __Usual(oWindow),
+                        (__Usual)nLines, (__Usual)cText, (__Usual)description, new __Usual(oWindow),
                         (__Usual)oGEC.OwnerAlignment);
                     if (fieldDatabaseValue == "X")
                         guiElementMultiLine.RichText = true;
-                    guiElement2 = guiElementMultiLine;
+                    fieldElement = guiElementMultiLine;
                 }
                 else
                 {
@@ -1028,36 +1028,36 @@ namespace Vo.ProjectLibrary
 
                 if (current.LabelShow == 2)
                 {
-                    guiElementFixedText3 = new GUIElementFixedText((__Usual)((DynDataCache)current).Label);
+                    labelAfter = new GUIElementFixedText((__Usual)((DynDataCache)current).Label);
                 }
 
-                guiElement2.OwnerAlignment = (__Usual)current.OwnerAlignment;
-                guiElement2.FieldCache = current;
-                guiElement2.GroupElementCache = oGEC;
+                fieldElement.OwnerAlignment = (__Usual)current.OwnerAlignment;
+                fieldElement.FieldCache = current;
+                fieldElement.GroupElementCache = oGEC;
                 if (__StringEquals(fieldDatabaseValue, "l"))
-                    guiElement2.DefaultEnableVal = (__Usual)current.DefaultLogic;
+                    fieldElement.DefaultEnableVal = (__Usual)current.DefaultLogic;
                 else if (__StringEquals(fieldDatabaseValue, "N"))
-                    guiElement2.DefaultEnableVal = (__Usual)current.DefaultNumber;
+                    fieldElement.DefaultEnableVal = (__Usual)current.DefaultNumber;
                 else
-                    guiElement2.DefaultEnableVal = (__Usual)current.DefaultText;
+                    fieldElement.DefaultEnableVal = (__Usual)current.DefaultText;
                 // The group label is added once, before the first field, and only if no field type
                 // suppressed it. If the first field has an unknown type, the label is never added.
-                if (oFieldFirst == current && flag)
-                    AAdd(array, new __Usual(guiElementFixedText1));
-                if (!Empty(new __Usual(guiElementFixedText2)))
+                if (oFieldFirst == current && lShowGroupLabel)
+                    AAdd(aRow, new __Usual(groupLabel));
+                if (!Empty(new __Usual(labelBefore)))
                 {
-                    AAdd(array, new __Usual(guiElementFixedText2));
-                    guiElement2.Label = guiElementFixedText2;
+                    AAdd(aRow, new __Usual(labelBefore));
+                    fieldElement.Label = labelBefore;
                 }
 
-                AAdd(array, new __Usual(guiElement2));
-                if (!Empty(new __Usual(guiElementFixedText3)))
+                AAdd(aRow, new __Usual(fieldElement));
+                if (!Empty(new __Usual(labelAfter)))
                 {
-                    AAdd(array, new __Usual(guiElementFixedText3));
-                    guiElement2.Label = guiElementFixedText3;
+                    AAdd(aRow, new __Usual(labelAfter));
+                    fieldElement.Label = labelAfter;
                 }
 
-                guiElement2.SetReadOnly(current.ReadOnly);
+                fieldElement.SetReadOnly(current.ReadOnly);
                 // A row counts as editable once any field is writable and not enabled or disabled
                 // by another field. This decides whether the leading element is a real check box.
                 if (!lHasEditableField)
@@ -1068,7 +1068,7 @@ namespace Vo.ProjectLibrary
             {
                 GUIElement elementRemoveButton = new GUIElementRemoveButton();
                 elementRemoveButton.GroupElementCache = oGEC;
-                AAdd(array, new __Usual(elementRemoveButton));
+                AAdd(aRow, new __Usual(elementRemoveButton));
             }
 
             if (lAddCheckBoxBeforeLabel)
@@ -1085,12 +1085,12 @@ namespace Vo.ProjectLibrary
                     guiElementFirst = new GUIElementFixedText((__Usual)"",
                         new __Usual(new VO.Dimension((__Usual)13, (__Usual)20)));
                 }
-                ASize(array, checked(ALen(array) + 1U));
-                AIns(array, 1U);
-                array.__SetElement(new __Usual(guiElementFirst), 0);
+                ASize(aRow, checked(ALen(aRow) + 1U));
+                AIns(aRow, 1U);
+                aRow.__SetElement(new __Usual(guiElementFirst), 0);
             }
-            this.Add((__Usual)array);
-            return array;
+            this.Add((__Usual)aRow);
+            return aRow;
         }
 
         /// <summary>
