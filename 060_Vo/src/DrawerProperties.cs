@@ -36,8 +36,7 @@ public class DrawerProperties
     {
         get
         {
-            bool lDrawRemoveButton = this.lDrawRemoveButton;
-            return lDrawRemoveButton;
+            return this.lDrawRemoveButton;
         }
         set
         {
@@ -54,8 +53,7 @@ public class DrawerProperties
     {
         get
         {
-            bool lCropToColumnWidth = this.fw;
-            return lCropToColumnWidth;
+            return this.fw;
         }
         set
         {
@@ -67,8 +65,7 @@ public class DrawerProperties
     {
         get
         {
-            string cBorderLabel = this.cBorderLabel;
-            return cBorderLabel;
+            return this.cBorderLabel;
         }
         set
         {
@@ -80,8 +77,7 @@ public class DrawerProperties
     {
         get
         {
-            int nBorderPadding = this.nBorderPadding;
-            return nBorderPadding;
+            return this.nBorderPadding;
         }
         set
         {
@@ -93,8 +89,7 @@ public class DrawerProperties
     {
         get
         {
-            int nCaptionHeightBelowBorder = this.nCaptionHeightBelowBorder;
-            return nCaptionHeightBelowBorder;
+            return this.nCaptionHeightBelowBorder;
         }
         set
         {
@@ -106,8 +101,7 @@ public class DrawerProperties
     {
         get
         {
-            __Usual nDefaultOwnerAlignment = this.nDefaultOwnerAlignment;
-            return nDefaultOwnerAlignment;
+            return this.nDefaultOwnerAlignment;
         }
         set
         {
@@ -119,8 +113,7 @@ public class DrawerProperties
     {
         get
         {
-            __Array aColumnWidth = this.aColumnWidth;
-            return aColumnWidth;
+            return this.aColumnWidth;
         }
         set
         {
@@ -132,8 +125,7 @@ public class DrawerProperties
     {
         get
         {
-            int nHorizontalSpacingBetweenElements = this.nHorizontalSpacingBetweenElements;
-            return nHorizontalSpacingBetweenElements;
+            return this.nHorizontalSpacingBetweenElements;
         }
         set
         {
@@ -172,8 +164,7 @@ public class DrawerProperties
     {
         get
         {
-            bool lDrawBorder = this.lDrawBorder;
-            return lDrawBorder;
+            return this.lDrawBorder;
         }
         set
         {
@@ -185,8 +176,7 @@ public class DrawerProperties
     {
         get
         {
-            bool lDrawGroupLabelAsHeading = this.lDrawGroupLabelAsHeading;
-            return lDrawGroupLabelAsHeading;
+            return this.lDrawGroupLabelAsHeading;
         }
         set
         {
@@ -198,8 +188,7 @@ public class DrawerProperties
     {
         get
         {
-            __Usual nGroupOwnerAlignment = this.nGroupOwnerAlignment;
-            return nGroupOwnerAlignment;
+            return this.nGroupOwnerAlignment;
         }
         set
         {
@@ -211,8 +200,7 @@ public class DrawerProperties
     {
         get
         {
-            int nGroupWidth = this.nGroupWidth;
-            return nGroupWidth;
+            return this.nGroupWidth;
         }
         set
         {
@@ -224,8 +212,7 @@ public class DrawerProperties
     {
         get
         {
-            __Usual nGroupWidthLastControlOwnerAlignment = this.nGroupWidthLastControlOwnerAlignment;
-            return nGroupWidthLastControlOwnerAlignment;
+            return this.nGroupWidthLastControlOwnerAlignment;
         }
         set
         {
@@ -237,8 +224,7 @@ public class DrawerProperties
     {
         get
         {
-            int nHorizontalSpacingBetweenColumns = this.nHorizontalSpacingBetweenColumns;
-            return nHorizontalSpacingBetweenColumns;
+            return this.nHorizontalSpacingBetweenColumns;
         }
         set
         {
@@ -250,8 +236,7 @@ public class DrawerProperties
     {
         get
         {
-            bool lResizeMultilineControlsOnLineChange = this.lResizeMultilineControlsOnLineChange;
-            return lResizeMultilineControlsOnLineChange;
+            return this.lResizeMultilineControlsOnLineChange;
         }
         set
         {
@@ -263,8 +248,7 @@ public class DrawerProperties
     {
         get
         {
-            int nVerticalSpacingBetweenRows = this.nVerticalSpacingBetweenRows;
-            return nVerticalSpacingBetweenRows;
+            return this.nVerticalSpacingBetweenRows;
         }
         set
         {
