@@ -47,17 +47,17 @@ public class DrawerProperties
     /// <summary>
     /// Backs CropToColumnWidth, which defaults to false.
     /// </summary>
-    private bool fw;
+    private bool lCropToColumnWidth;
 
     public virtual bool CropToColumnWidth
     {
         get
         {
-            return this.fw;
+            return this.lCropToColumnWidth;
         }
         set
         {
-            this.fw = value;
+            this.lCropToColumnWidth = value;
         }
     }
 
