@@ -56,8 +56,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.cRandomSeed;
-			return result;
+			return this.cRandomSeed;
 		}
 
 		private set
@@ -94,8 +93,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.lExporterCanNotRun;
-			return result;
+			return this.lExporterCanNotRun;
 		}
 	}
 
@@ -133,8 +131,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.oExporterType;
-			return result;
+			return this.oExporterType;
 		}
 	}
 
@@ -142,8 +139,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.aItemAttributes;
-			return result;
+			return this.aItemAttributes;
 		}
 	}
 
@@ -151,8 +147,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.cItemColumnModuleName;
-			return result;
+			return this.cItemColumnModuleName;
 		}
 	}
 
