@@ -256,8 +256,7 @@ namespace Torvoza.Galtenix.Excel
             // later results.
             get
             {
-                string[] result = this.DEFAULT_INCLUDED_COLUMNS;
-                return result;
+                return this.DEFAULT_INCLUDED_COLUMNS;
             }
         }
 
