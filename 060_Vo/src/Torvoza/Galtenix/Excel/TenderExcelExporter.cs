@@ -61,8 +61,7 @@ public class TenderExcelExporter : DynamicDataExcelExporter
 	{
 		get
 		{
-			var result = this.DEFAULT_INCLUDED_COLUMNS;
-			return result;
+			return this.DEFAULT_INCLUDED_COLUMNS;
 		}
 	}
 
