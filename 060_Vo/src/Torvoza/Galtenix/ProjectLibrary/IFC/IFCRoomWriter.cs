@@ -907,8 +907,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			{
 				_UpdateSpecData("standard_rfp", aFlagsToDelete, (__Usual)oRoom.ID, (__Usual)oRoom.RoomFunctionNumber, false);
 			}
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		/// <summary>
@@ -991,8 +990,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					oProgress.AdvanceAndProgress(Language.GetLang("LANG_RFP"));
 					_UpdateRFPAndEquipmentForStandardRoom((StandardRoom)__Usual.ToObject(aStandardRooms.__GetElement(i - 1)), true, false, aFlagsToDelete);
 				}
-				bool result = oEdmeManager.DownloadTemporaryModelToFile(cFilePath, lAsXML);
-				return result;
+				return oEdmeManager.DownloadTemporaryModelToFile(cFilePath, lAsXML);
 			}
 			catch (EdmManagerException e)
 			{
@@ -1026,8 +1024,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 		public virtual bool IfcSyncLevels(__Array aRoomLevels)
 		{
-			bool result = _DoIfcSync(aRoomLevels, (__Array)null, false);
-			return result;
+			return _DoIfcSync(aRoomLevels, (__Array)null, false);
 		}
 
 		/// <summary>
