@@ -30,8 +30,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         /// </summary>
         public override bool Load(SQLQuery oQuery)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
@@ -39,8 +38,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         /// </summary>
         public override bool Save()
         {
-            bool result = false;
-            return result;
+            return false;
         }
     }
 }
