@@ -772,8 +772,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				uint res = RT.ALen(aSelectionRows);
-				return res;
+				return RT.ALen(aSelectionRows);
 			}
 		}
 
@@ -914,8 +913,7 @@ namespace Vo.ProjectLibrary
 			// current list.
 			LoadSavedFilters();
 
-			__Usual res = base.Show(kShowState);
-			return res;
+			return base.Show(kShowState);
 		}
 	}
 }
