@@ -58,8 +58,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                bool r = lHasChanged;
-                return r;
+                return lHasChanged;
             }
 
             set
@@ -165,8 +164,7 @@ namespace Vo.ProjectLibrary
 
         public virtual bool Export2Word()
         {
-            bool r = DoExport2Word(null, 0);
-            return r;
+            return DoExport2Word(null, 0);
         }
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControlEvent" })]
@@ -187,8 +185,7 @@ namespace Vo.ProjectLibrary
 
         public virtual bool Export2Excel()
         {
-            bool r = DoExport2Excel(null, 0);
-            return r;
+            return DoExport2Excel(null, 0);
         }
 
         /// <summary>
@@ -243,8 +240,7 @@ namespace Vo.ProjectLibrary
                 VulcanRTFuncs.Functions.__InternalSend(ContextMenu, "Destroy");
                 ContextMenu = __Usual.op_Implicit((object)null);
             }
-            __Usual r = base.Destroy();
-            return r;
+            return base.Destroy();
         }
 
         /// <summary>
@@ -279,8 +275,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                Torvoza.Galtenix.Classes.DBRecord r = oItem;
-                return r;
+                return oItem;
             }
         }
 
@@ -425,8 +420,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                string r = cTitle;
-                return r;
+                return cTitle;
             }
         }
 
@@ -451,8 +445,7 @@ namespace Vo.ProjectLibrary
 
             public override __Usual Eval(params __Usual[] a)
             {
-                __Usual r = MatchesControl(Codeblock._BlockArg(a, 0));
-                return r;
+                return MatchesControl(Codeblock._BlockArg(a, 0));
             }
         }
     }
