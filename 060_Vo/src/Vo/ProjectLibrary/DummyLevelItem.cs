@@ -22,13 +22,11 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool lSuccess = false; 
-			return lSuccess;
+			return false;
 		}
 		public override bool Save()
 		{
-			bool lSuccess = false; 
-			return lSuccess;
+			return false;
 		}
 	}
 
