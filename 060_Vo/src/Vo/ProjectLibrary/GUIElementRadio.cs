@@ -89,8 +89,7 @@ namespace Vo.ProjectLibrary
 			{
 				// Compares the selected value as a string against cOrgValue, so a cleared group
 				// (empty string) counts as changed when the original value was not empty.
-				var result = lDeleted || lForceChanged || !global::Library.Functions.StrEqualsNulls(Functions.AsString(Value), cOrgValue);
-				return result;
+				return lDeleted || lForceChanged || !global::Library.Functions.StrEqualsNulls(Functions.AsString(Value), cOrgValue);
 			}
 		}
 
@@ -358,8 +357,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = nHeight;
-				return result;
+				return nHeight;
 			}
 		}
 		
@@ -377,8 +375,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = (Dimension) __Usual.ToObject(oCon.Size);
-				return result;
+				return (Dimension) __Usual.ToObject(oCon.Size);
 			}
 		}
 		/// <summary>
@@ -441,8 +438,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = cGroupLabel;
-				return result;
+				return cGroupLabel;
 			}
 		}
 
@@ -453,8 +449,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = nType;
-				return result;
+				return nType;
 			}
 		}
 
@@ -464,8 +459,7 @@ namespace Vo.ProjectLibrary
 			{
 				// An empty selection is reported as an empty string so that HasChanged and stored
 				// values compare as text.
-				var result = !Functions.Empty(oCon.Value) ? (__Usual)Functions.AsString(oCon.Value) : (__Usual) "";
-				return result;
+				return !Functions.Empty(oCon.Value) ? (__Usual)Functions.AsString(oCon.Value) : (__Usual) "";
 			}
 		}
 		
