@@ -44,8 +44,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = (__Usual) "";
-				return result;
+				return (__Usual) "";
 			}
 		}
 		
