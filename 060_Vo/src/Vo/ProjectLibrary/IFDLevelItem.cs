@@ -50,14 +50,12 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public override bool Load(Vo.Library.SQLQuery oQuery)
         {
-            bool lSuccess = false;
-            return lSuccess;
+            return false;
         }
 
         public override bool Save()
         {
-            bool lSuccess = false;
-            return lSuccess;
+            return false;
         }
 
         /// <summary>
@@ -67,8 +65,7 @@ namespace Vo.ProjectLibrary
         {
             get
             {
-                object cDescription = oCon;
-                return cDescription;
+                return oCon;
             }
         }
 
