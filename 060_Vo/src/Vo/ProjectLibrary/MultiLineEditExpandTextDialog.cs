@@ -56,8 +56,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = oMLE;
-				return result;
+				return oMLE;
 			}
 		}
 		
