@@ -17,8 +17,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				var result = oGEC;
-				return result;
+				return oGEC;
 			}
 
             set => oGEC = value;
