@@ -24,8 +24,7 @@ namespace Vo.ProjectLibrary {
 			// The lookup throws KeyNotFoundException for a list type that was not present at the
 			// last Rebuild, so callers must rebuild after the project's list types change.
 			this.EnableItem(new __Usual[] {(__Usual) this.aIds[oListType]});
-			bool result = true;
-			return result;
+			return true;
 		}
 		
 		/// <summary>
@@ -123,8 +122,7 @@ namespace Vo.ProjectLibrary {
 		public virtual bool DisableEquipmentType(Domain.EquipmentListType oListType)
 		{
 			this.DisableItem(new __Usual[] {(__Usual) this.aIds[oListType]});
-			bool result = true;
-			return result;
+			return true;
 		}
 		
 		#endregion Methods
