@@ -19,8 +19,7 @@ namespace Vo.ProjectLibrary {
 			// Returns the stored menu as is, which may be null if nothing assigned oStdRoom.
 			get
 			{
-				_Menu result = this.oStdRoom;
-				return result;	
+				return this.oStdRoom;	
 			}
 		}
 		#endregion Properties 
