@@ -342,10 +342,9 @@ namespace Vo.ProjectLibrary{
 			global::Library.Functions.ShowWaitCursor();
 			ListView lv = this.oListWindow.ListView;
 			DBRecordListWindow2 _DBRecordListWindow2 = (DBRecordListWindow2)this.oListWindow;
-			ListView lv2 = lv;
 			__Usual[] pars = new __Usual[1];
 			pars[0] = (__Usual)this.nListIndex;
-			ListViewItem lvi = (ListViewItem)__Usual.ToObject(lv2.GetItemAttributes(pars));
+			ListViewItem lvi = (ListViewItem)__Usual.ToObject(lv.GetItemAttributes(pars));
 			// nListIndex points past the last item when there is no next element, so a null item
 			// is shown as an error.
 			if(lvi == null) {
@@ -364,17 +363,15 @@ namespace Vo.ProjectLibrary{
 			if(lvi2 != null) {
 				lvi2.Selected = (__Usual)false;
 				lvi2.Focused = (__Usual)false;
-				ListView lv3 = lv;
 				__Usual[] pars2 = new __Usual[1];
 				pars2[0] = lvi2;
-				lv3.SetItemAttributes(pars2);
+				lv.SetItemAttributes(pars2);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			ListView lv4 = lv;
 			__Usual[] pars3 = new __Usual[1];
 			pars3[0] = lvi;
-			lv4.SetItemAttributes(pars3);
+			lv.SetItemAttributes(pars3);
 			// FILLDATASAVINGFIRST is sent by name, so the window only needs to answer that
 			// message. The cursor is restored on every path.
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
@@ -421,17 +418,15 @@ namespace Vo.ProjectLibrary{
 			if(lvi2 != null) {
 				lvi2.Selected = (__Usual)false;
 				lvi2.Focused = (__Usual)false;
-				ListView lv2 = lv;
 				__Usual[] pars = new __Usual[1];
 				pars[0] = lvi2;
-				lv2.SetItemAttributes(pars);
+				lv.SetItemAttributes(pars);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			ListView lv3 = lv;
 			__Usual[] pars2 = new __Usual[1];
 			pars2[0] = lvi;
-			lv3.SetItemAttributes(pars2);
+			lv.SetItemAttributes(pars2);
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
 			global::Library.Functions.ShowNormalCursor();
 		}
