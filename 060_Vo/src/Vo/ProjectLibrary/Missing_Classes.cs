@@ -359,19 +359,19 @@ namespace Vo.ProjectLibrary{
 			}
 			// The old selection is cleared before the new item is selected, so the list ends with
 			// one selected and focused row.
-			ListViewItem lvi2 = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
-			if(lvi2 != null) {
-				lvi2.Selected = (__Usual)false;
-				lvi2.Focused = (__Usual)false;
-				__Usual[] pars2 = new __Usual[1];
-				pars2[0] = lvi2;
-				lv.SetItemAttributes(pars2);
+			ListViewItem lviOldSelected = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
+			if(lviOldSelected != null) {
+				lviOldSelected.Selected = (__Usual)false;
+				lviOldSelected.Focused = (__Usual)false;
+				__Usual[] parsOldSelected = new __Usual[1];
+				parsOldSelected[0] = lviOldSelected;
+				lv.SetItemAttributes(parsOldSelected);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			__Usual[] pars3 = new __Usual[1];
-			pars3[0] = lvi;
-			lv.SetItemAttributes(pars3);
+			__Usual[] parsNewSelected = new __Usual[1];
+			parsNewSelected[0] = lvi;
+			lv.SetItemAttributes(parsNewSelected);
 			// FILLDATASAVINGFIRST is sent by name, so the window only needs to answer that
 			// message. The cursor is restored on every path.
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
@@ -414,19 +414,19 @@ namespace Vo.ProjectLibrary{
 				global::Library.Functions.ShowNormalCursor();
 				return;
 			}
-			ListViewItem lvi2 = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
-			if(lvi2 != null) {
-				lvi2.Selected = (__Usual)false;
-				lvi2.Focused = (__Usual)false;
-				__Usual[] pars = new __Usual[1];
-				pars[0] = lvi2;
-				lv.SetItemAttributes(pars);
+			ListViewItem lviOldSelected = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
+			if(lviOldSelected != null) {
+				lviOldSelected.Selected = (__Usual)false;
+				lviOldSelected.Focused = (__Usual)false;
+				__Usual[] parsOldSelected = new __Usual[1];
+				parsOldSelected[0] = lviOldSelected;
+				lv.SetItemAttributes(parsOldSelected);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			__Usual[] pars2 = new __Usual[1];
-			pars2[0] = lvi;
-			lv.SetItemAttributes(pars2);
+			__Usual[] parsNewSelected = new __Usual[1];
+			parsNewSelected[0] = lvi;
+			lv.SetItemAttributes(parsNewSelected);
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
 			global::Library.Functions.ShowNormalCursor();
 		}
