@@ -153,7 +153,7 @@ namespace Torvoza.Galtenix.Excel
                 int lFunctionReturnValue = default( int );
                 int nBaseColumns;
                 int i;
-                int nLimitFor1;
+                int nLast;
 
                 ExportAttribute oAttribute;
 
@@ -165,8 +165,8 @@ namespace Torvoza.Galtenix.Excel
                     return lFunctionReturnValue;
                 }
 
-                nLimitFor1 = aDynDataAttributes.Count;
-                for( i = 1; i <= nLimitFor1; i++ )
+                nLast = aDynDataAttributes.Count;
+                for( i = 1; i <= nLast; i++ )
                 {
                     oAttribute = (ExportAttribute)__Usual.ToObject( aDynDataAttributes[i - 1] );
 
@@ -388,7 +388,7 @@ namespace Torvoza.Galtenix.Excel
         public void BuildSpecificationParams( ExportConfiguration oConfig )
         {
             int i;
-            int nLimitFor1;
+            int nLast;
 
             IList<ExportOption> aOptions = oConfig.ExportOptions;
             ExportOption oOption;
@@ -398,8 +398,8 @@ namespace Torvoza.Galtenix.Excel
                 return;
             }
 
-            nLimitFor1 = aOptions.Count - 1;
-            for( i = 0; i <= nLimitFor1; i++ )
+            nLast = aOptions.Count - 1;
+            for( i = 0; i <= nLast; i++ )
             {
                 oOption = aOptions[i];
 
@@ -433,7 +433,7 @@ namespace Torvoza.Galtenix.Excel
         public void CheckIfIncludeDynData()
         {
             int i;
-            int nLimitFor1;
+            int nLast;
 
             DynamicExportAttribute oAttribute;
 
@@ -442,8 +442,8 @@ namespace Torvoza.Galtenix.Excel
                 return;
             }
 
-            nLimitFor1 = aDynDataAttributes.Count;
-            for( i = 1; i <= nLimitFor1; i++ )
+            nLast = aDynDataAttributes.Count;
+            for( i = 1; i <= nLast; i++ )
             {
                 oAttribute = (DynamicExportAttribute)__Usual.ToObject( aDynDataAttributes[i - 1] );
 
@@ -607,11 +607,11 @@ namespace Torvoza.Galtenix.Excel
         public virtual void CreateExportColumns(ExportConfiguration oConfig, Dictionary<string, ExportAttribute> oDictionary)
         {
             int i;
-            int nLimitFor1;
+            int nLast;
             string cChoice;
 
-            nLimitFor1 = oConfig.IncludedColumns.Length;
-            for( i = 1; i <= nLimitFor1; i++ )
+            nLast = oConfig.IncludedColumns.Length;
+            for( i = 1; i <= nLast; i++ )
             {
                 cChoice = oConfig.IncludedColumns[i - 1];
 
@@ -645,14 +645,14 @@ namespace Torvoza.Galtenix.Excel
             }
             
             int i;
-            int nLimitFor1;
+            int nLast;
 
             DynamicExportAttribute oAttribute;
 
             ObservableCollection<IGridAttributeDefinition> oExtra = new ObservableCollection<IGridAttributeDefinition>();
 
-            nLimitFor1 = aDynDataAttributes.Count;
-            for( i = 1; i <= nLimitFor1; i++ )
+            nLast = aDynDataAttributes.Count;
+            for( i = 1; i <= nLast; i++ )
             {
                 oAttribute = (DynamicExportAttribute)__Usual.ToObject( aDynDataAttributes[i - 1] );
 
@@ -673,8 +673,8 @@ namespace Torvoza.Galtenix.Excel
             }
 
             // Extra fields are added after all base attributes so they appear last.
-            nLimitFor1 = oExtra.Count - 1;
-            for( i = 0; i <= nLimitFor1; i++ )
+            nLast = oExtra.Count - 1;
+            for( i = 0; i <= nLast; i++ )
             {
                 oCollection.Add( oExtra[i] );
             }
@@ -690,7 +690,7 @@ namespace Torvoza.Galtenix.Excel
             string lFunctionReturnValue = "";
 
             int i;
-            int nLimitFor1;
+            int nLast;
 
             string cQuery;
 
@@ -703,9 +703,9 @@ namespace Torvoza.Galtenix.Excel
 
             cQuery = "";
 
-            nLimitFor1 = (int)VulcanRTFuncs.Functions.ALen( aItemAttributes );
+            nLast = (int)VulcanRTFuncs.Functions.ALen( aItemAttributes );
 
-            for( i = 1; i <= nLimitFor1; i++ )
+            for( i = 1; i <= nLast; i++ )
             {
                 oAttribute = (ExportAttribute)__Usual.ToObject( aItemAttributes[i - 1] );
 
@@ -768,8 +768,8 @@ namespace Torvoza.Galtenix.Excel
             int nParamStart = aParams.Count;
 
             int i;
-            int nLimit1;
-            int nLimit2;
+            int nLastOption;
+            int nLastLevel;
 
             cQuery = "";
             cConditionAppended = "";
@@ -777,8 +777,8 @@ namespace Torvoza.Galtenix.Excel
             IList<ExportOption> aOptions = oConfig.ExportOptions;
             ExportOption oOption;
 
-            nLimit1 = aOptions.Count - 1;
-            for (i = 0; i <= nLimit1; i++)
+            nLastOption = aOptions.Count - 1;
+            for (i = 0; i <= nLastOption; i++)
             {
                 oOption = aOptions[i];
 
@@ -798,8 +798,8 @@ namespace Torvoza.Galtenix.Excel
                             // matches.
                             aTmpLevelParams = global::Library.Functions.SplitString( (string)oOption.Value, "," );
 
-                            nLimit2 = (int)VulcanRTFuncs.Functions.ALen(aLevels);
-                            for (int j = 1; j <= nLimit2; j++)
+                            nLastLevel = (int)VulcanRTFuncs.Functions.ALen(aLevels);
+                            for (int j = 1; j <= nLastLevel; j++)
                             {
                                 VulcanRTFuncs.Functions.AAdd( aConditions, (__Usual)new __Array(new __Usual[] { "OR", global::ProjectLibrary.Functions.BuildConditionFromArray( aTmpLevelParams,
                                                                         (string)aLevels[j - 1], aLevelParams ) } ) );
