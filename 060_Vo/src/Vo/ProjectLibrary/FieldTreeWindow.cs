@@ -36,7 +36,7 @@ namespace Vo.ProjectLibrary
         /// </summary>
         public virtual void _BuildGroupElement(GroupElementCache oGEC)
         {
-            Vulcan.VO.TreeViewItem oTreeViewItem, oTreeViewItem2;
+            Vulcan.VO.TreeViewItem oTreeViewItem, oLabelItem;
             __Symbol symItemName, symFlagItem, symWGItem;
             IList<FieldCache> aFields;
             FlagCache oFlag;
@@ -79,26 +79,26 @@ namespace Vo.ProjectLibrary
                         symWGItem = VulcanRTFuncs.Functions.String2Symbol(cTextValue);
                         // Looks up an existing label node by its symbol; if one exists the leaf is
                         // appended to its array instead of creating a duplicate node.
-                        oTreeViewItem2 = (Vulcan.VO.TreeViewItem)__Usual.ToObject(this.oTreeView.GetItemAttributes(symWGItem));
-                        if (!VulcanRTFuncs.Functions.Empty((__Usual)oTreeViewItem2))
+                        oLabelItem = (Vulcan.VO.TreeViewItem)__Usual.ToObject(this.oTreeView.GetItemAttributes(symWGItem));
+                        if (!VulcanRTFuncs.Functions.Empty((__Usual)oLabelItem))
                         {
-                            VulcanRTFuncs.Functions.AAdd((__Array)oTreeViewItem2.Value, (__Usual)oTreeViewItem);
+                            VulcanRTFuncs.Functions.AAdd((__Array)oLabelItem.Value, (__Usual)oTreeViewItem);
                         }
                         else
                         {
-                            oTreeViewItem2 = new Vulcan.VO.TreeViewItem();
+                            oLabelItem = new Vulcan.VO.TreeViewItem();
                             // Label nodes go under the BYNAME node, which _BuildRoot adds only
                             // when lBuildByType is set.
                             symItemName = new __Symbol("BYNAME");
-                            oTreeViewItem2.NameSym = symWGItem;
-                            oTreeViewItem2.Bold = false;
-                            oTreeViewItem2.Value = (__Usual)new __Array(new __Usual[] { (__Usual)oTreeViewItem });
-                            oTreeViewItem2.TextValue = cTextValue;
-                            oTreeViewItem2.ImageIndex = 1;
-                            oTreeViewItem2.SelectedImageIndex = 1;
-                            oTreeViewItem2.StateImageIndex = 3;
+                            oLabelItem.NameSym = symWGItem;
+                            oLabelItem.Bold = false;
+                            oLabelItem.Value = (__Usual)new __Array(new __Usual[] { (__Usual)oTreeViewItem });
+                            oLabelItem.TextValue = cTextValue;
+                            oLabelItem.ImageIndex = 1;
+                            oLabelItem.SelectedImageIndex = 1;
+                            oLabelItem.StateImageIndex = 3;
 
-                            this.oTreeView.AddItem(symItemName, (__Usual)oTreeViewItem2);
+                            this.oTreeView.AddItem(symItemName, (__Usual)oLabelItem);
                         }
                     }
                 }
