@@ -733,43 +733,43 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 aDynDataToDelete.AAppend(oFM.Get(oCache.Flags[n].FlagNo));
             }
 
-            for (int nRowCnt1 = 0; nRowCnt1 <= nNoDynSpecRows - 1; nRowCnt1++)
+            for (int nSpecRow = 0; nSpecRow <= nNoDynSpecRows - 1; nSpecRow++)
             {
                 // The field type selects which data column holds the value: "C" for text, "l" for
                 // logical and "N" for numeric.
-                if (oResSpec.CellTextByName(nRowCnt1, "field_type") == "C")
+                if (oResSpec.CellTextByName(nSpecRow, "field_type") == "C")
                 {
-                    xVal = (String)oResSpec.CellTextByName(nRowCnt1, "text_data");
+                    xVal = (String)oResSpec.CellTextByName(nSpecRow, "text_data");
                 }
-                else if (oResSpec.CellTextByName(nRowCnt1, "field_type") == "l")
+                else if (oResSpec.CellTextByName(nSpecRow, "field_type") == "l")
                 {
-                    soltaDex.EDMIVBLib.tagSdaiSelect xX = oResSpec.CellByName(nRowCnt1, "logical_data");
+                    soltaDex.EDMIVBLib.tagSdaiSelect xX = oResSpec.CellByName(nSpecRow, "logical_data");
                     // Only the value 2 is taken as true. Every other logical value imports as
                     // false.
                     xVal = (bool)(xX.Value.boolVal == 2);
                 }
-                else if (oResSpec.CellTextByName(nRowCnt1, "field_type") == "N")
+                else if (oResSpec.CellTextByName(nSpecRow, "field_type") == "N")
                 {
-                    xVal = __Usual.ToObject(VulcanRTFuncs.Functions.Val(oResSpec.CellTextByName(nRowCnt1, "numeric_data")));
+                    xVal = __Usual.ToObject(VulcanRTFuncs.Functions.Val(oResSpec.CellTextByName(nSpecRow, "numeric_data")));
                 }
                 else
                 {
                     // Rows of an unknown type are logged and skipped. They do not take a field off
                     // the deletion list.
-                    oLog.LogErr(Language.GetLang("LANG_UNKNOWN_FIELD_TYPE") + ": " + oResSpec.CellTextByName(nRowCnt1, "property_name") + "(" + oResSpec.CellTextByName(nRowCnt1, "ifd_guid") + ")");
+                    oLog.LogErr(Language.GetLang("LANG_UNKNOWN_FIELD_TYPE") + ": " + oResSpec.CellTextByName(nSpecRow, "property_name") + "(" + oResSpec.CellTextByName(nSpecRow, "ifd_guid") + ")");
                     continue;
                 }
 
                 // This message prefix is reused by the error entries for this row, and it only
                 // shows the value when the value is not empty.
-                cMsg = "\r\n" + Language.GetLang("LANG_FIELD") + ": " + oResSpec.CellTextByName(nRowCnt1, "property_name") + " (" + oResSpec.CellTextByName(nRowCnt1, "ifd_guid") + ") " + (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(xVal)) ? "" : Language.GetLang("LANG_VALUE") + ": " + VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(xVal))) + "\r\n" + Language.GetLang("LANG_ERROR") + ": ";
+                cMsg = "\r\n" + Language.GetLang("LANG_FIELD") + ": " + oResSpec.CellTextByName(nSpecRow, "property_name") + " (" + oResSpec.CellTextByName(nSpecRow, "ifd_guid") + ") " + (VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(xVal)) ? "" : Language.GetLang("LANG_VALUE") + ": " + VulcanRTFuncs.Functions.AsString(__Usual.op_Implicit(xVal))) + "\r\n" + Language.GetLang("LANG_ERROR") + ": ";
 
-                oFC = GetFieldCache(oResSpec.CellTextByName(nRowCnt1, "ifd_guid"), oResSpec.CellTextByName( nRowCnt1, "pset_name"), oResSpec.CellTextByName(nRowCnt1, "property_name"), oCache);
+                oFC = GetFieldCache(oResSpec.CellTextByName(nSpecRow, "ifd_guid"), oResSpec.CellTextByName( nSpecRow, "pset_name"), oResSpec.CellTextByName(nSpecRow, "property_name"), oCache);
                 // A field that cannot be resolved by GUID or by name is logged and skipped.
                 if (oFC.Empty())
                 {
                     oLog.LogErr("\r\n" + cMsg + Language.GetLang("LANG_UNKNOWN_FIELD") + string.Format(". (Pset: {0}, Prop: {1}, GUID: {2}", 
-                        oResSpec.CellTextByName(nRowCnt1, "pset_name"),oResSpec.CellTextByName(nRowCnt1, "property_name"), oResSpec.CellTextByName(nRowCnt1, "ifd_guid")));
+                        oResSpec.CellTextByName(nSpecRow, "pset_name"),oResSpec.CellTextByName(nSpecRow, "property_name"), oResSpec.CellTextByName(nSpecRow, "ifd_guid")));
                     continue;
                 }
 
