@@ -21,7 +21,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 	protected bool lReadOnly = false;
 	public virtual DBRecord __PropertiesUsingArrays(DBRecord oItem)
 	{
-		DBRecord uRet1 = null;
+		DBRecord uRet = null;
 		DynamicGUIDialog oDialog;
 		Vulcan.__Array aVal, aResult;
 		uint n, aLen;
@@ -54,13 +54,13 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 				VulcanRTFuncs.Functions.IVarPut(oItem, VulcanRTFuncs.Functions.String2Symbol( (string) (this.aListViewColumFields[ (int)(n-1) ]) ), aVal[ (int)(n-1) ]);
 				}
 			oItem.Save();
-			uRet1 = oItem;
+			uRet = oItem;
 			}
 		else
 			{
-			uRet1 = null;
+			uRet = null;
 			}
-		return uRet1;
+		return uRet;
 	}
 [Vulcan.Internal.ClipperCallingConvention()]
 	public virtual void Copy(params Vulcan.__Usual[] args) 
@@ -81,7 +81,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 	}
 	public virtual Vulcan.__Usual GetDBRecordVal(DBRecord oItem, uint nColId)
 	{
-		Vulcan.__Usual uRet1 = Vulcan.__Usual._NIL;
+		Vulcan.__Usual uRet = Vulcan.__Usual._NIL;
 		__Symbol sName;
 		DBRecord od;
 		__Symbol symMethod;
@@ -89,7 +89,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 
 		 if ( (VulcanRTFuncs.Functions.Empty( this.oListView )) || (VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(oItem) ))  )
 			{
-			uRet1 = "";
+			uRet = "";
 			}
 		else
 			{
@@ -130,7 +130,7 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 			// and shows an empty string instead of failing.
 			if ( VulcanRTFuncs.Functions.Empty( __Usual.op_Implicit(od) )  )
 				{
-				uRet1 = "";
+				uRet = "";
 				}
 			else
 				{
@@ -155,14 +155,14 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 						return "";
 						}
 					}
-				uRet1 = udRet;
+				uRet = udRet;
 				}
 			}
-		return uRet1;
+		return uRet;
 	}
 	public virtual DBRecord __PropertiesUsingGUIElements(DBRecord oItem)
 	{
-		DBRecord uRet1;
+		DBRecord uRet;
 		string ccColumnName = "";
 		DynamicDrawerDBRecordDialog oDialog;
 		DynamicGUIDrawer oGUIDrawer;
@@ -218,13 +218,13 @@ public class DBRecordListWindow : DBRecordListWindowCommon
 		oDialog.Show(  );
 		if ( oDialog.Result == 1 )
 			{
-			uRet1 = oDialog.DBRecord;
+			uRet = oDialog.DBRecord;
 			}
 		else
 			{
-			uRet1 = null;
+			uRet = null;
 			}
-		return uRet1;
+		return uRet;
 	}
 	public override void _BuildListViewItem(Vulcan.VO.ListViewItem oLVI, DBRecord oItem, uint nRowNo)
 	{
