@@ -28,18 +28,18 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oEvent" })]
 		public override __Usual Dispatch(params __Usual[] a)
 		{
-			__Usual obj = default(__Usual);
+			__Usual oEvent = default(__Usual);
 			if (a != null && (int)a.Length > 0)
 			{
-				obj = a[0];
+				oEvent = a[0];
 			}
 			// Message 257 with wParam 13 is WM_KEYUP for the Enter key; the search runs on key
 			// release and the event still goes to the base handler.
-			if (Functions.IVarGet(__Usual.ToObject(obj), "Message") == (__Usual)257u && Functions.IVarGet(__Usual.ToObject(obj), "wParam") == (__Usual)13u)
+			if (Functions.IVarGet(__Usual.ToObject(oEvent), "Message") == (__Usual)257u && Functions.IVarGet(__Usual.ToObject(oEvent), "wParam") == (__Usual)13u)
 			{
 				this.ProcessEnter(new __Usual[0]);
 			}
-			return base.Dispatch(new __Usual[] { obj });
+			return base.Dispatch(new __Usual[] { oEvent });
 		}
 	}
 }
