@@ -36,17 +36,17 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oResizeEvent" })]
 		public override unsafe __Usual Resize(params __Usual[] a)
 		{
-			__Usual obj = default(__Usual);
+			__Usual oResizeEvent = default(__Usual);
 			if (a != null && (int)a.Length > 0)
 			{
-				obj = a[0];
+				oResizeEvent = a[0];
 			}
 			// Drawing of the owner window is frozen during the base resize so the hosted control
 			// does not flicker; passing null afterwards releases the lock.
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate((void*)VulcanRTFuncs.Functions.__InternalSend(this.Owner, "Handle", new __Usual[0]));
-			__Usual usual = base.Resize(new __Usual[] { obj });
+			__Usual uResult = base.Resize(new __Usual[] { oResizeEvent });
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-			return usual;
+			return uResult;
 		}
 	}
 }
