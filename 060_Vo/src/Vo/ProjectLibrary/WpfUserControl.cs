@@ -50,37 +50,37 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConvention(new string[] { "oE" })]
 		public override __Usual Dispatch(params __Usual[] a)
 		{
-			__Usual obj = default(__Usual);
+			__Usual uEvent = default(__Usual);
 			if (a != null && (int)a.Length > 0)
 			{
-				obj = a[0];
+				uEvent = a[0];
 			}
-			Event @event = (Event)__Usual.ToObject(obj);
-			__Usual usual = base.Dispatch(new __Usual[] { @event });
+			Event @event = (Event)__Usual.ToObject(uEvent);
+			__Usual uResult = base.Dispatch(new __Usual[] { @event });
 			// 15 is WM_PAINT and 20 is WM_ERASEBKGND; the host is refreshed after the base handler
 			// so the WPF content is redrawn over the repainted area.
 			if ((@event.Message == 15u || @event.Message == 20u ? !Functions.Empty(__Usual.op_Implicit(this.oHost)) : false))
 			{
 				this.oHost.Refresh();
 			}
-			return usual;
+			return uResult;
 		}
 
 		[ClipperCallingConvention(new string[] { "oResizeEvent" })]
 		public override __Usual Resize(params __Usual[] a)
 		{
-			__Usual obj = default(__Usual);
+			__Usual oResizeEvent = default(__Usual);
 			if (a != null && (int)a.Length > 0)
 			{
-				obj = a[0];
+				oResizeEvent = a[0];
 			}
-			__Usual usual = base.Resize(new __Usual[] { obj });
-			ResizeEvent resizeEvent = (ResizeEvent)__Usual.ToObject(obj);
+			__Usual uResult = base.Resize(new __Usual[] { oResizeEvent });
+			ResizeEvent resizeEvent = (ResizeEvent)__Usual.ToObject(oResizeEvent);
 			// The host is sized to the new client size on every resize; oHost must already exist
 			// here, as it is not checked for empty.
 			this.oHost.Size = new System.Drawing.Size(resizeEvent.Width, resizeEvent.Height);
 			this.oHost.Refresh();
-			return usual;
+			return uResult;
 		}
 	}
 }
