@@ -75,37 +75,37 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public override void GetRestriction(SearchViewWindowResult oRestriction)
 		{
-			string str = "";
+			string cTyped = "";
 			if (this.lIncludeNumberFilter)
 			{
-				str = Functions.AllTrim((string)this.oGENumber.Value);
-				if (!Functions.Empty(str))
+				cTyped = Functions.AllTrim((string)this.oGENumber.Value);
+				if (!Functions.Empty(cTyped))
 				{
 					// The typed text travels as a bound parameter, never spliced into the SQL; the
 					// trailing label, verb and raw text feed the readable description of the
 					// filter.
-					oRestriction.AddWhereCondition("AND", "REPLACE_WITH_OLD_FIELD_ID ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(str, "*", "%") + "%") }), Language.GetLang("LANG_NO"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), str);
+					oRestriction.AddWhereCondition("AND", "REPLACE_WITH_OLD_FIELD_ID ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(cTyped, "*", "%") + "%") }), Language.GetLang("LANG_NO"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), cTyped);
 				}
 			}
-			str = Functions.AllTrim((string)this.oGEOldVal.Value);
-			if (!Functions.Empty(str))
+			cTyped = Functions.AllTrim((string)this.oGEOldVal.Value);
+			if (!Functions.Empty(cTyped))
 			{
-				oRestriction.AddWhereCondition("AND", "log.old_value ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(str, "*", "%") + "%") }), Language.GetLang("LANG_OLD_VALUE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), str);
+				oRestriction.AddWhereCondition("AND", "log.old_value ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(cTyped, "*", "%") + "%") }), Language.GetLang("LANG_OLD_VALUE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), cTyped);
 			}
-			str = Functions.AllTrim((string)this.oGENewVal.Value);
-			if (!Functions.Empty(str))
+			cTyped = Functions.AllTrim((string)this.oGENewVal.Value);
+			if (!Functions.Empty(cTyped))
 			{
-				oRestriction.AddWhereCondition("AND", "log.new_value ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(str, "*", "%") + "%") }), Language.GetLang("LANG_NEW_VALUE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), str);
+				oRestriction.AddWhereCondition("AND", "log.new_value ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(cTyped, "*", "%") + "%") }), Language.GetLang("LANG_NEW_VALUE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), cTyped);
 			}
-			str = Functions.AllTrim((string)this.oGEUsername.Value);
-			if (!Functions.Empty(str))
+			cTyped = Functions.AllTrim((string)this.oGEUsername.Value);
+			if (!Functions.Empty(cTyped))
 			{
-				oRestriction.AddWhereCondition("AND", "log.username ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(str, "*", "%") + "%") }), Language.GetLang("LANG_USERNAME"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), str);
+				oRestriction.AddWhereCondition("AND", "log.username ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(cTyped, "*", "%") + "%") }), Language.GetLang("LANG_USERNAME"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), cTyped);
 			}
-			str = Functions.AllTrim((string)this.oGENote.Value);
-			if (!Functions.Empty(str))
+			cTyped = Functions.AllTrim((string)this.oGENote.Value);
+			if (!Functions.Empty(cTyped))
 			{
-				oRestriction.AddWhereCondition("AND", "log.note ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(str, "*", "%") + "%") }), Language.GetLang("LANG_NOTE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), str);
+				oRestriction.AddWhereCondition("AND", "log.note ILIKE ?", new __Array(new __Usual[] { (__Usual)("%" + Functions.StrTran(cTyped, "*", "%") + "%") }), Language.GetLang("LANG_NOTE"), Functions.Lower(Language.GetLang("LANG_CONTAINS")), cTyped);
 			}
 		}
 	}
