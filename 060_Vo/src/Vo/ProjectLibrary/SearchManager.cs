@@ -68,7 +68,7 @@ namespace Vo.ProjectLibrary
 		private string GetSearchQuery(string cQuery, int nCriteria, __Array aSearchAttributes, string cSearch, string cOrder, Project oProject, Window oWin, __Array aParams)
 		{
 			string item = "";
-			string str;
+			string cResult;
 			if (!Functions.Empty(cSearch))
 			{
 				cSearch = Functions.StrTran(cSearch, "*", "%");
@@ -123,16 +123,16 @@ namespace Vo.ProjectLibrary
 					// not user input.
 					cQuery = string.Concat(cQuery, " ORDER BY ", cOrder);
 				}
-				str = cQuery;
+				cResult = cQuery;
 			}
 			else
 			{
 				// An empty search shows a message and returns "", which GetSearch treats as no
 				// query.
 				global::Library.Functions.InformationBox("", Language.GetLang("LANG_MUST_HAVE_SEARCH_CONDITION"), oWin);
-				str = "";
+				cResult = "";
 			}
-			return str;
+			return cResult;
 		}
 	}
 }
