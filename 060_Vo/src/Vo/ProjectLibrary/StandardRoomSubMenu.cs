@@ -70,14 +70,14 @@ namespace Vo.ProjectLibrary {
 		{
 			// Only ids in aMenus are touched, so the call is a no-op when the project has no
 			// equipment list types.
-			int num=0;
+			int nId=0;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.DisableItem(new __Usual[] {(__Usual) num});
+					nId = enumerator.Current;
+					this.DisableItem(new __Usual[] {(__Usual) nId});
 				}
 			}
 			finally
@@ -93,14 +93,14 @@ namespace Vo.ProjectLibrary {
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
 		public virtual void EnableListTypeItems(params __Usual[] ptrArgList)
 		{
-			int num;
+			int nId;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.EnableItem(new __Usual[] {(__Usual) num});
+					nId = enumerator.Current;
+					this.EnableItem(new __Usual[] {(__Usual) nId});
 				}
 			}
 			finally
