@@ -104,7 +104,7 @@ namespace Vo.ProjectLibrary
 		public override unsafe __Usual Close(params __Usual[] a)
 		{
 			__Usual oE = default;
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oE = a[0];
 			}
@@ -224,7 +224,7 @@ namespace Vo.ProjectLibrary
 			this.HideStatusDialog();
 			if (!Empty((__Usual)this.cInitialView))
 			{
-				this.SetView((string)this.cInitialView);
+				this.SetView(this.cInitialView);
 			}
 			if (this.oViewerReadyDelegatesToNotify != null)
 			{
