@@ -29,7 +29,7 @@ namespace Vo.ProjectLibrary
 		public override __Usual Dispatch(params __Usual[] a)
 		{
 			__Usual oEvent = default(__Usual);
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oEvent = a[0];
 			}
