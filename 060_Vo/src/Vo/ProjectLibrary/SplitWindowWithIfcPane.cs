@@ -53,7 +53,7 @@ namespace Vo.ProjectLibrary
 		public virtual void ZoomIfcViewerToInstance(params __Usual[] a)
 		{
 			__Usual oSelectedGUID = default;
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oSelectedGUID = a[0];
 			}
@@ -209,10 +209,10 @@ namespace Vo.ProjectLibrary
 		{
 			__Usual kState = default;
 			__Usual nPane = default;
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				kState = a[0];
-				if ((int)a.Length > 1)
+				if (a.Length > 1)
 				{
 					nPane = a[1];
 				}
@@ -396,7 +396,7 @@ namespace Vo.ProjectLibrary
 		public override __Usual Close(params __Usual[] a)
 		{
 			__Usual oE = default;
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oE = a[0];
 			}
