@@ -37,7 +37,7 @@ namespace Vo.ProjectLibrary
 		public override unsafe __Usual Resize(params __Usual[] a)
 		{
 			__Usual oResizeEvent = default(__Usual);
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oResizeEvent = a[0];
 			}
