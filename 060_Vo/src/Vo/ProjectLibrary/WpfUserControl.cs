@@ -51,7 +51,7 @@ namespace Vo.ProjectLibrary
 		public override __Usual Dispatch(params __Usual[] a)
 		{
 			__Usual uEvent = default(__Usual);
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				uEvent = a[0];
 			}
@@ -70,7 +70,7 @@ namespace Vo.ProjectLibrary
 		public override __Usual Resize(params __Usual[] a)
 		{
 			__Usual oResizeEvent = default(__Usual);
-			if (a != null && (int)a.Length > 0)
+			if (a != null && a.Length > 0)
 			{
 				oResizeEvent = a[0];
 			}
