@@ -73,7 +73,7 @@ namespace Vo.ProjectLibrary
 				// Focus goes to the first editable element that has a control.
 				for( uint Element = 1; Element<=n; Element++ ) 
 				{
-					var gui = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements[(int)((long)((ulong)Element))-1]);
+					var gui = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements[(int)Element-1]);
 					gui.SetReadOnly(lReadOnly);
 					if (gui.IsReadOnly!=true)
 					{
