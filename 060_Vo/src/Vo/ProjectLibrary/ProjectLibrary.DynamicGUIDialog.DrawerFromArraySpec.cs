@@ -70,14 +70,14 @@ namespace Vo.ProjectLibrary
 				// every n-1.
 				for(n=1;n<=lMax;n++) 
 				{
-					sType = (string)aTypes[(int)((long)((ulong)n))-1];
+					sType = (string)aTypes[(int)n-1];
 					// Types 'd' and 'D' read aWidths as a two-element size array, so only other
 					// types take it as a plain width with a fixed height of 20.
 					if ((sType != "D")&&(sType != "d"))
 					{
-						if ((lMaxXwidths>=n)&&(!Functions.Empty(aWidths[(int)((long)((ulong)n))-1])))
+						if ((lMaxXwidths>=n)&&(!Functions.Empty(aWidths[(int)n-1])))
 						{
-							oElementDimension = new Vulcan.VO.Dimension(aWidths[(int)((long)((ulong)n))-1],20);
+							oElementDimension = new Vulcan.VO.Dimension(aWidths[(int)n-1],20);
 						}
 						else
 						{
@@ -99,7 +99,7 @@ namespace Vo.ProjectLibrary
 						}
 						// A character width only limits the text length; an empty or missing entry
 						// leaves the field spec unset.
-						if ((lMaxXcharWidths>=n)&&(!Functions.Empty(aCharacterWidths[(int)((long)((ulong)n))-1])))
+						if ((lMaxXcharWidths>=n)&&(!Functions.Empty(aCharacterWidths[(int)n-1])))
 						{
 							oGuiElem.FieldSpec = new FieldSpec(new Vulcan.VO.HyperLabel(new Vulcan.__Symbol("TEXTFIELD"),"","",""), "C", aCharacterWidths[(int)(n)-1]);
 						}
@@ -115,16 +115,16 @@ namespace Vo.ProjectLibrary
 						{
 							// An array entry gives length and decimals, for example {10,3}; a
 							// plain number gives the length with two decimals.
-							if (Functions.UsualType(aCharacterWidths[(int)((long)((ulong)n))-1])==5u)
+							if (Functions.UsualType(aCharacterWidths[(int)n-1])==5u)
 							{
-								if (Functions.ALen((Array)aCharacterWidths[(int)((long)((ulong)n))-1])!=2)
+								if (Functions.ALen((Array)aCharacterWidths[(int)n-1])!=2)
 								{
 									Functions.QOut(@"DynamicGUIDialog:_GetDrawerFromArraySpec() :: Error! Array in aCharacterWidths[" + n.ToString() + "] has to have 2 elements");
 									return null;
 								}
 								oNumericWidth = new FieldSpec(new Vulcan.VO.HyperLabel(Functions.String2Symbol("N-" + n.ToString()),"","",""), "N", aCharacterWidths[(int)(n)-1,0], aCharacterWidths[(int)(n)-1,1]);
 							}
-							else if (Functions.UsualType(aCharacterWidths[(int)((long)((ulong)n))-1])==1u)
+							else if (Functions.UsualType(aCharacterWidths[(int)n-1])==1u)
 							{
 								oNumericWidth = new FieldSpec(new Vulcan.VO.HyperLabel(Functions.String2Symbol("N-" + n.ToString()),"","",""), "N", aCharacterWidths[(int)(n)-1], 2);
 							}
@@ -161,14 +161,14 @@ namespace Vo.ProjectLibrary
 
 						if (lMaxXwidths>=n) // If width given
 						{
-							if ((!Functions.Empty(aWidths[(int)((long)((ulong)n))-1]))&&!Functions.IsArray(aWidths[(int)((long)((ulong)n))-1]))
+							if ((!Functions.Empty(aWidths[(int)n-1]))&&!Functions.IsArray(aWidths[(int)n-1]))
 							{
 								Functions.QOut(@"DynamicGUIDialog:_GetDrawerFromArraySpec() :: Error! If size spesified for type 'd' or 'D' an array must be used");
 								return null;
 							}
-							else if (!Functions.Empty(aWidths[(int)((long)((ulong)n))-1]))
+							else if (!Functions.Empty(aWidths[(int)n-1]))
 							{
-								oElementDimension  = new Vulcan.VO.Dimension(aWidths[(int)((long)((ulong)n))-1,0],aWidths[(int)((long)((ulong)n))-1,1]);
+								oElementDimension  = new Vulcan.VO.Dimension(aWidths[(int)n-1,0],aWidths[(int)n-1,1]);
 							}
 							else
 							{
@@ -182,19 +182,19 @@ namespace Vo.ProjectLibrary
 
 						// The label itself becomes the fixed text, so no separate label is
 						// inserted for this element.
-						oGuiElem = new GUIElementFixedText (aLabels[(int)((long)((ulong)n))-1], oElementDimension);
+						oGuiElem = new GUIElementFixedText (aLabels[(int)n-1], oElementDimension);
 						lAutoInsertLabels = false;
 					}
 					else if ( sType == "CB" )
 					{
 						// default for comboboxes must be given and must be given as type array
-						if ((lMaxDefXwiths<n)||!Functions.IsArray(aDefault[(int)((long)((ulong)n))-1]))
+						if ((lMaxDefXwiths<n)||!Functions.IsArray(aDefault[(int)n-1]))
 						{
 							Functions.QOut(@"DynamicGUIDialog:_GetDrawerFromArraySpec() :: Error - default value to type 'CB' bust be given and be of type array");
 							return null;
 						}
 
-						oGuiElem = new GUIElementComboBox(aDefault[(int)((long)((ulong)n))-1],4,oElementDimension);
+						oGuiElem = new GUIElementComboBox(aDefault[(int)n-1],4,oElementDimension);
 						lAutoSetDefaultValues = false;
 						lAddDirectlyToPanel = true;
 					}
@@ -202,14 +202,14 @@ namespace Vo.ProjectLibrary
 					{
 						if (lMaxXwidths>=n)
 						{
-							if ((!Functions.Empty(aWidths[(int)((long)((ulong)n))-1]))&&!Functions.IsArray(aWidths[(int)((long)((ulong)n))-1]))
+							if ((!Functions.Empty(aWidths[(int)n-1]))&&!Functions.IsArray(aWidths[(int)n-1]))
 							{
 								Functions.QOut(@"DynamicGUIDialog:_GetDrawerFromArraySpec() :: Error! If size spesified for type 'd' or 'D' an array must be used");
 								return null;
 							}
 							else if (!Functions.Empty(aWidths))
 							{
-								oGuiElem = new GUIElementMultiLine (aWidths[(int)((long)((ulong)n))-1], 2);
+								oGuiElem = new GUIElementMultiLine (aWidths[(int)n-1], 2);
 							}
 						}
 						else
@@ -229,7 +229,7 @@ namespace Vo.ProjectLibrary
 					// default.
 					if ((lAutoSetDefaultValues)&&(lMaxDefXwiths>=n))
 					{
-						oGuiElem.DefaultVal = aDefault[(int)((long)((ulong)n))-1];
+						oGuiElem.DefaultVal = aDefault[(int)n-1];
 					}
 					// Special cases of panel element alignment
 					if (nDialogType==1)
@@ -240,7 +240,7 @@ namespace Vo.ProjectLibrary
 						}
 						if (lAutoInsertLabels)
 						{
-							oDrawer.Add(aLabels[(int)((long)((ulong)n))-1], __Usual.op_Implicit(oGuiElem));
+							oDrawer.Add(aLabels[(int)n-1], __Usual.op_Implicit(oGuiElem));
 						}
 						else
 						{
@@ -251,7 +251,7 @@ namespace Vo.ProjectLibrary
 					{
 						if ( lAutoInsertLabels )
 						{
-							Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(new GUIElementFixedText(aLabels[(int)((long)((ulong)n))-1])) );
+							Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(new GUIElementFixedText(aLabels[(int)n-1])) );
 						}
 						Functions.AAdd(aDataGUIElementsForPanel, __Usual.op_Implicit(oGuiElem));
 					}
