@@ -32,7 +32,7 @@ namespace Vo.ProjectLibrary
 			MaxGUIElementX = Functions.ALen(aGUIElements);
 			for(GUIElementX=1;GUIElementX<=MaxGUIElementX;GUIElementX++) 
 			{
-				var oGUIElement = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements[(int)((long)((ulong)GUIElementX))-1]);
+				var oGUIElement = (GUIElement)Vulcan.__Usual.ToObject(aGUIElements[(int)GUIElementX-1]);
 				Functions.AAdd(aValues, oGUIElement.Value);
 			}
 			this.aValues = aValues;
