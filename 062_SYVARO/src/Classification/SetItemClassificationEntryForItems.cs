@@ -56,8 +56,7 @@ namespace SYVARO.Classification
         {
             item.SetValue(classLevelDef, newClassificationEntry);
             var persister = new DbItemPersister<Article>();
-            bool saveSuccess = persister.Save(item);
-            return saveSuccess;
+            return persister.Save(item);
         }
     }
 }
