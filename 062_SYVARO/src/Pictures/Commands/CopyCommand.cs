@@ -25,8 +25,7 @@ namespace SYVARO.Pictures.Commands
         public override bool CanExecute(object parameter)
         {
             // Enabled for any selection, even if the picture data never loaded.
-            var canExecute = Scope.For<PictureInfo>().Selection.Get().Any();
-            return canExecute;
+            return Scope.For<PictureInfo>().Selection.Get().Any();
         }
 
         public override void Execute(object parameter)
