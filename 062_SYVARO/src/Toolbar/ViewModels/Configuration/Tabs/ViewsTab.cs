@@ -49,8 +49,7 @@ namespace SYVARO.Toolbar.ViewModels.Configuration.Tabs
         /// </summary>
         protected override IEnumerable<Desktop.Common.IVisibilityRule> OnBuildRules()
         {
-            var result = new List<Desktop.Common.IVisibilityRule>();
-            return result;
+            return new List<Desktop.Common.IVisibilityRule>();
         }
 
         protected override IEnumerable<IToolbarGroupViewModel> OnBuildGroups()
