@@ -219,8 +219,8 @@ namespace SYVARO.MainWindow.ViewModels {
 		/// Closing a pane from the docking UI is routed through the mediator so the Hidden handler
 		/// removes and closes its view model.
 		/// </summary>
-		private void ViewPaneRemoved(PaneContainerView obj) {
-			var viewModel = viewModels.FirstOrDefault(x => Equals(x.View, obj));
+		private void ViewPaneRemoved(PaneContainerView paneView) {
+			var viewModel = viewModels.FirstOrDefault(x => Equals(x.View, paneView));
 			if (viewModel != null)
 				Scope.Views.Hide(viewModel);
 		}
