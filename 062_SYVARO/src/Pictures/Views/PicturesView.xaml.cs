@@ -43,8 +43,8 @@ namespace SYVARO.Pictures.Views
         
             // Each dropped path is read whole and fired separately, so dropping several files
             // raises one event per file; a folder or unreadable file is skipped.
-            var s = (String[])e.Data.GetData(DataFormats.FileDrop);
-            OnFilesCopyPasted(s ?? new String[0]);
+            var droppedPaths = (String[])e.Data.GetData(DataFormats.FileDrop);
+            OnFilesCopyPasted(droppedPaths ?? new String[0]);
             e.Handled = true;
         }
 
