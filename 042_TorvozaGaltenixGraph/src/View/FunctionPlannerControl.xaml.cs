@@ -9,7 +9,7 @@ namespace Torvoza.Galtenix.Graph.View
     using Torvoza.Galtenix.Graph.ViewModel;
 
     /// <summary>
-    /// The graphical function planner (job D17; the client's GraphicalPlannerViewConfiguration and ProjectWindow's drawing
+    /// The graphical function planner (the client's GraphicalPlannerViewConfiguration and ProjectWindow's drawing
     /// module show it over a MainViewModel): the level/room tree and the palette on the left, the diagram, and the selected
     /// object's properties on the right. The diagram's events go to the view model's commands with their event arguments,
     /// as its handlers take them; items are dragged from the tree or the palette in the "DragDropItemsControl" format its
