@@ -101,22 +101,22 @@ namespace DynGUI
 				columnGrid.Children.Add(grid);
 				// Copied so the query below captures this iteration's value rather than the loop
 				// variable.
-				int i2 = i;
+				int column = i;
 				// Column i holds groups with PosColumn i + 1; a gap in PosColumn values leaves
 				// that column empty.
-				GroupCache[] array = groups.Where(g => g.PosColumn == i2 + 1).OrderBy(g => g.PosRow).ToArray();
-				for (int j = 0; j < array.Count(); j++)
+				GroupCache[] columnGroups = groups.Where(g => g.PosColumn == column + 1).OrderBy(g => g.PosRow).ToArray();
+				for (int j = 0; j < columnGroups.Count(); j++)
 				{
 					grid.RowDefinitions.Add(new RowDefinition
 					{
 						Height = GridLength.Auto
 					});
-					GroupCache groupCache = array[j];
-					Grid grid2 = new Grid
+					GroupCache groupCache = columnGroups[j];
+					Grid groupGrid = new Grid
 					{
 						Style = (Style)Resources["GroupGrid"]
 					};
-					FrameworkElement frameworkElement = grid2;
+					FrameworkElement frameworkElement = groupGrid;
 					// Framed groups place the GroupBox in the layout and the inner grid inside it;
 					// fields are always drawn into the inner grid.
 					if (groupCache.HasFrame)
@@ -124,12 +124,12 @@ namespace DynGUI
 						GroupBox groupBox = new GroupBox();
 						frameworkElement = groupBox;
 						groupBox.Header = groupCache.Label;
-						groupBox.Content = grid2;
+						groupBox.Content = groupGrid;
 					}
 					Grid.SetColumn(frameworkElement, 0);
 					Grid.SetRow(frameworkElement, j);
 					grid.Children.Add(frameworkElement);
-					ElementDrawer elementDrawer = new ElementDrawer(groupCache, grid2)
+					ElementDrawer elementDrawer = new ElementDrawer(groupCache, groupGrid)
 					{
 						Resources = Resources
 					};
