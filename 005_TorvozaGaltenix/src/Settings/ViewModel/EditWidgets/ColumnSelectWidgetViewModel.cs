@@ -166,7 +166,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 			//Open AttributePicker to select new Columns:
 			var viewableAttributes = new AttributeFactory(this.builder.SingleAttributeBuilder).CreateFrom(this.Elements.Select(a => a.Value.Current));
 
-			var msg2 = new RequestSelectMultipleAttributesDialog
+			var dialogRequest = new RequestSelectMultipleAttributesDialog
 			(
 				typeof(TItem),
 				viewableAttributes,
@@ -175,15 +175,15 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
 				(IHierarchyAvailabilityRuleProvider)null
 			);
 			// The dialog result is read back from the same message object after publishing.
-			Messenger.GlobalMessenger.Publish(msg2);
+			Messenger.GlobalMessenger.Publish(dialogRequest);
 
-			if (!msg2.WasDialogClosedSuccessfully)
+			if (!dialogRequest.WasDialogClosedSuccessfully)
 			{
 				return;
 			}
 
 			// Elements created here are subscribed to Changed, like those built by Rollback.
-			this.Elements = msg2.SelectedAttributes.Select(a =>
+			this.Elements = dialogRequest.SelectedAttributes.Select(a =>
 			{
 				var result = new ListBoxValue(a);
 				result.Value.Changed += () =>
