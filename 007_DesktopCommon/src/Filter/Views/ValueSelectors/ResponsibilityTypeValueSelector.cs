@@ -33,14 +33,14 @@ namespace Desktop.Common.Filter.Views.ValueSelectors
                 return;
             }
 
-            var value2 = Convert.ToString(value);
-            if (value2.IsNullOrEmpty())
+            var responsibilityCodes = Convert.ToString(value);
+            if (responsibilityCodes.IsNullOrEmpty())
             {
                 return;
             }
             // Entries are trimmed, so "A, B" matches codes A and B; codes not present in
             // AllOptions are ignored.
-            var responsibilityCodesToMatchOn = value2.Split(',').Select(s => s.Trim());
+            var responsibilityCodesToMatchOn = responsibilityCodes.Split(',').Select(s => s.Trim());
             // Matching uses culture-sensitive, case-sensitive comparison. The result is
             // materialised before selecting, so no query is re-enumerated while SelectionChanged
             // handlers run.
