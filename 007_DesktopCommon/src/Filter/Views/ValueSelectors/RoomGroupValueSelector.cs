@@ -34,14 +34,14 @@ namespace Desktop.Common.Filter.Views.ValueSelectors
                 return;
             }
 
-            var value2 = Convert.ToString(value);
-            if (value2.IsNullOrEmpty())
+            var roomGroupCodes = Convert.ToString(value);
+            if (roomGroupCodes.IsNullOrEmpty())
             {
                 return;
             }
             // A stored value of "12, 15" selects the groups with Id 12 and 15; unknown ids are
             // ignored.
-            var roomGroupCodesToMatchOn = value2.Split(',').Select(s => s.Trim());
+            var roomGroupCodesToMatchOn = roomGroupCodes.Split(',').Select(s => s.Trim());
             // The Id is compared as its ToString form, so the entries must match that format
             // exactly.
             foreach (var vm in AllOptions.Where(bg => roomGroupCodesToMatchOn.Contains(((Domain.RoomGroup)bg.Entity).Id.ToString(), StringComparer.CurrentCulture)).AsList())
