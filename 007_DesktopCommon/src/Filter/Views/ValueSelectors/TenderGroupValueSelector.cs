@@ -33,14 +33,14 @@ namespace Desktop.Common.Filter.Views.ValueSelectors
                 return;
             }
 
-            var value2 = Convert.ToString(value);
-            if (value2.IsNullOrEmpty())
+            var tenderGroupCodes = Convert.ToString(value);
+            if (tenderGroupCodes.IsNullOrEmpty())
             {
                 return;
             }
             // A stored value of "4, 9" selects the tender groups with Id 4 and 9; unknown ids are
             // ignored.
-            var tenderGroupCodesToMatchOn = value2.Split(',').Select(s => s.Trim());
+            var tenderGroupCodesToMatchOn = tenderGroupCodes.Split(',').Select(s => s.Trim());
             // The Id is compared as its ToString form under the current culture. The result is
             // materialised before selecting.
             foreach (var vm in AllOptions.Where(tg => tenderGroupCodesToMatchOn.Contains(((Domain.TenderGroup)tg.Entity).Id.ToString(), StringComparer.CurrentCulture)).AsList())
