@@ -146,12 +146,12 @@ public class ListExporter : IListExporter
          }
 
          var newRowIndex = 0;
-         foreach (var data1 in objects)
+         foreach (var rowObject in objects)
          {
             var newColumnIndex = 0;
             foreach (var colDef in exportAttributes)
             {
-               data[newRowIndex, newColumnIndex++] = GetData(data1, colDef);
+               data[newRowIndex, newColumnIndex++] = GetData(rowObject, colDef);
             }
             newRowIndex++;
          }
