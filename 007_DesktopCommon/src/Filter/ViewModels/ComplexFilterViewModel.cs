@@ -107,11 +107,11 @@ namespace Desktop.Common.Filter.ViewModels
       // loaded joiner.
       this.ChangeAndOr(subFactory.IsAndGroup);
       this.Groups.Clear();
-      foreach (IFilterFactory subFactory1 in (IEnumerable<IFilterFactory>) subFactory.SubFactories)
+      foreach (IFilterFactory groupFactory in (IEnumerable<IFilterFactory>) subFactory.SubFactories)
       {
         // Labels count from one, so the third root group receives the argument 3.
         FilterGroupContainerViewModel rootViewModel = new FilterGroupContainerViewModel(this.definitionBuilder, this.searchTypePropertyMapper, 0, string.Format(Language.GetLang("LANG_FILTER_CONDITION_LABEL"), (object) (this.Groups.Count + 1)), this.entityTypes, this.itemPropertyMapperFactory, this.valueSelectorFactory);
-        rootViewModel.SetDbFilterFactory(subFactory1 as CompositeDbFilterFactory);
+        rootViewModel.SetDbFilterFactory(groupFactory as CompositeDbFilterFactory);
         this.AddGroup(rootViewModel);
       }
     }
