@@ -71,10 +71,10 @@ namespace Desktop.Common.Images.Views
 
             // Listeners get all names before any file is read, so one cancel stops the whole
             // batch.
-            var sendEvent2 = new FileDroppingEvent { Type = FileDroppingEventType.File, Files = dvFilenames };
-            FileDropping.Fire(sendEvent2);
+            var fileDroppingEvent = new FileDroppingEvent { Type = FileDroppingEventType.File, Files = dvFilenames };
+            FileDropping.Fire(fileDroppingEvent);
 
-            if (sendEvent2.CancelEvent)
+            if (fileDroppingEvent.CancelEvent)
             {
                 e.Handled = true;
                 return;
