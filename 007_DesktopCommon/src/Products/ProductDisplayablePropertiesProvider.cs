@@ -202,16 +202,16 @@ namespace Desktop.Common.Products
                 (this.userPermission.TenderRights != PermissionLevel.Hide ||
                 !(bool)this.Item.GetValue(inProcurementAttribute)))
             {
-                var displayablePropertiesGroup2 = new DisplayablePropertiesGroup(Language.GetLang("LANG_PRICES"));
-                displayablePropertiesGroup2.AddRow(propertyMapper.GetProperty(x => x.BudgetPrice));
+                var pricesGroup = new DisplayablePropertiesGroup(Language.GetLang("LANG_PRICES"));
+                pricesGroup.AddRow(propertyMapper.GetProperty(x => x.BudgetPrice));
                 // The currency definition is a proxy, so turning it into a combo box does not
                 // alter the shared mapper definition.
                 var currencyDefinition = propertyMapper.GetProperty(x => x.Currency).AsProxy();
                 currencyDefinition.ControlType = ControlType.ComboBox;
                 currencyDefinition.ValueChoices = this.settings.Currencies.Cast<object>().ToList();
-                displayablePropertiesGroup2.AddRow(propertyMapper.GetProperty(x => x.Price), currencyDefinition);
-                displayablePropertiesGroup2.AddRow(propertyMapper.GetProperty(x => x.CurrencyCalculatedPrice));
-                displayablePropertiesGroupCollection.AddGroup(displayablePropertiesGroup2);
+                pricesGroup.AddRow(propertyMapper.GetProperty(x => x.Price), currencyDefinition);
+                pricesGroup.AddRow(propertyMapper.GetProperty(x => x.CurrencyCalculatedPrice));
+                displayablePropertiesGroupCollection.AddGroup(pricesGroup);
             }
 
             CompositeAttributesDisplayablePropertyHelper.AddCompositeAttributesToDisplayableProperties<Product>(propertyMapper, displayablePropertiesGroupCollection, this.itemCache, typeof(Product));
