@@ -126,10 +126,10 @@ namespace Desktop.Common
                     issueKey = Bugreporter.ReportException(reportInfo, reporterInfo);
                 });
             }
-            catch (Exception err2)
+            catch (Exception reportingError)
             {
                 dispatcher.Invoke(() => UnableToReport((reportInfo.OriginalException != null ? Bugreporter.GetExceptionReport(reportInfo.OriginalException) : reportInfo.ExceptionMessage)
-                                                          + Environment.NewLine + Bugreporter.GetExceptionReport(err2)));
+                                                          + Environment.NewLine + Bugreporter.GetExceptionReport(reportingError)));
                 return;
             }
 
