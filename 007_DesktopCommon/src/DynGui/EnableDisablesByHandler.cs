@@ -46,7 +46,7 @@ namespace Desktop.Common.DynGui
                 {
                     // Only a checkbox (logic element) can control the field. With any other type
                     // the dependent field is left alone.
-                    var disableByControl = this.elementMap[id].FirstOrDefault((e2) => e2 is GuiElementLogic);
+                    var disableByControl = this.elementMap[id].FirstOrDefault((candidate) => candidate is GuiElementLogic);
 
                     if (disableByControl != null)
                     {
