@@ -40,9 +40,9 @@ namespace Desktop.Common.DynGui.GuiElements
                 return false;
             // A null value counts as an empty string, so null equals "". The int 5 equals "5", and
             // "ABC" equals "abc".
-            string v1 = Value != null ? Value.ToString() : string.Empty;
-            string v2 = multiValueVm.Value != null ? multiValueVm.Value.ToString() : string.Empty;
-            return string.Equals(v1, v2, System.StringComparison.InvariantCultureIgnoreCase);
+            string valueText = Value != null ? Value.ToString() : string.Empty;
+            string otherValueText = multiValueVm.Value != null ? multiValueVm.Value.ToString() : string.Empty;
+            return string.Equals(valueText, otherValueText, System.StringComparison.InvariantCultureIgnoreCase);
         }
 
     }
