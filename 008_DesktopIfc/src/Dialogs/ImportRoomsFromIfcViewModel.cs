@@ -74,12 +74,11 @@ namespace Desktop.Ifc.Dialogs
         protected override void ImportRooms(IEnumerable<ImportedRoomLevelViewModel> levelsToBeImported, Action<int, int> onNextStep,
             Func<bool> onContinueCheck, Action<string> onImportFailed, Action<int, int> onImportSucceeded)
         {
-            var roomBuilder1 = roomBuilder;
             // When the preference is absent, room names stay editable (default false).
             var disableEditRoomNames = preferenceService.GetPreference<bool>("disable-edit-roomnames", false);
             // Level creation, room persistence and sync all go through this importer, so they
             // share the transaction opened below.
-            var importer = new RoomImporter(new CreateRoomLevelInDbHelper(project, levelPersister), syncManager, AttributeConfiguration, roomPersister, roomBuilder1, disableEditRoomNames)
+            var importer = new RoomImporter(new CreateRoomLevelInDbHelper(project, levelPersister), syncManager, AttributeConfiguration, roomPersister, roomBuilder, disableEditRoomNames)
             {
                 OnNextStep = onNextStep,
                 Continue = onContinueCheck
