@@ -46,11 +46,11 @@ namespace Desktop.Reports.Commands
             // a template for zero fields.
             if (reportFields.Count == 0)
             {
-                IButtonValue button1 = this.buttonValueFactory.GetButtonValue(
+                IButtonValue noSelectionValue = this.buttonValueFactory.GetButtonValue(
                     "SelectRoomListColumns",
                     Enumerable.Empty<IReportField>(),
                     null);
-                button.SetCommandResult(button1);
+                button.SetCommandResult(noSelectionValue);
                 return;
             }
 
@@ -61,19 +61,19 @@ namespace Desktop.Reports.Commands
 
             if (value.IsNullOrEmpty())
             {
-                IButtonValue button2 = this.buttonValueFactory.GetButtonValue(
+                IButtonValue noSelectionValue = this.buttonValueFactory.GetButtonValue(
                     "SelectRoomListColumns",
                     Enumerable.Empty<IReportField>(),
                     null);
-                button.SetCommandResult(button2);
+                button.SetCommandResult(noSelectionValue);
                 return;
             }
 
-            IButtonValue button3 = this.buttonValueFactory.GetButtonValue(
+            IButtonValue selectedColumnsValue = this.buttonValueFactory.GetButtonValue(
                 "SelectRoomListColumns",
                 reportFields,
                 value);
-            button.SetCommandResult(button3);
+            button.SetCommandResult(selectedColumnsValue);
         }
 
         /// <summary>
