@@ -390,20 +390,20 @@ namespace Desktop.Reports
           int index = fieldKey.IndexOf('=');
           string key = fieldKey.Substring(0, index);
 
-          // If the label has no '&', index2 is -1 and key2 becomes the whole label.
-          int index2 = fieldKey.IndexOf('&');
-          string key2 = fieldKey.Substring(index2 + 1, fieldKey.Length - index2 - 1);
+          // If the label has no '&', ampersandIndex is -1 and keyAfterAmpersand becomes the whole label.
+          int ampersandIndex = fieldKey.IndexOf('&');
+          string keyAfterAmpersand = fieldKey.Substring(ampersandIndex + 1, fieldKey.Length - ampersandIndex - 1);
 
-          if (fieldKey.EndsWith(key2, StringComparison.InvariantCultureIgnoreCase) && reportTemplateOptions.ContainsKey(key2))
+          if (fieldKey.EndsWith(keyAfterAmpersand, StringComparison.InvariantCultureIgnoreCase) && reportTemplateOptions.ContainsKey(keyAfterAmpersand))
           {
-            string fieldValue = reportTemplateOptions[key2];
+            string fieldValue = reportTemplateOptions[keyAfterAmpersand];
             var fieldValueData = new FieldValue(field, fieldValue);
             // Add throws if two flag fields share a label.
             staticChoicesSortResult.StaticFieldsWithGui.Add(field.Label, fieldValueData);
-            // Both the first key and key2 are removed, so neither is routed into the leftover
+            // Both the first key and keyAfterAmpersand are removed, so neither is routed into the leftover
             // dictionaries.
             reportTemplateOptions.Remove(key);
-            reportTemplateOptions.Remove(key2);
+            reportTemplateOptions.Remove(keyAfterAmpersand);
           }
         }
       }
