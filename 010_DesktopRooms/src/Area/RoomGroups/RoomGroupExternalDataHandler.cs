@@ -55,8 +55,8 @@ namespace Desktop.Rooms.Area.RoomGroups
 
             // Only RoomGroupRowViewModel rows are summed, so the type row is never added to
             // itself.
-            var roomGroupVms2 = roomGroupVms.Where(vm => vm is RoomGroupRowViewModel);
-            roomGroupVms2.ForEach(vm =>
+            var roomGroupRowVms = roomGroupVms.Where(vm => vm is RoomGroupRowViewModel);
+            roomGroupRowVms.ForEach(vm =>
             {                
                 roomGroupTypeVm.SpaceCount += vm.SpaceCount;
                 roomGroupTypeVm.SumSpaceArea += vm.SumSpaceArea;
