@@ -55,16 +55,16 @@ namespace Desktop.Rooms.ImportRooms.Model
                 object rawValue = this.FromRoom.GetElementValue(currentLevel.KeyAttribute).Value;
                 if (rawValue != null)
                 {
-                    string result1 = string.Empty;
-                    string result2 = string.Empty;
+                    string levelName = string.Empty;
+                    string levelNumber = string.Empty;
                     string fullValueOfGivenAttribute = rawValue.ToString().Trim();
                     switch (currentLevel.SeparateNumberAndNameMode)
                     {
                         case RoomLevelAttributeImportOptions.NameOnly:
-                            result1 = fullValueOfGivenAttribute;
+                            levelName = fullValueOfGivenAttribute;
                             break;
                         case RoomLevelAttributeImportOptions.NumberOnly:
-                            result2 = fullValueOfGivenAttribute;
+                            levelNumber = fullValueOfGivenAttribute;
                             break;
                         case RoomLevelAttributeImportOptions.NumberAndName:
                             // Without a separator, the whole value is taken as the number.
@@ -73,14 +73,14 @@ namespace Desktop.Rooms.ImportRooms.Model
                             // whole value is kept as the number instead.
                             if (index > 0)
                             {
-                                result2 = fullValueOfGivenAttribute.Substring(0, index).Trim();
+                                levelNumber = fullValueOfGivenAttribute.Substring(0, index).Trim();
                                 // Only the first separator splits the value. E.g. "01 - Ward - A"
                                 // with " - " gives number "01" and name "Ward - A".
-                                result1 = fullValueOfGivenAttribute.Substring(index + currentLevel.NumberAndNameSeparator.Length).Trim();
+                                levelName = fullValueOfGivenAttribute.Substring(index + currentLevel.NumberAndNameSeparator.Length).Trim();
                             }
                             else
                             {
-                                result2 = fullValueOfGivenAttribute;
+                                levelNumber = fullValueOfGivenAttribute;
                             }
                             break;
                         default:
@@ -88,7 +88,7 @@ namespace Desktop.Rooms.ImportRooms.Model
                     }
 
                     // The key is the number and the value is the name.
-                    this.LevelDefinitions[levelOfNesting] = new KeyValuePair<string, string>(result2, result1);
+                    this.LevelDefinitions[levelOfNesting] = new KeyValuePair<string, string>(levelNumber, levelName);
                 }
                 else
                 {
