@@ -54,9 +54,9 @@ namespace Desktop.Rooms.PropertyPane.CustomControls {
 			VerticalAlignment = VerticalAlignment.Center;
 			// Only the horizontal margin changes to 8; the existing top and bottom margins are
 			// kept.
-			var margin = Margin.Top;
-			var margin2 = Margin.Bottom;
-			Margin = new Thickness(8, margin, 8, margin2);
+			var topMargin = Margin.Top;
+			var bottomMargin = Margin.Bottom;
+			Margin = new Thickness(8, topMargin, 8, bottomMargin);
 		}
 	}
 
