@@ -54,8 +54,8 @@ namespace Desktop.Rooms.PropertyPane
                 attributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityMapper.NamePropertyId));
                 return attributeDefinitions;
             }
-            var attributeDefinitions2 = new List<AttributeDefinition>();
-            attributeDefinitions2.AddRange(propertyMapper.GetBaseProperties());
+            var roomsModuleAttributeDefinitions = new List<AttributeDefinition>();
+            roomsModuleAttributeDefinitions.AddRange(propertyMapper.GetBaseProperties());
             // groupsToInclude() is rebuilt for every property tested, and it compares localized
             // group titles, so a property whose group title is not one of the four section titles
             // in the current language is left out.
@@ -71,7 +71,7 @@ namespace Desktop.Rooms.PropertyPane
                 allProperties = allProperties.Where(p => !propertiesToExclude.Contains(p.StringId));
             }
 
-            attributeDefinitions2.AddRange(allProperties);
+            roomsModuleAttributeDefinitions.AddRange(allProperties);
             // The list is already the set with areas enabled; the EnableAreas check filters it
             // again, so a type whose flag is false adds no rows here even though
             // CreateAllEnabledGroupAreaPropertiesGroups still builds a group for it.
@@ -80,12 +80,12 @@ namespace Desktop.Rooms.PropertyPane
                 // These ids are built from the group type id and have to match the ids used in
                 // CreateAllEnabledGroupAreaPropertiesGroups, for example "7_programmed_gross_area"
                 // and "7_sum_designed_gross_area" for id 7.
-                attributeDefinitions2.Add(propertyMapper.GetPropertyRecursiveById($"{groupType.Id}_programmed_gross_area"));
-                attributeDefinitions2.Add(propertyMapper.GetPropertyRecursiveById($"{groupType.Id}_sum_designed_gross_area"));
+                roomsModuleAttributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById($"{groupType.Id}_programmed_gross_area"));
+                roomsModuleAttributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById($"{groupType.Id}_sum_designed_gross_area"));
             });   
-            attributeDefinitions2.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityPropertyMapper.NoRoomsPropertyId));
-            attributeDefinitions2.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityMapper.MaxRoomLevelDepthPropertyId));
-            return attributeDefinitions2;
+            roomsModuleAttributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityPropertyMapper.NoRoomsPropertyId));
+            roomsModuleAttributeDefinitions.Add(propertyMapper.GetPropertyRecursiveById(ProjectEntityMapper.MaxRoomLevelDepthPropertyId));
+            return roomsModuleAttributeDefinitions;
         }
 
         public override IDisplayablePropertiesGroupCollection GetDisplayablePropertiesGroupCollection()
