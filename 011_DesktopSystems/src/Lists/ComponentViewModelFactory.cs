@@ -98,10 +98,10 @@ namespace Desktop.Systems.Lists
             return children;
         }
 
-        private SystemOccurrenceMap GetMembershipForComponentViewModel(List<SystemOccurrenceMap> systemOccurrenceMaps, ComponentViewModel componentViewModel1)
+        private SystemOccurrenceMap GetMembershipForComponentViewModel(List<SystemOccurrenceMap> systemOccurrenceMaps, ComponentViewModel componentViewModel)
         {
             // Throws if no membership of this system refers to the row's occurrence.
-            return systemOccurrenceMaps.First(membership => (int)membership.GetValue(occurrenceIdDef) == componentViewModel1.Item.Id);
+            return systemOccurrenceMaps.First(membership => (int)membership.GetValue(occurrenceIdDef) == componentViewModel.Item.Id);
         }
 
         private List<ComponentViewModel> CreateChildrenForMemberships(List<SystemOccurrenceMap> listOfMemberships, List<Occurrence> membersAsList, Domain.System system)
