@@ -281,16 +281,16 @@ namespace Torvoza.Galtenix.Graph.Model
             // Corner anchors are moved in to where a 45° line meets a rounded corner of radius 20:
             // 20 − √200 ≈ 5.86 units, given as a percent of width or height. For a 100-wide node
             // that is about 5.86%.
-            double fract = 100 * (radiusX - System.Math.Sqrt(radiusX * radiusX / 2)) / Bounds.Width;
-            double fract2 = 100 * (radiusY - System.Math.Sqrt(radiusY * radiusY / 2)) / Bounds.Height;
-            _apTopLeft.X = fract;
-            _apTopLeft.Y = fract2;
-            _apTopRight.X = 100 - fract;
-            _apTopRight.Y = fract2;
-            _apBottomLeft.X = fract;
-            _apBottomLeft.Y = 100 - fract2;
-            _apBottomRight.X = 100 - fract;
-            _apBottomRight.Y = 100 - fract2;
+            double fractX = 100 * (radiusX - System.Math.Sqrt(radiusX * radiusX / 2)) / Bounds.Width;
+            double fractY = 100 * (radiusY - System.Math.Sqrt(radiusY * radiusY / 2)) / Bounds.Height;
+            _apTopLeft.X = fractX;
+            _apTopLeft.Y = fractY;
+            _apTopRight.X = 100 - fractX;
+            _apTopRight.Y = fractY;
+            _apBottomLeft.X = fractX;
+            _apBottomLeft.Y = 100 - fractY;
+            _apBottomRight.X = 100 - fractX;
+            _apBottomRight.Y = 100 - fractY;
         }
 
         /// <summary>
