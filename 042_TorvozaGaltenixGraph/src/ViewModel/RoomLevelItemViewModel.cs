@@ -91,11 +91,11 @@ namespace Torvoza.Galtenix.Graph.ViewModel
 			// Deleting is offered only for an empty level that is not used in the current diagram.
 			if( _children.Count == 0 && !_isUsedInCurrentDiagram )
 			{
-				DelegateCommand cmd2 =
+				DelegateCommand deleteCmd =
 					new DelegateCommand( RemoveRoomLevel, _treeViewVM.DiagramVM.UserCanEditDiagram );
 				viewModel =
 					new ContextMenuItemViewModel( Languages.Language.GetLang( "LANG_DELETE" ) + " " +
-						thisLevelName, cmd2 );
+						thisLevelName, deleteCmd );
 				menuItems.Add( viewModel );
 			}
 
