@@ -327,9 +327,9 @@ namespace Torvoza.Galtenix.Graph.ViewModel
                 }
 
                 //create menu item to remove link from database
-                ContextMenuItemViewModel item2 = new ContextMenuItemViewModel(
+                ContextMenuItemViewModel deleteItem = new ContextMenuItemViewModel(
                     Languages.Language.GetLang("LANG_DELETE"), _removeRequirementFromDatabaseCommand);
-                menuCollection.Add(item2);
+                menuCollection.Add(deleteItem);
 
                 return menuCollection;
             }
