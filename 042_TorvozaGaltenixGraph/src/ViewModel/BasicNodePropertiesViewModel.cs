@@ -69,8 +69,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel
 
                 if (_selectedTextVerticalAlignment != null)
                 {
-                    var value2 = (AlignmentY)Enum.Parse(typeof(AlignmentY), _selectedTextVerticalAlignment);
-                    _shapeNode.TextVerticalAlignment = value2;
+                    var verticalAlignment = (AlignmentY)Enum.Parse(typeof(AlignmentY), _selectedTextVerticalAlignment);
+                    _shapeNode.TextVerticalAlignment = verticalAlignment;
                 }
             }
         }
@@ -104,10 +104,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         /// </summary>
         private void TextAlignmentChanged(object param)
         {
-            var periodValue = (TextAlignment)Enum.Parse(typeof(TextAlignment), (string)param);
+            var textAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), (string)param);
             var currentObject = (ShapeNode)this.CurrentObject;
 
-            currentObject.TextAlignment = periodValue;
+            currentObject.TextAlignment = textAlignment;
             OnPropertyChanged("LeftButtonChecked");
             OnPropertyChanged("CenterButtonChecked");
             OnPropertyChanged("RightButtonChecked");
