@@ -17,7 +17,7 @@ namespace Desktop.Systems.Lists
         /// first row; with a count of 0 the results come back unpaged, as the class summary
         /// describes.
         /// </summary>
-        private const int SYSTEMCOMPONENTSPERPAGE = 0;
+        private const int FirstRowIndex = 0;
         private readonly IDbItemMapper<SystemOccurrenceMap> systemOccurrenceMapMapper;
         private readonly IDbItemBuilderFactory itemMapperBuilderFactory;
         private readonly IDbItemBuilder<Occurrence> builder;
@@ -53,7 +53,7 @@ namespace Desktop.Systems.Lists
             {
                 Filter = combinedFilter,
                 Attributes = attributesToLoad.AsList()
-            }.FetchRange(SYSTEMCOMPONENTSPERPAGE, 0, SortDescriptionCollection.Empty);
+            }.FetchRange(FirstRowIndex, 0, SortDescriptionCollection.Empty);
 
             // ToList materialises the fetched range so the result does not re-query when
             // enumerated again.
@@ -124,7 +124,7 @@ namespace Desktop.Systems.Lists
             {
                 Filter = occurrenceFilterExtended,
                 Attributes = attributesToLoad.AsList()
-            }.FetchRange(SYSTEMCOMPONENTSPERPAGE, 0, sort);
+            }.FetchRange(FirstRowIndex, 0, sort);
 
             return memberOccurrences;
         }
