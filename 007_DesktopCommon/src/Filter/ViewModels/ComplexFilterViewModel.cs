@@ -63,10 +63,10 @@ namespace Desktop.Common.Filter.ViewModels
       set
       {
         this.isReadOnly = value;
-        this.Notify<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.IsReadOnly));
+        this.Notify<bool>(() => this.IsReadOnly);
         // Read-only is pushed to every current root group; groups added later start with their own
         // default.
-        this.Groups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (g => g.IsReadOnly = value));
+        this.Groups.ForEach<FilterGroupContainerViewModel>(g => g.IsReadOnly = value);
       }
     }
 
@@ -82,9 +82,9 @@ namespace Desktop.Common.Filter.ViewModels
     /// <summary>
     /// An empty group list counts as invalid, so a filter with no groups cannot be used.
     /// </summary>
-    public bool IsValid => this.Groups.Any<FilterGroupContainerViewModel>() && this.Groups.All<FilterGroupContainerViewModel>((Func<FilterGroupContainerViewModel, bool>) (g => g.IsValid));
+    public bool IsValid => this.Groups.Any<FilterGroupContainerViewModel>() && this.Groups.All<FilterGroupContainerViewModel>(g => g.IsValid);
 
-    public IFilterFactory GetDbFilterFactory(Type filterEntityType) => (IFilterFactory) new CompositeDbFilterFactory((IList<IFilterFactory>) this.Groups.Select<FilterGroupContainerViewModel, IFilterFactory>((Func<FilterGroupContainerViewModel, IFilterFactory>) (x => x.GetDbFilterFactory(filterEntityType))).ToList<IFilterFactory>(), this.isAndGroup);
+    public IFilterFactory GetDbFilterFactory(Type filterEntityType) => new CompositeDbFilterFactory(this.Groups.Select<FilterGroupContainerViewModel, IFilterFactory>(x => x.GetDbFilterFactory(filterEntityType)).ToList<IFilterFactory>(), this.isAndGroup);
 
     public void Clear()
     {
@@ -98,19 +98,19 @@ namespace Desktop.Common.Filter.ViewModels
       CompositeDbFilterFactory subFactory = (CompositeDbFilterFactory) factory;
       // A composite whose children are all plain DbFilterFactory instances is a single flat group,
       // so it is wrapped as the only root group, joined by AND.
-      if (subFactory.SubFactories.All<IFilterFactory>((Func<IFilterFactory, bool>) (x => x is DbFilterFactory)))
-        subFactory = new CompositeDbFilterFactory(((IList<IFilterFactory>) new List<IFilterFactory>()
+      if (subFactory.SubFactories.All<IFilterFactory>(x => x is DbFilterFactory))
+        subFactory = new CompositeDbFilterFactory(new List<IFilterFactory>()
         {
-          (IFilterFactory) subFactory
-        }), true);
+          subFactory
+        }, true);
       // The joiner is set before the groups are rebuilt, so the preview it creates reflects the
       // loaded joiner.
       this.ChangeAndOr(subFactory.IsAndGroup);
       this.Groups.Clear();
-      foreach (IFilterFactory groupFactory in (IEnumerable<IFilterFactory>) subFactory.SubFactories)
+      foreach (IFilterFactory groupFactory in subFactory.SubFactories)
       {
         // Labels count from one, so the third root group receives the argument 3.
-        FilterGroupContainerViewModel rootViewModel = new FilterGroupContainerViewModel(this.definitionBuilder, this.searchTypePropertyMapper, 0, string.Format(Language.GetLang("LANG_FILTER_CONDITION_LABEL"), (object) (this.Groups.Count + 1)), this.entityTypes, this.itemPropertyMapperFactory, this.valueSelectorFactory);
+        FilterGroupContainerViewModel rootViewModel = new FilterGroupContainerViewModel(this.definitionBuilder, this.searchTypePropertyMapper, 0, string.Format(Language.GetLang("LANG_FILTER_CONDITION_LABEL"), this.Groups.Count + 1), this.entityTypes, this.itemPropertyMapperFactory, this.valueSelectorFactory);
         rootViewModel.SetDbFilterFactory(groupFactory as CompositeDbFilterFactory);
         this.AddGroup(rootViewModel);
       }
@@ -118,7 +118,7 @@ namespace Desktop.Common.Filter.ViewModels
 
     private void AddNewRootGroup()
     {
-      FilterGroupContainerViewModel rootViewModel = new FilterGroupContainerViewModel(this.definitionBuilder, this.searchTypePropertyMapper, 0, string.Format(Language.GetLang("LANG_FILTER_CONDITION_LABEL"), (object) (this.Groups.Count + 1)), this.entityTypes, this.itemPropertyMapperFactory, this.valueSelectorFactory);
+      FilterGroupContainerViewModel rootViewModel = new FilterGroupContainerViewModel(this.definitionBuilder, this.searchTypePropertyMapper, 0, string.Format(Language.GetLang("LANG_FILTER_CONDITION_LABEL"), this.Groups.Count + 1), this.entityTypes, this.itemPropertyMapperFactory, this.valueSelectorFactory);
       this.AddGroup(rootViewModel);
     }
 
@@ -128,37 +128,37 @@ namespace Desktop.Common.Filter.ViewModels
       rootViewModel.Change += new Action(() => this.ChangeAndOr(this.isAndGroup));
       // A new list replaces Groups instead of being changed in place, so bindings see a new
       // reference when notified.
-      this.Groups = this.Groups.Concat<FilterGroupContainerViewModel>((IEnumerable<FilterGroupContainerViewModel>) new List<FilterGroupContainerViewModel>()
+      this.Groups = this.Groups.Concat<FilterGroupContainerViewModel>(new List<FilterGroupContainerViewModel>()
       {
         rootViewModel
       }).ToList<FilterGroupContainerViewModel>();
       // Only the last group hides its trailing AND/OR joiner.
-      this.Groups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (g => g.IsLast = g == this.Groups.Last<FilterGroupContainerViewModel>()));
+      this.Groups.ForEach<FilterGroupContainerViewModel>(g => g.IsLast = g == this.Groups.Last<FilterGroupContainerViewModel>());
       // With a single group its remove button is hidden, so at least one root group normally
       // stays.
-      this.Groups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (g => g.IsOnlyGroup = this.Groups.Count == 1));
-      this.Notify<IList<FilterGroupContainerViewModel>>((System.Linq.Expressions.Expression<Func<IList<FilterGroupContainerViewModel>>>) (() => this.Groups));
-      this.Notify<Visibility>((System.Linq.Expressions.Expression<Func<Visibility>>) (() => this.AndOrVisibility));
+      this.Groups.ForEach<FilterGroupContainerViewModel>(g => g.IsOnlyGroup = this.Groups.Count == 1);
+      this.Notify<IList<FilterGroupContainerViewModel>>(() => this.Groups);
+      this.Notify<Visibility>(() => this.AndOrVisibility);
     }
 
     private void RemoveRootGroup(FilterGroupContainerViewModel rootGroup)
     {
-      this.Groups = this.Groups.Where<FilterGroupContainerViewModel>((Func<FilterGroupContainerViewModel, bool>) (x => x != rootGroup)).ToList<FilterGroupContainerViewModel>();
-      this.Groups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (g => g.IsLast = g == this.Groups.Last<FilterGroupContainerViewModel>()));
-      this.Groups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (g => g.IsOnlyGroup = this.Groups.Count == 1));
-      this.Notify<IList<FilterGroupContainerViewModel>>((System.Linq.Expressions.Expression<Func<IList<FilterGroupContainerViewModel>>>) (() => this.Groups));
-      this.Notify<Visibility>((System.Linq.Expressions.Expression<Func<Visibility>>) (() => this.AndOrVisibility));
+      this.Groups = this.Groups.Where<FilterGroupContainerViewModel>(x => x != rootGroup).ToList<FilterGroupContainerViewModel>();
+      this.Groups.ForEach<FilterGroupContainerViewModel>(g => g.IsLast = g == this.Groups.Last<FilterGroupContainerViewModel>());
+      this.Groups.ForEach<FilterGroupContainerViewModel>(g => g.IsOnlyGroup = this.Groups.Count == 1);
+      this.Notify<IList<FilterGroupContainerViewModel>>(() => this.Groups);
+      this.Notify<Visibility>(() => this.AndOrVisibility);
     }
 
     private void ChangeAndOr(bool value)
     {
       this.isAndGroup = value;
       this.View.SetAndOr(value);
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.AndOrDescription));
+      this.Notify<string>(() => this.AndOrDescription);
       // Any change in the tree, not only an AND/OR switch, comes through here and replaces the
       // preview.
       this.Preview = new ComplexFilterPreviewViewModel(this);
-      this.Notify<ComplexFilterPreviewViewModel>((System.Linq.Expressions.Expression<Func<ComplexFilterPreviewViewModel>>) (() => this.Preview));
+      this.Notify<ComplexFilterPreviewViewModel>(() => this.Preview);
       this.Change.Fire();
     }
   }
