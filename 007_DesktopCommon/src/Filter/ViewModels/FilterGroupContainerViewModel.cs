@@ -64,10 +64,10 @@ namespace Desktop.Common.Filter.ViewModels
       set
       {
         this.isReadOnly = value;
-        this.Notify<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.IsReadOnly));
+        this.Notify<bool>(() => this.IsReadOnly);
         this.Group.IsReadOnly = this.isReadOnly;
         // Read-only passes down the whole subtree, reaching every nested level.
-        this.SubGroups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (sg => sg.IsReadOnly = this.isReadOnly));
+        this.SubGroups.ForEach<FilterGroupContainerViewModel>(sg => sg.IsReadOnly = this.isReadOnly);
       }
     }
 
@@ -91,7 +91,7 @@ namespace Desktop.Common.Filter.ViewModels
       set
       {
         this.isLast = value;
-        this.Notify<Visibility>((System.Linq.Expressions.Expression<Func<Visibility>>) (() => this.AndOrVisibility));
+        this.Notify<Visibility>(() => this.AndOrVisibility);
       }
     }
 
@@ -101,8 +101,8 @@ namespace Desktop.Common.Filter.ViewModels
       set
       {
         this.isOnlyGroup = value;
-        this.Notify<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.IsOnlyGroup));
-        this.Notify<Visibility>((System.Linq.Expressions.Expression<Func<Visibility>>) (() => this.RemoveVisibility));
+        this.Notify<bool>(() => this.IsOnlyGroup);
+        this.Notify<Visibility>(() => this.RemoveVisibility);
       }
     }
 
@@ -116,13 +116,13 @@ namespace Desktop.Common.Filter.ViewModels
       set
       {
         this.groupLabel = value;
-        this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.GroupLabel));
-        this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.AddLabel));
-        this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Header));
+        this.Notify<string>(() => this.GroupLabel);
+        this.Notify<string>(() => this.AddLabel);
+        this.Notify<string>(() => this.Header);
       }
     }
 
-    public string AddLabel => string.Format(Language.GetLang("LANG_FILTER_ADD_SUBCONDITION_TO"), (object) this.GroupLabel);
+    public string AddLabel => string.Format(Language.GetLang("LANG_FILTER_ADD_SUBCONDITION_TO"), this.GroupLabel);
 
     public string Header
     {
@@ -130,9 +130,9 @@ namespace Desktop.Common.Filter.ViewModels
       {
         // Only conditions with a chosen attribute are counted, so blank rows do not raise the
         // number.
-        string str = this.Group.FilterParts.Count<FilterViewModel>((Func<FilterViewModel, bool>) (x => x.AttributeVM.SelectedAttribute != null)).ToString() + " " + Language.GetLang("LANG_FILTER_CONDITION_OR_CONDITIONS");
+        string str = this.Group.FilterParts.Count<FilterViewModel>(x => x.AttributeVM.SelectedAttribute != null).ToString() + " " + Language.GetLang("LANG_FILTER_CONDITION_OR_CONDITIONS");
         if (this.SubGroups.Any<FilterGroupContainerViewModel>())
-          str = str + ", " + (object) this.SubGroups.Count + " " + Language.GetLang("LANG_FILTER_SUBGROUP_OR_SUBGROUPS");
+          str = str + ", " + this.SubGroups.Count + " " + Language.GetLang("LANG_FILTER_SUBGROUP_OR_SUBGROUPS");
         return str;
       }
     }
@@ -144,17 +144,17 @@ namespace Desktop.Common.Filter.ViewModels
         // A group is valid only when its own conditions and every nested subgroup are valid.
         if (!this.Group.IsValid)
           return false;
-        return this.SubGroups.All<FilterGroupContainerViewModel>((Func<FilterGroupContainerViewModel, bool>) (sg => sg.IsValid));
+        return this.SubGroups.All<FilterGroupContainerViewModel>(sg => sg.IsValid);
       }
     }
 
     public IFilterFactory GetDbFilterFactory(Type filterEntityType)
     {
       IFilterFactory dbFilterFactory = this.Group.GetDbFilterFactory(filterEntityType);
-      IEnumerable<IFilterFactory> source = this.SubGroups.Select<FilterGroupContainerViewModel, IFilterFactory>((Func<FilterGroupContainerViewModel, IFilterFactory>) (x => x.GetDbFilterFactory(filterEntityType)));
+      IEnumerable<IFilterFactory> source = this.SubGroups.Select<FilterGroupContainerViewModel, IFilterFactory>(x => x.GetDbFilterFactory(filterEntityType));
       // The group's own conditions always come first, followed by one composite per subgroup,
       // joined by this group's AND/OR choice.
-      return (IFilterFactory) new CompositeDbFilterFactory((IList<IFilterFactory>) new List<IFilterFactory>()
+      return new CompositeDbFilterFactory(new List<IFilterFactory>()
       {
         dbFilterFactory
       }.Concat<IFilterFactory>(source).ToList<IFilterFactory>(), this.Group.IsAndGroup);
@@ -165,12 +165,12 @@ namespace Desktop.Common.Filter.ViewModels
       // This group's own conditions are the first child composite made only of plain
       // DbFilterFactory entries. Every child is cast to CompositeDbFilterFactory here, so a plain
       // DbFilterFactory child would throw.
-      IFilterFactory groupFactory = factory.SubFactories.FirstOrDefault<IFilterFactory>((Func<IFilterFactory, bool>) (x => (x as CompositeDbFilterFactory).SubFactories.All<IFilterFactory>((Func<IFilterFactory, bool>) (y => y is DbFilterFactory))));
+      IFilterFactory groupFactory = factory.SubFactories.FirstOrDefault<IFilterFactory>(x => (x as CompositeDbFilterFactory).SubFactories.All<IFilterFactory>(y => y is DbFilterFactory));
       if (groupFactory != null)
         this.Group.SetDbFilterFactory(groupFactory as CompositeDbFilterFactory);
       // Every other composite child becomes a nested container, rebuilt recursively one level
       // deeper.
-      foreach (CompositeDbFilterFactory subFactory in factory.SubFactories.OfType<CompositeDbFilterFactory>().Where<CompositeDbFilterFactory>((Func<CompositeDbFilterFactory, bool>) (x => x != groupFactory)))
+      foreach (CompositeDbFilterFactory subFactory in factory.SubFactories.OfType<CompositeDbFilterFactory>().Where<CompositeDbFilterFactory>(x => x != groupFactory))
       {
         // Sub-labels append a one-based index to the parent label: the second subgroup of "1" is
         // "1-2".
@@ -190,30 +190,30 @@ namespace Desktop.Common.Filter.ViewModels
     {
       groupContainer.Remove += new Action<FilterGroupContainerViewModel>(this.RemoveSubGroup);
       groupContainer.Change += new Action(this.ChangeAndOr);
-      this.SubGroups = this.SubGroups.Concat<FilterGroupContainerViewModel>((IEnumerable<FilterGroupContainerViewModel>) new List<FilterGroupContainerViewModel>()
+      this.SubGroups = this.SubGroups.Concat<FilterGroupContainerViewModel>(new List<FilterGroupContainerViewModel>()
       {
         groupContainer
       }).ToList<FilterGroupContainerViewModel>();
-      this.SubGroups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (sg => sg.IsLast = sg == this.SubGroups.Last<FilterGroupContainerViewModel>()));
+      this.SubGroups.ForEach<FilterGroupContainerViewModel>(sg => sg.IsLast = sg == this.SubGroups.Last<FilterGroupContainerViewModel>());
       // Subgroups can always be removed, since a node stays valid with none.
-      this.SubGroups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (sg => sg.IsOnlyGroup = false));
-      this.Notify<IList<FilterGroupContainerViewModel>>((System.Linq.Expressions.Expression<Func<IList<FilterGroupContainerViewModel>>>) (() => this.SubGroups));
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Header));
+      this.SubGroups.ForEach<FilterGroupContainerViewModel>(sg => sg.IsOnlyGroup = false);
+      this.Notify<IList<FilterGroupContainerViewModel>>(() => this.SubGroups);
+      this.Notify<string>(() => this.Header);
       this.Change.Fire();
     }
 
     private void RemoveSubGroup(FilterGroupContainerViewModel subGroup)
     {
-      this.SubGroups = this.SubGroups.Where<FilterGroupContainerViewModel>((Func<FilterGroupContainerViewModel, bool>) (x => x != subGroup)).ToList<FilterGroupContainerViewModel>();
+      this.SubGroups = this.SubGroups.Where<FilterGroupContainerViewModel>(x => x != subGroup).ToList<FilterGroupContainerViewModel>();
       // When the last subgroup is gone there is nothing left to flag, and the parent's conditions
       // remain.
       if (this.SubGroups.Any<FilterGroupContainerViewModel>())
       {
-        this.SubGroups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (sg => sg.IsLast = sg == this.SubGroups.Last<FilterGroupContainerViewModel>()));
-        this.SubGroups.ForEach<FilterGroupContainerViewModel>((Action<FilterGroupContainerViewModel>) (sg => sg.IsOnlyGroup = false));
+        this.SubGroups.ForEach<FilterGroupContainerViewModel>(sg => sg.IsLast = sg == this.SubGroups.Last<FilterGroupContainerViewModel>());
+        this.SubGroups.ForEach<FilterGroupContainerViewModel>(sg => sg.IsOnlyGroup = false);
       }
-      this.Notify<IList<FilterGroupContainerViewModel>>((System.Linq.Expressions.Expression<Func<IList<FilterGroupContainerViewModel>>>) (() => this.SubGroups));
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Header));
+      this.Notify<IList<FilterGroupContainerViewModel>>(() => this.SubGroups);
+      this.Notify<string>(() => this.Header);
       this.Change.Fire();
     }
 
@@ -227,14 +227,14 @@ namespace Desktop.Common.Filter.ViewModels
 
     private void OnPartAdded()
     {
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Header));
+      this.Notify<string>(() => this.Header);
       this.Change.Fire();
     }
 
     private void ChangeAndOr()
     {
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.AndOrDescription));
-      this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Header));
+      this.Notify<string>(() => this.AndOrDescription);
+      this.Notify<string>(() => this.Header);
       this.Change.Fire();
     }
   }
