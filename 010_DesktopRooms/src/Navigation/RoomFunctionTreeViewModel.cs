@@ -46,7 +46,7 @@ namespace Desktop.Rooms.Navigation
         TreeView.Selection = new List<RootModel> { root };
       }, (selectedItems) => 
       {
-        TreeView.Selection = (IEnumerable<object>) selectedItems;
+        TreeView.Selection = selectedItems;
       });
     }
 
