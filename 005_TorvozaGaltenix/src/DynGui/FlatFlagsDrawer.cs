@@ -62,8 +62,7 @@ namespace Torvoza.Galtenix.DynGui
                                        // this flag's expander.
                                        FlagDrawerResult flagdrawerResult = new FlagDrawerResult {Cache = flagCache, FlagContainer = stackpanel, GroupResults = groupResults};
                                        drawerResult.FlagResults.Add(flagdrawerResult);
-                                       EnableDisablesByHandler tmp = new EnableDisablesByHandler(flagdrawerResult);
-                                       tmp.Attach();
+                                       new EnableDisablesByHandler(flagdrawerResult).Attach();
                                        // Raised last, after the result is registered and the
                                        // handler is attached.
                                        drawerResult.OnFlagDrawn(new FlagDrawnEventArgs(flagdrawerResult));
