@@ -130,10 +130,10 @@ namespace Desktop.Common.Filter.ViewModels
       {
         // Only conditions with a chosen attribute are counted, so blank rows do not raise the
         // number.
-        string str = this.Group.FilterParts.Count<FilterViewModel>(x => x.AttributeVM.SelectedAttribute != null).ToString() + " " + Language.GetLang("LANG_FILTER_CONDITION_OR_CONDITIONS");
+        string header = this.Group.FilterParts.Count<FilterViewModel>(x => x.AttributeVM.SelectedAttribute != null).ToString() + " " + Language.GetLang("LANG_FILTER_CONDITION_OR_CONDITIONS");
         if (this.SubGroups.Any<FilterGroupContainerViewModel>())
-          str = str + ", " + this.SubGroups.Count + " " + Language.GetLang("LANG_FILTER_SUBGROUP_OR_SUBGROUPS");
-        return str;
+          header = header + ", " + this.SubGroups.Count + " " + Language.GetLang("LANG_FILTER_SUBGROUP_OR_SUBGROUPS");
+        return header;
       }
     }
 
