@@ -255,12 +255,12 @@ namespace Desktop.Rooms.Area.RoomLevels
 		/// </summary>
 		protected override string GetColumnSaverKey()
 		{
-			string text = base.GetColumnSaverKey();
+			string key = base.GetColumnSaverKey();
 			if (externalDataSourceRegistry.IsConnected)
 			{
-				text += "[IFC]";
+				key += "[IFC]";
 			}
-			return text;
+			return key;
 		}
 
 		protected override void SetInitialDefaultColumns(IColumnBuilder<RoomLevel> columnBuilder)
