@@ -161,10 +161,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         /// </summary>
         private void TreeViewSelectedItemChanged(object param)
         {
-            var obj = (System.Windows.RoutedPropertyChangedEventArgs<object>)param;
-            if (obj.NewValue != null)
+            var eventArgs = (System.Windows.RoutedPropertyChangedEventArgs<object>)param;
+            if (eventArgs.NewValue != null)
             {
-                SelectTreeViewItem((TreeViewItemViewModel)obj.NewValue, true);
+                SelectTreeViewItem((TreeViewItemViewModel)eventArgs.NewValue, true);
             }
         }
 
