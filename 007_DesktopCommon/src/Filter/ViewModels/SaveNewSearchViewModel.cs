@@ -20,8 +20,8 @@ namespace Desktop.Common.Filter.ViewModels
 
       public SaveNewSearchViewModel()
       {
-        this.OkCommand = new DelegateCommand((Action<object>) (_ => this.OnOk()), (Predicate<object>) (_ => this.CanOk));
-        this.CancelCommand = new DelegateCommand((Action<object>) (_ => this.OnCancel()));
+        this.OkCommand = new DelegateCommand(_ => this.OnOk(), _ => this.CanOk);
+        this.CancelCommand = new DelegateCommand(_ => this.OnCancel());
         this.Title = Language.GetLang("LANG_SAVE_NEW_SEARCH");
       }
 
@@ -50,7 +50,7 @@ namespace Desktop.Common.Filter.ViewModels
         set
         {
           this.name = value;
-          this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Name));
+          this.Notify<string>(() => this.Name);
           this.OkCommand.RaiseCanExecuteChanged();
         }
       }
@@ -61,7 +61,7 @@ namespace Desktop.Common.Filter.ViewModels
         set
         {
           this.shared = value;
-          this.Notify<bool>((System.Linq.Expressions.Expression<Func<bool>>) (() => this.Shared));
+          this.Notify<bool>(() => this.Shared);
           this.OkCommand.RaiseCanExecuteChanged();
         }
       }
@@ -72,7 +72,7 @@ namespace Desktop.Common.Filter.ViewModels
         private set
         {
           this.title = value;
-          this.Notify<string>((System.Linq.Expressions.Expression<Func<string>>) (() => this.Title));
+          this.Notify<string>(() => this.Title);
         }
       }
 
