@@ -81,7 +81,7 @@ namespace Desktop.Common.Filter.ViewModels
     /// Each nesting level darkens the grey by one hex digit: level 0 gives "#EEE", level 1 "#DDD".
     /// From level 14 the value reaches 0 and below, which is no longer a single digit.
     /// </summary>
-    public string BackgroundColor => "#{0}{0}{0}".FormatWith((object) (15 - (this.level + 1)).ToString("X"));
+    public string BackgroundColor => "#{0}{0}{0}".FormatWith((15 - (this.level + 1)).ToString("X"));
 
     public string AndOrDescription => !this.Group.IsAndGroup ? Language.GetLang("LANG_OR") : Language.GetLang("LANG_AND");
 
