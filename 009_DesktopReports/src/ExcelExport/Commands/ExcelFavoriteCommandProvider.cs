@@ -122,8 +122,7 @@ namespace Desktop.Reports.ExcelExport.Commands
             if (!isFavorite)
                 return GetDefaultCommands();
 
-            var userFavoriteStateCommands = GetUserFavoriteStateCommands();
-            return userFavoriteStateCommands;
+            return GetUserFavoriteStateCommands();
         }
     }
 }
