@@ -120,8 +120,7 @@ namespace Desktop.Reports.Toolbar.ToolbarCommands
             if (!isFavorite)
                 return GetDefaultCommands();
 
-            var userFavoriteStateCommands = GetUserFavoriteStateCommands();
-            return userFavoriteStateCommands;
+            return GetUserFavoriteStateCommands();
         }
     }
 }
