@@ -35,8 +35,7 @@ namespace Desktop.Rooms.Area.RoomLevels
                 return !val.Trim().IsNullOrEmpty() ? val : "#ff000000";
             }
 
-            var value = base.GetValue(definition);
-            return value;
+            return base.GetValue(definition);
         }
     }
 }
