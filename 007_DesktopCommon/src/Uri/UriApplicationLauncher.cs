@@ -106,8 +106,7 @@ namespace Desktop.Common.Uri
             var channel = channelFactory.CreateChannel();
             try
             {
-                var result = channel.LaunchUri(actionUri);
-                return result;
+                return channel.LaunchUri(actionUri);
             }
             catch (Exception)
             {
