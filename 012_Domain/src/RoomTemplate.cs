@@ -1,44 +1,46 @@
-using Infrastructure.ORM.Attribute;
-using Infrastructure.ORM.Property;
-using Infrastructure.ORM.Property.Mapper;
-using Languages;
-
 namespace Domain
 {
-	public class RoomTemplateLogEntry : LogEntryBase
-	{
-		public int RoomTemplateId { get; set; }
+    public class RoomTemplate : AbstractRoom, ISupportFile<RoomTemplateFile>
+    {
+        public const int NoEquipmentListTypeId = 0;
 
-		public RoomTemplate RoomTemplate { get; internal set; }
-	}
+        public int EquipmentListTypeId { get; set; }
 
+        public string TemplateType { get; set; }
 
-	/// <summary>
-	/// The log is read from a view and both bindings are read-only, so these entries are never
-	/// written through this mapper.
-	/// </summary>
-	public class RoomTemplateLogEntryMapper : LogEntryBaseMapper<RoomTemplateLogEntry>
-	{
-		public RoomTemplateLogEntryMapper() : base("log_standard_room_view")
-		{
-			Value("standard_room_id").BindTo(x => x.RoomTemplateId).WithLabelConstant("LANG_TEMPLATE_ID").AsReadOnly();
+        /// <summary>
+        /// This is derived from TemplateType: equipment-list templates give None and all others
+        /// give Unique. The setter ignores any value assigned to it.
+        /// </summary>
+        public override RDSStatus RdsType
+        {
+            get
+            {
+                return this.TemplateType == EquipmentListRoomTemplateType ? RDSStatus.None : RDSStatus.Unique;
+            }
 
-			// The same column feeds both the plain id and the related template.
-			BelongsTo<RoomTemplate>("standard_room_id").BindTo(x => x.RoomTemplate).AsReadOnly();
-		}
-	}
+            set
+            {
+            }
+        }
 
+        public const string RDSRoomTemplateType = "R";
+        public const string EquipmentListRoomTemplateType = "E";
 
+        protected override object ObjectId
+        {
+            get
+            {
+                return this.Id;
+            }
+        }
 
-	public class RoomTemplateLogEntryPropertyMapper : LogEntryBasePropertyMapper<RoomTemplateLogEntry>
-	{
-		public static readonly string SourceTextPropertyId = "source_text";
-
-		public RoomTemplateLogEntryPropertyMapper(IItemPropertyMapperFactory mapperFactory) : base(mapperFactory)
-		{
-			AddRelatedMapper(x => x.RoomTemplate, Language.Get("LANG_STANDARD_ROOM"));
-
-			AddProperty(CreateSourceOptionsAttribute(SourceTextPropertyId, Language.Get("LANG_SOURCE"), LogSources.RoomTemplateLogSources), Language.Get("LANG_LOG"));
-		}
-	}
+        /// <summary>
+        /// Read-only whenever the user lacks write rights on rooms.
+        /// </summary>
+        public override bool IsReadOnly(IUserPermission user)
+        {
+            return user.RoomRights.HasWritePermission() == false;
+        }
+    }
 }
