@@ -1,28 +1,15 @@
-using Frontend.WPF.Visibility;
+using System.Collections.Generic;
 
-using Infrastructure.ORM;
 namespace Frontend.Controls.WPF.LazyTreeView
 {
-    using System.Collections.Generic;
-
-
     /// <summary>
-    /// Contravariant in the config type, so a factory for a base config type can serve where a more
-    /// derived one is expected.
+    /// Supplies the root nodes of a lazy tree and controls loading and unloading of its items.
     /// </summary>
-    public interface ILazyTreeViewItemFactory<in TConfigType> where TConfigType : DbParametricItemTreeViewConfig {
-        #region METHODS
-
+    public interface ILazyTreeViewItemFactory
+    {
         IEnumerable<ILazyTreeViewItem> GetRootNodes();
-
         void LoadAllItems();
-
         void Unload();
-
-        void Load(TConfigType config);
-
-        void SetDefaultVisibilityTo(IEnumerable<DbParametricItem> items, ObjectVisibility visibility);
-
-        #endregion
+        void Load();
     }
 }
