@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Frontend.Controls.WPF.Lists;
@@ -12,46 +10,48 @@ using Frontend.Infrastructure.Commands;
 using Frontend.WPF.PropertyChanged;
 using Infrastructure.Extensions;
 using Infrastructure.Notification;
-using Infrastructure.ORM;
 
 namespace Frontend.Controls.WPF.LazyTreeView
 {
-    /// <summary>
-    /// Base view model for a lazy tree: loads root nodes from a configuration, routes selection and
-    /// double-click events, and drives search with highlighted matches.
-    /// </summary>
-    public abstract class LazyTreeViewViewModel<TConfig> : PropertyChangedImpl, ILazyTreeViewModel<TConfig>
-        where TConfig : LazyTreeViewConfiguration
+    public abstract class LazyTreeViewViewModel : PropertyChangedImpl
     {
+        public WeakEvent<ILazyTreeViewItem> OnSelectionChanged { get; set; } = new WeakEvent<ILazyTreeViewItem>();
+        public WeakEvent<ILazyTreeViewItem> OnDoubleClicked { get; set; } = new WeakEvent<ILazyTreeViewItem>();
+
         private readonly IContextMenuItemsProvider contextMenuItemsProvider;
         private readonly ObservableCollection<ILazyTreeViewItem> internalRootNodes = new ObservableCollection<ILazyTreeViewItem>();
+
         private System.Windows.Controls.ContextMenu contextMenu;
-        private string searchText = string.Empty;
         private int matchingCount;
         private bool nextVisibility;
         private bool isSearchVisible;
+        private string searchText = string.Empty;
         private ILazyTreeViewItem selectedItem;
-        private bool canShowSearch;
-        private bool canCloseSearch;
+
+        public abstract void Focus();
+
+        protected abstract void SelectItem(ILazyTreeViewItem toSelect);
+        protected abstract void Search(string searchTerm);
+        protected abstract void SetMediatorSelectionFromTreeViewItem(ILazyTreeViewItem selectedItem);
+        protected abstract IEnumerable<ILazyTreeViewItem> GetRootNodes();
 
         protected LazyTreeViewViewModel(IContextMenuItemsProvider contextMenuItemsProvider)
         {
             this.contextMenuItemsProvider = contextMenuItemsProvider;
+
             RootNodes = new ReadOnlyObservableCollection<ILazyTreeViewItem>(internalRootNodes);
             ContextMenuOpeningCommand = new DelegateCommand(OnContextMenuOpening);
-            // Steps through matches in order, wrapping from the last to the first.
-            NextCommand = new DelegateCommand(() => GoToNext());
-            ExpandSearchCommand = new DelegateCommand(() => ExpandOrCloseSearch());
+
+            NextCommand = new DelegateCommand(() => { GoToNext(); });
+            ExpandSearchCommand = new DelegateCommand(() => { ExpandOrCloseSearch(); });
             CloseCommand = new DelegateCommand(() =>
             {
                 IsSearchVisible = false;
                 ClearSearch();
             });
+
             Matches = new ObservableRangeCollection<ILazyTreeViewItem>();
         }
-
-        public WeakEvent<ILazyTreeViewItem> OnSelectionChanged { get; set; } = new WeakEvent<ILazyTreeViewItem>();
-        public WeakEvent<ILazyTreeViewItem> OnDoubleClicked { get; set; } = new WeakEvent<ILazyTreeViewItem>();
 
         public ICommand ExpandSearchCommand { get; }
         public ICommand NextCommand { get; }
@@ -65,26 +65,6 @@ namespace Frontend.Controls.WPF.LazyTreeView
                 isSearchVisible = value;
                 ClearSearch();
                 Notify(nameof(IsSearchVisible));
-            }
-        }
-
-        public bool CanCloseSearch
-        {
-            get { return canCloseSearch; }
-            set
-            {
-                canCloseSearch = value;
-                Notify(nameof(CanCloseSearch));
-            }
-        }
-
-        public bool CanShowSearch
-        {
-            get { return canShowSearch; }
-            set
-            {
-                canShowSearch = value;
-                Notify(nameof(CanShowSearch));
             }
         }
 
@@ -148,133 +128,122 @@ namespace Frontend.Controls.WPF.LazyTreeView
             }
         }
 
-        public abstract void Focus();
-
-        public TConfig Config { get; private set; }
-
-        public void Load(TConfig config)
+        public void Load()
         {
-            Config = config;
+            // Writing the field directly skips the setter, so no search runs while the root list
+            // is still empty; the saved text is replayed once the roots are in.
+            var temporaryTextHolder = searchText;
+            searchText = string.Empty;
 
-            OnLoad(config);
-
-            // Saved before ConfigureSearch resets searchText, so a previous search is re-run
-            // against the new root nodes.
-            var lastSearchText = searchText;
-            ConfigureSearch(config);
-
-            foreach (var item in GetRootNodes().ToList())
+            // The roots are materialised first so GetRootNodes runs once, and each root gets the
+            // selection and double-click handlers that Unload later removes.
+            foreach (var child in GetRootNodes().ToList())
             {
-                item.SelectionChanged += OnChildSelectedInternal;
-                item.DoubleClicked += OnChildDoubleClicked;
-                item.FontWeight = FontWeights.Bold;
-                internalRootNodes.Add(item);
+                child.SelectionChanged += OnChildSelectedInternal;
+                child.DoubleClicked += OnChildDoubleClicked;
+                internalRootNodes.Add(child);
             }
-
-            // Assigning through the property rather than the field makes the search run again.
-            if (!string.IsNullOrWhiteSpace(lastSearchText))
+            // INFO: We turn the \"trigger\" off and on again to not trigger a search on an empty tree.
+            if (!string.IsNullOrWhiteSpace(temporaryTextHolder))
             {
-                SearchText = lastSearchText;
+                SearchText = temporaryTextHolder;
             }
-
-            // Subscribed in Load and removed in Unload; calling Load twice without Unload would
-            // highlight through two handlers.
+            // Matches are only tracked while loaded; Unload detaches this handler again, so a
+            // second Load without an Unload would add it twice.
             Matches.CollectionChanged += MatchesOnCollectionChanged;
+
+            OnLoad();
         }
 
         public void Unload()
         {
+            // Iterates over a copy because roots are removed from the live collection inside the
+            // loop.
             foreach (var child in internalRootNodes.ToList())
             {
                 child.SelectionChanged -= OnChildSelectedInternal;
                 child.DoubleClicked -= OnChildDoubleClicked;
-                // Iterates over a copy because the collection is modified inside the loop.
                 internalRootNodes.Remove(child);
                 child.Unload();
             }
-
             Matches.CollectionChanged -= MatchesOnCollectionChanged;
-
             ClearSearch();
-
             OnUnload();
         }
 
-        public abstract void ShowTreeViewItemsFor<TEntity>(IEnumerable<TEntity> items) where TEntity : DbParametricItem;
-
-        public abstract void HideTreeViewItemsFor<TEntity>(IEnumerable<TEntity> items) where TEntity : DbParametricItem;
-
+        /// <summary>
+        /// Expects ids ordered from the selected node up to the top level, as
+        /// GetSelectedItemIdAndParentIdsRecursive returns them; the stack reverses them so the
+        /// top-level id is popped first. Example: ["leaf","mid","root"] pops "root", then "mid",
+        /// then "leaf".
+        /// </summary>
         public void ExpandAndSelectChild(IEnumerable<string> ids)
         {
-            // The stack yields ids in reverse of input order, so callers pass the leaf id first
-            // and the root id last, as GetSelectedItemIdAndParentIdsRecursive returns them.
-            var n = new Stack<string>(ids);
-            if (n.Empty())
+            var stack = new Stack<string>(ids);
+            if (stack.Empty())
             {
                 return;
             }
-
             var nodes = new List<ILazyTreeViewItem>(RootNodes);
-            var idToSelect = n.Pop();
 
+            var idToSelect = stack.Pop();
+            // Walks one level per pass and stops quietly at the first id not found among the
+            // current nodes, leaving the ancestors already expanded.
             while (true)
             {
-                var currentNode = nodes.FirstOrDefault(tvi => tvi.Id.TechnicalEquals(idToSelect));
-                if (currentNode == null)
+                var item = nodes.FirstOrDefault(tvi => tvi.Id.TechnicalEquals(idToSelect));
+                if (item == null)
                 {
-                    // An unknown id at any level stops the walk, leaving the nodes above it
-                    // expanded.
+                    break;
+                }
+                if (stack.Empty())
+                {
+                    item.IsSelected = true;
+                    item.IsExpanded = true;
                     break;
                 }
 
-                if (n.Empty())
-                {
-                    currentNode.IsSelected = true;
-                    currentNode.IsExpanded = true;
-                    break;
-                }
-
-
-                // Expanding populates the node, so its children exist before the next level is
-                // searched.
-                currentNode.IsExpanded = true;
-                nodes = currentNode.Children.ToList();
-                idToSelect = n.Pop();
+                // Ancestors are expanded before their Children are read, since children of a lazy
+                // node are reached through the expanded node.
+                item.IsExpanded = true;
+                nodes = item.Children.ToList();
+                idToSelect = stack.Pop();
             }
         }
 
-        public IEnumerable<string> GetSelectedItemIdAndParentIdsRecursive(ILazyTreeViewItem currentSelectedItem)
+        /// <summary>
+        /// Returns the node's own id first and the top-level id last; an empty result when the item
+        /// is null or not selected.
+        /// </summary>
+        public IEnumerable<string> GetSelectedItemIdAndParentIdsRecursive(ILazyTreeViewItem selectedItem)
         {
-            // Returns nothing unless the item is still selected, so a stale reference yields no
-            // path.
-            if (currentSelectedItem == null || !currentSelectedItem.IsSelected)
+            if (selectedItem == null || !selectedItem.IsSelected)
             {
                 return Enumerable.Empty<string>();
             }
-            var parent = currentSelectedItem;
-            var ids = new List<string>();
-
+            var temp = selectedItem;
+            var result = new List<string>();
             while (true)
             {
-                // Ids are collected leaf first up to the root, the order ExpandAndSelectChild
-                // expects.
-                ids.Add(parent.Id);
-                if (parent.Parent == null)
+                result.Add(temp.Id);
+                if (temp.Parent == null)
                 {
                     break;
                 }
-
-                parent = parent.Parent;
+                temp = temp.Parent;
             }
-
-            return ids;
+            return result;
         }
 
-        protected abstract void SelectItem(ILazyTreeViewItem toSelect);
+        /// <summary>
+        /// Default accepts every item; derived classes narrow it.
+        /// </summary>
+        protected virtual bool MatchItem(ILazyTreeViewItem item, string searchTerm)
+        {
+            return true;
+        }
 
-        protected abstract void Search(string searchTerm);
-
-        protected virtual void OnLoad(TConfig config)
+        protected virtual void OnLoad()
         {
         }
 
@@ -282,26 +251,21 @@ namespace Frontend.Controls.WPF.LazyTreeView
         {
         }
 
-        protected abstract void SetMediatorSelectionFromTreeViewItem(ILazyTreeViewItem selectedItem);
-
+        /// <summary>
+        /// Setting SearchText goes through its setter, so Search runs with the empty term.
+        /// </summary>
         protected void ClearSearch()
         {
             SearchText = string.Empty;
             NextVisibility = false;
         }
 
-        protected abstract IEnumerable<ILazyTreeViewItem> GetRootNodes();
-
-        protected virtual bool MatchItem(ILazyTreeViewItem item, string searchTerm)
-        {
-            // The default matches every item; subclasses narrow it.
-            return true;
-        }
-
+        /// <summary>
+        /// Highlights are cleared before Clear because the Reset raised by Clear carries no old
+        /// items, so the change handler can only update the count.
+        /// </summary>
         protected void ClearMatches()
         {
-            // Highlights are cleared before Clear, because Clear raises Reset, which the handler
-            // ignores.
             Matches.ForEach(match => match.IsHighlighted = false);
             Matches.Clear();
             CurrentMatch = null;
@@ -309,37 +273,34 @@ namespace Frontend.Controls.WPF.LazyTreeView
 
         private void ExpandOrCloseSearch()
         {
+            // Showing the search also clears it, since the IsSearchVisible setter always calls
+            // ClearSearch.
             IsSearchVisible = !IsSearchVisible;
-
-            // Setting IsSearchVisible already clears the search; this repeats it when the search
-            // is closed.
             if (!IsSearchVisible)
             {
                 ClearSearch();
             }
         }
 
-        private void OnChildSelectedInternal(object sender, EventArgs args)
+        /// <summary>
+        /// Sender must be an ILazyTreeViewItem; the cast throws otherwise.
+        /// </summary>
+        private void OnChildSelectedInternal(
+            object sender,
+            EventArgs args)
         {
             SelectedItem = (ILazyTreeViewItem)sender;
-
             SetMediatorSelectionFromTreeViewItem(SelectedItem);
         }
 
-        private void OnChildDoubleClicked(object sender, EventArgs e)
+        private void OnChildDoubleClicked(
+            object sender,
+            EventArgs e)
         {
-            var lazyTreeViewItem = sender as ILazyTreeViewItem;
-
-            if (lazyTreeViewItem != null)
+            var item = sender as ILazyTreeViewItem;
+            if (item != null)
             {
-                // With the hide effect, a double-clicked node that can be hidden disappears before
-                // observers are told.
-                if (Config.OnAddedEffect == TreeViewAddedEffect.MakeInvisible && lazyTreeViewItem.CanBeInvisible)
-                {
-                    lazyTreeViewItem.IsVisible = false;
-                }
-
-                OnDoubleClicked?.Fire(lazyTreeViewItem);
+                OnDoubleClicked?.Fire(item);
             }
         }
 
@@ -349,16 +310,12 @@ namespace Frontend.Controls.WPF.LazyTreeView
             {
                 return;
             }
-
+            // An empty item list sets ContextMenu to null so no empty menu is shown.
             var menuItems = contextMenuItemsProvider.GetContextMenuItems().ToList();
             if (menuItems.Any())
             {
-                var cm = new System.Windows.Controls.ContextMenu()
-                {
-                    ItemsSource = menuItems
-                };
-
-                ContextMenu = cm;
+                var newContextMenu = new System.Windows.Controls.ContextMenu { ItemsSource = menuItems };
+                ContextMenu = newContextMenu;
             }
             else
             {
@@ -368,60 +325,55 @@ namespace Frontend.Controls.WPF.LazyTreeView
 
         private void GoToNext()
         {
-            // With fewer than two matches there is nowhere to move.
-            if (CurrentMatch == null || Matches.Count < 2)
+            // With fewer than two matches there is nothing to step to.
+            if (CurrentMatch == null ||
+                Matches.Count() < 2)
             {
                 return;
             }
 
-            // Wraps around: after the last match the first is selected again.
+            // Wraps round: after the last match the first one is selected. Example: with 3 matches
+            // and the current at index 2, index 0 comes next.
             if (CurrentMatch == Matches.Last())
             {
                 SelectItem(Matches.First());
-                return;
             }
-
-            var index = Matches.IndexOf(CurrentMatch);
-            SelectItem(Matches[index + 1]);
+            else
+            {
+                // IMPORTANT: Note the +1.
+                SelectItem(Matches[Matches.IndexOf(CurrentMatch) + 1]);
+            }
         }
 
-        private void MatchesOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        /// <summary>
+        /// Keeps highlighting and MatchingCount in step with Matches; Move and Reset only recount,
+        /// since Reset supplies no items to un-highlight.
+        /// </summary>
+        private void MatchesOnCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             var matches = (ObservableCollection<ILazyTreeViewItem>)sender;
-
             switch (e.Action)
             {
-                case NotifyCollectionChangedAction.Add:
-                    // OfType skips nulls in the new items, while Cast on removed items does not.
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
                     e.NewItems.OfType<ILazyTreeViewItem>().ForEach(tvi => tvi.IsHighlighted = true);
+                    MatchingCount = matches.Count;
                     break;
-                case NotifyCollectionChangedAction.Remove:
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                     e.OldItems.Cast<ILazyTreeViewItem>().ForEach(tvi => tvi.IsHighlighted = false);
+                    MatchingCount = matches.Count;
                     break;
-                case NotifyCollectionChangedAction.Replace:
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
                     e.OldItems.Cast<ILazyTreeViewItem>().ForEach(tvi => tvi.IsHighlighted = false);
                     e.NewItems.OfType<ILazyTreeViewItem>().ForEach(tvi => tvi.IsHighlighted = true);
+                    MatchingCount = matches.Count;
                     break;
-                // Any action not listed throws; Move and Reset fall through without changing
-                // highlights.
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
+                    MatchingCount = matches.Count;
+                    break;
                 default:
-                    throw new InvalidOperationException(string.Format("Unsupported NotifyCollectionChangedAction''{0}", e.Action));
-                case NotifyCollectionChangedAction.Move:
-                case NotifyCollectionChangedAction.Reset:
-                    break;
+                    throw new InvalidOperationException($"Unsupported NotifyCollectionChangedAction''{e.Action}");
             }
-
-            MatchingCount = matches.Count;
-        }
-
-        private void ConfigureSearch(TConfig config)
-        {
-            // The field is written directly so the search is not run before root nodes exist.
-            searchText = string.Empty;
-            CanShowSearch = config.SearchBehavior == TreeViewSearchBehavior.AlwaysShow || config.SearchBehavior == TreeViewSearchBehavior.ShowOnDemand;
-            // Setting this calls ClearSearch as a side effect.
-            IsSearchVisible = config.SearchBehavior == TreeViewSearchBehavior.AlwaysShow;
-            CanCloseSearch = config.SearchBehavior != TreeViewSearchBehavior.AlwaysShow;
         }
     }
 }
