@@ -210,10 +210,10 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             DisplayablePropertiesGroupCollection allGroups = new DisplayablePropertiesGroupCollection();
             RoomPropertyMapper mapper = this.roomPropertyMapper;
 
-            DisplayablePropertiesGroup group1 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NAMES_AND_NUMBERS"));
+            DisplayablePropertiesGroup namesAndNumbersGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NAMES_AND_NUMBERS"));
             RoomPropertyMapper roomPropertyMapper = mapper;
 
-            group1.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.RoomFunctionNumber));
+            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.RoomFunctionNumber));
             roomPropertyMapper = mapper;
             AttributeDefinition attributeDefinition1 = roomPropertyMapper.GetProperty(x => x.Name);
             // When editing names is disabled the user can only pick an existing name; otherwise
@@ -221,7 +221,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             attributeDefinition1.OverrideControlType(disableEditRoomNames ? ControlType.ComboBox : ControlType.ComboBoxEditable);
             // do not run LINQ-query again; simply read the collection from preloaded settings
             attributeDefinition1.OverrideValueChoices(roomDisplayablePropertyMapperSettings.RoomNames.Select(i => i.Name).Cast<object>().ToList());
-            group1.AddRow(attributeDefinition1);
+            namesAndNumbersGroup.AddRow(attributeDefinition1);
 
             DisplayableAttributeDefinitionProxy definitionProxy = mapper.GetProperty(x => x.Description).AsProxy();
             definitionProxy.ControlType = disableEditRoomNameDescriptions ? ControlType.ComboBox : ControlType.ComboBoxEditable;
@@ -229,19 +229,19 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             // the stored descriptions when a name is chosen.
             definitionProxy.ValueChoices = new List<object>();
 
-            group1.AddRow(definitionProxy);
+            namesAndNumbersGroup.AddRow(definitionProxy);
 
             roomPropertyMapper = mapper;
             
 
-            group1.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.Number));
+            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.Number));
             roomPropertyMapper = mapper;
-            group1.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.UserRoomNumber));
-            group1.AddRow(mapper.GetPropertyRecursiveById("drawing_no"));
+            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.UserRoomNumber));
+            namesAndNumbersGroup.AddRow(mapper.GetPropertyRecursiveById("drawing_no"));
             roomPropertyMapper = mapper;
 
             AttributeDefinition drawingNameProperty = ((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.DrawingName);
-            group1.AddRow(drawingNameProperty);
+            namesAndNumbersGroup.AddRow(drawingNameProperty);
 
             IList<IPropertyAction> propertyActions = PropertyActions;
             roomPropertyMapper = mapper;
@@ -260,48 +260,48 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
             foreach (var extraProperty in mapper.GetExtraPropertyDefinitions<RoomCoreValue>())
             {
-                group1.AddRow(extraProperty);
+                namesAndNumbersGroup.AddRow(extraProperty);
             }
 
-            allGroups.AddGroup(group1);
+            allGroups.AddGroup(namesAndNumbersGroup);
 
-            DisplayablePropertiesGroup group2 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NOTE"));
+            DisplayablePropertiesGroup noteGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NOTE"));
             RoomPropertyMapper roomPropertyMapper2 = mapper;
-            DisplayableAttributeDefinitionProxy definitionProxy4 = new DisplayableAttributeDefinitionProxy(
+            DisplayableAttributeDefinitionProxy noteProperty = new DisplayableAttributeDefinitionProxy(
                 ((ItemPropertyMapper<Room>)roomPropertyMapper2).GetProperty(x => x.Note))
                 {
                     Label = string.Empty,
                     ControlType = ControlType.MultiLineText
                 };
-            group2.AddRow(definitionProxy4);
-            allGroups.AddGroup(group2);
+            noteGroup.AddRow(noteProperty);
+            allGroups.AddGroup(noteGroup);
 
-            DisplayablePropertiesGroup group3 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_ZONES"));
+            DisplayablePropertiesGroup zonesGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_ZONES"));
             foreach (var roomGroupType in roomDisplayablePropertyMapperSettings.RoomGroupTypes)
             {
                 RoomGroupRoomMap containedItem = Item.GetContainedItem<RoomGroupRoomMap>(roomGroupType.Id);
 
-                DisplayableAttributeDefinitionProxy definitionProxy2 = ((ItemPropertyMapper<Room>)mapper).GetExtraRelatedPropertyDefinition<RoomGroup>(roomGroupType.Id).AsProxy();
-                definitionProxy2.ControlType = ControlType.ComboBox;
-                definitionProxy2.ValueChoices = roomDisplayablePropertyMapperSettings.GetRoomGroupsForType(roomGroupType).Cast<object>().ToList<object>();
-                definitionProxy2.DisplayMemberPath = "Name";
-                definitionProxy2.Label = roomGroupType.Name;
+                DisplayableAttributeDefinitionProxy zoneProperty = ((ItemPropertyMapper<Room>)mapper).GetExtraRelatedPropertyDefinition<RoomGroup>(roomGroupType.Id).AsProxy();
+                zoneProperty.ControlType = ControlType.ComboBox;
+                zoneProperty.ValueChoices = roomDisplayablePropertyMapperSettings.GetRoomGroupsForType(roomGroupType).Cast<object>().ToList<object>();
+                zoneProperty.DisplayMemberPath = "Name";
+                zoneProperty.Label = roomGroupType.Name;
                 // A zone assignment whose source is "t" cannot be changed here; with no assignment
                 // the field stays editable.
-                definitionProxy2.IsReadOnly = containedItem?.Source == "t";
+                zoneProperty.IsReadOnly = containedItem?.Source == "t";
                 // The empty choice lets a room be removed from a zone.
-                definitionProxy2.IncludeEmptyValueChoice = true;
-                group3.AddRow(definitionProxy2);
+                zoneProperty.IncludeEmptyValueChoice = true;
+                zonesGroup.AddRow(zoneProperty);
             }
-            allGroups.AddGroup(group3);
+            allGroups.AddGroup(zonesGroup);
 
-            List<ClassificationType> list1 = ((GenericRoomPropertyMapper<Room>)mapper).Settings.ClassificationTypes.AsList<ClassificationType>();
+            List<ClassificationType> classificationTypes = ((GenericRoomPropertyMapper<Room>)mapper).Settings.ClassificationTypes.AsList<ClassificationType>();
 
-            if (list1.Any<ClassificationType>())
+            if (classificationTypes.Any<ClassificationType>())
             {
-                DisplayablePropertiesGroup group4 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_CLASSIFICATION"));
+                DisplayablePropertiesGroup classificationGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_CLASSIFICATION"));
 
-                foreach (ClassificationType classificationType in list1)
+                foreach (ClassificationType classificationType in classificationTypes)
                 {
                     RoomClassificationMap containedItem = Item.GetContainedItem<RoomClassificationMap>(classificationType.Id);
                     AttributeDefinition definition = DisplayablePropertyBuilder.GetCommandAttribute<ClassificationEntry>(
@@ -311,21 +311,21 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                         guiElement)), i => i.DisplayValue);
                     // Classifications with source "t" are locked in the same way as zones.
                     definition.OverrideIsReadOnly(containedItem?.Source == "t");
-                    group4.AddRow(definition);
+                    classificationGroup.AddRow(definition);
                 }
 
-                allGroups.AddGroup(group4);
+                allGroups.AddGroup(classificationGroup);
             }
 
             #region status
 
-            List<ClassificationType> list2 = ((GenericRoomPropertyMapper<Room>)mapper).Settings.StatusTypes.AsList<ClassificationType>();
+            List<ClassificationType> statusTypes = ((GenericRoomPropertyMapper<Room>)mapper).Settings.StatusTypes.AsList<ClassificationType>();
 
-            if (list2.Any<ClassificationType>())
+            if (statusTypes.Any<ClassificationType>())
             {
-                DisplayablePropertiesGroup group4 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_STATUS"));
+                DisplayablePropertiesGroup statusGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_STATUS"));
 
-                foreach (ClassificationType statusType in list2)
+                foreach (ClassificationType statusType in statusTypes)
                 {
                     AttributeDefinition definition = mapper.GetExtraRelatedMapper<ClassificationEntry>(statusType.Id).ExposeAsAttribute;
                     // An empty status is allowed for non-sequential status types, and for admins
@@ -334,31 +334,31 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     // Status writes go through OnUpdateClassificationStatus so values outside the
                     // current options are rejected.
                     OverrideSetValue(definition, (def, room, value) => OnUpdateClassificationStatus(room, def, value));
-                    group4.AddRow(definition);
+                    statusGroup.AddRow(definition);
                 }
 
-                allGroups.AddGroup(group4);
+                allGroups.AddGroup(statusGroup);
             }
 
             #endregion status
 
-            DisplayablePropertiesGroup group5 = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_SQMS_AND_MEASURES"));
-            DisplayablePropertiesGroup group5inner = group5;
-            RoomPropertyMapper roomPropertyMapper3 = mapper;
+            DisplayablePropertiesGroup measuresGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_SQMS_AND_MEASURES"));
+            DisplayablePropertiesGroup measuresGroupInner = measuresGroup;
+            roomPropertyMapper = mapper;
 
-            group5inner.AddRow(roomPropertyMapper3.GetProperty(x => x.ProgramArea));
-            roomPropertyMapper3 = mapper;
-            group5.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper3).GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
-            roomPropertyMapper3 = mapper;
-            group5.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper3).GetProperty(x => x.DesignedArea));
-            group5.AddRow(mapper.GetPropertyRecursiveById("treatment_height"));
-            group5.AddRow(mapper.GetPropertyRecursiveById("treatment_circumference"));
+            measuresGroupInner.AddRow(roomPropertyMapper.GetProperty(x => x.ProgramArea));
+            roomPropertyMapper = mapper;
+            measuresGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
+            roomPropertyMapper = mapper;
+            measuresGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.DesignedArea));
+            measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_height"));
+            measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_circumference"));
 
             foreach (var roomMeasurementField in roomDisplayablePropertyMapperSettings.RoomMeasurementFields)
             {
-                var info1 = ((ItemPropertyMapper<Room>)mapper).GetExtraPropertyDefinition<RoomMeasurementValue>(roomMeasurementField.Id);
+                var measurementProperty = ((ItemPropertyMapper<Room>)mapper).GetExtraPropertyDefinition<RoomMeasurementValue>(roomMeasurementField.Id);
                 var row = new DisplayablePropertiesRow();
-                row.Fields.Add(info1);
+                row.Fields.Add(measurementProperty);
                 // The unit symbol is shown beside the field only when the field's data type has
                 // unit info.
                 UnitTypeInfo unitTypeInfo = unitTypeManager.GetUnitTypeInfo(roomMeasurementField.DataType);
@@ -368,10 +368,10 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     row.Fields.Add(new LabelProperty(unitTypeInfo.Symbol));
                 }
 
-                group5.AddRow(row);
+                measuresGroup.AddRow(row);
             }
 
-            allGroups.AddGroup(group5);
+            allGroups.AddGroup(measuresGroup);
 
             // Composite attributes are added last so they follow the fixed groups.
             CompositeAttributesDisplayablePropertyHelper.AddCompositeAttributesToDisplayableProperties<Room>(mapper, allGroups, itemCache, typeof(Room));
