@@ -266,9 +266,8 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             allGroups.AddGroup(namesAndNumbersGroup);
 
             DisplayablePropertiesGroup noteGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NOTE"));
-            RoomPropertyMapper roomPropertyMapper2 = mapper;
             DisplayableAttributeDefinitionProxy noteProperty = new DisplayableAttributeDefinitionProxy(
-                ((ItemPropertyMapper<Room>)roomPropertyMapper2).GetProperty(x => x.Note))
+                ((ItemPropertyMapper<Room>)mapper).GetProperty(x => x.Note))
                 {
                     Label = string.Empty,
                     ControlType = ControlType.MultiLineText
@@ -343,10 +342,9 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             #endregion status
 
             DisplayablePropertiesGroup measuresGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_SQMS_AND_MEASURES"));
-            DisplayablePropertiesGroup measuresGroupInner = measuresGroup;
             roomPropertyMapper = mapper;
 
-            measuresGroupInner.AddRow(roomPropertyMapper.GetProperty(x => x.ProgramArea));
+            measuresGroup.AddRow(roomPropertyMapper.GetProperty(x => x.ProgramArea));
             roomPropertyMapper = mapper;
             measuresGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
             roomPropertyMapper = mapper;
