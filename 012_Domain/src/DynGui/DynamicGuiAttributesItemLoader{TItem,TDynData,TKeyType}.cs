@@ -92,9 +92,9 @@ namespace Domain.DynGui
                 // separate. It must be built the same way as the lookup id
                 // below or rows will not match. Dictionary.Add throws on a duplicate id, so each
                 // field may have at most one row per item.
-                var key = ($"{dynAttribute.FlagNo}", $"{dynAttribute.GroupNo}", $"{dynAttribute.GroupElementNo}", $"{dynAttribute.FieldNo}");
-                var key2 = dynAttribute.GetValue(keyProperty);
-                var id = (key, $"{key2}");
+                var fieldKey = ($"{dynAttribute.FlagNo}", $"{dynAttribute.GroupNo}", $"{dynAttribute.GroupElementNo}", $"{dynAttribute.FieldNo}");
+                var itemKey = dynAttribute.GetValue(keyProperty);
+                var id = (fieldKey, $"{itemKey}");
                 attributesDict.Add(id, dynAttribute);
             }
 
