@@ -27,13 +27,13 @@ namespace Domain.Services.Logs
         public IEnumerable<LogEntry> AnalyzeNewVersion(IDbParametricItemVersion version)
         {
             // Each item is cast to DynGuiData; any other item type throws InvalidCastException.
-            var r1 = (DynGuiData) version.Item;
+            var data = (DynGuiData) version.Item;
             // A new version only fills NewValue and leaves OldValue null.
             yield return new LogEntry(version.Version, this.getEntityIdFunc(version.Item))
             {
                 Action = Language.GetLang("LANG_CHANGE"),
-                Field = this.GetFieldLabel(r1),
-                NewValue = this.GetLogValue(r1)
+                Field = this.GetFieldLabel(data),
+                NewValue = this.GetLogValue(data)
             };
         }
 
@@ -42,14 +42,14 @@ namespace Domain.Services.Logs
         /// </summary>
         public IEnumerable<LogEntry> AnalyzeDeletedVersion(IDbParametricItemVersion version)
         {
-            var r1 = (DynGuiData) version.Item;
+            var data = (DynGuiData) version.Item;
 
             // A deleted version only fills OldValue and leaves NewValue null.
             yield return new LogEntry(version.Version, this.getEntityIdFunc(version.Item))
             {
                 Action = Language.GetLang("LANG_CHANGE"),
-                Field = this.GetFieldLabel(r1),
-                OldValue = this.GetLogValue(r1)
+                Field = this.GetFieldLabel(data),
+                OldValue = this.GetLogValue(data)
             };
         }
 
@@ -58,14 +58,14 @@ namespace Domain.Services.Logs
         /// </summary>
         public IEnumerable<LogEntry> AnalyzeUpdatedVersion(IDbParametricItemVersion version, IDbParametricItemVersion previousVersion)
         {
-            var r1 = (DynGuiData) version.Item;
-            var r0 = (DynGuiData) previousVersion.Item;
+            var data = (DynGuiData) version.Item;
+            var previousData = (DynGuiData) previousVersion.Item;
             yield return new LogEntry(version.Version, this.getEntityIdFunc(version.Item))
             {
                 Action = Language.GetLang("LANG_CHANGE"),
-                Field = this.GetFieldLabel(r1),
-                NewValue = this.GetLogValue(r1),
-                OldValue = this.GetLogValue(r0)
+                Field = this.GetFieldLabel(data),
+                NewValue = this.GetLogValue(data),
+                OldValue = this.GetLogValue(previousData)
             };
         }
 
