@@ -64,10 +64,10 @@ namespace Domain.Services.Products
                 DbFilter.For<Product>(
                     f =>
                         f.Where(p => p.Name).IsEqualTo(name)
-                            .And(p2 => p2.ArticleId).IsEqualTo(articleId)
-                            .And(p3 => p3.Number).IsEqualTo(number)
-                            .And(p4 => p4.Supplier.Name).IsEqualTo(supplier)
-                            .And(p5 => p5.Manufacturer.Name).IsEqualTo(manufacturer))).FirstOrDefault();
+                            .And(p => p.ArticleId).IsEqualTo(articleId)
+                            .And(p => p.Number).IsEqualTo(number)
+                            .And(p => p.Supplier.Name).IsEqualTo(supplier)
+                            .And(p => p.Manufacturer.Name).IsEqualTo(manufacturer))).FirstOrDefault();
         }
 
         /// <summary>
