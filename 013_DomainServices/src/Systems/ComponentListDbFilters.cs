@@ -215,7 +215,7 @@ namespace Domain.Services.Systems
         /// </summary>
         public DbFilter IsSystemComponentFilter(int classificationTypeId)
         {
-            var f1 = DbFilter.For<Occurrence>
+            var baseOccurrenceFilter = DbFilter.For<Occurrence>
             (
                 fb =>
                     fb.Where(o => o.Id).IsEqualToSubQuery(
@@ -226,7 +226,7 @@ namespace Domain.Services.Systems
             // Ids of zero or below, including InvalidId, keep only the base-occurrence test.
             if (classificationTypeId > 0)
             {
-                return f1.Or(DbFilter.For<Occurrence>
+                return baseOccurrenceFilter.Or(DbFilter.For<Occurrence>
                 (
                     f =>
                         f
@@ -238,7 +238,7 @@ namespace Domain.Services.Systems
                 ));
 
             }
-            return f1;
+            return baseOccurrenceFilter;
 
         }
 
