@@ -14,17 +14,17 @@ namespace Frontend.Controls.WPF.LazyTreeView
                 return tvi;
 
             // Loop through user object models
-            foreach (object o2 in ic.Items)
+            foreach (object child in ic.Items)
             {
                 // Get the TreeViewItem associated with the iterated object model
-                var tvi2 = ic.ItemContainerGenerator.ContainerFromItem(o2) as TreeViewItem;
+                var childContainer = ic.ItemContainerGenerator.ContainerFromItem(child) as TreeViewItem;
 
                 // Skips items without a container, so later siblings are still examined.
-                if (tvi2 == null)
+                if (childContainer == null)
                     continue;
 
                 // Search in the next level of the hierarchy
-                tvi = tvi2.FindTreeViewItemRecursive(o);
+                tvi = childContainer.FindTreeViewItemRecursive(o);
                 if (tvi != null)
                     return tvi;
             }
