@@ -1113,26 +1113,26 @@ namespace Frontend.WPF.Behaviors
             {
                 case ValueTypes.Integer:
 
-                    int num;
+                    int intValue;
                     // int.TryParse accepts group separators and a zero fraction, as RunMask does, so
                     // "1,234" gives 1234; other text falls back to the default.
-                    if (!int.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out num))
+                    if (!int.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out intValue))
                     {
                         return defaultValue;
                     }
 
                     // The value is clamped before the cast, so it always fits in int.
-                    return ((int) ValidateLimits(min, max, num, vt)).ToString(CultureInfo.CurrentCulture);
+                    return ((int) ValidateLimits(min, max, intValue, vt)).ToString(CultureInfo.CurrentCulture);
 
                 case ValueTypes.Double:
 
-                    double num2;
-                    if (!double.TryParse(value, out num2))
+                    double doubleValue;
+                    if (!double.TryParse(value, out doubleValue))
                     {
                         return defaultValue;
                     }
 
-                    return ValidateLimits(min, max, num2, vt).ToString(CultureInfo.CurrentCulture);
+                    return ValidateLimits(min, max, doubleValue, vt).ToString(CultureInfo.CurrentCulture);
 
                 default:
                     // NoNumeric returns the incoming trimmed text.
