@@ -308,15 +308,15 @@ namespace Frontend.Controls.WPF.TreeView
             return newSource;
         }
 
-        private void SearchSearch(string arg1, SearchWidgetViewModel arg2)
+        private void SearchSearch(string searchText, SearchWidgetViewModel searchWidget)
         {
-            var matches = AllItems.Where(x => x.Matches(arg1)).ToList();
+            var matches = AllItems.Where(x => x.Matches(searchText)).ToList();
 
             // Every item is refreshed, not only the new matches, so items from the previous search
             // redraw too.
             AllItems.ForEach(x => x.Refresh());
 
-            arg2.UpdateMatches(matches);
+            searchWidget.UpdateMatches(matches);
         }
 
         /// <summary>
