@@ -137,16 +137,16 @@ namespace Frontend.Controls.WPF.TreeView
         /// </summary>
         public void DeleteItem(object item)
         {
-            foreach (var item1 in GetItemsForObject(item))
+            foreach (var treeItem in GetItemsForObject(item))
             {
-                if (item1.Parent == null)
+                if (treeItem.Parent == null)
                 {
-                    SourceCollection.Remove(item1);
+                    SourceCollection.Remove(treeItem);
                 }
                 else
                 {
-                    item1.Parent.Children.Remove(item1);
-                    item1.Parent.Refresh();
+                    treeItem.Parent.Children.Remove(treeItem);
+                    treeItem.Parent.Refresh();
                 }
             }
         }
