@@ -347,21 +347,21 @@ namespace Frontend.Controls.WPF.GridListView {
         private static bool IsAttributeDifferentFromDefault(IGridAttributeDefinition attributeDefinition)
         {
             // if included and inclusion option is default off, it has changed
-            var include1 = attributeDefinition.IsIncluded && attributeDefinition.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF;
+            var includedThoughDefaultOff = attributeDefinition.IsIncluded && attributeDefinition.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_OFF;
 
             // An excluded column whose option is default-on also counts as a change.
-            var include2 = !attributeDefinition.IsIncluded && attributeDefinition.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
+            var excludedThoughDefaultOn = !attributeDefinition.IsIncluded && attributeDefinition.IncludeOption == ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
 
             // if inclusion option is neither default on or default off - the position is not checked because the list will put it at the end by default
             // it does not change if user had moved it to the end
             // if it's already included it matches the default - if not compare position cannot be maintained - if user had move this column
             // this scenario will return as changed but will match the default settings - which is ok - since the record of the changed is not kept
             // user can always remove this column and reset to default to bring it back to original default position
-            var include3 = attributeDefinition.IsIncluded && attributeDefinition.CurrentPosition != attributeDefinition.DefaultPosition;
+            var includedAtOtherPosition = attributeDefinition.IsIncluded && attributeDefinition.CurrentPosition != attributeDefinition.DefaultPosition;
 
             // A default-off column that is included, a default-on column that is excluded, or an
             // included column at position 4 whose default is 2 each yield true.
-            return include1 || include2 || include3;
+            return includedThoughDefaultOff || excludedThoughDefaultOn || includedAtOtherPosition;
         }
 
         /// <summary>
