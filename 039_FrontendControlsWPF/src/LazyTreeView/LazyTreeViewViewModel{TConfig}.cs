@@ -208,14 +208,14 @@ namespace Frontend.Controls.WPF.LazyTreeView
         {
             // The stack yields ids in reverse of input order, so callers pass the leaf id first
             // and the root id last, as GetSelectedItemIdAndParentIdsRecursive returns them.
-            var n = new Stack<string>(ids);
-            if (n.Empty())
+            var stack = new Stack<string>(ids);
+            if (stack.Empty())
             {
                 return;
             }
 
             var nodes = new List<ILazyTreeViewItem>(RootNodes);
-            var idToSelect = n.Pop();
+            var idToSelect = stack.Pop();
 
             while (true)
             {
@@ -227,7 +227,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
                     break;
                 }
 
-                if (n.Empty())
+                if (stack.Empty())
                 {
                     currentNode.IsSelected = true;
                     currentNode.IsExpanded = true;
@@ -239,7 +239,7 @@ namespace Frontend.Controls.WPF.LazyTreeView
                 // searched.
                 currentNode.IsExpanded = true;
                 nodes = currentNode.Children.ToList();
-                idToSelect = n.Pop();
+                idToSelect = stack.Pop();
             }
         }
 
