@@ -221,16 +221,16 @@ namespace Frontend.Controls.WPF.LazyTreeView
             {
                 return Enumerable.Empty<string>();
             }
-            var temp = selectedItem;
+            var parent = selectedItem;
             var result = new List<string>();
             while (true)
             {
-                result.Add(temp.Id);
-                if (temp.Parent == null)
+                result.Add(parent.Id);
+                if (parent.Parent == null)
                 {
                     break;
                 }
-                temp = temp.Parent;
+                parent = parent.Parent;
             }
             return result;
         }
