@@ -318,26 +318,26 @@ namespace Domain
 
         private string ListPermissions()
         {
-            var s = ( IUserPermission ) this;
+            var permissions = ( IUserPermission ) this;
             var sb = new StringBuilder();
-            sb.Append( $"IsAdmin {s.IsAdmin}, " );
-            if (s.IsGuest )
+            sb.Append( $"IsAdmin {permissions.IsAdmin}, " );
+            if (permissions.IsGuest )
             {
-                sb.Append( $"IsGuest {s.IsGuest}, " );
+                sb.Append( $"IsGuest {permissions.IsGuest}, " );
             }
-            sb.Append( $"Room {s.RoomRights}, " );
-            sb.Append( $"DefaultEquipment {s.DefaultEquipmentRights}, " );
-            sb.Append( $"Equipment {s.EquipmentRights}\n" );
-            sb.Append( $"Condition {s.ConditionRights}, " );
-            sb.Append( $"Delivery (Consignation) {s.ConsignationRights}, " );
-            sb.Append( $"Firm {s.FirmRights}, " );
-            sb.Append( $"IFC {s.IfcRights}, " );
-            sb.Append( $"Punch List (Its) {s.ItsRights}, " );
-            sb.Append( $"ModelStore {s.ModelStoreRights}, " );
-            sb.Append( $"System {s.SystemRights}, " );
-            sb.Append( $"Procurement (Tender) {s.TenderRights}, " );
-            sb.Append( $"CanSeePrice {s.CanSeePrice}, " );
-            sb.Append( $"IsArticleSpecificationFlagRestricted {s.IsArticleSpecificationFlagRestricted} " );
+            sb.Append( $"Room {permissions.RoomRights}, " );
+            sb.Append( $"DefaultEquipment {permissions.DefaultEquipmentRights}, " );
+            sb.Append( $"Equipment {permissions.EquipmentRights}\n" );
+            sb.Append( $"Condition {permissions.ConditionRights}, " );
+            sb.Append( $"Delivery (Consignation) {permissions.ConsignationRights}, " );
+            sb.Append( $"Firm {permissions.FirmRights}, " );
+            sb.Append( $"IFC {permissions.IfcRights}, " );
+            sb.Append( $"Punch List (Its) {permissions.ItsRights}, " );
+            sb.Append( $"ModelStore {permissions.ModelStoreRights}, " );
+            sb.Append( $"System {permissions.SystemRights}, " );
+            sb.Append( $"Procurement (Tender) {permissions.TenderRights}, " );
+            sb.Append( $"CanSeePrice {permissions.CanSeePrice}, " );
+            sb.Append( $"IsArticleSpecificationFlagRestricted {permissions.IsArticleSpecificationFlagRestricted} " );
             return sb.ToString();
         }
 
