@@ -26,8 +26,8 @@ namespace Frontend.Controls.WPF.NumericUpDownControl
             // for flagged corners.
             var configuration = (string)parameter;
             var isCornerCtrlCorner = (IsCornerCtrlCorner)value;
-            int num;
-            if (!int.TryParse(configuration, out num))
+            int packedRadii;
+            if (!int.TryParse(configuration, out packedRadii))
             {
                 // A non-decimal parameter must start with "0x" or "0X"; otherwise the conversion
                 // throws.
@@ -36,14 +36,14 @@ namespace Frontend.Controls.WPF.NumericUpDownControl
                     throw new ArgumentException();
                 }
 
-                if (!int.TryParse(configuration.Substring(2), NumberStyles.HexNumber, null, out num))
+                if (!int.TryParse(configuration.Substring(2), NumberStyles.HexNumber, null, out packedRadii))
                 {
                     throw new ArgumentException();
                 }
             }
 
-            var radius = num >> 8;
-            var cornerRadius = num & 0xff;
+            var radius = packedRadii >> 8;
+            var cornerRadius = packedRadii & 0xff;
             return new CornerRadius
             {
                 TopLeft = isCornerCtrlCorner.TopLeft ? cornerRadius : radius,
