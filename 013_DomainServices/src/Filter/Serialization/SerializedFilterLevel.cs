@@ -276,13 +276,13 @@ namespace Domain.Services.Filter.Serialization
         /// </summary>
         public static IEnumerable<int> ToEnumerableInt(string value)
         {
-            var temp = ToEnumerableOrInt(value);
-            if (temp is int)
+            var parsed = ToEnumerableOrInt(value);
+            if (parsed is int)
             {
-                return new[] { (int)temp };
+                return new[] { (int)parsed };
             }
 
-            return temp as IEnumerable<int>;
+            return parsed as IEnumerable<int>;
         }
 
         /// <summary>
