@@ -1,21 +1,16 @@
 using System.Collections.Generic;
+using Infrastructure.ORM;
 using Integration.Concepts.Model;
+using JetBrains.Annotations;
 
 namespace Integration.Concepts
 {
-    /// <summary>
-    /// Writes or removes the key data that links a Galtenix item to an external item.
-    /// </summary>
-    public interface ICanWriteKeyData<in TItem>
+    public interface ICanWriteKeyData
     {
         /// <summary>
-        /// The duplicate lists are optional and default to null.
+        /// The optional duplicates let the key be written to every matching item.
         /// </summary>
-        bool WriteKeyData(TItem galtenixItem, IExternalItem externalItem, IEnumerable<TItem> duplicateDbItems = null, IEnumerable<IExternalItem> duplicateExternalItems = null);
-
-        /// <summary>
-        /// The updateGaltenix flag controls whether the Galtenix side is changed as well.
-        /// </summary>
-        void Unlink(TItem galtenixItem, IExternalItem externalItem, bool updateGaltenix);
+        bool WriteKeyData([NotNull]IDbItem galtenixItem, [NotNull]IExternalItem externalItem, [CanBeNull] IEnumerable<IDbItem> duplicateDbItems = null, [CanBeNull] IEnumerable<IExternalItem> duplicateExternalItems = null);
+        void Unlink([NotNull]IDbItem galtenixItem, [NotNull]IExternalItem externalItem, bool updateGaltenix);
     }
 }

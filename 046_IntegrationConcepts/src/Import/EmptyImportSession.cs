@@ -1,57 +1,34 @@
+using Domain;
+using Infrastructure.ORM;
+
 namespace Integration.Concepts.Import
 {
-    using Infrastructure.ORM;
-    using System.Collections.Generic;
-
     /// <summary>
-    /// Represents import session that doesn't do anything.
+    /// No-op session: it stores nothing, never asks for values to be routed to it, and always
+    /// reports processing as successful.
     /// </summary>
-    public class EmptyImportSession<TItem> : IImportSession<TItem>
-        where TItem : DbParametricItem
+    public class EmptyImportSession : IImportSession
     {
-        public void OnSessionInitialize()
-        {
-        }
-
-        public void OnSessionCompleted()
-        {
-        }
-
-        public void OnItemsImported(IEnumerable<TItem> items)
-        {
-        }
-
-        public void OnItemsUpdated(IEnumerable<TItem> items)
-        {
-        }
-
         public void ClearItemAttributeValues()
         {
         }
 
-        /// <summary>Does nothing.</summary>
-        public bool ProcessItemAttributeValues(DbParametricItem onItem, IImportDataContext context, ImportLogger logger)
+        public bool ProcessItemAttributeValues(DbParametricItem onItem, IImportDataContext context,
+            ImportLogger logger)
         {
-            // Returns true so that processing carries on as if the item had been handled.
+            // Returning true keeps the caller's processing going, since there is nothing to fail.
             return true;
         }
 
-        /// <summary>Does nothing but returns false.</summary>
-        /// <returns>Always returns false.</returns>
-        public bool ShouldSetItemAttributeValueOnSession(IImportAttribute forAttribute)
+        public bool ShouldSetItemAttributeValueToSession(IImportAttribute forAttribute)
         {
-            // With false the importer never routes values to this session, so
-            // SetItemAttributeValue is not reached through it.
+            // False means attribute values are always set directly rather than buffered in this
+            // session.
             return false;
         }
 
-        /// <summary>Does nothing.</summary>
-        public void SetItemAttributeValue(
-            DbParametricItem onItem,
-            ImportConfigurationElement configurationElement,
-            object value,
-            IImportDataContext context,
-            ImportLogger logger)
+        public void SetItemAttributeValue(DbParametricItem onItem, ImportConfigurationElement configurationElement,
+            object value, IImportDataContext context, ImportLogger logger)
         {
         }
     }

@@ -1,12 +1,13 @@
-using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.Syntax;
 
 namespace Integration.Concepts.Import
 {
     /// <summary>
-    /// Builds the import attribute for a given definition.
+    /// Returns Nothing when a definition cannot be imported.
     /// </summary>
-    public interface IImportAttributeFactory<T>
+    public interface IImportAttributeFactory
     {
-        IImportAttribute Get(IAttributeDefinition definition);
+        Maybe<IImportAttribute> Get(AttributeDefinition definition);
     }
 }

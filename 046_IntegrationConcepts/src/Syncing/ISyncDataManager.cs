@@ -1,13 +1,13 @@
 using Integration.Concepts.Model;
+using JetBrains.Annotations;
 
 namespace Integration.Concepts.Syncing
 {
-    /// <summary>
-    /// Syncs one database item with one external item; the flags give direction and which side is
-    /// new.
-    /// </summary>
-    public interface ISyncDataManager<in TItem> : ICanWriteKeyData<TItem>
+    public interface ISyncDataManager : ICanWriteKeyData
     {
-        bool SyncItemData(TItem galtenixItem, IExternalItem externalItem, bool updateGaltenix, bool newGaltenixItem = false, bool newExternalItem = false);
+        /// <summary>
+        /// The flags choose the direction of the copy and mark items that were just created.
+        /// </summary>
+        bool SyncItemData([NotNull]IDbItem galtenixItem, [NotNull]IExternalItem externalItem, bool updateGaltenix, bool newGaltenixItem, bool newExternalItem);
     }
 }
