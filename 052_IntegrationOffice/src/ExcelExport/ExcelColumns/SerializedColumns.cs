@@ -1,99 +1,107 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Frontend.Infrastructure;
+using Infrastructure;
 using Infrastructure.Extensions;
 using Infrastructure.ORM;
+using Infrastructure.ORM.Attribute;
+using Infrastructure.ORM.Property;
+using Integration.Concepts;
 
 namespace Integration.Office.ExcelExport.ExcelColumns
 {
+  /// <summary>
+  /// Zur Deserialisierung der Excel-Spalten
+  /// </summary>
+  public static class SerializedColumns
+  {
     /// <summary>
-    /// Turns saved column definition strings into column objects for TItem.
+    /// Rebuilds export columns from stored definitions. Each definition has the form "type|rest",
+    /// and one that can't be read is dropped instead of stopping the whole restore.
     /// </summary>
-    public class SerializedColumns<TItem> : ISerializedColumns where TItem : DbParametricItem, new()
+    public static IList<IExcelColumn> FromString<TItem>(string[] columns) where TItem : DbParametricItem, new()
     {
-        private readonly ItemPropertyMapperExcelColumnBuilder<TItem> builder;
+      var mapper = LegacyItemPropertyMapperFactory.Create<TItem>();
+      var builder = new ItemPropertyMapperExcelColumnBuilder<TItem>(AvailableAttributeHierarchyBuilder.Create<TItem>(mapper, new ExcelExportAvailableAttributeRuleProvider()), ItemPropertyMapperAttributeDescriptorBuilder.Create<TItem>(mapper));
 
-        public SerializedColumns(ItemPropertyMapperExcelColumnBuilder<TItem> builder)
+      var result = new List<IExcelColumn>();
+      // Null or empty input gives null, but if every definition fails the result is an empty list.
+      if (columns == null || !columns.Any())
+      {
+        return null;
+      }
+
+      foreach (var column in columns)
+      {
+        try
         {
-            this.builder = builder;
+          // Any exception, such as a definition with no '|', skips only this column.
+          var col = GetColumn(column, builder);
+          if (col != null)
+          {
+            result.Add(col);
+          }
         }
-
-        /// <summary>
-        /// Returns null, not an empty list, for null or empty input; definitions that fail to parse
-        /// or resolve are silently dropped.
-        /// </summary>
-        public IList<IExcelColumn> FromString(string[] columns)
+        catch (Exception)
         {
-            var result = new List<IExcelColumn>();
-            if (columns == null || !columns.Any())
-            {
-                return null;
-            }
-
-            foreach (var col in columns)
-            {
-                try
-                {
-                    var column = GetColumn(col, builder);
-                    if (column != null)
-                    {
-                        result.Add(column);
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }
-
-            return result.IgnoreNulls().ToList();
         }
-
-        public IExcelColumn GetColumn(string definition, IExcelColumnBuilder columnBuilder)
-        {
-            // Splits on the first '|' only: "c|{0}|x:s|a" gives id "c" and rest "{0}|x:s|a".
-            if (string.IsNullOrEmpty(definition)) return null;
-
-            var id = definition.Split('|').First();
-            var rest = definition.Split('|').Skip(1).Aggregate((x1, x2) => x1 + "|" + x2);
-
-            switch (id)
-            {
-                case "s":
-                    // excel column
-
-                    var columnDef = columnBuilder.GetAttributeDescriptorForColumnId(rest);
-                    if (columnDef != null)
-                    {
-                        return new ExcelColumn(columnDef);
-                    }
-
-                    return null;
-
-                case "c":
-                    // composite column
-
-                    var format = rest.Split(':').First();
-                    // Template ends at the first ':', so a template containing ':' would be split
-                    // wrongly; sources are rejoined on ':' and split on '°'.
-                    var all = rest.Split(':').Skip(1).Aggregate((x1, x2) => x1 + ":" + x2);
-
-                    var columns = string.IsNullOrEmpty(all)
-                        ? new List<IExcelColumn>()
-                        : all.Split('°').Select(x => GetColumn(x, columnBuilder)).IgnoreNulls().ToList();
-
-
-                    // A composite with no resolvable sources is discarded rather than kept empty.
-                    if (columns.Any()) return new CompositeExcelColumn(columns, format);
-
-                    return null;
-
-                case "f":
-                    // fixed value column
-
-                    return new FixedValueExcelColumn(rest);
-            }
-
-            return null;
-        }
+      }
+      return result.IgnoreNulls().ToList();
     }
+
+    public static IExcelColumn GetColumn(string definition, IExcelColumnBuilder columnBuilder)
+    {
+      if (string.IsNullOrEmpty(definition))
+      {
+        return null;
+      }
+      // The first segment picks the column kind. Everything after the first '|' is joined back, so
+      // "f|a|b" gives the text "a|b".
+      var typeChar = definition.Split('|').First();
+      var rest = definition.Split('|').Skip(1).Aggregate((x1, x2) => x1 + "|" + x2);
+
+      switch (typeChar)
+      {
+        case "s": // Fachliches Attribut
+          var attributeDescriptor = columnBuilder.GetAttributeDescriptorForColumnId(rest);
+
+          if (attributeDescriptor != null)
+          {
+            return new ExcelColumn(attributeDescriptor);
+          }
+
+          return null;
+        case "c": // Kompositionsspalten
+          // The composite name runs up to the first ':'. The child definitions after it are
+          // separated by '°'.
+          var compositionName = rest.Split(':').First();
+          var comporitionCols = rest.Split(':').Skip(1).Aggregate((x1, x2) => x1 + ":" + x2);
+
+          List<IExcelColumn> children;
+          if (string.IsNullOrEmpty(comporitionCols))
+          {
+            children = new List<IExcelColumn>();
+          }
+          else
+          {
+            // Each child is parsed with the same rules, and children that can't be resolved are
+            // left out.
+            children = comporitionCols.Split('°').Select(x => GetColumn(x, columnBuilder)).IgnoreNulls().ToList();
+          }
+
+          // A composite with no usable child is dropped rather than exported empty.
+          if (children.Empty())
+          {
+            return null;
+          }
+
+          return new CompositeExcelColumn(children, compositionName);
+        case "f": // fixe Werte
+          return new FixedValueExcelColumn(rest);
+        default:
+          return null;
+      }
+    }
+  }
 }
