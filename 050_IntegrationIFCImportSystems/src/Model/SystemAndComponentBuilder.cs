@@ -79,17 +79,17 @@ namespace Integration.IFCImport.Systems.Model
 
         public IList<ComponentViewModel> BuildComponentsFromIfcObjects(IEnumerable<IfcObject> objects, TdbImportConfiguration configuration, SystemViewModel addToSystem, IProgress progress)
         {
-            Dictionary<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>> dictionary = new Dictionary<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>>();
+            Dictionary<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>> configToGroupKeyToVM = new Dictionary<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>>();
             // Materialised once so the count and the loop do not enumerate the source twice.
-            IfcObject[] array = objects as IfcObject[] ?? objects.ToArray();
-            int num = array.Count();
-            int num2 = 0;
-            IfcObject[] array2 = array;
+            IfcObject[] objArray = objects as IfcObject[] ?? objects.ToArray();
+            int count = objArray.Count();
+            int cur = 0;
+            IfcObject[] array2 = objArray;
             foreach (IfcObject ifcObject in array2)
             {
                 if (progress != null)
                 {
-                    progress.AdvanceAndProgress(string.Format(Language.GetLang("LANG_NUMBER_OF_COMPONENTS_WITH_NO_SYSTEM"), ++num2, num));
+                    progress.AdvanceAndProgress(string.Format(Language.GetLang("LANG_NUMBER_OF_COMPONENTS_WITH_NO_SYSTEM"), ++cur, count));
                 }
                 // Openings and virtual elements never become components.
                 if (ifcObject is IfcOpeningElement || ifcObject is IfcVirtualElement)
@@ -108,22 +108,22 @@ namespace Integration.IFCImport.Systems.Model
                     }
                 }
                 TdbImportComponentConfiguration componentConfiguration = configuration.GetComponentConfiguration(ifcTypeObject, ifcObject);
-                Dictionary<string, ComponentViewModel> value2;
-                if (dictionary.ContainsKey(componentConfiguration))
+                Dictionary<string, ComponentViewModel> groupToVM;
+                if (configToGroupKeyToVM.ContainsKey(componentConfiguration))
                 {
-                    value2 = dictionary[componentConfiguration];
+                    groupToVM = configToGroupKeyToVM[componentConfiguration];
                 }
                 else
                 {
-                    value2 = new Dictionary<string, ComponentViewModel>();
-                    dictionary[componentConfiguration] = value2;
+                    groupToVM = new Dictionary<string, ComponentViewModel>();
+                    configToGroupKeyToVM[componentConfiguration] = groupToVM;
                 }
                 // Objects with the same configuration and group value are merged into one
                 // component.
                 string groupValue = componentConfiguration.GetGroupValue(ifcObject, ifcTypeObject);
-                if (value2.ContainsKey(groupValue))
+                if (groupToVM.ContainsKey(groupValue))
                 {
-                    ComponentViewModel componentViewModel = value2[groupValue];
+                    ComponentViewModel componentViewModel = groupToVM[groupValue];
                     componentViewModel.AddInstance(ifcTypeObject, ifcObject);
                     // Records only the first component a GUID joined, so later sightings still
                     // point back to it.
@@ -133,36 +133,36 @@ namespace Integration.IFCImport.Systems.Model
                     }
                     continue;
                 }
-                ComponentViewModel componentViewModel2 = new ComponentViewModel(ifcTypeObject, ifcObject, componentConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
-                componentViewModel2.ImportSystem = addToSystem;
+                ComponentViewModel newComponentViewModel = new ComponentViewModel(ifcTypeObject, ifcObject, componentConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
+                newComponentViewModel.ImportSystem = addToSystem;
                 // The same GUID seen again in a new group yields a separate component flagged as a
                 // duplicate of the first.
                 if (componentGuidsBuilt.ContainsKey(ifcObject.GlobalId))
                 {
                     ComponentViewModel isDuplicateOf = componentGuidsBuilt[ifcObject.GlobalId];
-                    componentViewModel2.IsDuplicateOf = isDuplicateOf;
+                    newComponentViewModel.IsDuplicateOf = isDuplicateOf;
                 }
                 else
                 {
-                    componentGuidsBuilt.Add(ifcObject.GlobalId, componentViewModel2);
+                    componentGuidsBuilt.Add(ifcObject.GlobalId, newComponentViewModel);
                 }
-                value2.Add(groupValue, componentViewModel2);
+                groupToVM.Add(groupValue, newComponentViewModel);
             }
-            List<ComponentViewModel> list = new List<ComponentViewModel>();
-            foreach (KeyValuePair<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>> item in dictionary)
+            List<ComponentViewModel> builtComponents = new List<ComponentViewModel>();
+            foreach (KeyValuePair<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>> kvp in configToGroupKeyToVM)
             {
-                foreach (ComponentViewModel value3 in item.Value.Values)
+                foreach (ComponentViewModel vm in kvp.Value.Values)
                 {
                     // Runtime configurations are left for the user to include; all others are
                     // included by default.
-                    if (!value3.ImportConfiguration.IsRuntimeConfiguration)
+                    if (!vm.ImportConfiguration.IsRuntimeConfiguration)
                     {
-                        value3.IsIncluded = true;
+                        vm.IsIncluded = true;
                     }
-                    list.Add(value3);
+                    builtComponents.Add(vm);
                 }
             }
-            return BuildExistingComponentsFromComponentViewModels(list);
+            return BuildExistingComponentsFromComponentViewModels(builtComponents);
         }
 
         /// <summary>
@@ -183,90 +183,90 @@ namespace Integration.IFCImport.Systems.Model
         /// </summary>
         internal IList<ComponentViewModel> BuildExistingComponentsFromComponentViewModels(IEnumerable<ComponentViewModel> components)
         {
-            List<ComponentViewModel> list = new List<ComponentViewModel>();
+            List<ComponentViewModel> sorted = new List<ComponentViewModel>();
             // Maps stored component id to the view model that owns it, so every stored component
             // is represented once across the whole input.
-            Dictionary<int, ComponentViewModel> dictionary = new Dictionary<int, ComponentViewModel>();
+            Dictionary<int, ComponentViewModel> existingComponentVMs = new Dictionary<int, ComponentViewModel>();
             foreach (ComponentViewModel component in components)
             {
-                List<int> list2 = componentLoader.GetExistingComponentIds(component).ToList();
-                if (list2.Count == 0)
+                List<int> existingIds = componentLoader.GetExistingComponentIds(component).ToList();
+                if (existingIds.Count == 0)
                 {
                     component.LoadNameFromInstance();
-                    list.Add(component);
+                    sorted.Add(component);
                     continue;
                 }
-                if (list2.Count == 1 && component.ImportInstances.All(i => componentLoader.GetExistingComponentId(i.Instance).HasValue))
+                if (existingIds.Count == 1 && component.ImportInstances.All(i => componentLoader.GetExistingComponentId(i.Instance).HasValue))
                 {
-                    int num = list2[0];
+                    int existingTdbComponentId = existingIds[0];
                     // A later component matching an already bound stored component hands over its
                     // instances and is itself dropped.
-                    if (dictionary.ContainsKey(num))
+                    if (existingComponentVMs.ContainsKey(existingTdbComponentId))
                     {
-                        ComponentViewModel componentViewModel = dictionary[num];
+                        ComponentViewModel alreadySortedComponentVM = existingComponentVMs[existingTdbComponentId];
                         {
                             foreach (ComponentInstanceViewModel importInstance in component.ImportInstances)
                             {
-                                componentViewModel.AddInstance(importInstance.Type, importInstance.Instance);
+                                alreadySortedComponentVM.AddInstance(importInstance.Type, importInstance.Instance);
                             }
                             continue;
                         }
                     }
-                    IImportComponent importOccurrence = componentLoader.GetByIds(new int[1] { num }, component.ImportConfiguration.Configuration).FirstOrDefault();
-                    dictionary[num] = component;
+                    IImportComponent importOccurrence = componentLoader.GetByIds(new int[1] { existingTdbComponentId }, component.ImportConfiguration.Configuration).FirstOrDefault();
+                    existingComponentVMs[existingTdbComponentId] = component;
                     component.ImportOccurrence = importOccurrence;
                     component.IsNotAlreadyImported = false;
                     component.IsIncluded = true;
-                    list.Add(component);
+                    sorted.Add(component);
                     continue;
                 }
                 // Instances of one grouped component point at different stored components; each
                 // stored id gets its own component and unmatched instances are pooled into one new
                 // component.
-                ComponentViewModel componentViewModel2 = null;
+                ComponentViewModel newComponentVm = null;
                 IEnumerable<int> ids = from obj in component.ImportInstances.Select((ComponentInstanceViewModel i) => i.Instance)
                     select componentLoader.GetExistingComponentId(obj) into id
                     where id.HasValue
                     select id.Value;
                 // Fetched once for all ids so the per-instance loop only searches memory.
-                IEnumerable<IImportComponent> enumerable2 = componentLoader.GetByIds(ids, component.ImportConfiguration.Configuration);
-                foreach (ComponentInstanceViewModel importInstance2 in component.ImportInstances)
+                IEnumerable<IImportComponent> existingImportComponents = componentLoader.GetByIds(ids, component.ImportConfiguration.Configuration);
+                foreach (ComponentInstanceViewModel instance in component.ImportInstances)
                 {
-                    int? num2 = componentLoader.GetExistingComponentId(importInstance2.Instance);
-                    if (num2.HasValue)
+                    int? existingInstanceComponentId = componentLoader.GetExistingComponentId(instance.Instance);
+                    if (existingInstanceComponentId.HasValue)
                     {
-                        int compId = num2.Value;
-                        if (dictionary.ContainsKey(compId))
+                        int compId = existingInstanceComponentId.Value;
+                        if (existingComponentVMs.ContainsKey(compId))
                         {
-                            dictionary[compId].AddInstance(importInstance2.Type, importInstance2.Instance);
+                            existingComponentVMs[compId].AddInstance(instance.Type, instance.Instance);
                             continue;
                         }
-                        IImportComponent importOccurrence2 = enumerable2.FirstOrDefault((IImportComponent c) => c.Occurrence.Id == compId);
-                        ComponentViewModel componentViewModel3 = new ComponentViewModel(importInstance2.Type, importInstance2.Instance, component.ImportConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
-                        componentViewModel3.ImportOccurrence = importOccurrence2;
-                        componentViewModel3.ImportSystem = component.ImportSystem;
-                        dictionary[compId] = componentViewModel3;
-                        componentViewModel3.IsIncluded = true;
-                        componentViewModel3.IsNotAlreadyImported = false;
-                        list.Add(componentViewModel3);
+                        IImportComponent storedComponent = existingImportComponents.FirstOrDefault((IImportComponent c) => c.Occurrence.Id == compId);
+                        ComponentViewModel newInstanceComponentVM = new ComponentViewModel(instance.Type, instance.Instance, component.ImportConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
+                        newInstanceComponentVM.ImportOccurrence = storedComponent;
+                        newInstanceComponentVM.ImportSystem = component.ImportSystem;
+                        existingComponentVMs[compId] = newInstanceComponentVM;
+                        newInstanceComponentVM.IsIncluded = true;
+                        newInstanceComponentVM.IsNotAlreadyImported = false;
+                        sorted.Add(newInstanceComponentVM);
                     }
-                    else if (componentViewModel2 == null)
+                    else if (newComponentVm == null)
                     {
-                        componentViewModel2 = new ComponentViewModel(importInstance2.Type, importInstance2.Instance, component.ImportConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
-                        componentViewModel2.ImportSystem = component.ImportSystem;
+                        newComponentVm = new ComponentViewModel(instance.Type, instance.Instance, component.ImportConfiguration, classificationType, this, componentClassificationSelector, componentClassificationCache);
+                        newComponentVm.ImportSystem = component.ImportSystem;
                     }
                     else
                     {
-                        componentViewModel2.AddInstance(importInstance2.Type, importInstance2.Instance);
+                        newComponentVm.AddInstance(instance.Type, instance.Instance);
                     }
                 }
                 // Added only when at least one instance had no stored match.
-                if (componentViewModel2 != null)
+                if (newComponentVm != null)
                 {
-                    list.Add(componentViewModel2);
+                    sorted.Add(newComponentVm);
                 }
             }
-            return list;
+            return sorted;
         }
 
         /// <summary>
@@ -276,12 +276,12 @@ namespace Integration.IFCImport.Systems.Model
         /// </summary>
         internal void ValidateAndAddExistingSystems(SystemsPreviewViewModel systemsVM, Dispatcher dispatcher)
         {
-            Dictionary<int, SystemViewModel> dictionary = new Dictionary<int, SystemViewModel>();
-            SystemViewModel[] array = systemsVM.GetSystems().ToArray();
-            foreach (SystemViewModel systemViewModel in array)
+            Dictionary<int, SystemViewModel> usedSystems = new Dictionary<int, SystemViewModel>();
+            SystemViewModel[] previewSystems = systemsVM.GetSystems().ToArray();
+            foreach (SystemViewModel system in previewSystems)
             {
                 // Copied because components are removed from this collection inside the loop.
-                foreach (ComponentViewModel component in systemViewModel.ImportComponents.ToList())
+                foreach (ComponentViewModel component in system.ImportComponents.ToList())
                 {
                     // Skips new components, duplicate members, and components already in their
                     // stored system or acting as that system's own component.
@@ -289,27 +289,27 @@ namespace Integration.IFCImport.Systems.Model
                     {
                         continue;
                     }
-                    SystemViewModel systemViewModel2 = ComponentInSystemIfExisting(dictionary, array, component);
-                    if (systemViewModel2 != null)
+                    SystemViewModel desiredSystem = ComponentInSystemIfExisting(usedSystems, previewSystems, component);
+                    if (desiredSystem != null)
                     {
                         SystemViewModel importSystem = component.ImportSystem;
-                        ComponentViewModel componentViewModel = systemViewModel2.ImportComponents.FirstOrDefault((ComponentViewModel ic) => ic.ImportOccurrence != null && ic.ImportOccurrence.Id == component.ImportOccurrence.Id);
+                        ComponentViewModel sameComponentInOtherSystem = desiredSystem.ImportComponents.FirstOrDefault((ComponentViewModel ic) => ic.ImportOccurrence != null && ic.ImportOccurrence.Id == component.ImportOccurrence.Id);
                         // The stored component already sits in the target system, so instances are
                         // merged and this copy dropped.
-                        if (componentViewModel != null)
+                        if (sameComponentInOtherSystem != null)
                         {
-                            componentViewModel.ImportInstances.AddRange(component.ImportInstances);
-                            componentViewModel.RefreshInstanceCount();
+                            sameComponentInOtherSystem.ImportInstances.AddRange(component.ImportInstances);
+                            sameComponentInOtherSystem.RefreshInstanceCount();
                             importSystem.ImportComponents.Remove(component);
                         }
                         else
                         {
                             importSystem.ImportComponents.Remove(component);
-                            component.ImportSystem = systemViewModel2;
-                            systemViewModel2.ImportComponents.Add(component);
+                            component.ImportSystem = desiredSystem;
+                            desiredSystem.ImportComponents.Add(component);
                             if (component.IsIncluded)
                             {
-                                systemViewModel2.SetIncluded();
+                                desiredSystem.SetIncluded();
                             }
                         }
                         // A system left with no included components is excluded as well.
@@ -319,37 +319,37 @@ namespace Integration.IFCImport.Systems.Model
                         }
                         continue;
                     }
-                    systemViewModel2 = new SystemViewModel(component.ImportSystem.Configuration, new List<ComponentViewModel>(), systemsVM, systemsManager, systemClassificationSelector);
+                    desiredSystem = new SystemViewModel(component.ImportSystem.Configuration, new List<ComponentViewModel>(), systemsVM, systemsManager, systemClassificationSelector);
                     // A primary system id of zero or less leaves the new system without a stored
                     // system.
                     if (component.ImportOccurrence.PrimarySystemId > 0)
                     {
-                        systemViewModel2.TdbSystem = systemsManager.GetSystemById(component.ImportOccurrence.PrimarySystemId);
+                        desiredSystem.TdbSystem = systemsManager.GetSystemById(component.ImportOccurrence.PrimarySystemId);
                     }
-                    systemViewModel2.ImportComponents.Add(component);
-                    systemViewModel2.IsNotAlreadyImported = false;
+                    desiredSystem.ImportComponents.Add(component);
+                    desiredSystem.IsNotAlreadyImported = false;
                     component.ImportSystem.ImportComponents.Remove(component);
-                    component.ImportSystem = systemViewModel2;
+                    component.ImportSystem = desiredSystem;
                     if (component.IsIncluded)
                     {
-                        systemViewModel2.IsIncluded = true;
+                        desiredSystem.IsIncluded = true;
                     }
                     // Keyed by primary system id so later components with the same stored system
                     // join this view model instead of creating another; Add throws if that key is
                     // already present.
-                    dictionary.Add(component.ImportOccurrence.PrimarySystemId, systemViewModel2);
-                    systemsVM.AddSystem(systemViewModel2);
+                    usedSystems.Add(component.ImportOccurrence.PrimarySystemId, desiredSystem);
+                    systemsVM.AddSystem(desiredSystem);
                 }
             }
             // Read again because systems were added in the loop above.
-            array = systemsVM.GetSystems().ToArray();
-            SystemViewModel[] array2 = array;
-            foreach (SystemViewModel systemViewModel3 in array2)
+            previewSystems = systemsVM.GetSystems().ToArray();
+            SystemViewModel[] array2 = previewSystems;
+            foreach (SystemViewModel system in array2)
             {
                 // Only systems without a model system are removed when empty.
-                if (systemViewModel3.IfcSystem == null && systemViewModel3.ImportComponents.Count == 0)
+                if (system.IfcSystem == null && system.ImportComponents.Count == 0)
                 {
-                    systemsVM.RemoveSystem(systemViewModel3);
+                    systemsVM.RemoveSystem(system);
                 }
             }
         }
