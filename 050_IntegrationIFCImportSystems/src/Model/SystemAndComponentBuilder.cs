@@ -84,8 +84,7 @@ namespace Integration.IFCImport.Systems.Model
             IfcObject[] objArray = objects as IfcObject[] ?? objects.ToArray();
             int count = objArray.Count();
             int cur = 0;
-            IfcObject[] array2 = objArray;
-            foreach (IfcObject ifcObject in array2)
+            foreach (IfcObject ifcObject in objArray)
             {
                 if (progress != null)
                 {
@@ -343,8 +342,7 @@ namespace Integration.IFCImport.Systems.Model
             }
             // Read again because systems were added in the loop above.
             previewSystems = systemsVM.GetSystems().ToArray();
-            SystemViewModel[] array2 = previewSystems;
-            foreach (SystemViewModel system in array2)
+            foreach (SystemViewModel system in previewSystems)
             {
                 // Only systems without a model system are removed when empty.
                 if (system.IfcSystem == null && system.ImportComponents.Count == 0)
