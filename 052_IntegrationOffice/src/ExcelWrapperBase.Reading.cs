@@ -22,29 +22,29 @@ namespace Integration.Office
 			try
 			{
 				worksheet = GetActiveSheet();
-				string text = ColumnAddressFromNumber(fromCol) + row;
-				string text2 = ColumnAddressFromNumber(toCol) + row;
-				dynamic range = ((dynamic)worksheet).Range[text, text2];
+				string startString = ColumnAddressFromNumber(fromCol) + row;
+				string endString = ColumnAddressFromNumber(toCol) + row;
+				dynamic range = ((dynamic)worksheet).Range[startString, endString];
 				// A single-cell range returns a scalar Value rather than an object[,], so it is
 				// wrapped separately.
 				if (!(range.Value is object[,]))
 				{
 					return new object[] { CreateDynamicArrayOfValue(range.Value)[1, 1] };
 				}
-				object[,] val = (object[,])range.Value;
-				object[] array = new object[val.GetLength(1)];
-				for (int i = 0; i < array.Length; i++)
+				object[,] data = (object[,])range.Value;
+				object[] rowData = new object[data.GetLength(1)];
+				for (int i = 0; i < rowData.Length; i++)
 				{
 					// Row index is fixed at 1 because the range spans one row; the 0-based output
 					// slot i maps to 1-based column i + 1.
-					object val2 = val[1, i + 1];
-					if (val2 is string)
+					object cellValue = data[1, i + 1];
+					if (cellValue is string)
 					{
-						val2 = ((string)val2).Replace("\0", string.Empty);
+						cellValue = ((string)cellValue).Replace("\0", string.Empty);
 					}
-					array[i] = val2;
+					rowData[i] = cellValue;
 				}
-				return array;
+				return rowData;
 			}
 			catch (COMException ex)
 			{
@@ -72,28 +72,28 @@ namespace Integration.Office
 			try
 			{
 				worksheet = GetActiveSheet();
-				string text = ColumnAddressFromNumber(fromCol) + fromRow;
-				string text2 = ColumnAddressFromNumber(toCol) + toRow;
-				dynamic range = ((dynamic)worksheet).Range[text, text2];
+				string startString = ColumnAddressFromNumber(fromCol) + fromRow;
+				string endString = ColumnAddressFromNumber(toCol) + toRow;
+				dynamic range = ((dynamic)worksheet).Range[startString, endString];
 				if (!(range.Value is object[,]))
 				{
 					return CreateDynamicArrayOfValue(range.Value);
 				}
-				object[,] val = (object[,])range.Value;
+				object[,] data = (object[,])range.Value;
 				// COM range arrays are 1-based, so loops run 1..GetLength inclusive; starting at 0
 				// would throw IndexOutOfRange.
-				for (int i = 1; i <= val.GetLength(0); i++)
+				for (int i = 1; i <= data.GetLength(0); i++)
 				{
-					for (int j = 1; j <= val.GetLength(1); j++)
+					for (int j = 1; j <= data.GetLength(1); j++)
 					{
-						object val2 = val[i, j];
-						if (val2 is string)
+						object cellValue = data[i, j];
+						if (cellValue is string)
 						{
-							val[i, j] = ((string)val2).Replace("\0", string.Empty);
+							data[i, j] = ((string)cellValue).Replace("\0", string.Empty);
 						}
 					}
 				}
-				return val;
+				return data;
 			}
 			catch (COMException ex)
 			{
@@ -118,24 +118,24 @@ namespace Integration.Office
 			{
 				return dataTable;
 			}
-			object[,] val = ReadMultipleRows(fromCol, fromRow, toCol, toRow);
-			for (int i = 1; i <= val.GetLength(0); i++)
+			object[,] data = ReadMultipleRows(fromCol, fromRow, toCol, toRow);
+			for (int i = 1; i <= data.GetLength(0); i++)
 			{
-				List<CellData> list = new List<CellData>();
-				for (int j = 1; j <= val.GetLength(1); j++)
+				List<CellData> rowCells = new List<CellData>();
+				for (int j = 1; j <= data.GetLength(1); j++)
 				{
-					object val2 = val[i, j];
-					if (val2 is string)
+					object cellValue = data[i, j];
+					if (cellValue is string)
 					{
-						val2 = ((string)val2).Replace("\0", string.Empty);
+						cellValue = ((string)cellValue).Replace("\0", string.Empty);
 					}
 					// Converts the 1-based offset back to an absolute column, e.g. fromCol 3, j 2
 					// labels column 4.
 					ColumnDefinition columnDefinition = new ColumnDefinition(ColumnAddressFromNumber(fromCol - 1 + j));
-					CellData item = new CellData(val2, columnDefinition);
-					list.Add(item);
+					CellData cell = new CellData(cellValue, columnDefinition);
+					rowCells.Add(cell);
 				}
-				DataRow dataRow = new DataRow(i, list);
+				DataRow dataRow = new DataRow(i, rowCells);
 				dataTable.AddRow(dataRow);
 			}
 			return dataTable;
