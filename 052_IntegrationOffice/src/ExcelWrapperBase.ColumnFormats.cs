@@ -111,12 +111,12 @@ namespace Integration.Office
         {
             // Uses the worksheet taken by the last FormatColumns call and does not fetch the
             // active sheet itself.
-            string text = ColumnAddressFromNumber(this.offsetColumnStart + column);
-            int num = this.offsetRowStart + this.headerRowStart;
-            string cellAddress = text + num;
+            string columnAddress = ColumnAddressFromNumber(this.offsetColumnStart + column);
+            int rowTop = this.offsetRowStart + this.headerRowStart;
+            string headerAddressFrom = columnAddress + rowTop;
             // Styles four header rows, from the header start row to three rows below it.
-            string cellAddress2 = text + (num + 3);
-            dynamic range = ((dynamic)this.worksheet).Range[cellAddress, cellAddress2];
+            string headerAddressTo = columnAddress + (rowTop + 3);
+            dynamic range = ((dynamic)this.worksheet).Range[headerAddressFrom, headerAddressTo];
             range.Font.Bold = true;
             range.Font.Italic = true;
             range.WrapText = false;
