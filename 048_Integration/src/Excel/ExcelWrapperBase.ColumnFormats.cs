@@ -93,12 +93,12 @@ namespace Integration.Excel
 
         public virtual void FormatDynDataHeader(int column)
         {
-            string colNumber = ColumnAddressFromNumber(offsetColumnStart + column);
+            string columnAddress = ColumnAddressFromNumber(offsetColumnStart + column);
 
             // Styles the four header rows starting at headerRowStart in the given column.
             int rowTop = offsetRowStart + headerRowStart;
-            string headerAddressFrom = colNumber + rowTop;
-            string headerAddressTo = colNumber + (rowTop + 3);
+            string headerAddressFrom = columnAddress + rowTop;
+            string headerAddressTo = columnAddress + (rowTop + 3);
             dynamic headerRange = worksheet.Range[headerAddressFrom, headerAddressTo];
             headerRange.Font.Bold = true;
             headerRange.Font.Italic = true;
