@@ -50,7 +50,7 @@ namespace Integration.Office
                     // startColumn 2, index 0 addresses column 3.
                     string cellAddress = ColumnAddressFromNumber(this.offsetColumnStart + startColumn + index) + (this.offsetRowStart + startRow);
                     string endCellAddress = ColumnAddressFromNumber(this.offsetColumnStart + startColumn + index) + (this.offsetRowStart + endRow);
-                    dynamic range = ((dynamic)this.worksheet).Range[cellAddress, endCellAddress];
+                    dynamic range = this.worksheet.Range[cellAddress, endCellAddress];
                     string format = formats[index];
                     if (format != null)
                     {
@@ -116,7 +116,7 @@ namespace Integration.Office
             string headerAddressFrom = columnAddress + rowTop;
             // Styles four header rows, from the header start row to three rows below it.
             string headerAddressTo = columnAddress + (rowTop + 3);
-            dynamic range = ((dynamic)this.worksheet).Range[headerAddressFrom, headerAddressTo];
+            dynamic range = this.worksheet.Range[headerAddressFrom, headerAddressTo];
             range.Font.Bold = true;
             range.Font.Italic = true;
             range.WrapText = false;

@@ -24,7 +24,7 @@ namespace Integration.Office
 				worksheet = GetActiveSheet();
 				string startString = ColumnAddressFromNumber(fromCol) + row;
 				string endString = ColumnAddressFromNumber(toCol) + row;
-				dynamic range = ((dynamic)worksheet).Range[startString, endString];
+				dynamic range = worksheet.Range[startString, endString];
 				// A single-cell range returns a scalar Value rather than an object[,], so it is
 				// wrapped separately.
 				if (!(range.Value is object[,]))
@@ -74,7 +74,7 @@ namespace Integration.Office
 				worksheet = GetActiveSheet();
 				string startString = ColumnAddressFromNumber(fromCol) + fromRow;
 				string endString = ColumnAddressFromNumber(toCol) + toRow;
-				dynamic range = ((dynamic)worksheet).Range[startString, endString];
+				dynamic range = worksheet.Range[startString, endString];
 				if (!(range.Value is object[,]))
 				{
 					return CreateDynamicArrayOfValue(range.Value);

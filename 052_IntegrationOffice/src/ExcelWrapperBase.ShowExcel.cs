@@ -17,7 +17,7 @@ namespace Integration.Office
 				if (defaultWorksheet != null)
 				{
 					worksheet = defaultWorksheet;
-					((dynamic)worksheet).Activate();
+					worksheet.Activate();
 					// Cleared so later calls use the active sheet.
 					defaultWorksheet = null;
 				}
@@ -25,7 +25,7 @@ namespace Integration.Office
 				{
 					worksheet = GetActiveSheet();
 				}
-				((dynamic)worksheet).Range["A1", "A1"].Select();
+				worksheet.Range["A1", "A1"].Select();
 				excelApp.UserControl = AllowUserControl;
 				excelApp.ScreenUpdating = true;
 				excelApp.Visible = true;
