@@ -33,14 +33,14 @@ namespace Integration.IFCImport.Systems.Model
 		/// </summary>
 		private readonly Lazy<Dictionary<string, int>> occurrenceGuids = new Lazy<Dictionary<string, int>>(delegate
 		{
-			var dictionary = new Dictionary<string, int>();
-			CSQLQuery cSQLQuery = CSQLQuery.ExecuteQuery("SELECT * FROM occurrence_guid");
-			while (!cSQLQuery.EOF)
+			var occurrenceIdsByGuid = new Dictionary<string, int>();
+			CSQLQuery query = CSQLQuery.ExecuteQuery("SELECT * FROM occurrence_guid");
+			while (!query.EOF)
 			{
-				dictionary.Add(cSQLQuery.FieldGetStringByName("ifc_guid"), cSQLQuery.FieldGetIntByName("occurrence_id"));
-				cSQLQuery.Skip();
+				occurrenceIdsByGuid.Add(query.FieldGetStringByName("ifc_guid"), query.FieldGetIntByName("occurrence_id"));
+				query.Skip();
 			}
-			return dictionary;
+			return occurrenceIdsByGuid;
 		});
 
 		/// <summary>
@@ -62,16 +62,16 @@ namespace Integration.IFCImport.Systems.Model
 		/// </summary>
 		public IEnumerable<int> GetExistingComponentIds(ComponentViewModel componentVM)
 		{
-			List<int> list = new List<int>();
-			foreach (ComponentInstanceViewModel item in componentVM.ImportInstances)
+			List<int> existingIds = new List<int>();
+			foreach (ComponentInstanceViewModel importInstance in componentVM.ImportInstances)
 			{
-				int? existingComponentId = GetExistingComponentId(item.Instance);
-				if (existingComponentId.HasValue && !list.Contains(existingComponentId.Value))
+				int? existingComponentId = GetExistingComponentId(importInstance.Instance);
+				if (existingComponentId.HasValue && !existingIds.Contains(existingComponentId.Value))
 				{
-					list.Add(existingComponentId.Value);
+					existingIds.Add(existingComponentId.Value);
 				}
 			}
-			return list;
+			return existingIds;
 		}
 
 		/// <summary>
@@ -93,20 +93,20 @@ namespace Integration.IFCImport.Systems.Model
 		public IEnumerable<IImportComponent> GetByIds(IEnumerable<int> compIds, TdbImportConfiguration tdbImportConfiguration)
 		{
 			IItemPropertyMapper<Occurrence> occurrencePropertyMapper = itemPropertyMapperFactory.Get<Occurrence>();
-			IDbItemMapper<Occurrence> instance = DbItemMapperManager.GetInstance<Occurrence>();
-			IEnumerable<TdbImportComponentConfiguration> source = from cc in tdbImportConfiguration.ComponentConfigurations
+			IDbItemMapper<Occurrence> occurrenceMapper = DbItemMapperManager.GetInstance<Occurrence>();
+			IEnumerable<TdbImportComponentConfiguration> componentConfigurations = from cc in tdbImportConfiguration.ComponentConfigurations
 				where !cc.IsRuntimeConfiguration
 				select cc;
 			// Attribute ids that the occurrence mapper cannot resolve are dropped rather than
 			// failing the load.
-			IEnumerable<AttributeDefinition> attributes = (from cc in source
+			IEnumerable<AttributeDefinition> typeAttributes = (from cc in componentConfigurations
 					select from ta in cc.TypeAttributes
 						select ta.TdbAttribute).SelectMany((IEnumerable<string> tId) => tId).Select(delegate(string stringId)
 				{
 					AttributeDefinition attributeDefinition;
 					return ((IItemPropertyMapper)occurrencePropertyMapper).TryGetPropertyRecursiveById(stringId, out attributeDefinition) ? attributeDefinition : null;
 				}).IgnoreNulls();
-			IEnumerable<AttributeDefinition> attributes2 = (from cc in source
+			IEnumerable<AttributeDefinition> instanceAttributes = (from cc in componentConfigurations
 					select from ta in cc.InstanceAttributes
 						select ta.TdbAttribute).SelectMany((IEnumerable<string> tId) => tId).Select(delegate(string stringId)
 				{
@@ -115,12 +115,12 @@ namespace Integration.IFCImport.Systems.Model
 				}).IgnoreNulls();
 			// The classification attribute goes first and is always requested, because every
 			// ImportComponent is built from its value.
-			List<AttributeDefinition> attributes3 = new List<AttributeDefinition> { classificationAttributeDefinition };
-			attributes3.AddRange(attributes);
-			attributes3.AddRange(attributes2);
+			List<AttributeDefinition> attributesToLoad = new List<AttributeDefinition> { classificationAttributeDefinition };
+			attributesToLoad.AddRange(typeAttributes);
+			attributesToLoad.AddRange(instanceAttributes);
 			// ToList runs the query now, so the result does not hit the database again on each
 			// enumeration.
-			return (from occurrence in new OccurrenceMapperBuilder(instance, executer, project).Filter((DbFilterBuilder<Occurrence> w) => w.Where((Occurrence o) => o.Id).In(compIds)).WithAttributes(attributes3)
+			return (from occurrence in new OccurrenceMapperBuilder(occurrenceMapper, executer, project).Filter((DbFilterBuilder<Occurrence> w) => w.Where((Occurrence o) => o.Id).In(compIds)).WithAttributes(attributesToLoad)
 				.Get()
 				select new ImportComponent(occurrence, (ClassificationEntry)occurrence.GetValue(classificationAttributeDefinition))).ToList();
 		}
@@ -131,32 +131,32 @@ namespace Integration.IFCImport.Systems.Model
 		public IEnumerable<IImportComponent> GetBySystemId(int id, TdbImportConfiguration tdbImportConfiguration)
 		{
 			IItemPropertyMapper<Occurrence> occurrencePropertyMapper = itemPropertyMapperFactory.Get<Occurrence>();
-			IDbItemMapper<Occurrence> instance = DbItemMapperManager.GetInstance<Occurrence>();
-			IEnumerable<TdbImportComponentConfiguration> source = from cc in tdbImportConfiguration.ComponentConfigurations
+			IDbItemMapper<Occurrence> occurrenceMapper = DbItemMapperManager.GetInstance<Occurrence>();
+			IEnumerable<TdbImportComponentConfiguration> componentConfigurations = from cc in tdbImportConfiguration.ComponentConfigurations
 				where !cc.IsRuntimeConfiguration
 				select cc;
-			IEnumerable<AttributeDefinition> attributes = (from cc in source
+			IEnumerable<AttributeDefinition> typeAttributes = (from cc in componentConfigurations
 					select from ta in cc.TypeAttributes
 						select ta.TdbAttribute).SelectMany((IEnumerable<string> tId) => tId).Select(delegate(string stringId)
 				{
 					AttributeDefinition attributeDefinition;
 					return ((IItemPropertyMapper)occurrencePropertyMapper).TryGetPropertyRecursiveById(stringId, out attributeDefinition) ? attributeDefinition : null;
 				}).IgnoreNulls();
-			IEnumerable<AttributeDefinition> attributes2 = (from cc in source
+			IEnumerable<AttributeDefinition> instanceAttributes = (from cc in componentConfigurations
 					select from ta in cc.InstanceAttributes
 						select ta.TdbAttribute).SelectMany((IEnumerable<string> tId) => tId).Select(delegate(string stringId)
 				{
 					AttributeDefinition attributeDefinition;
 					return ((IItemPropertyMapper)occurrencePropertyMapper).TryGetPropertyRecursiveById(stringId, out attributeDefinition) ? attributeDefinition : null;
 				}).IgnoreNulls();
-			List<AttributeDefinition> list = new List<AttributeDefinition> { classificationAttributeDefinition };
-			list.AddRange(attributes);
-			list.AddRange(attributes2);
+			List<AttributeDefinition> attributesToLoad = new List<AttributeDefinition> { classificationAttributeDefinition };
+			attributesToLoad.AddRange(typeAttributes);
+			attributesToLoad.AddRange(instanceAttributes);
 			// Not materialised: each enumeration of the result runs the query again.
-			return from occurrence in new OccurrenceMapperBuilder(instance, executer, project).Filter(new Domain.System
+			return from occurrence in new OccurrenceMapperBuilder(occurrenceMapper, executer, project).Filter(new Domain.System
 				{
 					Id = id
-				}.OccurrencesFilter).WithAttributes(list)
+				}.OccurrencesFilter).WithAttributes(attributesToLoad)
 				.Get()
 				select new ImportComponent(occurrence, (ClassificationEntry)occurrence.GetValue(classificationAttributeDefinition));
 		}
