@@ -61,12 +61,12 @@ namespace Ifc.Base.IfcClasses
                 }
                 foreach (IfcObjectDefinition obj in isGroupedBy.RelatedObjects) {
                     // Members that are not IfcObject carry no IsDefinedBy and are skipped.
-                    IfcObject obj2 = obj as IfcObject;
-                    if (obj2 == null) {
+                    IfcObject ifcObject = obj as IfcObject;
+                    if (ifcObject == null) {
                         continue;
                     }
                     // Only the first defines-by-type relation of each member is considered.
-                    IfcRelDefinesByType rel = (IfcRelDefinesByType)obj2.IsDefinedBy.FirstOrDefault(t => t is IfcRelDefinesByType);
+                    IfcRelDefinesByType rel = (IfcRelDefinesByType)ifcObject.IsDefinedBy.FirstOrDefault(t => t is IfcRelDefinesByType);
                     if (rel == null) {
                         continue;
                     }
@@ -92,13 +92,13 @@ namespace Ifc.Base.IfcClasses
                 }
                 ExGroupTypes nulltype = new ExGroupTypes(this, null);
                 foreach (IfcObjectDefinition obj in isGroupedBy.RelatedObjects) {
-                    IfcObject obj2 = obj as IfcObject;
-                    if (obj2 == null) {
+                    IfcObject ifcObject = obj as IfcObject;
+                    if (ifcObject == null) {
                         continue;
                     }
-                    IfcRelDefinesByType rel = (IfcRelDefinesByType)obj2.IsDefinedBy.FirstOrDefault(t => t is IfcRelDefinesByType);
+                    IfcRelDefinesByType rel = (IfcRelDefinesByType)ifcObject.IsDefinedBy.FirstOrDefault(t => t is IfcRelDefinesByType);
                     if (rel == null) {
-                        nulltype.Objects.Add(obj2);
+                        nulltype.Objects.Add(ifcObject);
                         continue;
                     }
                     // Bucket lookup uses reference equality on the type object.
@@ -107,7 +107,7 @@ namespace Ifc.Base.IfcClasses
                         et = new ExGroupTypes(this, rel.RelatingType);
                         types.Add(et);
                     }
-                    et.Objects.Add(obj2);
+                    et.Objects.Add(ifcObject);
                 }
                 // The null-type bucket is added last and only when it is non-empty; for example, 3
                 // typed and 0 untyped members give no null bucket.
