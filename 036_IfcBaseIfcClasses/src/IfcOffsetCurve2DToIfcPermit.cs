@@ -623,17 +623,17 @@ namespace Ifc.Base.IfcClasses
         {
             get
             {
-                object obj2 = this.Attributes["PredefinedType"];
+                object value = this.Attributes["PredefinedType"];
                 // A stored string is parsed only when it names a defined member; Enum.IsDefined is
                 // case-sensitive here, so a differently cased name falls through to the default
                 // below rather than throwing in Enum.Parse.
-                if ((obj2 is string) && !string.IsNullOrEmpty((string) obj2) && Enum.IsDefined(typeof(IfcOutletTypeEnum), obj2))
+                if ((value is string) && !string.IsNullOrEmpty((string) value) && Enum.IsDefined(typeof(IfcOutletTypeEnum), value))
                 {
-                    return (IfcOutletTypeEnum) Enum.Parse(typeof(IfcOutletTypeEnum), (string) obj2);
+                    return (IfcOutletTypeEnum) Enum.Parse(typeof(IfcOutletTypeEnum), (string) value);
                 }
-                if (obj2 is IfcOutletTypeEnum)
+                if (value is IfcOutletTypeEnum)
                 {
-                    return (IfcOutletTypeEnum) obj2;
+                    return (IfcOutletTypeEnum) value;
                 }
                 // Absent, empty or unrecognised values read as AUDIOVISUALOUTLET, so callers
                 // cannot tell an unset PredefinedType from one explicitly set to that member.
@@ -657,17 +657,17 @@ namespace Ifc.Base.IfcClasses
         {
             get
             {
-                object obj2 = this.Attributes["State"];
+                object value = this.Attributes["State"];
                 // Same parse rule as the other enum getters, but this property is nullable:
                 // anything that is not a defined name or an IfcStateEnum value reads back as null
                 // instead of a default member.
-                if ((obj2 is string) && !string.IsNullOrEmpty((string) obj2) && Enum.IsDefined(typeof(IfcStateEnum), obj2))
+                if ((value is string) && !string.IsNullOrEmpty((string) value) && Enum.IsDefined(typeof(IfcStateEnum), value))
                 {
-                    return new IfcStateEnum?((IfcStateEnum) Enum.Parse(typeof(IfcStateEnum), (string) obj2));
+                    return new IfcStateEnum?((IfcStateEnum) Enum.Parse(typeof(IfcStateEnum), (string) value));
                 }
-                if (obj2 is IfcStateEnum)
+                if (value is IfcStateEnum)
                 {
-                    return new IfcStateEnum?((IfcStateEnum) obj2);
+                    return new IfcStateEnum?((IfcStateEnum) value);
                 }
                 return null;
             }
@@ -681,14 +681,14 @@ namespace Ifc.Base.IfcClasses
         {
             get
             {
-                object obj2 = this.Attributes["ChangeAction"];
-                if ((obj2 is string) && !string.IsNullOrEmpty((string) obj2) && Enum.IsDefined(typeof(IfcChangeActionEnum), obj2))
+                object value = this.Attributes["ChangeAction"];
+                if ((value is string) && !string.IsNullOrEmpty((string) value) && Enum.IsDefined(typeof(IfcChangeActionEnum), value))
                 {
-                    return (IfcChangeActionEnum) Enum.Parse(typeof(IfcChangeActionEnum), (string) obj2);
+                    return (IfcChangeActionEnum) Enum.Parse(typeof(IfcChangeActionEnum), (string) value);
                 }
-                if (obj2 is IfcChangeActionEnum)
+                if (value is IfcChangeActionEnum)
                 {
-                    return (IfcChangeActionEnum) obj2;
+                    return (IfcChangeActionEnum) value;
                 }
                 // An unset or unrecognised ChangeAction reads as NOCHANGE, indistinguishable from
                 // a stored NOCHANGE.
@@ -911,14 +911,14 @@ namespace Ifc.Base.IfcClasses
         {
             get
             {
-                object obj2 = this.Attributes["OperationType"];
-                if ((obj2 is string) && !string.IsNullOrEmpty((string) obj2) && Enum.IsDefined(typeof(IfcPermeableCoveringOperationEnum), obj2))
+                object value = this.Attributes["OperationType"];
+                if ((value is string) && !string.IsNullOrEmpty((string) value) && Enum.IsDefined(typeof(IfcPermeableCoveringOperationEnum), value))
                 {
-                    return (IfcPermeableCoveringOperationEnum) Enum.Parse(typeof(IfcPermeableCoveringOperationEnum), (string) obj2);
+                    return (IfcPermeableCoveringOperationEnum) Enum.Parse(typeof(IfcPermeableCoveringOperationEnum), (string) value);
                 }
-                if (obj2 is IfcPermeableCoveringOperationEnum)
+                if (value is IfcPermeableCoveringOperationEnum)
                 {
-                    return (IfcPermeableCoveringOperationEnum) obj2;
+                    return (IfcPermeableCoveringOperationEnum) value;
                 }
                 // Unset or unrecognised values read as GRILL; the setter cannot store a "no value"
                 // because the property type is not nullable.
@@ -934,14 +934,14 @@ namespace Ifc.Base.IfcClasses
         {
             get
             {
-                object obj2 = this.Attributes["PanelPosition"];
-                if ((obj2 is string) && !string.IsNullOrEmpty((string) obj2) && Enum.IsDefined(typeof(IfcWindowPanelPositionEnum), obj2))
+                object value = this.Attributes["PanelPosition"];
+                if ((value is string) && !string.IsNullOrEmpty((string) value) && Enum.IsDefined(typeof(IfcWindowPanelPositionEnum), value))
                 {
-                    return (IfcWindowPanelPositionEnum) Enum.Parse(typeof(IfcWindowPanelPositionEnum), (string) obj2);
+                    return (IfcWindowPanelPositionEnum) Enum.Parse(typeof(IfcWindowPanelPositionEnum), (string) value);
                 }
-                if (obj2 is IfcWindowPanelPositionEnum)
+                if (value is IfcWindowPanelPositionEnum)
                 {
-                    return (IfcWindowPanelPositionEnum) obj2;
+                    return (IfcWindowPanelPositionEnum) value;
                 }
                 // Unset or unrecognised values read as LEFT, so a missing PanelPosition looks like
                 // a real choice to callers.
