@@ -17,12 +17,12 @@ namespace Ifc.Base
             
             // The Guid's 16 bytes are read from last to first. The last byte is taken alone and
             // each further group of three bytes becomes one 24-bit number: 1 + 5×3 = 16 bytes.
-            var num1 = (uint) guid[15];
-            var num2 = ((uint) guid[14] << 16) + ((uint) guid[13] << 8) + (uint) guid[12];
-            var num3 = ((uint) guid[11] << 16) + ((uint) guid[10] << 8) + (uint) guid[9];
-            var num4 = ((uint) guid[8] << 16) + ((uint) guid[7] << 8) + (uint) guid[6];
-            var num5 = ((uint) guid[5] << 16) + ((uint) guid[4] << 8) + (uint) guid[3];
-            var num6 = ((uint) guid[2] << 16) + ((uint) guid[1] << 8) + (uint) guid[0];              
+            var lastByte = (uint) guid[15];
+            var bytes14To12 = ((uint) guid[14] << 16) + ((uint) guid[13] << 8) + (uint) guid[12];
+            var bytes11To9 = ((uint) guid[11] << 16) + ((uint) guid[10] << 8) + (uint) guid[9];
+            var bytes8To6 = ((uint) guid[8] << 16) + ((uint) guid[7] << 8) + (uint) guid[6];
+            var bytes5To3 = ((uint) guid[5] << 16) + ((uint) guid[4] << 8) + (uint) guid[3];
+            var bytes2To0 = ((uint) guid[2] << 16) + ((uint) guid[1] << 8) + (uint) guid[0];              
                                            
             var str = string.Empty;
             // The first number holds at most 8 bits and gets 2 characters. Each 24-bit number gets
@@ -31,7 +31,7 @@ namespace Ifc.Base
             
             foreach (var number in new[]
             {
-                num1, num2, num3, num4, num5, num6
+                lastByte, bytes14To12, bytes11To9, bytes8To6, bytes5To3, bytes2To0
             })
             {
                 string code;
