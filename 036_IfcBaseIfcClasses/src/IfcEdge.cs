@@ -18,12 +18,12 @@ public class IfcEdge : IfcTopologicalRepresentationItem {
       // each read.
       get { if (refEdgeStart == null) return null; return ObjectStore.Get<IfcVertex>(refEdgeStart); }
       // The id returned by the store write replaces the cached id, narrowed to int.
-      set { long value2 = ObjectStore.SetInstanceAttribute<IfcVertex>(this, "EdgeStart", value); refEdgeStart = new Unknown((int)value2); }
+      set { long id = ObjectStore.SetInstanceAttribute<IfcVertex>(this, "EdgeStart", value); refEdgeStart = new Unknown((int)id); }
    }
    Unknown refEdgeEnd;
    public  IfcVertex EdgeEnd {
       get { if (refEdgeEnd == null) return null; return ObjectStore.Get<IfcVertex>(refEdgeEnd); }
-      set { long value2 = ObjectStore.SetInstanceAttribute<IfcVertex>(this, "EdgeEnd", value); refEdgeEnd = new Unknown((int)value2); }
+      set { long id = ObjectStore.SetInstanceAttribute<IfcVertex>(this, "EdgeEnd", value); refEdgeEnd = new Unknown((int)id); }
    }
 
 
