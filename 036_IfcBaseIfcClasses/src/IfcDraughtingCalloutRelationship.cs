@@ -39,12 +39,12 @@ public class IfcDraughtingCalloutRelationship : Instance {
    public IfcDraughtingCallout  RelatingDraughtingCallout {
       get { if (refRelatingDraughtingCallout == null) return null; return ObjectStore.Get<IfcDraughtingCallout>(refRelatingDraughtingCallout); }
       // The setter keeps the id the store returns after writing, narrowed from long to int.
-      set { long value2 = ObjectStore.SetInstanceAttribute<IfcDraughtingCallout>(this, "RelatingDraughtingCallout", value); refRelatingDraughtingCallout = new Unknown((int)value2); }
+      set { long id = ObjectStore.SetInstanceAttribute<IfcDraughtingCallout>(this, "RelatingDraughtingCallout", value); refRelatingDraughtingCallout = new Unknown((int)id); }
    }
    Unknown refRelatedDraughtingCallout;
    public IfcDraughtingCallout  RelatedDraughtingCallout {
       get { if (refRelatedDraughtingCallout == null) return null; return ObjectStore.Get<IfcDraughtingCallout>(refRelatedDraughtingCallout); }
-      set { long value2 = ObjectStore.SetInstanceAttribute<IfcDraughtingCallout>(this, "RelatedDraughtingCallout", value); refRelatedDraughtingCallout = new Unknown((int)value2); }
+      set { long id = ObjectStore.SetInstanceAttribute<IfcDraughtingCallout>(this, "RelatedDraughtingCallout", value); refRelatedDraughtingCallout = new Unknown((int)id); }
    }
 
 
