@@ -34,7 +34,7 @@ public class IfcEdgeCurve : IfcEdge ,IfcCurveOrEdgeCurve {
    /// </summary>
    public  IfcCurve EdgeGeometry {
       get { if (refEdgeGeometry == null) return null; return ObjectStore.Get<IfcCurve>(refEdgeGeometry); }
-      set { long value2 = ObjectStore.SetInstanceAttribute<IfcCurve>(this, "EdgeGeometry", value); refEdgeGeometry = new Unknown((int)value2); }
+      set { long id = ObjectStore.SetInstanceAttribute<IfcCurve>(this, "EdgeGeometry", value); refEdgeGeometry = new Unknown((int)id); }
    }
 
 
