@@ -52,17 +52,17 @@ namespace Torvoza.Edm.IfcClasses
 			base.LoadValues(row);
 			this.LongName = (IfcLabel)row.Field<string>("LongName");
 			this.Phase = (IfcLabel)row.Field<string>("Phase");
-			int? num = row.Field<int?>("RepresentationContexts");
-			if (num.HasValue)
+			int? representationContextsKey = row.Field<int?>("RepresentationContexts");
+			if (representationContextsKey.HasValue)
 			{
 				// The false argument is passed for every reference at load time, so loading
 				// records handles and the getters do the lookup later.
-				this.aggRepresentationContexts = ObjectStore.Get<EdmAggregate<IfcRepresentationContext>>(num.Value, false);
+				this.aggRepresentationContexts = ObjectStore.Get<EdmAggregate<IfcRepresentationContext>>(representationContextsKey.Value, false);
 			}
-			int? num2 = row.Field<int?>("UnitsInContext");
-			if (num2.HasValue)
+			int? unitsInContextKey = row.Field<int?>("UnitsInContext");
+			if (unitsInContextKey.HasValue)
 			{
-				this.refUnitsInContext = ObjectStore.Get<IfcUnitAssignment>(num2.Value, false);
+				this.refUnitsInContext = ObjectStore.Get<IfcUnitAssignment>(unitsInContextKey.Value, false);
 			}
 		}
 	}
