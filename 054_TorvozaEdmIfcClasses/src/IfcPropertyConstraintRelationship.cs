@@ -50,17 +50,17 @@ namespace Torvoza.Edm.IfcClasses
 		{
 			this.Name = (IfcLabel)row.Field<string>("Name");
 			this.Description = (IfcText)row.Field<string>("Description");
-			int? num = row.Field<int?>("RelatingConstraint");
-			if (num.HasValue)
+			int? relatingConstraintKey = row.Field<int?>("RelatingConstraint");
+			if (relatingConstraintKey.HasValue)
 			{
 				// An EdmUnknown wraps the raw id, so the concrete constraint type is decided by
 				// the cast in the getter and not at load time.
-				this.refRelatingConstraint = new EdmUnknown(num.Value);
+				this.refRelatingConstraint = new EdmUnknown(relatingConstraintKey.Value);
 			}
-			int? num2 = row.Field<int?>("RelatedProperties");
-			if (num2.HasValue)
+			int? relatedPropertiesKey = row.Field<int?>("RelatedProperties");
+			if (relatedPropertiesKey.HasValue)
 			{
-				this.aggRelatedProperties = ObjectStore.Get<EdmAggregate<IfcProperty>>(num2.Value, false);
+				this.aggRelatedProperties = ObjectStore.Get<EdmAggregate<IfcProperty>>(relatedPropertiesKey.Value, false);
 			}
 		}
 	}
