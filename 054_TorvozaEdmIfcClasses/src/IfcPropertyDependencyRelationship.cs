@@ -57,17 +57,17 @@ namespace Torvoza.Edm.IfcClasses
 			this.Name = (IfcLabel)row.Field<string>("Name");
 			this.Description = (IfcText)row.Field<string>("Description");
 			this.Expression = (IfcText)row.Field<string>("Expression");
-			int? num = row.Field<int?>("DependingProperty");
-			if (num.HasValue)
+			int? dependingPropertyKey = row.Field<int?>("DependingProperty");
+			if (dependingPropertyKey.HasValue)
 			{
 				// Both ends stay null when their column is null, so either getter can return null
 				// on its own.
-				this.refDependingProperty = new EdmUnknown(num.Value);
+				this.refDependingProperty = new EdmUnknown(dependingPropertyKey.Value);
 			}
-			int? num2 = row.Field<int?>("DependantProperty");
-			if (num2.HasValue)
+			int? dependantPropertyKey = row.Field<int?>("DependantProperty");
+			if (dependantPropertyKey.HasValue)
 			{
-				this.refDependantProperty = new EdmUnknown(num2.Value);
+				this.refDependantProperty = new EdmUnknown(dependantPropertyKey.Value);
 			}
 		}
 	}
