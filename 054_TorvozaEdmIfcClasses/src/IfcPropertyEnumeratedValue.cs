@@ -35,17 +35,17 @@ namespace Torvoza.Edm.IfcClasses
 			// The inherited property columns are loaded first, then the two references, and each
 			// is optional.
 			base.LoadValues(row);
-			int? num = row.Field<int?>("EnumerationValues");
-			if (num.HasValue)
+			int? enumerationValuesKey = row.Field<int?>("EnumerationValues");
+			if (enumerationValuesKey.HasValue)
 			{
-				this.aggEnumerationValues = ObjectStore.Get<EdmAggregate<IfcValue>>(num.Value, false);
+				this.aggEnumerationValues = ObjectStore.Get<EdmAggregate<IfcValue>>(enumerationValuesKey.Value, false);
 			}
-			int? num2 = row.Field<int?>("EnumerationReference");
-			if (num2.HasValue)
+			int? enumerationReferenceKey = row.Field<int?>("EnumerationReference");
+			if (enumerationReferenceKey.HasValue)
 			{
 				// The enumeration is fetched as a typed handle, unlike the EdmUnknown ids that
 				// other relationship classes use.
-				this.refEnumerationReference = ObjectStore.Get<IfcPropertyEnumeration>(num2.Value, false);
+				this.refEnumerationReference = ObjectStore.Get<IfcPropertyEnumeration>(enumerationReferenceKey.Value, false);
 			}
 		}
 	}
