@@ -42,16 +42,16 @@ namespace Torvoza.Edm.IfcClasses
 			// DefinedValues may differ in whether they are null.
 			base.LoadValues(row);
 			this.Expression = (IfcText)row.Field<string>("Expression");
-			int? num = row.Field<int?>("DefiningValues");
-			if (num.HasValue)
+			int? definingValuesKey = row.Field<int?>("DefiningValues");
+			if (definingValuesKey.HasValue)
 			{
-				this.aggDefiningValues = ObjectStore.Get<EdmAggregate<IfcValue>>(num.Value, false);
+				this.aggDefiningValues = ObjectStore.Get<EdmAggregate<IfcValue>>(definingValuesKey.Value, false);
 			}
 			// The two handles are not checked against each other for length or presence.
-			int? num2 = row.Field<int?>("DefinedValues");
-			if (num2.HasValue)
+			int? definedValuesKey = row.Field<int?>("DefinedValues");
+			if (definedValuesKey.HasValue)
 			{
-				this.aggDefinedValues = ObjectStore.Get<EdmAggregate<IfcValue>>(num2.Value, false);
+				this.aggDefinedValues = ObjectStore.Get<EdmAggregate<IfcValue>>(definedValuesKey.Value, false);
 			}
 		}
 	}
