@@ -406,9 +406,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 if (filterInfo.IsSet)
                 {
                     ModelNameAttribute modelName = new ModelNameAttribute();
-                    var val1 = modelName.GetValueFrom(data.Document.ProjectInformation);
-                    var val2 = SelectedGaltenixItem.GetValue(filterInfo.DbAttributeDefinition);
-                    if (!object.Equals(val1, val2) && !UpdateGaltenixData)
+                    var revitModelName = modelName.GetValueFrom(data.Document.ProjectInformation);
+                    var galtenixModelName = SelectedGaltenixItem.GetValue(filterInfo.DbAttributeDefinition);
+                    if (!object.Equals(revitModelName, galtenixModelName) && !UpdateGaltenixData)
                     {
                         if (UserHasGaltenixWriteAccess)
                         {
