@@ -57,14 +57,14 @@ namespace Torvoza.Galtenix.Revit.ComponentLinking.Dialog
 
                 // Collects every instance in the document whose category and type match the
                 // element type, not just the current selection.
-                var list2 = 
+                var matchingInstances = 
                     occurrencesFilter.Where(inst => inst.GetTypeId() == elementType.Id)
                         .ToList();
                 
                 // The matcher pairs database occurrences with model instances; occurrences that
                 // end up in Linked are dropped from the result.
                 var matchResult = matcher.SyncMatch(list.Select(x => new OccurrenceSyncItem(x, sqlExecuter)),
-                                                             list2.Select(x => new RevitInstance(x)),
+                                                             matchingInstances.Select(x => new RevitInstance(x)),
                                                              true);
 
                 // Lazy iterator: the collector and the match run only when the caller enumerates,
