@@ -32,9 +32,9 @@ namespace Evrevel.Enterprise.Private.Parametric
         /// </summary>
         public void SetValue(string value)
         {
-            byte[] value2 = Encoding.UTF8.GetBytes(value);
+            byte[] bytes = Encoding.UTF8.GetBytes(value);
 
-            Native.Enterprise_Attribute_String_SetString(enterpriseInstance.VerifiedPtr, id, value2);
+            Native.Enterprise_Attribute_String_SetString(enterpriseInstance.VerifiedPtr, id, bytes);
         }
     }
 }
