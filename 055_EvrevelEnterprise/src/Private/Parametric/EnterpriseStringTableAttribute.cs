@@ -67,8 +67,8 @@ namespace Evrevel.Enterprise.Private.Parametric
 
             for (int i = 0; i < value.Length; i++)
             {
-                byte[] value2 = Encoding.UTF8.GetBytes(value[i]);
-                Native.Enterprise_Attribute_StringTable_SetValueAt(enterpriseInstance.VerifiedPtr, id, i, value2);
+                byte[] bytes = Encoding.UTF8.GetBytes(value[i]);
+                Native.Enterprise_Attribute_StringTable_SetValueAt(enterpriseInstance.VerifiedPtr, id, i, bytes);
             }
         }
     }
