@@ -430,29 +430,29 @@ namespace X3DSharp
 		/// The first index selects the axis (0 for X, 1 for Y, 2 for Z). The second selects 0 for
 		/// the minimum and 1 for the maximum. Any other value throws.
 		/// </summary>
-		public float this[int index, int index2]
+		public float this[int axis, int minOrMax]
 		{
 			get
 			{
-				if (index == 0)
+				if (axis == 0)
 				{
-					if (index2 == 0)
+					if (minOrMax == 0)
 						return MinX;
-					else if (index2 == 1)
+					else if (minOrMax == 1)
 						return MaxX;
 				}
-				else if (index == 1)
+				else if (axis == 1)
 				{
-					if (index2 == 0)
+					if (minOrMax == 0)
 						return MinY;
-					else if (index2 == 1)
+					else if (minOrMax == 1)
 						return MaxY;
 				}
-				else if (index == 2)
+				else if (axis == 2)
 				{
-					if (index2 == 0)
+					if (minOrMax == 0)
 						return MinZ;
-					else if (index2 == 1)
+					else if (minOrMax == 1)
 						return MaxZ;
 				}
 				throw new Exception("Invalid index");
