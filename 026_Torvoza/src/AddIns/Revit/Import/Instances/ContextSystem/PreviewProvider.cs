@@ -23,15 +23,15 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
             var context = new CommandGenerationContext();
             // Registration order is base component, then each system, then that system's members,
             // so requests for parents are registered before their children.
-            foreach (var bCmponent in matchedBaseComponents) {
-                if (bCmponent.Item1.HasValue) {
-                    requestsProvider.RegisterRequests(bCmponent.Item1.Value, context);
+            foreach (var baseComponent in matchedBaseComponents) {
+                if (baseComponent.Item1.HasValue) {
+                    requestsProvider.RegisterRequests(baseComponent.Item1.Value, context);
                 }
 
-                foreach (var item in bCmponent.Item2) {
-                    requestsProvider.RegisterRequests(item.Item1, context);
-                    foreach (var item2 in item.Item2) {
-                        requestsProvider.RegisterRequests(item2, context);
+                foreach (var system in baseComponent.Item2) {
+                    requestsProvider.RegisterRequests(system.Item1, context);
+                    foreach (var component in system.Item2) {
+                        requestsProvider.RegisterRequests(component, context);
                     }
                 }
             }
