@@ -141,8 +141,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             occurrenceColumnBuilder.SetDefaultColumn(new GridListColumnDefinition(nameof(EquipmentViewModel.ModelCountTotal), "Designed", ListViewColumnDataFormat.Number, 60) { GroupName = "Occurrence" });
             occurrenceColumnBuilder.SetDefaultColumn(new GridListColumnDefinition(nameof(EquipmentViewModel.DiffGrossModeledCount), "Difference", ListViewColumnDataFormat.Number, 80) { GroupName = "Occurrence", HelpText = "Difference between plan and design: ModelCountTotal - GrossCount" });
 
-            var occurrenceColumnBuilder1 = occurrenceColumnBuilder;
-            Container.Instance.GetAll<IArticleObjectAttributeDefinition>().Select(attb => new GridListColumnDefinition(nameof(EquipmentViewModel.GetAttributeValue), attb, attb.Label, ListViewColumnDataFormat.String, 40, ListViewColumnIncludeOption.TechnicalPropertyName, attb.StringId) { GroupName = "ArchiCAD Object" }).ForEach(column => occurrenceColumnBuilder1.AddExtraColumn(column));
+            Container.Instance.GetAll<IArticleObjectAttributeDefinition>().Select(attb => new GridListColumnDefinition(nameof(EquipmentViewModel.GetAttributeValue), attb, attb.Label, ListViewColumnDataFormat.String, 40, ListViewColumnIncludeOption.TechnicalPropertyName, attb.StringId) { GroupName = "ArchiCAD Object" }).ForEach(column => occurrenceColumnBuilder.AddExtraColumn(column));
 
             Columns = occurrenceColumnBuilder.CreateColumnManager("EquipmentReport");
 
