@@ -753,7 +753,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             this.lastShownRooms = zones.AsList();
             var roomMatchResult = new ACSyncManager<AcZoneItem, Room>(this.UniqueRoomAttributeConfiguration).Match(rooms, zones);
             // Only rooms linked to a zone are processed; unmatched rooms or zones get no rows.
-            var rooms1 = roomMatchResult.Linked;
+            var linkedRooms = roomMatchResult.Linked;
 
             var modelRepo = new ModelledItemsRepository();
             IRepository<ACObjectItem, ModelledItem> modelledItemRepo = modelRepo;
@@ -767,9 +767,9 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 
             this.Equipment.Clear();
             var occurrenceStorage = this.getOccurrenceServiceProvider(this.InstanceAttributeConfiguration, this.LoadOccurrencesFilter);
-            rooms1.ForEach((room, idx) =>
+            linkedRooms.ForEach((room, idx) =>
                           {
-                              this.ProgressText = $"Getting equipment, room {idx}/{rooms1.Count}";
+                              this.ProgressText = $"Getting equipment, room {idx}/{linkedRooms.Count}";
 
                               var dRoom = room.GaltenixItem;
 
