@@ -591,7 +591,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             };
 
             var mergedConfigurationSelector = this.BuildMergedConfigurationSelector(data);
-            var data2 = ModelProxy.Create(data, this.LookForFamiliesInLinkedModels);
+            var modelProxy = ModelProxy.Create(data, this.LookForFamiliesInLinkedModels);
             var categories = new List<Category>();
             // create spaces
             var structure = new List<MatchedInstancesInRoomContainer<RevitInstance, RevitArticle, RevitSpatialElement>>();
@@ -622,7 +622,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // first type of the first row stands for the whole article group.
                 foreach (var rowGroup in rowsInSameRoomVm.Where(row => null != row.Article && null != row.TypeIds && row.TypeIds.Any()).GroupBy(row => row.Article.Id))
                 {
-                    var revitArticle = data2.Retrieve(rowGroup.First().TypeIds.First());
+                    var revitArticle = modelProxy.Retrieve(rowGroup.First().TypeIds.First());
 
                     if (revitArticle.HasValue)
                     {
@@ -642,7 +642,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         foreach (var rowVm in rowGroup)
                         {
                             IMatchedAggregatedOccurrence<RevitInstance> matched = GetMatchedInstances(
-                                rowVm, data2,
+                                rowVm, modelProxy,
                                 InstanceAttributeConfiguration,
                                 mergedConfigurationSelector);
 
@@ -663,7 +663,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 var addOrUpdateArticles = new MatchedInstancesByArticleContainer<RevitInstance, RevitArticle>(instancesToSync)
                 {
                     InstancesOfUnmatchedArticles = syncMode.HasFlag(SyncOccurrencesModes.CreateNewArticleWithProperties)
-                        ? rowsInSameRoomVm.Where(row => null == row.Article).SelectMany(row => GroupInstancesByArticle(row, data2))
+                        ? rowsInSameRoomVm.Where(row => null == row.Article).SelectMany(row => GroupInstancesByArticle(row, modelProxy))
                         : Enumerable.Empty<InstancesGroupedByArticle<RevitInstance, RevitArticle>>(),
 
                     OccurrencesOfUnmatchedArticles = syncMode.HasFlag(SyncOccurrencesModes.PlanInGaltenix)
