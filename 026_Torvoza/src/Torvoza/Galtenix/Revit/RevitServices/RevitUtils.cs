@@ -1017,15 +1017,15 @@ namespace Torvoza.Galtenix.Revit.RevitServices
             // once and not again below.
             categories = categories.EnumeratedAndVerified("categories");
             var filterCategory = new ElementIsElementTypeFilter();
-            var filterList1 = categories.Select(category => new ElementCategoryFilter(category.Id)).OfType<ElementFilter>().DefaultIfEmpty(filterCategory).ToList();
+            var categoryFilters = categories.Select(category => new ElementCategoryFilter(category.Id)).OfType<ElementFilter>().DefaultIfEmpty(filterCategory).ToList();
             // LogicalOrFilter needs a non-empty list. DefaultIfEmpty makes sure there is at least
             // one filter.
-            var categoryFilter = new LogicalOrFilter(filterList1);
+            var categoryFilter = new LogicalOrFilter(categoryFilters);
             var typeFilter = new ElementIsElementTypeFilter();
 
-            var filterList2 = new LogicalAndFilter(typeFilter, categoryFilter);
+            var typeAndCategoryFilter = new LogicalAndFilter(typeFilter, categoryFilter);
 
-            ElementFilter finalFilter = filterList2;
+            ElementFilter finalFilter = typeAndCategoryFilter;
 
             // Materials are not element types, so without this OR they would be filtered out.
             var materialCategory = doc.Settings.Categories[BuiltInCategory.OST_Materials];
