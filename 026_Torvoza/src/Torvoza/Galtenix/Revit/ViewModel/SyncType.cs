@@ -899,7 +899,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 schemaIndex = analysisManager.RegisterResult(schema);
             }
 
-            var boundingBox2 = room.get_BoundingBox(viewPlan);
+            var roomBoundingBox = room.get_BoundingBox(viewPlan);
 
             GeometryElement shell;
 
@@ -916,7 +916,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 throw new System.NotSupportedException("Can only create key plan for room or space");
             }
 
-            if (null != shell && boundingBox2 != null)
+            if (null != shell && roomBoundingBox != null)
             {
                 foreach (var obj in shell)
                 {
@@ -925,7 +925,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     {
                         foreach (Face face in solid.Faces)
                         {
-                            int spatialFieldId = analysisManager.AddSpatialFieldPrimitive(face, boundingBox2.Transform);
+                            int spatialFieldId = analysisManager.AddSpatialFieldPrimitive(face, roomBoundingBox.Transform);
 
                             IList<UV> uvPts = new List<UV>();
                             BoundingBoxUV bb = face.GetBoundingBox();
