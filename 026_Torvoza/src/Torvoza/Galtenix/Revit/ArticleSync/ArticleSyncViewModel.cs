@@ -468,13 +468,13 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
               throw new ArgumentException("Unable to set clasification value. Must set classification type to classification entry.");
             }
 
-            var articleMapper2 = LegacyItemPropertyMapperFactory.Create<Domain.Article>();
-            var extraClassificationProperties = classifications.Select(classificationEntry => articleMapper2.GetExtraRelatedPropertyDefinition<ClassificationEntry>(classificationEntry.ClassificationType.Id)).ToList();
+            var legacyArticleMapper = LegacyItemPropertyMapperFactory.Create<Domain.Article>();
+            var extraClassificationProperties = classifications.Select(classificationEntry => legacyArticleMapper.GetExtraRelatedPropertyDefinition<ClassificationEntry>(classificationEntry.ClassificationType.Id)).ToList();
             builder.Reload(articleToCreate, extraClassificationProperties);
 
             foreach(var classificationEntry in classifications)
             {
-              var classificationProperty = articleMapper2.GetExtraRelatedPropertyDefinition<ClassificationEntry>(classificationEntry.ClassificationType.Id);
+              var classificationProperty = legacyArticleMapper.GetExtraRelatedPropertyDefinition<ClassificationEntry>(classificationEntry.ClassificationType.Id);
 
               // Changing the number-giving classification clears RunNo so that a new number can be
               // assigned.
