@@ -171,10 +171,10 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 OccurrencesColumnTitle = "# " + Language.GetLang("LANG_OCCURRENCES"),
             };
 
-            var result2 = messageBox.ShowDialog(new ListResultDialog() { DataContext = vm });
+            var dialogResult = messageBox.ShowDialog(new ListResultDialog() { DataContext = vm });
             // ShowDialog returns a nullable bool; closing the dialog gives null, which does not
             // delete.
-            if (result2 == true)
+            if (dialogResult == true)
             {
                 // The delete reuses the same FROM and WHERE parts and parameters as the preview,
                 // so it removes exactly the occurrences the user saw counted.
