@@ -249,10 +249,10 @@ using Infrastructure.ORM.Attribute;
                         return result.HasValue;
                     case FamilyFileType.Material:
                         var materialImporter = new MaterialFileImporter(new MaterialModelProvider(config), data, observer);
-                        var result2 = materialImporter.Import(fullFileName, article);
-                        importedElements = new[] { result2.IfNotOK(error => { observer.OnNext(error); return null; }) };
+                        var materialResult = materialImporter.Import(fullFileName, article);
+                        importedElements = new[] { materialResult.IfNotOK(error => { observer.OnNext(error); return null; }) };
                         importedElements = importedElements.IgnoreNulls().ToList();
-                        return result2.HasValue;
+                        return materialResult.HasValue;
                 }
 
                 throw new Frontend.Infrastructure.GaltenixException("Unknown file type. Expected source file types when importing Family stored in galteNix are: .rfa or .rvt.");
