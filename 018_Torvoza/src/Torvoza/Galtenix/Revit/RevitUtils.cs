@@ -290,7 +290,7 @@ namespace Torvoza.Galtenix.Revit {
                 }
             }
             
-            var bind1 = BindSharedParameters(toBind, category, doc, bindingType);
+            var rebound = BindSharedParameters(toBind, category, doc, bindingType);
 
             // Only names with no existing definition of this binding kind are created; names that
             // exist are either rebound above or returned as they are.
@@ -301,7 +301,7 @@ namespace Torvoza.Galtenix.Revit {
             // more than one path is returned once, provided the definition type compares equal.
             return 
                 BindSharedParameters(created, category, doc, bindingType)
-                .Union(bind1)
+                .Union(rebound)
                 .Union(output);
         }
 
