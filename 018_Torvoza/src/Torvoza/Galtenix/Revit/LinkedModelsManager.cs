@@ -222,7 +222,7 @@ namespace Torvoza.Galtenix.Revit
                         continue;
                     }
 
-                    var data1 = new LinkedModelData(linkedDoc, info);
+                    var linkedModelData = new LinkedModelData(linkedDoc, info);
 
                     // get the instances associated with the link
                     foreach (Element e in initialInstancesList)
@@ -238,10 +238,10 @@ namespace Torvoza.Galtenix.Revit
                         // match that link too.
                         if (revitLink.Name.StartsWith("{0} : ".FormatWith(info.Name)))
                         {
-                            data1.AddLinkedModelInstance(revitLink.Name, revitLink.GetTransform());
+                            linkedModelData.AddLinkedModelInstance(revitLink.Name, revitLink.GetTransform());
                         }
                     }
-                    result.Add(data1);
+                    result.Add(linkedModelData);
                 }
             }
 
