@@ -29,13 +29,13 @@ namespace Integration.Import.Executors
         {
             Occurrence occ = service.AddOccurrence(cmd.ArticleId, cmd.Quantity);
 
-            var occ2 = manager.RefetchItems(new[] {occ})
+            var refetchedOccurrence = manager.RefetchItems(new[] {occ})
                               .Select(x => x.Value)
                               .FirstOrDefault();
 
             // A failed refetch turns into a failed result rather than an exception, so the
             // pipeline can report it with the article and quantity.
-            if (occ2 == null || occ2.IsEmpty())
+            if (refetchedOccurrence == null || refetchedOccurrence.IsEmpty())
             {
                 string errorDescription = string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_RELOAD_THE_OCCURRENCE"), 
                     cmd.ArticleId, cmd.Quantity);
@@ -55,7 +55,7 @@ namespace Integration.Import.Executors
                 {
                     new OccurrenceCreated
                     {
-                        OccurrenceId = occ2
+                        OccurrenceId = refetchedOccurrence
                     }
                 }
             };
