@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
         private static IStorageAnyOccurrence CreateStorage(IRevitCommandData data) {
             User user = ProjectBase.CurrentInstance.CurrentUser;
 
-            // The template resolver expects TemplateOccurrenceContainer items, and dummyResolver2
+            // The template resolver expects TemplateOccurrenceContainer items, and occurrenceResolver
             // expects OccurrenceSyncItem. Giving either the wrong kind makes its cast throw.
             var dummyResolver = Resolver.Dummy<IAmPlannedOccurrence, TemplateOccurrence>(x => ((TemplateOccurrenceContainer)x).Source);
             SqlExecuter sqlExecutor = new SqlExecuter(ErrorHandling.Dialog);
@@ -197,7 +197,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
             var instanceReader = new ReaderOccurrence(readerOccurrence);
             var readerOccurrenceTemplate = mapBuilderFactory.Get<TemplateOccurrence>();
 
-            var dummyResolver2 = Resolver.Dummy<IAmPlannedOccurrence, Occurrence>(x => ((OccurrenceSyncItem)x).Source);
+            var occurrenceResolver = Resolver.Dummy<IAmPlannedOccurrence, Occurrence>(x => ((OccurrenceSyncItem)x).Source);
             var mapperOccurrence = ItemPropertyMapperFactory.Create<Occurrence>();
             var mapperTemplate = ItemPropertyMapperFactory.Create<TemplateOccurrence>();
             var translatorTemplateConfig = new TemplateOccurrenceConfigurationTranslator(mapperTemplate);
@@ -207,7 +207,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
 
             var storageOccurrence = new StorageOccurrence(
                 instanceReader,
-                dummyResolver2,
+                occurrenceResolver,
                 createOccurrenceService,
                 serviceAddToRoom,
                 readerOccurrence,
