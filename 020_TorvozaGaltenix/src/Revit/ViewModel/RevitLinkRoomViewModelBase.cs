@@ -585,14 +585,14 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
 
                     var revitAreas = RevitUtils.GetRevitElements<Area>(RevitObjectFilter.RevitObjectFilterType.AllInSchedule, data);
                     foreach (var revitArea in revitAreas) {
-                        var roomEl2 = new RevitSpatialElement(revitArea);
+                        var areaEl = new RevitSpatialElement(revitArea);
                         var keyValue = RevitUtils.GetElementKeyValueAsString(
                             data.Document,
                             revitArea,
                             config.ExternalAttributeKeyDefinition);
 
                         if (keyValue == key && revitArea.Id != revitRoom.Id) {
-                            elements.Add(roomEl2);
+                            elements.Add(areaEl);
                         }
                     }
 
