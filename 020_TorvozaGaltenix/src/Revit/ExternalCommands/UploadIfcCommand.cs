@@ -259,9 +259,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 // The item number attribute id comes from the Article property mapper rather than
                 // a literal. Either it or bim_id is enough.
                 string funcNoStringId = ItemPropertyMapperFactory.Create<Article>().GetProperty(x => x.Number).StringId;
-                var funcNoAe2 = atae.Elements.FirstOrDefault(e => e.GaltenixAttributeDefinition.StringId == funcNoStringId);
+                var itemNumberAe = atae.Elements.FirstOrDefault(e => e.GaltenixAttributeDefinition.StringId == funcNoStringId);
                 var bimIdAe = atae.Elements.FirstOrDefault(e => e.GaltenixAttributeDefinition.StringId == "bim_id");
-                if (funcNoAe2 == null && bimIdAe == null)
+                if (itemNumberAe == null && bimIdAe == null)
                 {
                     message +=
                         Language.Language.GetLang("LANG_NEITHER_ITEM_NUMBER_OR_BIM_ID_IS_PART_OF_THE_ITEM_CONFIGURATION") +
