@@ -1087,10 +1087,10 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 		private void Sync(ILinkedItem<RevitElementType, Article> item) {
 			var externalElementType = new RevitElementType(item.ExternalElement.RevitElement);
 			var configMerged = multiConfigState.GetMergedConfig(item.ExternalElement);
-			var manager1 = new RevitElementTypeSyncManager(configMerged);
+			var manager = new RevitElementTypeSyncManager(configMerged);
 			var itemToSync = ReloadDependentAttributes(item.GaltenixItem);
 
-			manager1.SyncItemData(itemToSync, externalElementType, pushToExternalApplication: !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), pushToGaltenix: false);
+			manager.SyncItemData(itemToSync, externalElementType, pushToExternalApplication: !item.GaltenixItem.IsReadOnly(ProjectBase.CurrentInstance.CurrentUser), pushToGaltenix: false);
 		}
 
 		private void ShowConfiguration(
