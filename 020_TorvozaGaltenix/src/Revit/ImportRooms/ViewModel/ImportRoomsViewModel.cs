@@ -415,8 +415,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
         {
             IList<object> paramList = (IList<object>)parameter;
             // The second parameter item must be a boxed bool, or the cast throws.
-            bool value = (bool)paramList[1];
-            return value;
+            return (bool)paramList[1];
         }
         #endregion
 
