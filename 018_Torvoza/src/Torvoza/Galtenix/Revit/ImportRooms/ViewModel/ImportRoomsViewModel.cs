@@ -407,8 +407,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
         {
             var arr = (IList<object>)parameter;
             // The cast throws if the second item is not a boolean.
-            var part2 = (bool)arr[1];
-            return part2;
+            return (bool)arr[1];
         }
         #endregion
 
