@@ -385,9 +385,9 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.ViewModel
             // The cast throws if the parameter is not a list. A first item that is not enumerable
             // gives an empty result, and items of other types are ignored.
             var arr = (IList<object>)parameter;
-            var part1 = arr[0];
+            var firstItem = arr[0];
 
-            var enumerableRoomViewModels = part1 as System.Collections.IEnumerable;
+            var enumerableRoomViewModels = firstItem as System.Collections.IEnumerable;
 
             if (enumerableRoomViewModels == null)
                 return roomViewModels;
