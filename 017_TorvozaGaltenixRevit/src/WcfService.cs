@@ -192,7 +192,7 @@ namespace Torvoza.Galtenix.Revit
                 var linkedExternalArticle = articleWrapper.Linked[0];
                 // An article can be linked to several Revit types. When ExternalElements is null,
                 // the single ExternalElement is used, and null entries are dropped.
-                var linkedExternalArticles2 = (linkedExternalArticle.ExternalElements ?? new[] { linkedExternalArticle.ExternalElement }).IgnoreNulls().Select(externalArticle => externalArticle.RevitElement);
+                var linkedSymbols = (linkedExternalArticle.ExternalElements ?? new[] { linkedExternalArticle.ExternalElement }).IgnoreNulls().Select(externalArticle => externalArticle.RevitElement);
                 
                 var externalConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentOccurrenceAttributeConfiguration(commandData);
                 // Without a key attribute definition the occurrence matching cannot pair instances
@@ -216,7 +216,7 @@ namespace Torvoza.Galtenix.Revit
                 IEnumerable<RoomArticleOccurrence> unmatchedOccurrences;
                 // Only instances whose type counts as equal to one of the article's linked types
                 // are matched. Unmatched instances and occurrences are ignored.
-                var matchedOccurrences = syncManager.MatchGroupOfOccurrences(roomExternals.Where(instance => linkedExternalArticles2.Contains(instance.Symbol, comparer)).Select(instance => new RevitInstance(instance, commandData)), orccurencesOnArticle, out unmatchedInstances, out unmatchedOccurrences).ToList();
+                var matchedOccurrences = syncManager.MatchGroupOfOccurrences(roomExternals.Where(instance => linkedSymbols.Contains(instance.Symbol, comparer)).Select(instance => new RevitInstance(instance, commandData)), orccurencesOnArticle, out unmatchedInstances, out unmatchedOccurrences).ToList();
 
                 // quantityId is boxed and compared with Equals, so this matches only when the
                 // attribute value is a boxed int with the same value. A long or string value never
