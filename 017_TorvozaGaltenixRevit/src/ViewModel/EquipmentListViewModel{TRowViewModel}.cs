@@ -780,10 +780,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 {
 	                // The family is saved to a temporary .rfa file and closed before upload, so
 	                // the upload reads a finished file.
-	                var doc1 = doc.EditFamily(family);
+	                var familyDocument = doc.EditFamily(family);
 	                var fileName = Utils.TempFile("rfa");
-	                doc1.SaveAs(fileName);
-	                doc1.Close();
+	                familyDocument.SaveAs(fileName);
+	                familyDocument.Close();
 	                occ.Article.UploadFamilyFile(fileName, family.Name, this);
 	                try
 	                {
