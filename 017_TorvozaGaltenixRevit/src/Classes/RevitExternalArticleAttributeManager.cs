@@ -170,8 +170,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             // the same name give two entries with the same id.
             foreach (Definition definition in definitions)
             {
-			    var result2 = new RevitExternalAttributeDefinition(definition);
-			    result.Add(result2);
+			    result.Add(new RevitExternalAttributeDefinition(definition));
             }
 
             return result;
