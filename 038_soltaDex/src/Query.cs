@@ -788,10 +788,10 @@ namespace soltaDex
                 else if (lArgument.GetType().Name == "Int64[]" | lArgument.GetType().Name == "Int32[]" | lArgument.GetType().Name == "Object[]")
                 {
                     P28Arguments = P28Arguments + "<aggregate-wrapper" + ArgPosAttr + ">";
-                    foreach (Object currentLArgument1 in ((IEnumerable)lArgument))
+                    foreach (Object element in ((IEnumerable)lArgument))
                     {
-                        object lArgument1 = currentLArgument1;
-                        ConvertArgument(ref lArgument1, ref ChildArgCounter, ref P28Arguments);
+                        object elementArgument = element;
+                        ConvertArgument(ref elementArgument, ref ChildArgCounter, ref P28Arguments);
                     }
                     P28Arguments += "</aggregate-wrapper>\r\n";
                 }
@@ -996,10 +996,10 @@ namespace soltaDex
                     if (lArgument.GetType().BaseType.Name == "Array")
                     {
                         P28Arguments = P28Arguments + "<aggregate-wrapper" + ArgPosAttr + ">";
-                        foreach (Object currentLArgument2 in ((IEnumerable)lArgument))
+                        foreach (Object element in ((IEnumerable)lArgument))
                         {
-                            object lArgument1 = currentLArgument2;
-                            ConvertArgument(ref lArgument1, ref ChildArgCounter, ref P28Arguments);
+                            object elementArgument = element;
+                            ConvertArgument(ref elementArgument, ref ChildArgCounter, ref P28Arguments);
                         }
                         P28Arguments += "</aggregate-wrapper>\r\n";
                     }
