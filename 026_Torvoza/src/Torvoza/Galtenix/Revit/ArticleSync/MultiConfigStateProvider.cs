@@ -35,11 +35,11 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 		{
 			// Materialised once so the state and its helpers do not reload the repository on each
 			// enumeration.
-			var tmp = itemAttributeConfigurationRepository.LoadAttributeConfigurations().ToList();
+			var attributeConfigurations = itemAttributeConfigurationRepository.LoadAttributeConfigurations().ToList();
 			// A new attribute loader is built per call because it depends on the given external
 			// manager.
 			var getAttributesImpl = new GetConfigAttributesToLoad(configBuilder, groupFactory, externalManager);
-			return new MultiConfigState(categoryAttributeConfigurationProvider, externalManager, configBuilder, groupFactory, getAttributesImpl, tmp, configSelection);
+			return new MultiConfigState(categoryAttributeConfigurationProvider, externalManager, configBuilder, groupFactory, getAttributesImpl, attributeConfigurations, configSelection);
 		}
 	}
 }
