@@ -178,8 +178,8 @@ namespace Torvoza.Galtenix.Revit.RevitServices
 		    // folder becomes the application-wide setting. This setting outlasts this call.
 		    if (string.IsNullOrEmpty(app.SharedParametersFilename))
 		    {
-			    var tmp = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			    var filename = $"{tmp}\\RoomScheduleSharedParameters.txt";
+			    var appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+			    var filename = $"{appDataFolder}\\RoomScheduleSharedParameters.txt";
 			    if (!File.Exists(filename))
 			    {
 				    // OpenSharedParameterFile needs the file to exist. An empty file is created
