@@ -138,13 +138,13 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel.PropertyProviders
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
                 // Save and clear current selection
-                var tmp = ui.ActiveUIDocument.Selection.GetElementIds();
+                var savedSelection = ui.ActiveUIDocument.Selection.GetElementIds();
                 ui.ActiveUIDocument.Selection.SetElementIds(new List<ElementId>());
 
                 imageUploader.Value.Upload(ExternalItem, Item);
 
                 // Restore selection
-                ui.ActiveUIDocument.Selection.SetElementIds(tmp);
+                ui.ActiveUIDocument.Selection.SetElementIds(savedSelection);
             }, null, null, false);
         }
     }
