@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             var syncer = new RevitArticleSyncManager(ArticleAttributeConfiguration);
             // The match runs over the whole planned article list against the model types; its
             // linked pairs and planned-only articles feed the merge below.
-            var flag = syncer.SyncMatch(articles, list, data, false);
+            var matchResult = syncer.SyncMatch(articles, list, data, false);
             Func<ElementType, string> getKeyValue = type => syncer.GetElementKeyValueAsString(new RevitArticle(type, false), ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
 
             // Each entry becomes ((modelled type, external key value), modelled instances); any
@@ -59,10 +59,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // The first part pairs each matched article with its model element; the second part
             // lists planned articles with no model counterpart.
             var articleTypes = Tuple.Create(
-                                flag.Linked.Select(x => Tuple.Create<IAmPlannedArticle, ModelledItem>(x.GaltenixItem, ModelledItemFactory.Create(x.ExternalElement.RevitElement, data.Document.PathName).IfNotOK(error => {
+                                matchResult.Linked.Select(x => Tuple.Create<IAmPlannedArticle, ModelledItem>(x.GaltenixItem, ModelledItemFactory.Create(x.ExternalElement.RevitElement, data.Document.PathName).IfNotOK(error => {
                                                     throw new ApplicationException(error);
                                          }))),
-                                flag.AllOnlyGaltenix.Select<IAmPlannedArticleInAddOn, IAmPlannedArticle>(a => a));
+                                matchResult.AllOnlyGaltenix.Select<IAmPlannedArticleInAddOn, IAmPlannedArticle>(a => a));
 
             // Types with no key value are grouped under an empty string, so they all share one
             // lookup bucket instead of being dropped.
