@@ -63,16 +63,16 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public bool Link(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            Occurrence occurrence1 = this.resolver.Resolve(occurrence);
+            Occurrence resolvedOccurrence = this.resolver.Resolve(occurrence);
             // If writing key data fails, nothing else is stored and false is returned.
-            var flag = ((Integration.Desktop.SyncDataManagerBase<Occurrence>)this.syncManager).WriteKeyData(occurrence1, instance, null, null);
-            if (!flag)
+            var keyDataWritten = ((Integration.Desktop.SyncDataManagerBase<Occurrence>)this.syncManager).WriteKeyData(resolvedOccurrence, instance, null, null);
+            if (!keyDataWritten)
                 return false;
             // Only for users with limited permission is the instance's IFC GUID stored in the
             // database, derived from the Revit element UniqueId; the instance must therefore be a
             // RevitInstance.
-            if (occurrence1.Article.UserPermission.HasLimitedPermission())
-                this.ifcGuidPersister.StoreInDb(occurrence1.Id, new string[1]
+            if (resolvedOccurrence.Article.UserPermission.HasLimitedPermission())
+                this.ifcGuidPersister.StoreInDb(resolvedOccurrence.Id, new string[1]
                 {
                     Infrastructure.Integration.IfcGuid.RevitElementUniqueIdToIfcGuid(((RevitInstance) instance).UniqueId)
                 });
