@@ -104,8 +104,8 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public bool Link(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            TemplateOccurrence occurrence1 = this.resolver.Resolve(occurrence);
-            var flag = ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(occurrence1, (Integration.Concepts.Model.IExternalItem)instance, null, null);
+            TemplateOccurrence resolvedOccurrence = this.resolver.Resolve(occurrence);
+            var flag = ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(resolvedOccurrence, (Integration.Concepts.Model.IExternalItem)instance, null, null);
             return flag;
         }
 
