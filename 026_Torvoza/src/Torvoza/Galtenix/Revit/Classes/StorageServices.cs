@@ -105,8 +105,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         public bool Link(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
             TemplateOccurrence resolvedOccurrence = this.resolver.Resolve(occurrence);
-            var flag = ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(resolvedOccurrence, (Integration.Concepts.Model.IExternalItem)instance, null, null);
-            return flag;
+            return ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(resolvedOccurrence, (Integration.Concepts.Model.IExternalItem)instance, null, null);
         }
 
         public void Unlink(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
