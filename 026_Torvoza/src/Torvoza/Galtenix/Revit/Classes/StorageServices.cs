@@ -81,7 +81,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 
         public void Unlink(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            ((Integration.Desktop.SyncDataManagerBase<Occurrence>)this.syncManager).Unlink(this.resolver.Resolve(occurrence), (Integration.Concepts.Model.IExternalItem)instance, false);
+            ((Integration.Desktop.SyncDataManagerBase<Occurrence>)this.syncManager).Unlink(this.resolver.Resolve(occurrence), instance, false);
         }
     }
 
@@ -105,12 +105,12 @@ namespace Torvoza.Galtenix.Revit.Classes
         public bool Link(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
             TemplateOccurrence resolvedOccurrence = this.resolver.Resolve(occurrence);
-            return ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(resolvedOccurrence, (Integration.Concepts.Model.IExternalItem)instance, null, null);
+            return ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).WriteKeyData(resolvedOccurrence, instance, null, null);
         }
 
         public void Unlink(AddIns.IAmPlannedOccurrence occurrence, Integration.Concepts.Model.IExternalItem instance)
         {
-            ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).Unlink(this.resolver.Resolve(occurrence), (Integration.Concepts.Model.IExternalItem)instance, false);
+            ((Integration.Desktop.SyncDataManagerBase<TemplateOccurrence>)this.syncManager.Value).Unlink(this.resolver.Resolve(occurrence), instance, false);
         }
     }
 }
