@@ -455,12 +455,12 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
             BoolAttribute exportable = (BoolAttribute)parametricObject.GetAttribute(ATTRIBUTE_TYPE.ATTRIBUTE_TYPE_BOOL, "Exportable");
             if (exportable != null && exportable.GetValue())
             {
-                Evrevel.Enterprise.Manager.Plugins.Ifc.Attributes.Attribute tmp = parametricObject.GetAttribute(ATTRIBUTE_TYPE.ATTRIBUTE_TYPE_STRING, "ObjectType");
-                Evrevel.Enterprise.Manager.Plugins.Ifc.Attributes.Attribute tmp2 = parametricObject.GetAttribute(ATTRIBUTE_TYPE.ATTRIBUTE_TYPE_STRING, "GlobalId");
-                if (tmp != null && tmp2 != null)
+                Evrevel.Enterprise.Manager.Plugins.Ifc.Attributes.Attribute objectTypeAttribute = parametricObject.GetAttribute(ATTRIBUTE_TYPE.ATTRIBUTE_TYPE_STRING, "ObjectType");
+                Evrevel.Enterprise.Manager.Plugins.Ifc.Attributes.Attribute globalIdAttribute = parametricObject.GetAttribute(ATTRIBUTE_TYPE.ATTRIBUTE_TYPE_STRING, "GlobalId");
+                if (objectTypeAttribute != null && globalIdAttribute != null)
                 {
-                    String type = ((StringAttribute)tmp).GetString();
-                    String guid = ((StringAttribute)tmp2).GetString();
+                    String type = ((StringAttribute)objectTypeAttribute).GetString();
+                    String guid = ((StringAttribute)globalIdAttribute).GetString();
                     if (fullLog)
                     {
                         Evrevel.Enterprise.Manager.Common.Logger.Message("Processing {0} to Db.", guid);
