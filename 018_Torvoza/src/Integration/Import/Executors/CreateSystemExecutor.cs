@@ -28,11 +28,11 @@ namespace Integration.Import.Executors
         {
             var sys = service.CreateNewEmpty();
 
-            PlannedSystemId sys2 = manager.RefetchItems(sys.Yield())
+            PlannedSystemId refetchedSystem = manager.RefetchItems(sys.Yield())
                                           .Select(x => x.Value)
                                           .FirstOrDefault();
 
-            if (sys2 == null || sys2.IsEmpty())
+            if (refetchedSystem == null || refetchedSystem.IsEmpty())
             {
                 string errorDescription = string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_RELOAD_THE_SYSTEM"), 
                     cmd);
@@ -51,7 +51,7 @@ namespace Integration.Import.Executors
                                 {
                                     new SystemCreated
                                     {
-                                        SystemId = sys2
+                                        SystemId = refetchedSystem
                                     }
                                 }
                    };
