@@ -324,12 +324,12 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 							var occurrences = occurrenceBuilder.GetRoomArticleOccurrences(galtenixRoom, options, occurrenceAttributesToLoad);
 							
 							Document doc = o.ActiveUIDocument.Document;
-							Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData data2 = new Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData(doc);
+							Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData idlingData = new Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData(doc);
 							
 							// The document is read again from the idling callback instead of
 							// reusing the one captured by Run, because each task runs later in its
 							// own Revit idling context.
-							var revitEquipment = GetRevitEquipment(room.ExternalElement.RevitElement, data2);
+							var revitEquipment = GetRevitEquipment(room.ExternalElement.RevitElement, idlingData);
 							
 							// A null result ends this room only; the tasks for the other rooms
 							// still run.
@@ -359,13 +359,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			(
 				(o) =>
 		    {
-			    Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData data2 = new Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData(o.ActiveUIDocument.Document);
+			    Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData idlingData = new Torvoza.Galtenix.Revit.Classes.RevitIdelingCommandData(o.ActiveUIDocument.Document);
 			    this.ProgressText = "Getting Revit Family symbols.";
 			    var articleDbAttribs = new System.Collections.ObjectModel.Collection<Torvoza.Galtenix.Classes.Item.DbAttributeDefinition>();
 			    articleDbAttribs.AddUnique(this.ArticleAttributeConfiguration.GaltenixAttributeKeyDefinition);
 			    articleDbAttribs.AddUnique(this.ArticleAttributeConfiguration.GaltenixAttributeManager.GetAttributeDefinition("article_id"));
 			    var articles = CSProject.CurrentInstance.ArticleBuilder.GetItems(articleDbAttribs);
-			    GetMissingFamilySymbols(this.Equipment.Cast<ModelEquipmentViewModel>(), articles, data2);
+			    GetMissingFamilySymbols(this.Equipment.Cast<ModelEquipmentViewModel>(), articles, idlingData);
 			    // The bulk commands are re-evaluated only after loading has finished, because
 			    // whether they can run depends on the fully merged list.
 			    this.UpdateAllGaltenixCommand.RaiseCanExecuteChanged();
