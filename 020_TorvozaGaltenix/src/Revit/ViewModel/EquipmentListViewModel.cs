@@ -566,13 +566,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 {
                     container.MatchedArticlesContent.ForEach(preview.Add);
 
-                    var match1 = new SimpleMatchedAggregatedOccurrence()
+                    var unmatchedContent = new SimpleMatchedAggregatedOccurrence()
                     {
                         UnmatchedInstances = container.InstancesOfUnmatchedArticles.SelectMany((groupOfInstances) => groupOfInstances).Count(),
                         UnmatchedOccurrences = container.OccurrencesOfUnmatchedArticles.SelectMany((groupOfOccurrences) => groupOfOccurrences)
                     };
 
-                    preview.Add(match1);
+                    preview.Add(unmatchedContent);
                 }
 
                 // The user is asked only when the preview expects a change; a "No" returns false,
