@@ -18,12 +18,12 @@ namespace Evrevel.Enterprise.Private.Parametric
 		public PNavigationMode(Model model, EnterpriseInstance enterpriseInstance)
             : base(enterpriseInstance, -1)
         {
-			IntPtr ptrRaw = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "SelectTool");
-			_selectObjectTool = ptrRaw != IntPtr.Zero ? new PSelectObjectTool(ptrRaw, enterpriseInstance, model) : null;
-			IntPtr ptrRaw2 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "MeasurementTool");
-			_measurementTool = ptrRaw2 != IntPtr.Zero ? new PMeasurementTool(ptrRaw2, enterpriseInstance, model) : null;
-			IntPtr ptrRaw3 = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "ZoomWindowTool");
-			_zoomWindowTool = ptrRaw3 != IntPtr.Zero ? new PZoomWindowTool(ptrRaw3, enterpriseInstance, model) : null;
+			IntPtr selectToolPtr = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "SelectTool");
+			_selectObjectTool = selectToolPtr != IntPtr.Zero ? new PSelectObjectTool(selectToolPtr, enterpriseInstance, model) : null;
+			IntPtr measurementToolPtr = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "MeasurementTool");
+			_measurementTool = measurementToolPtr != IntPtr.Zero ? new PMeasurementTool(measurementToolPtr, enterpriseInstance, model) : null;
+			IntPtr zoomWindowToolPtr = Native.Enterprise_GetToolById(enterpriseInstance.VerifiedPtr, "ZoomWindowTool");
+			_zoomWindowTool = zoomWindowToolPtr != IntPtr.Zero ? new PZoomWindowTool(zoomWindowToolPtr, enterpriseInstance, model) : null;
         }
 		
 		/// <summary>
