@@ -484,20 +484,20 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                     db.AddPlantItem(plantItem);
                     db.AddAttribute(new Attribute("Name", "string", task.Name, plantItem.PlantItemId));
                     
-                    int id = BinaryGeometryExporter.ExportToBufferExt(idx,plantItem.XmpId, plantItem.XmpId);
-                    if (id != -1)
+                    int faceSetId = BinaryGeometryExporter.ExportToBufferExt(idx,plantItem.XmpId, plantItem.XmpId);
+                    if (faceSetId != -1)
                     {
                         ifsCounter++;
-                        db.UpdatePlantItemGeometryAssociation(id, plantItem.XmpId, modelId);
+                        db.UpdatePlantItemGeometryAssociation(faceSetId, plantItem.XmpId, modelId);
                     }
 
-                    int id2 = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)its, plantItem.XmpId, plantItem.XmpId);
-                    if (id2 != -1)
+                    int triangleSetId = BinaryGeometryExporter.ExportToBufferExt((X3DComposedGeometryNode)its, plantItem.XmpId, plantItem.XmpId);
+                    if (triangleSetId != -1)
                     {
                         itsCounter++;
-                        // id can still be -1 here if the face set export failed, in which case the
+                        // faceSetId can still be -1 here if the face set export failed, in which case the
                         // triangle set is recorded without a face set.
-                        db.UpdatePlantItemGeometryAssociationExt(id2, id, plantItem.XmpId, modelId);
+                        db.UpdatePlantItemGeometryAssociationExt(triangleSetId, faceSetId, plantItem.XmpId, modelId);
                     }
                 }
             }
