@@ -860,7 +860,7 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                 // The generator holds two rows of four values: the S plane and the T plane.
                 // Horizontal types project onto X and Y, all others onto X and Z.
                 TextureCoordinateGenerator coordinateGenerator = this.CreateTextureCoordinateGenerator(isHorizontal);
-                Vec3d vec2 = new Vec3d();
+                Vec3d direction = new Vec3d();
                 Vec3d offset = new Vec3d();
                 // The origin is mapped through the same placement and scale as the points, giving
                 // the translation part. Subtracting it from each row below leaves only the
@@ -877,18 +877,18 @@ namespace Evrevel.Enterprise.Manager.Plugins.Ifc
                     {
                         break;
                     }
-                    vec2.X = coordinateGenerator.Parameter[k + 0];
-                    vec2.Y = coordinateGenerator.Parameter[k + 1];
-                    vec2.Z = coordinateGenerator.Parameter[k + 2];
+                    direction.X = coordinateGenerator.Parameter[k + 0];
+                    direction.Y = coordinateGenerator.Parameter[k + 1];
+                    direction.Z = coordinateGenerator.Parameter[k + 2];
                     if (noMapping == true)
                     {
-                        vec2 = vec2 * IFCPlacementMatrix;
+                        direction = direction * IFCPlacementMatrix;
                     }
-                    vec2 = vec2 * (lengthConversionFactor / 1000.0f);
-                    vec2 = vec2 - offset;
-                    coordinateGenerator.Parameter[k + 0] = (float)vec2.X;
-                    coordinateGenerator.Parameter[k + 1] = (float)vec2.Y;
-                    coordinateGenerator.Parameter[k + 2] = (float)vec2.Z;
+                    direction = direction * (lengthConversionFactor / 1000.0f);
+                    direction = direction - offset;
+                    coordinateGenerator.Parameter[k + 0] = (float)direction.X;
+                    coordinateGenerator.Parameter[k + 1] = (float)direction.Y;
+                    coordinateGenerator.Parameter[k + 2] = (float)direction.Z;
                 }
                 resultITS.TexCoord = coordinateGenerator;
                 
