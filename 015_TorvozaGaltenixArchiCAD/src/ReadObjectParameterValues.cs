@@ -45,9 +45,9 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
         {
             List<IFCAttributeHeader> allIfcAttributes = readIfcAttributes.ReadAllIFCAttributes(elementGuid).ToList();
             List<ParameterValue> ifcAttrParamValues = TakeValuesOfRequestedIFCAttributes(ifcAttributeDescriptors, allIfcAttributes).ToList();
-            foreach (ParameterValue element2 in ifcAttrParamValues)
+            foreach (ParameterValue parameterValue in ifcAttrParamValues)
             {
-                yield return element2;
+                yield return parameterValue;
             }
         }
 
@@ -57,9 +57,9 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
         {
             List<IFCPropertyHeader> allIfcProperties = readIfcProperties.ReadAllIFCProperties(elementGuid).ToList();
             List<ParameterValue> ifcPropertyParamValues = TakeValuesOfRequestedIFCProperties(ifcPropertyDescriptors, allIfcProperties).ToList();
-            foreach (ParameterValue element2 in ifcPropertyParamValues)
+            foreach (ParameterValue parameterValue in ifcPropertyParamValues)
             {
-                yield return element2;
+                yield return parameterValue;
             }
         }
 
