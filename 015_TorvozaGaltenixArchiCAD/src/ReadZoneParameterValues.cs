@@ -89,9 +89,9 @@ public class ReadZoneParameterValues : ICanReadElementParameterValues
         if (remainingParameterDescrs.Any())
         {
             var remainingParamValues = ReadRemainingParameterValues(elementGuid, remainingParameterDescrs).ToList();
-            foreach (ParameterValue element2 in remainingParamValues)
+            foreach (ParameterValue parameterValue in remainingParamValues)
             {
-                yield return element2;
+                yield return parameterValue;
             }
         }
     }
