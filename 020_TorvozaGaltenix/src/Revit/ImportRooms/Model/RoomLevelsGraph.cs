@@ -74,7 +74,7 @@ namespace Torvoza.Galtenix.Revit.ImportRooms.Model
             var allRoomLevelsList = allRoomLevels as IList<RoomLevel> ?? allRoomLevels.ToList();
             // SingleOrDefault throws if two levels share the parent's id. A missing parent throws
             // just below.
-            var parentLevelDb = allRoomLevelsList.SingleOrDefault(node1 => node1.Id == roomLevelToPlace.ParentId);
+            var parentLevelDb = allRoomLevelsList.SingleOrDefault(level => level.Id == roomLevelToPlace.ParentId);
             if (parentLevelDb == null)
             {
                 throw new ApplicationException(string.Format("A parent level for \"{0}\" has not been found in the room function structure. Make sure that the entire room function structure is loaded from a database.", roomLevelToPlace.FullNumber));
