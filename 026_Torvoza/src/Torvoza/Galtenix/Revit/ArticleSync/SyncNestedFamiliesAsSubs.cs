@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync
 			var comparer = new ElementTypeByElementIdComparer();
 			// Groups by element id so two wrappers of the same type count together, e.g. three
 			// nested instances of one type give Quantity 3.
-			var grouped = subs.GroupBy(fi2 => fi2.GetElementType(), comparer);
+			var grouped = subs.GroupBy(sub => sub.GetElementType(), comparer);
 
 			var alreadyPresent = builder.GetItems(parent.GaltenixItem.SubsFilter);
 			var processedSubs = new List<Domain.Article>();
