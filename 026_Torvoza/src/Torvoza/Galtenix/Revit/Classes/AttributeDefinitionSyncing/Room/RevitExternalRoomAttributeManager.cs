@@ -159,12 +159,12 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 								var doc = commandData.Document;
 								// The lookup is by name on each element read, because the sample
 								// room's Parameter objects cannot be reused on other rooms.
-								var parameter = element.GetParameters(property.Definition.Name).FirstOrDefault(x2 => x2.Definition.Name == property.Definition.Name);
+								var parameter = element.GetParameters(property.Definition.Name).FirstOrDefault(candidate => candidate.Definition.Name == property.Definition.Name);
 								// A missing parameter, unset id, missing referenced element or
 								// missing nested parameter all end in an empty value.
 								var elementValueResult = doc.GetElement(parameter?.AsElementId() ?? ElementId.InvalidElementId)?
 									.GetParameters(nestedProperty.Definition.Name)
-									.Where(x2 => x2.Definition.Name == nestedProperty.Definition.Name)
+									.Where(candidate => candidate.Definition.Name == nestedProperty.Definition.Name)
 									.Select(np => RevitUtils.GetElementPropertyValue(element.Document, np, Maybe<IGetElementValueRequestType>.Nothing))
 									.FirstOrDefault() ?? new ElementValue(null);
 
