@@ -217,10 +217,10 @@ namespace Torvoza.Galtenix.Revit.Components.SystemGraph
                 {
                     foreach (var e in cOut.AllRefs
                                           .OfType<Connector>()
-                                          .Where(c2 =>
-                                               c2.ConnectorType == ConnectorType.Reference ||
-                                               c2.ConnectorType == ConnectorType.End)
-                                          .Select(c2 => c2.Owner))
+                                          .Where(refConnector =>
+                                               refConnector.ConnectorType == ConnectorType.Reference ||
+                                               refConnector.ConnectorType == ConnectorType.End)
+                                          .Select(refConnector => refConnector.Owner))
                     {
                         yield return e;
                     }
