@@ -907,7 +907,7 @@ namespace Torvoza.Galtenix.Revit.ArticleSync {
 						? filtered.Single()
 						: null;
 				if (matchedSymbol != null) {
-					symbolsMatchedToArticles.ForEach(match2 => match2.Value.Remove(matchedSymbol));
+					symbolsMatchedToArticles.ForEach(entry => entry.Value.Remove(matchedSymbol));
 					// The return value is ignored, so a failed key write is still logged as a
 					// successful link.
 					LinkArticle(matchedSymbol, matchedArticle);
