@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
         /// <inheritdoc />
         public DesignOptionIsPrimaryAttribute()
-            : base("design_option_name_primary", Language.Language.GetLang("LANG_IS_PRIMARY"), Language.Language.GetLang("LANG_DESIGN_OPTION"),
+            : base(ID, Language.Language.GetLang("LANG_IS_PRIMARY"), Language.Language.GetLang("LANG_DESIGN_OPTION"),
                 true)
         {
         }
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room
 
         /// <inheritdoc />
         public DesignOptionNameAttribute()
-            : base("design_option_name", Language.Language.GetLang("LANG_NAME"), Language.Language.GetLang("LANG_DESIGN_OPTION"),
+            : base(ID, Language.Language.GetLang("LANG_NAME"), Language.Language.GetLang("LANG_DESIGN_OPTION"),
                 true)
         {
         }
