@@ -46,17 +46,17 @@ namespace Vulcan.VO
                 }
             }
             this.SubSystem = "FileSpec";
-            if (__Usual.__InexactNotEquals(oOriginator, (__Usual)__Usual._NIL))
+            if (__Usual.__InexactNotEquals(oOriginator, __Usual._NIL))
             {
                 this.MethodSelf = __Usual.ToObject(oOriginator);
             }
-            if (__Usual.__InexactNotEquals(symMethod, (__Usual)__Usual._NIL))
+            if (__Usual.__InexactNotEquals(symMethod, __Usual._NIL))
             {
                 this.FuncSym = (__Symbol)symMethod;
 				// The method symbol is stored as both FuncSym and CallFuncSym.
 				this.CallFuncSym = (__Symbol)symMethod;
             }
-            if (__Usual.__InexactNotEquals(wErrorType, (__Usual)__Usual._NIL))
+            if (__Usual.__InexactNotEquals(wErrorType, __Usual._NIL))
             {
                 this.GenCode = (uint)wErrorType;
             }
@@ -65,13 +65,13 @@ namespace Vulcan.VO
                 // With no error type given, the code falls back to 35.
                 this.GenCode = 35u;
             }
-            if (__Usual.__InexactNotEquals(oHLErrorMessage, (__Usual)__Usual._NIL))
+            if (__Usual.__InexactNotEquals(oHLErrorMessage, __Usual._NIL))
             {
                 // A HYPERLABEL contributes only its Description ivar; any other non-NIL value is
                 // cast to string.
                 if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oHLErrorMessage, "HYPERLABEL"))
                 {
-                    this.Description = (string)VulcanRTFuncs.Functions.IVarGet((object)__Usual.ToObject(oHLErrorMessage), "Description");
+                    this.Description = (string)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oHLErrorMessage), "Description");
                 }
                 else
                 {
