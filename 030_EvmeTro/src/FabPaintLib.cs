@@ -641,10 +641,10 @@ namespace EvmeTro
 
 		public virtual unsafe string EXIFGetTagValue(uint dwPos)
 		{
-			void* pdValue = null;
+			void* pValue = null;
 
 			int nSize;
-			string dValue = "";
+			string cValue = "";
 
 			if (IsValid)
 			{
@@ -652,37 +652,37 @@ namespace EvmeTro
 				{
 					if (EXIFModel == -1)
 					{
-						nSize = Functions.DIBEXIFGetTagValue(pDibObject, dwPos, (__Psz)pdValue, 0);
+						nSize = Functions.DIBEXIFGetTagValue(pDibObject, dwPos, (__Psz)pValue, 0);
 						if (nSize > 0)
 						{
 							nSize = checked(nSize + 1);
-							pdValue = RTFuncs.MemAlloc(checked((uint)nSize));
+							pValue = RTFuncs.MemAlloc(checked((uint)nSize));
 
-							nSize = Functions.DIBEXIFGetTagValue(pDibObject, dwPos, (__Psz)pdValue, nSize);
+							nSize = Functions.DIBEXIFGetTagValue(pDibObject, dwPos, (__Psz)pValue, nSize);
 
-							dValue = RTFuncs.Mem2String(pdValue, checked((uint)nSize));
+							cValue = RTFuncs.Mem2String(pValue, checked((uint)nSize));
 
-							RTFuncs.MemFree(pdValue);
+							RTFuncs.MemFree(pValue);
 						}
 					}
 					else
 					{
-						nSize = Functions.DIBEXIFGetTagValueEx(pDibObject, dwPos, (__Psz)pdValue, 0, EXIFModel);
+						nSize = Functions.DIBEXIFGetTagValueEx(pDibObject, dwPos, (__Psz)pValue, 0, EXIFModel);
 						if (nSize > 0)
 						{
 							nSize = checked(nSize + 1);
-							pdValue = RTFuncs.MemAlloc(checked((uint)nSize));
+							pValue = RTFuncs.MemAlloc(checked((uint)nSize));
 
-							nSize = Functions.DIBEXIFGetTagValueEx(pDibObject, dwPos, (__Psz)pdValue, nSize, EXIFModel);
-							dValue = RTFuncs.Mem2String(pdValue, checked((uint)nSize));
+							nSize = Functions.DIBEXIFGetTagValueEx(pDibObject, dwPos, (__Psz)pValue, nSize, EXIFModel);
+							cValue = RTFuncs.Mem2String(pValue, checked((uint)nSize));
 
-							RTFuncs.MemFree(pdValue);
+							RTFuncs.MemFree(pValue);
 						}
 					}
 				}
 			}
 
-			return dValue;
+			return cValue;
 		}
 
 		public virtual unsafe int EXIFTagCount
