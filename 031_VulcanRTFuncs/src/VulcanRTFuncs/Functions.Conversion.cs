@@ -759,15 +759,15 @@ namespace VulcanRTFuncs
         #region STR
         internal static string LongToString(long lVal) 
 		{
-			string sZero = "";
+			string formatted = "";
 			try 
 			{
-				sZero = FormatLong(lVal, -1);
+				formatted = FormatLong(lVal, -1);
 			}
 			catch 
 			{
 			}
-			return sZero;
+			return formatted;
 		}
 	
 		/// <summary>

@@ -288,17 +288,17 @@ namespace VulcanRTFuncs
 	internal unsafe static __Psz _String2Psz(string s) 
 	{
 		// The string must not be null.
-		int num = s.Length;
-		Vulcan.Runtime.State.ScratchDataSize = num + 1;
+		int length = s.Length;
+		Vulcan.Runtime.State.ScratchDataSize = length + 1;
 		byte* voidPtrBuffer = (byte*) Vulcan.Runtime.State.ScratchData;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < length; i++)
 		{
 			// Only the low byte of each char is kept, so characters above 255 are truncated; for
 			// example U+0141 becomes 0x41.
 			voidPtrBuffer[i] = (byte) (s[i] & 0xFF);
 		}
 		// The terminator lets native code find the end of the text.
-		voidPtrBuffer[num] = 0;
+		voidPtrBuffer[length] = 0;
 		// The returned pointer refers to the shared scratch buffer, not to memory owned by the
 		// result.
 		return new __Psz((IntPtr) voidPtrBuffer);
@@ -351,16 +351,16 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRename/*" />
 	public static bool FRename(string cSource, string cTarget)
 	{
-		bool flag = false;
+		bool moved = false;
 		try
 		{
 			System.IO.File.Move(cSource, cTarget);
-			flag = true;
+			moved = true;
 		}
 		catch
 		{
 		}
-		return flag;
+		return moved;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRewind/*" />
