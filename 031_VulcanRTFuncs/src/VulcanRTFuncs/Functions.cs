@@ -290,18 +290,18 @@ namespace VulcanRTFuncs
 		// The string must not be null.
 		int length = s.Length;
 		Vulcan.Runtime.State.ScratchDataSize = length + 1;
-		byte* voidPtrBuffer = (byte*) Vulcan.Runtime.State.ScratchData;
+		byte* buffer = (byte*) Vulcan.Runtime.State.ScratchData;
 		for (int i = 0; i < length; i++)
 		{
 			// Only the low byte of each char is kept, so characters above 255 are truncated; for
 			// example U+0141 becomes 0x41.
-			voidPtrBuffer[i] = (byte) (s[i] & 0xFF);
+			buffer[i] = (byte) (s[i] & 0xFF);
 		}
 		// The terminator lets native code find the end of the text.
-		voidPtrBuffer[length] = 0;
+		buffer[length] = 0;
 		// The returned pointer refers to the shared scratch buffer, not to memory owned by the
 		// result.
-		return new __Psz((IntPtr) voidPtrBuffer);
+		return new __Psz((IntPtr) buffer);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecCount/*" />
