@@ -1080,7 +1080,6 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { "uOrder", "cBagname" })]
 	public static bool DBSetOrder(params __Usual[] a)
 	{
-		bool flag = false;
 		__Usual oBagname = __Usual._NIL;
 		__Usual oOrder = __Usual._NIL;
 		if ((a != null) && (a.Length > 0))
@@ -1096,8 +1095,7 @@ namespace VulcanRTFuncs
 		// order-focus call.
 		Default(ref oBagname, "");
 		// previousOrder receives the name of the previously focused order, which is discarded here.
-		flag = VODBOrdSetFocus((string) oBagname, oOrder, ref previousOrder);
-		return flag;
+		return VODBOrdSetFocus((string) oBagname, oOrder, ref previousOrder);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MCShort/*" />
