@@ -1203,20 +1203,20 @@ namespace VulcanVOWin32APILibrary
 			// This reads the shell library version each time it is called, and nothing here caches
 			// the result.
 			UInt32 nDll = GetShellMajorVersion(new __Usual[0]);
-			UInt32 _tmp;
+			UInt32 size;
 			if (nDll == 5)
 			{
-				_tmp = 488U;
+				size = 488U;
 			}
 			else if (nDll == 6)
 			{
-				_tmp = 504U;
+				size = 504U;
 			}
 			else
 			{
-				_tmp = 88U;
+				size = 88U;
 			}
-			return _tmp;
+			return size;
 		}
 		
 		
