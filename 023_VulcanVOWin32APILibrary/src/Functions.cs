@@ -516,7 +516,7 @@ namespace VulcanVOWin32APILibrary
 			}
 			// The cast to UInt16 drops any bits of the argument above bit 15.
 			UInt32 ul = (UInt16)i;
-			return (UInt32)16777216 + (UInt32)ul;
+			return (UInt32)16777216 + ul;
 		}
 		
 		
