@@ -309,7 +309,7 @@ namespace Torvoza.Galtenix.Classes {
 				if (((object)this.oParent != (object)oValue)) {
 					int nTemp = 0;
 					// ASSIGN
-					nTemp = (int)(this.nParentID);
+					nTemp = this.nParentID;
 					this.oParent = (global::Torvoza.Galtenix.Classes.LevelItem)(oValue);
 					if ((object)(oValue) != null) {
 						this.nParentID = (int)(((global::Torvoza.Galtenix.Classes.DBRecord)oValue).ID);
