@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes
                     {
                         cLabel += " [" + Languages.Language.GetLang("LANG_USER_VIEW") + "]";
                     }
-                    CHECK_RESULT = (string)(cLabel);
+                    CHECK_RESULT = cLabel;
                     break;
                 }
                 return CHECK_RESULT;
@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Classes
                 string CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (string)(cName);
+                    CHECK_RESULT = cName;
                     break;
                 }
                 return CHECK_RESULT;
@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
                 bool CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (bool)(lDefaultValue);
+                    CHECK_RESULT = lDefaultValue;
                     break;
                 }
                 return CHECK_RESULT;
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes
                 bool CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (bool)(lUserView);
+                    CHECK_RESULT = lUserView;
                     break;
                 }
                 return CHECK_RESULT;
