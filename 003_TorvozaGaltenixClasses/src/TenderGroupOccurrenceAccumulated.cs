@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Classes
                 int CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (int)(nGrossQuantity);
+                    CHECK_RESULT = nGrossQuantity;
                     break;
                 }
                 return CHECK_RESULT;
@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Classes
                 int CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (int)(nQuantity);
+                    CHECK_RESULT = nQuantity;
                     break;
                 }
                 return CHECK_RESULT;
