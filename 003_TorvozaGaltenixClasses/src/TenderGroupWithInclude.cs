@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
                 bool CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (bool)(lInclude);
+                    CHECK_RESULT = lInclude;
                     break;
                 }
                 return CHECK_RESULT;
