@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // Rows come ordered by depth and then parent, so every parent row arrives
                     // before its children; a root has parent -1 because of coalesce.
-                    CHECK_RESULT = (System.String)("SELECT level_id as id, coalesce(parent, -1) as parent, no, name, tender_demands, tender_structure_level_depth(level_id) as depth, tendergroup_no(level_id) as full_no, type FROM article_tender_structure ORDER BY depth, parent, no");
+                    CHECK_RESULT = "SELECT level_id as id, coalesce(parent, -1) as parent, no, name, tender_demands, tender_structure_level_depth(level_id) as depth, tendergroup_no(level_id) as full_no, type FROM article_tender_structure ORDER BY depth, parent, no";
                     break;
                 }
                 return CHECK_RESULT;
