@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
         {
             System.Boolean CHECK_RESULT = default;
             bool lReturn = false;
-            CHECK_RESULT = (System.Boolean)(lReturn);
+            CHECK_RESULT = lReturn;
             return CHECK_RESULT;
         }
         public virtual Article Article
@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Classes
                 OfferedArticle CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (OfferedArticle)(oOfferedArticle);
+                    CHECK_RESULT = oOfferedArticle;
                     break;
                 }
                 return CHECK_RESULT;
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
                 // close session
                 oSQLQuery.Close();
             }
-            CHECK_RESULT = (System.Boolean)(lSuccess);
+            CHECK_RESULT = lSuccess;
             return CHECK_RESULT;
         }
     }
