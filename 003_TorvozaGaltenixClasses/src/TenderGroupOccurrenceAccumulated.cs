@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // The cast assumes oItem is an Article; any other item makes Article and
                     // ArticleNumber fail.
-                    CHECK_RESULT = (Article)((Article)(object)(oItem));
+                    CHECK_RESULT = (Article)(object)(oItem);
                     break;
                 }
                 return CHECK_RESULT;
