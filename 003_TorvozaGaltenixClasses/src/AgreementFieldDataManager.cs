@@ -90,11 +90,11 @@ namespace Torvoza.Galtenix.Classes
 			// that parent's own parent. It is returned only when saved, otherwise null.
 			if (nType == 1)
 			{
-				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
+				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)__Usual.ToObject(oParentParent)).Parent.ID, oProject);
 			}
 			else
 			{
-				oChildLevelItem = new Order(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
+				oChildLevelItem = new Order(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)__Usual.ToObject(oParentParent)).Parent.ID, oProject);
 			}
 			((LevelItem)oChildLevelItem).Parent = ((LevelItem)__Usual.ToObject((oParentParent)));
 			if (((DBRecord)oChildLevelItem).Save())
