@@ -50,7 +50,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
             flatListItems = flatListItems.EnumeratedAndVerified(nameof(flatListItems));
             var resultMatchedFlat = new List<Tuple<Maybe<ComponentToImport>, List<Tuple<SystemToImport, List<ComponentToImport>>>>>();
 
-            foreach (var bCmponent in baseEqmnt) {
+            foreach (var baseComponent in baseEqmnt) {
                 var matchedHierarchy = Tuple.Create(
                     Maybe<ComponentToImport>.Nothing,
                     new List<Tuple<SystemToImport, List<ComponentToImport>>>()
@@ -58,9 +58,9 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
 
                 // A planned base component takes precedence; the modelled one is only tried when
                 // no planned one exists.
-                if (bCmponent.PlannedBaseComponent.HasValue) {
+                if (baseComponent.PlannedBaseComponent.HasValue) {
                     var planedOccurrenceLinksCount = flatListItems
-                        .Where(link => bCmponent.PlannedBaseComponent.Value.Id.Equals(link.Planned.Occurrence.Id))
+                        .Where(link => baseComponent.PlannedBaseComponent.Value.Id.Equals(link.Planned.Occurrence.Id))
                         .ToList();
                     // Only an unambiguous match is used: zero or several links for the same
                     // occurrence leave the base component as Nothing.
@@ -77,9 +77,9 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                         );
                     }
                 }
-                else if (bCmponent.ModelledBaseComponent.HasValue) {
+                else if (baseComponent.ModelledBaseComponent.HasValue) {
                     var modelledOccurrenceLinksCount = flatListItems
-                        .Where(link => bCmponent.ModelledBaseComponent.Value.UniqueId.Equals((string)link.Modelled.Instance.Id))
+                        .Where(link => baseComponent.ModelledBaseComponent.Value.UniqueId.Equals((string)link.Modelled.Instance.Id))
                         .ToList();
                     // Same single-link rule as the planned branch, matched on the model element's
                     // unique id instead.
@@ -101,7 +101,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                 // system loop below appends to, so later additions still show in the result.
                 resultMatchedFlat.Add(matchedHierarchy);
 
-                foreach (var system in bCmponent.ModelledSystems) {
+                foreach (var system in baseComponent.ModelledSystems) {
                     // A system is imported only when it links to exactly one planned system;
                     // otherwise it and its components are skipped entirely.
                     var systemLinks = systemLinksProvider.GetSystemLinks(new[] { system.UniqueId })
@@ -121,8 +121,8 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                         if (matchedHierarchy.Item1.HasValue) {
                             systemToImport = systemToImport.WithBaseEquipment(matchedHierarchy.Item1.Value);
                         }
-                        if (bCmponent.ClassificationEntry.HasValue) {
-                            systemToImport = systemToImport.WithClassification(bCmponent.ClassificationEntry.Value);
+                        if (baseComponent.ClassificationEntry.HasValue) {
+                            systemToImport = systemToImport.WithClassification(baseComponent.ClassificationEntry.Value);
                         }
                         var systemWithComponents = Tuple.Create(
                             systemToImport,
@@ -144,7 +144,7 @@ namespace AddIns.Revit.Import.Instances.ContextSystem {
                         // component nothing is excluded.
                         var toAdd = system.Components
                             .Where(
-                                c => !bCmponent.ModelledBaseComponent.Take(x => string.Equals(x.UniqueId, c.UniqueId)).Else(() => false)
+                                c => !baseComponent.ModelledBaseComponent.Take(x => string.Equals(x.UniqueId, c.UniqueId)).Else(() => false)
                             );
 
                         foreach (var c in toAdd) {
