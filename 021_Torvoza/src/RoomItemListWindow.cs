@@ -78,7 +78,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         oQuickSearchSLE.ToolTipText = Languages.Language.GetLang("LANG_ENTER_SEARCH_QUERY_PRESS_ENTER_ROOM");
         oQuickSearchSLE.SetCueBanner(Languages.Language.GetLang("LANG_F3_BRINGS_YOU_HERE"));
         oToolBar.AddBand((__Usual)new __Symbol("SEARCHBAND"), ToUsual(oQuickSearchSLE), -1, 120, 20, Languages.Language.GetLang("LANG_QUICK_SEARCH"));
-        oFromMenu = new Vo.ProjectLibrary.ContextMenu((__Usual)new __Array(new __Usual[] { 1041, 1027, 1166 }), ToUsual(oProject), 2, 3);
+        oFromMenu = new Vo.ProjectLibrary.ContextMenu((__Usual)new __Array(new __Usual[] { MENU_SHOW_ROOM, MENU_OPEN_RFP_ROOM, MENU_ROOM_SURFACE_TREATMENT_OVERVIEW }), ToUsual(oProject), 2, 3);
         i = 1;
         foreach (Domain.EquipmentListType oType in oProject.RoomPreferencesManager.EquipmentListTypes)
         {
@@ -92,9 +92,9 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             oMenu.RegisterItem(oAction.AID, ToUsual(oAction.HyperLabel));
             i++;
         }
-        oMenu.RegisterItemByAID(1041);
-        oMenu.RegisterItemByAID(1027);
-        oMenu.RegisterItemByAID(1166);
+        oMenu.RegisterItemByAID(MENU_SHOW_ROOM);
+        oMenu.RegisterItemByAID(MENU_OPEN_RFP_ROOM);
+        oMenu.RegisterItemByAID(MENU_ROOM_SURFACE_TREATMENT_OVERVIEW);
         oToolBar.EnableButtonDropDown(nSubMenuIndex, oFromMenu, true);
         oToolBar.AppendItemAID(1292, new Resource_IDT_FIND(), oMenu);
         oToolBar.EnableButtonDropDown(1292, new Vo.ProjectLibrary.SearchDropDownMenu(ToUsual(oProject), 2, ToUsual(oManager), ToUsual(oMenu)), false);
@@ -208,28 +208,28 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         bool lMarked = false, lNotMarked = false;
         Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
         if (lShowRoomCore)
-            oMenu.CheckItem(1041);
+            oMenu.CheckItem(MENU_SHOW_ROOM);
         else
-            oMenu.UncheckItem(1041);
+            oMenu.UncheckItem(MENU_SHOW_ROOM);
         if (!RT.Empty(ToUsual(oRoom)))
         {
-            oMenu.EnableItem(1055);
-            oMenu.EnableItem(1041);
+            oMenu.EnableItem(MENU_PROGRAM_ACTIVITY);
+            oMenu.EnableItem(MENU_SHOW_ROOM);
             if (SelectedCount == 1)
             {
-                oMenu.EnableItem(1294);
+                oMenu.EnableItem(MENU_COPY_ROOM);
                 if (oRoom.RFPType > 0)
                 {
-                    oMenu.EnableItem(1027);
-                    oMenu.EnableItem(1095);
+                    oMenu.EnableItem(MENU_OPEN_RFP_ROOM);
+                    oMenu.EnableItem(MENU_RFP_REMOVE);
                 }
                 if (oRoom.RoomSurfaceTreatmentType > 0)
-                    oMenu.EnableItem(1166);
+                    oMenu.EnableItem(MENU_ROOM_SURFACE_TREATMENT_OVERVIEW);
                 if (!oRoom.IsMarked)
-                    oMenu.EnableItem(1125);
+                    oMenu.EnableItem(MENU_DELETE_UNDELETE);
             }
 
-            oMenu.EnableItem(1048);
+            oMenu.EnableItem(MENU_REDO_REPROGRAMMING);
             __Array aRooms = GetSelectedRooms();
             Torvoza.Galtenix.Classes.Room oRoomC;
             uint nCount = RT.ALen(aRooms);
@@ -249,16 +249,16 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             if (lNotMarked)
             {
                 // uten merking
-                oMenu.EnableItem(1050);
+                oMenu.EnableItem(MENU_ADD_TO_ZONE);
                 oMenu.EnableSubMenu(Languages.Language.GetLang("LANG_ADD_TO_ZONE"), true);
                 oMenu.EnableSubMenu(Languages.Language.GetLang("LANG_RFP"), true);
                 foreach (Domain.EquipmentListType oType in oProject.RoomPreferencesManager.EquipmentListTypes)
                     oMenu.EnableSubMenu(oType.Name, true);
                 oMenu.EnableSubMenu(Languages.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), true);
-                oMenu.EnableItem(1190);
+                oMenu.EnableItem(MENU_CREATE_ROOM_SURFACE_TREATMENT_OCCURRENCE);
             }
             if (lMarked)
-                oMenu.EnableItem(1051);
+                oMenu.EnableItem(MENU_ASSIGN_IFC_DATA);
         }
         if (RT.IsInstanceOf(oMenu, "RFPCREATIONMENU"))
         {
@@ -267,10 +267,10 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 if (!RT.Empty(ToUsual(oRoom)))
                 {
                     if (oRoom.RFPType > 1)
-                        oMenu.EnableItem(1267);
+                        oMenu.EnableItem(MENU_REQFROMPROV);
                     EnableRFPMenuSection(oMenu, oRoom.RFPType);
                 }
-                oMenu.EnableItem(1038);
+                oMenu.EnableItem(MENU_CREATE_RFP_ROOM);
             }
             else if (SelectedCount > 1)
             {
@@ -294,17 +294,17 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                     nLastRFPType = oRoomC.RFPType;
                 }
                 if (lNotZero)
-                    oMenu.EnableItem(1039);
+                    oMenu.EnableItem(MENU_CREATE_RFP_UPDATE_ROOM);
                 else
-                    oMenu.DisableItem(1039);
+                    oMenu.DisableItem(MENU_CREATE_RFP_UPDATE_ROOM);
                 if (lSame)
                     EnableRFPMenuSection(oMenu, nLastRFPType);
                 else
                 {
-                    oMenu.DisableItem(1038);
-                    oMenu.DisableItem(1035);
-                    oMenu.DisableItem(1036);
-                    oMenu.DisableItem(1037);
+                    oMenu.DisableItem(MENU_CREATE_RFP_ROOM);
+                    oMenu.DisableItem(MENU_CREATE_RFP_REQ_ROOM);
+                    oMenu.DisableItem(MENU_CREATE_RFP_CREATE_ROOM);
+                    oMenu.DisableItem(MENU_CREATE_RFP_CANCEL_ROOM);
                 }
             }
         }
@@ -315,7 +315,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                 if (!RT.Empty(ToUsual(oRoom)))
                 {
                     if (oRoom.RoomSurfaceTreatmentType > 1)
-                        oMenu.EnableItem(1269);
+                        oMenu.EnableItem(MENU_SURFACE_TREATMENT_REQFROMPROV);
                     EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
                 }
             }
@@ -338,19 +338,19 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                         lSame = false;
                     nLastFinishesType = oRoomC.RoomSurfaceTreatmentType;
                 }
-                oMenu.DisableItem(1269);
+                oMenu.DisableItem(MENU_SURFACE_TREATMENT_REQFROMPROV);
                 if (lNotZero)
-                    oMenu.EnableItem(1171);
+                    oMenu.EnableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
                 else
-                    oMenu.DisableItem(1171);
+                    oMenu.DisableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
                 if (lSame)
                     EnableFinishesMenuSelection(oMenu, oRoom.RoomSurfaceTreatmentType);
                 else
                 {
-                    oMenu.DisableItem(1170);
-                    oMenu.DisableItem(1167);
-                    oMenu.DisableItem(1168);
-                    oMenu.DisableItem(1169);
+                    oMenu.DisableItem(MENU_BY_PROVIDER);
+                    oMenu.DisableItem(MENU_LIST_REQUEST);
+                    oMenu.DisableItem(MENU_CREATE_ROOM_SURFACE_TREATMENT);
+                    oMenu.DisableItem(MENU_CANCEL_ROOM_SURFACE_TREATMENT);
                 }
             }
         }
@@ -379,30 +379,30 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     {
         if (nRFPType == 1)
         {
-            oMenu.EnableItem(1039);
+            oMenu.EnableItem(MENU_CREATE_RFP_UPDATE_ROOM);
         }
         else if (nRFPType == 2)
         {
-            oMenu.EnableItem(1039);
-            oMenu.EnableItem(1035);
-            oMenu.EnableItem(1037);
+            oMenu.EnableItem(MENU_CREATE_RFP_UPDATE_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_REQ_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_CANCEL_ROOM);
         }
         else if (nRFPType == 3)
         {
-            oMenu.EnableItem(1039);
-            oMenu.EnableItem(1035);
-            oMenu.EnableItem(1036);
+            oMenu.EnableItem(MENU_CREATE_RFP_UPDATE_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_REQ_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_CREATE_ROOM);
         }
         else if (nRFPType == 4)
         {
-            oMenu.EnableItem(1039);
-            oMenu.EnableItem(1035);
+            oMenu.EnableItem(MENU_CREATE_RFP_UPDATE_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_REQ_ROOM);
         }
         else
         {
-            oMenu.EnableItem(1035);
-            oMenu.EnableItem(1036);
-            oMenu.EnableItem(1037);
+            oMenu.EnableItem(MENU_CREATE_RFP_REQ_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_CREATE_ROOM);
+            oMenu.EnableItem(MENU_CREATE_RFP_CANCEL_ROOM);
         }
     }
 
@@ -544,31 +544,31 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
     {
         if (nFinishesType == 1)
         {
-            oMenu.EnableItem(1171);
+            oMenu.EnableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
         }
         else if (nFinishesType == 2)
         {
-            oMenu.EnableItem(1171);
-            oMenu.EnableItem(1167);
-            oMenu.EnableItem(1169);
+            oMenu.EnableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
+            oMenu.EnableItem(MENU_LIST_REQUEST);
+            oMenu.EnableItem(MENU_CANCEL_ROOM_SURFACE_TREATMENT);
         }
         else if (nFinishesType == 3)
         {
-            oMenu.EnableItem(1171);
-            oMenu.EnableItem(1167);
-            oMenu.EnableItem(1168);
+            oMenu.EnableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
+            oMenu.EnableItem(MENU_LIST_REQUEST);
+            oMenu.EnableItem(MENU_CREATE_ROOM_SURFACE_TREATMENT);
         }
         else if (nFinishesType == 4)
         {
-            oMenu.EnableItem(1171);
-            oMenu.EnableItem(1167);
+            oMenu.EnableItem(MENU_RESET_ROOM_SURFACE_TREATMENT);
+            oMenu.EnableItem(MENU_LIST_REQUEST);
         }
         else
         {
-            oMenu.EnableItem(1170);
-            oMenu.EnableItem(1167);
-            oMenu.EnableItem(1168);
-            oMenu.EnableItem(1169);
+            oMenu.EnableItem(MENU_BY_PROVIDER);
+            oMenu.EnableItem(MENU_LIST_REQUEST);
+            oMenu.EnableItem(MENU_CREATE_ROOM_SURFACE_TREATMENT);
+            oMenu.EnableItem(MENU_CANCEL_ROOM_SURFACE_TREATMENT);
         }
     }
 
@@ -632,8 +632,8 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
                     oMenu.EnableItem(1119);
                 }
             }
-            oMenu.AppendItem(1041);
-            oMenu.AppendItem(1055);
+            oMenu.AppendItem(MENU_SHOW_ROOM);
+            oMenu.AppendItem(MENU_PROGRAM_ACTIVITY);
             oMenu.AppendItem(-1);
         }
         if (lSelectedRooms)
@@ -672,12 +672,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
         if (lSelectedRooms)
         {
-            oMenu.AppendItem(1050);
-            oMenu.AppendItem(1051);
+            oMenu.AppendItem(MENU_ADD_TO_ZONE);
+            oMenu.AppendItem(MENU_ASSIGN_IFC_DATA);
             if (oProject.User.RoomRights == Domain.PermissionLevel.ManagerPermission)
-                oMenu.AppendItem(1048);
-            oMenu.AppendItem(1294);
-            oMenu.AppendItem(1125);
+                oMenu.AppendItem(MENU_REDO_REPROGRAMMING);
+            oMenu.AppendItem(MENU_COPY_ROOM);
+            oMenu.AppendItem(MENU_DELETE_UNDELETE);
         }
         oMenu.AppendItem(1292);
         oMenu.EnableItem(1292);
@@ -878,12 +878,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             // A call for a tab that is already showing toggles the pane off. Any other tab keeps
             // it shown and switches to it.
             lSwitchToShow = symNameToSelect != oTabWindow.SelectedTab;
-            RT.Send(oListView.ContextMenu, (__Usual)new __Symbol("CheckItem"), 1041);
+            RT.Send(oListView.ContextMenu, (__Usual)new __Symbol("CheckItem"), MENU_SHOW_ROOM);
         }
         else
         {
             lSwitchToShow = true;
-            RT.Send(oListView.ContextMenu, (__Usual)new __Symbol("UnCheckItem"), 1041);
+            RT.Send(oListView.ContextMenu, (__Usual)new __Symbol("UnCheckItem"), MENU_SHOW_ROOM);
         }
         if (lSwitchToShow)
         {
