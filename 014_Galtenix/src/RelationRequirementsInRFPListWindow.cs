@@ -44,14 +44,14 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
         this.oListWindow.SetProperties(oProperties);
         this.oListWindow.OwnerAlignment = 10;
         this.oListWindow.ListView.ContextMenu = __Usual._NIL;
-        this.oListWindow.AddAccessColumn((string)Language.GetLang("LANG_TYPE") + (string)":",
+        this.oListWindow.AddAccessColumn(Language.GetLang("LANG_TYPE") + ":",
             new __Symbol("DEFINITION"),
             new __Symbol("TYPE"), 20, "C", 1);
-        this.oListWindow.AddAccessColumn((string)Language.GetLang("LANG_NAME") + (string)":",
+        this.oListWindow.AddAccessColumn(Language.GetLang("LANG_NAME") + ":",
             new __Symbol("DEFINITION"),
             new __Symbol("NAME"),
             20, "C", 1);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_RELATION_TO") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_RELATION_TO") + ":",
             new __Symbol("TOITEMNAME"), 20, "C", 1);
         this.oListWindow.BuildListView();
         this.oListWindow.Show();
@@ -75,8 +75,8 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
             // The room ID is bound twice, once for each "?", so that relations in both directions
             // are matched. Rows come back sorted by type, then name.
             SQLQuery oQuery = new SQLQuery(this.oProject.Connection,
-                (string)"SELECT r.*, d.* FROM requirement_relation r JOIN requirement_definition d ON (d.id= r.defini" +
-                (string) "tion_id) WHERE (r.from_room=? OR r.to_room=?) ORDER BY d.type, d.name",
+                "SELECT r.*, d.* FROM requirement_relation r JOIN requirement_definition d ON (d.id= r.defini" +
+                "tion_id) WHERE (r.from_room=? OR r.to_room=?) ORDER BY d.type, d.name",
                 new __Array(new __Usual[] { oRoom.ID,
                     oRoom.ID }), __Usual._NIL, false);
             // A failed query is closed here and reported as false.
