@@ -57,35 +57,35 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
         DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
         // The "_IFC" suffix gives this layout its own saved-column key, separate from a key made
         // of the class name alone.
-        oProperties.cUniqueSavedListColumnsKey = (string)VulcanRTFuncs.Functions.Symbol2String(VulcanRTFuncs.Functions.ClassName((object)this)) + (string)"_IFC";
+        oProperties.cUniqueSavedListColumnsKey = (string)VulcanRTFuncs.Functions.Symbol2String(VulcanRTFuncs.Functions.ClassName((object)this)) + "_IFC";
         this.oListWindow.SetProperties(oProperties);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_ARTICLE_NO") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_ARTICLE_NO") + ":",
             new __Symbol("ARTICLENUMBER"), 9, "C", 1);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_BIM_ID") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_BIM_ID") + ":",
             new __Symbol("ARTICLEBIMID"),
             8, "C", 1);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_NAME") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_NAME") + ":",
             new __Symbol("ARTICLENAME"),
             20, "C", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_QUANTITY") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_QUANTITY") + ":",
             new __Symbol("QUANTITY"), 5,
             "I", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_ON_DRAWING") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_ON_DRAWING") + ":",
             new __Symbol("NODRAWN"),
             8, "I", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_TO_BE_DRAWN") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_TO_BE_DRAWN") + ":",
             new __Symbol("ARTICLETOBEDRAWNTEXT"), 8, "C", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_PRICE") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_PRICE") + ":",
             new __Symbol("ARTICLEPRICE"), 8,
             "Price", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_RESPONSIBILITY") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_RESPONSIBILITY") + ":",
             new __Symbol("ARTICLERESPONSIBILITY"), 6, "C",
             3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_BUDGET") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_BUDGET") + ":",
             new __Symbol("ARTICLEBUDGETGROUP"), 6, "C", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_BIP") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_BIP") + ":",
             new __Symbol("ARTICLEBIPTEXT"), 5, "C", 3);
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_REFERENCE") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_REFERENCE") + ":",
             new __Symbol("ARTICLEPRICEREFERENCE"), 8, "C",
             3);
         // The order of these three icons sets their positions in the image list, and rows refer to
@@ -149,18 +149,17 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
     [ClipperCallingConvention(new string[] { })]
     public override void AddSpecialColumn(params __Usual[] a)
     {
-        this.oListWindow.AddSimpleColumn((string)Language.GetLang("LANG_EXSITING_QUANTITY") + (string)":",
+        this.oListWindow.AddSimpleColumn(Language.GetLang("LANG_EXSITING_QUANTITY") + ":",
             new __Symbol("EXISTINGQUANTITY"), 8, "N", 4);
         // "{0}" is replaced by the alias passed below. With "ad" the fragment reads
         // "occurrence_data ad ON (ps.id = ad.occurrence_id AND ad.flag_no = ? ...)". The four
         // placeholders are bound in the order flag, group, group element, field. The enclosing
         // query must give a table the alias "ps".
-        string strQueryString = (string)"occurrence_data {0} ON (ps.id = {0}.occurrence_id AND {0}.flag_no = ? AND {0}" +
-                                (string)
+        string strQueryString = "occurrence_data {0} ON (ps.id = {0}.occurrence_id AND {0}.flag_no = ? AND {0}" +
                                 ".group_no = ? AND {0}.group_element_no = ? AND {0}.field_no = ?) ";
         __Array dynColumns =
             DynamicDBRecordColumnBuilder.Build(this.oProject.ArticleInstanceWindowCache, strQueryString,
-                new __Symbol("GETDYNDATA"), (string)"ad");
+                new __Symbol("GETDYNDATA"), "ad");
         this.oListWindow.AddColumns(dynColumns);
         dynColumns = OccurrenceSpecColumn.Build(this.oProject.ArticleTypeWindowCache);
         this.oListWindow.AddColumns(dynColumns);
