@@ -318,7 +318,7 @@ public partial class RoomItemListWindow
 		}
 				
 		// Activate hourglass
-		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		this.Pointer = new Vulcan.VO.Pointer(5);
 		
 		IfcRoomReader oRoomReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
 		Vulcan.__Array aRooms = oRoomReader.GetSpacesWithNoRooms();
@@ -327,7 +327,7 @@ public partial class RoomItemListWindow
 		ChooseIfcSpaceDialog oDialog = new ChooseIfcSpaceDialog(this, __Usual.op_Implicit(oProject));
 		oDialog.Items = aRooms;
 		// Deactivate hourglass
-		this.Pointer = new Vulcan.VO.Pointer((int)6);
+		this.Pointer = new Vulcan.VO.Pointer(6);
 		
 		oDialog.Show(3);
 		
@@ -348,7 +348,7 @@ public partial class RoomItemListWindow
 		Room oRoom;
 		Vulcan.__Array aEquipment = new Vulcan.__Array();
 		
-		this.Pointer = new Vulcan.VO.Pointer((int)5);
+		this.Pointer = new Vulcan.VO.Pointer(5);
 		aSelectedRooms = GetSelectedRooms();
 		IfcRoomReader oReader = new IfcRoomReader(__Usual.op_Implicit(oProject));
 		IfcEquipmentCheckResultWindow oEquipmentResultWindow = new IfcEquipmentCheckResultWindow(oProject.ShellWindow, __Usual.op_Implicit(oProject));
@@ -366,7 +366,7 @@ public partial class RoomItemListWindow
 		oEquipmentResultWindow.Items = aEquipment;
 		oEquipmentResultWindow.Show();
 		// The hourglass is reset only after the result window has been shown.
-		this.Pointer = new Vulcan.VO.Pointer((int)6);
+		this.Pointer = new Vulcan.VO.Pointer(6);
 	}
 
 	public virtual void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] args)
