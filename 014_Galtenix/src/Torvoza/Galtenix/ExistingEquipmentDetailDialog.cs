@@ -42,12 +42,12 @@ namespace Torvoza.Galtenix
 			{
 				(Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[]
 				{
-					(Vulcan.__Usual)(int)140,
+					(Vulcan.__Usual)140,
 
-					(Vulcan.__Usual)(int)2
+					(Vulcan.__Usual)2
 				}),
 
-				(Vulcan.__Usual)(int)2
+				(Vulcan.__Usual)2
 			}),new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("DIFFERENTSPECCOMMENT"));
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_OTHER_COMMENT"),new Vo.ProjectLibrary.GUIElementMultiLine(),new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("COMMENT"));
 			// The first column is anchored 5 units above the canvas height; each later column
@@ -59,14 +59,14 @@ namespace Torvoza.Galtenix
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_TRANSFER_COST"),new Vo.ProjectLibrary.GUIElementNumeric(7,0,new Vulcan.__Usual(new Vo.Library.priceFieldSpec()),new Vulcan.__Usual(new Vulcan.VO.Dimension(60,20))),new Vulcan.__Symbol("VALUE"),new Vulcan.__Symbol("TRANSFERCOST"));
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_UPGRADE_COST"),new Vo.ProjectLibrary.GUIElementNumeric(7,0,new Vulcan.__Usual(new Vo.Library.priceFieldSpec()),new Vulcan.__Usual(new Vulcan.VO.Dimension(60,20))),new Vulcan.__Symbol("VALUE"),new Vulcan.__Symbol("UPGRADECOST"));
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_VALUE"),new Vo.ProjectLibrary.GUIElementNumeric(7,0,new Vulcan.__Usual(new Vo.Library.priceFieldSpec()),new Vulcan.__Usual(new Vulcan.VO.Dimension(60,20))),new Vulcan.__Symbol("VALUE"),new Vulcan.__Symbol("VALUE"));
-			BoundingBox=(Vulcan.VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual(DynamicGUIDrawer),new Vulcan.__Usual(new Vulcan.VO.Point(BoundingBox.Right + (int)10,BoundingBox.Top))));
+			BoundingBox=(Vulcan.VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual(DynamicGUIDrawer),new Vulcan.__Usual(new Vulcan.VO.Point(BoundingBox.Right + 10,BoundingBox.Top))));
 			DrawerProperties=new Vo.ProjectLibrary.DrawerProperties();
 			DrawerProperties.DrawBorder=true;
 			DrawerProperties.BorderLabel=Torvoza.Galtenix.Language.Language.GetLang("LANG_PRESENT_PLACEMENT");
-			DrawerProperties.BorderPadding=(int)5;
-			DrawerProperties.VerticalSpacingBetweenRows=(int)5;
-			DrawerProperties.CaptionHeightBelowBorder=(int)10;
-			DrawerProperties.GroupWidth=(int)250;
+			DrawerProperties.BorderPadding=5;
+			DrawerProperties.VerticalSpacingBetweenRows=5;
+			DrawerProperties.CaptionHeightBelowBorder=10;
+			DrawerProperties.GroupWidth=250;
 			DynamicGUIDrawer=new Vo.ProjectLibrary.DynamicGUIDrawer(new Vulcan.__Usual(DrawerProperties));
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_BUILDING"),new Vo.ProjectLibrary.GUIElementText(),new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("CURRENTBUILDING"));
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_DEPARTMENT_LEVEL1"),new Vo.ProjectLibrary.GUIElementText(),new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("CURRENTLEVEL1"));
@@ -74,7 +74,7 @@ namespace Torvoza.Galtenix
 			this._AddControl(DynamicGUIDrawer,Torvoza.Galtenix.Language.Language.GetLang("LANG_CURRENT_ROOMNAME"),new Vo.ProjectLibrary.GUIElementText(),new Vulcan.__Symbol("TEXTVALUE"),new Vulcan.__Symbol("CURRENTROOM"));
 			// The placement group is drawn as read-only text fields. Placement itself changes only
 			// through the room chooser in the next group.
-			BoundingBox=(Vulcan.VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual(DynamicGUIDrawer),new Vulcan.__Usual(new Vulcan.VO.Point(BoundingBox.Right + (int)10,BoundingBox.Top))));
+			BoundingBox=(Vulcan.VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual(DynamicGUIDrawer),new Vulcan.__Usual(new Vulcan.VO.Point(BoundingBox.Right + 10,BoundingBox.Top))));
 			this.oGEArticle=new Vo.ProjectLibrary.GUIElementButton("ChooseArticle",1);
 			this.oGERoom=new Vo.ProjectLibrary.GUIElementButton("ChooseRoom",1);
 			// DrawerProperties is reused from the placement group, so border, padding, spacing and
@@ -219,7 +219,7 @@ namespace Torvoza.Galtenix
 			bool lEditRespEquipment;
 			if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(this.oArticle)))
 			{
-				lEditRespEquipment=this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility,(int)2);
+				lEditRespEquipment=this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility,2);
 			}
 			else
 			{
@@ -229,7 +229,7 @@ namespace Torvoza.Galtenix
 			bool lReadRespEquipment;
 			if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(this.oArticle)))
 			{
-				lReadRespEquipment=this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility,(int)1);
+				lReadRespEquipment=this.oProject.User.HasResponsibilityPermission(this.oArticle.Responsibility,1);
 			}
 			else
 			{
@@ -265,11 +265,11 @@ namespace Torvoza.Galtenix
 			// article to be set. ToggelButtons disables the room select button when no article is
 			// chosen.
 			OccurrenceSelectorDialog=new global::OccurrenceSelectorDialog(new Vulcan.__Usual(this),new Vulcan.__Usual(this.oProject),((Torvoza.Galtenix.Classes.DBRecord)ExistingArticle.Article).ID);
-			OccurrenceSelectorDialog.Show((int)3);
+			OccurrenceSelectorDialog.Show(3);
 			// A busy pointer is shown while the room is assigned and the buttons are refreshed,
 			// then reset below. The early return on an empty selection leaves it unchanged.
-			this.Pointer=new Vulcan.__Usual(new Vulcan.VO.Pointer((int)5));
-			if (OccurrenceSelectorDialog.Result == (int)1)
+			this.Pointer=new Vulcan.__Usual(new Vulcan.VO.Pointer(5));
+			if (OccurrenceSelectorDialog.Result == 1)
 			{
 				Vulcan.__Array cSelectedOccurrence;
 				cSelectedOccurrence=OccurrenceSelectorDialog.GetSelectedOccurrence();
@@ -283,8 +283,8 @@ namespace Torvoza.Galtenix
 				// Elements 0 and 2 of the selected occurrence are passed on as building and room.
 				// A room is assigned only when both are non-empty; otherwise the current room is
 				// kept.
-				cBuildingName=(int)cSelectedOccurrence.__GetElement((int)0);
-				cRoomName=(int)cSelectedOccurrence.__GetElement((int)2);
+				cBuildingName=(int)cSelectedOccurrence.__GetElement(0);
+				cRoomName=(int)cSelectedOccurrence.__GetElement(2);
 				if (!VulcanRTFuncs.Functions.Empty(cBuildingName))
 				{
 					if (!VulcanRTFuncs.Functions.Empty(cRoomName))
@@ -299,7 +299,7 @@ namespace Torvoza.Galtenix
 			// Runs whether or not a room was chosen, so the button states always match the current
 			// room value.
 			this.ToggelButtons();
-			this.Pointer=new Vulcan.__Usual(new Vulcan.VO.Pointer((int)6));
+			this.Pointer=new Vulcan.__Usual(new Vulcan.VO.Pointer(6));
 			return;
 		}
 
@@ -314,7 +314,7 @@ namespace Torvoza.Galtenix
 				// oArticle are still updated below.
 				if (!VulcanRTFuncs.Functions.Empty(this.aItems))
 				{
-					for(uint i=(uint)((int)1),imax=(uint)VulcanRTFuncs.Functions.ALen(this.aItems); i <= imax; i+=(uint)((int)1))
+					for(uint i=(uint)1,imax=(uint)VulcanRTFuncs.Functions.ALen(this.aItems); i <= imax; i+=(uint)1)
 					{
 						Torvoza.Galtenix.Classes.ExistingArticle oExistingArticle;
 						oExistingArticle=(Torvoza.Galtenix.Classes.ExistingArticle)Vulcan.__Usual.ToObject(this.aItems.__GetElement(unchecked((int)i) - 1));
@@ -347,8 +347,8 @@ namespace Torvoza.Galtenix
 			ArticleChooseDialog ChooseArticleDialog;
 			// Only articles matching the filter "article_permission <= 2" are offered.
 			ChooseArticleDialog=new ArticleChooseDialog(this,this.oProject,false,"article_permission <= 2");
-			ChooseArticleDialog.Show((int)3);
-			if (ChooseArticleDialog.Result == (int)1)
+			ChooseArticleDialog.Show(3);
+			if (ChooseArticleDialog.Result == 1)
 			{
 				// Order matters: the new article is assigned first, then the spec status is reset
 				// against it, then the room is cleared, because a room chosen for the previous
@@ -386,7 +386,7 @@ namespace Torvoza.Galtenix
 			}
 			else
 			{
-				for(uint i=(uint)((int)1),imax=(uint)VulcanRTFuncs.Functions.ALen(this.aItems); i <= imax; i+=(uint)((int)1))
+				for(uint i=(uint)1,imax=(uint)VulcanRTFuncs.Functions.ALen(this.aItems); i <= imax; i+=(uint)1)
 				{
 					Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle1;
 					ExistingArticle1=(Torvoza.Galtenix.Classes.ExistingArticle)Vulcan.__Usual.ToObject(this.aItems.__GetElement(unchecked((int)i) - 1));
