@@ -241,7 +241,7 @@ oMenu = default(__Usual);
                         return 3;
                 }
             }
-            else if ((int)((AbstractRoomArticleOccurrence)oItem).StatusIconIndex >= (int)2)
+            else if ((int)((AbstractRoomArticleOccurrence)oItem).StatusIconIndex >= 2)
                 return (Int32)((AbstractRoomArticleOccurrence)oItem).StatusIconIndex;
             else if (!Functions.Empty((__Usual) ((AbstractRoomArticleOccurrence)oItem).Comment))
                 return 0;
