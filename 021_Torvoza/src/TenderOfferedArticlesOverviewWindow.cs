@@ -59,7 +59,7 @@ public class TenderOfferedArticlesOverviewWindow : Vo.Library.ListWindow
         // The option is detected by comparing against the localized caption; "sum" asks for
         // price-times-quantity totals, an empty string for full rows.
         if (oOption.oRBG.TextValue == (__Usual)Language.GetLang("LANG_SHOW_ONLY_PRICE_X_QUANTITY"))
-            cNewOption = ((string)"sum");
+            cNewOption = "sum";
         cExtraInfo = "";
         nFieldCount = 1;
         oSQLConn =
