@@ -68,10 +68,10 @@ namespace Galtenix.Client.Shell.Perspectives
         }
 
 
-        private void OnPreviewClose(StateChangeEventArgs obj)
+        private void OnPreviewClose(StateChangeEventArgs e)
         {
             // Setting Handled cancels the close whenever the view model refuses to close.
-            obj.Handled = !this.ViewModel.TryClose(CanAbort.No);
+            e.Handled = !this.ViewModel.TryClose(CanAbort.No);
         }
         
         /// <summary>
