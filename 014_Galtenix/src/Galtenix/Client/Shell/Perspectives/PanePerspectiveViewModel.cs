@@ -36,8 +36,8 @@ namespace Galtenix.Client.Shell.Perspectives
 
             View.PaneRemoved += ViewPaneRemoved;
 
-            this.module.Views.Shown += obj => OnPaneOpened(obj);
-            this.module.Views.Hidden += obj => OnPaneClosed(obj);
+            this.module.Views.Shown += pane => OnPaneOpened(pane);
+            this.module.Views.Hidden += pane => OnPaneClosed(pane);
             DefaultLayout = this.layoutHandler.ReadLayoutFile(module);
             // A saved user layout takes precedence; the default layout file is used when none is
             // found.
@@ -127,29 +127,29 @@ namespace Galtenix.Client.Shell.Perspectives
             return null;
         }
 
-        private void ViewPaneRemoved(PaneContainerView obj)
+        private void ViewPaneRemoved(PaneContainerView view)
         {
-            var vm = viewModels.FirstOrDefault(x => Equals(x.View, obj));
+            var vm = viewModels.FirstOrDefault(x => Equals(x.View, view));
             if (vm != null)
                 module.Views.Hide(vm);
         }
 
-        private void OnPaneOpened(IPaneContainerViewModel<IView> obj)
+        private void OnPaneOpened(IPaneContainerViewModel<IView> pane)
         {
             if (handlePanes)
-                View.AddPane((PaneContainerView) obj.View);
+                View.AddPane((PaneContainerView) pane.View);
             // Recorded even when not added to the view, so Unload can later hide and close every
             // pane.
-            viewModels.Add((PaneContainerViewModel) obj);
+            viewModels.Add((PaneContainerViewModel) pane);
         }
 
-        private void OnPaneClosed(IPaneContainerViewModel<IView> obj)
+        private void OnPaneClosed(IPaneContainerViewModel<IView> pane)
         {
             // Removes the pane from the dock before forgetting its view model and closing it
             // without allowing cancellation.
-            View.RemovePane((PaneContainerView) obj.View);
-            viewModels.Remove((PaneContainerViewModel) obj);
-            obj.ViewModel.TryClose(CanAbort.No);
+            View.RemovePane((PaneContainerView) pane.View);
+            viewModels.Remove((PaneContainerViewModel) pane);
+            pane.ViewModel.TryClose(CanAbort.No);
         }
     }
 }
