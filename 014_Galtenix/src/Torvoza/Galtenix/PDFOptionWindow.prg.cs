@@ -49,8 +49,8 @@ namespace Torvoza.Galtenix
     	    }
     	    this.AddOptions(oProject, args.Length > 4 && global::VulcanRTFuncs.Functions.IsLogic(args[4]) && (bool)args[4]);
     	}
-        private const int PointerArrow = 5;
-        private const int PointerHourGlass = 6;
+        private const int PointerHourGlass = 5;
+        private const int PointerArrow = 6;
 
         /// <summary>
         /// ARRAY
@@ -483,9 +483,9 @@ namespace Torvoza.Galtenix
         public virtual   void SaveDesignFile() 
         {
             SaveAsDialog oDialog1;
-            // The arrow pointer is shown while the save dialog is open. Afterwards the hourglass
+            // The hourglass pointer is shown while the save dialog is open. Afterwards the arrow
             // is set, whatever pointer was there before.
-            this.Pointer = new Pointer(PointerArrow);
+            this.Pointer = new Pointer(PointerHourGlass);
             oDialog1 = new SaveAsDialog(__Usual.op_Implicit(this), "*.xfd");
             if (oDialog1.@Show())
             {
@@ -495,7 +495,7 @@ namespace Torvoza.Galtenix
                     this.oCurrentReport.SaveDesignFile((string)(oDialog1.FileName));
                 }
             }
-            this.Pointer = new Pointer(PointerHourGlass);
+            this.Pointer = new Pointer(PointerArrow);
 
             return;
         }
@@ -506,9 +506,9 @@ namespace Torvoza.Galtenix
         public virtual   void SaveXslFile() 
         {
             SaveAsDialog oDialog1;
-            // Same pointer handling as SaveDesignFile: arrow during the dialog, hourglass
+            // Same pointer handling as SaveDesignFile: hourglass during the dialog, arrow
             // afterwards.
-            this.Pointer = new Pointer(PointerArrow);
+            this.Pointer = new Pointer(PointerHourGlass);
             oDialog1 = new SaveAsDialog(__Usual.op_Implicit(this), "*.xsl");
             if (oDialog1.@Show())
             {
@@ -517,7 +517,7 @@ namespace Torvoza.Galtenix
                     this.oCurrentReport.SaveXslFile((string)(oDialog1.FileName));
                 }
             }
-            this.Pointer = new Pointer(PointerHourGlass);
+            this.Pointer = new Pointer(PointerArrow);
 
             return;
         }
