@@ -67,11 +67,10 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
 
     public ConsignationExcelUpdaterDialog(IntPtr oOwner, Project oProject) : base(oOwner, oProject, true)
     {
-        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
         lEnableMatchedFields = true;
         Caption = Languages.Language.GetLang("LANG_UPDATE_ORDER_AND_INDIVIDUALS_FROM_EXCEL");
         cNumberOfRowsAffected = Languages.Language.GetLang("LANG_INDIVIDUALS_WERE_UPDATED1");
-        consignationExcelUpdaterDialog.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
+        this.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
     }
 
     public unsafe override IntPtr GetHandle()
@@ -109,7 +108,6 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     /// </summary>
     public override bool ImportRow(__Array aRowData, __Array aAttributes)
     {
-        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
         ((MsgLoggerBase)oLogger).CurrentRowAffected = false;
         string cIndividualKey = "";
         if (cSelectedIndividualIdOption == OPTION_INDIVIDUAL_ID)
@@ -129,7 +127,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         // holds other values, so fully blank rows in the sheet pass silently.
         if (VulcanRTFuncs.Functions.Empty(cIndividualKey))
         {
-            if (!consignationExcelUpdaterDialog.IsEmptyRow(aRowData))
+            if (!this.IsEmptyRow(aRowData))
             {
                 ((MsgLoggerBase)oLogger).LogWarning(Languages.Language.GetLang("LANG_DELIVERY_EQUIPMENT_HAS_NO_INDIVIDUAL"));
             }
@@ -156,7 +154,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         for (int i = 1; i <= nAttributes; i = checked(i + 1))
         {
             ImportAttribute importAttribute = (ImportAttribute)__Usual.ToObject(aAttributes.__GetElement(i - 1));
-            if (consignationExcelUpdaterDialog.SkipImportAttribute(importAttribute))
+            if (this.SkipImportAttribute(importAttribute))
             {
                 continue;
             }
@@ -406,7 +404,6 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     [ClipperCallingConvention(new string[] { "oControlEvent" })]
     public override __Usual ListBoxSelect(params __Usual[] a)
     {
-        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
         __Usual a2 = ((a != null && a.Length > 0) ? a[0] : default(__Usual));
         base.ListBoxSelect(a2);
         ControlEvent controlEvent = (ControlEvent)__Usual.ToObject(a2);
@@ -414,7 +411,7 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
         {
             // Keep the mandatory identifier column in step with the combo box choice.
             cSelectedIndividualIdOption = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
-            consignationExcelUpdaterDialog.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
+            this.SelectedIndividualIdOptionChanged(cSelectedIndividualIdOption);
         }
         return __Usual._NIL;
     }
@@ -434,7 +431,6 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     /// </summary>
     public override bool _ValidateImportAttributes(__Array aAttribs)
     {
-        ConsignationExcelUpdaterDialog consignationExcelUpdaterDialog = this;
         bool lValid = base._ValidateImportAttributes(aAttribs);
         string cOption = "";
         cOption = (string)((ComboBox)oIndividualIdOptions.Control).CurrentItem;
@@ -448,8 +444,8 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
             ((MsgLoggerBase)oLogger).LogErr("Invalid individual identification option selected: '" + cOption + "'");
             return false;
         }
-        consignationExcelUpdaterDialog.LoadDeliveryEquipmentStatuses();
-        consignationExcelUpdaterDialog.LoadDeliveryEquipmentMaps();
+        this.LoadDeliveryEquipmentStatuses();
+        this.LoadDeliveryEquipmentMaps();
         return lValid;
     }
 
