@@ -404,9 +404,9 @@ public class ConsignationExcelUpdaterDialog : ExcelUpdaterDialog, IVulcanDialog
     [ClipperCallingConvention(new string[] { "oControlEvent" })]
     public override __Usual ListBoxSelect(params __Usual[] a)
     {
-        __Usual a2 = ((a != null && a.Length > 0) ? a[0] : default(__Usual));
-        base.ListBoxSelect(a2);
-        ControlEvent controlEvent = (ControlEvent)__Usual.ToObject(a2);
+        __Usual oControlEvent = ((a != null && a.Length > 0) ? a[0] : default(__Usual));
+        base.ListBoxSelect(oControlEvent);
+        ControlEvent controlEvent = (ControlEvent)__Usual.ToObject(oControlEvent);
         if (controlEvent.Control == oIndividualIdOptions.Control)
         {
             // Keep the mandatory identifier column in step with the combo box choice.
