@@ -89,17 +89,17 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
 		}
 		else if (nRecordCount > 1)
 		{
-			string temp;
+			string cWarnPrefix;
 			if (String.IsNullOrWhiteSpace(cExtraWarnMsg))
 			{
-				temp = "";
+				cWarnPrefix = "";
 			}
 			else
 			{
-				temp = cExtraWarnMsg + "\r\n" + "\r\n";
+				cWarnPrefix = cExtraWarnMsg + "\r\n" + "\r\n";
 			}
 			if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"),
-						temp + Language.Language.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENTS"), this))
+						cWarnPrefix + Language.Language.GetLang("LANG_CONFIRM_DELETE_MARKED_ELEMENTS"), this))
 			{
 				// Shows the wait cursor and a progress dialog whose range is the record count, so
 				// Position runs 1..count; ApplicationExec lets the dialog paint before the loop
