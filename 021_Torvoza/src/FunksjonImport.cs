@@ -370,9 +370,9 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		bool lRetVal;
 		SQLQuery oSQL;
 		oSQL = new SQLQuery(this.oProject.Connection, "UPDATE article SET parent_id = ? WHERE article_id = ?;", new __Array(new __Usual[] { nParentArticleID, nArticleID }));
-		var tmp = oSQL.Success;
+		var lSuccess = oSQL.Success;
 		oSQL.Close();
-		lRetVal = tmp;
+		lRetVal = lSuccess;
 		return lRetVal;
 	}
 
