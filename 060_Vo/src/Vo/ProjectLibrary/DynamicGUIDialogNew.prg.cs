@@ -385,8 +385,8 @@ namespace Vo.ProjectLibrary
 		public virtual void DrawControls()
 		{
 			BoundingBox oBlc;
-			int n;
-			int n2;
+			int nFrameWidth;
+			int nFrameHeight;
 			uint i;
 			uint dwLength;
 			GUIElement oElem;
@@ -408,18 +408,18 @@ namespace Vo.ProjectLibrary
 			lControlsDrawn = true;
 
 			// Setting a known size first lets the frame overhead be measured as outer size minus
-			// canvas size, in n (width) and n2 (height); the final size adds these back so the
+			// canvas size, in nFrameWidth and nFrameHeight; the final size adds these back so the
 			// canvas, not the frame, gets the computed room.
 			this.Size = new __Usual(new Dimension((__Usual)100, (__Usual)100));
-			n = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"));
-			n2 = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Height") - VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"));
+			nFrameWidth = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Width"));
+			nFrameHeight = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Height") - VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height"));
 
 			// determine minimum width :
 			dwNoTXT = oDrawer.GetCalculatedWidth(this);
 			// The form is at least 180 wide plus a border of 15 on each side and the frame
-			// overhead; for example a computed width of 120 becomes 180 + 30 + n.
+			// overhead; for example a computed width of 120 becomes 180 + 30 + nFrameWidth.
 			nWidth = (int)VulcanRTFuncs.Functions.Max((__Usual)dwNoTXT, (__Usual)180);  // Minimum width
-			nWidth += 2 * nBorder + n;
+			nWidth += 2 * nBorder + nFrameWidth;
 
 			this.Size = new __Usual(new Dimension((__Usual)nWidth, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Height")));
 
@@ -452,7 +452,7 @@ namespace Vo.ProjectLibrary
 
 			oOKPB.Show();
 
-			this.Size = new __Usual(new Dimension((__Usual)nWidth, oBlc.Height + (__Usual)(2 * nBorder) + (__Usual)30 + (__Usual)n2));
+			this.Size = new __Usual(new Dimension((__Usual)nWidth, oBlc.Height + (__Usual)(2 * nBorder) + (__Usual)30 + (__Usual)nFrameHeight));
 
 			dwLength = VulcanRTFuncs.Functions.ALen(aGUIElements);
 
