@@ -89,11 +89,10 @@ namespace Vo.ProjectLibrary
 		public override Vulcan.__Usual Resize(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Usual oResizeEvent = args.Length > 0 ? args[0] : Vulcan.__Usual._NIL;
-			Vulcan.__Usual vulcanUsual = base.Resize(new Vulcan.__Usual[1]
+			return base.Resize(new Vulcan.__Usual[1]
 			{
 				oResizeEvent
 			});
-			return vulcanUsual;
 		}
 
 		public override Vulcan.__Usual TextValue
