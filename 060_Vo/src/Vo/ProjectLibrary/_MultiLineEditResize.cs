@@ -64,14 +64,14 @@ namespace Vo.ProjectLibrary
 		public override Vulcan.__Usual KeyUp(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Usual oKE = args.Length > 0 ? args[0] : Vulcan.__Usual._NIL;
-			Vulcan.__Usual vulcanUsual = base.KeyUp(new Vulcan.__Usual[1]
+			Vulcan.__Usual uResult = base.KeyUp(new Vulcan.__Usual[1]
 			{
 				oKE
 			});
 			// Checked after the base KeyUp, so typing and edits from the pop-out editor are
 			// counted.
 			this._CheckLineCountChange(new Vulcan.__Usual[0]);
-			return vulcanUsual;
+			return uResult;
 		}
 
 		public virtual GUIElementMultiLine GUIElement
