@@ -863,7 +863,6 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 __Array GetSpatialStructure = default(__Array);
                 Vulcan.__Array aProjects = default(__Array);
                 Vulcan.__Array aOutput = default(__Array);
-                IfcRoomReader r = this;
                 Torvoza.Galtenix.Classes.IfcSpatialStructureElementFactory oFactory = new Torvoza.Galtenix.Classes.IfcSpatialStructureElementFactory(Vulcan.__Usual.op_Implicit(
                             this.oProject));
                 aProjects = ((Vulcan.__Array)(oFactory.GetProjects(new __Usual[0])));
@@ -874,7 +873,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 oFactory.Build("IfcBuildingStorey", global::Library.Functions.ArrayMerge(global::Library.Functions.ArrayMerge(aIfcBuildings, aIfcSites), aProjects));
                 if ((VulcanRTFuncs.Functions.ALen(aProjects) != 0))
                 {
-                    aOutput = r.MergeIfcProjects(aProjects);
+                    aOutput = this.MergeIfcProjects(aProjects);
                 }
 
                 GetSpatialStructure = aOutput;
