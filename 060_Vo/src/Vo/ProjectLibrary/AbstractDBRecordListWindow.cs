@@ -35,11 +35,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// columns go to the base lookup.
 	/// </summary>
 	public override __Usual _GetDBRecordVal(DBRecord oItem,DBRecordListColumn oColIn,uint nRowNo){
-		AbstractDBRecordListWindow self = this;
 		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oColIn)))) {
 			return "";
 		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oColIn),"DBRECORDLISTCOLUMNEXTRA"))){
-			return ((__Usual)((self._GetExtraColumnValue(((DBRecordListColumnExtra)oColIn),nRowNo))));
+			return ((__Usual)((this._GetExtraColumnValue(((DBRecordListColumnExtra)oColIn),nRowNo))));
 		} else {
 			return base._GetDBRecordVal(oItem,oColIn,nRowNo);
 		}
@@ -150,11 +149,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow2{
 	/// Same routing as _GetDBRecordVal, for the reflection-based value path.
 	/// </summary>
 	public override System.Object _GetDBRecordValFromReflection(DBRecord oItem,DBRecordListColumn oCol,uint nRowNo){
-		AbstractDBRecordListWindow self = this;
 		if((bool)(VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit((object)oCol)))) {
 			return "";
 		} else if ((bool)(VulcanRTFuncs.Functions.IsInstanceOfUsual(__Usual.op_Implicit((object)oCol),"DBRECORDLISTCOLUMNEXTRA"))){
-			return ((self._GetExtraColumnValue(((DBRecordListColumnExtra)oCol),nRowNo)));
+			return ((this._GetExtraColumnValue(((DBRecordListColumnExtra)oCol),nRowNo)));
 		} else {
 			return base._GetDBRecordValFromReflection(oItem,oCol,nRowNo);
 		}
