@@ -304,9 +304,8 @@ namespace Vo.ProjectLibrary
             }
             public override Vulcan.__Usual Eval(params Vulcan.__Usual[] a)
             {
-                TypeAndIdMatchBlock oBlock = this;
                 Vulcan.__Usual o = _BlockArg(a, 0);
-                return oBlock.Matches(o);
+                return this.Matches(o);
             }
             [System.Diagnostics.DebuggerNonUserCode()]
             internal TypeAndIdMatchBlock(MatchContext oMatchContext) : 
