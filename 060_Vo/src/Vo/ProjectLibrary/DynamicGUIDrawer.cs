@@ -819,9 +819,8 @@ namespace Vo.ProjectLibrary
 
         public virtual uint GetMaxElemsWidthNoLabel(VO.Window oWin, uint nLabelColumn)
         {
-            DynamicGUIDrawer dynamicGuiDrawer = this;
-            dynamicGuiDrawer._CalculateSizes(oWin, nLabelColumn);
-            return dynamicGuiDrawer.nMaxElemsWidthNoLabel;
+            this._CalculateSizes(oWin, nLabelColumn);
+            return this.nMaxElemsWidthNoLabel;
         }
 
         public virtual uint GetMaxElemsWidthNoLabel(VO.Window oWin)
@@ -1156,12 +1155,11 @@ namespace Vo.ProjectLibrary
 
         public virtual uint GetCalculatedWidth(VO.Window oWin, uint nLabelColumn)
         {
-            DynamicGUIDrawer dynamicGuiDrawer = this;
-            dynamicGuiDrawer._CalculateSizes(oWin, nLabelColumn);
+            this._CalculateSizes(oWin, nLabelColumn);
             // The width is the widest label plus the widest labelled row, or the widest unlabelled
             // row if that is larger. For example, a label of 80 plus a row of 200 against an
             // unlabelled row of 250 gives 280.
-            return (uint)Max((__Usual)checked(dynamicGuiDrawer.nMaxLabelWidth + dynamicGuiDrawer.nMaxElemsWidthHasLabel), (__Usual)dynamicGuiDrawer.nMaxElemsWidthNoLabel);
+            return (uint)Max((__Usual)checked(this.nMaxLabelWidth + this.nMaxElemsWidthHasLabel), (__Usual)this.nMaxElemsWidthNoLabel);
         }
 
         public virtual uint GetCalculatedWidth(VO.Window oWin)
