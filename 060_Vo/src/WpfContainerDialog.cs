@@ -28,9 +28,9 @@ public abstract class WpfContainerDialog : Vulcan.VO.DialogWindow
         // Redraw of the owner is frozen during the base resize to avoid flicker, and unlocked
         // right after.
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate((void*)Functions.__InternalSend(Owner, "Handle", new __Usual[0]));
-        __Usual obj = base.Resize(new __Usual[1] { oResizeEvent });
+        __Usual uResult = base.Resize(new __Usual[1] { oResizeEvent });
         VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-        return obj;
+        return uResult;
     }
     public virtual WpfUserControl UserControl
     {
