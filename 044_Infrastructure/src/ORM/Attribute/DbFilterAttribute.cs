@@ -58,7 +58,7 @@ namespace Infrastructure.ORM.Attribute
         // Null disables coalescing and forces IS unless the operator is already IS or IS NOT.
         if (value == null)
         {
-          this.attributeValue = (object) null;
+          this.attributeValue = null;
           this.CoalesceToDefault = false;
           if (this.validNullOperators.Contains(this.Operator))
             return;
@@ -73,33 +73,33 @@ namespace Infrastructure.ORM.Attribute
               // culture.
               if (value is DateTime && this.Definition.AttributeType.DataType == AttributeDataType.Date)
               {
-                this.attributeValue = (object) ((DateTime) value).ToShortDateString();
+                this.attributeValue = ((DateTime) value).ToShortDateString();
                 break;
               }
-              this.attributeValue = (object) Convert.ToString(value);
+              this.attributeValue = Convert.ToString(value);
               break;
             case AttributeStorageType.Int:
-              this.attributeValue = (object) Convert.ToInt32(value);
+              this.attributeValue = Convert.ToInt32(value);
               break;
             case AttributeStorageType.Decimal:
               // NaN cannot become a decimal, so it is stored as null. The operator is left
               // unchanged here.
               if (value is double && double.IsNaN((double) value))
               {
-                this.attributeValue = (object) null;
+                this.attributeValue = null;
                 break;
               }
               // Rounded to the type's decimal precision; for example, 1.2345 at precision 2 gives
               // 1.23.
-              this.attributeValue = (object) Math.Round(Convert.ToDecimal(value), this.Definition.AttributeType.DecimalPrecision);
+              this.attributeValue = Math.Round(Convert.ToDecimal(value), this.Definition.AttributeType.DecimalPrecision);
               break;
             case AttributeStorageType.Boolean:
-              this.attributeValue = (object) Convert.ToBoolean(value);
+              this.attributeValue = Convert.ToBoolean(value);
               break;
             case AttributeStorageType.DateTime:
               if (value is DateTime)
               {
-                this.attributeValue = (object) (DateTime) value;
+                this.attributeValue = (DateTime) value;
                 break;
               }
               string str = value.ToString();
@@ -109,15 +109,15 @@ namespace Infrastructure.ORM.Attribute
                 // "%%" is blanked only in the error text.
                 if (str == "%%")
                   str = string.Empty;
-                throw new ArgumentException(Language.GetLang("LANG_VALUE_IS_NOT_VALID_DATETIME", (object) str));
+                throw new ArgumentException(Language.GetLang("LANG_VALUE_IS_NOT_VALID_DATETIME", str));
               }
-              this.attributeValue = (object) result;
+              this.attributeValue = result;
               break;
             case AttributeStorageType.Binary:
               // Any other type throws instead of being converted.
               if (!(value is byte[]))
                 throw new ArgumentException("only byte[] can be stored as binary");
-              this.attributeValue = (object) (byte[]) value;
+              this.attributeValue = (byte[]) value;
               break;
             default:
               this.attributeValue = value;
