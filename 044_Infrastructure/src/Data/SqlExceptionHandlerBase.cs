@@ -24,7 +24,7 @@ namespace Infrastructure.Data
                 // itself throws if a DbException subtype does not derive from it.
                 return new SqlError
                 {
-                    ErrorCode = ((System.Runtime.InteropServices.ExternalException)dbEx).ErrorCode.ToString(),
+                    ErrorCode = dbEx.ErrorCode.ToString(),
                     ErrorType = SqlErrorType.UnhandledError,
                     ErrorMessage = new SqlErrorMessage(string.Format("Failed to handle db-error '{0}'. Exception: {1}", dbEx.Message, handlerEx.Message), dbEx.Message, handlerEx.Message)
                 };
