@@ -148,7 +148,7 @@ namespace Infrastructure
         {
             // Passes an explicit empty argument array so the text is not run through
             // string.Format.
-            LogInformation<TCategory>((object)format, new object[0]);
+            LogInformation<TCategory>(format, new object[0]);
         }
 
         public static void LogInformation<TCategory>(object format, params object[] args)
