@@ -91,7 +91,7 @@ namespace Infrastructure
 
         private static MethodInfo GetMethod<T>(Expression<Action<T>> expr)
         {
-            var mce = ((LambdaExpression)expr).Body.AsType<MethodCallExpression>();
+            var mce = expr.Body.AsType<MethodCallExpression>();
             if (mce == null)
                 throw new ArgumentException("Expected a method call expression", nameof(expr));
 
@@ -102,7 +102,7 @@ namespace Infrastructure
 
         private static MethodInfo GetMethod<T, TResult>(Expression<Func<T, TResult>> expr)
         {
-            var mce = ((LambdaExpression)expr).Body.AsType<MethodCallExpression>();
+            var mce = expr.Body.AsType<MethodCallExpression>();
             if (mce == null)
                 throw new ArgumentException("Expected a method call expression", nameof(expr));
 
