@@ -64,7 +64,7 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public override IEnumerable<DbAttributeDefinition> ToDbAttributes()
     {
-      return (IEnumerable<DbAttributeDefinition>) new List<DbAttributeDefinition>();
+      return new List<DbAttributeDefinition>();
     }
   }
 }
