@@ -19,7 +19,7 @@ namespace Infrastructure.ORM.Attribute
 
     public override string ToString()
     {
-      return string.Format("{0}. val: '{1}' item: '{2}' definition: {3}", (object) ((MemberInfo) this.GetType()).Name, (object) this.FormattedValue, (object) this.Item, (object) this.Definition);
+      return string.Format("{0}. val: '{1}' item: '{2}' definition: {3}", this.GetType().Name, this.FormattedValue, this.Item, this.Definition);
     }
 
     /// <summary>
