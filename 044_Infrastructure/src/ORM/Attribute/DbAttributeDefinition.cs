@@ -49,7 +49,7 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public virtual bool LoadPersistedValue(object value, DbParametricItem onItem)
     {
-      IValueAttribute valueAttribute = !onItem.HasAttribute(this) ? this.CreateAttribute(onItem) : (IValueAttribute) onItem.GetAttribute(this);
+      IValueAttribute valueAttribute = !onItem.HasAttribute(this) ? this.CreateAttribute(onItem) : onItem.GetAttribute(this);
       if (valueAttribute != null)
         return valueAttribute.LoadValue(value);
       return true;
@@ -60,17 +60,17 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public virtual IValueAttribute CreateAttribute(DbParametricItem forItem)
     {
-      return (IValueAttribute) new DbAttribute(this, forItem);
+      return new DbAttribute(this, forItem);
     }
 
     public override string ToString()
     {
-      return string.Format("{0}. Label: '{1}' StrId: '{2}', PubId: '{3}', DataType: {4}, StorageType: {5}, PublicId: {6}", (object) ((MemberInfo) this.GetType()).Name, (object) this.Label, (object) this.StringId, (object) this.PublicId, (object) this.AttributeType.DataType, (object) this.AttributeType.StorageType, (object) this.PublicId);
+      return string.Format("{0}. Label: '{1}' StrId: '{2}', PubId: '{3}', DataType: {4}, StorageType: {5}, PublicId: {6}", this.GetType().Name, this.Label, this.StringId, this.PublicId, this.AttributeType.DataType, this.AttributeType.StorageType, this.PublicId);
     }
 
     public override IEnumerable<DbAttributeDefinition> ToDbAttributes()
     {
-      return (IEnumerable<DbAttributeDefinition>) new List<DbAttributeDefinition>()
+      return new List<DbAttributeDefinition>()
       {
         this
       };
