@@ -74,7 +74,7 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public string GetSelectAs(string relationAlias)
     {
-      return string.Format("{0}_{1}", (object) relationAlias, (object) this.SelectAs);
+      return string.Format("{0}_{1}", relationAlias, this.SelectAs);
     }
   }
 }
