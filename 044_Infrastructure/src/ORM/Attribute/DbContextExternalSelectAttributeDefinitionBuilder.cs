@@ -30,7 +30,7 @@ namespace Infrastructure.ORM.Attribute
       string stringId,
       Func<string, string> selectQueryFunc,
       string baseRelationAlias)
-      : this(stringId, selectQueryFunc, baseRelationAlias, (Func<string, string>) null)
+      : this(stringId, selectQueryFunc, baseRelationAlias, null)
     {
     }
 
