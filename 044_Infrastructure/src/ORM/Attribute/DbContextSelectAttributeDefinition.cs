@@ -44,7 +44,7 @@ namespace Infrastructure.ORM.Attribute
     {
       get
       {
-        return this.PropertyInfo != (PropertyInfo) null;
+        return this.PropertyInfo != null;
       }
     }
 
@@ -55,7 +55,7 @@ namespace Infrastructure.ORM.Attribute
 
     public string GetSelectAs(string relationAlias)
     {
-      return string.Format("{0}_{1}", (object) relationAlias, (object) this.SelectAs);
+      return string.Format("{0}_{1}", relationAlias, this.SelectAs);
     }
 
     /// <summary>
@@ -64,8 +64,8 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public bool IsBoundTo(PropertyInfo propertyInfo)
     {
-      if (this.PropertyInfo != (PropertyInfo) null)
-        return ((MemberInfo) propertyInfo).Name == ((MemberInfo) this.PropertyInfo).Name;
+      if (this.PropertyInfo != null)
+        return propertyInfo.Name == this.PropertyInfo.Name;
       return false;
     }
 
@@ -74,8 +74,8 @@ namespace Infrastructure.ORM.Attribute
     /// </summary>
     public override IValueAttribute CreateAttribute(DbParametricItem forItem)
     {
-      if (this.PropertyInfo != (PropertyInfo) null)
-        return (IValueAttribute) new DbPropertyAttribute(this, forItem);
+      if (this.PropertyInfo != null)
+        return new DbPropertyAttribute(this, forItem);
       return base.CreateAttribute(forItem);
     }
   }
