@@ -12,12 +12,12 @@ namespace Infrastructure.ORM.Attribute
     private readonly IBoundProperty boundProperty;
 
     internal DbPropertyAttribute(DbValueAttributeDefinition definition, DbParametricItem forItem)
-      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+      : this(definition, definition, forItem)
     {
     }
 
     internal DbPropertyAttribute(DbContextSelectAttributeDefinition definition, DbParametricItem forItem)
-      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+      : this(definition, definition, forItem)
     {
     }
 
@@ -31,7 +31,7 @@ namespace Infrastructure.ORM.Attribute
     {
       get
       {
-        return BoxedValues.TryBox(this.boundProperty.PropertyInfo.GetValue((object) this.Item, (object[]) null));
+        return BoxedValues.TryBox(this.boundProperty.PropertyInfo.GetValue(this.Item, null));
       }
       set
       {
@@ -42,14 +42,14 @@ namespace Infrastructure.ORM.Attribute
         object convertedValue = DataConverter.ChangeType(obj, property.PropertyType);
         base.Value = convertedValue;
         convertedValue = DataConverter.ChangeType(base.Value, property.PropertyType);
-        property.SetValue((object) this.Item, convertedValue, (object[]) null);
+        property.SetValue(this.Item, convertedValue, null);
       }
     }
 
     public void Refresh()
     {
       PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
-      object obj = property.GetValue((object) this.Item, (object[]) null);
+      object obj = property.GetValue(this.Item, null);
       // Read-only attributes are never written from the property. Only debug builds check for a
       // mismatch.
       if (this.Definition.IsReadOnly)
@@ -71,7 +71,7 @@ namespace Infrastructure.ORM.Attribute
         if (obj != null && currentStorageValue == null)
         {
           Type type = obj.GetType();
-          object objB = type.IsValueType ? Activator.CreateInstance(type) : (object) null;
+          object objB = type.IsValueType ? Activator.CreateInstance(type) : null;
           flag = object.Equals(obj, objB);
         }
         if (currentStorageValue != null || !flag)
