@@ -78,7 +78,7 @@ namespace Infrastructure.ORM
 		public IList<TDbItem> GetItems(IEnumerable<AttributeDefinition> attributesToLoad)
 		{
 			var dbAttrs = ExtractDbAttributes(attributesToLoad);
-			return GetItems(dbAttrs, (IEnumerable<DbFilterAttribute>)null);
+			return GetItems(dbAttrs, null);
 		}
 
 		public IList<TDbItem> GetItems(IEnumerable<AttributeDefinition> attributesToLoad, DbFilter filter, int limit = 0, int offset = 0, OrderByCollection sortDescriptions = null)
