@@ -328,7 +328,7 @@ namespace Domain
                 // Only value attributes that are stored in the database and have a label get a
                 // sub-article column. The resulting id looks like
                 // "article_sub_article_3_sub_id_name".
-                foreach (var valueAttribute in ((IDbItemMapper)DbMapper).ValueAttributes.OfType<DbValueAttributeDefinition>().Where(dbValueAttribute =>
+                foreach (var valueAttribute in DbMapper.ValueAttributes.OfType<DbValueAttributeDefinition>().Where(dbValueAttribute =>
                     dbValueAttribute.AttributeStorageType == AttributeStorageType.Database && !string.IsNullOrEmpty(dbValueAttribute.Label)))
                 {
                     // Each property lists the values of all sub-articles of that category as one
