@@ -205,7 +205,7 @@ namespace Domain.DynGui
             }
 
             // Lambdas whose body is not a member access raise no event.
-            if (!(((LambdaExpression) expr).Body is MemberExpression body)) {
+            if (!(expr.Body is MemberExpression body)) {
                 return;
             }
             // The member must be read on a constant, as in () => Label inside this class, which
