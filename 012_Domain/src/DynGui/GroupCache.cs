@@ -207,7 +207,7 @@ namespace Domain.DynGui
         public override DynDataCache CreateChild()
         {
             // Null numbers mark the element as unnumbered until it is assigned one.
-            var groupElement = new GroupElementCache(this, (string)null, (string)null, (string)null, 0, DefaultGroupElementXslTemplate, 0, ElementType.TypeOnly)
+            var groupElement = new GroupElementCache(this, null, null, null, 0, DefaultGroupElementXslTemplate, 0, ElementType.TypeOnly)
             {
                 IsNew = true
             };
