@@ -265,7 +265,7 @@ namespace Domain
                         a => a.Label, false);
 
                 //Occurrence - Fields On Sub Articles
-                foreach (var valueAttribute in ((IDbItemMapper)DbItemMapperFactory.Instance.Get<Article>())
+                foreach (var valueAttribute in DbItemMapperFactory.Instance.Get<Article>()
                         .ValueAttributes.OfType<DbValueAttributeDefinition>()
                         .Where(att => att.AttributeStorageType == AttributeStorageType.Physical
                                     && !string.IsNullOrEmpty(att.Label)))
