@@ -58,9 +58,9 @@ namespace Domain.Services
 				{
 					// A zero id is treated like an empty field and becomes null.
 					bool hasOccurrenceId = !String.IsNullOrEmpty(match.Groups[1].Value) && Convert.ToInt32(match.Groups[1].Value) != 0;
-					int? occurrenceId = hasOccurrenceId ? (int?)Convert.ToInt32(match.Groups[1].Value) : null;
+					int? occurrenceId = hasOccurrenceId ? Convert.ToInt32(match.Groups[1].Value) : null;
 					bool hasSourceOccurrenceId = !String.IsNullOrEmpty(match.Groups[2].Value) && Convert.ToInt32(match.Groups[2].Value) != 0;
-					int? sourceOccurrenceId = hasSourceOccurrenceId ? (int?)Convert.ToInt32(match.Groups[2].Value) : null;
+					int? sourceOccurrenceId = hasSourceOccurrenceId ? Convert.ToInt32(match.Groups[2].Value) : null;
 					// Enum.Parse throws if the name is empty or unknown, and it matches
 					// case-sensitively.
 					OccurrenceComparisonStatus status = (OccurrenceComparisonStatus)Enum.Parse(typeof(OccurrenceComparisonStatus), match.Groups[3].Value);
