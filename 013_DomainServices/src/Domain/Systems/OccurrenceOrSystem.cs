@@ -53,7 +53,7 @@ namespace Domain.Systems
         public bool IsReadOnly
         {
             // The occurrence must derive from AbstractOccurrence, or this cast throws.
-            get { return IsOccurrence ? ((AbstractOccurrence)Occurrence).IsReadOnly(userPermission) : System.IsReadOnly(userPermission); }
+            get { return IsOccurrence ? Occurrence.IsReadOnly(userPermission) : System.IsReadOnly(userPermission); }
         }
 
         /// <summary>
