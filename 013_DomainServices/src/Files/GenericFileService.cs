@@ -141,7 +141,7 @@ namespace Domain.Services.Files
 				.Case<Room>(() => roomFileService.Value.Create(fileName, filePath, entities.Cast<Room>()))
 				.Case<RoomTemplate>(() => roomTemplateFileService.Value.Create(fileName, filePath, entities.Cast<RoomTemplate>()))
 				.Case<RoomLevel>(() => roomLevelFileService.Value.Create(fileName, filePath, entities.Cast<RoomLevel>()))
-				.Case<Responsibility>(() => ((IAbstractFileFactory<Responsibility, ResponsibilityFile>)responsibilityFileService.Value).Create(fileName, filePath, entities.Cast<Responsibility>()))
+				.Case<Responsibility>(() => responsibilityFileService.Value.Create(fileName, filePath, entities.Cast<Responsibility>()))
 				.Case<FileClassification>(() => responsibilityFileService.Value.Create(fileName, filePath, entities.Cast<FileClassification>()))
 				.CaseDefaultFail()
 				.Switch<TSupportFileType>();
