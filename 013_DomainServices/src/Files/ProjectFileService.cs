@@ -58,7 +58,7 @@ namespace Domain.Services.Files
 
             // The cast assumes the builder returns an IList; any other result type throws
             // InvalidCastException.
-            return (IList<ProjectFile>) dbItemMapperBuilderFactory.Get<ProjectFile>()
+            return dbItemMapperBuilderFactory.Get<ProjectFile>()
                 .GetItems(attDef, ProjectFilters.FilesFilter(project));
         }
 
