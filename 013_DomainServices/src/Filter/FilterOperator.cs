@@ -127,7 +127,7 @@ namespace Domain.Services.Filter
 
       // Attributes with value choices get set and equality operators regardless of their data
       // type.
-      if (!((IDisplayablePropertyDefinition) def.AsDisplayableAttributeDefinition()).ValueChoices.IsNullOrEmpty())
+      if (!def.AsDisplayableAttributeDefinition().ValueChoices.IsNullOrEmpty())
       {
         list.Add (
           new FilterOperator (
