@@ -58,7 +58,7 @@ namespace Frontend.Controls.WPF.DynGui
             var expandableHelpTextControl = (ExpandableHelpTextControl) d;
             var textBlock = expandableHelpTextControl.TextBlock;
 
-            ((UIElement) expandableHelpTextControl.Icon).Visibility = newHelpText.IsNullOrEmpty() ? Visibility.Hidden : Visibility.Visible;
+            expandableHelpTextControl.Icon.Visibility = newHelpText.IsNullOrEmpty() ? Visibility.Hidden : Visibility.Visible;
 
             textBlock.Text = newHelpText;
             // The text height is measured again on every text change so that a short help text
