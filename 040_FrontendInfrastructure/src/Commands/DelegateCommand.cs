@@ -14,7 +14,7 @@ namespace Frontend.Infrastructure.Commands
         private readonly List<Predicate<object>> conditions = new List<Predicate<object>>();
 
         public DelegateCommand(Action<object> execute)
-            : this(execute, (Predicate<object>)null)
+            : this(execute, null)
         {
         }
 
