@@ -14,14 +14,14 @@ namespace Frontend.WPF.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var width = value is int ? (int)value : 0;
-            return width > 0 ? (double)width : double.NaN;
+            return width > 0 ? width : double.NaN;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var width = value is double ? (double)value : double.NaN;
             // An automatic width has no pixel count: the definition keeps its width.
-            return double.IsNaN(width) || double.IsInfinity(width) ? Binding.DoNothing : (object)(int)Math.Round(width);
+            return double.IsNaN(width) || double.IsInfinity(width) ? Binding.DoNothing : (int)Math.Round(width);
         }
     }
 }
