@@ -51,7 +51,7 @@ namespace Frontend.WPF.Converters
                 return null;
             }
 
-            return double.TryParse(text, NumberStyles.Number, culture ?? CultureInfo.CurrentCulture, out number) ? (object)number : Binding.DoNothing;
+            return double.TryParse(text, NumberStyles.Number, culture ?? CultureInfo.CurrentCulture, out number) ? number : Binding.DoNothing;
         }
 
         private static bool IsNumber(object value)
