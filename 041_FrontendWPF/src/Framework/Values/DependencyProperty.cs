@@ -69,13 +69,13 @@ namespace Frontend.WPF.Framework.Values
 		/// Returns the registered default when nothing has been set.
 		/// </summary>
 		public T GetValue(DependencyObject obj)
-		{ return ((DependencyObject)obj).GetValue<T>(ActualDependencyProperty); }
+		{ return obj.GetValue<T>(ActualDependencyProperty); }
 
 		public void SetValue(DependencyObject obj, T value)
 		{
 			// The internal-set flag is on only for the duration of this write.
 			DependencyPropertyHelper.SetIsInternalSet(obj, true);
-			((DependencyObject)obj).SetValue<T>(ActualDependencyProperty, value);
+			obj.SetValue<T>(ActualDependencyProperty, value);
 			DependencyPropertyHelper.SetIsInternalSet(obj, false);
 		}
 	}
