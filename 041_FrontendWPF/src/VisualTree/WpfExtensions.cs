@@ -32,7 +32,7 @@ namespace Frontend.WPF.VisualTree
         public static DependencyObject GetParent(this DependencyObject depObject, Type t)
         {
             if (VisualTreeHelper.GetParent(depObject) is FrameworkElement element)
-                return element.GetType().IsSubclassOf(t) ? (DependencyObject)element : element.GetParent(t);
+                return element.GetType().IsSubclassOf(t) ? element : element.GetParent(t);
 
             return null;
         }
