@@ -352,7 +352,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 		{
 			// The chooser is opened with read permission; the picked entry is handed back to the
 			// button that started the command.
-			legacyDialog.ClassificationSingle(classificationType, classification => AssignClassification(guiElement, (Domain.ClassificationEntry)classification), PermissionLevel.Read);
+			legacyDialog.ClassificationSingle(classificationType, classification => AssignClassification(guiElement, classification), PermissionLevel.Read);
 		}
 
 		void OnUpdateClassificationStatus(Article article, AttributeDefinition def, object value)
