@@ -125,7 +125,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             if (base.IsPropertyReadOnly(definition)) return true;
 
             // A deleted room is read-only regardless of permission or property actions.
-            if (((GenericRoom)Item).Deleted) return true;
+            if (Item.Deleted) return true;
 
             // A property action may lock its target property, for example after another value has
             // changed.
@@ -181,7 +181,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     // A description counts as changed if either the pane property or the item's
                     // own attribute reports a change, so a value set by a property action without
                     // user edits still counts.
-                    descHasChanged = property.HasChanged || (((DbParametricItem)Item).GetAttribute(descriptionProp)).HasChanged;
+                    descHasChanged = property.HasChanged || Item.GetAttribute(descriptionProp).HasChanged;
                 }
 
                 //  3) Get a new Drawing Name (if user changed it or if it is a "new" Room Item
@@ -191,7 +191,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     drawingName = (string)property.Value;
                     // Same rule as for the description: a change on the pane property or on the
                     // item's attribute both count.
-                    drawingNameHasChanged = property.HasChanged || (((DbParametricItem)Item).GetAttribute(drawingNameProp)).HasChanged;
+                    drawingNameHasChanged = property.HasChanged || Item.GetAttribute(drawingNameProp).HasChanged;
                 }
             }
 
@@ -213,7 +213,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             DisplayablePropertiesGroup namesAndNumbersGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NAMES_AND_NUMBERS"));
             RoomPropertyMapper roomPropertyMapper = mapper;
 
-            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.RoomFunctionNumber));
+            namesAndNumbersGroup.AddRow(roomPropertyMapper.GetProperty(x => x.RoomFunctionNumber));
             roomPropertyMapper = mapper;
             AttributeDefinition attributeDefinition1 = roomPropertyMapper.GetProperty(x => x.Name);
             // When editing names is disabled the user can only pick an existing name; otherwise
@@ -234,20 +234,20 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             roomPropertyMapper = mapper;
             
 
-            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.Number));
+            namesAndNumbersGroup.AddRow(roomPropertyMapper.GetProperty(x => x.Number));
             roomPropertyMapper = mapper;
-            namesAndNumbersGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.UserRoomNumber));
+            namesAndNumbersGroup.AddRow(roomPropertyMapper.GetProperty(x => x.UserRoomNumber));
             namesAndNumbersGroup.AddRow(mapper.GetPropertyRecursiveById("drawing_no"));
             roomPropertyMapper = mapper;
 
-            AttributeDefinition drawingNameProperty = ((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.DrawingName);
+            AttributeDefinition drawingNameProperty = roomPropertyMapper.GetProperty(x => x.DrawingName);
             namesAndNumbersGroup.AddRow(drawingNameProperty);
 
             IList<IPropertyAction> propertyActions = PropertyActions;
             roomPropertyMapper = mapper;
-            AttributeDefinition attributeName = ((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.Name);
+            AttributeDefinition attributeName = roomPropertyMapper.GetProperty(x => x.Name);
             roomPropertyMapper = mapper;
-            AttributeDefinition attributeDescription = ((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.Description);
+            AttributeDefinition attributeDescription = roomPropertyMapper.GetProperty(x => x.Description);
 
             // Name, description and drawing name are chained: choosing a name updates description
             // choices, and name or description drives the drawing name.
@@ -267,7 +267,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
             DisplayablePropertiesGroup noteGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_NOTE"));
             DisplayableAttributeDefinitionProxy noteProperty = new DisplayableAttributeDefinitionProxy(
-                ((ItemPropertyMapper<Room>)mapper).GetProperty(x => x.Note))
+                mapper.GetProperty(x => x.Note))
                 {
                     Label = string.Empty,
                     ControlType = ControlType.MultiLineText
@@ -280,7 +280,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             {
                 RoomGroupRoomMap containedItem = Item.GetContainedItem<RoomGroupRoomMap>(roomGroupType.Id);
 
-                DisplayableAttributeDefinitionProxy zoneProperty = ((ItemPropertyMapper<Room>)mapper).GetExtraRelatedPropertyDefinition<RoomGroup>(roomGroupType.Id).AsProxy();
+                DisplayableAttributeDefinitionProxy zoneProperty = mapper.GetExtraRelatedPropertyDefinition<RoomGroup>(roomGroupType.Id).AsProxy();
                 zoneProperty.ControlType = ControlType.ComboBox;
                 zoneProperty.ValueChoices = roomDisplayablePropertyMapperSettings.GetRoomGroupsForType(roomGroupType).Cast<object>().ToList<object>();
                 zoneProperty.DisplayMemberPath = "Name";
@@ -294,7 +294,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             }
             allGroups.AddGroup(zonesGroup);
 
-            List<ClassificationType> classificationTypes = ((GenericRoomPropertyMapper<Room>)mapper).Settings.ClassificationTypes.AsList<ClassificationType>();
+            List<ClassificationType> classificationTypes = mapper.Settings.ClassificationTypes.AsList<ClassificationType>();
 
             if (classificationTypes.Any<ClassificationType>())
             {
@@ -318,7 +318,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
             #region status
 
-            List<ClassificationType> statusTypes = ((GenericRoomPropertyMapper<Room>)mapper).Settings.StatusTypes.AsList<ClassificationType>();
+            List<ClassificationType> statusTypes = mapper.Settings.StatusTypes.AsList<ClassificationType>();
 
             if (statusTypes.Any<ClassificationType>())
             {
@@ -346,15 +346,15 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
 
             measuresGroup.AddRow(roomPropertyMapper.GetProperty(x => x.ProgramArea));
             roomPropertyMapper = mapper;
-            measuresGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
+            measuresGroup.AddRow(roomPropertyMapper.GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
             roomPropertyMapper = mapper;
-            measuresGroup.AddRow(((ItemPropertyMapper<Room>)roomPropertyMapper).GetProperty(x => x.DesignedArea));
+            measuresGroup.AddRow(roomPropertyMapper.GetProperty(x => x.DesignedArea));
             measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_height"));
             measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_circumference"));
 
             foreach (var roomMeasurementField in roomDisplayablePropertyMapperSettings.RoomMeasurementFields)
             {
-                var measurementProperty = ((ItemPropertyMapper<Room>)mapper).GetExtraPropertyDefinition<RoomMeasurementValue>(roomMeasurementField.Id);
+                var measurementProperty = mapper.GetExtraPropertyDefinition<RoomMeasurementValue>(roomMeasurementField.Id);
                 var row = new DisplayablePropertiesRow();
                 row.Fields.Add(measurementProperty);
                 // The unit symbol is shown beside the field only when the field's data type has
