@@ -162,7 +162,7 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
                     roomGroupAttributeDefinition.ControlType = ControlType.ComboBox;
                     // The list is built once when the panel is built; room groups added later do
                     // not show until it is rebuilt.
-                    roomGroupAttributeDefinition.ValueChoices = (System.Collections.Generic.IList<object>)roomPropertyMapperSettings.GetRoomGroupsForRoomGroupType(roomGroupType).ToList<object>();
+                    roomGroupAttributeDefinition.ValueChoices = roomPropertyMapperSettings.GetRoomGroupsForRoomGroupType(roomGroupType).ToList<object>();
                     roomGroupAttributeDefinition.DisplayMemberPath = "Name";
                     roomGroupAttributeDefinition.Label = roomGroupType.Name;
                     // An empty choice lets the user clear a zone.
