@@ -49,7 +49,7 @@ namespace Infrastructure.ORM.Attribute
     public void Refresh()
     {
       PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
-      object obj = property.GetValue(this.Item, null);
+      object propertyValue = property.GetValue(this.Item, null);
       // Read-only attributes are never written from the property. Only debug builds check for a
       // mismatch.
       if (this.Definition.IsReadOnly)
@@ -63,22 +63,22 @@ namespace Infrastructure.ORM.Attribute
           currentStorageValue = Enum.ToObject(property.PropertyType, currentStorageValue);
         else if (currentStorageValue != null)
           currentStorageValue = DataConverter.ChangeType(currentStorageValue, property.PropertyType);
-        if (object.Equals(obj, currentStorageValue))
+        if (object.Equals(propertyValue, currentStorageValue))
           return;
-        bool flag = false;
+        bool isDefaultValue = false;
         // A property holding its type's default value while storage is null is still treated as
         // matching.
-        if (obj != null && currentStorageValue == null)
+        if (propertyValue != null && currentStorageValue == null)
         {
-          Type type = obj.GetType();
-          object objB = type.IsValueType ? Activator.CreateInstance(type) : null;
-          flag = object.Equals(obj, objB);
+          Type type = propertyValue.GetType();
+          object defaultValue = type.IsValueType ? Activator.CreateInstance(type) : null;
+          isDefaultValue = object.Equals(propertyValue, defaultValue);
         }
-        if (currentStorageValue != null || !flag)
+        if (currentStorageValue != null || !isDefaultValue)
           throw new OrmException("Can not set value to a read only attribute using property!");
       }
       else
-        base.Value = obj;
+        base.Value = propertyValue;
     }
   }
 }
