@@ -37,9 +37,8 @@ namespace Infrastructure.ORM.Attribute
       {
         // The value is converted to the property type, then passed through the base setter, and
         // the result is written back to the property.
-        object obj = value;
         PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
-        object convertedValue = DataConverter.ChangeType(obj, property.PropertyType);
+        object convertedValue = DataConverter.ChangeType(value, property.PropertyType);
         base.Value = convertedValue;
         convertedValue = DataConverter.ChangeType(base.Value, property.PropertyType);
         property.SetValue(this.Item, convertedValue, null);
