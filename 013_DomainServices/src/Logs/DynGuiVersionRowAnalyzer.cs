@@ -80,11 +80,11 @@ namespace Domain.Services.Logs
                 return version.TextValue;
             }
 
-            decimal num = version.NumericValue;
-            if (num != 0M)
+            decimal numericValue = version.NumericValue;
+            if (numericValue != 0M)
             {
                 // The number is formatted with the current culture, so 1.5 may show as "1,5".
-                return num.ToString(CultureInfo.CurrentCulture);
+                return numericValue.ToString(CultureInfo.CurrentCulture);
             }
 
             if (version.LogicValue)
