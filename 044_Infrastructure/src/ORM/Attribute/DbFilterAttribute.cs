@@ -102,14 +102,14 @@ namespace Infrastructure.ORM.Attribute
                 this.attributeValue = (DateTime) value;
                 break;
               }
-              string str = value.ToString();
+              string text = value.ToString();
               DateTime result;
-              if (!DateTime.TryParse(str, out result))
+              if (!DateTime.TryParse(text, out result))
               {
                 // "%%" is blanked only in the error text.
-                if (str == "%%")
-                  str = string.Empty;
-                throw new ArgumentException(Language.GetLang("LANG_VALUE_IS_NOT_VALID_DATETIME", str));
+                if (text == "%%")
+                  text = string.Empty;
+                throw new ArgumentException(Language.GetLang("LANG_VALUE_IS_NOT_VALID_DATETIME", text));
               }
               this.attributeValue = result;
               break;
