@@ -56,8 +56,6 @@ namespace Domain.Services.Files
             // on project or definitions here.
             var attDef = attributesDefinitionsToLoad.Select(def => propertyMapperFactory.Get<ProjectFile>().GetPropertyRecursiveById(def.StringId)).ToList();
 
-            // The cast assumes the builder returns an IList; any other result type throws
-            // InvalidCastException.
             return dbItemMapperBuilderFactory.Get<ProjectFile>()
                 .GetItems(attDef, ProjectFilters.FilesFilter(project));
         }
