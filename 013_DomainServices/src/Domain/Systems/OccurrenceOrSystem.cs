@@ -52,7 +52,6 @@ namespace Domain.Systems
 
         public bool IsReadOnly
         {
-            // The occurrence must derive from AbstractOccurrence, or this cast throws.
             get { return IsOccurrence ? Occurrence.IsReadOnly(userPermission) : System.IsReadOnly(userPermission); }
         }
 
