@@ -20,8 +20,6 @@ namespace Infrastructure.Data
             }
             catch (Exception handlerEx)
             {
-                // The error code comes from casting dbEx to ExternalException, so this fallback
-                // itself throws if a DbException subtype does not derive from it.
                 return new SqlError
                 {
                     ErrorCode = dbEx.ErrorCode.ToString(),
