@@ -36,19 +36,19 @@ namespace Integration.IFCImport.Systems.Model
             // for the life of this instance.
             systemsByGuidCache = new Lazy<Dictionary<string, Domain.System>>(delegate
             {
-                Dictionary<string, Domain.System> dictionary = new Dictionary<string, Domain.System>();
+                Dictionary<string, Domain.System> systemsByGuid = new Dictionary<string, Domain.System>();
                 // Null GUIDs are filtered in the query and empty ones afterwards, so no key is
                 // ever null or empty.
-                foreach (Domain.System item in new SystemMapperBuilder(DbItemMapperManager.GetInstance<Domain.System>(), this.executer, this.project).Filter((DbFilterBuilder<Domain.System> w) => w.Where((Domain.System s) => s.Guid).IsNotNull()).WithAttribute(classificationAttributeDefinition).Get().Where((Domain.System s) => !string.IsNullOrEmpty(s.Guid)))
+                foreach (Domain.System system in new SystemMapperBuilder(DbItemMapperManager.GetInstance<Domain.System>(), this.executer, this.project).Filter((DbFilterBuilder<Domain.System> w) => w.Where((Domain.System s) => s.Guid).IsNotNull()).WithAttribute(classificationAttributeDefinition).Get().Where((Domain.System s) => !string.IsNullOrEmpty(s.Guid)))
                 {
                     // When several stored systems share a GUID, the first one returned wins and
                     // later ones are ignored.
-                    if (!dictionary.ContainsKey(item.Guid))
+                    if (!systemsByGuid.ContainsKey(system.Guid))
                     {
-                        dictionary.Add(item.Guid, item);
+                        systemsByGuid.Add(system.Guid, system);
                     }
                 }
-                return dictionary;
+                return systemsByGuid;
             });
         }
 
