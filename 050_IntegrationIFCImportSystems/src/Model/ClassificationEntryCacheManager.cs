@@ -54,11 +54,11 @@ namespace Integration.IFCImport.Systems.Model
             }
             // The entry may be null for an unknown code; it is passed to the filter as is.
             ClassificationEntry classificationEntryByCode = GetClassificationEntryByCode(code);
-            List<Article> list = new DbItemMapperBuilder<Article>().Filter(ClassificationEntryFilters.GetArticlesFilter(classificationEntryByCode, includeIndirectMatches)).Get()
+            List<Article> articles = new DbItemMapperBuilder<Article>().Filter(ClassificationEntryFilters.GetArticlesFilter(classificationEntryByCode, includeIndirectMatches)).Get()
                 .OrderBy((Article a) => a.Label)
                 .AsList();
-            cachedArticles.Add(cacheKey, list);
-            return list;
+            cachedArticles.Add(cacheKey, articles);
+            return articles;
         }
     }
 }
