@@ -32,10 +32,10 @@ namespace Integration.Concepts.Configurations
 
             // The cast throws when the definition is not an AttributeDefinition, so callers must
             // pass that concrete type.
-            var attributeDefinition2 = (AttributeDefinition) attributeDefinition;
-            if (attributeDefinition2.IsDynGui())
+            var concreteAttributeDefinition = (AttributeDefinition) attributeDefinition;
+            if (concreteAttributeDefinition.IsDynGui())
             {
-                var dynGuiDefinition = (FieldCache) attributeDefinition2.GetDynGuiFieldDefinition();
+                var dynGuiDefinition = (FieldCache) concreteAttributeDefinition.GetDynGuiFieldDefinition();
                 SetDynGuiIds(dynGuiDefinition.FlagNo, dynGuiDefinition.GroupNo, dynGuiDefinition.GroupElementNo, dynGuiDefinition.FieldNo);
             }
             else if (GaltenixInfo.DebugBuild())
