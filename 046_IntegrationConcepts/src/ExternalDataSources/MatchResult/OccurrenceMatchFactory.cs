@@ -113,23 +113,23 @@ namespace Integration.Concepts.ExternalDataSources.MatchResult
 
             // Every room that holds a planned occurrence must appear in the room match as linked
             // or planned-only; otherwise its occurrences would be silently dropped.
-            var roo1 = allGaltenixRoomOccurrences.Select(o => o.Room).Distinct();
+            var plannedOccurrenceRooms = allGaltenixRoomOccurrences.Select(o => o.Room).Distinct();
             // Uses AllOnlyGaltenix, whereas the loop above reads OnlyGaltenix.
-            var roo2 = roomMatchResult.Linked.Select(l => l.GaltenixItem).Union(roomMatchResult.AllOnlyGaltenix).Distinct();
+            var matchedGaltenixRooms = roomMatchResult.Linked.Select(l => l.GaltenixItem).Union(roomMatchResult.AllOnlyGaltenix).Distinct();
 
             // Except compares with the default equality of Room, the same equality the per-room
             // filters rely on.
-            if (roo1.Except(roo2).Any())
+            if (plannedOccurrenceRooms.Except(matchedGaltenixRooms).Any())
             {
                 throw new InvalidOperationException();
             }
 
             // The same completeness rule for the external side: every container holding a group
             // must be linked or external-only.
-            var extRoo1 = allExternalRoomInstanceGroups.Select(o => o.ContainedIn).Distinct();
-            var extRoo2 = roomMatchResult.Linked.Select(l => l.ExternalElement).Union(roomMatchResult.AllOnlyExternalApplication).Distinct();
+            var externalGroupContainers = allExternalRoomInstanceGroups.Select(o => o.ContainedIn).Distinct();
+            var matchedExternalContainers = roomMatchResult.Linked.Select(l => l.ExternalElement).Union(roomMatchResult.AllOnlyExternalApplication).Distinct();
 
-            if (extRoo1.Except(extRoo2).Any())
+            if (externalGroupContainers.Except(matchedExternalContainers).Any())
             {
                 throw new InvalidOperationException();
             }
