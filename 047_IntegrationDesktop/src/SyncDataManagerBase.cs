@@ -180,7 +180,7 @@ namespace Integration.Desktop
         public virtual bool SyncItemData(TItem galtenixItem, IExternalItem externalItem, IEnumerable<IExternalItem> externalItems, bool updateGaltenix,
             bool newGaltenixItem, bool newExternalItem, ISyncDataResultCollector resultBuilder = null, IEnumerable<IAttributeConfigurationElement> elementsToSync = null)
         {
-            var elementsToSync2 = elementsToSync ?? Configuration.Elements;
+            var elementsOrAllConfigured = elementsToSync ?? Configuration.Elements;
             // One-to-one and one-to-many are exclusive: pass externalItem or externalItems, never
             // both.
             if (externalItem != null && externalItems != null)
@@ -211,7 +211,7 @@ namespace Integration.Desktop
                     return false;
             }
             
-            foreach (IAttributeConfigurationElement element in elementsToSync2)
+            foreach (IAttributeConfigurationElement element in elementsOrAllConfigured)
             {
                 var directionToSync = element.Direction;
                 if (directionToSync == AttributeConfigurationElementDirection.Key)
