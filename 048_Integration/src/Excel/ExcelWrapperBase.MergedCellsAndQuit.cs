@@ -21,15 +21,15 @@ namespace Integration.Excel
                 var cellAddressFrom = ColumnAddressFromNumber(fromCol) + row;
                 var cellAddressTo = ColumnAddressFromNumber(toCol) + row;
                 var rangeFrom = this.worksheet.Range[cellAddressFrom, cellAddressFrom];
-                var rangeFrom2 = rangeFrom.MergeCells;
+                var rangeFromMergeCells = rangeFrom.MergeCells;
                 // MergeCells is DBNull for a range that is only partly merged; it is treated like
                 // unmerged.
-                if (rangeFrom2 is DBNull || !(bool)rangeFrom2)
+                if (rangeFromMergeCells is DBNull || !(bool)rangeFromMergeCells)
                     return false;
 
                 var rangeTo = this.worksheet.Range[cellAddressTo, cellAddressTo];
-                var rangeTo2 = rangeTo.MergeCells; 
-                if (rangeTo2 is DBNull || !(bool)rangeTo2)
+                var rangeToMergeCells = rangeTo.MergeCells; 
+                if (rangeToMergeCells is DBNull || !(bool)rangeToMergeCells)
                     return false;
 
                 // Both cells sit in one row, so matching merge-area start columns means they
