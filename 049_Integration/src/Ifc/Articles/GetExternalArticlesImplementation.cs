@@ -27,15 +27,13 @@ namespace Integration.IFC.Articles
             if (confContainer.IsTypeBased)
             {
                 var loader = new IfcTypeProductsProvider(getStore, neededAttributes);
-                var ifcArticlesStore = new GetExternalArticlesAsTypesImp(loader);
-                return ifcArticlesStore;
+                return new GetExternalArticlesAsTypesImp(loader);
             }
             // The key is read from each instance using the configured key attribute, and its
             // string value decides which instances are merged.
             Func<IfcProduct, string> computeKeyImp = (o => (new IfcInstance(o)).GetElementValue(confContainer.Configuration.ExternalAttributeKeyDefinition).StringValue);
             var loader2 = new IfcProductsProvider(getStore, neededAttributes);
-            var ifcArticlesStore2 = new GetExternalArticlesAsInstancesImp(loader2, computeKeyImp);
-            return ifcArticlesStore2;
+            return new GetExternalArticlesAsInstancesImp(loader2, computeKeyImp);
         }
     }
 }
