@@ -77,12 +77,12 @@ namespace Integration.Ifc.Occurrences
 
             // Elements sharing a type key value form one group, represented by an article built
             // from the first element.
-            var result2 =
+            var groups =
                 objectsFilteredOnKeyDef
                     .GroupBy(o => GetKey(o, typeKeyDef))
                     .ToList();
 
-            foreach (var group in result2)
+            foreach (var group in groups)
             {
                 var first = group.First();
                 result.Add(CreatResultObject(new IfcArticle(first), group, ifcRoom));
@@ -95,10 +95,10 @@ namespace Integration.Ifc.Occurrences
 
             // Keyless elements are grouped by their Name, so two unrelated elements with the same
             // name share one article; a null name forms its own group.
-            result2 = elementsWithoutArticleTypeNumber.GroupBy(o => Utils.ConvertTo<string>(o.GetAttribute("Name"))).ToList();
+            groups = elementsWithoutArticleTypeNumber.GroupBy(o => Utils.ConvertTo<string>(o.GetAttribute("Name"))).ToList();
 
 
-            foreach (var group in result2)
+            foreach (var group in groups)
             {
                 var first = group.First();
                 var ifcArticle = new IfcArticle(first);
