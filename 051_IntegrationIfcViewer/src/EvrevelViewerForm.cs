@@ -1080,9 +1080,9 @@ namespace Integration.IfcViewer
             }
             if (useCachedIfExists)
             {
-                var viewpoint2 = this._getViewpointFromCached(this.previousPerspectivePosition, this.previousPerspectiveOrientation);
-                if (viewpoint2 != null)
-                    return viewpoint2;
+                var cachedViewpoint = this._getViewpointFromCached(this.previousPerspectivePosition, this.previousPerspectiveOrientation);
+                if (cachedViewpoint != null)
+                    return cachedViewpoint;
             }
 
             // A view is built by hand only when there is exactly one building. With zero buildings
