@@ -23,7 +23,7 @@ namespace Integration.Ifc.Articles
         private readonly IfcCreateArticleGroups ifcModelFactory;
         private IList<IExternalArticle> cachedResultItems;
         private IList<IExternalArticleLevel> cachedResultGroups;
-        private readonly object lock1 = new object();
+        private readonly object loadLock = new object();
 
         public IfcArticleHandler(IExternalDataSourceExceptionHandler exceptionHandler,
             IHaveArticleConfiguration config, IUserPermission userPermission, ISqlExecuter executer,
@@ -52,7 +52,7 @@ namespace Integration.Ifc.Articles
                 // check stops a second thread that waited on the lock from reloading.
                 if (cachedResultItems == null)
                 {
-                    lock (lock1)
+                    lock (loadLock)
                     {
                         if (cachedResultItems == null)
                         {

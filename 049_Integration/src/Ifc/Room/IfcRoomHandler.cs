@@ -22,7 +22,7 @@ namespace Integration.Ifc.Room
 	{
 		readonly Func<IIfcObjectStore> store;
 		readonly IfcExternalRoomAttributeManager externalAttributeManager;
-		readonly object lock1 = new object();
+		readonly object loadLock = new object();
 		readonly SpaceDataCounter spaceDataCounter;
 		List<IfcRoom> externalItems;
 
@@ -48,7 +48,7 @@ namespace Integration.Ifc.Room
 				// inner test stops a second thread from loading the store again.
 				if (externalItems == null)
 				{
-					lock (lock1)
+					lock (loadLock)
 					{
 						if (externalItems == null)
 						{
