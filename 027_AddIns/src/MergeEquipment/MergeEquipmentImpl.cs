@@ -59,7 +59,7 @@ namespace AddIns.MergeEquipment
                 if (article == null)
                     continue;
 
-                // PGK-125 "Price matching wellknown models": exclude based on matched responsibilities,
+                // "Price matching wellknown models": exclude based on matched responsibilities,
                 // i.e. skip the article if its responsibility is not among the chosen responsibilities.
                 if (responsibilities.Any() && !responsibilities.Contains(article.Responsibility))
                     continue;
@@ -159,7 +159,7 @@ namespace AddIns.MergeEquipment
             {
                 foreach (var linkedItem in mergedCategories.Where(link => deficientRow.Article.IsParentOrChildOf(link.GaltenixItem) || link.GaltenixItem.Id == deficientRow.Article.Id))
                 {
-                    // #250 - Sorting needed
+                    // Sorting needed
                     foreach (MergeEquipmentResult row in results.Where(row => row.DiffGrossModeledCount > 0 && row.TypeIdsInCurrentDocument.Any(typeRead =>
                         string.Equals(typeRead.UniqueId, linkedItem.ExternalElement.UniqueId)))
                         .OrderByDescending(row => row.DiffGrossModeledCount))
