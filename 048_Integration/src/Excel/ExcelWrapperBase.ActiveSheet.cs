@@ -37,7 +37,7 @@ namespace Integration.Excel
 		{
 			dynamic worksheet = excelApp?.ActiveSheet;
 
-			if (worksheet == null || worksheet.Type != -4167)
+			if (worksheet == null || worksheet.Type != XlWorksheetType)
 			{
 				throw new ExcelWrapperException(Language.GetLang("LANG_EXCEL_NO_ACTIVE_SHEET"));
 			}

@@ -19,7 +19,7 @@ namespace Integration.Excel
 
 				// -4167 is the Excel worksheet type constant; chart sheets and other sheet types
 				// in the collection are skipped even when their names match.
-				if (tmpWorkSheet != null && tmpWorkSheet.Type == -4167 && CompareSheetNames (tmpWorkSheet.Name, sheetName)) {
+				if (tmpWorkSheet != null && tmpWorkSheet.Type == XlWorksheetType && CompareSheetNames (tmpWorkSheet.Name, sheetName)) {
 					targetWorkSheet = tmpWorkSheet;
 					break;
 				}
