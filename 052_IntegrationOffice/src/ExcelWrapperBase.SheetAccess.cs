@@ -19,7 +19,7 @@ namespace Integration.Office
       sheetName = ValidateSheetName(sheetName);
       foreach (var worksheet in excelApp.Worksheets)
       {
-        if (worksheet != null && worksheet.Type == -4167 && CompareSheetNames(worksheet.Name, sheetName))
+        if (worksheet != null && worksheet.Type == XlSheetType.xlWorksheet && CompareSheetNames(worksheet.Name, sheetName))
         {
           targetSheet = worksheet;
           break;
@@ -35,7 +35,7 @@ namespace Integration.Office
     private dynamic GetActiveSheet()
     {
       dynamic activeSheet = excelApp?.ActiveSheet;
-      if (activeSheet == null || activeSheet.Type != -4167)
+      if (activeSheet == null || activeSheet.Type != XlSheetType.xlWorksheet)
       {
         throw new ExcelWrapperException(Language.GetLang("LANG_EXCEL_NO_ACTIVE_SHEET"));
       }

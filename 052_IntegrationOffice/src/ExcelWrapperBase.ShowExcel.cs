@@ -29,7 +29,7 @@ namespace Integration.Office
 				excelApp.UserControl = AllowUserControl;
 				excelApp.ScreenUpdating = true;
 				excelApp.Visible = true;
-				worksheet.Visible = -1;
+				worksheet.Visible = XlSheetVisibility.xlSheetVisible;
 			}
 			catch (global::System.Runtime.InteropServices.COMException ex)
 			{
