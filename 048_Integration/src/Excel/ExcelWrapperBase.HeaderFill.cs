@@ -53,10 +53,10 @@ namespace Integration.Excel
                 var start = ColumnAddressFromNumber(startColumn) + startRow.ToString();
                 var end = ColumnAddressFromNumber(startColumn + maxCols - 1) + startRow;
 
-                var endMerge = ColumnAddressFromNumber(startColumn) + maxRows;
-                var endMerge2 = ColumnAddressFromNumber(startColumn + maxCols - 1) + maxRows;
+                var addressOfBottomLeft = ColumnAddressFromNumber(startColumn) + maxRows;
+                var addressOfBottomRight = ColumnAddressFromNumber(startColumn + maxCols - 1) + maxRows;
 
-                dynamic cell = worksheet.Range[start, endMerge2];
+                dynamic cell = worksheet.Range[start, addressOfBottomRight];
                 cell.Font.Bold = bold;
                 cell.Font.Italic = italic;
 
@@ -78,7 +78,7 @@ namespace Integration.Excel
 
                 cell.Font.Bold = true;
 
-                worksheet.Range[start, endMerge2].Columns.ColumnWidth = 12;
+                worksheet.Range[start, addressOfBottomRight].Columns.ColumnWidth = 12;
 
                 #region Merge Cells
 
@@ -181,7 +181,7 @@ namespace Integration.Excel
                         worksheet.AutoFilterMode = false;
                     }
 
-                    cell = worksheet.Range[endMerge, endMerge2];
+                    cell = worksheet.Range[addressOfBottomLeft, addressOfBottomRight];
                     cell.AutoFilter(1, missing, 1, missing, true);
                 }
                 #endregion
