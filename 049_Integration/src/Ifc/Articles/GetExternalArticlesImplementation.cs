@@ -32,8 +32,8 @@ namespace Integration.IFC.Articles
             // The key is read from each instance using the configured key attribute, and its
             // string value decides which instances are merged.
             Func<IfcProduct, string> computeKeyImp = (o => (new IfcInstance(o)).GetElementValue(confContainer.Configuration.ExternalAttributeKeyDefinition).StringValue);
-            var loader2 = new IfcProductsProvider(getStore, neededAttributes);
-            return new GetExternalArticlesAsInstancesImp(loader2, computeKeyImp);
+            var productsLoader = new IfcProductsProvider(getStore, neededAttributes);
+            return new GetExternalArticlesAsInstancesImp(productsLoader, computeKeyImp);
         }
     }
 }
