@@ -58,9 +58,7 @@ namespace Integration {
 
         public static bool IsBusyError(COMException ex) {
 
-            var num = ex.HResult;
-
-            return IsBusyError(num);
+            return IsBusyError(ex.HResult);
 
         }
 
