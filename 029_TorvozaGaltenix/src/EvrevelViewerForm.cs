@@ -1027,7 +1027,7 @@ namespace Torvoza.Galtenix
 
             viewpoint.Position = building.Extents.Center + pos;
 
-            Quaternion angle = new Quaternion(new Rotation4(0.0f, 1.0f, 0.0f, (float)(1.1780972450961724573550992009725f)));
+            Quaternion angle = new Quaternion(new Rotation4(0.0f, 1.0f, 0.0f, 1.1780972450961724573550992009725f));
             Quaternion angle2 = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.5f)));
             Quaternion q2 = angle * angle2;
             Quaternion angle3 = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.25f)));
