@@ -1027,12 +1027,12 @@ namespace Torvoza.Galtenix
 
             viewpoint.Position = building.Extents.Center + pos;
 
-            Quaternion angle = new Quaternion(new Rotation4(0.0f, 1.0f, 0.0f, 1.1780972450961724573550992009725f));
-            Quaternion angle2 = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.5f)));
-            Quaternion q2 = angle * angle2;
-            Quaternion angle3 = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.25f)));
-            Quaternion qResultant3 = angle3 * q2;
-            viewpoint.Orientation = new Rotation4(qResultant3);
+            Quaternion upToY = new Quaternion(new Rotation4(0.0f, 1.0f, 0.0f, 1.1780972450961724573550992009725f));
+            Quaternion yRotate = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.5f)));
+            Quaternion orient = upToY * yRotate;
+            Quaternion lookAroundAxis = new Quaternion(new Rotation4(0.0f, 0.0f, 1.0f, (float)(Math.PI * 0.25f)));
+            Quaternion turn = lookAroundAxis * orient;
+            viewpoint.Orientation = new Rotation4(turn);
 
             return viewpoint;
         }
