@@ -111,8 +111,7 @@ namespace Integration.Components.Loading
         return Enumerable.Empty<TNativeObject>();
 
       // Returns the live value collection, so later Store calls under this key show up in it.
-      var array = collection.Values;
-      return array;
+      return collection.Values;
     }
 
     public IEnumerable<TNativeObject> Retrieve(TOtherKey otherKey)
@@ -125,8 +124,7 @@ namespace Integration.Components.Loading
       if (!storageByKey.TryGetValue(key, out var collection))
         return Enumerable.Empty<TNativeObject>();
 
-      var array = collection.Values;
-      return array;
+      return collection.Values;
     }
 
     public IEnumerable<TNativeObject> Retrieve(IEnumerable<TOtherKey> otherKeys)
