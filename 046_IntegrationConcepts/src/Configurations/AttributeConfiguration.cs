@@ -92,8 +92,7 @@ namespace Integration.Concepts.Configurations
                 // item.
                 if (DbApplicableTo == null || !DbApplicableTo.Any())
                 {
-                    IIdentifierCollection ids = new IdentifierCollection(new List<IIdentifier>());
-                    return ids;
+                    return new IdentifierCollection(new List<IIdentifier>());
                 }
                 return CreateIdentifiers(DbApplicableTo);
             }
