@@ -326,8 +326,7 @@ namespace Integration.Concepts.Import.ProductImporter
                 return CustomImportAttributes[definition.StringId];
             }
 
-            var bareImportAttribute = BasicImportAttributeProvider.GetBasicImportAttributeFor(definition);
-            return bareImportAttribute;
+            return BasicImportAttributeProvider.GetBasicImportAttributeFor(definition);
         }
 
         private void AddIfExists(AttributeDefinition attribute, IList<ImportAttributesRow> rows)
