@@ -27,8 +27,7 @@ namespace Integration.Concepts.Import.SystemImporter
 
         protected override IReadOnlyDictionary<string, IImportAttribute> Build()
         {
-            Dictionary<string, IImportAttribute> fakeDictionary = new Dictionary<string, IImportAttribute>(StringComparer.Ordinal);
-            return fakeDictionary;
+            return new Dictionary<string, IImportAttribute>(StringComparer.Ordinal);
         }
     }
 }
