@@ -28,8 +28,7 @@ namespace Integration.IFC.EDM
             // attributes are configured.
             var attributes = attributesToLoad.Any() ? string.Join(", ", attributesToLoad.Select(x=>x.Value)) : null;
             // Materialised so the store is queried once and not on each enumeration.
-            var instances = store.GetAllWithSubtypes<TNative>(attributes: attributes).ToList();
-            return instances;
+            return store.GetAllWithSubtypes<TNative>(attributes: attributes).ToList();
         }
     }
 }
