@@ -69,14 +69,14 @@ namespace AddIns.MergeEquipment
 					continue;
 				// Each model type group is consumed once: it is removed once used, so a later
 				// article cannot claim it.
-				var s = modelInstances.FirstOrDefault(item => item.Type.UniqueId == linkedItem.ExternalElement.UniqueId);
+				var typeGroup = modelInstances.FirstOrDefault(item => item.Type.UniqueId == linkedItem.ExternalElement.UniqueId);
 				var symbol = linkedItem.ExternalElement;
 
 				MergeEquipmentResult link = null;
 
 				//e.g We have 2 equipment (A and B) and A. LinkedChild[child of A] ==> we take the instances of type of B processed previously
 
-				if (s == null)
+				if (typeGroup == null)
 				{
 					var grossQuantity = occs.Sum(o => o.GrossQuantity);
 					// Rows with the largest surplus of this type give up their instances first.
@@ -106,9 +106,9 @@ namespace AddIns.MergeEquipment
 				else
 				{
 					link = new MergeEquipmentResult();
-					link.SetRevitInfo(s.Instances);
+					link.SetRevitInfo(typeGroup.Instances);
 					link.SetGaltenixInfo(article, occs);
-					modelInstances.Remove(s);
+					modelInstances.Remove(typeGroup);
 					result.Add(link);
 				}
 			}
@@ -124,12 +124,12 @@ namespace AddIns.MergeEquipment
 					var keyValue = getDbKeyValue(article);
 					if (string.IsNullOrWhiteSpace(keyValue))
 						continue;
-					var s = modelInstances.FirstOrDefault(item => item.Type.KeyValue == keyValue);
+					var typeGroup = modelInstances.FirstOrDefault(item => item.Type.KeyValue == keyValue);
 					
-					if (s == null)
+					if (typeGroup == null)
 						continue;
-					vm.SetRevitInfo(s.Instances);
-					modelInstances.Remove(s);
+					vm.SetRevitInfo(typeGroup.Instances);
+					modelInstances.Remove(typeGroup);
 				}
 			} 
 
