@@ -1004,8 +1004,8 @@ namespace Torvoza.Galtenix
 
             viewpoint.CenterOfRotation = building.Extents.Center;
 
-            float m_fFOV = (float)System.Math.PI / 4f;
-            viewpoint.FieldOfView = m_fFOV;
+            float fov = (float)System.Math.PI / 4f;
+            viewpoint.FieldOfView = fov;
             // direction
             Vec3 normal = new Vec3(1.0f, 1.0f, 0.5f);
             normal.Normalize();
@@ -1022,8 +1022,8 @@ namespace Torvoza.Galtenix
             pos *= fLengthOfRadius;
 
             // distance reduction
-            float m_dJustibleFraction = 0.4f;
-            pos *= m_dJustibleFraction;
+            float eyeHeight = 0.4f;
+            pos *= eyeHeight;
 
             viewpoint.Position = building.Extents.Center + pos;
 
