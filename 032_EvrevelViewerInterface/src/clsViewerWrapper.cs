@@ -160,15 +160,15 @@ namespace EvrevelViewerInterface
 		/// </summary>
 		public bool Download3DModelAsync(string FileName)
 		{
-		    const bool b = false;
+		    const bool result = false;
 			if(CurModel==null)
 			{
 			    Interaction.MsgBox("CurrentModel is Not set");
-				return b;
+				return result;
 			}
 			DownloadOMCFile();
 		    DownloadCompleted();
-		    return b;
+		    return result;
 		}
 		void OnWorkDownload(object sender, DoWorkEventArgs e)
 		{
@@ -232,14 +232,14 @@ namespace EvrevelViewerInterface
 		public event ConversionFinishedEventHandler ConversionFinished;
 		public bool ConvertModelFromDatabaseAsync(string conversionFolderName,string FileName,int ModelId,string RepositoryName)
 		{
-		    const bool b = false;
+		    const bool result = false;
 		    BackgroundWorker oWorkLocal = new BackgroundWorker();
 			oWorkLocal.DoWork+=OnWorkLocal; 
 			oWorkLocal.RunWorkerCompleted += OnWorkLocalCompleted;
 			// Arguments are passed as strings in the order folder, file name, model id,
 			// repository. OnWorkLocal expects exactly these four.
 			oWorkLocal.RunWorkerAsync(new[] { conversionFolderName, FileName, Conversions.ToString(ModelId), RepositoryName });
-		    return b;
+		    return result;
 		}
         void OnWorkLocalCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
