@@ -11,7 +11,7 @@ namespace Domain {
         public string Note { get; set; }
 
         /// <summary>
-        /// Rate is an int, so a fractional egalmeza rate cannot be stored here.
+        /// Rate is an int, so a fractional exchange rate cannot be stored here.
         /// </summary>
         public int Rate { get; set; }
     }

@@ -5,7 +5,7 @@ using System.Linq;
 namespace Torvoza.Galtenix.ArchiCAD;
 
 /// <summary>
-/// Resolves parameter values for a drawing object by source: standard egalmeza attributes, then
+/// Resolves parameter values for a drawing object by source: standard exchange attributes, then
 /// property sets, then the tool's own properties, then every descriptor still unclaimed.
 /// </summary>
 public class ReadObjectParameterValues : ICanReadElementParameterValues
@@ -63,7 +63,7 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
             }
         }
 
-        // Descriptors claimed by either egalmeza parser are dropped here so they are never passed
+        // Descriptors claimed by either exchange parser are dropped here so they are never passed
         // on to the later readers.
         remainingParameterDescriptors = remainingParameterDescriptors.Where((string p) => !ifcPropertyDescriptors.Select((ParsingResult<string, IAmIFCPropertyHeader> x) => x.Source).Contains(p) && !ifcAttributeDescriptors.Select((ParsingResult<string, IAmIFCAttributeHeader> x) => x.Source).Contains(p)).ToList();
         // Only descriptors the serializer accepts as property definitions are deserialized; the

@@ -6,7 +6,7 @@ namespace Ifc.Base.IfcClasses {
     /// EXPRESS specification:
     /// <code>
     /// ENTITY IfcCurrencyRelationship;
-    /// 	EgalmezaRate	 : IfcPositiveRatioMeasure;
+    /// 	ExchangeRate	 : IfcPositiveRatioMeasure;
     /// 	RelatingMonetaryUnit	 : IfcMonetaryUnit;
     /// 	RelatedMonetaryUnit	 : IfcMonetaryUnit;
     /// 	RateDateTime	 : OPTIONAL IfcDateAndTime;
@@ -19,7 +19,7 @@ namespace Ifc.Base.IfcClasses {
         /// <summary>
         /// Stored as double?; nothing here checks that the rate is positive.
         /// </summary>
-        public IfcPositiveRatioMeasure EgalmezaRate { get { return (IfcPositiveRatioMeasure)(double?)Attributes["EgalmezaRate"]; } set { SetAttribute("EgalmezaRate", (double?)value); } }
+        public IfcPositiveRatioMeasure ExchangeRate { get { return (IfcPositiveRatioMeasure)(double?)Attributes["ExchangeRate"]; } set { SetAttribute("ExchangeRate", (double?)value); } }
 
         /// <summary>
         /// Each reference field is filled only from the row or through the matching setter.

@@ -35,7 +35,7 @@ namespace Ifc.Base.IfcClasses
         public override string ToString()
         {
             // Prints an empty string when the value is null and uses the current culture
-            // otherwise, so the output cannot be relied on for egalmeza files.
+            // otherwise, so the output cannot be relied on for exchange files.
             return Convert.ToString(this.value);
         }
     }

@@ -673,7 +673,7 @@ namespace soltaDex
             // conversion that threw part way does not carry its depth into the next query.
             StackLevel = StackLevel + 1;
             // Only top-level arguments carry a pos attribute, numbered from 1 by the caller.
-            // Nested elements must not have one, because the egalmeza XML fails validation if it
+            // Nested elements must not have one, because the exchange XML fails validation if it
             // does. For example, Execute with args (5, "a") writes pos="1" and pos="2".
             if (StackLevel == 1)
             {
@@ -1155,14 +1155,14 @@ namespace soltaDex
                 }
 
                 P28Arguments = P28Arguments + "</uos>" + "\r\n" + "</iso_10303_28>";
-                // COM string arguments are limited to 32000 characters. A longer egalmeza document
+                // COM string arguments are limited to 32000 characters. A longer exchange document
                 // is written to a fixed file in the temp folder, and its path is passed in place
                 // of the XML. The option bit tells the server whether the argument is the XML
                 // itself or a file name, so the two branches must set different bits.
                 if (P28Arguments.Length > 32000)
                 {
                     //If we overlap the 32000 characters COM convention for buffer overrun
-                    //we write the iso-10303-28 to a temporary egalmeza file
+                    //we write the iso-10303-28 to a temporary exchange file
                     string P28ArgFileName = System.IO.Path.GetTempPath() + @"soltaDex_P28Arguments.xml";
                     // Every query uses the same temp file name, so each call that takes this
                     // branch overwrites the file left by the previous one.
@@ -1176,7 +1176,7 @@ namespace soltaDex
                 {
                     Options = Options | edmiContext.edmiExecuteQueryOptions.PARAMETERS_IN_XML_STRING;
                 }
-                // Every call argument travels as one egalmeza document in argument slot 1. The pos
+                // Every call argument travels as one exchange document in argument slot 1. The pos
                 // attributes inside it are what separate the individual arguments.
                 edmiSetArgument(this.MQueryHandle.Handle, 1, P28Arguments);
             }
@@ -1321,7 +1321,7 @@ namespace soltaDex
                     evt(ErrorNumber, Convert.ToString(MLastErrorCode), MUserOutputFilename, MExpressXLogFilename);
                 }
                 //You will always get a error code from method edmiErrorQuery, and  the easiest way to grab information about the error
-                //is to get the error text, saying something about the internals of the egalmeza procedure
+                //is to get the error text, saying something about the internals of the exchange procedure
                 //The cases described below says something about what happened in OpenSPEE scripts or underlying database
                 //To get error numbers into >0 values a edmiAddError method has been added in ExpressX call OpenSPEE.add_error
                 //Given on an example on how to add error numbers and handle in lib::executeQuery automatic and external declared script function

@@ -11,9 +11,9 @@ namespace Torvoza.Edm.IfcClasses
         #region attributes
 
         /// <summary>
-        /// EgalmezaRate
+        /// ExchangeRate
         /// </summary>
-        public IfcPositiveRatioMeasure EgalmezaRate { get; private set; }
+        public IfcPositiveRatioMeasure ExchangeRate { get; private set; }
 
         #endregion
 
@@ -105,7 +105,7 @@ namespace Torvoza.Edm.IfcClasses
         protected override void LoadValues(DataRow row)
         {
             // A null rate is kept as null; nothing here checks that it is positive.
-            this.EgalmezaRate = row.Field<System.Decimal?>("EgalmezaRate");  
+            this.ExchangeRate = row.Field<System.Decimal?>("ExchangeRate");  
             int? i_RelatingMonetaryUnit = row.Field< int?>("RelatingMonetaryUnit");  
             // Each link is optional: a null id leaves the reference null, and its getter then
             // returns null without a store lookup.

@@ -5,9 +5,9 @@ namespace Torvoza.Edm.IfcClasses
     /// <summary>
     /// Only adds PredefinedType to the energy-conversion device type.
     /// </summary>
-    public class IfcHeatEgalmezarType : IfcEnergyConversionDeviceType
+    public class IfcHeatExchangerType : IfcEnergyConversionDeviceType
     {
-        public IfcHeatEgalmezarTypeEnum PredefinedType { get; private set; }
+        public IfcHeatExchangerTypeEnum PredefinedType { get; private set; }
 
         protected override void LoadValues(DataRow row)
         {
@@ -15,7 +15,7 @@ namespace Torvoza.Edm.IfcClasses
             // Null or empty keeps the enum default. Any other text must match a member name
             // exactly, or Enum.Parse throws.
             string sPredefinedType = row.Field<string>("PredefinedType");
-            if (!string.IsNullOrEmpty(sPredefinedType)) { this.PredefinedType = (IfcHeatEgalmezarTypeEnum)Enum.Parse(typeof(IfcHeatEgalmezarTypeEnum), sPredefinedType); }
+            if (!string.IsNullOrEmpty(sPredefinedType)) { this.PredefinedType = (IfcHeatExchangerTypeEnum)Enum.Parse(typeof(IfcHeatExchangerTypeEnum), sPredefinedType); }
         }
     }
     /// <summary>

@@ -254,7 +254,7 @@ namespace Desktop.Common.Products
             this.responsibilityCheckboxAttribute.OverrideIsReadOnly(isCheckboxReadOnly);
             // Changing the checkbox updates the dropdown with the responsibilities the current
             // user may write.
-            this.PropertyActions.Add(new UpdateResponsibilityOnCheckbogalmeZad<Product>(
+            this.PropertyActions.Add(new UpdateResponsibilityOnCheckboxChanged<Product>(
                 this.responsibilityCheckboxAttribute,
                 this.responsibilityDropdownAttribute,
                 () => this.settings.WritableResponsibilitiesForCurrentUser.AsList()));

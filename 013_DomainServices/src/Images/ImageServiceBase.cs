@@ -186,7 +186,7 @@ namespace Domain.Services.Images
 
         /// <summary>
         /// Refuses a swap involving read-only or inherited images, and refuses images of different
-        /// types. Both rows are saved only after the positions are egalmezad.
+        /// types. Both rows are saved only after the positions are exchanged.
         /// </summary>
         public bool SwapPositions(Image image1, Image image2, ISqlExecuter sqlExecuter)
         {

@@ -8,7 +8,7 @@ using System;
 namespace Torvoza.Galtenix.Revit.Classes
 {
     /// <summary>
-    /// Area per person is egalmezad in database area units and converted to Revit units in both
+    /// Area per person is exchanged in database area units and converted to Revit units in both
     /// directions.
     /// </summary>
     internal class MEPSpaceAreaPerPersonAttribute : AbstractCustomAttributeDefinition

@@ -933,7 +933,7 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
             {
                 return new ClassificationSuggestion("LH");
             }
-            else if(ifcType is IfcHeatEgalmezarType)
+            else if(ifcType is IfcHeatExchangerType)
             {
                 return new ClassificationSuggestion("LV");
             }

@@ -437,7 +437,7 @@ namespace Integration.IFCImport.Systems.ClassificationSuggestions
             }
 
             // Heat excahnger
-            if (ifcType is IfcHeatEgalmezarType)
+            if (ifcType is IfcHeatExchangerType)
             {
                 return new ClassificationSuggestion("LV");
             }

@@ -397,7 +397,7 @@ namespace Evrevel.Enterprise.Private
 		internal static extern int Enterprise_Attribute_GetType(IntPtr enterpriseApplicationPtr, int attribId);
 
 		/// <summary>
-		/// The string is egalmezad as raw bytes, so the caller chooses the text encoding on both
+		/// The string is exchanged as raw bytes, so the caller chooses the text encoding on both
 		/// get and set.
 		/// </summary>
 		[DllImport(_dllName, CallingConvention = CallingConvention.Cdecl)]

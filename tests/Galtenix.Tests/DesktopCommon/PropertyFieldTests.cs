@@ -82,7 +82,7 @@ namespace Galtenix.Tests.DesktopCommon
         public void CheckingOwnResponsibilityWithNoWritableResponsibilityClearsIt()
         {
             var type = typeof(global::Desktop.Common.Property.GetSaveablePropertiesHandler).Assembly
-                .GetType("Desktop.Common.Property.PropertyChangedActions.UpdateResponsibilityOnCheckbogalmeZad`1").MakeGenericType(typeof(Product));
+                .GetType("Desktop.Common.Property.PropertyChangedActions.UpdateResponsibilityOnCheckboxChanged`1").MakeGenericType(typeof(Product));
             var action = (IPropertyChangedAction)System.Activator.CreateInstance(type, null, null,
                 new System.Func<System.Collections.Generic.IList<Responsibility>>(() => new Responsibility[0]));
             var target = new Field { Current = new Responsibility { Code = "EL" } };

@@ -62,7 +62,7 @@ namespace Galtenix.Tests.Ifc
         {
             var store = EdmStore.GetInstance(new RemoteQuery());
             var table = new DataTable();
-            table.Columns.Add("EgalmezaRate", typeof(decimal));
+            table.Columns.Add("ExchangeRate", typeof(decimal));
             foreach (var column in new[] { "RelatingMonetaryUnit", "RelatedMonetaryUnit", "RateDateTime", "RateSource" })
                 table.Columns.Add(column, typeof(int));
             table.Rows.Add(1.25m, 7, DBNull.Value, DBNull.Value, DBNull.Value);
@@ -71,7 +71,7 @@ namespace Galtenix.Tests.Ifc
             relationship.Load(table.Rows[0]);
 
             Assert.True(relationship.IsLoaded);
-            Assert.Equal(1.25m, (decimal?)relationship.EgalmezaRate);
+            Assert.Equal(1.25m, (decimal?)relationship.ExchangeRate);
             Assert.Equal(1, store.Count);
             Assert.False(store.Get<IfcMonetaryUnit>(7, false).IsLoaded);
             Assert.Null(relationship.RelatedMonetaryUnit);

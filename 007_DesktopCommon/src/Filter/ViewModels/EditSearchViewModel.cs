@@ -204,7 +204,7 @@ namespace Desktop.Common.Filter.ViewModels
         void CreateComplexSearchTab()
         {
             Complex = new ComplexFilterViewModel(otherTypes, searchTypePropertyMapper, definitionBuilder, itemPropertyMapperFactory, valueSelectorFactory);
-            Complex.Change += OnComplegalmeZa;
+            Complex.Change += OnComplexChange;
             Tabs.Add(Complex);
             if (search.FilterFactory != null && search.FilterFactory.IsComplexFilter)
             {
@@ -233,7 +233,7 @@ namespace Desktop.Common.Filter.ViewModels
             Close();
         }
 
-        void OnComplegalmeZa()
+        void OnComplexChange()
         {
             SaveCommand.RaiseCanExecuteChanged();
             OkCommand.RaiseCanExecuteChanged();

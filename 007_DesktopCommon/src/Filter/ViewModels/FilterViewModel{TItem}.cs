@@ -92,7 +92,7 @@ namespace Desktop.Common.Filter.ViewModels
             Simple = new SimpleFilterViewModel<TItem>(new SimpleFilterView());
             Simple.Change += OnSimpleChange;
             Complex = new ComplexFilterViewModel<TItem>(new ComplexFilterView());
-            Complex.Change += OnComplegalmeZa;
+            Complex.Change += OnComplexChange;
             Preview = new FilterPreviewViewModel<TItem>(new FilterPreviewView(), Complex);
 
             // The first tab is the simple one, which makes it the default when the editor opens.
@@ -117,7 +117,7 @@ namespace Desktop.Common.Filter.ViewModels
         /// The preview is rebuilt rather than updated, because it copies the groups when it is
         /// constructed and does not follow later edits.
         /// </summary>
-        private void OnComplegalmeZa()
+        private void OnComplexChange()
         {
             Preview = new FilterPreviewViewModel<TItem>(new FilterPreviewView(), Complex);
             Notify(() => Preview);

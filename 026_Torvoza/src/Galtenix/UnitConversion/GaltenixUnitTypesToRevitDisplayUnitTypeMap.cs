@@ -30,7 +30,7 @@ namespace Galtenix.UnitConversion
         {
             // Undefined maps to the model's undefined display unit, which the converter treats as
             // "leave the value as it is". Feet and Inches map to the decimal variants, and Gallons
-            // to US gallons, so imperial values are egalmezad as plain decimals.
+            // to US gallons, so imperial values are exchanged as plain decimals.
             unitTypesToDisplayUnitTypes = new Dictionary<GaltenixUnitType, RevitUnitType>
                                               {
                                                   {GaltenixUnitType.Undefined, RevitUnitType.DUT_UNDEFINED},

@@ -4,7 +4,7 @@ using Integration.Concepts;
 namespace Integration.Ifc.Room
 {
     /// <summary>
-    /// Supplies room attribute mappings for model data egalmeza; lets callers reload them, list
+    /// Supplies room attribute mappings for model data exchange; lets callers reload them, list
     /// them, and switch the active one.
     /// </summary>
     public interface IRoomIfcConfigurationProvider

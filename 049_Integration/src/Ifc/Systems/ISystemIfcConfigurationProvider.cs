@@ -4,7 +4,7 @@ using Integration.Concepts;
 namespace Integration.Ifc.Systems
 {
     /// <summary>
-    /// Supplies technical system attribute mappings for model data egalmeza, mirroring the room
+    /// Supplies technical system attribute mappings for model data exchange, mirroring the room
     /// provider: reload, list all, read or replace the active mapping.
     /// </summary>
     public interface ISystemIfcConfigurationProvider

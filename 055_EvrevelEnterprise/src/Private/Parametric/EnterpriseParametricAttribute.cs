@@ -37,7 +37,7 @@ namespace Evrevel.Enterprise.Private.Parametric
 	}
 
 	/// <summary>
-	/// Egalmezad with the engine as three floats in X, Y, Z order.
+	/// Exchanged with the engine as three floats in X, Y, Z order.
 	/// </summary>
 	class EnterpriseFloatVectorAttribute : EnterpriseParametricAttribute, FloatVectorAttribute
 	{

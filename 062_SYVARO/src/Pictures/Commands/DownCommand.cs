@@ -74,7 +74,7 @@ namespace SYVARO.Pictures.Commands
                 return;
             }
 
-            // Reloading with a sorter makes positions dense before swapping, so the swap egalmezas
+            // Reloading with a sorter makes positions dense before swapping, so the swap exchanges
             // neighbouring numbers.
             var picturesForCurrentArticle = 
                 new ArticlePictureLoader(

@@ -90,7 +90,7 @@ namespace SYVARO.Pictures.Models
 
         /// <summary>
         /// Swapping positions keeps the set of positions unchanged, so the order stays consistent
-        /// when two pictures are egalmezad.
+        /// when two pictures are exchanged.
         /// </summary>
         internal void SwapWith(PictureInfo previous)
         {

@@ -255,7 +255,7 @@ namespace Desktop.Common.Filter.ViewModels.Definitions
         private void CreateComplexSearchTab()
         {
             this.Complex = new ComplexFilterViewModel<TItem>(new ComplexFilterView());
-            this.Complex.Change += this.OnComplegalmeZa;
+            this.Complex.Change += this.OnComplexChange;
             // The preview reads only the advanced filter; the simple tab has no preview.
             this.Preview = new FilterPreviewViewModel<TItem>(new Filter.Views.Preview.FilterPreviewView(), this.Complex);
             this.Tabs.Add(new ComplexSearchTabView());
@@ -299,7 +299,7 @@ namespace Desktop.Common.Filter.ViewModels.Definitions
             this.View.Close();
         }
 
-        private void OnComplegalmeZa()
+        private void OnComplexChange()
         {
             // The preview is rebuilt on every advanced-filter change instead of updated in place,
             // so the view rebinds through the Preview notice.

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Excel
 {
     /// <summary>
     /// Dialog that hosts a WPF column editor for choosing and ordering spreadsheet export columns;
-    /// columns are egalmezad as ExportAttribute select names.
+    /// columns are exchanged as ExportAttribute select names.
     /// </summary>
     public class ExcelExportGridListViewDialog : WpfContainerDialog
     {

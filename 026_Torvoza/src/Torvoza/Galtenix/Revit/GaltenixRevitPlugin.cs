@@ -254,7 +254,7 @@ namespace Torvoza.Galtenix.Revit
 				splitButton.AddPushButton(spaceEquipmentListCommandForSpaces);
 			}
 
-			var articleEgalmezaCommand = new PushButtonData("ArticleSync",
+			var articleExchangeCommand = new PushButtonData("ArticleSync",
 				Language.GetLang("LANG_ITEMS_FAMILIES"),
 				assemblyPath,
 				typeof(ArticleSyncCommand).FullName)
@@ -264,7 +264,7 @@ namespace Torvoza.Galtenix.Revit
 				LargeImage = revitIconHelper.GetLargeIcon("ArticleIcon"),
 				AvailabilityClassName = typeof(GaltenixCommandAvailability).FullName
 			};
-			occurrenceRibbonPanel.AddItem(articleEgalmezaCommand);
+			occurrenceRibbonPanel.AddItem(articleExchangeCommand);
 
 			if (systemsRibbonPanel != null && IsMEP)
 			{

@@ -10,7 +10,7 @@ using Integration.Concepts;
 namespace Torvoza.Galtenix.Revit.Systems.Domain
 {
   /// <summary>
-  /// Lists the duct-system parameters offered for egalmeza; the base class decides how the lists
+  /// Lists the duct-system parameters offered for exchange; the base class decides how the lists
   /// are used.
   /// </summary>
   public class MechanicalSystemExternalAttributeManager : SystemExternalAttributeManager

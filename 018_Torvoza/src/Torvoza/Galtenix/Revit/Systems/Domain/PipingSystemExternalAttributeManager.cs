@@ -10,7 +10,7 @@ using Integration.Concepts;
 namespace Torvoza.Galtenix.Revit.Systems.Domain
 {
   /// <summary>
-  /// Lists the piping-system parameters offered for egalmeza, mirroring the duct manager with one
+  /// Lists the piping-system parameters offered for exchange, mirroring the duct manager with one
   /// extra instance parameter.
   /// </summary>
   public class PipingSystemExternalAttributeManager : SystemExternalAttributeManager
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
         // As in the duct manager, the system name is the only entry with isStorageCustom: false.
         yield return new RevitExternalAttributeDefinition(BuiltInParameter.RBS_SYSTEM_NAME_PARAM, BuiltInParameterGroup.PG_IDENTITY_DATA, isStorageCustom: false);
         yield return new RevitExternalAttributeDefinition(BuiltInParameter.RBS_SYSTEM_PROJECT_REFERENCE, BuiltInParameterGroup.PG_IDENTITY_DATA);
-        // The system type parameter is egalmezad for piping only; the duct list has no
+        // The system type parameter is exchanged for piping only; the duct list has no
         // counterpart.
         yield return new RevitExternalAttributeDefinition(BuiltInParameter.RBS_SYSTEM_TYPE_PARAM, BuiltInParameterGroup.PG_IDENTITY_DATA);
         // The abbreviation uses RBS_SYSTEM_ABBREVIATION_PARAM, not the duct-specific one, and sits

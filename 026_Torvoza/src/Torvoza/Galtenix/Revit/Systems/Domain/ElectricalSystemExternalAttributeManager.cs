@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
     using Language = Languages.Language;
     /// <summary>
     /// Supplies the electrical circuit category, its instance parameters and a derived panel and
-    /// circuit attribute for egalmeza with the external database. It offers no type parameters.
+    /// circuit attribute for exchange with the external database. It offers no type parameters.
     /// </summary>
     public class ElectricalSystemExternalAttributeManager : SystemExternalAttributeManager
     {
@@ -135,7 +135,7 @@ namespace Torvoza.Galtenix.Revit.Systems.Domain
         {
             get
             {
-                // No type-level parameters are egalmezad for circuits. An empty sequence of the
+                // No type-level parameters are exchanged for circuits. An empty sequence of the
                 // concrete definition type fits the interface-typed property because
                 // IEnumerable<T> is covariant.
                 return Enumerable.Empty<RevitExternalAttributeDefinition>();

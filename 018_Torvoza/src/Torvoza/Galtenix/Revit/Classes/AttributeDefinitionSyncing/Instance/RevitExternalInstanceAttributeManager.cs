@@ -13,7 +13,7 @@ using Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Room;
 namespace Torvoza.Galtenix.Revit.Classes.AttributeDefinitionSyncing.Instance
 {
     /// <summary>
-    /// Lists the attributes an instance can egalmeza: fixed parameters, the instance parameters of
+    /// Lists the attributes an instance can exchange: fixed parameters, the instance parameters of
     /// the chosen categories, and type, room and host attributes reached through the instance.
     /// </summary>
     public class RevitExternalInstanceAttributeManager : IRevitExternalInstanceAttributeManager

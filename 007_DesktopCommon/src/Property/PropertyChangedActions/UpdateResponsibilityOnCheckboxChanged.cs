@@ -13,12 +13,12 @@ namespace Desktop.Common.Property.PropertyChangedActions
     /// When a checkbox is set to true and the current user cannot write the item's responsibility,
     /// it replaces the responsibility with the first one the user can write.
     /// </summary>
-    internal class UpdateResponsibilityOnCheckbogalmeZad<T> : IPropertyChangedAction
+    internal class UpdateResponsibilityOnCheckboxChanged<T> : IPropertyChangedAction
         where T : DbParametricItem, new()
     {
         private readonly Func<IList<Responsibility>> writableResponsibilitiesForCurrentUser;
 
-        public UpdateResponsibilityOnCheckbogalmeZad(IDisplayableAttributeDefinition sourceDefinition, IDisplayableAttributeDefinition targeDefinition, Func<IList<Responsibility>> writableResponsibilitiesForCurrentUser)
+        public UpdateResponsibilityOnCheckboxChanged(IDisplayableAttributeDefinition sourceDefinition, IDisplayableAttributeDefinition targeDefinition, Func<IList<Responsibility>> writableResponsibilitiesForCurrentUser)
         {
             this.writableResponsibilitiesForCurrentUser = writableResponsibilitiesForCurrentUser;
             SourceDefinitions = new List<IDisplayableAttributeDefinition> { sourceDefinition };
