@@ -595,7 +595,7 @@ CREATE TABLE external_app_configuration_rfp_element (
     LIKE external_app_configuration_article_element INCLUDING DEFAULTS INCLUDING CONSTRAINTS INCLUDING INDEXES
 );
 
--- The VO client's IFC attribute configurations (D33/D35; 061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
+-- The VO client's IFC attribute configurations (061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
 -- named configuration and, per IFC object type, its attributes with the EDM select that reads each (Rename moves each
 -- attribute row itself; DeleteConfiguration deletes only the configuration's row).
 CREATE TABLE ifc_configuration_type (
@@ -3155,7 +3155,7 @@ RETURNS TABLE (component_id integer, text_data text, numeric_data numeric, logic
     FROM tdb_system s JOIN tdb_data_system d ON d.system_id = s.id
     WHERE s.project_id = project AND d.flag_no = flag AND d.group_no = grp AND d.group_element_no = element AND d.field_no = field $$;
 
--- The legacy Excel exports' flat data-sheet tables (D23: 060 DynamicDataExcelExporter.CreateDynDataTable and its
+-- The legacy Excel exports' flat data-sheet tables (060 DynamicDataExcelExporter.CreateDynDataTable and its
 -- exporters, EquipmentExcelExporter, RoomEquipmentExcelExporter.CreateOccurrenceDynDataTable). create_flat_temp_table
 -- makes the temp table the exporter names (in lower case, as its later statements name it unquoted) with the item's id,
 -- id2 when ids is 2 (an offered article's id beside its item's, an offer's tender beside its supplier; ids is read as

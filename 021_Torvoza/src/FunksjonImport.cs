@@ -450,7 +450,7 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 	}
 }
 
-/// <summary>Opens the item Excel importer (D25: RequestImportItemsDialog), as its siblings' starters do.</summary>
+/// <summary>Opens the item Excel importer (RequestImportItemsDialog), as its siblings' starters do.</summary>
 public class ArticleExcelImporterDialogStarter
 {
 	protected Project oProject;

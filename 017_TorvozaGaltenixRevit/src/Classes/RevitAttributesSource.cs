@@ -415,7 +415,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         }
 
          /// <summary>
-        /// Checks if model name must be filled in for implicit model level filter (Ticket 1046)
+        /// Checks if model name must be filled in for implicit model level filter
         /// </summary>
         /// <param name="config"></param>
         /// <returns></returns>

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Torvoza.Galtenix.Revit.Views
 {
     /// <summary>
-    /// A list shown for confirmation (the purge of unmatched occurrences, R16): a message, the
+    /// A list shown for confirmation (the purge of unmatched occurrences): a message, the
     /// listed rows under two titled columns; OK confirms.
     /// </summary>
     public partial class ListResultDialog : Window

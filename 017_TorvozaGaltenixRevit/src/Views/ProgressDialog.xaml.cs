@@ -3,7 +3,7 @@ using System.Windows;
 namespace Torvoza.Galtenix.Revit.Views
 {
     /// <summary>
-    /// The plug-in's modeless progress window (IFC upload, system import, R11): the title, the
+    /// The plug-in's modeless progress window (IFC upload, system import): the title, the
     /// current step's text and a running bar; the caller closes it when done.
     /// </summary>
     public partial class ProgressDialog : Window
