@@ -20,13 +20,11 @@ public class FabMouseTrackSelection {
             VulcanVOWin32APILibrary.Functions.LineTo(hDC, (*rcClip).right, (*rcClip).bottom);
          }
       }
-      object result = this;
-      return result;
+      return this;
    }
    public virtual bool LineMode {
       get {
-         bool result =lLineMode;
-         return result;
+         return lLineMode;
       }
       set {
          lLineMode = value;
@@ -34,7 +32,6 @@ public class FabMouseTrackSelection {
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe object __NormalizeRect(params Vulcan.__Usual[] args) {
-      object result;
       int iTemp;
       if ((*rcClip).right < (*rcClip).left) {
          iTemp = (*rcClip).right;
@@ -46,8 +43,7 @@ public class FabMouseTrackSelection {
          (*rcClip).bottom = (*rcClip).top;
          (*rcClip).top = iTemp;
       }
-      result = this;
-      return result;
+      return this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe Vulcan.__Usual Destroy(params Vulcan.__Usual[] args) {
@@ -56,8 +52,7 @@ public class FabMouseTrackSelection {
       rcClip = (Vulcan.VO._winRECT *)(nuint)0U;
       hDC = (void *)(nuint)0U;
       VulcanRTFuncs.Functions.UnregisterAxit(this);
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    ~FabMouseTrackSelection() {
       Destroy(new Vulcan.__Usual[0]);
@@ -65,8 +60,7 @@ public class FabMouseTrackSelection {
    }
    public virtual bool ShowCoords {
       get {
-         bool result =lShowCoords;
-         return result;
+         return lShowCoords;
       }
       set {
          lShowCoords = value;

@@ -110,7 +110,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual KeyDown(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -146,8 +145,7 @@ public class FabPaintLibCtrl
             }
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public override Vulcan.__Usual Destroy(params Vulcan.__Usual[] args) {
@@ -155,8 +153,7 @@ public class FabPaintLibCtrl
          oImg.Destroy();
       }
       base.Destroy();
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oEvent"})]
    public override unsafe Vulcan.__Usual Dispatch(params Vulcan.__Usual[] args) {
@@ -188,7 +185,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual MouseButtonUp(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -200,19 +196,16 @@ public class FabPaintLibCtrl
             VulcanVOWin32APILibrary.Functions.PostMessage(this.Handle(), 32, 0, 0);
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual Vulcan.__Usual ForceDrawBackground(params Vulcan.__Usual[] args) {
       lForceRedraw = true;
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual bool ImageFit {
       get {
-         bool result =lFit;
-         return result;
+         return lFit;
       }
       set {
          lFit = value;
@@ -225,18 +218,15 @@ public class FabPaintLibCtrl
    }
    public virtual Vulcan.__Usual IsValid {
       get {
-         Vulcan.__Usual result;
          bool lValid = false;
          if (oImg != null) {
             lValid = oImg.IsValid;
          }
-         result = lValid;
-         return result;
+         return lValid;
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public virtual Vulcan.__Usual HorizontalScroll(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -261,13 +251,11 @@ public class FabPaintLibCtrl
          }
          this.__ValidateScrolling(true);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual FabPaintLib Image {
       get {
-         FabPaintLib result = oImg;
-         return result;
+         return oImg;
       }
       set {
          bool lIsImage;
@@ -292,8 +280,7 @@ public class FabPaintLibCtrl
    }
    public virtual bool WantScrollBar {
       get {
-         bool result =lWantScrollBar;
-         return result;
+         return lWantScrollBar;
       }
       set {
          lWantScrollBar = value;
@@ -306,26 +293,22 @@ public class FabPaintLibCtrl
    public virtual int ImageHeight {
       get {
          double rZoom = this.__RealZoom;
-         int result = System.Convert.ToInt32((double)oImg.Height * rZoom);
-         return result;
+         return System.Convert.ToInt32((double)oImg.Height * rZoom);
       }
    }
    public virtual int ImageWidth {
       get {
          double rZoom = this.__RealZoom;
-         int result = System.Convert.ToInt32((double)oImg.Width * rZoom);
-         return result;
+         return System.Convert.ToInt32((double)oImg.Width * rZoom);
       }
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
    public virtual unsafe Vulcan.__Usual Invalidate(params Vulcan.__Usual[] args) {
       VulcanVOWin32APILibrary.Functions.InvalidateRect(this.Handle(0), null, true);
-      Vulcan.__Usual result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public override unsafe Vulcan.__Usual MouseButtonDown(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -355,12 +338,10 @@ public class FabPaintLibCtrl
             }
          }
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oFabPaintLib", "symEvent"})]
    public virtual Vulcan.__Usual OnFabPaintLib(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oFabPaintLib, symEvent = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oFabPaintLib = args[0];
@@ -376,13 +357,11 @@ public class FabPaintLibCtrl
          aSendArgs[3] = symEvent;
          VulcanRTFuncs.Functions.Send(aSendArgs);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual bool TrackSelection {
       get {
-         bool result =lTrackSelection;
-         return result;
+         return lTrackSelection;
       }
       set {
          lTrackSelection = value;
@@ -390,7 +369,6 @@ public class FabPaintLibCtrl
    }
    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oE"})]
    public virtual Vulcan.__Usual VerticalScroll(params Vulcan.__Usual[] args) {
-      Vulcan.__Usual result;
       Vulcan.__Usual oE = default(Vulcan.__Usual);
       if (args != null && args.Length > 0) {
          oE = args[0];
@@ -415,13 +393,11 @@ public class FabPaintLibCtrl
          }
          this.__ValidateScrolling(false);
       }
-      result = (Vulcan.__Usual)(object)this;
-      return result;
+      return (Vulcan.__Usual)(object)this;
    }
    public virtual Vulcan.__Usual Zoom {
       get {
-         Vulcan.__Usual result = r8Zoom;
-         return result;
+         return r8Zoom;
       }
       set {
          r8Zoom = (double)value;

@@ -33,21 +33,21 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public AbstractRoomArticleOccurrence(global::Torvoza.Galtenix.Classes.DBItem oItem, global::Torvoza.Galtenix.Classes.DBItem oOccursIn, global::Domain.EquipmentListType oListType, global::Torvoza.Galtenix.Classes.Project oProject) : 
 				base(oItem, oOccursIn, oListType, oProject) {
-			this.cPriority = (string)("0");
-			this.cOwner = (string)("");
-			this.cComment = (string)("");
-			this.nID = (int)(0);
-			this.lFromStandardRoom = (bool)(false);
-			this.lSubArticle = (bool)(false);
-			this.lToTender = (bool)(false);
+			this.cPriority = "0";
+			this.cOwner = "";
+			this.cComment = "";
+			this.nID = 0;
+			this.lFromStandardRoom = false;
+			this.lSubArticle = false;
+			this.lToTender = false;
 		}
 		
 		public virtual string ArticleNumber {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.Article)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.Article))))) {
 					// Sub-articles are indented by four spaces so they show nested under their
 					// parent article.
-					if ((bool)(this.SubArticle)) {
+					if (this.SubArticle) {
 						return (string)Functions.PadL(__Usual.op_Implicit((object)("")), 4) + (string)this.Article.ArticleNumber;
 					}
 					return (string)(this.Article.ArticleNumber);
@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public override string Name {
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oItem)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oItem))))) {
 					return (string)this.oItem.Name;
 				}
 				return "";
@@ -67,22 +67,22 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string Owner {
 			set {
-				if ((bool)(!(global::Library.Functions.StrEquals(value, this.cOwner)))) {
-					this.cOwner = (string)(value);
-					this.lHasChanged = (bool)(true);
+				if (!(global::Library.Functions.StrEquals(value, this.cOwner))) {
+					this.cOwner = value;
+					this.lHasChanged = true;
 				}
 			}
 			get {
-				return (string)(this.cOwner);
+				return this.cOwner;
 			}
 		}
 		
 		public virtual string OrderString {
 			set {
-				this.__OrderString = (string)(value);
+				this.__OrderString = value;
 			}
 			get {
-				return (string)(this.__OrderString);
+				return this.__OrderString;
 			}
 		}
 		
@@ -92,14 +92,14 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual string Priority {
 			set {
-				value = (string)(Functions.AllTrim(value));
+				value = Functions.AllTrim(value);
 				if ((value != this.cPriority)) {
-					this.cPriority = (string)(value);
-					this.lHasChanged = (bool)(true);
+					this.cPriority = value;
+					this.lHasChanged = true;
 				}
 			}
 			get {
-				return (string)(this.cPriority);
+				return this.cPriority;
 			}
 		}
 		
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public override string Status {
 			set {
-				this.cStatus = (string)(value);
+				this.cStatus = value;
 			}
 			get {
 				string cVar1a = base.Status;
@@ -120,31 +120,31 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool FromStandardRoom {
 			set {
-				this.lFromStandardRoom = (bool)(value);
+				this.lFromStandardRoom = value;
 			}
 			get {
-				return (bool)(this.lFromStandardRoom);
+				return this.lFromStandardRoom;
 			}
 		}
 		
 		public bool SubArticle {
 			set {
-				this.lSubArticle = (bool)(value);
+				this.lSubArticle = value;
 			}
 			get {
-				return (bool)(this.lSubArticle);
+				return this.lSubArticle;
 			}
 		}
 		
 		public virtual string Comment {
 			set {
 				if ((value != this.cComment)) {
-					this.cComment = (string)(value);
-					this.lHasChanged = (bool)(true);
+					this.cComment = value;
+					this.lHasChanged = true;
 				}
 			}
 			get {
-				return (string)(this.cComment);
+				return this.cComment;
 			}
 		}
 		
@@ -153,8 +153,8 @@ namespace Torvoza.Galtenix.Classes {
 		/// missing access, it returns an empty string.
 		/// </summary>
 		public virtual Vulcan.__Usual GetArticleAttribute(Vulcan.__Symbol symAccess) {
-			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE"))) {
-				if ((bool)(Functions.IsAccess((object)(this.oItem), (string)(symAccess)))) {
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE")) {
+				if (Functions.IsAccess((object)(this.oItem), (string)(symAccess))) {
 					return (Vulcan.__Usual)(Functions.IVarGet((object)(this.oItem), (string)(symAccess)));
 				}
 				global::Library.Functions.DebugOutput((Vulcan.__Usual)("ERROR: no access in article: "), (Vulcan.__Usual)(symAccess));
@@ -172,8 +172,8 @@ namespace Torvoza.Galtenix.Classes {
 		/// Always reports failure, so a query load through this type never succeeds.
 		/// </summary>
 		public override bool Load(global::Vo.Library.SQLQuery oQuery) {
-			bool lOk = (bool)(false);
-			return (bool)(lOk);
+			bool lOk = false;
+			return lOk;
 		}
 	}
 }

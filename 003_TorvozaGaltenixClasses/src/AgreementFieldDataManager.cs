@@ -19,14 +19,12 @@ namespace Torvoza.Galtenix.Classes
 		
 		public override DynamicFieldData Create(SQLQuery oQuery)
 		{
-			DynamicFieldData oDFD = this._Append(new DynamicAgreementFieldData(oQuery, this.oProject, this.oItem));
-			return oDFD;
+			return this._Append(new DynamicAgreementFieldData(oQuery, this.oProject, this.oItem));
 		}
 		
 		public override DynamicFieldData Create(FieldCache oFieldCache)
 		{
-			DynamicFieldData oDFD = this._Append(new DynamicAgreementFieldData(oFieldCache, this.oProject, this.oItem));
-			return oDFD;
+			return this._Append(new DynamicAgreementFieldData(oFieldCache, this.oProject, this.oItem));
 		}
 		
 		public override __Array Get(String cFlagNo)
@@ -92,11 +90,11 @@ namespace Torvoza.Galtenix.Classes
 			// that parent's own parent. It is returned only when saved, otherwise null.
 			if (nType == 1)
 			{
-				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
+				oChildLevelItem = new AdditionOrder(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)__Usual.ToObject(oParentParent)).Parent.ID, oProject);
 			}
 			else
 			{
-				oChildLevelItem = new Order(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)((LevelItem)__Usual.ToObject(oParentParent)).Parent).ID, oProject);
+				oChildLevelItem = new Order(0, "", ((LevelItem)__Usual.ToObject(oParentParent)).Name, ((LevelItem)__Usual.ToObject(oParentParent)).ID, ((LevelItem)__Usual.ToObject(oParentParent)).Parent.ID, oProject);
 			}
 			((LevelItem)oChildLevelItem).Parent = ((LevelItem)__Usual.ToObject((oParentParent)));
 			if (((DBRecord)oChildLevelItem).Save())
@@ -192,8 +190,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool lReturnValue = false;
-			return lReturnValue;
+			return false;
 		}
 		
 		public override bool Save()

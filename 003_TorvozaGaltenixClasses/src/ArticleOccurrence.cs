@@ -36,10 +36,10 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual OccurrenceStatusColor StatusColor {
 			get {
-				if ((bool)(((bool)!(this.Editable)) && ((bool)!(this.HasChanged)))) {
+				if ((!(this.Editable)) && (!(this.HasChanged))) {
 					return OccurrenceStatusColor.Grey;
 				}
-				if ((bool)this.IsNew || (bool)(this.IsDeleted || this.HasChanged)) {
+				if (this.IsNew || (this.IsDeleted || this.HasChanged)) {
 					return OccurrenceStatusColor.Red;
 				}
 				return OccurrenceStatusColor.Black;
@@ -51,7 +51,7 @@ namespace Torvoza.Galtenix.Classes {
 				lTenderLocked = value;
 			}
 			get {
-				return (bool)(this.lTenderLocked);
+				return this.lTenderLocked;
 			}
 		}
 		
@@ -60,12 +60,12 @@ namespace Torvoza.Galtenix.Classes {
 				// Compares by ID, so assigning a different instance of the same article is not
 				// counted as a change. Both oItem and value must be non-null.
 				if ((((DBRecord)oItem).ID != ((DBRecord)value).ID)) {
-					this.lHasChanged = (bool)(true);
+					this.lHasChanged = true;
 					this.oItem = (global::Torvoza.Galtenix.Classes.DBItem)(value);
 				}
 			}
 			get {
-				if ((bool)(!(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE")))) {
+				if (!(Functions.IsInstanceOfUsual(__Usual.op_Implicit((this.oItem)), "ARTICLE"))) {
 					return null;
 				}
 				return (global::Torvoza.Galtenix.Classes.Article)(global::Torvoza.Galtenix.Classes.Article)this.oItem;
@@ -75,21 +75,21 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual int Quantity {
 			set {
 				if ((value != this.nQuantity)) {
-					this.nQuantity = (int)(value);
-					this.lHasChanged = (bool)(true);
+					this.nQuantity = value;
+					this.lHasChanged = true;
 				}
 			}
 			get {
-				return (int)(this.nQuantity);
+				return this.nQuantity;
 			}
 		}
 		
 		public virtual bool ToTender {
 			set {
-				this.lToTender = (bool)(value);
+				this.lToTender = value;
 			}
 			get {
-				return (bool)(this.lToTender);
+				return this.lToTender;
 			}
 		}
 

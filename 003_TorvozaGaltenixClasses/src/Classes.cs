@@ -16,8 +16,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nAID;
-                return num;
+                return this.nAID;
             }
         }
 
@@ -25,8 +24,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nBID;
-                return num;
+                return this.nBID;
             }
         }
 
@@ -34,8 +32,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nBPOS;
-                return num;
+                return this.nBPOS;
             }
         }
 
@@ -47,36 +44,36 @@ namespace Torvoza.Galtenix.Classes
         public Action(params __Usual[] args)
         {
             this.cTipText = "";
-            __Usual usual = default(__Usual);
-            __Usual usual2 = default(__Usual);
-            __Usual usual3 = default(__Usual);
-            __Usual usual4 = default(__Usual);
-            __Usual usual5 = default(__Usual);
-            __Usual usual6 = default(__Usual);
-            __Usual usual7 = default(__Usual);
+            __Usual nAID = default(__Usual);
+            __Usual nBID = default(__Usual);
+            __Usual nBPOS = default(__Usual);
+            __Usual cTipText = default(__Usual);
+            __Usual nP = default(__Usual);
+            __Usual nPG = default(__Usual);
+            __Usual oHyperLabel = default(__Usual);
             // The nested length checks read only as many arguments as were passed, so a short or
             // null argument list never indexes past the end.
             if ((args != null) && (args.Length > 0))
             {
-                usual = args[0];
+                nAID = args[0];
                 if (args.Length > 1)
                 {
-                    usual2 = args[1];
+                    nBID = args[1];
                     if (args.Length > 2)
                     {
-                        usual3 = args[2];
+                        nBPOS = args[2];
                         if (args.Length > 3)
                         {
-                            usual4 = args[3];
+                            cTipText = args[3];
                             if (args.Length > 4)
                             {
-                                usual5 = args[4];
+                                nP = args[4];
                                 if (args.Length > 5)
                                 {
-                                    usual6 = args[5];
+                                    nPG = args[5];
                                     if (args.Length > 6)
                                     {
-                                        usual7 = args[6];
+                                        oHyperLabel = args[6];
                                     }
                                 }
                             }
@@ -86,7 +83,7 @@ namespace Torvoza.Galtenix.Classes
             }
             // All seven positional values go through New, so a subclass that overrides New also
             // controls construction.
-            this.New((int) usual, (int) usual2, (int) usual3, (string) usual4, (int) usual5, (int) usual6, (HyperLabel) __Usual.ToObject(usual7));
+            this.New((int) nAID, (int) nBID, (int) nBPOS, (string) cTipText, (int) nP, (int) nPG, (HyperLabel) __Usual.ToObject(oHyperLabel));
         }
 
         /// <summary>
@@ -109,8 +106,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                HyperLabel label = this.oHyperLabel;
-                return label;
+                return this.oHyperLabel;
             }
         }
 
@@ -118,8 +114,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nP;
-                return num;
+                return this.nP;
             }
         }
 
@@ -127,8 +122,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int num = this.nPG;
-                return num;
+                return this.nPG;
             }
         }
 
@@ -179,16 +173,14 @@ namespace Torvoza.Galtenix.Classes
         public virtual int NextRow(params __Usual[] args)
         {
             this.nRowNo++;
-            int nRowNo = this.nRowNo;
-            return nRowNo;
+            return this.nRowNo;
         }
 
         public virtual bool CurrentRowAffected
         {
             get
             {
-                bool lCurrentRowAffected = this.lCurrentRowAffected;
-                return lCurrentRowAffected;
+                return this.lCurrentRowAffected;
             }
             set
             {
@@ -268,8 +260,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nNoErrors = this.nNoErrors;
-                return nNoErrors;
+                return this.nNoErrors;
             }
         }
 
@@ -277,8 +268,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nNoWarnings = this.nNoWarnings;
-                return nNoWarnings;
+                return this.nNoWarnings;
             }
         }
 
@@ -286,8 +276,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                int nRowNo = this.nRowNo;
-                return nRowNo;
+                return this.nRowNo;
             }
             set
             {
@@ -346,8 +335,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cTest = "it";
-                return cTest;
+                return "it";
             }
         }
 
@@ -355,8 +343,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                string cTest = "it";
-                return cTest;
+                return "it";
             }
         }
 

@@ -144,8 +144,7 @@ namespace Torvoza.Galtenix.Classes
 
         virtual public Roommeasurement GetMeasurement(int nType)
         {
-            Roommeasurement result = null;
-            return result;
+            return null;
         }
 
         /// <summary>
@@ -224,8 +223,7 @@ namespace Torvoza.Galtenix.Classes
 
         virtual public string GetRoomDescription(string cType)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         virtual public string RFPTypeText

@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Classes
 			__Array aAttributes;
 			aAttributes = new __Array( new __Usual[]{} );
 			int i;
-			int i2;
+			int nMapRow;
 			int upper;
 			DBItem oItem;
 			Vo.Library.SQLQuery oQuery;
@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Classes
 				oItem = (DBItem)__Usual.ToObject( this.aItems.__GetElement( i - 1 ) );
 				// The && does not short-circuit the call: every item is saved even after an
 				// earlier failure.
-				lSuccess = (bool)(oItem.Save()) && lSuccess;
+				lSuccess = oItem.Save() && lSuccess;
 				if ( i == 1 )
 				{
 					cSQL = cSQL + oItem.ID.ToString();
@@ -143,14 +143,14 @@ namespace Torvoza.Galtenix.Classes
 					}
 
 					sSym = (__Symbol)(this.aAssignableValues.__GetElement( new int[]{ i - 1 , 0 } ));
-					i2 = (int)(Functions.AScan( 
+					nMapRow = (int)(Functions.AScan( 
 						(__Usual)this.aAssignAttributeMap , 
 						(__Usual)new SymbolMatchBlock( sSym ) ));
-					if ( i2 > 0 )
+					if ( nMapRow > 0 )
 					{
-						cSet = (string)((__Usual)cSet + (this.aAssignAttributeMap.__GetElement( new int[]{ i2 - 1 , 1 } ) + (__Usual)"=?"));
+						cSet = (string)((__Usual)cSet + (this.aAssignAttributeMap.__GetElement( new int[]{ nMapRow - 1 , 1 } ) + (__Usual)"=?"));
 						Functions.AAdd( aValues , this.aAssignableValues.__GetElement( new int[]{ i - 1 , 1 } ) );
-						Functions.AAdd( aAttributes , this.aAssignAttributeMap.__GetElement( new int[]{ i2 - 1 , 2 } ) );
+						Functions.AAdd( aAttributes , this.aAssignAttributeMap.__GetElement( new int[]{ nMapRow - 1 , 2 } ) );
 					} 
 
 					// The queued value is also written into each item in memory, so the objects
@@ -166,7 +166,7 @@ namespace Torvoza.Galtenix.Classes
 					cSet + cSQL , 
 					aValues , 
 					(__Usual)aAttributes );
-				lSuccess = lSuccess && (bool)(oQuery.Success);
+				lSuccess = lSuccess && oQuery.Success;
 				oQuery.Close();
 				upper = (int)(Functions.ALen( this.aItems ));
 				for ( i = 1 ; i <= upper ; i ++ )

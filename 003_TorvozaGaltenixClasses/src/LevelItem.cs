@@ -36,13 +36,13 @@ namespace Torvoza.Galtenix.Classes {
 		/// or a top-level item, gives false.
 		/// </summary>
 		public virtual bool _IsAnyParent(global::Torvoza.Galtenix.Classes.LevelItem oLI) {
-			if ((bool)(Functions.Empty(__Usual.op_Implicit((oLI))) || Functions.Empty(__Usual.op_Implicit((this.Parent))))) {
+			if (Functions.Empty(__Usual.op_Implicit((oLI))) || Functions.Empty(__Usual.op_Implicit((this.Parent)))) {
 				return false;
 			}
 			if ((object)(oLI) == (object)(this.Parent)) {
 				return true;
 			}
-			return (bool)this.Parent._IsAnyParent(oLI);
+			return this.Parent._IsAnyParent(oLI);
 		}
 		
 		public virtual string Label {
@@ -56,7 +56,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int Depth {
 			get {
-				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
+				if (Functions.Empty(__Usual.op_Implicit((this.oParent)))) {
 					return 0;
 				}
 				return (int)((this.oParent.Depth + 1));
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// could form a cycle.
 		/// </summary>
 		public virtual bool MoveTo(global::Torvoza.Galtenix.Classes.DBRecord o) {
-			if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((o)), "LEVELITEM"))) {
+			if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((o)), "LEVELITEM")) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)o;
 				if ((object)(oLevelItem.Parent) == (object)(this)) {
@@ -98,18 +98,18 @@ namespace Torvoza.Galtenix.Classes {
 				if ((object)(oLevelItem) == (object)(this)) {
 					return false;
 				}
-				if ((bool)this._IsAnyParent(oLevelItem)) {
+				if (this._IsAnyParent(oLevelItem)) {
 					return false;
 				}
 				// The item is detached from its old parent first, so it never appears in two child
 				// lists.
-				if ((bool)!(Functions.Empty(__Usual.op_Implicit((oLevelItem.Parent))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((oLevelItem.Parent))))) {
 					oLevelItem.Parent.RemoveChild(oLevelItem);
 				}
 				oLevelItem.HasChanged = true;
 				this.AppendChild(oLevelItem);
 				// If Save fails, the in-memory move stays in place and the method returns false.
-				if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)oLevelItem).Save()) {
+				if (((global::Torvoza.Galtenix.Classes.DBRecord)oLevelItem).Save()) {
 					return true;
 				}
 			}
@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.Classes {
 				this.nNoMembers = value;
 			}
 			get {
-				return (int)(this.nNoMembers);
+				return this.nNoMembers;
 			}
 		}
 		
@@ -183,7 +183,7 @@ namespace Torvoza.Galtenix.Classes {
 			for (int i = 1; i <= nCount; i++) {
 				// CAST
 				global::Torvoza.Galtenix.Classes.LevelItem oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
-				if ((bool)(Functions.IsInstanceOfUsual(__Usual.op_Implicit((oLevel)), (string)symType))) {
+				if (Functions.IsInstanceOfUsual(__Usual.op_Implicit((oLevel)), (string)symType)) {
 					Functions.AAdd(aLevels, __Usual.op_Implicit((oLevel)));
 				}
 				oLevel.RecursiveGetChildrenLevelsOfType(aLevels, symType);
@@ -195,10 +195,10 @@ namespace Torvoza.Galtenix.Classes {
 		/// cType. Returns null if none matches.
 		/// </summary>
 		public virtual global::Torvoza.Galtenix.Classes.LevelItem GetItemForType(string cType) {
-			if ((bool)global::Library.Functions.StrEquals(this.TypeText, cType)) {
+			if (global::Library.Functions.StrEquals(this.TypeText, cType)) {
 				return this;
 			}
-			if ((bool)((bool)!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
+			if (!(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
 				return (global::Torvoza.Galtenix.Classes.LevelItem)this.oParent.GetItemForType(cType);
 			}
 			return null;
@@ -236,16 +236,16 @@ namespace Torvoza.Galtenix.Classes {
 		/// successful save.
 		/// </summary>
 		public virtual bool Remove() {
-			this.lDeleted = (bool)(true);
-			if ((bool)((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
+			this.lDeleted = true;
+			if (((global::Torvoza.Galtenix.Classes.DBRecord)this).Save()) {
 				// A top-level item has no parent to unlink from, so it counts as removed.
-				if ((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this))) {
+				if (Functions.Empty(__Usual.op_Implicit((this.oParent))) || this.oParent.RemoveChild(this)) {
 					this.HandleLevelItemRemoved();
 					return true;
 				}
 			}
 			else {
-				this.lDeleted = (bool)(false);
+				this.lDeleted = false;
 			}
 			return false;
 		}
@@ -256,10 +256,10 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual string ParentStrId {
 			set {
-				this.cParentStrId = (string)(value);
+				this.cParentStrId = value;
 			}
 			get {
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((this.oParent)))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((this.oParent))))) {
 					return this.oParent.StrId;
 				}
 				return this.cParentStrId;
@@ -268,7 +268,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string StrId {
 			set {
-				this.cStrId = (string)(value);
+				this.cStrId = value;
 			}
 			get {
 				return this.cStrId;
@@ -290,12 +290,12 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual int ParentID {
 			set {
 				if ((value != this.nParentID)) {
-					this.nParentID = (int)(value);
+					this.nParentID = value;
 					this.OnPropertyChanged("ParentID", true);
 				}
 			}
 			get {
-				return (int)(this.nParentID);
+				return this.nParentID;
 			}
 		}
 		
@@ -309,13 +309,13 @@ namespace Torvoza.Galtenix.Classes {
 				if (((object)this.oParent != (object)oValue)) {
 					int nTemp = 0;
 					// ASSIGN
-					nTemp = (int)(this.nParentID);
+					nTemp = this.nParentID;
 					this.oParent = (global::Torvoza.Galtenix.Classes.LevelItem)(oValue);
 					if ((object)(oValue) != null) {
 						this.nParentID = (int)(((global::Torvoza.Galtenix.Classes.DBRecord)oValue).ID);
 					}
 					else {
-						this.nParentID = (int)(0);
+						this.nParentID = 0;
 					}
 					this.OnPropertyChanged("Parent", false);
 					if ((nTemp != this.nParentID)) {
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual global::Torvoza.Galtenix.Classes.DBRecord FirstChild {
 			get {
-				if (((bool)((bool)!(Functions.Empty((Vulcan.__Usual)(this.aChildren)))) && Functions.ALen(this.aChildren) != 0)) {
+				if ((!(Functions.Empty((Vulcan.__Usual)(this.aChildren))) && Functions.ALen(this.aChildren) != 0)) {
 					return (global::Torvoza.Galtenix.Classes.DBRecord)Vulcan.__Usual.ToObject(this.aChildren[0]);
 				}
 				return null;
@@ -348,7 +348,7 @@ namespace Torvoza.Galtenix.Classes {
 		/// </summary>
 		public virtual int ClassDepth {
 			get {
-				if (((bool)(Functions.Empty(__Usual.op_Implicit((this.oParent)))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
+				if ((Functions.Empty(__Usual.op_Implicit((this.oParent))) || (Functions.ClassName((object)this.oParent) != Functions.ClassName((object)this)))) {
 					return 0;
 				}
 				return (int)((this.oParent.ClassDepth + 1));
@@ -391,15 +391,15 @@ namespace Torvoza.Galtenix.Classes {
 			int nCount = (int)Functions.ALen(aLevels);
 			for (i = 1; i <= nCount; i++) {
 				oLevel = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[i - 1]);
-				if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId))))) {
+				if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 					// Prefixes the top level's StrId to the ID. For example, "P" and ID 12 give
 					// "P12".
-					oLevel.StrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ID)))));
+					oLevel.StrId = oTopLevel.StrId + Functions.AsString((Vulcan.__Usual)(oLevel.ID));
 				}
 				if ((oLevel.ParentID == 0)) {
-					if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
+					if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 						oTopLevel.AppendChild(oLevel);
-						if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+						if (!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 							oLevel.ParentStrId = (string)(oTopLevel.StrId);
 						}
 					}
@@ -407,22 +407,22 @@ namespace Torvoza.Galtenix.Classes {
 				else {
 					nPos = (int)(Functions.AScan((Vulcan.__Usual)(aLevels), (Vulcan.__Usual)((Vulcan.Codeblock)(new ParentIdMatchBlock(oLevel)))));
 					if ((nPos == 0)) {
-						if ((bool)!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
+						if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel))))) {
 							oTopLevel.AppendChild(oLevel);
-							if ((bool)!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+							if (!(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
 								oLevel.ParentStrId = (string)(oTopLevel.StrId);
 							}
 						}
 						else {
 							// Without a top level, an orphan has nowhere to attach.
-							throw new System.ApplicationException((string)(string.Format((string)"Unable to get get parent for report level {0}", (object)(oLevel.Name))));
+							throw new System.ApplicationException((string)(string.Format("Unable to get get parent for report level {0}", (object)(oLevel.Name))));
 						}
 						continue;
 					}
 					{
 						global::Torvoza.Galtenix.Classes.LevelItem oLevelItem1 = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(aLevels[nPos - 1]);
-						if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) ) {
-							oLevel.ParentStrId = (string)(oTopLevel.StrId + ((string)(Functions.AsString((Vulcan.__Usual)(oLevel.ParentID)))));
+						if (!(Functions.Empty(__Usual.op_Implicit((oTopLevel)))) && !(Functions.Empty((Vulcan.__Usual)(oTopLevel.StrId)))) {
+							oLevel.ParentStrId = oTopLevel.StrId + Functions.AsString((Vulcan.__Usual)(oLevel.ParentID));
 						}
 						oLevelItem1.AppendChild(oLevel);
 					}
@@ -455,7 +455,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual string GetLabelForType(string cType) {
 			global::Torvoza.Galtenix.Classes.LevelItem oItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetItemForType(cType);
-			if ((bool)(!(Functions.Empty(__Usual.op_Implicit((oItem)))))) {
+			if (!(Functions.Empty(__Usual.op_Implicit((oItem))))) {
 				return oItem.Label;
 			}
 			return "";
@@ -468,34 +468,34 @@ namespace Torvoza.Galtenix.Classes {
 		/// Names are compared case-sensitively.
 		/// </summary>
 		public virtual string GetValidChildName(string cBaseName) {
-			bool l = default(bool);
-			if (((bool)(Functions.Empty((Vulcan.__Usual)(this.aChildren))))) {
+			bool lBaseNameTaken = default(bool);
+			if ((Functions.Empty((Vulcan.__Usual)(this.aChildren)))) {
 				return cBaseName;
 			}
 			else {
-				l = (bool)(false);
+				lBaseNameTaken = false;
 				int nCount = (int)Functions.ALen(this.aChildren);
 				for (int i = 1; i <= nCount; i++) {
 					global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[i - 1]);
 					if (oChild.Name == cBaseName) {
-						l = (bool)(true);
+						lBaseNameTaken = true;
 						break;
 					}
 				}
-				if ((bool)(!(l))) {
+				if (!(lBaseNameTaken)) {
 					return cBaseName;
 				}
 				for (int j = 2; j <= nCount + 1; j++) {
-					string cName = (string)(cBaseName + " " + ((string)(Functions.AsString((Vulcan.__Usual)(j)))));
-					bool l2 = (bool)(false);
+					string cName = cBaseName + " " + Functions.AsString((Vulcan.__Usual)(j));
+					bool lNameTaken = false;
 					for (int k = 1; k <= nCount; k++) {
 						global::Torvoza.Galtenix.Classes.LevelItem oChild = (global::Torvoza.Galtenix.Classes.LevelItem)Vulcan.__Usual.ToObject(this.aChildren[k - 1]);
 						if (oChild.Name == cName) {
-							l2 = (bool)(true);
+							lNameTaken = true;
 							break;
 						}
 					}
-					if ((bool)(!(l2))) {
+					if (!(lNameTaken)) {
 						return cName;
 					}
 				}
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 		public virtual bool HasChildren {
 			get {
-				return (bool)((bool)!(Functions.Empty((Vulcan.__Usual)(this.aChildren))));
+				return !(Functions.Empty((Vulcan.__Usual)(this.aChildren)));
 			}
 		}
 	}

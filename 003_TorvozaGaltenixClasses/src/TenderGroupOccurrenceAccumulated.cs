@@ -59,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
         {
             System.Boolean CHECK_RESULT = default;
             bool lReturn = false;
-            CHECK_RESULT = (System.Boolean)(lReturn);
+            CHECK_RESULT = lReturn;
             return CHECK_RESULT;
         }
         public virtual Article Article
@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Classes
                 {
                     // The cast assumes oItem is an Article; any other item makes Article and
                     // ArticleNumber fail.
-                    CHECK_RESULT = (Article)((Article)(object)(oItem));
+                    CHECK_RESULT = (Article)(object)(oItem);
                     break;
                 }
                 return CHECK_RESULT;
@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Classes
                 OfferedArticle CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (OfferedArticle)(oOfferedArticle);
+                    CHECK_RESULT = oOfferedArticle;
                     break;
                 }
                 return CHECK_RESULT;
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Classes
                 int CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (int)(nGrossQuantity);
+                    CHECK_RESULT = nGrossQuantity;
                     break;
                 }
                 return CHECK_RESULT;
@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Classes
                 int CHECK_RESULT = default;
                 while (true)
                 {
-                    CHECK_RESULT = (int)(nQuantity);
+                    CHECK_RESULT = nQuantity;
                     break;
                 }
                 return CHECK_RESULT;
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
                 // close session
                 oSQLQuery.Close();
             }
-            CHECK_RESULT = (System.Boolean)(lSuccess);
+            CHECK_RESULT = lSuccess;
             return CHECK_RESULT;
         }
     }

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAgreedQuantity);
+				return cAgreedQuantity;
 			 }
 		}            
 
@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cOrderedQuantity);
+				return cOrderedQuantity;
 			 }
 		}            
 
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAdditionOrderedQuantity);
+				return cAdditionOrderedQuantity;
 			 }
 		}            
 
@@ -97,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cReceivedQuantity);
+				return cReceivedQuantity;
 			 }
 		}            
 
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cAgreedQuantityOption);
+				return cAgreedQuantityOption;
 			 }
 		}            
 
@@ -238,7 +238,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				nStatus = (11);
 			} 
-			cStatus = (string)("");
+			cStatus = "";
 			
 			nPlannedInRoomID = (global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("planned_room")));
 			
@@ -367,14 +367,14 @@ namespace Torvoza.Galtenix.Classes
 				
 				
 				{
-					cStatus = (string)((string)("Flyttet i avtale fra ") + oPlannedInRoom.RoomFunctionNumber + (string)(" til ") + oAgreedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i avtale fra " + oPlannedInRoom.RoomFunctionNumber + " til " + oAgreedInRoom.RoomFunctionNumber);
 				}
 				if(!global::VulcanRTFuncs.Functions.Empty(nOrderedInRoomID)
 					 && (nPlannedInRoomID
 					!= nOrderedInRoomID))
 				
 				{
-					cStatus = (string)((string)("Flyttet i bestilling fra ") + oPlannedInRoom.RoomFunctionNumber + (string)(" til ") + oOrderedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i bestilling fra " + oPlannedInRoom.RoomFunctionNumber + " til " + oOrderedInRoom.RoomFunctionNumber);
 				}
 			}
 			if(!global::VulcanRTFuncs.Functions.Empty(nAgreedInRoomID))
@@ -384,10 +384,10 @@ namespace Torvoza.Galtenix.Classes
 					)
 				
 				{
-					cStatus = (string)((string)("Flyttet i bestilling fra ") + oAgreedInRoom.RoomFunctionNumber + (string)(" til ") + oOrderedInRoom.RoomFunctionNumber);
+					cStatus = (string)("Flyttet i bestilling fra " + oAgreedInRoom.RoomFunctionNumber + " til " + oOrderedInRoom.RoomFunctionNumber);
 				}
 			} 
-			return (bool)(true);
+			return true;
 		}
 
 		public virtual global::Torvoza.Galtenix.Classes.OfferedArticle OfferedArticle
@@ -411,7 +411,7 @@ namespace Torvoza.Galtenix.Classes
 					return (string)(cPlannedQuantityGross + cPlannedQuantityNet);
 				} 
 				else {
-					return (string)(cPlannedQuantityGross + (string)("/") + cPlannedQuantityNet);
+					return (string)(cPlannedQuantityGross + "/" + cPlannedQuantityNet);
 				}
 			 }
 		}            
@@ -420,7 +420,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cPlannedQuantityGross);
+				return cPlannedQuantityGross;
 			 }
 		}            
 
@@ -428,7 +428,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cPlannedQuantityNet);
+				return cPlannedQuantityNet;
 			 }
 		}             
 
@@ -440,7 +440,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cStatus);
+				return cStatus;
 			 }
 		}
 
@@ -448,7 +448,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cTenderQuantity);
+				return cTenderQuantity;
 			 }
 		}            
 
@@ -456,7 +456,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cTenderQuantityOption);
+				return cTenderQuantityOption;
 			 }
 		}            
 
@@ -464,7 +464,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			 get
  {
-				return (string)(cWasPlannedQuantity);
+				return cWasPlannedQuantity;
 			 }
 		} 
 	} 
@@ -497,7 +497,7 @@ namespace Torvoza.Galtenix.Classes
 
 			cType = (string)(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("type"))
 				);
-			return (bool)(true);
+			return true;
 		}
 
 		/// <summary>
@@ -505,7 +505,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public override bool Save()
 		{
-			return (bool)(false);
+			return false;
 		} 
 
 	} 

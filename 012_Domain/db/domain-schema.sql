@@ -595,7 +595,7 @@ CREATE TABLE external_app_configuration_rfp_element (
     LIKE external_app_configuration_article_element INCLUDING DEFAULTS INCLUDING CONSTRAINTS INCLUDING INDEXES
 );
 
--- The VO client's IFC attribute configurations (D33/D35; 061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
+-- The VO client's IFC attribute configurations (061 Vo.Library.IfcConfiguration/IfcConfigurationAttribute): a
 -- named configuration and, per IFC object type, its attributes with the EDM select that reads each (Rename moves each
 -- attribute row itself; DeleteConfiguration deletes only the configuration's row).
 CREATE TABLE ifc_configuration_type (
@@ -2470,7 +2470,7 @@ FROM room_function_structure l) s;
 CREATE VIEW article_table AS SELECT * FROM article;
 CREATE VIEW article_subs AS SELECT * FROM article_sub_article;
 
--- Midafen/TDB (D18: 003 TdbManager and the Tdb* classes, 021/014 TdbViewWindow and the Tdb list, maintenance and
+-- Midafen/TDB (003 TdbManager and the Tdb* classes, 021/014 TdbViewWindow and the Tdb list, maintenance and
 -- relation windows, 005's Midafen settings pages, 060's Midafen dialogs, Excel and IFC writers, 034/050's IFC import
 -- through TdbManager): technical systems under system classifications, their components (typed by a component
 -- classification, optionally taking their data and documents from a standard component), contracts, relations,
@@ -3155,7 +3155,7 @@ RETURNS TABLE (component_id integer, text_data text, numeric_data numeric, logic
     FROM tdb_system s JOIN tdb_data_system d ON d.system_id = s.id
     WHERE s.project_id = project AND d.flag_no = flag AND d.group_no = grp AND d.group_element_no = element AND d.field_no = field $$;
 
--- The legacy Excel exports' flat data-sheet tables (D23: 060 DynamicDataExcelExporter.CreateDynDataTable and its
+-- The legacy Excel exports' flat data-sheet tables (060 DynamicDataExcelExporter.CreateDynDataTable and its
 -- exporters, EquipmentExcelExporter, RoomEquipmentExcelExporter.CreateOccurrenceDynDataTable). create_flat_temp_table
 -- makes the temp table the exporter names (in lower case, as its later statements name it unquoted) with the item's id,
 -- id2 when ids is 2 (an offered article's id beside its item's, an offer's tender beside its supplier; ids is read as
@@ -3557,10 +3557,10 @@ CREATE FUNCTION get_flat_offered_articles_for_tender(tender integer, options tex
     FROM offered_article oa JOIN article a USING (article_id) LEFT JOIN supplier s USING (supplier_id)
     WHERE oa.tender_id = tender ORDER BY a.article_func_no, s.name $$;
 
--- Room surface treatment (finishes; D6/D8: 003 Room and StandardRoom, the RoomSurfaceTreatment*FieldData(Manager)
+-- Room surface treatment (finishes: 003 Room and StandardRoom, the RoomSurfaceTreatment*FieldData(Manager)
 -- classes, 021/014 RoomManager, DependentRoomSurfaceTreatmentListWindow, RoomSurfaceFlatWindow, the finishes Excel
 -- importers, 060 RoomSurfaceTreatmentExcelExporter and DynamicTabWindowEditor) and the existing equipment data sheet
--- (D10: ExistingArticleFieldDataManager). A room's finishes have a status in room.room_surface_treatment_type as
+-- (ExistingArticleFieldDataManager). A room's finishes have a status in room.room_surface_treatment_type as
 -- rfp_type has for the data sheet: 0 none, 1 its own, 2 taken from a room template (the template's values count, the
 -- room keeps none), 3 derived from a template (the room's own values override the template's, which stand for the
 -- rest), 4 copied from a template (the values became the room's own); room_surface_treatment_standard_room names the

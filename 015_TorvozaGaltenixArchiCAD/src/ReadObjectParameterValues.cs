@@ -5,7 +5,7 @@ using System.Linq;
 namespace Torvoza.Galtenix.ArchiCAD;
 
 /// <summary>
-/// Resolves parameter values for a drawing object by source: standard egalmeza attributes, then
+/// Resolves parameter values for a drawing object by source: standard exchange attributes, then
 /// property sets, then the tool's own properties, then every descriptor still unclaimed.
 /// </summary>
 public class ReadObjectParameterValues : ICanReadElementParameterValues
@@ -45,9 +45,9 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
         {
             List<IFCAttributeHeader> allIfcAttributes = readIfcAttributes.ReadAllIFCAttributes(elementGuid).ToList();
             List<ParameterValue> ifcAttrParamValues = TakeValuesOfRequestedIFCAttributes(ifcAttributeDescriptors, allIfcAttributes).ToList();
-            foreach (ParameterValue element2 in ifcAttrParamValues)
+            foreach (ParameterValue parameterValue in ifcAttrParamValues)
             {
-                yield return element2;
+                yield return parameterValue;
             }
         }
 
@@ -57,13 +57,13 @@ public class ReadObjectParameterValues : ICanReadElementParameterValues
         {
             List<IFCPropertyHeader> allIfcProperties = readIfcProperties.ReadAllIFCProperties(elementGuid).ToList();
             List<ParameterValue> ifcPropertyParamValues = TakeValuesOfRequestedIFCProperties(ifcPropertyDescriptors, allIfcProperties).ToList();
-            foreach (ParameterValue element2 in ifcPropertyParamValues)
+            foreach (ParameterValue parameterValue in ifcPropertyParamValues)
             {
-                yield return element2;
+                yield return parameterValue;
             }
         }
 
-        // Descriptors claimed by either egalmeza parser are dropped here so they are never passed
+        // Descriptors claimed by either exchange parser are dropped here so they are never passed
         // on to the later readers.
         remainingParameterDescriptors = remainingParameterDescriptors.Where((string p) => !ifcPropertyDescriptors.Select((ParsingResult<string, IAmIFCPropertyHeader> x) => x.Source).Contains(p) && !ifcAttributeDescriptors.Select((ParsingResult<string, IAmIFCAttributeHeader> x) => x.Source).Contains(p)).ToList();
         // Only descriptors the serializer accepts as property definitions are deserialized; the

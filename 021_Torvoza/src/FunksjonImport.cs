@@ -370,9 +370,9 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 		bool lRetVal;
 		SQLQuery oSQL;
 		oSQL = new SQLQuery(this.oProject.Connection, "UPDATE article SET parent_id = ? WHERE article_id = ?;", new __Array(new __Usual[] { nParentArticleID, nArticleID }));
-		var tmp = oSQL.Success;
+		var lSuccess = oSQL.Success;
 		oSQL.Close();
-		lRetVal = tmp;
+		lRetVal = lSuccess;
 		return lRetVal;
 	}
 
@@ -450,7 +450,7 @@ public partial class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog,
 	}
 }
 
-/// <summary>Opens the item Excel importer (D25: RequestImportItemsDialog), as its siblings' starters do.</summary>
+/// <summary>Opens the item Excel importer (RequestImportItemsDialog), as its siblings' starters do.</summary>
 public class ArticleExcelImporterDialogStarter
 {
 	protected Project oProject;

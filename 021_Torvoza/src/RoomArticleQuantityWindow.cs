@@ -313,11 +313,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 				if (!VulcanRTFuncs.Functions.Empty(__Usual.op_Implicit(existingArticle.Room)))
 				{
 					string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-					string text = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
+					string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
 					__Usual[] values = new __Usual[2];
 					values[0] = (__Usual)((AbstractRoom)existingArticle.Room).RoomFunctionNumber;
 					values[1] = (__Usual)((AbstractRoom)(Room)(object)oItem).RoomFunctionNumber;
-					if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+					if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 					{
 						return;
 					}
@@ -386,11 +386,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			if (articleDiffers)
 			{
 				string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-				string text = Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE");
+				string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ROOM_FOR_EXISTING_ARTICLE");
 				__Usual[] values = new __Usual[2];
 				values[0] = (__Usual)existingArticle.Article.ArticleNumber;
 				values[1] = (__Usual)((ArticleOccurrence)occurrence).Article.ArticleNumber;
-				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 				{
 					return;
 				}
@@ -407,11 +407,11 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			if (roomDiffers)
 			{
 				string title = Language.GetLang("LANG_CONFIRM_CHANGE");
-				string text = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
+				string cQuestion = Language.GetLang("LANG_CONFIRM_CHANGE_ARTICLE_FOR_EXISTING_ARTICLE");
 				__Usual[] values = new __Usual[2];
 				values[0] = (__Usual)((AbstractRoom)existingArticle.Room).RoomFunctionNumber;
 				values[1] = (__Usual)((AbstractRoomArticleOccurrence)occurrence).Room.RoomFunctionNumber;
-				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(text, new __Array(values)), (Window)this))
+				if (!Library.Functions.YesNoBox(title, Library.Functions.StringMergeArray(cQuestion, new __Array(values)), (Window)this))
 				{
 					return;
 				}
@@ -512,8 +512,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 
 	public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
 	{
-		__Usual listItemDesc = __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
-		return listItemDesc;
+		return __Usual.op_Implicit(new RoomArticleOccurrenceListItemDesc(oAO));
 	}
 
 	[ClipperCallingConvention(new string[] { })]
@@ -530,8 +529,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			sendArgs[3] = __Usual.op_Implicit(oItem);
 			VulcanRTFuncs.Functions.Send(sendArgs);
 		}
-		bool result = base.Save(new __Usual[0]);
-		return result;
+		return base.Save(new __Usual[0]);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
@@ -803,8 +801,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow
 			// which publishes only on a successful save.
 			Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.Publish<CurrentRoomCoreChanged>(new CurrentRoomCoreChanged((AbstractRoom)(object)oItem));
 		}
-		__Usual result = base.QueryClose(new __Usual[0]);
-		return result;
+		return base.QueryClose(new __Usual[0]);
 	}
 
 	public virtual void MoveOccurrences()

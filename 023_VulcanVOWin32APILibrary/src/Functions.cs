@@ -22,8 +22,7 @@ namespace VulcanVOWin32APILibrary
 		
 		public unsafe static Int32 TabCtrl_GetCurFocus(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4911, (UInt32)0, 0);
-			return RetCode;
+			return SendMessage(hwnd, 4911, (UInt32)0, 0);
 		}
 		
 		
@@ -31,15 +30,13 @@ namespace VulcanVOWin32APILibrary
 		{
 			// fCancel is sent as given. A nonzero value means the label edit is thrown away
 			// instead of kept.
-			bool RetCode = SendMessage((void*)hwnd, 4374, (UInt32)fCancel, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4374, fCancel, 0) != 0;
 		}
 		
 		
 		public static UInt32 SECURITY_SET_MASK()
 		{
-			UInt32 RetCode = (UInt32)61440;
-			return RetCode;
+			return (UInt32)61440;
 		}
 		
 		
@@ -48,36 +45,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEWPARAM(UInt16 l, UInt16 h)
 		{
-			UInt32 RetCode = (UInt32)VulcanRTFuncs.Functions.MakeLong((UInt16)l, (UInt16)h);
-			return RetCode;
+			return (UInt32)VulcanRTFuncs.Functions.MakeLong(l, h);
 		}
 		
 		
 		public unsafe static bool Header_Layout(void* hwndHD, _winHD_LAYOUT* playout)
 		{
-			bool RetCode = SendMessage((void*)hwndHD, 4613, (UInt32)0U, (Int32)playout) != 0;
-			return RetCode;
+			return SendMessage(hwndHD, 4613, 0U, (Int32)playout) != 0;
 		}
 		
 		
 		public unsafe static Int32 ListView_InsertItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4103, (UInt32)0U, (Int32)pitem);
-			return RetCode;
+			return SendMessage(hwnd, 4103, 0U, (Int32)pitem);
 		}
 		
 		
 		public unsafe static void* TreeView_GetPrevSibling(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUS);
-			return RetCode;
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_PREVIOUS);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetSpeed(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1137, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1137, (UInt32)0, 0);
 		}
 		
 		
@@ -89,7 +81,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static Double UInt32x32To64(params __Usual[] Args)
 		{
-			Double RetCode;
 			__Usual a = default(__Usual);
 			__Usual b = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -102,15 +93,13 @@ namespace VulcanVOWin32APILibrary
 			}
 			UInt32 x = (UInt32)a;
 			UInt32 y = (UInt32)b;
-			RetCode = (Double)x * (Double)y;
-			return RetCode;
+			return (Double)x * (Double)y;
 		}
 		
 		
 		public unsafe static __Usual MCIWndNew(void* hwnd, void* lp)
 		{
-			__Usual RetCode = (__Usual)SendMessage((void*)hwnd, 1158, (UInt32)0, (Int32)lp);
-			return RetCode;
+			return (__Usual)SendMessage(hwnd, 1158, (UInt32)0, (Int32)lp);
 		}
 		
 		
@@ -119,8 +108,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt16 WHashValOfLHashVal(UInt32 lhashval)
 		{
-			UInt16 RetCode = (UInt16)((UInt32)65535 & lhashval);
-			return RetCode;
+			return (UInt16)((UInt32)65535 & lhashval);
 		}
 		
 		
@@ -130,57 +118,50 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndPlayFromTo(__Usual hwnd, Int32 lStart, Int32 lEnd)
 		{
-			MCIWndSeek((void*)hwnd, (Int32)lStart);
-			Int32 RetCode = MCIWndPlayTo((void*)hwnd, (Int32)lEnd);
-			return RetCode;
+			MCIWndSeek((void*)hwnd, lStart);
+			return MCIWndPlayTo((void*)hwnd, lEnd);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderPath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1126, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage(_hdlg, 1126, _cbmax, _psz);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_SetControlText(void* _hdlg, UInt32 _id, Int32 _text)
 		{
-			SendMessage((void*)_hdlg, 1128, (UInt32)_id, (Int32)_text);
+			SendMessage(_hdlg, 1128, _id, _text);
 		}
 		
 		
 		public unsafe static bool ListView_GetColumn(void* hwnd, Int32 iCol, _winLV_COLUMN* pcol)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4121, (UInt32)iCol, (Int32)pcol) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetLength(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1128, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1128, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetSpec(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1124, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage(_hdlg, 1124, _cbmax, _psz);
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetBkColor(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 4096, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 4096, 0U, 0);
 		}
 		
 		
 		public unsafe static Int32 TabCtrl_InsertItem(void* hwnd, Int32 iItem, _winTC_ITEM* pitem)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4871, (UInt32)iItem, (Int32)pitem);
-			return RetCode;
+			return SendMessage(hwnd, 4871, (UInt32)iItem, (Int32)pitem);
 		}
 		
 		
@@ -189,15 +170,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static bool ImageList_RemoveAll(void* himl)
 		{
-			bool RetCode = ImageList_Remove((void*)himl, (Int32)(-1));
-			return RetCode;
+			return ImageList_Remove(himl, -1);
 		}
 		
 		
 		public unsafe static bool TreeView_EnsureVisible(void* hwnd, void* hitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4372, (UInt32)0U, (Int32)hitem) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4372, 0U, (Int32)hitem) != 0;
 		}
 		
 		
@@ -208,7 +187,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static UInt32 Int64ShllMod32(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual a = default(__Usual);
 			__Usual n = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -220,36 +198,31 @@ namespace VulcanVOWin32APILibrary
 				}
 			}
 			UInt32 ul = (UInt32)a;
-			RetCode = (UInt32)((__Usual)ul << n);
-			return RetCode;
+			return (UInt32)((__Usual)ul << n);
 		}
 		
 		
 		public unsafe static bool ListView_DeleteAllItems(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4105, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4105, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool Header_DeleteItem(void* hwndHD, Int32 i)
 		{
-			bool RetCode = SendMessage((void*)hwndHD, 4610, (UInt32)i, 0) != 0;
-			return RetCode;
+			return SendMessage(hwndHD, 4610, (UInt32)i, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetItemSpacing(void* hwndLV, UInt32 fSmall)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwndLV, 4147, (UInt32)fSmall, 0);
-			return RetCode;
+			return (UInt32)SendMessage(hwndLV, 4147, fSmall, 0);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFilePath(void* _hdlg, Int32 _psz, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1125, (UInt32)_cbmax, (Int32)_psz);
-			return RetCode;
+			return (UInt32)SendMessage(_hdlg, 1125, _cbmax, _psz);
 		}
 		
 		
@@ -258,15 +231,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		internal unsafe static Int32 DeferredFillIn(_winEXCEPINFO* lpExcepInfo)
 		{
-			Int32 RetCode = 0;
-			return RetCode;
+			return 0;
 		}
 		
 		
 		public unsafe static Int32 LHashValOfName(UInt32 lcid, void* szName)
 		{
-			Int32 RetCode = LHashValOfNameSys((UInt32)1U, (UInt32)lcid, (void*)szName);
-			return RetCode;
+			return LHashValOfNameSys(1U, lcid, szName);
 		}
 		
 		
@@ -276,36 +247,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt16 INDEXTOOVERLAYMASK(UInt16 i)
 		{
-			UInt16 RetCode = (UInt16)((UInt32)i << 8);
-			return RetCode;
+			return (UInt16)((UInt32)i << 8);
 		}
 		
 		
 		public unsafe static Int32 Header_InsertItem(void* hwndHD, Int32 i, _winHD_ITEM* phdi)
 		{
-			Int32 RetCode;
-			Int32 _ret = SendMessage((void*)hwndHD, 4609, (UInt32)i, (Int32)phdi);
-			RetCode = _ret;
-			return RetCode;
+			return SendMessage(hwndHD, 4609, (UInt32)i, (Int32)phdi);
 		}
 		
 		
 		public unsafe static UInt32 CommDlg_OpenSave_GetFolderIDList(void* _hdlg, Int32 _pidl, UInt32 _cbmax)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)_hdlg, 1127, (UInt32)_cbmax, (Int32)_pidl);
-			return RetCode;
+			return (UInt32)SendMessage(_hdlg, 1127, _cbmax, _pidl);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_HideControl(void* _hdlg, UInt32 _id)
 		{
-			SendMessage((void*)_hdlg, 1129, (UInt32)_id, (Int32)0);
+			SendMessage(_hdlg, 1129, _id, 0);
 		}
 		
 		
 		public unsafe static void CommDlg_OpenSave_SetDefExt(void* _hdlg, Int32 _pszext)
 		{
-			SendMessage((void*)_hdlg, 1130, (UInt32)0U, (Int32)_pszext);
+			SendMessage(_hdlg, 1130, 0U, _pszext);
 		}
 		
 		
@@ -315,42 +281,36 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "msf" })]
 		public static Byte MCI_MSF_MINUTE(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual msf = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				msf = Args[0];
 			}
-			RetCode = (Byte)msf;
-			return RetCode;
+			return (Byte)msf;
 		}
 		
 		
 		public unsafe static Int16 SQL_DELETE_RECORD(void* hstmt, UInt16 irow)
 		{
-			Int16 RetCode = SQLSetPos((void*)hstmt, (UInt16)irow, (UInt16)SQL_DELETE, (UInt16)0U);
-			return RetCode;
+			return SQLSetPos(hstmt, irow, SQL_DELETE, (UInt16)0U);
 		}
 		
 		
 		public static UInt16 Get_MouseOrKey_lParam(UInt32 lParam)
 		{
-			UInt16 RetCode = (UInt16)Get_Device_lParam((UInt32)lParam);
-			return RetCode;
+			return (UInt16)Get_Device_lParam(lParam);
 		}
 		
 		
 		public unsafe static Int32 ListView_GetTopIndex(void* hwndLV)
 		{
-			Int32 RetCode = SendMessage((void*)hwndLV, 4135, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage(hwndLV, 4135, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextSibling(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_NEXT);
-			return RetCode;
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_NEXT);
 		}
 		
 		
@@ -361,14 +321,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "hms" })]
 		public static Byte MCI_HMS_MINUTE(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual hms = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				hms = Args[0];
 			}
-			RetCode = (Byte)((UInt16)hms >> 8);
-			return RetCode;
+			return (Byte)((UInt16)hms >> 8);
 		}
 		
 		
@@ -378,36 +336,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static Int32 DIBINDEX(UInt16 n)
 		{
-			Int32 RetCode = VulcanRTFuncs.Functions.MakeLong((UInt16)n, (UInt16)4351);
-			return RetCode;
+			return VulcanRTFuncs.Functions.MakeLong(n, (UInt16)4351);
 		}
 		
 		
 		public unsafe static void* TreeView_Select(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4363, (UInt32)_code, (Int32)hitem);
-			return RetCode;
+			return (void*)SendMessage(hwnd, 4363, _code, (Int32)hitem);
 		}
 		
 		
 		public unsafe static bool TreeView_DeleteItem(void* hwnd, void* hitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4353, (UInt32)0U, (Int32)hitem) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4353, 0U, (Int32)hitem) != 0;
 		}
 		
 		
 		public unsafe static Int32 MCIWndEject(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1131, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1131, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void* TabCtrl_GetToolTips(void* hwnd)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4909, (UInt32)0U, 0);
-			return RetCode;
+			return (void*)SendMessage(hwnd, 4909, 0U, 0);
 		}
 		
 		
@@ -418,7 +371,6 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		internal unsafe static void* FOpenWithRetry(String cName, UInt32 nMode)
 		{
-			void* RetCode;
 			// All bits set in the low 32 bits is the failure value that FOpen returns. Starting
 			// with it makes the loop try at least once.
 			void* nFile = (void*)unchecked(4294967295UL);
@@ -431,7 +383,7 @@ namespace VulcanVOWin32APILibrary
 				{
 					break;
 				}
-				nFile = VulcanRTFuncs.Functions.FOpen((String)cName, (UInt32)nMode);
+				nFile = VulcanRTFuncs.Functions.FOpen(cName, nMode);
 				if ((UInt64)nFile == 4294967295UL)
 				{
 					// Only a network error such as a lock or sharing conflict is worth a retry.
@@ -439,7 +391,7 @@ namespace VulcanVOWin32APILibrary
 					if (VulcanRTFuncs.Functions.NetErr())
 					{
 						RetryCount--;
-						Sleep((UInt32)1U);
+						Sleep(1U);
 					}
 					else
 					{
@@ -459,71 +411,61 @@ namespace VulcanVOWin32APILibrary
 					break;
 				}
 			}
-			RetCode = (void*)nFile;
-			return RetCode;
+			return (void*)nFile;
 		}
 		
 		
 		public unsafe static bool MCIWndCanRecord(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1170, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1170, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanSave(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1171, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1171, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanWindow(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1169, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1169, 0U, 0) != 0;
 		}
 		
 		
 		public static Byte GetCValue(__Usual cmyk)
 		{
-			Byte RetCode = (Byte)cmyk;
-			return RetCode;
+			return (Byte)cmyk;
 		}
 		
 		
 		public unsafe static bool MCIWndCanEject(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1172, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1172, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndCanConfig(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1173, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1173, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static bool MCIWndPaletteKick(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1174, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1174, 0U, 0) != 0;
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetDeviceID(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1124, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1124, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetAlias(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1161, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1161, (UInt32)0, 0);
 		}
 		
 		
@@ -532,33 +474,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static void MCIWndDestroy(void* hwnd)
 		{
-			SendMessage((void*)hwnd, 16, (UInt32)0, (Int32)0);
+			SendMessage(hwnd, 16, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetZoom(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1133, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1133, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void MCIWndValidateMedia(void* hwnd)
 		{
-			SendMessage((void*)hwnd, 1145, (UInt32)0, (Int32)0);
+			SendMessage(hwnd, 1145, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static bool MCIWndGetRepeat(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1139, (UInt32)0, (Int32)0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1139, (UInt32)0, 0) != 0;
 		}
 		
 		
 		public unsafe static void MCIWndSetActiveTimer(void* hwnd, UInt32 active)
 		{
-			SendMessage((void*)hwnd, 1154, (UInt32)active, (Int32)0);
+			SendMessage(hwnd, 1154, active, 0);
 		}
 		
 		
@@ -569,7 +509,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "i" })]
 		public static UInt32 PALETTEINDEX(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual i = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
@@ -577,56 +516,49 @@ namespace VulcanVOWin32APILibrary
 			}
 			// The cast to UInt16 drops any bits of the argument above bit 15.
 			UInt32 ul = (UInt16)i;
-			RetCode = (UInt32)16777216 + (UInt32)ul;
-			return RetCode;
+			return (UInt32)16777216 + ul;
 		}
 		
 		
 		public unsafe static void MCIWndSetInactiveTimer(void* hwnd, UInt32 inactive)
 		{
-			SendMessage((void*)hwnd, 1155, (UInt32)inactive, (Int32)0);
+			SendMessage(hwnd, 1155, inactive, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetActiveTimer(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1156, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1156, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetInactiveTimer(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1157, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1157, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static void* MCIWndGetPalette(void* hwnd)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 1150, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (void*)SendMessage(hwnd, 1150, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static UInt32 MCIWndGetStyles(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 1160, (UInt32)0, (Int32)0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 1160, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static bool MCIWndCanPlay(void* hwnd)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 1168, (UInt32)0U, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 1168, 0U, 0) != 0;
 		}
 
 		
 		[ClipperCallingConventionAttribute(new string[] { "hwnd", "szFile" })]
 		public unsafe static Int32 MCIWndSave(params __Usual[] Args)
 		{
-			Int32 RetCode;
 			__Usual hwnd = default(__Usual);
 			__Usual szFile = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -637,8 +569,7 @@ namespace VulcanVOWin32APILibrary
 					szFile = Args[1];
 				}
 			}
-			RetCode = SendMessage((void*)hwnd, 2067, (UInt32)0, (Int32)szFile);
-			return RetCode;
+			return SendMessage((void*)hwnd, 2067, (UInt32)0, (Int32)szFile);
 		}
 		
 		
@@ -648,15 +579,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSaveDialog(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSave((__Usual)(IntPtr)hwnd, (__Usual)(__Psz)(-1));
-			return RetCode;
+			return MCIWndSave((__Usual)(IntPtr)hwnd, (__Usual)(__Psz)(-1));
 		}
 		
 		
 		public unsafe static Int32 MCIWndRecord(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2063, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2063, (UInt32)0, 0);
 		}
 		
 		
@@ -667,7 +596,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "a", "b" })]
 		public static Double Int32x32To64(params __Usual[] Args)
 		{
-			Double RetCode;
 			__Usual a = default(__Usual);
 			__Usual b = default(__Usual);
 			if (Args != null && Args.Length > 0)
@@ -680,15 +608,13 @@ namespace VulcanVOWin32APILibrary
 			}
 			Int32 l = (Int32)a;
 			Int32 m = (Int32)b;
-			RetCode = (Double)l * (Double)m;
-			return RetCode;
+			return (Double)l * (Double)m;
 		}
 		
 		
 		public unsafe static Int32 MCIWndOpen(__Usual hwnd, __Psz sz, UInt32 f)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1177, (UInt32)f, (Int32)sz);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1177, f, (Int32)sz);
 		}
 		
 		
@@ -697,50 +623,43 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndOpenDialog(void* hwnd)
 		{
-			Int32 RetCode = MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), (UInt32)0U);
-			return RetCode;
+			return MCIWndOpen((__Usual)(IntPtr)hwnd, (__Psz)(-1), 0U);
 		}
 		
 		
 		public unsafe static Int32 MCIWndClose(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2052, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2052, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlay(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2054, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2054, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStop(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2056, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2056, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPause(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2057, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2057, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndResume(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2133, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 2133, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSeek(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2055, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage(hwnd, 2055, (UInt32)0, lPos);
 		}
 		
 		
@@ -750,71 +669,61 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndHome(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSeek((void*)hwnd, (Int32)(-1));
-			return RetCode;
+			return MCIWndSeek(hwnd, -1);
 		}
 		
 		
 		public unsafe static Int32 MCIWndEnd(void* hwnd)
 		{
-			Int32 RetCode = MCIWndSeek((void*)hwnd, (Int32)(-2));
-			return RetCode;
+			return MCIWndSeek(hwnd, -2);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetSource(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1164, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1164, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPutSource(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1165, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1165, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetDest(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1166, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1166, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPutDest(__Usual hwnd, _winRECT* prc)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1167, (UInt32)0, (Int32)prc);
-			return RetCode;
+			return SendMessage((void*)hwnd, 1167, (UInt32)0, (Int32)prc);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayReverse(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1163, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1163, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayFrom(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1146, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage(hwnd, 1146, (UInt32)0, lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndPlayTo(void* hwnd, Int32 lPos)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1147, (UInt32)0, (Int32)lPos);
-			return RetCode;
+			return SendMessage(hwnd, 1147, (UInt32)0, lPos);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetMode(void* hwnd, __Psz lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1130, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1130, len, (Int32)lp);
 		}
 
 		
@@ -823,15 +732,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DialogBoxIndirect(void* hInstance, _winDLGTEMPLATE* hDialogTemplate, void* hwndParent, void* lpDialogFunc)
 		{
-			Int32 RetCode = DialogBoxIndirectParam((void*)hInstance, (_winDLGTEMPLATE*)hDialogTemplate, (void*)hwndParent, (void*)lpDialogFunc, (Int32)0);
-			return RetCode;
+			return DialogBoxIndirectParam(hInstance, (_winDLGTEMPLATE*)hDialogTemplate, hwndParent, lpDialogFunc, 0);
 		}
 
 		
 		public unsafe static Int32 MCIWndGetPosition(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1126, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1126, (UInt32)0, 0);
 		}
 		
 		
@@ -841,70 +748,61 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndGetPositionString(void* hwnd, __Psz lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1126, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1126, len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetStart(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1127, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1127, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetEnd(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1129, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1129, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndStep(void* hwnd, Int32 n)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 2062, (UInt32)0, (Int32)n);
-			return RetCode;
+			return SendMessage(hwnd, 2062, (UInt32)0, n);
 		}
 		
 		
 		public unsafe static void MCIWndSetZoom(void* hwnd, Int32 iZoom)
 		{
-			SendMessage((void*)hwnd, 1132, (UInt32)0, (Int32)iZoom);
+			SendMessage(hwnd, 1132, (UInt32)0, iZoom);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetVolume(void* hwnd, Int32 iVol)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1134, (UInt32)0, (Int32)iVol);
-			return RetCode;
+			return SendMessage(hwnd, 1134, (UInt32)0, iVol);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetVolume(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1135, (UInt32)0, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1135, (UInt32)0, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetSpeed(void* hwnd, Int32 iSpeed)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1136, (UInt32)0, (Int32)iSpeed);
-			return RetCode;
+			return SendMessage(hwnd, 1136, (UInt32)0, iSpeed);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSetTimeFormat(void* hwnd, __Psz lp)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1143, (UInt32)0, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1143, (UInt32)0, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetTimeFormat(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1144, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1144, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -913,13 +811,13 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static void MCIWndSetRepeat(void* hwnd, bool f)
 		{
-			SendMessage((void*)hwnd, 1138, (UInt32)0, f ? 1 : 0);
+			SendMessage(hwnd, 1138, (UInt32)0, f ? 1 : 0);
 		}
 		
 		
 		public unsafe static void MCIWndSetTimers(void* hwnd, UInt32 active, UInt32 inactive)
 		{
-			SendMessage((void*)hwnd, 1153, (UInt32)active, (Int32)inactive);
+			SendMessage(hwnd, 1153, active, (Int32)inactive);
 		}
 		
 		
@@ -928,29 +826,25 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndRealize(void* hwnd, bool fBkgnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
-			return RetCode;
+			return SendMessage(hwnd, 1142, (UInt32)(fBkgnd ? 1 : 0), 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndSendString(void* hwnd, __Psz sz)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1125, (UInt32)0, (Int32)sz);
-			return RetCode;
+			return SendMessage(hwnd, 1125, (UInt32)0, (Int32)sz);
 		}
 		
 		
 		public unsafe static Int32 MCIWndReturnString(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1162, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1162, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetError(void* hwnd, __Psz lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1152, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1152, (UInt32)len, (Int32)lp);
 		}
 		
 		
@@ -959,36 +853,31 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetPalette(void* hwnd, void* hpal)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1151, (UInt32)(UInt32)hpal, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1151, (UInt32)hpal, 0);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetFileName(void* hwnd, void* lp, Int32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1148, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1148, (UInt32)len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndGetDevice(void* hwnd, void* lp, UInt32 len)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1149, (UInt32)len, (Int32)lp);
-			return RetCode;
+			return SendMessage(hwnd, 1149, len, (Int32)lp);
 		}
 		
 		
 		public unsafe static Int32 MCIWndChangeStyles(void* hwnd, UInt32 mask, Int32 value)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1159, (UInt32)mask, (Int32)value);
-			return RetCode;
+			return SendMessage(hwnd, 1159, mask, value);
 		}
 		
 		
 		public unsafe static Int32 MCIWndOpenInterface(void* hwnd, void* pUnk)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1175, (UInt32)0U, (Int32)pUnk);
-			return RetCode;
+			return SendMessage(hwnd, 1175, 0U, (Int32)pUnk);
 		}
 		
 		
@@ -997,8 +886,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 MCIWndSetOwner(void* hwnd, void* hwndP)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 1176, (UInt32)(UInt32)hwndP, (Int32)0);
-			return RetCode;
+			return SendMessage(hwnd, 1176, (UInt32)hwndP, 0);
 		}
 		
 		
@@ -1007,10 +895,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 sndAlias(Byte ch0, Byte ch1)
 		{
-			UInt32 RetCode;
-			UInt32 _ret = 0U + ch0 + ((UInt32)ch1 << 8);
-			RetCode = _ret;
-			return RetCode;
+			return 0U + ch0 + ((UInt32)ch1 << 8);
 		}
 		
 		
@@ -1020,31 +905,25 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 RASSECURITYPROC(params __Usual[] Args)
 		{
-			UInt32 RetCode;
-			UInt32 _ret = 0U;
-			RetCode = _ret;
-			return RetCode;
+			return 0U;
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetTextColor(void* hwnd)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwnd, 4131, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage(hwnd, 4131, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetFirstVisible(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_FIRSTVISIBLE);
-			return RetCode;
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_FIRSTVISIBLE);
 		}
 		
 		
 		public static Int32 WSAMAKESELECTREPLY(UInt16 @event, UInt16 error)
 		{
-			Int32 RetCode = VulcanRTFuncs.Functions.MakeLong((UInt16)@event, (UInt16)error);
-			return RetCode;
+			return VulcanRTFuncs.Functions.MakeLong((UInt16)@event, error);
 		}
 		
 		
@@ -1053,24 +932,20 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static Byte MEVT_EVENTTYPE(UInt32 x)
 		{
-			Byte RetCode;
 			UInt32 _ret = x >> 24 & 255U;
-			RetCode = (Byte)_ret;
-			return RetCode;
+			return (Byte)_ret;
 		}
 		
 		
 		public unsafe static void* RtlMoveMemory(void* Destination, void* Source, UInt32 Length)
 		{
-			void* RetCode = (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove((void*)Destination, (void*)Source, (UInt32)Length);
-			return RetCode;
+			return (void*)(IntPtr)VulcanRTFuncs.Functions.MemMove(Destination, Source, Length);
 		}
 		
 		
 		public unsafe static void* TreeView_SelectItem(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_Select((void*)hwnd, (void*)hitem, (UInt32)TVGN_CARET);
-			return RetCode;
+			return TreeView_Select(hwnd, hitem, TVGN_CARET);
 		}
 		
 		
@@ -1080,7 +955,6 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "ch0", "ch1", "ch2", "ch3" })]
 		public static UInt32 mmioFOURCC(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			__Usual ch0 = default(__Usual);
 			__Usual ch1 = default(__Usual);
 			__Usual ch2 = default(__Usual);
@@ -1101,23 +975,19 @@ namespace VulcanVOWin32APILibrary
 					}
 				}
 			}
-			UInt32 ul = MAKEFOURCC((Byte)ch0, (Byte)ch1, (Byte)ch2, (Byte)ch3);
-			RetCode = ul;
-			return RetCode;
+			return MAKEFOURCC((Byte)ch0, (Byte)ch1, (Byte)ch2, (Byte)ch3);
 		}
 		
 		
 		public static Byte MCI_MSF_FRAME(UInt32 msf)
 		{
-			Byte RetCode = (Byte)(msf >> 16);
-			return RetCode;
+			return (Byte)(msf >> 16);
 		}
 		
 		
 		public static Byte MCI_MSF_SECOND(UInt32 msf)
 		{
-			Byte RetCode = (Byte)(msf >> 8);
-			return RetCode;
+			return (Byte)(msf >> 8);
 		}
 		
 		
@@ -1128,8 +998,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_MSF(Int32 m, Int32 s, Int32 f)
 		{
-			UInt32 RetCode = (UInt32)(m | (s << 8) | (f << 16));
-			return RetCode;
+			return (UInt32)(m | (s << 8) | (f << 16));
 		}
 		
 
@@ -1139,42 +1008,36 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "tmsf" })]
 		public static Byte MCI_TMSF_TRACK(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual tmsf = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				tmsf = Args[0];
 			}
-			RetCode = (Byte)tmsf;
-			return RetCode;
+			return (Byte)tmsf;
 		}
 		
 		
 		public static Byte MCI_TMSF_MINUTE(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 8);
-			return RetCode;
+			return (Byte)(tmsf >> 8);
 		}
 		
 		
 		public unsafe static Int32 ListView_GetItemCount(void* hwnd)
 		{
-			Int32 RetCode = SendMessage((void*)hwnd, 4100, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage(hwnd, 4100, 0U, 0);
 		}
 		
 		
 		public static Byte MCI_TMSF_SECOND(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 16);
-			return RetCode;
+			return (Byte)(tmsf >> 16);
 		}
 		
 		
 		public static Byte MCI_TMSF_FRAME(UInt32 tmsf)
 		{
-			Byte RetCode = (Byte)(tmsf >> 24);
-			return RetCode;
+			return (Byte)(tmsf >> 24);
 		}
 		
 		
@@ -1184,29 +1047,25 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_TMSF(Int32 t, Int32 m, Int32 s, Int32 f)
 		{
-			UInt32 RetCode = (UInt32)(t | (m << 8) | (s << 16) | (f << 24));
-			return RetCode;
+			return (UInt32)(t | (m << 8) | (s << 16) | (f << 24));
 		}
 
 		
 		[ClipperCallingConventionAttribute(new string[] { "hms" })]
 		public static Byte MCI_HMS_HOUR(params __Usual[] Args)
 		{
-			Byte RetCode;
 			__Usual hms = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				hms = Args[0];
 			}
-			RetCode = (Byte)hms;
-			return RetCode;
+			return (Byte)hms;
 		}
 		
 		
 		public static Byte MCI_HMS_SECOND(UInt32 hms)
 		{
-			Byte RetCode = (Byte)(hms >> 16);
-			return RetCode;
+			return (Byte)(hms >> 16);
 		}
 		
 		
@@ -1216,8 +1075,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MCI_MAKE_HMS(Int32 h, Int32 m, Int32 s)
 		{
-			UInt32 RetCode = (UInt32)(h | (m << 8) | (s << 16));
-			return RetCode;
+			return (UInt32)(h | (m << 8) | (s << 16));
 		}
 		
 		
@@ -1227,10 +1085,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MAKEFOURCC(Byte ch0, Byte ch1, Byte ch2, Byte ch3)
 		{
-			UInt32 RetCode;
-			UInt32 _ret = (UInt32)ch0 | ((UInt32)ch1 << 8) | ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24);
-			RetCode = _ret;
-			return RetCode;
+			return (UInt32)ch0 | ((UInt32)ch1 << 8) | ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24);
 		}
 		
 		
@@ -1239,22 +1094,19 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 MEVT_EVENTPARM(UInt32 x)
 		{
-			UInt32 RetCode = x & 16777215U;
-			return RetCode;
+			return x & 16777215U;
 		}
 		
 		
 		public unsafe static Int32 TabCtrl_HitTest(void* hwndTC, _winTC_HITTESTINFO* pinfo)
 		{
-			Int32 RetCode = SendMessage((void*)hwndTC, 4877, (UInt32)0, (Int32)pinfo);
-			return RetCode;
+			return SendMessage(hwndTC, 4877, (UInt32)0, (Int32)pinfo);
 		}
 		
 		
 		public unsafe static bool ListView_SetCallbackMask(void* hwnd, UInt32 mask)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4107, (UInt32)mask, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4107, mask, 0) != 0;
 		}
 		
 		
@@ -1265,29 +1117,25 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 GetCurrentTime(params __Usual[] Args)
 		{
-			UInt32 RetCode = GetTickCount();
-			return RetCode;
+			return GetTickCount();
 		}
 		
 		
 		public unsafe static UInt32 ListView_GetSelectedCount(void* hwndLV)
 		{
-			UInt32 RetCode = (UInt32)SendMessage((void*)hwndLV, 4146, (UInt32)0U, 0);
-			return RetCode;
+			return (UInt32)SendMessage(hwndLV, 4146, 0U, 0);
 		}
 		
 		
 		public unsafe static Int32 Header_GetItemCount(void* hwndHD)
 		{
-			Int32 RetCode = SendMessage((void*)hwndHD, 4608, (UInt32)0U, 0);
-			return RetCode;
+			return SendMessage(hwndHD, 4608, 0U, 0);
 		}
 		
 		
 		public unsafe static void* TreeView_GetImageList(void* hwnd, UInt32 iImage)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4360, (UInt32)iImage, 0);
-			return RetCode;
+			return (void*)SendMessage(hwnd, 4360, iImage, 0);
 		}
 		
 		
@@ -1296,8 +1144,7 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static bool RASADFUNC(__Psz P1, __Psz P2, _winRASADPARAMS* P3, UInt32* P4)
 		{
-			bool RetCode = false;
-			return RetCode;
+			return false;
 		}
 		
 		
@@ -1312,14 +1159,12 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { "x" })]
 		public static Int32 EIRESID(params __Usual[] Args)
 		{
-			Int32 RetCode;
 			__Usual x = default(__Usual);
 			if (Args != null && Args.Length > 0)
 			{
 				x = Args[0];
 			}
-			RetCode = (Int32)x * (Int32)(-1);
-			return RetCode;
+			return (Int32)x * (-1);
 		}
 		
 		
@@ -1329,25 +1174,21 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public static UInt32 GetDLLMajorVersion(String cDLL)
 		{
-			UInt32 RetCode;
 			WinDLLVersion aVersion = new WinDLLVersion((__Usual)cDLL);
-			RetCode = aVersion.MajorVersion;
-			return RetCode;
+			return aVersion.MajorVersion;
 		}
 		
 		
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 GetShellMajorVersion(params __Usual[] Args)
 		{
-			UInt32 RetCode = GetDLLMajorVersion((String)"SHELL32.DLL");
-			return RetCode;
+			return GetDLLMajorVersion((String)"SHELL32.DLL");
 		}
 		
 		
 		public unsafe static bool ListView_SetItem(void* hwnd, _winLV_ITEM* pitem)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4102, (UInt32)0U, (Int32)pitem) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4102, 0U, (Int32)pitem) != 0;
 		}
 		
 		
@@ -1359,39 +1200,35 @@ namespace VulcanVOWin32APILibrary
 		[ClipperCallingConventionAttribute(new string[] { })]
 		public static UInt32 SizeOfNotifyIconData(params __Usual[] Args)
 		{
-			UInt32 RetCode;
 			// This reads the shell library version each time it is called, and nothing here caches
 			// the result.
 			UInt32 nDll = GetShellMajorVersion(new __Usual[0]);
-			UInt32 _tmp;
+			UInt32 size;
 			if (nDll == 5)
 			{
-				_tmp = 488U;
+				size = 488U;
 			}
 			else if (nDll == 6)
 			{
-				_tmp = 504U;
+				size = 504U;
 			}
 			else
 			{
-				_tmp = 88U;
+				size = 88U;
 			}
-			RetCode = _tmp;
-			return RetCode;
+			return size;
 		}
 		
 		
 		public unsafe static void* TreeView_GetPrevVisible(void* hwnd, void* hitem)
 		{
-			void* RetCode = TreeView_GetNextItem((void*)hwnd, (void*)hitem, (UInt32)TVGN_PREVIOUSVISIBLE);
-			return RetCode;
+			return TreeView_GetNextItem(hwnd, hitem, TVGN_PREVIOUSVISIBLE);
 		}
 		
 		
 		public unsafe static void* TreeView_GetNextItem(void* hwnd, void* hitem, UInt32 _code)
 		{
-			void* RetCode = (void*)SendMessage((void*)hwnd, 4362, (UInt32)_code, (Int32)hitem);
-			return RetCode;
+			return (void*)SendMessage(hwnd, 4362, _code, (Int32)hitem);
 		}
 		
 		
@@ -1400,22 +1237,19 @@ namespace VulcanVOWin32APILibrary
 		/// </summary>
 		public unsafe static Int32 DefHookProc(Int32 nCode, UInt32 wParam, Int32 lParam, void* phhk)
 		{
-			Int32 RetCode = CallNextHookEx((void*)phhk, (Int32)nCode, (UInt32)wParam, (Int32)lParam);
-			return RetCode;
+			return CallNextHookEx(phhk, nCode, wParam, lParam);
 		}
 		
 		
 		public unsafe static bool TabCtrl_DeleteItem(void* hwnd, Int32 i)
 		{
-			bool RetCode = SendMessage((void*)hwnd, 4872, (UInt32)i, 0) != 0;
-			return RetCode;
+			return SendMessage(hwnd, 4872, (UInt32)i, 0) != 0;
 		}
 
 
 		public unsafe static bool TreeView_GetISearchString(void* hwndTV, __Psz lpsz)
 		{
-			bool RetCode = SendMessage((void*)hwndTV, 4375, (UInt32)0U, (Int32)lpsz) != 0;
-			return RetCode;
+			return SendMessage(hwndTV, 4375, 0U, (Int32)lpsz) != 0;
 		}
 
 	}

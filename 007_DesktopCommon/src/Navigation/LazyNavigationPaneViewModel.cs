@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Frontend.Controls.WPF.LazyTreeView;
@@ -13,164 +12,148 @@ using Frontend.WPF.VisualTree;
 
 namespace Desktop.Common.Navigation
 {
-    public abstract class LazyNavigationPaneViewModel<TTreeViewConfiguration>
-        : PropertyChangedImpl, INavigationTab, ISupportPreservedSelection
-        where TTreeViewConfiguration : LazyTreeViewConfiguration, new()
-    {
-        /// <summary>
-        /// Ids of the selected item and its ancestors; it stays empty until something is selected
-        /// and keeps its old value when nothing is.
-        /// </summary>
-        private List<string> savedSelection = new List<string>();
-        private bool isDefault;
+	/// <summary>
+	/// A base class for a NavigationTab structure.
+	/// Lazily loads its underlying content.
+	/// Supports an optional setup step that runs on application startup to ensure any cache
+	/// tables, etc. can be loaded serially at a predictable time.
+	/// </summary>
+	public abstract class LazyNavigationPaneViewModel : PropertyChangedImpl, INavigationTab, ISupportPreservedSelection
+	{
+		private bool isDefault;
 
-        protected LazyNavigationPaneViewModel(IView view)
-        {
-            View = view;
-            LoadedCommand = new DelegateCommand(OnLoadedEventFired);
-        }
+		protected LazyNavigationPaneViewModel(IView view)
+		{
+			View = view;
+			LoadedCommand = new DelegateCommand(OnLoadedEventFired);
+		}
 
-        public ICommand LoadedCommand { get; }
+		public abstract string Title { get; }
 
-        public bool IsDefault
-        {
-            get => isDefault;
-            private set
-            {
-                isDefault = value;
-                Notify(nameof(IsDefault));
-            }
-        }
+		public ICommand LoadedCommand { get; }
 
-        public Type EntityType { get; protected set; }
+		/// <summary>
+		/// Holds the ids of the selected item and its parents, as returned by the tree view model.
+		/// It starts empty, so restoring before any save has nothing to select.
+		/// </summary>
+		private List<string> savedSelection = new List<string>();
 
-        public bool IsLoaded { get; private set; }
+		public bool IsDefault
+		{
+			get { return isDefault; }
+			private set
+			{
+				isDefault = value;
+				Notify("IsDefault");
+			}
+		}
 
-        public bool IsSelected { get; set; }
+		public Type EntityType { get; protected set; }
 
-        public Type RootNodeType { get; protected set; }
+		public bool IsLoaded { get; private set; }
 
-        public IView View { get; }
+		public bool IsSelected { get; set; }
 
-        public void PreserveSelection()
-        {
-            var treeView = GetTreeViewViewModel();
+		public Type RootNodeType { get; protected set; }
 
-            var selectedItem = treeView.SelectedItem;
+		public IView View { get; }
 
-            if (selectedItem != null)
-            {
-                // The id path lets the selection be found again after the tree is rebuilt with new
-                // node objects.
-                savedSelection = treeView
-                    .GetSelectedItemIdAndParentIdsRecursive(selectedItem)
-                    .ToList();
-            }
-        }
+		/// <summary>
+		/// Keeps the previous saved path when nothing is selected, so a later restore still
+		/// reselects the last known item.
+		/// </summary>
+		public void PreserveSelection()
+		{
+			LazyTreeViewViewModel viewModel = GetTreeViewViewModel();
+			ILazyTreeViewItem selected = viewModel.SelectedItem;
+			if (selected != null)
+				savedSelection = viewModel.GetSelectedItemIdAndParentIdsRecursive(selected).ToList();
+		}
 
-        public void ClearSelection()
-        {
-            var selectedItem = GetTreeViewViewModel()?.SelectedItem;
+		public void ClearSelection()
+		{
+			ILazyTreeViewItem selected = GetTreeViewViewModel()?.SelectedItem;
+			if (selected != null)
+				selected.IsSelected = false;
+		}
 
-            if (selectedItem != null)
-            {
-                selectedItem.IsSelected = false;
-            }
-        }
+		public void RestoreSelection()
+		{
+			// Runs on every populate, which means a reload reselects whatever PreserveSelection
+			// saved last.
+			GetTreeViewViewModel()?.ExpandAndSelectChild(savedSelection);
+		}
 
-        public void RestoreSelection()
-        {
-            // The null check lets a restore run safely when the view holds no tree view model.
-            GetTreeViewViewModel()?.ExpandAndSelectChild(savedSelection);
-        }
+		public void Focus()
+		{
+			// The tree view model is only looked up after loading, so focusing an unloaded tab
+			// does nothing.
+			if (!IsLoaded)
+				return;
 
-        public void Focus()
-        {
-            // Before the first load the tree view model may not exist yet.
-            if (!IsLoaded)
-                return;
-            GetTreeViewViewModel()
-                .Focus();
-        }
+			GetTreeViewViewModel().Focus();
+		}
 
-        public abstract string Title { get; }
+		public void ReloadData()
+		{}
 
-        public void ReloadData()
-        {
-            // Intentionally left empty.
-        }
+		/// <summary>
+		/// Has no effect while IsLoaded is true, because PopulateTreeView returns early; call
+		/// Unload first to force a real reload.
+		/// </summary>
+		public void ForceReload()
+		{
+			PopulateTreeView();
+		}
 
-        public void ForceReload()
-        {
-            // What Unload detached through OnUnload is attached again, as on a Loaded event.
-            if (!IsLoaded)
-                OnLoad();
-            PopulateTreeView(CreateTreeViewConfiguration());
-        }
+		public void Unload()
+		{
+			if (!IsLoaded)
+				return;
 
-        public void Unload()
-        {
-            // Unloading twice is harmless; only a loaded tree is unloaded.
-            if (!IsLoaded)
-                return;
-            GetTreeViewViewModel().Unload();
-            OnUnload();
-            IsLoaded = false;
-        }
+			GetTreeViewViewModel().Unload();
+			IsLoaded = false;
+		}
 
-        public virtual void Setup()
-        {
-            // Intentionally left empty. Meant to be overridden when needed.
-        }
+		public virtual void Setup()
+		{}
 
-        public void Configure(IsDefault isDefault)
-        {
-            this.IsDefault = isDefault == Desktop.Common.Navigation.IsDefault.Yes;
-        }
+		public void Configure(IsDefault isDefault)
+		{
+			IsDefault = isDefault == Desktop.Common.Navigation.IsDefault.Yes;
+		}
 
-        protected virtual void OnLoad()
-        {
-            // Intentionally left empty. Meant to be overridden when needed.
-        }
+		protected virtual void OnLoad()
+		{}
 
-        protected virtual void OnUnload()
-        {
-            // Intentionally left empty. Meant to be overridden when needed.
-        }
+		protected virtual void OnUnload()
+		{}
 
-        protected virtual TTreeViewConfiguration CreateTreeViewConfiguration()
-        {
-            return new TTreeViewConfiguration();
-        }
+		protected LazyTreeViewViewModel GetTreeViewViewModel()
+		{
+			// Assumes View is a UserControl whose first visual child UserControl has a
+			// LazyTreeViewViewModel as its DataContext; otherwise the casts throw.
+			return (LazyTreeViewViewModel) VisualHelper.FindVisualChild<UserControl>((UserControl) View).DataContext;
+		}
 
-        /// <summary>
-        /// Assumes View is a UserControl whose first nested UserControl has a LazyTreeViewViewModel
-        /// as DataContext; any other layout throws on the cast.
-        /// </summary>
-        protected LazyTreeViewViewModel<TTreeViewConfiguration> GetTreeViewViewModel()
-        {
-            return (LazyTreeViewViewModel<TTreeViewConfiguration>)((FrameworkElement)((UserControl)View).FindVisualChild<UserControl>())
-                .DataContext;
-        }
+		private void OnLoadedEventFired(object unused)
+		{
+			OnLoad();
+			PopulateTreeView();
+		}
 
-        private void OnLoadedEventFired(object unused)
-        {
-            // Subclasses attach their handlers before the first population.
-            OnLoad();
-            PopulateTreeView(CreateTreeViewConfiguration());
-        }
+		/// <summary>
+		/// IsLoaded is set before Load runs, so a re-entrant loaded event cannot start a second
+		/// load.
+		/// </summary>
+		private void PopulateTreeView()
+		{
+			if (IsLoaded)
+				return;
 
-        private void PopulateTreeView(TTreeViewConfiguration configuration)
-        {
-            // Guard so repeated Loaded events or reloads never load the tree twice.
-            if (IsLoaded)
-                return;
-            // Set before loading so a reentrant call during Load returns early.
-            IsLoaded = true;
-            var vm = GetTreeViewViewModel();
-            vm.Load(configuration);
-            // Reapplies any selection saved before an earlier unload.
-            RestoreSelection();
-        }
-    }
+			IsLoaded = true;
+			GetTreeViewViewModel().Load();
+			RestoreSelection();
+		}
+	}
 }

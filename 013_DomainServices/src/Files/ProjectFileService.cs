@@ -56,9 +56,7 @@ namespace Domain.Services.Files
             // on project or definitions here.
             var attDef = attributesDefinitionsToLoad.Select(def => propertyMapperFactory.Get<ProjectFile>().GetPropertyRecursiveById(def.StringId)).ToList();
 
-            // The cast assumes the builder returns an IList; any other result type throws
-            // InvalidCastException.
-            return (IList<ProjectFile>) dbItemMapperBuilderFactory.Get<ProjectFile>()
+            return dbItemMapperBuilderFactory.Get<ProjectFile>()
                 .GetItems(attDef, ProjectFilters.FilesFilter(project));
         }
 

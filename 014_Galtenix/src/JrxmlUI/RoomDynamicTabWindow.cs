@@ -61,8 +61,7 @@ namespace JrxmlUI
 		{
 			get
 			{
-				InfoWindowDrawer result = oInfoWindow;
-				return result;
+				return oInfoWindow;
 			}
 		}
 
@@ -87,8 +86,7 @@ namespace JrxmlUI
 				RfpViewFilterMenu rfpViewFilterMenu = (RfpViewFilterMenu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "Menu"));
 				rfpViewFilterMenu.Rebuild(this, (_Menu)__Usual.ToObject(((Window)this).Menu));
 			}
-			__Usual result = base.MenuInit(oEvent);
-			return result;
+			return base.MenuInit(oEvent);
 		}
 
 		public override __Usual MenuCommand(params __Usual[] _)
@@ -131,8 +129,7 @@ namespace JrxmlUI
 					PrintReport((JrxmlReportInfo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oHyperLabel), "Cargo")));
 				}
 			}
-			__Usual result = base.MenuCommand(oEvent);
-			return result;
+			return base.MenuCommand(oEvent);
 		}
 
 		public virtual void PrintReport(JrxmlReportInfo oReport)
@@ -148,16 +145,16 @@ namespace JrxmlUI
 				jrxmlReportManager.RunReportShowDialog(oReport.ReportID, oRoom);
 				return;
 			}
-			string str = "";
-			str = oReport.ExtraOption;
+			string cReportOptions = "";
+			cReportOptions = oReport.ExtraOption;
 			// Report options are passed as a query-style string: the report's own options, then
 			// the room number, then the filter if one is active.
-			str += "&room-number=" + oRoom.RoomFunctionNumber;
+			cReportOptions += "&room-number=" + oRoom.RoomFunctionNumber;
 			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oDynamicCacheFilter)))
 			{
-				str = str + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
+				cReportOptions = cReportOptions + "&dyn-filter-table=" + "rfp_view" + "&rds-dyn-filter-type=" + (string)oDynamicCacheFilter.ViewType;
 			}
-			jrxmlReportManager.RunReport(oReport.ReportID, str);
+			jrxmlReportManager.RunReport(oReport.ReportID, cReportOptions);
 		}
 
 		public virtual void Export2Word()
@@ -207,16 +204,14 @@ namespace JrxmlUI
 				oNoteWindow.Save();
 				Functions.Send(oProject.ShellWindow, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), Vulcan.__Usual.op_Implicit(Room));
 			}
-			__Usual result = base.QueryClose(oEvent);
-			return result;
+			return base.QueryClose(oEvent);
 		}
 
 		public virtual AbstractRoom Room
 		{
 			get
 			{
-				AbstractRoom result = oRoom;
-				return result;
+				return oRoom;
 			}
 		}
 
@@ -234,8 +229,8 @@ namespace JrxmlUI
 				}
 				else
 				{
-					bool flag = base.Save();
-					if (flag)
+					bool lSaved = base.Save();
+					if (lSaved)
 					{
 						changeListManager.CommitLogToChangeList();
 					}
@@ -243,7 +238,7 @@ namespace JrxmlUI
 					{
 						changeListManager.RollbackLogToChangeList();
 					}
-					result = flag;
+					result = lSaved;
 				}
 			}
 			else

@@ -141,8 +141,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             occurrenceColumnBuilder.SetDefaultColumn(new GridListColumnDefinition(nameof(EquipmentViewModel.ModelCountTotal), "Designed", ListViewColumnDataFormat.Number, 60) { GroupName = "Occurrence" });
             occurrenceColumnBuilder.SetDefaultColumn(new GridListColumnDefinition(nameof(EquipmentViewModel.DiffGrossModeledCount), "Difference", ListViewColumnDataFormat.Number, 80) { GroupName = "Occurrence", HelpText = "Difference between plan and design: ModelCountTotal - GrossCount" });
 
-            var occurrenceColumnBuilder1 = occurrenceColumnBuilder;
-            Container.Instance.GetAll<IArticleObjectAttributeDefinition>().Select(attb => new GridListColumnDefinition(nameof(EquipmentViewModel.GetAttributeValue), attb, attb.Label, ListViewColumnDataFormat.String, 40, ListViewColumnIncludeOption.TechnicalPropertyName, attb.StringId) { GroupName = "ArchiCAD Object" }).ForEach(column => occurrenceColumnBuilder1.AddExtraColumn(column));
+            Container.Instance.GetAll<IArticleObjectAttributeDefinition>().Select(attb => new GridListColumnDefinition(nameof(EquipmentViewModel.GetAttributeValue), attb, attb.Label, ListViewColumnDataFormat.String, 40, ListViewColumnIncludeOption.TechnicalPropertyName, attb.StringId) { GroupName = "ArchiCAD Object" }).ForEach(column => occurrenceColumnBuilder.AddExtraColumn(column));
 
             Columns = occurrenceColumnBuilder.CreateColumnManager("EquipmentReport");
 
@@ -754,7 +753,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
             this.lastShownRooms = zones.AsList();
             var roomMatchResult = new ACSyncManager<AcZoneItem, Room>(this.UniqueRoomAttributeConfiguration).Match(rooms, zones);
             // Only rooms linked to a zone are processed; unmatched rooms or zones get no rows.
-            var rooms1 = roomMatchResult.Linked;
+            var linkedRooms = roomMatchResult.Linked;
 
             var modelRepo = new ModelledItemsRepository();
             IRepository<ACObjectItem, ModelledItem> modelledItemRepo = modelRepo;
@@ -768,9 +767,9 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 
             this.Equipment.Clear();
             var occurrenceStorage = this.getOccurrenceServiceProvider(this.InstanceAttributeConfiguration, this.LoadOccurrencesFilter);
-            rooms1.ForEach((room, idx) =>
+            linkedRooms.ForEach((room, idx) =>
                           {
-                              this.ProgressText = $"Getting equipment, room {idx}/{rooms1.Count}";
+                              this.ProgressText = $"Getting equipment, room {idx}/{linkedRooms.Count}";
 
                               var dRoom = room.GaltenixItem;
 

@@ -1,173 +1,114 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
-using System.Linq.Expressions;
+using global::Torvoza.Galtenix.ViewModel;
 using System.Windows;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-using Torvoza.Galtenix.Addins;
-using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
-using Torvoza.Galtenix.Addins.OccurrenceSync.View;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Fileservice;
+using global::Torvoza.MVVM;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Galtenix.View;
-using Torvoza.Galtenix.ViewModel;
-using Torvoza.MVVM;
+using Torvoza.Galtenix.Revit.Views;
 using Torvoza.Wpf;
-using DependencyAttribute = CsLibrary.Dependency.Dependency;
-using Label = System.Windows.Controls.Label;
-using SelectionMode = System.Windows.Controls.SelectionMode;
-using Window = System.Windows.Window;
+using IGaltenixFileServiceProgress = Torvoza.Galtenix.Fileservice.IFileProgress;
 using System.IO;
+using Torvoza.Galtenix.Classes.Item;
+using System.Windows.Data;
+
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
-  public abstract class EquipmentListViewModel<TRowViewModel> : Torvoza.Galtenix.ViewModel.EquipmentListViewModel, IFileProgress, ITaskOwner where TRowViewModel : EquipmentViewModelBase,IEquipmentViewModel<TRowViewModel>
-	{
-		#region CTOR
-	  protected EquipmentListViewModel(IRevitCommandData data, AttributeConfiguration articleAttributeConfiguration)
-        {
-            ArticleAttributeConfiguration = articleAttributeConfiguration;
-            InstanceAttributeConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentOccurrenceAttributeConfiguration(data);
+    public abstract class EquipmentListViewModel : global::Torvoza.Galtenix.ViewModel.EquipmentListViewModel,
+        IGaltenixFileServiceProgress, ITaskOwner
+    {
+        private bool lookForFamiliesInLinkedModels;
 
+        protected class RevitEquipmentListEntry
+        {
+            
+            public FamilySymbol FamilySymbol { get; set; }
+            public IEnumerable<FamilyInstance> Instances { get; set; }
+        }
+
+        #region ctor
+        protected EquipmentListViewModel(IRevitCommandData data)
+        {
+
+            ArticleAttributeConfiguration = GaltenixRevitPlugin.Plugin.GetCurrentArticleAttributeConfiguration(data);
+
+            // The linked-model option is kept in the registry, so it carries over between
+            // sessions.
             lookForFamiliesInLinkedModels = Registry.ReadBoolean(Registry.Key.FFEOptionsLookInLinkedModels);
 
-            //Commands
             SelectUniqueRoomAttributeConfigurationCommand = new RevitDelegateCommand(SelectUniqueRoomAttributeConfiguration);
             SelectStandardRoomAttributeConfigurationCommand = new RevitDelegateCommand(SelectStandardRoomAttributeConfiguration);
             SelectArticleAttributeConfigurationCommand = new RevitDelegateCommand(SelectArticleAttributeConfiguration);
+            UpdateGaltenixCommand = new RevitDelegateCommand(UpdateGaltenix);
             AddToGaltenixCommand = new RevitDelegateCommand(AddToGaltenix);
             DeleteFromGaltenixCommand = new RevitDelegateCommand(DeleteFromGaltenix);
             ToggleOptionsCommand = new RevitDelegateCommand(ToggleOptions);
             SelectEquipmentCommand = new RevitDelegateCommand(SelectEquipment);
             OpenEquipmentListInGaltenixCommand = new RevitDelegateCommand(OpenEquipmentListInGaltenix);
-            DeleteEquipmentCommand = new RevitDelegateCommand(DeleteEquipment);
-            AddEquipmentCommand = new RevitDelegateCommand(p =>
-            {
-                var vm = (EquipmentViewModelBase)p;
+            SelectEquipmentCommand = new RevitDelegateCommand(SelectEquipment);
 
-                // Places missing instances and creates articles that are still missing for the one
-                // row; galteNix attributes are not written back.
-                this.SyncEquipment(
-                    new[] { vm },
-                    SyncOccurrencesModes.Instances
-                    | SyncOccurrencesModes.ArticlesToCreate,
-                    "Add galteNix Equipment");
-            });
+            DeleteEquipmentCommand = new RevitDelegateCommand(DeleteEquipment);
+            AddEquipmentCommand = new RevitDelegateCommand(AddEquipment);
             LinkArticleCommand = new RevitDelegateCommand(LinkArticle);
             PlaceEquipmentCommand = new RevitDelegateCommand(PlaceEquipment);
             LoadFamilyCommand = new RevitDelegateCommand(LoadFamily);
             SaveFamilyCommand = new RevitDelegateCommand(SaveFamily);
 
-            CancelCommand = new RevitDelegateCommand(o =>
+            CancelCommand = new RevitDelegateCommand(delegate
             {
-                // IsCanceling turns the command off while tasks are cancelled, so a second click
-                // cannot run into the clearing of the list.
                 IsCanceling = true;
-                
+
                 CancelCommand.RaiseCanExecuteChanged();
-                // The queued Revit tasks are cancelled before the list is cleared, so no pending
-                // task works on rows that have gone.
+
                 GaltenixRevitPlugin.CancelAllTasks(this);
+
+                // The list is cleared after the queued tasks are cancelled, so a partly built
+                // result is never shown.
                 Equipment.Clear();
-                ProgressText = string.Empty;
+
+                ProgressText = "";
+
                 IsCanceling = false;
+
                 CancelCommand.RaiseCanExecuteChanged();
+
             }, p => !IsCanceling);
 
+            // Enabled only when at least one row can have instances added or removed.
+            UpdateAllModelCommand = new RevitDelegateCommand(o => UpdateAllRevit(Equipment.Cast<EquipmentViewModel>()),
+                p => Equipment.Cast<EquipmentViewModel>().Any(vm => vm.CanAddMissingEquipment)
+                    || Equipment.Cast<EquipmentViewModel>().Any(vm => vm.CanDeleteFromRevit));
+
             OpenCategoryDialogCommand = new RevitDelegateCommand(o =>
-                                                                 GaltenixRevitPlugin.EnqueueOneTimeTask(
-                                                                   ui =>
-                                                                   OpenCategoryDialog(
-                                                                     new RevitIdelingCommandData(
-                                                                       ui.ActiveUIDocument.Document)),
-                                                                     this,
-                                                                     waitingText));
+            {
+                GaltenixRevitPlugin.EnqueueOneTimeTask(ui => OpenCategoryDialog(new RevitIdelingCommandData(ui.ActiveUIDocument.Document)), this,
+                    "Waiting for Revit...\nMove the mouse or select something if this hangs");
 
-			RevitVisibility = Visibility.Visible;
+            });
+
+            RevitVisibility = Visibility.Visible;
         }
-		#endregion
+        #endregion
 
-		#region properties
-		
-	  public abstract Func<IRevitCommandData, AbstractRoom, SpatialElement, TRowViewModel> EquipmentVMFactory { get; }
-        
-      private bool lookForFamiliesInLinkedModels;
-        
-       
         public AttributeConfiguration StandardRoomAttributeConfiguration { get; protected set; }
-        
+
+        #region commands
         public DelegateCommand OpenCategoryDialogCommand { get; set; }
 
-        public DelegateCommand UpdateAllModelCommand
+        public DelegateCommand UpdateAllModelCommand { get; set; }
+
+        public string UpdateAllModelCommandLabel
         {
             get
             {
-                // The command is created lazily and cached, so the view binds to the same instance
-                // each time.
-                return updateAllModelCommand ?? (updateAllModelCommand = new RevitDelegateCommand(
-                                                   o => this.SyncEquipment(
-                                                     Equipment.OfType<TRowViewModel>().Where(item => SelectedItemFilter.Condition(item)),
-                                                     SyncOccurrencesModes.Instances | SyncOccurrencesModes.ArticlesToCreate,
-                                                     "Update FF&E items placed in the model"),
-                                                   p => (Equipment.OfType<TRowViewModel>().Any(CanBeSynchronized)
-                                                        || Equipment.OfType<TRowViewModel>().Any(CanDelete))));
-            }
-        }
-
-        private bool CanRunUpdateAllOccurrences(TRowViewModel item)
-        {
-            return SelectedItemFilter.Condition(item);
-        }
-
-        private static bool CanBeSynchronized(TRowViewModel item)
-        {
-            return item.CanAddMissingEquipment;
-        }
-
-        /// <summary>
-        /// Only rows with a galteNix article can have their instances deleted.
-        /// </summary>
-        private static bool CanDelete(TRowViewModel item)
-        {
-			if (item.Article != null)
-				// a delete function cannot be implemented for instances that are directly placed in the model
-				// without having an entry in galteNix.
-				return item.CanDeleteFromRevit;
-
-			return false;
-        }
-
-        public DelegateCommand SyncAllDataCommand
-        {
-            get
-            {
-                // The options are worked out again on each get, but only the first result is
-                // captured in the cached command, so a later change in the user's rights has no
-                // effect.
-                var syncDataOptions =
-	                SyncOccurrencesModes.Instances 
-                  | SyncOccurrencesModes.Occurrences 
-                  | SyncOccurrencesModes.ArticlesToCreate ;
-
-                // Lower values of the rights enum stand for more access; at WriteOwnerResponsible
-                // or above, article attributes and quantities are synced too.
-                if (CSProject.CurrentInstance.CurrentUser.EquipmentRights <= GaltenixUserEquipmentAccessType.WriteOwnerResponsible)
-                {
-                    // also update articles in galteNix if the user has permissions to do so.
-	                syncDataOptions 
-                      |= SyncOccurrencesModes.AttributesArticle 
-                      | SyncOccurrencesModes.Quantity;
-                }
-
-                return syncAllDataCommand ?? (syncAllDataCommand = new RevitDelegateCommand(
-                                                 o => this.SyncEquipment(Equipment.OfType<TRowViewModel>().Where(item => SelectedItemFilter.Condition(item)),
-                                                     syncDataOptions, "Synchronize equipment data with galteNix"),
-                                                     p => { return Equipment.OfType<TRowViewModel>().Any(); }));
+                return "Update Revit";
             }
         }
 
@@ -180,891 +121,1037 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         public DelegateCommand LinkArticleCommand { get; set; }
 
         public DelegateCommand LoadFamilyCommand { get; set; }
-
         public DelegateCommand SaveFamilyCommand { get; set; }
+
+
+
+        #endregion
 
         public bool LookForFamiliesInLinkedModels
         {
-          get { return lookForFamiliesInLinkedModels; }
-          set
-          {
-            lookForFamiliesInLinkedModels = value;
-            // The option is saved to the registry straight away so it holds for the next session;
-            // the constructor reads it back.
-            Registry.WriteBoolean(Registry.Key.FFEOptionsLookInLinkedModels, value);
-          }
-        }
-        #region parent overrides
-
-        public override DelegateCommand SelectInstanceAttributeConfigurationCommand
-        {
-            get
+            get { return lookForFamiliesInLinkedModels; }
+            set
             {
-              return selectInstanceAttributeConfigurationCommand ?? (
-                selectInstanceAttributeConfigurationCommand = new RevitDelegateCommand(o =>
-                {
-                  GaltenixRevitPlugin.EnqueueOneTimeTask(
-                               ui =>
-                               {
-                                 var data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
+                lookForFamiliesInLinkedModels = value;
 
-                                 var acsvm = new AttributeConfigurationSelectionViewModel(data,
-                                                                                          new AttributeConfigurationSelectionViewModel.Options
-                                                                                          {
-                                                                                            ShowOccurrenceAttributeConfigs = true
-                                                                                          });
-                                                                                          // The dialog is modal; the selection is read once it
-                                                                                          // has closed.
-                                                                                          DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, acsvm);
-                                 var selectedConfig = acsvm.OccurrenceAttributeConfigs.SelectedConfiguration;
-                                 
-                                 if (selectedConfig == null)
-                                 {
-                                 	// error
-                                 	DialogService.ShowMessageBox(this,
-																"No valid attribute configuration found! Please make sure that at least one valid configuration exists.",
-																"Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-									// With no usable configuration the whole screen is closed, not
-									// just the dialog.
-									Close();
-                                 	return;
-                                 }
-                                 
-                                 // The change is only raised when the configuration really
-                                 // differs, so bindings do not reload needlessly.
-                                 if (InstanceAttributeConfiguration != selectedConfig.Configuration) {
-                                 	InstanceAttributeConfiguration = selectedConfig.Configuration;
-                                 	OnPropertyChanged("InstanceAttributeConfiguration");
-                                 }
-                               }, this, waitingText);
-              })
-            );
+                // Each change is written to the registry at once, and GetRevitEquipment reads the
+                // field on its next run.
+                Registry.WriteBoolean(Registry.Key.FFEOptionsLookInLinkedModels, value);
             }
         }
 
-        public override DelegateCommand UpdateGaltenixCommand
-        {
-            get
-            {
-                return updateGaltenixCommand ?? (updateGaltenixCommand =
-                  new RevitDelegateCommand(delegate(object param)
-                  {
-                    this.SyncEquipment(
-                      new[] { ((EquipmentViewModelBase)param) },
-                      SyncOccurrencesModes.AllGaltenixChanges,
-                      "Update FF&E items planned in galteNix");
-                  }));
-            }
-        }
-
-        public override string UpdateAllModelCommandLabel
-        {
-            get { return "Update Revit"; }
-        }
-
-        #endregion parent overrides
-
-        protected override Registry.IKey RegKeyArticleResponsibility
-        {
-            // The prefix keeps this add-in's responsibility setting apart from the same key used
-            // elsewhere.
-            get { return Registry.Key.ArticleResponsibility.WithPrefix("revitplugin-"); }
-        }
+        #region actions
 
         public override void SelectEquipment(object param)
         {
-            var vm = (TRowViewModel)param;
+
+            EquipmentViewModel vm = param as EquipmentViewModel;
+
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
-                // The current selection is replaced, not extended.
+                // The earlier selection is replaced, not added to.
                 ui.ActiveUIDocument.Selection.Elements.Clear();
-                var instanceIds = vm.InstanceIdsInCurrentDocument;
-                var roomId = vm.RevitRoomId;
-                foreach (var id in instanceIds)
+
+                List<string> elementsIds = vm.InstanceIdsInCurrentDocument;
+
+                string roomId = vm.RevitRoomId;
+
+                Element elem;
+                foreach (string elementId in elementsIds)
                 {
-                    Element element = ui.ActiveUIDocument.Document.GetElement(id);
-                    if (element != null)
+                    elem = ui.ActiveUIDocument.Document.GetElement(elementId);
+                    if (elem != null)
                     {
-                        ui.ActiveUIDocument.Selection.Elements.Add(element);
+                        ui.ActiveUIDocument.Selection.Elements.Add(elem);
                     }
                 }
-                // The view only zooms to the room when at least one instance of the row was found
-                // in this document.
+
+                // The view zooms to the room only when at least one instance was found in this
+                // document.
                 if (ui.ActiveUIDocument.Selection.Elements != null && ui.ActiveUIDocument.Selection.Elements.Size > 0)
                 {
-                    // The zoom goes to the room, not to the instances, so the selected items are
-                    // shown in their room.
                     ui.ActiveUIDocument.ShowElements(ui.ActiveUIDocument.Document.GetElement(roomId));
                 }
-            }, this, waitingText);
+
+
+            }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
         }
-
-        protected override void UpdateAllGaltenix(IEnumerable<Torvoza.Galtenix.ViewModel.EquipmentViewModel> equipment)
-        {
-            var syncMode = SyncOccurrencesModes.AllGaltenixChanges;
-            this.SyncEquipment(
-              equipment.OfType<EquipmentViewModelBase>().Where(item => SelectedItemFilter.Condition(item)),
-              syncMode,
-              "Update FF&E items planned in galteNix");
-        }
-
-        protected void SyncEquipment(IEnumerable<EquipmentViewModelBase> equipment, SyncOccurrencesModes syncMode, string transactionName)
-        {
-            // The whole sync runs in one named Revit transaction, so a single undo reverses it.
-            RevitTaskExecutor.ExecuteInTransaction(transactionName, (IRevitCommandData data) =>
-            {
-                SyncEquipmentInTransaction(equipment, syncMode, data, false);
-            }, this);
-        }
-
-        /// <summary>
-        /// Builds, per room, the matches between planned rows and placed instances, asks the user
-        /// to confirm, and then runs the sync. It returns false when no instance configuration
-        /// exists or the user declines, so callers can roll back their transaction.
-        /// </summary>
-        private bool SyncEquipmentInTransaction(IEnumerable<EquipmentViewModelBase> equipment,
-                                                SyncOccurrencesModes syncMode, IRevitCommandData data, bool skipPreview = false)
-        {
-          // Without an instance attribute configuration no matching can run, so the method stops
-          // before it touches the document.
-          if (InstanceAttributeConfiguration == null)
-          {
-            // error
-                DialogService.ShowMessageBox(this,
-                              "No valid attribute configuration found! Please make sure that at least one valid configuration exists.",
-                              "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return false;
-          }
-
-
-          // Collects every category the sync touches, without duplicates by category id, so shared
-          // parameters are created once per category later on.
-          var categories = new List<Category>();
-
-			// Query the Revit matches for each galtenix row
-          var matchedInstancesPerRoom = new List<MatchedInstancesInRoomContainer<RevitInstance, RevitArticle, RevitSpatialElement>>();
-
-          // this is the galtenix model - not the linked instances model - so we need the galtenix room attributes
-			foreach (var items in equipment.Where(row => row.GaltenixRoom != null && row.RevitRoomId != null).GroupBy(row => row.GaltenixRoom.Id))
-			{
-			  // All rows in the group share one galteNix room, so the first row's Revit room is used
-			  // for the whole group. Rooms whose element is not a SpatialElement are skipped
-			  // entirely.
-			  var roomItem = data.Document.GetElement(items.First().RevitRoomId);
-			  if (roomItem is SpatialElement)
-			  {
-				  var roomElement = new LinkedItemBase<RevitSpatialElement, AbstractRoom>
-					  {
-						  GaltenixItem = items.First().GaltenixRoom,
-						  State = LinkedItemStates.Unmatched,
-						  ExternalElement = new RevitSpatialElement((SpatialElement) roomItem, data)
-					  };
-
-                    var matchedInstances = new List<MatchedArticleInstancesContainer<RevitInstance, RevitArticle>>();
-
-                    #region Instances
-
-                    // Only rows that have an article and at least one family type in this document
-                    // take part in instance matching; the first family type stands for the
-                    // article.
-                    foreach (var rowsOfArticle in items.Where(row => row.Article != null && row.FamilySymbolIdsInCurrentDocument != null && row.FamilySymbolIdsInCurrentDocument.Any())
-                        .GroupBy(row => row.Article.Id))
-                    {
-                        var article = data.Document.GetElement(rowsOfArticle.First().FamilySymbolIdsInCurrentDocument.First()) as FamilySymbol;
-                        if (article != null)
-                        {
-                            // The family type's category is added here as well, so a type with no
-                            // instances still gets its parameters created.
-                            if (categories.All(category => category.Id != article.Category.Id))
-                            {
-                                categories.Add(article.Category);
-                            }
-
-                            var revitArticle = new LinkedItemBase<RevitArticle, Article>
-                            {
-                                GaltenixItem = rowsOfArticle.First().Article,
-                                State = LinkedItemStates.Unmatched,
-                                ExternalElement = new RevitArticle(article, data)
-                            };
-
-                            //while it is strange that we create an article for each row, it is important
-							//because each row have different values for other attributes, like `level` or room, etc
-                            foreach (var occurrence in rowsOfArticle)
-                            {
-                                // Every row gets its own container, even when rows share an
-                                // article, so values that differ per row (room, level) stay apart.
-                                var instances = occurrence.GetMatchedInstances(data, InstanceAttributeConfiguration);
-                                matchedInstances.Add(new MatchedArticleInstancesContainer<RevitInstance, RevitArticle>(revitArticle, instances));
-
-                                var categoriesToAdd = instances.MatchedInstances.Select(instance => instance.RevitElement.Symbol.Category)
-                                   .Where(
-                                        newCategory =>
-                                        categories.All(category => category.Id != newCategory.Id)).ToList();
-
-                                categories.AddRange(categoriesToAdd);
-                            }
-                        }
-                    }
-
-                    //there is an intersting edge-case. Because a row can have several articles - while revit only allows one family
-                    //it can happen that a familysymbol is used with different attributes on the rows.
-                    //the way revit synch is implemented this means that different instances are mapped to a revit-family-type, that
-                    //is used for several galtenix-articles
-
-                    var unmatcheds = new MatchedInstancesByArticleContainer<RevitInstance, RevitArticle>(matchedInstances);
-
-					// end of instances
-
-                    // instances found in the model but not mentioned in the equipment 
-                    IEnumerable<Torvoza.Galtenix.Addins.Classes.InstancesGroupedByArticle<RevitInstance, RevitArticle>> instancesOfUnmatchedArticles;
-                    // Instances of model types that have no article in galteNix are only gathered
-                    // when InstancesNoMatch is requested; otherwise the sequence stays empty.
-                    if (!syncMode.HasFlag(SyncOccurrencesModes.InstancesNoMatch))
-                    {
-                        instancesOfUnmatchedArticles = Enumerable.Empty<Torvoza.Galtenix.Addins.Classes.InstancesGroupedByArticle<RevitInstance, RevitArticle>>();
-                    }
-                    else
-                    {
-                        // Rows without an article are the ones that stand for model-only types, so
-                        // their instances are grouped by family type.
-                        var instancesOfAllowedArticlesInRoom = items.Where(row => row.Article == null);
-                        instancesOfUnmatchedArticles = instancesOfAllowedArticlesInRoom.SelectMany(row => { return GroupInstancesByArticle(row, data); });
-                        
-                    }
-                    unmatcheds.InstancesOfUnmatchedArticles = instancesOfUnmatchedArticles;
-
-                    #endregion
-
-                    // Planned occurrences with no family type in the model and marked to be drawn
-                    // are only gathered when ArticlesNoMatch is requested; these are the items
-                    // still to be placed.
-                    unmatcheds.OccurrencesOfUnmatchedArticles = syncMode.HasFlag(SyncOccurrencesModes.ArticlesNoMatch)
-                        ? items.Where(row => row.FamilySymbolIds == null || !row.FamilySymbolIds.Any())
-                            .Where(row => row.Article != null).Where(row => row.ToBeDrawn).GroupBy(row => row.Article)
-                            .Select(groupOfOccurrences => new OccurrencesGroupedByArticle(groupOfOccurrences.Key
-                                                                             ,
-                                                                                          groupOfOccurrences.Where(
-                                                                                              rowVM => rowVM.Occurrences != null && rowVM.Occurrences.Occurrences != null)
-                                                                                              .SelectMany(
-                                                                                                  rowVM =>
-                                                                                                  rowVM.Occurrences.Occurrences)
-                                                                             ))
-                        : Enumerable.Empty<OccurrencesGroupedByArticle>();
-
-                    // A room with nothing matched and nothing unmatched is left out, so the
-                    // preview and the sync only see rooms that need work.
-                    if (unmatcheds.MatchedArticlesContent.Any()
-                        || unmatcheds.InstancesOfUnmatchedArticles.Any()
-                        || unmatcheds.OccurrencesOfUnmatchedArticles.Any())
-                    {
-                        matchedInstancesPerRoom.Add(
-                         new MatchedInstancesInRoomContainer<RevitInstance, RevitArticle, RevitSpatialElement>(
-                           roomElement, unmatcheds));
-                    }
-				}
-			}
-
-          // AddToGaltenix skips the preview only when it has just created the article, because the
-          // user has already confirmed the new-article dialog.
-          if (!skipPreview)
-          {
-            // Preview always also to show, what would be added
-            GeneralSyncInstancesPreview preview = new GeneralSyncInstancesPreview(syncMode);
-            foreach (MatchedInstancesInRoomContainer<RevitInstance, RevitArticle, RevitSpatialElement> foundMatches in matchedInstancesPerRoom)
-            {
-              foundMatches.MatchedArticlesContent.ForEach(preview.Add);
-
-              SimpleMatchedAggregatedOccurrence bb = new SimpleMatchedAggregatedOccurrence
-              {
-                UnmatchedInstances = foundMatches.InstancesOfUnmatchedArticles.SelectMany(groupOfInstances => groupOfInstances).Count(),
-                UnmatchedOccurrences = foundMatches.OccurrencesOfUnmatchedArticles.SelectMany(groupOfOccurrences => groupOfOccurrences)
-              };
-              preview.Add(bb);
-
-            }
-            // The dialog only appears when the preview expects a change; with no expected change
-            // the sync runs with no prompt. The title depends on the direction: the Occurrences
-            // flag wins over Instances.
-            if (preview.IsChangeExpected)
-            {
-              string label;
-              if (syncMode.HasFlag(SyncOccurrencesModes.Occurrences))
-              {
-                label = "Update galteNix";
-              }
-              else if (syncMode.HasFlag(SyncOccurrencesModes.Instances))
-              {
-                label = "Update Model";
-              }
-              else
-              {
-                label = "Synchronize";
-              }
-
-				MessageBoxResult mbr = DialogService.ShowMessageBox(this, "{0} Proceed?".FormatWith(preview),
-				                                                    label, MessageBoxButton.YesNo,
-				                                                    MessageBoxImage.Exclamation);
-				// Any answer other than Yes aborts, and the false return tells AddToGaltenix to roll
-				// back.
-				if (mbr != MessageBoxResult.Yes) return false;
-            }
-          }
-          // assert for all categories that they contain all instance attribute params of the current attribute configuration
-          categories.ForEach(
-            c => RevitUtilsExtensions.CreateInstanceSharedParameters(this.InstanceAttributeConfiguration, c, data.Document));
-
-          // The shared parameters must exist on every category before this point, because the sync
-          // writes instance attributes into them.
-          var instanceSyncManager = new InstanceSyncManager(InstanceAttributeConfiguration);
-          var compute = new SyncInstancesMethod(instanceSyncManager, data);
-
-					var syncOptions = new SyncOptions(syncMode)
-					                  	{
-					                  		SelectedInstanceConfig = InstanceAttributeConfiguration,
-					                  		SelectedArticleConfig = GaltenixRevitPlugin.Plugin.GetCurrentArticleAttributeConfiguration(data),
-					                  		SelectedRoomConfig = GaltenixRevitPlugin.Plugin.GetCurrentRoomAttributeConfiguration(data),
-											HideNotToBeModeled = HideNotToBeModeled,
-											HideSubFFE = HideSubFFE
-					                  	};
-          var result = compute.Synchronize(syncOptions, matchedInstancesPerRoom);
-          
-							// The list is refreshed after every sync, so rows show the new state
-							// even when there are no result notes.
-							RefreshCommand.Execute(null);
-							if (!String.IsNullOrWhiteSpace(result.ResultNotes)) {
-							var rw = new SyncResultWindow();
-							rw.ShowSyncInstancesResult(result.GeneralNote, result.ResultNotes);
-						}
-						return true;
-        }
-
-        # endregion
-
-		#region Revit integration
-
-        /// <summary>
-        /// Groups the instances of a row by their family symbol.
-        /// </summary>
-        private IEnumerable<InstancesGroupedByArticle<RevitInstance, RevitArticle>> GroupInstancesByArticle(EquipmentViewModelBase rowVM, IRevitCommandData data)
-        {
-          // A null row or one with no instances in this document gives an empty sequence, not
-          // null, so the SelectMany in the caller can go on.
-          if (rowVM == null || rowVM.InstanceIdsInCurrentDocument == null)
-          {
-            return Enumerable.Empty<InstancesGroupedByArticle<RevitInstance, RevitArticle>>();
-          }
-
-          return
-            rowVM.InstanceIdsInCurrentDocument.Select(data.Document.GetElement).OfType<FamilyInstance>().Select(item => new RevitInstance(item, data)).
-              GroupBy(instance => instance.RevitElement.Symbol, new FamilySymbolByUniqueIdComparer()).
-              Select(groupOfInstances => new InstancesGroupedByArticle<RevitInstance, RevitArticle>(new[] { new RevitArticle(groupOfInstances.Key, data) }, groupOfInstances));
-        }
-
 
         public void DeleteEquipment(object param)
         {
-            var vm = (TRowViewModel)param;
+            EquipmentViewModel vm = (EquipmentViewModel)param;
 
             GaltenixRevitPlugin.EnqueueOneTimeTask(obj =>
             {
                 Document doc = obj.ActiveUIDocument.Document;
 
-                // Only instances beyond the planned gross count are removed, capped at those in
-                // this document; with 7 in the model in total, 4 planned and 5 in this document,
-                // min(7-4, 5) = 3 are deleted. Zero or less deletes nothing.
-                long maxCount = Math.Min(vm.ModelCountTotal - vm.GrossCount, vm.ModelCountCurrentModel);
-                // The ids are copied into a list first because DeleteInstance changes the row's id
-                // collection inside the loop below.
-                var instanceIds = vm.InstanceIdsInCurrentDocument.ToList();
-                var transaction = RevitUtils.InitializeTransaction(doc, "Delete galteNix Equipment");
-                transaction.Start();
-                // The first maxCount ids are taken in list order, so which instances go depends on
-                // the order the row reports them.
-                for (int i = 0; i < maxCount; i++)
+                // Only the surplus is deleted, and only instances in the current document count.
+                // Example: 7 modelled in total, 4 planned, 2 in this document gives min(3, 2) = 2.
+                // Linked-model instances are never deleted here.
+                long count = Math.Min(vm.ModelCountTotal - vm.GrossCount, vm.ModelCountCurrentModel);
+
+
+                // The list is copied because DeleteInstance changes the view model's id list while
+                // the loop is still indexing into it.
+                List<string> instIds = vm.InstanceIdsInCurrentDocument.ToList();
+
+                Transaction tran = new Transaction(doc, "Delete galteNix Equipment");
+
+                tran.Start();
+
+                for (int i = 0; i < count; i++)
                 {
-                    Element element = doc.GetElement(instanceIds[i]);
-                    if (element == null)
+
+                    ICollection<ElementId> elementIds;
+
+                    Element elem = doc.GetElement(instIds[i]);
+
+                    if (elem == null)
                     {
-                        MessageBox.Show("Unable to find element {0}".FormatWith(instanceIds[i]));
+                        MessageBox.Show("Unable to find element {0}".FormatWith(instIds[i]));
                         continue;
                     }
-                    ICollection<ElementId> deletedIds;
                     try
                     {
-                        deletedIds = doc.Delete(element.Id);
+                        elementIds = doc.Delete(elem);
                     }
-                    catch (Exception e)
+                    catch(Exception e)
                     {
                         MessageBox.Show(e.Message, "Unable to delete element");
+
                         continue;
                     }
-                    // Delete can also remove dependent elements; the row is only told about the
-                    // requested id when Revit reports that anything was removed.
-                    if (deletedIds != null && deletedIds.Count > 0)
+
+                    // The row's own instance list is updated only when Revit reports that it
+                    // really deleted elements, so the counts stay true to the model.
+                    if (elementIds != null && elementIds.Count > 0)
                     {
-                        // could be that not only the element itself is deleted, but also others.
-                        vm.DeleteInstance(instanceIds[i]);
+                        vm.DeleteInstance(instIds[i]);
                     }
                 }
-                // The row is only removed or refreshed once the commit has succeeded; a
-                // rolled-back delete leaves the list as it was.
-                if (RevitUtils.CommitWithChecks(transaction, doc) == TransactionStatus.Committed)
+                // When the commit fails, the row is left as it is and is not refreshed or removed.
+                if (tran.Commit() != TransactionStatus.Committed)
                 {
-                    // A row with nothing left in any model disappears from the list; any other row
-                    // is refreshed to show the new counts.
-                    if (vm.ModelCountTotal == 0)
-                    {
-                        RemoveItemFromEquipmentList(vm);
-                    }
-                    else
-                    {
-                        vm.Refresh();
-                    }
-                    UpdateAllModelCommand.RaiseCanExecuteChanged();
+                    return;
                 }
-            }, this, waitingText);
+
+                // A row with no instances left anywhere is dropped from the list. Otherwise it is
+                // kept, with its counts refreshed.
+                if (vm.ModelCountTotal == 0)
+                {
+                    Equipment.Remove(vm);
+                }
+                else
+                {
+                    vm.Refresh();
+                }
+
+                this.UpdateAllModelCommand.RaiseCanExecuteChanged();
+
+
+            }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
         }
 
-        /// <summary>
-        /// Used to PLACE an affected model-element
-        /// </summary>
-		/// <param name="param">TRowViewModel</param>
-        public void PlaceEquipment(object param)
+        public void AddEquipment(object param)
         {
-            var vm = param as TRowViewModel;
+            EquipmentViewModel vm = param as EquipmentViewModel;
+
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
-                // Placing only works in a plan view; in any other view the task does nothing.
+                Document doc = ui.ActiveUIDocument.Document;
+
+                // The shortfall is planned minus modelled. A zero or negative result makes the
+                // loop run no times.
+                long count = vm.GrossCount - vm.ModelCountTotal;
+
+
+                Transaction tran = new Transaction(doc, "Add galteNix Equipment");
+
+                tran.Start();
+
+                // The first family symbol in the current document is used. First throws if the row
+                // has no symbol here, and the cast throws if the room id does not resolve to a
+                // SpatialElement.
+                FamilySymbol symbol = (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
+
+                SpatialElement room = (SpatialElement)doc.GetElement(vm.RevitRoomId);
+
+                for (int i = 0; i < count; i++)
+                {
+                    // Every new instance is placed at the room's location point, stacked on one
+                    // spot for the user to move later. Rooms without a point location cause a null
+                    // dereference.
+                    LocationPoint point = room.Location as LocationPoint;
+
+                    XYZ place = point.Point;
+
+                    FamilyInstance instance = doc.Create.NewFamilyInstance(place, symbol, room,
+                        room.Level, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+
+                    if (instance != null)
+                    {
+                        vm.AddInstance(instance.UniqueId);
+                    }
+
+                }
+
+                tran.Commit();
+
+                vm.Refresh();
+
+                this.UpdateAllModelCommand.RaiseCanExecuteChanged();
+
+
+            }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
+        }
+
+        public void PlaceEquipment(object param)
+        {
+            EquipmentViewModel vm = param as EquipmentViewModel;
+
+            GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
+            {
+                // Interactive placement needs a plan view, so in any other view the call does
+                // nothing.
                 if (ui.ActiveUIDocument == null || !(ui.ActiveUIDocument.ActiveView is ViewPlan))
                 {
                     return;
                 }
-                    
-                
+
                 Document doc = ui.ActiveUIDocument.Document;
+
                 if (!vm.FamilySymbolIdsInCurrentDocument.Any())
                 {
                     return;
                 }
 
-                FamilySymbol familySymbol;
-                // With more than one matching type the user picks one; cancelling the picker
-                // leaves the symbol null and nothing is placed.
-                if (vm.FamilySymbolIdsInCurrentDocument.Count() > 1) {
-                    var symbols = vm.FamilySymbolIdsInCurrentDocument.Select(id => (FamilySymbol)doc.GetElement(id)).ToList();
+                FamilySymbol symbol;
+                // With more than one candidate symbol, the user picks one. Cancelling the picker
+                // gives null, and then nothing is placed, though the list is still refreshed.
+                if (vm.FamilySymbolIdsInCurrentDocument.Count() > 1)
+                {
+                    List<FamilySymbol> symbols = vm.FamilySymbolIdsInCurrentDocument.Select(id => (FamilySymbol)doc.GetElement(id)).ToList();
 
-                	familySymbol = Torvoza.Galtenix.View.SelectorDialog.Show("Choose wich symbol to place", symbols, "Name");
-                } else {
-                    familySymbol =
-                        (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
+                    symbol = SelectorDialog.Show("Choose wich symbol to place", symbols, "Name");
+                }
+                else
+                {
+                    symbol = (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
                 }
 
-                if (familySymbol != null)
+                if (symbol != null)
                 {
-                    // exceptions because of unique base point and such
                     try
                     {
-                        // This call blocks until the user presses ESC, and Revit throws
-                        // InvalidOperationException when the type cannot be placed in this view,
-                        // for example because of its base point.
-                        ui.ActiveUIDocument.PromptForFamilyInstancePlacement(familySymbol);
+                        ui.ActiveUIDocument.PromptForFamilyInstancePlacement(symbol);
                     }
                     catch (Autodesk.Revit.Exceptions.InvalidOperationException e)
                     {
                         MessageBox.Show(e.Message);
                     }
                 }
-                // Runs even when nothing was placed, so the counts reflect whatever the user
-                // placed before pressing ESC.
+
+                // The refresh runs after the placement prompt ends, so counts include whatever the
+                // user placed before pressing ESC.
                 RefreshCommand.Execute(null);
-}, this, "Place equipment in view and press ESC to end");
+
+
+            }, this, "Place equipment in view and press ESC to end");
         }
 
-        /// <summary>
-        /// Links galteNix-Article to RevitSymbol via the id
-        /// </summary>
-        /// <param name="param"></param>
         public void LinkArticle(object param)
         {
-            var occ = param as TRowViewModel;
-              
+            EquipmentViewModel occ = param as EquipmentViewModel;
+
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
-                var data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
-                var syncVM = new ArticleSyncViewModel(data, ArticleAttributeConfiguration);
+                RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
 
-				try {
-					// A linked article is preselected by id; otherwise the row's first family type
-					// in this document is preselected, when it is in the dialog's list.
-					if (occ.Article != null)
-					{
-						syncVM.SelectedArticleId = occ.Article.Id;
-					}
-					else if (occ.FamilySymbolIdsInCurrentDocument.Any())
-					{
-						var symbol =
-							ui.ActiveUIDocument.Document.GetElement(occ.FamilySymbolIdsInCurrentDocument.First()) as
-							FamilySymbol;
+                ArticleSyncViewModel vm = new ArticleSyncViewModel(data);
 
-						if (symbol != null)
-							syncVM.SelectedFamilySymbol =
-								syncVM.FamilySymbols.FirstOrDefault(s => s.Symbol.Id == symbol.Id);
-					}
+                // The sync dialog is preselected with the known article. Failing that, it uses the
+                // row's first symbol, matched by element id among the dialog's symbols.
+                if (occ.Article != null)
+                {
+                    vm.SelectedArticleId = occ.Article.Id;
+                }
+                else if (occ.FamilySymbolIdsInCurrentDocument.Any())
+                {
+                    Document doc = ui.ActiveUIDocument.Document;
 
-					var wnd = new ArticleSyncWindow {LoadedCommand = syncVM.LoadedCommand};
-					wnd.ShowModalDialog(syncVM);
-				} finally {
-					// The view model is disposed even when the dialog throws, and the list is only
-					// refreshed after that.
-					if (syncVM != null) syncVM.Dispose();
-				}
-				RefreshCommand.Execute(null);
-            },
-            this, "Linking...");
+                    FamilySymbol symbol = (FamilySymbol)doc.GetElement(occ.FamilySymbolIdsInCurrentDocument.First());
+
+                    vm.SelectedFamilySymbol = vm.FamilySymbols.FirstOrDefault(s => s.Symbol.Id == symbol.Id);
+                }
+
+                //refresh when the syncronisation window is closed
+                ArticleSyncWindow syncWindow = new ArticleSyncWindow() { LoadedCommand = vm.LoadedCommand };
+
+                WpfUtil.ShowModalDialog(syncWindow, vm);
+
+                RefreshCommand.Execute(null);
+
+            }, this, "Linking...");
         }
 
-        /// <summary>
-        /// Load a Revit Family by the articleId coming from the current row
-        /// </summary>
         public void LoadFamily(object param)
         {
-            var occ = (TRowViewModel)param;          
-            var article = occ.Article;
-                
+            EquipmentViewModel vm = (EquipmentViewModel)param;
+
+            Article occ = vm.Article;
+
             ProgressText = "Starting download..";
+
             string filename;
-            // The download runs on the calling thread and reports its progress through this view
-            // model; only loading into Revit waits for the idling queue.
-            if (article.DownloadFamilyFile(Utils.GetdPrisatraTempPath(), out filename, this))
+
+            // The download runs on the calling thread and reports bytes through this object's
+            // progress methods. Only the load into Revit is queued for the API context.
+            if (occ.DownloadFamilyFile(Utils.GetdPrisatraTempPath(), out filename, this))
             {
                 GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
                 {
-                    var doc = ui.ActiveUIDocument.Document;
-                    FamilyFileManager.LoadFamily(new RevitIdelingCommandData(doc), filename, article, ArticleAttributeConfiguration);
-                    // The temporary file is removed once it is loaded; an exception from
-                    // LoadFamily leaves it in place and skips the refresh.
-                    System.IO.File.Delete(filename);
+                    Document doc = ui.ActiveUIDocument.Document;
 
-                    RefreshCommand.Execute(null);}, this, waitingText);
+                    FamilyFileManager.LoadFamily(new RevitIdelingCommandData(doc), filename, occ, ArticleAttributeConfiguration);
+
+                    // The temporary family file is deleted right after the load, so it never
+                    // outlives the task.
+                    File.Delete(filename);
+
+                    RefreshCommand.Execute(null);
+
+                }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
             }
-            // The progress text is cleared as soon as the load has been queued, before the queued
-            // task has run.
+
+            // This runs as soon as the load is queued, not when it finishes, so the progress text
+            // is cleared before Revit has loaded the family.
             ProgressText = string.Empty;
         }
-        
-        /// <summary>
-        /// Open an Revit family wich was loaded into the document initially, edit it, and load it 
-        /// back to the database as a new Revision
-        /// </summary>
-        /// <param name="param"></param>
+
         public void SaveFamily(object param)
         {
-            var occ = (TRowViewModel)param;
-            
-            // Checked before queueing so the error comes up at once on the calling side, not
-            // inside the Revit task.
-            if (!occ.FamilySymbolIdsInCurrentDocument.Any())
+            EquipmentViewModel vm = (EquipmentViewModel)param;
+
+            // This check runs before anything is queued, so the exception reaches the caller of
+            // the command and not the Revit task.
+            if (!vm.FamilySymbolIdsInCurrentDocument.Any())
             {
                 throw new ApplicationException("There are no corresponding family symbols in current document.");
             }
 
             GaltenixRevitPlugin.EnqueueOneTimeTask(ui =>
             {
-				var doc = ui.ActiveUIDocument.Document;
+                Document doc = ui.ActiveUIDocument.Document;
 
-                var family = ((FamilySymbol)doc.GetElement(occ.FamilySymbolIdsInCurrentDocument.First())).Family;
+                FamilySymbol symbol = (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
+
+                Family family = symbol.Family;
+
                 // Families that cannot be opened for editing are skipped without any message.
-                if (!family.IsEditable) return;
+                if (!family.IsEditable)
+                {
+                    return;
+                }
 
                 try
                 {
-	                // The family is saved to a temporary .rfa file and closed before upload, so
-	                // the upload reads a finished file.
-	                var doc1 = doc.EditFamily(family);
-	                var fileName = Utils.TempFile("rfa");
-	                doc1.SaveAs(fileName);
-	                doc1.Close();
-	                occ.Article.UploadFamilyFile(fileName, family.Name, this);
-	                try
-	                {
-	                    // A temporary file that cannot be deleted is only reported; it does not
-	                    // cancel the upload that has already happened.
-	                    File.Delete(fileName);
-	                }
-	                catch (IOException e)
-	                {
-	                    ReportError(e.Message);
-	                }
+                    Document famDoc = doc.EditFamily(family);
+
+                    string tempFile = Utils.TempFile("rfa");
+
+                    famDoc.SaveAs(tempFile);
+
+                    // The family document is closed before the upload so the saved file is
+                    // complete and no longer held open by Revit.
+                    famDoc.Close();
+
+                    vm.Article.UploadFamilyFile(tempFile, family.Name, this);
+
+                    try
+                    {
+                        File.Delete(tempFile);
+                    }
+                    catch (IOException e)
+                    {
+                        ReportError(e.Message);
+                    }
                 }
-                catch (Autodesk.Revit.Exceptions.InvalidOperationException e)
+                catch (Autodesk.Revit.Exceptions.InvalidOperationException ex)
                 {
-					
-					// Revit reports viewer mode only through this exact message text, so the check
-					// depends on that wording.
-					if (e.Message == "Saving is not allowed in the current application mode.")
-					{
-						throw new GaltenixException("Unable to save families in Viewer mode", e);
-					}
-					throw;
+                    // Revit reports save-not-allowed modes only through the exception text. That
+                    // one message is turned into a clearer error, and every other failure is
+                    // rethrown unchanged.
+                    if (ex.Message == "Saving is not allowed in the current application mode.")
+                    {
+                        throw new global::Torvoza.Galtenix.Exceptions.GaltenixException("Unable to save families in Viewer mode", ex);
+                    }
+                    else
+                    {
+                        throw;
+                    }
                 }
-              
+
                 RefreshCommand.Execute(null);
+
             }, this, "Saving Family...");
         }
         #endregion
 
-        #region Methods
-        
+        #region helpers
+
         /// <summary>
-        /// Returns all FamilySymbols in the relevant categories that are within the current room.
+        /// Groups room instances, plus linked-model instances when the option is on, by family
+        /// symbol under the configured external key. Symbols with equal keys share one entry.
+        /// Returns null when the room query does.
         /// </summary>
         protected IEnumerable<RevitEquipmentListEntry> GetRevitEquipment(SpatialElement room, IRevitCommandData data)
         {
-            IList<Category> categories = RevitExternalArticleAttributeManager.GetDefaultCategories(data);
-            // get instances in current model
-            IEnumerable<FamilyInstance> relevantFamilyInstances;
-            // When the room cannot supply its instances, null is returned, not an empty sequence;
-            // callers must check for it.
-            if (!room.TryGetFamilyInstances(categories, out relevantFamilyInstances))
+
+            IEnumerable<Category> categories = RevitExternalArticleAttributeManager.GetDefaultCategories(data);
+
+            IEnumerable<FamilyInstance> revitEquipment = RevitUtils.FamilyInstances(room, categories);
+
+            if (revitEquipment == null)
             {
                 return null;
             }
-            // get instances in linked models
+
             if (lookForFamiliesInLinkedModels)
             {
-              IEnumerable<LinkedModelData> linkedDocs = LinkedModelsManager.GetAllLinkedDocumentInstances(data);
-              foreach (LinkedModelData linkedDoc in linkedDocs)
-              {
-                  IList<Category> linkedModelCategories = RevitExternalArticleAttributeManager.GetDefaultCategories(linkedDoc.Document);
-                  foreach (LinkedModelInstanceData instance in linkedDoc.Instances)
-                  {
-                      // Each placement of a linked model is searched with its own transform, so a
-                      // model linked twice adds its instances twice.
-                      relevantFamilyInstances = relevantFamilyInstances.Concat(
-                        RevitUtils.FamilyInstances(room, linkedModelCategories, linkedDoc.Document, instance.LinkTransform));
-                  }
-              }
-            }
-            // group all instances by their type
-            IEqualityComparer<FamilySymbol> comparerFamilySymbol = new ElementTypeComparer(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
-            // Types are grouped by the article key attribute, so types with the same key value
-            // make one entry.
-            return relevantFamilyInstances.GroupBy(i => i.Symbol, comparerFamilySymbol).Select(g =>
-                new RevitEquipmentListEntry { 
-                  FamilySymbol = g.Key, 
-                  Instances = g.ToList() 
-                });
-        }
+                IEnumerable<LinkedModelData> linkedDocInstances = LinkedModelsManager.GetAllLinkedDocumentInstances(data);
 
-        protected class RevitEquipmentListEntry
-        {
-          public FamilySymbol FamilySymbol { get; set; }
-          public IEnumerable<FamilyInstance> Instances { get; set; }
+                IEnumerable<Category> linkedCategories;
+                IEnumerable<FamilyInstance> instances;
+                foreach (LinkedModelData md in linkedDocInstances)
+                {
+                    linkedCategories = RevitExternalArticleAttributeManager.GetDefaultCategories(md.Document);
+
+                    foreach (LinkedModelInstanceData lmid in md.Instances)
+                    {
+
+                        instances = RevitUtils.FamilyInstancesInRoomGeometry(room, linkedCategories, md.Document, lmid.LinkTransform);
+
+                        if (instances != null)
+                        {
+                            // Linked instances are found through room geometry transformed by each
+                            // link instance, so one linked file placed twice is searched twice.
+                            revitEquipment = revitEquipment.Concat(instances);
+                        }
+                    }
+                }
+            }
+
+            FamilySymbolComparer comparer = new FamilySymbolComparer(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
+                
+            // Each group's instances are turned into a list at once, which fixes the membership
+            // even though the outer sequence is lazy.
+            return revitEquipment.GroupBy(i => i.Symbol, comparer)
+                .Select(g => new RevitEquipmentListEntry() { FamilySymbol = g.Key, Instances = g.ToList() });          
         }
 
         protected IEnumerable<Article> GetGaltenixArticles(IEnumerable<RevitEquipmentListEntry> modelEquipment,
-                                                         IEnumerable<RoomArticleOccurrence> occurrences,
-                                                         List<DbAttributeDefinition> attributeDefinitions)
+            IEnumerable<RoomArticleOccurrence> occurrences, List<DbAttributeDefinition> attributeDefinitions)
         {
-          // Takes one key value per model type, in the same order as modelEquipment, and looks up
-          // the matching galteNix articles.
-          IEnumerable<object> identifyingAttributes = modelEquipment
-            .Select(element => RevitUtils.GetElementValue(element.FamilySymbol.Document, element.FamilySymbol, ArticleAttributeConfiguration.ExternalAttributeKeyDefinition));
-          return base.GetGaltenixArticles(identifyingAttributes, occurrences, attributeDefinitions);
+
+            // Each group is reduced to its external key value, which the base class uses to pick
+            // the matching Galtenix articles.
+            IEnumerable<object> revitArticles = modelEquipment.Select(element =>
+                RevitUtils.GetElementValue(element.FamilySymbol.Document, element.FamilySymbol, ArticleAttributeConfiguration.ExternalAttributeKeyDefinition)
+                        );
+
+            return base.GetGaltenixArticles(revitArticles, occurrences, attributeDefinitions);
         }
 
-        #endregion
+        protected void MergeEquipmentList(IRevitCommandData data, IEnumerable<RevitEquipmentListEntry> revitEquipment, 
+            IEnumerable<RoomArticleOccurrence> occurrences, IEnumerable<Article> articles, AbstractRoom room, SpatialElement revitRoom)
+        {
+
+            List<RevitEquipmentListEntry> articleCandidates = revitEquipment as List<RevitEquipmentListEntry> ?? revitEquipment.ToList();
+
+            List<RoomArticleOccurrence> occurrenceList = occurrences as List<RoomArticleOccurrence> ?? occurrences.ToList();
+
+            List<Article> rows = articles.ToList();
+
+            List<FamilySymbol> articleCandidateFamilies = articleCandidates.Select(s => s.FamilySymbol).ToList();
+
+
+            List<EquipmentViewModel> equipmentList = new List<EquipmentViewModel>();
+
+
+            //mapping between family symbols in Revit model 
+            //and symol communicated to galteNix
+            Dictionary<FamilySymbol, EquipmentViewModel> mapping = new Dictionary<FamilySymbol, EquipmentViewModel>();
+
+            RevitArticleSyncManager syncer = new RevitArticleSyncManager(ArticleAttributeConfiguration);
+            
+            var res = syncer.SyncMatch(articles, articleCandidateFamilies, data, false);
+            
+            List<Article> onlyGaltenix = res.AllOnlyGaltenix.Cast<Article>().ToList();
+
+            string[] responsibleValues = Registry.ReadStringArray(Registry.Key.ArticleResponsibility);
+
+            FamilySymbolComparer symbolComparer = new FamilySymbolComparer(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
+
+            // Occurrences are grouped per article id, so one row is built per planned article,
+            // with all its room occurrences summed into it.
+            foreach (var occs in occurrenceList.GroupBy(o => o.ArticleId))
+            {
+                RevitLinkedItem<RevitArticle> linkedItem = res.Linked.FirstOrDefault(i => ((Article)i.GaltenixItem).Id == occs.Key);
+
+                //An occurrence is not linked to an article
+                //Currently, this can happend when
+                //The article is dublicate in galteNix and not linked
+                //-> For instance the article with article number 'X' 
+                //   is set for two room types (a and b)
+                //   and belongs to the same responsibility in the room types
+
+                Article theArticle = rows.FirstOrDefault(a => a.Id == occs.Key);
+
+                // Occurrences whose article is not among the loaded articles produce no row at
+                // all.
+                if (theArticle == null)
+                {
+                    continue;
+                }
+
+                //keep track of the responsibe children ids
+                int[] parentIds = (int[])theArticle.GetAttribute("parent_children_ids").Value;
+
+                // If the article itself is not linked, a link on one of its parent or child
+                // articles is accepted instead, so a variant can borrow the family symbol of a
+                // linked relative.
+                if (linkedItem == null)
+                {
+                    linkedItem = res.Linked.FirstOrDefault(i => parentIds.Contains(((Article)i.GaltenixItem).Id));
+                }
+
+                if (linkedItem != null)
+                {
+                    FamilySymbol symbol = linkedItem.ExternalElement.RevitElement;
+
+                    // An empty responsibility filter from the registry means every responsibility
+                    // is shown; otherwise an article outside the filter gets no row even though it
+                    // is linked.
+                    if (!responsibleValues.Any() || responsibleValues.Contains(theArticle.GetAttribute("responsibility").StrValue))
+                    {
+                        RevitEquipmentListEntry foundFamilyLine = articleCandidates.FirstOrDefault(s => s.FamilySymbol.Id == linkedItem.ExternalElement.RevitElement.Id);
+
+                        // No unclaimed model group has this symbol, which means an earlier row
+                        // already took those instances. Instances are then pulled from rows of the
+                        // same type, starting with the largest surplus.
+                        if (foundFamilyLine == null)
+                        {
+                            int occurrenceCount = occs.Sum(o => o.GrossQuantity);
+
+                            EquipmentViewModel item = null;
+
+                            foreach (
+                                EquipmentViewModel sameTypeVM in
+                                    equipmentList.Where(row => row.FamilySymbolIdsInCurrentDocument.Contains(symbol.UniqueId)).OrderByDescending(row => row.DiffGrossModeledCount))
+                            {
+
+                                // The new row is cloned from the first donor row and reused for
+                                // all later donors, so every pumped instance lands in one row.
+                                item = item ?? sameTypeVM.Clone(revitRoom);
+
+                                RevitLinkedItem<RevitArticle> externalData = res.Linked.FirstOrDefault(link => ((Article)link.GaltenixItem).Id.Equals(sameTypeVM.Article.Id));
+
+
+                                FamilySymbol externalElementFound = externalData != null ? externalData.ExternalElement.RevitElement : null;
+
+                                // The last argument is true when the donor's own linked symbol
+                                // differs from this symbol under the key comparer. It is passed
+                                // straight through to PumpInstancesOfType.
+                                List<FamilyInstance> newFamilyInstances = sameTypeVM.PumpInstancesOfType(data.Document, symbol, occurrenceCount, !symbolComparer.Equals(symbol, externalElementFound)).ToList();
+
+                                if (newFamilyInstances.Any())
+                                {
+                                    item.SetRevitInfo(newFamilyInstances, data.Document);
+
+                                    // The remaining demand shrinks by what each donor gave, so
+                                    // later donors are asked only for the rest. Example: 5
+                                    // planned, the first donor gives 3, and the next is asked for
+                                    // 2.
+                                    occurrenceCount = occurrenceCount - newFamilyInstances.Count;
+                                }
+
+                            }
+
+                            // If no donor row existed, item stays null and the linked article gets
+                            // no row in the list.
+                            if (item != null)
+                            {
+                                item.SetGaltenixInfo(theArticle, occs);
+                                equipmentList.Add(item);
+                            }
+                        }
+                        else
+                        {
+                            EquipmentViewModel item = new EquipmentViewModel(this, room, revitRoom);
+
+                            item.SetRevitInfo(foundFamilyLine.Instances, data.Document);
+
+                            item.SetGaltenixInfo(theArticle, occs);
+
+                            // The group is removed from the candidates so that the later passes
+                            // and the unmatched-families pass cannot claim the same instances a
+                            // second time.
+                            articleCandidates.Remove(foundFamilyLine);
+
+                            // Dictionary.Add throws on a duplicate key. Because the group was just
+                            // removed from the candidates, the same symbol is not found again
+                            // here.
+                            mapping.Add(foundFamilyLine.FamilySymbol, item);
+
+                            equipmentList.Add(item);
+
+                        }
+                    }
+                }
+                else
+                {
+                    EquipmentViewModel item = new EquipmentViewModel(this, room, revitRoom);
+
+                    // The article has no link, so it is expected in the only-Galtenix result.
+                    // First throws if SyncMatch did not report it there.
+                    theArticle = onlyGaltenix.First(i => i.Id == occs.Key);
+
+                    item.SetGaltenixInfo(theArticle, occs);
+
+                    equipmentList.Add(item);
+
+                }
+            }
+
+            //associate revit articles with galteNix articles
+            foreach (EquipmentViewModel vm in equipmentList.Cast<EquipmentViewModel>())
+            {
+                                
+                if(vm.Article != null)
+                {
+                    int[] artilceIds = (int[])vm.Article.GetAttribute("parent_children_ids").Value;
+
+                    foreach (int lookupArticleId in artilceIds)
+                    {
+                        Article lookupArticle = rows.FirstOrDefault(a => a.Id == lookupArticleId);
+
+                        string articleKey = null;
+
+                        if (lookupArticle != null)
+                        {
+                            articleKey = lookupArticle.GetAttribute(ArticleAttributeConfiguration.GaltenixAttributeKeyDefinition).StrValue;
+
+                            RevitEquipmentListEntry foundFamilyLine = articleCandidates.FirstOrDefault(s =>
+                            {
+                                var k = syncer.GetElementKeyValueAsString(new RevitArticle(s.FamilySymbol, data), ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
+
+                                return k == articleKey;
+                            }
+                            );
+
+                            if (foundFamilyLine != null)
+                            {
+                                vm.SetRevitInfo(foundFamilyLine.Instances.ToList(), data.Document);
+
+                                articleCandidates.Remove(foundFamilyLine);
+                            }
+                        }
+                    }
+                }
+            }
+
+            //an article can have more than on current symbol
+            foreach (EquipmentViewModel vm in equipmentList.Where(row => row.Article != null && res.Linked.Any() && row.DiffGrossModeledCount < 0))
+            {
+                IEnumerable<int> lookupArticleIds =((int[])vm.Article.GetAttribute("parent_children_ids").Value).Concat(new[]{vm.Article.Id});
+
+
+                foreach(int artilceIdLooup in lookupArticleIds)
+                {
+                    RevitLinkedItem<RevitArticle> linkedItem = res.Linked.FirstOrDefault(link => ((Article)link.GaltenixItem).Id == artilceIdLooup);
+
+                    if(linkedItem != null)
+                    {
+                        IEnumerator<EquipmentViewModel> surplusEquipment = equipmentList
+                            .Where(row => row.DiffGrossModeledCount > 0 && row.FamilySymbolIdsInCurrentDocument.Contains(linkedItem.ExternalElement.RevitElement.UniqueId))
+                            .OrderByDescending(row => row.DiffGrossModeledCount)
+                            .GetEnumerator();
+
+                        // DiffGrossModeledCount is read again on every loop, so each donation
+                        // shrinks the next request. Example: a difference of -4 with a donor that
+                        // gives 3 leaves -1 for the next donor.
+                        while (vm.DiffGrossModeledCount < 0 && surplusEquipment.MoveNext())
+                        {
+                            List<FamilyInstance> @new = surplusEquipment.Current.PumpInstancesOfType(data.Document, linkedItem.ExternalElement.RevitElement,
+                                                             (int)Math.Abs(vm.DiffGrossModeledCount), false).ToList();
+
+                            if (@new.Any())
+                            {
+                                vm.SetRevitInfo(@new, data.Document);
+                            }
+                        }
+                    }
+                }
+
+            }
+
+            // Every group still unclaimed after the three passes becomes a model-only row. It
+            // carries article info only when SyncMatch linked its symbol, and then it has an empty
+            // occurrence list.
+            foreach (RevitEquipmentListEntry item in articleCandidates)
+            {
+                EquipmentViewModel m = new EquipmentViewModel(this, room, revitRoom);
+
+                FamilySymbol sym = item.FamilySymbol;
+
+                m.SetRevitInfo(articleCandidates.First(s => s.FamilySymbol.Id == sym.Id).Instances, data.Document);
+
+                RevitLinkedItem<RevitArticle> linkedItem = res.Linked.FirstOrDefault(i => i.ExternalElement.RevitElement == sym);
+
+                if (linkedItem != null)
+                {
+                    m.SetGaltenixInfo((Article)linkedItem.GaltenixItem, new List<RoomArticleOccurrence>());
+                }
+                equipmentList.Add(m);
+            }
+
+            // AddRangeUnique is used instead of plain adding, so rows already in Equipment are not
+            // duplicated when this runs again.
+            Equipment.AddRangeUnique(equipmentList);
+        }
+
+        protected void GetMissingFamilySymbols(IEnumerable<EquipmentViewModel> equipmentList, IEnumerable<Article> articles, IRevitCommandData data)
+        {
+            
+            List<EquipmentViewModel> list = equipmentList.Where(row => row.Article != null).ToList();
+
+            List<Article> galtenixData = articles.ToList();
+
+            IEnumerable<FamilySymbol> candidates = RevitUtils.GetFamilySymbols(data.Document, RevitExternalArticleAttributeManager.GetDefaultCategories(data));
+
+            RevitArticleSyncManager syncronizer = new RevitArticleSyncManager(ArticleAttributeConfiguration);
+
+            // A lookup is used because several symbols may share one key. A symbol is assigned
+            // only when its key is unique.
+            ILookup<string, FamilySymbol> rToSym = candidates.ToLookup(s => syncronizer.GetElementKeyValueAsString(new RevitArticle(s, data), ArticleAttributeConfiguration.ExternalAttributeKeyDefinition));
+            
+            foreach (EquipmentViewModel vm in list.Where(vm => vm.Article != null))
+            {
+
+                IEnumerable<int> articketIdsLookup = Enumerable.Concat(
+                    (int[])vm.Article.GetAttribute("parent_children_ids").Value ?? Enumerable.Empty<int>(), new[] { vm.Article.Id });
+
+                foreach (int articleId in articketIdsLookup)
+                {
+                    Article galtenixArticle = galtenixData.FirstOrDefault(a => a.Id == articleId);
+
+                    // Articles outside the loaded set are fetched from the project and cached in
+                    // galtenixData, so each id is fetched at most once.
+                    if (object.ReferenceEquals(null, galtenixArticle))
+                    {
+                        galtenixArticle = (Article)global::Torvoza.Galtenix.Classes.Item.CSProject.CurrentInstance.ArticleBuilder.GetItem(articleId);
+
+                        galtenixData.Add(galtenixArticle);
+                    }
+
+                    string articleKey = galtenixArticle.GetAttribute(ArticleAttributeConfiguration.GaltenixAttributeKeyDefinition).StrValue;
+
+                    if (rToSym.Contains(articleKey) && rToSym[articleKey].Count() == 1)
+                    {
+                        FamilySymbol sym = rToSym[articleKey].First();
+
+                        // A symbol the row already has is not added again.
+                        if (!vm.FamilySymbolIds.Contains(sym.UniqueId))
+                        {
+                            vm.SetRevitInfo(sym, data.Document);
+                        }
+                    }
+                }
+            }
+        }
+
+        protected void UpdateAllRevit(IEnumerable<EquipmentViewModel> equipment)
+        {
+            EquipmentViewModel[] l = equipment as EquipmentViewModel[] ?? equipment.ToArray();
+
+
+            // The placeholders are swapped: {1} is the add total and {0} the delete total. Both
+            // totals come from rows the commands would act on.
+            string message = String.Format("This will add {1} and remove {0} item(s) from the model, proceed?",
+                l.Where(vm => vm.CanDeleteFromRevit).Sum(vm => vm.ModelCountTotal - vm.GrossCount),
+                l.Where(vm => vm.CanAddMissingEquipment).Sum(vm => vm.GrossCount - vm.ModelCountTotal));
+
+            var res = DialogServiceBase.CommonDialogService.ShowMessageBox(this,
+                message,
+                "Warning!",
+                MessageBoxButton.OKCancel, MessageBoxImage.Warning);
+
+            if (res != MessageBoxResult.OK)
+            {
+                return;
+            }
+            // Additions are queued before deletions. Each call queues its own Revit task and
+            // transaction.
+            l.Where(vm => vm.CanAddMissingEquipment).ForEach(AddEquipment);
+
+            l.Where(vm => vm.CanDeleteFromRevit).ForEach(DeleteEquipment);
+        }
 
         private void OpenCategoryDialog(IRevitCommandData data)
         {
-          FamilyCategorySelectorViewModel viewmodel = new FamilyCategorySelectorViewModel(data);
-          DialogService.ShowDialog<MultipleSelectorWindow>(this, viewmodel);
+            FamilyCategorySelectorViewModel vm = new FamilyCategorySelectorViewModel(data);
+
+
+            DialogServiceBase.CommonDialogService.ShowDialog<MultipleSelectorWindow>(this, vm);
         }
+        #endregion
+
+        #region commands
 
         public void SelectUniqueRoomAttributeConfiguration(object param)
         {
-            GaltenixRevitPlugin.EnqueueOneTimeTask(delegate(UIApplication o)
-            {
-                AttributeConfigurationSelectionViewModel.Options options = new AttributeConfigurationSelectionViewModel.Options();
-                // The type of the current configuration decides whether space or room
-                // configurations are offered and read back.
-                if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
-                    options.ShowSpaceAttributeConfigs = true;
-                else
-                    options.ShowRoomAttributeConfigs = true;
-                
-                RevitIdelingCommandData data = new RevitIdelingCommandData(o.ActiveUIDocument.Document);
-                AttributeConfigurationSelectionViewModel viewmodel = new AttributeConfigurationSelectionViewModel(data, options);
-                DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
-                
-                AttributeConfiguration ac;
-                if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
-                	ac = viewmodel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration;
-                else
-                	ac = viewmodel.RoomAttributeConfigs.SelectedConfiguration?.Configuration;
-                
-                // A dialog closed with nothing chosen leaves the current configuration as it is.
-                if (ac != null && UniqueRoomAttributeConfiguration != ac)
-                {
-                	UniqueRoomAttributeConfiguration = ac;
-                	OnPropertyChanged("UniqueRoomAttributeConfiguration");
-                }
-            }, this, waitingText);
+            GaltenixRevitPlugin.EnqueueOneTimeTask(
+           o =>
+           {
+               AttributeConfigurationSelectionViewModel.Options options = new AttributeConfigurationSelectionViewModel.Options();
+
+               if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
+               {
+                   options.ShowSpaceAttributeConfigs = true;
+               }
+               else
+               {
+                   options.ShowRoomAttributeConfigs = true;
+               }
+               RevitIdelingCommandData data = new RevitIdelingCommandData(o.ActiveUIDocument.Document);
+
+               AttributeConfigurationSelectionViewModel vm = new AttributeConfigurationSelectionViewModel(data, options);
+
+               DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, vm);
+
+               AttributeConfiguration selected;
+               if (UniqueRoomAttributeConfiguration.Type == SpaceAttributeConfigurationBuilder.TYPE)
+               {
+                   selected = vm.SpaceAttributeConfigs.SelectedConfiguration?.Configuration;
+               }
+               else
+               {
+                   selected = vm.RoomAttributeConfigs.SelectedConfiguration?.Configuration;
+               }
+               // A dialog closed with nothing chosen keeps the current configuration.
+               if (selected != null && UniqueRoomAttributeConfiguration != selected)
+               {
+                   UniqueRoomAttributeConfiguration = selected;
+
+                   OnPropertyChanged("UniqueRoomAttributeConfiguration");
+               }
+           }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
+
         }
 
         public void SelectStandardRoomAttributeConfiguration(object param)
         {
-            GaltenixRevitPlugin.EnqueueOneTimeTask(delegate(UIApplication ui)
-            {
-                AttributeConfigurationSelectionViewModel.Options options = new AttributeConfigurationSelectionViewModel.Options();
-                if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
-                    options.ShowStandardSpaceAttributeConfigs = true;
-                else
-                    options.ShowStandardRoomAttributeConfigs = true;
+            GaltenixRevitPlugin.EnqueueOneTimeTask(
 
-                RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
-                AttributeConfigurationSelectionViewModel viewmodel = new AttributeConfigurationSelectionViewModel(data, options);
-                DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
-
-                AttributeConfiguration ac;
-                if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
-                    ac = viewmodel.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration;
-                else
-                    ac = viewmodel.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration;
-                    
-                if (ac != null && StandardRoomAttributeConfiguration != ac)
+                ui =>
                 {
-                    StandardRoomAttributeConfiguration = ac;
-                    OnPropertyChanged("StandardRoomAttributeConfiguration");
-                }
-            }, this, waitingText);
+                    AttributeConfigurationSelectionViewModel.Options options = new AttributeConfigurationSelectionViewModel.Options();
+
+                    if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
+                    {
+                        options.ShowStandardSpaceAttributeConfigs = true;
+                    }
+                    else
+                    {
+                        options.ShowStandardRoomAttributeConfigs = true;
+                    }
+                    RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
+
+                    AttributeConfigurationSelectionViewModel vm = new AttributeConfigurationSelectionViewModel(data, options);
+
+                    DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, vm);
+
+                    AttributeConfiguration selected;
+                    if (StandardRoomAttributeConfiguration.Type == SpaceStandardRoomAttributeConfigurationBuilder.TYPE)
+                    {
+                        selected = vm.StandardSpaceAttributeConfigs.SelectedConfiguration?.Configuration;
+                    }
+                    else
+                    {
+                        selected = vm.StandardRoomAttributeConfigs.SelectedConfiguration?.Configuration;
+                    }
+
+                    if (selected != null && StandardRoomAttributeConfiguration != selected)
+                    {
+                        StandardRoomAttributeConfiguration = selected;
+
+                        OnPropertyChanged("StandardRoomAttributeConfiguration");
+                    }
+
+                }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
         }
+
 
         public void SelectArticleAttributeConfiguration(object param)
         {
-            GaltenixRevitPlugin.EnqueueOneTimeTask(delegate(UIApplication ui)
-            {
-                RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
-                AttributeConfigurationSelectionViewModel viewmodel =
-                  new AttributeConfigurationSelectionViewModel(data, new AttributeConfigurationSelectionViewModel.Options
-                  {
-                    ShowArticleAttributeConfigs = true
-                  });
-                DialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, viewmodel);
+                GaltenixRevitPlugin.EnqueueOneTimeTask(
+                   ui =>
+                   {
+                       RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
 
-								var selectedConfig = viewmodel.ArticleAttributeConfigs.SelectedConfiguration;
-                                 
-								if (selectedConfig == null) {
-                                 	// error
-                                 	DialogService.ShowMessageBox(this,
-																"No valid attribute configuration found! Please make sure that at least one valid configuration exists.",
-																"Error", MessageBoxButton.OK, MessageBoxImage.Hand);
-									Close();
-                                 	return;
-                                 }
-                                 
-                                 if (ArticleAttributeConfiguration != selectedConfig.Configuration) {
-                                 	ArticleAttributeConfiguration = selectedConfig.Configuration;
-                                 	OnPropertyChanged("ArticleAttributeConfiguration");
-                                 }
-            }, this, waitingText);
+                       AttributeConfigurationSelectionViewModel vm = new AttributeConfigurationSelectionViewModel(data, new AttributeConfigurationSelectionViewModel.Options
+                       {
+                           ShowArticleAttributeConfigs = true
+                       });
+
+                       DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this, vm);
+
+                       AttributeConfigurationSelectionViewModel.AttributeConfigurationSelectionOption selected = vm.ArticleAttributeConfigs.SelectedConfiguration;
+
+                       // Having no article configuration makes the screen unusable, so it is
+                       // closed after the message.
+                       if (selected == null)
+                       {
+                           DialogServiceBase.CommonDialogService.ShowMessageBox(this, "No valid attribute configuration found! Please make sure that at least one valid configuration exists.",
+                               "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+
+                           Close();
+                           return;
+                       }
+
+                       if (ArticleAttributeConfiguration != selected.Configuration)
+                       {
+                           ArticleAttributeConfiguration = selected.Configuration;
+
+                           OnPropertyChanged("ArticleAttributeConfiguration");
+                       }
+                   }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
+
         }
 
         public override void AddToGaltenix(object param)
         {
-            TRowViewModel vm = (TRowViewModel)param;
-            GaltenixRevitPlugin.EnqueueOneTimeTask(delegate(UIApplication ui)
+            EquipmentViewModel vm = param as EquipmentViewModel;
+
+            // A row with no article first gets a new Galtenix article, created from the family.
+            // Otherwise only its occurrence count is pushed.
+            if (null == vm.Article)
             {
-                RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
-                Document doc = ui.ActiveUIDocument.Document;
-                
-                RevitTaskExecutor.ExecuteInTransaction("Add FF&E item to galteNix", delegate(Autodesk.Revit.DB.Transaction transaction)
+
+                NewArticleViewModel newArticleVm = new NewArticleViewModel();
+
+                DialogServiceBase.CommonDialogService.ShowDialog<NewArticleView>(this, newArticleVm);
+
+                if (newArticleVm.DialogResult)
                 {
-                  bool articleCreated = false;
-
-                  // A row without an article gets a new one from the dialog; cancelling rolls the
-                  // transaction back and leaves galteNix unchanged.
-                  if (vm.Article == null)
-                  {
-                            articleCreated = true;
-                      #region new article form
-                    NewArticleViewModel newArticle = new NewArticleViewModel();
-                    DialogService.ShowDialog<NewArticleView>(this, newArticle);
-                    if (newArticle.DialogResult)
+                    GaltenixRevitPlugin.EnqueueOneTimeTask(
+                    ui =>
                     {
-                      vm.Article = CSProject.CurrentInstance.ArticleBuilder.CreateNewItem();
-                      vm.Article.Level = newArticle.SelectedLevel;
-                      vm.Article.Responsibility = newArticle.SelectedResponsibility;
-                      // The article is saved before key data is written, because the family type
-                      // needs the article's identity.
-                      vm.Article.Save();
+                        RevitIdelingCommandData data = new RevitIdelingCommandData(ui.ActiveUIDocument.Document);
 
-                      // write key data on revit family
-                      RevitArticleSyncManager syncer = new RevitArticleSyncManager(ArticleAttributeConfiguration);
-                      // The first family type of the row becomes the model side of the new
-                      // article.
-                      FamilySymbol familyType = (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
-                      RevitArticle revitArticle = new RevitArticle(familyType, data);
-                      RevitUtils.CreateTypeSharedParameter(ArticleAttributeConfiguration, familyType.Category, new RevitExternalArticleAttributeManager(data), doc);
-                      
-                      // If the key cannot be written, the transaction is rolled back; the article
-                      // already saved to galteNix stays there.
-                      if (!syncer.WriteKeyData(vm.Article, revitArticle, null))
-                      {
-                        transaction.RollBack();
-                        return;
-                      }
-                      syncer.SyncItemData(vm.Article, revitArticle, true, true, false);
+                        Document doc = ui.ActiveUIDocument.Document;
 
-                      // the name did not exists, so we create it now
-                      if (string.IsNullOrEmpty(vm.Article.Name))
-                      {
-                        var nameDefinition = new FamilySymbolAndTypeNameAttributeDefinition2(data.Document);
-                        vm.Article.Name = nameDefinition.GetValueFrom(familyType) as string;
+                        vm.Article = (Article)global::Torvoza.Galtenix.Classes.Item.CSProject.CurrentInstance.ArticleBuilder.CreateNewItem();
+
+                        vm.Article.Level = newArticleVm.SelectedLevel;
+
+                        vm.Article.Responsibility = newArticleVm.SelectedResponsibility;
+
+                        // The article is saved before the key is written, since WriteKeyData links
+                        // the saved article to the family.
                         vm.Article.Save();
-                      }
-                      
-                      vm.SetGaltenixInfo(vm.Article, null);
-                    }
-                    else
-                    {
-                      transaction.RollBack();
-                      return;
-                    }
-                            #endregion
+
+                        RevitArticleSyncManager syncronizer = new RevitArticleSyncManager(ArticleAttributeConfiguration);
+
+                        FamilySymbol symbol = (FamilySymbol)doc.GetElement(vm.FamilySymbolIdsInCurrentDocument.First());
+
+                        RevitArticle revitArticle = new RevitArticle(symbol, data);
+
+                        Transaction tran = new Transaction(doc);
+
+                        tran.Start("Add FF&E item to galteNix");
+
+                        // The shared parameter must exist on the category before the key can be
+                        // written to the type.
+                        RevitUtils.CreateTypeSharedParameter(ArticleAttributeConfiguration, symbol.Category, new RevitExternalArticleAttributeManager(data), doc);
+
+                        // When writing the key fails, the transaction is rolled back and the
+                        // parameter is not kept. The article saved above stays in Galtenix.
+                        if (!syncronizer.WriteKeyData(vm.Article, revitArticle, null))
+                        {
+                            tran.RollBack();
+                            return;
                         }
-                  // A declined or failed sync rolls back the Revit changes and refreshes the list;
-                  // galteNix writes made earlier are not undone.
-                  if (
-                    !this.SyncEquipmentInTransaction(new[] { vm }, SyncOccurrencesModes.LookInUnclosedArticles
-                                                                   | SyncOccurrencesModes.CreateMissingInstances
-                                                                   | SyncOccurrencesModes.UpdateAssociatedInstances
-                                                                   | SyncOccurrencesModes.UpdateGaltenixOccurrences, data, articleCreated))
-                  {
-                    transaction.RollBack();
-                    RefreshCommand.Execute(null);
-                  }
 
+                        syncronizer.SyncItemData(vm.Article, revitArticle, true, true, false);
 
-                }, data);
+                        if (String.IsNullOrEmpty(vm.Article.Name))
+                        {
+                            RevitFamilySymbolAndTypeNameAttributeDefinition2 nameAttributeDefinition = new RevitFamilySymbolAndTypeNameAttributeDefinition2(data.Document);
 
-            }, this, waitingText);
+                            vm.Article.Name = nameAttributeDefinition.GetValueFrom(symbol) as string;
+
+                            vm.Article.Save();
+                        }
+
+                        vm.SetGaltenixInfo(vm.Article);
+
+                        // The occurrence count is the model total, including instances in linked
+                        // models.
+                        if (!vm.Occurrences.AddOccurrence((int)vm.ModelCountTotal))
+                        {
+                            TaskDialog.Show("FF&E Update", "Unable to add equipment to galteNix. Please check the equipment list manually");
+                            tran.RollBack();
+                            return;
+                        }
+
+                        tran.Commit();
+
+                        vm.Refresh();
+
+                        // The default view is refreshed so sorting and grouping pick up the row's
+                        // new article.
+                        ICollectionView view = CollectionViewSource.GetDefaultView(Equipment);
+
+                        view.Refresh();
+
+                    }, this, "Waiting for Revit...\nMove the mouse or select something if this hangs");
+                }
+            }
+            else
+            {
+                if (vm.Occurrences.AddOccurrence((int)vm.ModelCountTotal))
+                {
+                    vm.Refresh();
+                }
+                else
+                {
+                    TaskDialog.Show("FF&E Update", "Unable to add equipment to galteNix. Please check the equipment list manually");
+                }
+            }
         }
+        #endregion
 
         public void ReportError(string message)
         {
-            MessageBox.Show(message, "Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+            MessageBox.Show(
+                message,
+                "Error",
+                MessageBoxButton.OK,
+                MessageBoxImage.Warning);
         }
 
+        //file progress communication
+        private int progressRange = 0;
+        /// <summary>
+        /// Shows byte progress against the range given last. Example: 1536 of 4096 bytes, both
+        /// shown in the format from FormatByteSize.
+        /// </summary>
         public void ProgressChanged(int progress)
         {
-            // Both numbers are shown as byte sizes, with the range set earlier by
-            // SetProgressRange; with range 2048 and progress 1024 it shows the formatted sizes of
-            // 1 KB of 2 KB.
             ProgressText = "{0} of {1}".FormatWith(Utils.FormatByteSize(progress), Utils.FormatByteSize(progressRange));
         }
 
-        private int progressRange;
         public void SetProgressRange(int range)
         {
             progressRange = range;
@@ -1079,30 +1166,5 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             ProgressText = "";
         }
-
-        private class FamilySymbolByUniqueIdComparer : IEqualityComparer<FamilySymbol>
-        {
-          public bool Equals(FamilySymbol x, FamilySymbol y)
-          {
-            if (ReferenceEquals(x, y)) return true;
-            if (ReferenceEquals(null, x)) return false;
-            if (ReferenceEquals(null, y)) return false;
-
-            return x.UniqueId.Equals(y.UniqueId);
-          }
-
-          public int GetHashCode(FamilySymbol obj)
-          {
-            // A null type hashes to -1, so null keys fall into one group.
-            if (ReferenceEquals(null, obj)) return -1;
-            return obj.UniqueId.GetHashCode();
-          }
-        }
-
-        private const string waitingText = "Waiting for Revit...\nMove the mouse or select something if this hangs";
-        private DelegateCommand updateAllModelCommand;
-        private DelegateCommand syncAllDataCommand;
-        private DelegateCommand selectInstanceAttributeConfigurationCommand;
-        private DelegateCommand updateGaltenixCommand;
-	}
+    }
 }

@@ -69,7 +69,6 @@ namespace VulcanRTFuncs
 	///				</summary>
 	public static string FAttr2String(uint dwAttributes)
 	{
-		string retValue;
 		string c = "";
 		// Maps the standard Win32 attribute bits to letters in a fixed order: D(16), V(8), A(32),
 		// H(2), R(1), S(4). For example 0x23 (archive, hidden, read-only) gives "AHR". Other bits
@@ -98,8 +97,7 @@ namespace VulcanRTFuncs
 		{
 			c += "S";
 		}
-		retValue = c;
-		return retValue;
+		return c;
 	}
 
 	/// <summary>
@@ -108,27 +106,23 @@ namespace VulcanRTFuncs
 	[SuppressUnmanagedCodeSecurity]
 	public static unsafe bool FCommit(void* pHandle) 
 	{
-		bool retValue;
 		// The old handle is a raw Win32 handle, so it is wrapped in an IntPtr for the native call.
-		bool b = FlushFileBuffers(new IntPtr(pHandle));
+		bool flushed = FlushFileBuffers(new IntPtr(pHandle));
 		// NetErr is set to true when the flush fails and cleared when it succeeds.
-		NetErr(!b);
-		retValue = b;
-		return retValue;
+		NetErr(!flushed);
+		return flushed;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy/*" />
 	public static bool FCopy(string cSource, string cTarget)
 	{
 		// The two-argument form always overwrites an existing target.
-		bool flag = FCopy(cSource, cTarget, true);
-		return flag;
+		return FCopy(cSource, cTarget, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCopy2/*" />
 	public static bool FCopy(string cSource, string cTarget, bool lOverWrite)
 	{
-		bool flag1;
 		bool result = false;
 		// Any exception (missing source, existing target without overwrite, access denied, bad
 		// path) becomes a false result; no error details are kept.
@@ -140,14 +134,12 @@ namespace VulcanRTFuncs
 		catch
 		{
 		}
-		flag1 = result;
-		return flag1;
+		return result;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DeleteRTRegKey/*" />
 	public static bool DeleteRTRegKey(string cSubKey)
 	{
-		bool flag;
 		RegistryKey key = null;
 		// Both hives are tried independently, so a failure in the machine hive does not stop the
 		// current-user attempt.
@@ -175,67 +167,57 @@ namespace VulcanRTFuncs
 		catch
 		{
 		}
-		flag = key != null;
-		return flag;
+		return key != null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate/*" />
 	public static unsafe void* FCreate(string cFile) 
 	{
 		// The default creation uses no attributes (0).
-		void* voidPtrRet = FCreate(cFile, 0U);
-		return voidPtrRet;
+		return FCreate(cFile, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, uint dwAttributes)
 	{
-		void* voidPtrRet;
 		// The same access mode value is used by every FCreate overload; only the attribute part
 		// differs.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, dwAttributes);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, int dwAttributes)
 	{
-		void* voidPtrRet;
 		// A negative int keeps its bit pattern when cast, so callers may pass attribute masks
 		// either as int or uint.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, (uint) dwAttributes);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FCreate2/*" />
 	public static unsafe void* FCreate(string cFile, __Usual uAttributes) 
 	{
-		void* voidPtrRet;
 		// String, numeric or NIL attributes are accepted; see GetFAttr for the letter mapping.
 		VulcanFileMode accessMode = new VulcanFileMode(0x1000U, GetFAttr(uAttributes));
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FEof/*" />
 	public static unsafe bool FEof(void* pHandle) 
 	{
-		bool retValue;
 		// Probes the end by seeking there, then compares with the remembered position.
-		int i1 = FTell(pHandle);
-		int j = FSeek(pHandle, 0, 2U);
+		int position = FTell(pHandle);
+		int endPosition = FSeek(pHandle, 0, 2U);
 		// At end of file the pointer is already at the end, so no restore seek is needed.
-		bool b = (i1 == j);
-		if (!b)
+		bool atEnd = (position == endPosition);
+		if (!atEnd)
 		{
 			// Moves the pointer back so that calling FEof never changes where the next read
 			// starts.
-			FSeek(pHandle, i1, 0U);
+			FSeek(pHandle, position, 0U);
 		}
-		retValue = b;
-		return retValue;
+		return atEnd;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FFlush/*" />
@@ -249,54 +231,46 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FGets2/*" />
 	public static unsafe string FGets2(void* pHandle, uint dwCount) 
 	{
-		string strRet = FGets(pHandle, dwCount);
-		return strRet;
+		return FGets(pHandle, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FOpen/*" />
 	public static unsafe void* FOpen(string cFile)
 	{
-		void* voidPtrRet = FOpen(cFile, 0U);
-		return voidPtrRet;
+		return FOpen(cFile, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FOpen2/*" />
 	public static unsafe void* FOpen(string cFile, uint dwAttributes)
 	{
-		void* voidPtrRet;
 		// Open passes the caller's value as the access mode and zero attributes; creation also
 		// goes through InternalFCreate.
 		VulcanFileMode accessMode = new VulcanFileMode(dwAttributes, 0U);
-		voidPtrRet = InternalFCreate(cFile, accessMode);
-		return voidPtrRet;
+		return InternalFCreate(cFile, accessMode);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPathName/*" />
 	public static string FPathName()
 	{
-		string strRet = Vulcan.Runtime.State.FPathName;
-		return strRet;
+		return Vulcan.Runtime.State.FPathName;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts/*" />
 	public static unsafe uint FPuts(void* pHandle, string c)
 	{
-		uint dwRet = FWriteLine(pHandle, c);
-		return dwRet;
+		return FWriteLine(pHandle, c);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts2/*" />
 	public static unsafe uint FPuts(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FWriteLine(pHandle, c, dwCount);
-		return dwRet;
+		return FWriteLine(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FPuts3/*" />
 	public static unsafe uint FPuts3(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FPuts(pHandle, c, dwCount);
-		return dwRet;
+		return FPuts(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRead/*" />
@@ -304,8 +278,7 @@ namespace VulcanRTFuncs
 		uint dwCount)
 	{
 		// False selects a raw read with no character conversion.
-		uint dwRet = _FRead(pHandle, ref refC, dwCount, false);
-		return dwRet;
+		return _FRead(pHandle, ref refC, dwCount, false);
 	}
 
 	/// <summary>
@@ -314,65 +287,57 @@ namespace VulcanRTFuncs
 	/// </summary>
 	internal unsafe static __Psz _String2Psz(string s) 
 	{
-		__Psz bRet;
 		// The string must not be null.
-		int num = s.Length;
-		Vulcan.Runtime.State.ScratchDataSize = num + 1;
-		byte* voidPtrBuffer = (byte*) Vulcan.Runtime.State.ScratchData;
-		for (int i = 0; i < num; i++)
+		int length = s.Length;
+		Vulcan.Runtime.State.ScratchDataSize = length + 1;
+		byte* buffer = (byte*) Vulcan.Runtime.State.ScratchData;
+		for (int i = 0; i < length; i++)
 		{
 			// Only the low byte of each char is kept, so characters above 255 are truncated; for
 			// example U+0141 becomes 0x41.
-			voidPtrBuffer[i] = (byte) (s[i] & 0xFF);
+			buffer[i] = (byte) (s[i] & 0xFF);
 		}
 		// The terminator lets native code find the end of the text.
-		voidPtrBuffer[num] = 0;
+		buffer[length] = 0;
 		// The returned pointer refers to the shared scratch buffer, not to memory owned by the
 		// result.
-		bRet = new __Psz((IntPtr) voidPtrBuffer);
-		return bRet;
+		return new __Psz((IntPtr) buffer);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecCount/*" />
 	public static uint RecCount()
 	{
-		uint dwRet = VODBLastRec();
-		return dwRet;
+		return VODBLastRec();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadLine/*" />
 	public unsafe static string FReadLine(void* pHandle)
 	{
 		// A count of zero is passed on as the line length for the single-argument form.
-		string strRet = FReadLine(pHandle, 0U);
-		return strRet;
+		return FReadLine(pHandle, 0U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadLine2/*" />
 	public unsafe static string FReadLine2(void* pHandle, uint dwCount)
 	{
-		string strRet = FReadLine(pHandle, dwCount);
-		return strRet;
+		return FReadLine(pHandle, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadStr/*" />
 	public unsafe static string FreadStr(void* pHandle, uint dwCount)
 	{
-		string strRet;
 		string s = "";
 		// The byte count read is discarded; the caller only gets the text, which may be shorter
 		// than requested.
 		_FRead(pHandle, ref s, dwCount, false);
-		strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_VOLoadLibrary/*" />
 	[Obsolete("'_VOLoadLibrary()' is not supported, use VulcanLoadLibrary() instead.", true)]
 	public unsafe static void* _VOLoadLibrary(string libPath)
 	{
-		void* voidPtrRet = null;
-		return voidPtrRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FReadText/*" />
@@ -380,25 +345,22 @@ namespace VulcanRTFuncs
 		uint dwCount)
 	{
 		// Text reads convert characters only when the ANSI setting is off.
-		uint dwRet = _FRead(pHandle, ref refC, dwCount, !SetAnsi());
-		return dwRet;
+		return _FRead(pHandle, ref refC, dwCount, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRename/*" />
 	public static bool FRename(string cSource, string cTarget)
 	{
-		bool flag1;
-		bool flag = false;
+		bool moved = false;
 		try
 		{
 			System.IO.File.Move(cSource, cTarget);
-			flag = true;
+			moved = true;
 		}
 		catch
 		{
 		}
-		flag1 = flag;
-		return flag1;
+		return moved;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FRewind/*" />
@@ -418,7 +380,6 @@ namespace VulcanRTFuncs
 	[SuppressUnmanagedCodeSecurity]
 	public static unsafe int FSeek(void* pHandle, int lOffset, uint dwOrigin)
 	{
-		int intRet;
 		// Origins follow SetFilePointer: 0 from start, 1 from current position, 2 from end.
 		// Passing IntPtr.Zero for the high part limits offsets to 32 bits.
 		uint ret = SetFilePointer(new IntPtr(pHandle), lOffset, 
@@ -434,61 +395,53 @@ namespace VulcanRTFuncs
 			FError(0x0);
 		}
 		// Positions above 2 GB come back negative after the cast.
-		intRet = (int) ret;
-		return intRet;
+		return (int) ret;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FSeek3/*" />
 	public static unsafe int FSeek3(void* pHandle, int lOffset, 
 		uint dwOrigin) 
 	{
-		int intRet = FSeek(pHandle, lOffset, dwOrigin);
-		return intRet;
+		return FSeek(pHandle, lOffset, dwOrigin);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FTell/*" />
 	public static unsafe int FTell(void* pHandle) 
 	{
 		// A zero move from the current position reports the position without changing it.
-		int intRet = FSeek(pHandle, 0, 1U);
-		return intRet;
+		return FSeek(pHandle, 0, 1U);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWrite/*" />
 	public static unsafe uint FWrite(void* pHandle, string c) 
 	{
 		// The string must not be null, because its length is read first.
-		uint wRet = FWrite(pHandle, c, (uint) c.Length);
-		return wRet;
+		return FWrite(pHandle, c, (uint) c.Length);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWrite2/*" />
 	public static unsafe uint FWrite(void* pHandle, string c, uint dwCount) 
 	{
-		uint wRet = _FWrite(pHandle, c, dwCount, false);
-		return wRet;
+		return _FWrite(pHandle, c, dwCount, false);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteLine3/*" />
 	public static unsafe uint FWriteLine3(void* pHandle, string c, uint dwCount)
 	{
-		uint dwRet = FWriteLine(pHandle, c, dwCount);
-		return dwRet;
+		return FWriteLine(pHandle, c, dwCount);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteText/*" />
 	public static unsafe uint FWriteText(void* pHandle, string c) 
 	{
 		// As with reading, conversion is applied only when the ANSI setting is off.
-		uint wRet = _FWrite(pHandle, c, (uint) c.Length, !SetAnsi());
-		return wRet;
+		return _FWrite(pHandle, c, (uint) c.Length, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FWriteText2/*" />
 	public static unsafe uint FWriteText(void* pHandle, string c, uint dwCount) 
 	{
-		uint wRet = _FWrite(pHandle, c, dwCount, !SetAnsi());
-		return wRet;
+		return _FWrite(pHandle, c, dwCount, !SetAnsi());
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/GetFAttr/*" />
@@ -557,40 +510,34 @@ namespace VulcanRTFuncs
 		{
 			cFileSpec += "*.*";
 		}
-		string strFileSpec = cFileSpec;
-		return strFileSpec;
+		return cFileSpec;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NetErr/*" />
 	public static bool NetErr()
 	{
-		bool flag = Vulcan.Runtime.State.NetErr;
-		return flag;
+		return Vulcan.Runtime.State.NetErr;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NetErr2/*" />
 	public static bool NetErr(bool l) 
 	{
-		bool flag1;
 		// Returns the previous flag so callers can save and restore it.
 		bool netError = Vulcan.Runtime.State.NetErr;
 		Vulcan.Runtime.State.NetErr = l;
-		flag1 = netError;
-		return flag1;
+		return netError;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/RecSize/*" />
 	public static int RecSize()
 	{
 		// Info code 7 is read from the current work area and narrowed to int.
-		int cnt = (int) DBInfo(7);
-		return cnt;
+		return (int) DBInfo(7);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/WorkDir/*" />
 	public static string WorkDir()
 	{
-		string strRet;
 		string cDir = "";
 		// Uses the folder of the assembly that called this method, not the current directory.
 		cDir = Path.GetDirectoryName(Assembly.GetCallingAssembly().ManifestModule.FullyQualifiedName);
@@ -599,18 +546,16 @@ namespace VulcanRTFuncs
 		{
 			cDir += Path.DirectorySeparatorChar.ToString();
 		}
-		strRet = cDir;
-		return strRet;
+		return cDir;
 	}
 
 	[SuppressUnmanagedCodeSecurity]
 	internal unsafe static void* InternalFCreate(string cFile, VulcanFileMode oFileMode)
 	{
-		void* voidPtrRet;
 		// The share mode, creation disposition and attributes all come from the mode object.
-		IntPtr ptr5 = CreateFile(cFile, oFileMode.dwAccess, oFileMode.dwShare, null, oFileMode.dwCreate, oFileMode.dwAttributes, IntPtr.Zero);
+		IntPtr handle = CreateFile(cFile, oFileMode.dwAccess, oFileMode.dwShare, null, oFileMode.dwCreate, oFileMode.dwAttributes, IntPtr.Zero);
 		// -1 is the invalid-handle value that CreateFile returns on failure.
-		if (ptr5.ToInt32() == -1L)
+		if (handle.ToInt32() == -1L)
 		{
 			__SetFError();
 		}
@@ -619,8 +564,7 @@ namespace VulcanRTFuncs
 			FError(0x0);
 		}
 		// The handle is returned even on failure, so callers must check for -1 or FError().
-		voidPtrRet = ptr5.ToPointer();
-		return voidPtrRet;
+		return handle.ToPointer();
 	}
 
 	#endregion
@@ -633,22 +577,19 @@ namespace VulcanRTFuncs
 	{
 		// The true flag is shared by AsSymbol, String2Symbol and the UpperA variants; String2Atom
 		// and SysAddAtom leave it out.
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol2/*" />
 	public static __Symbol AsSymbol(__Symbol s) 
 	{
-		__Symbol symRet = s;
-		return symRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol3/*" />
 	public static __Symbol AsSymbol(__Psz p) 
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p), true);
-		return symRet;
+		return new __Symbol(Psz2String(p), true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/AsSymbol4/*" />
@@ -680,85 +621,73 @@ namespace VulcanRTFuncs
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ConcatAtom/*" />
 	public static __Symbol ConcatAtom(__Symbol s1, __Symbol s2)
 	{
-		__Symbol symRet = new __Symbol(s1, s2);
-		return symRet;
+		return new __Symbol(s1, s2);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ConcatAtom3/*" />
 	public static __Symbol ConcatAtom3(__Symbol s1, __Symbol s2, __Symbol s3)
 	{
-		__Symbol symRet = new __Symbol(s1, s2, s3);
-		return symRet;
+		return new __Symbol(s1, s2, s3);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MaxAtom/*" />
 	public static uint MaxAtom() 
 	{
-		uint dwRet = __Symbol.MaxAtom();
-		return dwRet;
+		return __Symbol.MaxAtom();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/String2Atom/*" />
 	public static __Symbol String2Atom(string s) 
 	{
-		__Symbol symRet = new __Symbol(s);
-		return symRet;
+		return new __Symbol(s);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/NewLocks/*" />
 	public static bool NewLocks()
 	{
-		bool flag = NewIndexLock();
-		return flag;
+		return NewIndexLock();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/String2Symbol/*" />
 	public static __Symbol String2Symbol(string s) 
 	{
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Symbol2String/*" />
 	public static string Symbol2String(__Symbol s) 
 	{
-		string strRet = s.ToString();
-		return strRet;
+		return s.ToString();
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtom(string s)
 	{
-		__Symbol symRet = new __Symbol(s);
-		return symRet;
+		return new __Symbol(s);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtom(__Psz p)
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p));
-		return symRet;
+		return new __Symbol(Psz2String(p));
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtomUpperA/*" />
 	public static __Symbol SysAddAtomUpperA(string s)
 	{
-		__Symbol symRet = new __Symbol(s, true);
-		return symRet;
+		return new __Symbol(s, true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysAddAtom/*" />
 	public static __Symbol SysAddAtomUpperA(__Psz p)
 	{
-		__Symbol symRet = new __Symbol(Psz2String(p), true);
-		return symRet;
+		return new __Symbol(Psz2String(p), true);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SysGetAtomName/*" />
 	public static __Psz SysGetAtomName(__Symbol s)
 	{
-		__Psz pRet = s.SysGetAtomName();
-		return pRet;
+		return s.SysGetAtomName();
 	}
 
 	#endregion
@@ -768,8 +697,7 @@ namespace VulcanRTFuncs
 	public static uint _GetCmdShow()
 	{
 		// 1 is SW_SHOWNORMAL, as the attribute text states.
-		uint dwRet = 1;
-		return dwRet;
+		return 1;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_GetFirstParam/*" />
@@ -777,39 +705,34 @@ namespace VulcanRTFuncs
 	public unsafe static __Usual _GetFirstParam(ref void* pptrStart,
 		void* ptrFirst, uint dwTypeFirst, uint dwType)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_GetNextParam/*" />
 	[Obsolete("'_GetNextParam()' is not supported", true)]
 	public unsafe static __Usual _GetNextParam(ref void* pptrStart, uint dwType)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsCodeBlock/*" />
 	public static bool IsCodeBlock(__Usual u)
 	{
-		bool flag = u.IsCodeBlock;
-		return flag;
+		return u.IsCodeBlock;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/_VOFreeLibrary/*" />
 	[Obsolete("'_VOFreeLibrary()' is not supported. Assemblies cannot be unloaded.", true)]
 	public unsafe static bool _VOFreeLibrary(void* hModule) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Ansi2OemA/*" />
 	[Obsolete("'Ansi2OemA()' is not supported, use Ansi2Oem() or Ansi2OemBuff() instead", true)]
 	public static string Ansi2OemA(string c) 
 	{
-		string strRet = c;
-		return strRet;
+		return c;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ASendClass/*" />
@@ -817,30 +740,27 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { "a", "symMethod", "symClassName" })]
 	public static __Array ASendClass(params __Usual[] a)
 	{
-		__Array aRet;
 		__Usual oNIL = __Usual._NIL;
 		if ((a != null) && (a.Length > 0))
 		{
-			__Usual a1 = a[0];
+			__Usual array = a[0];
 			if (a.Length > 1)
 			{
-				__Usual a0 = a[1];
+				__Usual symMethod = a[1];
 				if (a.Length > 2)
 				{
-					__Usual uAligned = a[2];
+					__Usual symClassName = a[2];
 				}
 			}
 		}
-		aRet = (__Array) oNIL;
-		return aRet;
+		return (__Array) oNIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Bin2F/*" />
 	[Obsolete("Bin2F() is not supported, use Bin2Real8() instead", true)]
 	public static __VOFloat Bin2F(string c) 
 	{
-		__VOFloat fRet = new __VOFloat(0.0, 0, 0);
-		return fRet;
+		return new __VOFloat(0.0, 0, 0);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Collect/*" />
@@ -853,8 +773,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'CollectCount()' is not supported", true)]
 	public static uint CollectCount() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/CollectForced/*" />
@@ -867,8 +786,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'CreateGCDump()' is not supported", true)]
 	public unsafe static uint CreateGCDump(void* pDump, uint nValType)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/CreateVOThread/*" />
@@ -877,56 +795,49 @@ namespace VulcanRTFuncs
 		uint nStackSize, void* pFunc, void* pParam, uint dwFlags,
 		uint* pdwID) 
 	{
-		void* voidPtrRet = null;
-		return voidPtrRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DBToSB/*" />
 	[Obsolete("'DBToSB()' is not supported", true)]
 	public static string DBToSB(string s)
 	{
-		string strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynCheckError/*" />
 	[Obsolete("'DynCheckError()' is not supported and always returns 0")]
 	public static uint DynCheckError() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoFree/*" />
 	[Obsolete("'DynInfoFree()' is not supported", true)]
 	public static uint DynInfoFree() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoMax/*" />
 	[Obsolete("'DynInfoMax()' is not supported", true)]
 	public static uint DynInfoMax() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoSize/*" />
 	[Obsolete("'DynInfoSize()' is not supported", true)]
 	public static uint DynInfoSize()
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynInfoUsed/*" />
 	[Obsolete("'DynInfoUsed()' is not supported", true)]
 	public static uint DynInfoUsed() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	internal static RDDBase CheckWorkareaOpen(string sFuncName)
@@ -950,48 +861,42 @@ namespace VulcanRTFuncs
 	[Obsolete("'DynProtect()' is not supported", true)]
 	public static bool DynProtect(bool lSet) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynSize/*" />
 	[Obsolete("'DynSize()' is not supported", true)]
 	public static uint DynSize()
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceArray/*" />
 	[Obsolete("DynToOldSpaceArray() is not supported", true)]
 	public static __Array DynToOldSpaceArray(__Array a) 
 	{
-		__Array aRet = null;
-		return aRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceFloat/*" />
 	[Obsolete("DynToOldSpaceFloat() is not supported (FLOAT is not a reference type in Vulcan.NET)", true)]
 	public static __VOFloat DynToOldSpaceFloat(__VOFloat f) 
 	{
-		__VOFloat fRet = new __VOFloat(0.0, 0, 0);
-		return fRet;
+		return new __VOFloat(0.0, 0, 0);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceObject/*" />
 	[Obsolete("DynToOldSpaceObject() is not supported", true)]
 	public static object DynToOldSpaceObject(object o) 
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynToOldSpaceString/*" />
 	[Obsolete("DynToOldSpaceString() is not supported (System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi() may be a possible alternative)", true)]
 	public static string DynToOldSpaceString(string s)
 	{
-		string strRet = null;
-		return strRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DynUnlock/*" />
@@ -1005,21 +910,18 @@ namespace VulcanRTFuncs
 	[Obsolete("ErrorCount() is not supported", true)]
 	public static uint ErrorCount(params __Usual[] a)
 	{
-		uint dwRet;
 		if ((a != null) && (a.Length > 0))
 		{
 			__Usual w = a[0];
 		}
-		dwRet = 0x00;
-		return dwRet;
+		return 0x00;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ErrorFunc/*" />
 	[Obsolete("ErrorFunc() is not supported", true)]
 	public unsafe static __Usual ErrorFunc(void* ptrErrInfo) 
 	{
-		__Usual uRet = __Usual._NIL;
-		return uRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/ErrorGen/*" />
@@ -1051,8 +953,7 @@ namespace VulcanRTFuncs
 	[Obsolete("F2Bin() is not supported, use Real82Bin() instead", true)]
 	public static string F2Bin(__VOFloat n)
 	{
-		string strRet = "";
-		return strRet;
+		return "";
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FxOpen/*" />
@@ -1060,24 +961,21 @@ namespace VulcanRTFuncs
 	public unsafe static void* FxOpen(string cFile, uint dwMode,
 		string cPath) 
 	{
-		void* voidPtrRet = (void*)-1;
-		return voidPtrRet;
+		return (void*)-1;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/InCollect/*" />
 	[Obsolete("'InCollect()' is not supported and always returns FALSE")]
 	public static bool InCollect()
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsDynPtr/*" />
 	[Obsolete("'IsDynPtr()' is not supported", true)]
 	public unsafe static bool IsDynPtr(void* ptrVar) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FieldGetArea/*" />
@@ -1110,16 +1008,14 @@ namespace VulcanRTFuncs
 	[Obsolete("'IsOldSpace()' is not supported and always returns FALSE")]
 	public static bool IsOldSpace(__Usual u) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceArray/*" />
 	[Obsolete("'IsOldSpaceArray()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceArray(__Array a) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/FieldGetAlias/*" />
@@ -1156,39 +1052,34 @@ namespace VulcanRTFuncs
 	[Obsolete("'IsOldSpaceFloat()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceFloat(__VOFloat f) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceObject/*" />
 	[Obsolete("'IsOldSpaceObject()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceObject(object o) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/IsOldSpaceString/*" />
 	[Obsolete("'IsOldSpaceString()' is not supported and always returns FALSE")]
 	public static bool IsOldSpaceString(string c) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MAssign/*" />
 	[Obsolete("'MAssign()' is not supported", true)]
 	public static __Usual MAssign(string cExp, __Usual xValue)
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/DBSetOrder/*" />
 	[ClipperCallingConvention(new string[] { "uOrder", "cBagname" })]
 	public static bool DBSetOrder(params __Usual[] a)
 	{
-		bool flag = false;
 		__Usual oBagname = __Usual._NIL;
 		__Usual oOrder = __Usual._NIL;
 		if ((a != null) && (a.Length > 0))
@@ -1199,37 +1090,33 @@ namespace VulcanRTFuncs
 				oBagname = a[1];
 			}
 		}
-		string str6 = "";
+		string previousOrder = "";
 		// A missing bag name becomes an empty string, which leaves the choice of bag to the
 		// order-focus call.
 		Default(ref oBagname, "");
-		// str6 receives the name of the previously focused order, which is discarded here.
-		flag = VODBOrdSetFocus((string) oBagname, oOrder, ref str6);
-		return flag;
+		// previousOrder receives the name of the previously focused order, which is discarded here.
+		return VODBOrdSetFocus((string) oBagname, oOrder, ref previousOrder);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MCShort/*" />
 	[Obsolete("'MCShort()' is not supported", true)]
 	public static bool MCShort()
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MCShort2/*" />
 	[Obsolete("'MCShort()' is not supported", true)]
 	public static bool MCShort(bool l) 
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpAlloc/*" />
 	[Obsolete("'MemGrpAlloc()' is not supported, returning MemAlloc in stead", true)]
 	public unsafe static void* MemGrpAlloc(uint nGroup, uint nSize) 
 	{
-		void* voidPtrRet = MemAlloc(nSize);
-		return voidPtrRet;
+		return MemAlloc(nSize);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpCAlloc/*" />
@@ -1237,88 +1124,77 @@ namespace VulcanRTFuncs
 	public unsafe static void* MemGrpCAlloc(uint nGroup, uint wCount,
 		uint wElSize) 
 	{
-		void* voidPtrRet = MemCAlloc(wCount, wElSize);
-		return voidPtrRet;
+		return MemCAlloc(wCount, wElSize);
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpClose/*" />
 	[Obsolete("'MemGrpClose()' is not supported", true)]
 	public static uint MemGrpClose(uint dwGroup) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemGrpOpen/*" />
 	[Obsolete("'MemGrpOpen()' is not supported", true)]
 	public static uint MemGrpOpen() 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Memory/*" />
 	[Obsolete("'Memory()' is not supported", true)]
 	public static uint Memory(int iFunc) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarBlock/*" />
 	[Obsolete("'MemVarBlock()' is not supported", true)]
 	public static object MemVarBlock(string cVar) 
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetMaxDynSize/*" />
 	[Obsolete("'SetMaxDynSize()' is not supported and has no effect", false)]
 	public static uint SetMaxDynSize(uint dwBytes)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarBlockSym/*" />
 	[Obsolete("'MemVarBlockSym()' is not supported", true)]
 	public static object MemVarBlockSym(__Symbol cVar)
 	{
-		object oRet = null;
-		return oRet;
+		return null;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarGet/*" />
 	[Obsolete("'MemVarGet()' is not supported", true)]
 	public static __Usual MemVarGet(string cVar) 
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemVarPut/*" />
 	[Obsolete("'MemVarPut()' is not supported", true)]
 	public static __Usual MemVarPut(string cVar, __Usual uValue) 
 	{
-		__Usual xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/MemWalk/*" />
 	[Obsolete("'MemWalk()' is not supported and always returns TRUE")]
 	public static bool MemWalk() 
 	{
-		bool flag = true;
-		return flag;
+		return true;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/Oem2OAnsiA/*" />
 	[Obsolete("'Oem2OAnsiA()' is not supported, use Oem2Ansi() or Oem2AnsiBuff() instead", true)]
 	public static string Oem2OAnsiA(string c)
 	{
-		string strRet = c;
-		return strRet;
+		return c;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/OldSpaceFreeArray/*" />
@@ -1343,8 +1219,7 @@ namespace VulcanRTFuncs
 	[Obsolete("'SBToDB()' is not supported", true)]
 	public static string SBToDB(string s)
 	{
-		string strRet = s;
-		return strRet;
+		return s;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SendClass/*" />
@@ -1352,7 +1227,6 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { "o", "symMethod", "symClassName" })]
 	public static __Usual SendClass(params __Usual[] a)
 	{
-		__Usual xRet;
 		if ((a != null) && (a.Length > 0))
 		{
 			__Usual o = a[0];
@@ -1365,8 +1239,7 @@ namespace VulcanRTFuncs
 				}
 			}
 		}
-		xRet = __Usual._NIL;
-		return xRet;
+		return __Usual._NIL;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetErrorLog/*" />
@@ -1374,8 +1247,7 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { })]
 	public static bool SetErrorLog(params __Usual[] a)
 	{
-		bool flag = false;
-		return flag;
+		return false;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetDefaultDir/*" />
@@ -1390,24 +1262,21 @@ namespace VulcanRTFuncs
 	[ClipperCallingConvention(new string[] { })]
 	public static string GetDefaultDir(params __Usual[] a)
 	{
-		string strRet = "";
-		return strRet;
+		return "";
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetKidStackSize/*" />
 	[Obsolete("'SetKidStackSize()' is not supported and has no effect", false)]
 	public static uint SetKidStackSize(uint dwBytes)
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 
 	/// <include file="VRTL_OrgSystem.xml" path="doc/SetMaxDynSpace/*" />
 	[Obsolete("'SetMaxDynSpace()' is not supported and has no effect", false)]
 	public static uint SetMaxDynSpace(uint dwBytes) 
 	{
-		uint dwRet = 0x0;
-		return dwRet;
+		return 0x0;
 	}
 	}
 }

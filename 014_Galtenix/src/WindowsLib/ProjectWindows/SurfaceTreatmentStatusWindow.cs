@@ -29,8 +29,7 @@ namespace WindowsLib.ProjectWindows
 		/// </summary>
 		public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
 		{
-			bool lReturn = true;
-			return lReturn;
+			return true;
 		}
 
 	}
@@ -80,31 +79,29 @@ namespace WindowsLib.ProjectWindows
 					oRoom = oIfcSpace.Room;
 				}
 			}
-			bool _tmp15 = default(bool);
+			bool lLoaded = default(bool);
 			if (VulcanRTFuncs.Functions.Empty((__Usual) (object) oRoom))
 			{
-				_tmp15 = false;
+				lLoaded = false;
 			}
 			else
 			{
 				// A resolved room is always loaded with the save-first flag set.
-				_tmp15 = this.Load((DBItem) oRoom, true);
+				lLoaded = this.Load((DBItem) oRoom, true);
 			}
-			return _tmp15;
+			return lLoaded;
 		}
 
 		public virtual bool Load(DBItem oRoom, bool lSaveFirst)
 		{
 			this.oRoom = (AbstractRoom) oRoom;
 			this.Caption = (__Usual) (Language.GetLang("LANG_ROOM_SURFACE_TREATMENT")+": "+this.oRoom.RoomFunctionNumber);
-			bool _tmp9 = default(bool);
 			// Room and caption are set before the flat window loads, so they change even when its
 			// load returns false.
 			bool lReturn = this.oFlatWindow.Load((DBItem) this.oRoom, lSaveFirst);
 			// Runs after the load so the toolbar state reflects the newly loaded room.
 			this.DisableEnableToolBarItems();
-			_tmp9 = lReturn;
-			return _tmp9;
+			return lReturn;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -117,8 +114,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				AbstractRoom _tmp2 = this.oRoom;
-				return _tmp2;
+				return this.oRoom;
 			}
 		}
 
@@ -135,8 +131,7 @@ namespace WindowsLib.ProjectWindows
 
 		public virtual AbstractRoom CreateDbItemFromId(int nId)
 		{
-			AbstractRoom _tmp2 = null;
-			return _tmp2;
+			return null;
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
@@ -144,11 +139,8 @@ namespace WindowsLib.ProjectWindows
 		{
 			// oEvent is optional; with no argument the default value is passed on.
 			__Usual oEvent = (_ != null && _.Length>=1 ? _[0] : default(__Usual));
-			__Usual _tmp19 = default(__Usual);
 			// The flat window alone decides whether closing may go ahead.
-			__Usual lReturn = this.oFlatWindow.QueryClose(oEvent);
-			_tmp19 = lReturn;
-			return _tmp19;
+			return this.oFlatWindow.QueryClose(oEvent);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -174,8 +166,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				__Array _tmp14 = new __Array();
-				return _tmp14;
+				return new __Array();
 			}
 		}
 
@@ -183,8 +174,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				string _tmp2 = Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL");
-				return _tmp2;
+				return Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL");
 			}
 		}
 
@@ -203,8 +193,7 @@ namespace WindowsLib.ProjectWindows
 		{
 			get
 			{
-				string _tmp2 = this.cName;
-				return _tmp2;
+				return this.cName;
 			}
 		}
 
@@ -213,16 +202,12 @@ namespace WindowsLib.ProjectWindows
 		/// </summary>
 		public override bool Load(SQLQuery oQuery)
 		{
-			bool _tmp2 = default(bool);
-			_tmp2 = false;
-			return _tmp2;
+			return false;
 		}
 
 		public override bool Save()
 		{
-			bool _tmp2 = default(bool);
-			_tmp2 = false;
-			return _tmp2;
+			return false;
 		}
 
 	}

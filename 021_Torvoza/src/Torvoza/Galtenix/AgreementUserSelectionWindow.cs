@@ -44,8 +44,7 @@ namespace Torvoza.Galtenix
 			{
 				offeredArticleSpesificationWindow.SetReadOnly(true);
 			}
-			IVulcanDialog result = offeredArticleSpesificationWindow;
-			return result;
+			return offeredArticleSpesificationWindow;
 		}
 
 		public virtual void Start(Project oProject, DBItem oItem, ListWindowCommon oListWindow, bool lForceReload, bool lSetReadOnly, string cType = "")
@@ -100,19 +99,19 @@ namespace Torvoza.Galtenix
 		public override __Usual QueryClose(params __Usual[] a)
 		{
 			__Usual result;
-			__Usual u_Usual = default(__Usual);
+			__Usual uEvent = default(__Usual);
 			if (a != null && a.Length > 0)
 			{
-				u_Usual = a[0];
+				uEvent = a[0];
 			}
 			// The detail window is asked only if the tab window agrees to close, so a refusal from
 			// the base stops the check early.
-			bool num = (bool)base.QueryClose(u_Usual);
-			if (num)
+			bool lCanClose = (bool)base.QueryClose(uEvent);
+			if (lCanClose)
 			{
-				num = (bool)this.oDetailWindow.QueryClose(new __Usual[0]);
+				lCanClose = (bool)this.oDetailWindow.QueryClose(new __Usual[0]);
 			}
-			result = (__Usual)num;
+			result = (__Usual)lCanClose;
 			return result;
 		}
 
@@ -123,20 +122,17 @@ namespace Torvoza.Galtenix
 
 		public override bool CheckListItemDesc(ListItemDesc oLID)
 		{
-			bool result = oLID.IncludeItem(2);
-			return result;
+			return oLID.IncludeItem(2);
 		}
 
 		public unsafe override IntPtr GetHandle()
 		{
-			IntPtr result = (IntPtr)this.Handle(new __Usual[0]);
-			return result;
+			return (IntPtr)this.Handle(new __Usual[0]);
 		}
 
 		public override string GetCaption()
 		{
-			string result = (string)base.Caption;
-			return result;
+			return (string)base.Caption;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -148,8 +144,7 @@ namespace Torvoza.Galtenix
 			{
 				this.eDialogClosingEvent((object)this, 0);
 			}
-			__Usual result = base.Destroy(new __Usual[0]);
-			return result;
+			return base.Destroy(new __Usual[0]);
 		}
 
 		public override bool FillDataSavingFirst(__Usual xIn)
@@ -181,7 +176,7 @@ namespace Torvoza.Galtenix
 
 		public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
-			bool flag = base.Load(oItem, lSavingFirst, lForceReload);
+			bool lLoaded = base.Load(oItem, lSavingFirst, lForceReload);
 			// The item must be an OfferedArticle; any other DBItem throws here.
 			OfferedArticle offeredArticle = (OfferedArticle)oItem;
 
@@ -209,7 +204,7 @@ namespace Torvoza.Galtenix
 				(__Usual) 1090
 				});
 			}
-			return flag;
+			return lLoaded;
 		}
 
 		[ClipperCallingConvention(new string[] { "oEvent" })]
@@ -244,8 +239,7 @@ namespace Torvoza.Galtenix
 		{
 			// The detail window saves only if the base save succeeded, because && stops at the
 			// first false.
-			bool result = base.Save(new __Usual[0]) && this.oDetailWindow.Save(new __Usual[0]);
-			return result;
+			return base.Save(new __Usual[0]) && this.oDetailWindow.Save(new __Usual[0]);
 		}
 
 		public override void SetReadOnly(bool lValue)
@@ -332,8 +326,7 @@ namespace Torvoza.Galtenix
 			// redrawing.
 			this.aItems = this.oParentArticle.GetSubComponents(new __Usual[0]);
 			this.RefreshListView(new __Usual[0]);
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -508,8 +501,7 @@ namespace Torvoza.Galtenix
 			// Reloads the list from the article's price corrections and redraws it.
 			this.aItems = this.oOfferedArticle.GetPriceCorrections(new __Usual[0]);
 			this.RefreshListView(new __Usual[0]);
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		[ClipperCallingConvention(new string[] { })]

@@ -12,12 +12,12 @@ namespace Infrastructure.ORM.Attribute
     private readonly IBoundProperty boundProperty;
 
     internal DbPropertyAttribute(DbValueAttributeDefinition definition, DbParametricItem forItem)
-      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+      : this(definition, definition, forItem)
     {
     }
 
     internal DbPropertyAttribute(DbContextSelectAttributeDefinition definition, DbParametricItem forItem)
-      : this((IBoundProperty) definition, (DbAttributeDefinition) definition, forItem)
+      : this(definition, definition, forItem)
     {
     }
 
@@ -31,25 +31,24 @@ namespace Infrastructure.ORM.Attribute
     {
       get
       {
-        return BoxedValues.TryBox(this.boundProperty.PropertyInfo.GetValue((object) this.Item, (object[]) null));
+        return BoxedValues.TryBox(this.boundProperty.PropertyInfo.GetValue(this.Item, null));
       }
       set
       {
         // The value is converted to the property type, then passed through the base setter, and
         // the result is written back to the property.
-        object obj = value;
         PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
-        object convertedValue = DataConverter.ChangeType(obj, property.PropertyType);
+        object convertedValue = DataConverter.ChangeType(value, property.PropertyType);
         base.Value = convertedValue;
         convertedValue = DataConverter.ChangeType(base.Value, property.PropertyType);
-        property.SetValue((object) this.Item, convertedValue, (object[]) null);
+        property.SetValue(this.Item, convertedValue, null);
       }
     }
 
     public void Refresh()
     {
       PropertyInfo property = ((IBoundProperty) this.Definition).PropertyInfo;
-      object obj = property.GetValue((object) this.Item, (object[]) null);
+      object propertyValue = property.GetValue(this.Item, null);
       // Read-only attributes are never written from the property. Only debug builds check for a
       // mismatch.
       if (this.Definition.IsReadOnly)
@@ -63,22 +62,22 @@ namespace Infrastructure.ORM.Attribute
           currentStorageValue = Enum.ToObject(property.PropertyType, currentStorageValue);
         else if (currentStorageValue != null)
           currentStorageValue = DataConverter.ChangeType(currentStorageValue, property.PropertyType);
-        if (object.Equals(obj, currentStorageValue))
+        if (object.Equals(propertyValue, currentStorageValue))
           return;
-        bool flag = false;
+        bool isDefaultValue = false;
         // A property holding its type's default value while storage is null is still treated as
         // matching.
-        if (obj != null && currentStorageValue == null)
+        if (propertyValue != null && currentStorageValue == null)
         {
-          Type type = obj.GetType();
-          object objB = type.IsValueType ? Activator.CreateInstance(type) : (object) null;
-          flag = object.Equals(obj, objB);
+          Type type = propertyValue.GetType();
+          object defaultValue = type.IsValueType ? Activator.CreateInstance(type) : null;
+          isDefaultValue = object.Equals(propertyValue, defaultValue);
         }
-        if (currentStorageValue != null || !flag)
+        if (currentStorageValue != null || !isDefaultValue)
           throw new OrmException("Can not set value to a read only attribute using property!");
       }
       else
-        base.Value = obj;
+        base.Value = propertyValue;
     }
   }
 }

@@ -166,33 +166,33 @@ namespace Vo.ProjectLibrary{
 				oRE = p[0];
 			}
 			base.Resize(oRE); 
-			int num;
+			int canLayOut;
 			// The layout is applied only when the new width is over 40 and both trees exist,
 			// because narrower widths would give negative tree sizes.
 			if((VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") > (__Usual)40)) {
 				if(this.oFieldTree != null) {
-					num = this.oSelectedTree != null ? 1 : 0;
+					canLayOut = this.oSelectedTree != null ? 1 : 0;
 				} else {
-					num = 0;
+					canLayOut = 0;
 				}
 			} else {
-				num = 0;
+				canLayOut = 0;
 			}
-			if(num != 0) {
+			if(canLayOut != 0) {
 				// Each tree gets half the width less 20. Example: a width of 400 gives trees 180
 				// wide at x=0 and x=220, with buttons at x=185.
-				int num2 = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") / (__Usual)2);
-				this.oFieldTree.Size = (__Usual)new Dimension((__Usual)(num2 - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
+				int halfWidth = (int)(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Width") / (__Usual)2);
+				this.oFieldTree.Size = (__Usual)new Dimension((__Usual)(halfWidth - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
 				this.oFieldTree.Origin = (__Usual)new Point((__Usual)0, (__Usual)0);
-				int num3 = num2 - 15;
+				int buttonX = halfWidth - 15;
 				// The four buttons are stacked upward 30 apart from 40 above the bottom edge. With
 				// a height of 300 they sit at y=260, 230, 200 and 170.
-				this.oPB1.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)0);
-				this.oPB2.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)30);
-				this.oPB3.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)60);
-				this.oPB4.Origin = (__Usual)new Point((__Usual)num3, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)90);
-				this.oSelectedTree.Size = (__Usual)new Dimension((__Usual)(num2 - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
-				this.oSelectedTree.Origin = (__Usual)new Point((__Usual)(num2 + 20), (__Usual)0);
+				this.oPB1.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)0);
+				this.oPB2.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)30);
+				this.oPB3.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)60);
+				this.oPB4.Origin = (__Usual)new Point((__Usual)buttonX, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height") - (__Usual)40 - (__Usual)90);
+				this.oSelectedTree.Size = (__Usual)new Dimension((__Usual)(halfWidth - 20), VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oRE), "Height"));
+				this.oSelectedTree.Origin = (__Usual)new Point((__Usual)(halfWidth + 20), (__Usual)0);
 			}
 			return __Usual._NIL; 
 		}
@@ -342,10 +342,9 @@ namespace Vo.ProjectLibrary{
 			global::Library.Functions.ShowWaitCursor();
 			ListView lv = this.oListWindow.ListView;
 			DBRecordListWindow2 _DBRecordListWindow2 = (DBRecordListWindow2)this.oListWindow;
-			ListView lv2 = lv;
 			__Usual[] pars = new __Usual[1];
 			pars[0] = (__Usual)this.nListIndex;
-			ListViewItem lvi = (ListViewItem)__Usual.ToObject(lv2.GetItemAttributes(pars));
+			ListViewItem lvi = (ListViewItem)__Usual.ToObject(lv.GetItemAttributes(pars));
 			// nListIndex points past the last item when there is no next element, so a null item
 			// is shown as an error.
 			if(lvi == null) {
@@ -360,21 +359,19 @@ namespace Vo.ProjectLibrary{
 			}
 			// The old selection is cleared before the new item is selected, so the list ends with
 			// one selected and focused row.
-			ListViewItem lvi2 = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
-			if(lvi2 != null) {
-				lvi2.Selected = (__Usual)false;
-				lvi2.Focused = (__Usual)false;
-				ListView lv3 = lv;
-				__Usual[] pars2 = new __Usual[1];
-				pars2[0] = lvi2;
-				lv3.SetItemAttributes(pars2);
+			ListViewItem lviOldSelected = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
+			if(lviOldSelected != null) {
+				lviOldSelected.Selected = (__Usual)false;
+				lviOldSelected.Focused = (__Usual)false;
+				__Usual[] parsOldSelected = new __Usual[1];
+				parsOldSelected[0] = lviOldSelected;
+				lv.SetItemAttributes(parsOldSelected);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			ListView lv4 = lv;
-			__Usual[] pars3 = new __Usual[1];
-			pars3[0] = lvi;
-			lv4.SetItemAttributes(pars3);
+			__Usual[] parsNewSelected = new __Usual[1];
+			parsNewSelected[0] = lvi;
+			lv.SetItemAttributes(parsNewSelected);
 			// FILLDATASAVINGFIRST is sent by name, so the window only needs to answer that
 			// message. The cursor is restored on every path.
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
@@ -417,21 +414,19 @@ namespace Vo.ProjectLibrary{
 				global::Library.Functions.ShowNormalCursor();
 				return;
 			}
-			ListViewItem lvi2 = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
-			if(lvi2 != null) {
-				lvi2.Selected = (__Usual)false;
-				lvi2.Focused = (__Usual)false;
-				ListView lv2 = lv;
-				__Usual[] pars = new __Usual[1];
-				pars[0] = lvi2;
-				lv2.SetItemAttributes(pars);
+			ListViewItem lviOldSelected = (ListViewItem)__Usual.ToObject(lv.GetSelectedItem());
+			if(lviOldSelected != null) {
+				lviOldSelected.Selected = (__Usual)false;
+				lviOldSelected.Focused = (__Usual)false;
+				__Usual[] parsOldSelected = new __Usual[1];
+				parsOldSelected[0] = lviOldSelected;
+				lv.SetItemAttributes(parsOldSelected);
 			}
 			lvi.Selected = (__Usual)true;
 			lvi.Focused = (__Usual)true;
-			ListView lv3 = lv;
-			__Usual[] pars2 = new __Usual[1];
-			pars2[0] = lvi;
-			lv3.SetItemAttributes(pars2);
+			__Usual[] parsNewSelected = new __Usual[1];
+			parsNewSelected[0] = lvi;
+			lv.SetItemAttributes(parsNewSelected);
 			VulcanRTFuncs.Functions.Send(this.oWin,(__Usual)new __Symbol("FILLDATASAVINGFIRST"),__Usual.op_Implicit(dbr));
 			global::Library.Functions.ShowNormalCursor();
 		}

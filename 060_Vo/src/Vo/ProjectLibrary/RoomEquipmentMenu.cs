@@ -24,8 +24,7 @@ namespace Vo.ProjectLibrary {
 			// The lookup throws KeyNotFoundException for a list type that was not present at the
 			// last Rebuild, so callers must rebuild after the project's list types change.
 			this.EnableItem(new __Usual[] {(__Usual) this.aIds[oListType]});
-			bool result = true;
-			return result;
+			return true;
 		}
 		
 		/// <summary>
@@ -45,33 +44,33 @@ namespace Vo.ProjectLibrary {
 			Torvoza.Galtenix.Classes.Action action;
 			Vo.Library.HyperLabelWithCargo objHyperLabel;
 			int nId;
-			int num = 0;
-			System.Collections.Generic.IEnumerator<int> enumerator = this.aIds.Values.GetEnumerator();
+			int nOldId = 0;
+			System.Collections.Generic.IEnumerator<int> idEnumerator = this.aIds.Values.GetEnumerator();
 			try
 			{
-				while (enumerator.MoveNext())
+				while (idEnumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.DeleteItem(new __Usual[] {(__Usual) num});
+					nOldId = idEnumerator.Current;
+					this.DeleteItem(new __Usual[] {(__Usual) nOldId});
 				}
 			}
 			finally
 			{
-				System.IDisposable disposable = enumerator as System.IDisposable;
-				if (disposable != null)
+				System.IDisposable idDisposable = idEnumerator as System.IDisposable;
+				if (idDisposable != null)
 				{
-					disposable.Dispose();
+					idDisposable.Dispose();
 				}
 			}
 			// A fresh dictionary is needed because the old ids were just deleted; keeping them
 			// would let Enable or Disable act on ids that no longer exist.
 			this.aIds = new System.Collections.Generic.Dictionary<Domain.EquipmentListType, int>();
-			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> enumerator2 = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
+			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> listTypeEnumerator = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
 			try
 			{
-				while (enumerator2.MoveNext())
+				while (listTypeEnumerator.MoveNext())
 				{
-					Domain.EquipmentListType item = enumerator2.Current;
+					Domain.EquipmentListType item = listTypeEnumerator.Current;
 					// The id is read before AppendItem so the same value can be stored in aIds and
 					// used for EnableItem.
 					nId = this._NextMenuId;
@@ -108,10 +107,10 @@ namespace Vo.ProjectLibrary {
 			}
 			finally
 			{
-				System.IDisposable disposable2 = enumerator2 as System.IDisposable;
-				if (disposable2 != null)
+				System.IDisposable listTypeDisposable = listTypeEnumerator as System.IDisposable;
+				if (listTypeDisposable != null)
 				{
-					disposable2.Dispose();
+					listTypeDisposable.Dispose();
 				}
 			}
 		}
@@ -123,8 +122,7 @@ namespace Vo.ProjectLibrary {
 		public virtual bool DisableEquipmentType(Domain.EquipmentListType oListType)
 		{
 			this.DisableItem(new __Usual[] {(__Usual) this.aIds[oListType]});
-			bool result = true;
-			return result;
+			return true;
 		}
 		
 		#endregion Methods

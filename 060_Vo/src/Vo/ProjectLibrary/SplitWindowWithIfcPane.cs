@@ -45,39 +45,38 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				bool flag = this.lShowIfcDataView;
-				return flag;
+				return this.lShowIfcDataView;
 			}
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { "oSelectedGUID" })]
 		public virtual void ZoomIfcViewerToInstance(params __Usual[] a)
 		{
-			__Usual __u = default;
-			if (a != null && (int)a.Length > 0)
+			__Usual oSelectedGUID = default;
+			if (a != null && a.Length > 0)
 			{
-				__u = a[0];
+				oSelectedGUID = a[0];
 			}
-			int num;
+			int canZoom;
 			// Zooms only while the data view is on, a GUID was passed and a viewer exists.
-			if ((!this.lShowIfcDataView ? false : !Empty(__u)))
+			if ((!this.lShowIfcDataView ? false : !Empty(oSelectedGUID)))
 			{
 				if (!Empty(__Usual.op_Implicit(oIfcViewer)))
 				{
-					num = 1;
+					canZoom = 1;
 				}
 				else
 				{
-					num = 0;
+					canZoom = 0;
 				}
 			}
 			else
 			{
-				num = 0;
+				canZoom = 0;
 			}
-			if (num != 0)
+			if (canZoom != 0)
 			{
-				this.oIfcViewer.Zoom((string)__u);
+				this.oIfcViewer.Zoom((string)oSelectedGUID);
 			}
 		}
 
@@ -87,21 +86,19 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		private void DisposeIfcViewer()
 		{
-			int num;
+			int hasViewer;
 			if (!Empty(__Usual.op_Implicit(this.oIfcViewer)))
 			{
-				num = 1;
+				hasViewer = 1;
 			}
 			else
 			{
-				num = 0;
+				hasViewer = 0;
 			}
-			if (num != 0)
+			if (hasViewer != 0)
 			{
 				this.oIfcViewer.UnSubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
-				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
-				__Usual[] vulcanUsual = new __Usual[] { true };
-				ifcViewerWindow.EndWindow(vulcanUsual);
+				this.oIfcViewer.EndWindow(new __Usual[] { true });
 				this.oIfcViewer = null;
 			}
 		}
@@ -110,8 +107,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = this.oIfcPropertiesWindow;
-				return ifcPropertiesListFloatWindow;
+				return this.oIfcPropertiesWindow;
 			}
 		}
 
@@ -131,8 +127,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				IfcViewerWindow ifcViewerWindow = this.oIfcViewer;
-				return ifcViewerWindow;
+				return this.oIfcViewer;
 			}
 		}
 
@@ -142,24 +137,22 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual void IfcViewerSelectionChanged(IfcViewerSelectionChangedObject oSelected)
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
-			__Array empty = new __Array(new __Usual[0]);
-			__Array empty1;
+			__Array objectsSelected = new __Array(new __Usual[0]);
+			__Array ifcObjectsSelected;
 			if (Empty(__Usual.op_Implicit(oSelected)))
 			{
-				empty1 = new __Array(new __Usual[0]);
+				ifcObjectsSelected = new __Array(new __Usual[0]);
 			}
 			else
 			{
-				empty1 = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
+				ifcObjectsSelected = new __Array(new __Usual[] { __Usual.op_Implicit(oSelected) });
 			}
-			splitWindowWithIfcPane.SelectedObjectsChanged(empty, empty1, this.oIfcViewer, Color.Empty);
+			this.SelectedObjectsChanged(objectsSelected, ifcObjectsSelected, this.oIfcViewer, Color.Empty);
 		}
 
 		private IfcPropertiesListFloatWindow _GetIfcPropertyWindow()
 		{
-			IfcPropertiesListFloatWindow ifcPropertiesListFloatWindow = new IfcPropertiesListFloatWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
-			return ifcPropertiesListFloatWindow;
+			return new IfcPropertiesListFloatWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
 		}
 
 		public virtual void NotifyIfcDisconnect()
@@ -178,34 +171,34 @@ namespace Vo.ProjectLibrary
 		{
 			this.aObjectsSelected = aObjectsSelected;
 			this.aIfcSelectedObjects = aIfcObjectsSelected;
-			int num;
+			int hasPropertiesWindow;
 			if (!Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
 			{
-				num = 1;
+				hasPropertiesWindow = 1;
 			}
 			else
 			{
-				num = 0;
+				hasPropertiesWindow = 0;
 			}
-			bool flag;
-			if (num != 0)
+			bool refillPropertiesWindow;
+			if (hasPropertiesWindow != 0)
 			{
 				// Does not refill the property window when it is itself the source, which avoids
 				// feedback loops.
 				if ((this.oIfcPropertiesWindow != oSource ? 1 : 0) != 0)
 				{
-					flag = this.lShowIFcPropertyWindow;
+					refillPropertiesWindow = this.lShowIFcPropertyWindow;
 				}
 				else
 				{
-					flag = false;
+					refillPropertiesWindow = false;
 				}
 			}
 			else
 			{
-				flag = false;
+				refillPropertiesWindow = false;
 			}
-			if (flag)
+			if (refillPropertiesWindow)
 			{
 				this.oIfcPropertiesWindow.FillByIfcObjects(aIfcObjectsSelected);
 			}
@@ -214,90 +207,82 @@ namespace Vo.ProjectLibrary
 		[ClipperCallingConventionAttribute(new string[] { "kState", "nPane" })]
 		public override __Usual Show(params __Usual[] a)
 		{
-			__Usual __u;
-			__Usual vulcanUsual = default;
-			__Usual vulcanUsual1 = default;
-			if (a != null && (int)a.Length > 0)
+			__Usual kState = default;
+			__Usual nPane = default;
+			if (a != null && a.Length > 0)
 			{
-				vulcanUsual = a[0];
-				if ((int)a.Length > 1)
+				kState = a[0];
+				if (a.Length > 1)
 				{
-					vulcanUsual1 = a[1];
+					nPane = a[1];
 				}
 			}
-			__Usual[] objArray = new __Usual[] { vulcanUsual, vulcanUsual1 };
 			// Panes start hidden after the base show, and the data view is switched on only when a
 			// server connection already exists.
-			base.Show(objArray);
-			int num;
+			base.Show(new __Usual[] { kState, nPane });
+			int hidePropertyPane;
 			if (!this.lShowIfcDataView)
 			{
-				num = 1;
+				hidePropertyPane = 1;
 			}
 			else
 			{
-				num = 0;
+				hidePropertyPane = 0;
 			}
-			if (num != 0)
+			if (hidePropertyPane != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane.HidePane(vulcanUsual2);
+				this.HidePane(new __Usual[] { this.nPropertyPane });
 			}
-			int num1;
+			int hideViewerPane;
 			if (!this.lShowIFcViewer)
 			{
-				num1 = 1;
+				hideViewerPane = 1;
 			}
 			else
 			{
-				num1 = 0;
+				hideViewerPane = 0;
 			}
-			if (num1 != 0)
+			if (hideViewerPane != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane1.HidePane(vulcanUsual3);
+				this.HidePane(new __Usual[] { this.nViewerPane });
 			}
-			int num2;
+			int hasProject;
 			if (!Empty(__Usual.op_Implicit(this.oProject)))
 			{
-				num2 = 1;
+				hasProject = 1;
 			}
 			else
 			{
-				num2 = 0;
+				hasProject = 0;
 			}
-			int num3;
-			if (num2 != 0)
+			int hasEdmConnection;
+			if (hasProject != 0)
 			{
 				if (!Empty(__Usual.op_Implicit(this.oProject.EDM)))
 				{
-					num3 = 1;
+					hasEdmConnection = 1;
 				}
 				else
 				{
-					num3 = 0;
+					hasEdmConnection = 0;
 				}
 			}
 			else
 			{
-				num3 = 0;
+				hasEdmConnection = 0;
 			}
-			if (num3 != 0)
+			if (hasEdmConnection != 0)
 			{
 				this.SwitchIfcDataView();
 			}
-			__u = __Usual._NIL;
-			return __u;
+			return __Usual._NIL;
 		}
 
 		public virtual bool ShowIfcPropertyWindow
 		{
 			get
 			{
-				bool flag = this.lShowIFcPropertyWindow;
-				return flag;
+				return this.lShowIFcPropertyWindow;
 			}
 		}
 
@@ -305,8 +290,7 @@ namespace Vo.ProjectLibrary
 		{
 			get
 			{
-				bool flag = this.lShowIFcViewer;
-				return flag;
+				return this.lShowIFcViewer;
 			}
 		}
 
@@ -317,7 +301,6 @@ namespace Vo.ProjectLibrary
 		public virtual unsafe bool SwitchIfcDataView()
 		{
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(this.Handle(new __Usual[0]));
-			bool flag;
 			if (this.lShowIfcDataView)
 			{
 				if (this.lShowIFcViewer)
@@ -343,8 +326,7 @@ namespace Vo.ProjectLibrary
 					if (Empty(__Usual.op_Implicit(this.oProject.EDM)))
 					{
 						VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-						flag = false;
-						return flag;
+						return false;
 					}
 				}
 				// Turning the data view on only sets the flag; the viewer and property panes are
@@ -352,39 +334,29 @@ namespace Vo.ProjectLibrary
 				this.lShowIfcDataView = true;
 			}
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
-			flag = true;
-			return flag;
+			return true;
 		}
 
 		public virtual void SwitchIfcPropertyWindow()
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if (this.lShowIFcPropertyWindow)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane1.HidePane(vulcanUsual);
-				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
+				this.HidePane(new __Usual[] { this.nPropertyPane });
 				// Hiding the property pane gives its height to pane 1, which keeps its own width
 				// and takes the full window height.
-				__Usual[] vulcanUsual1 = new __Usual[] { __Usual.op_Implicit(new Dimension(new __Usual[] { IVarGet(__Usual.ToObject(splitWindowWithIfcPane.GetPaneSize(new __Usual[] { 1 })), "Width"), IVarGet(__Usual.ToObject(this.Size), "Height") })), 1 };
-				splitWindowWithIfcPane2.SetPaneSize(vulcanUsual1);
+				this.SetPaneSize(new __Usual[] { __Usual.op_Implicit(new Dimension(new __Usual[] { IVarGet(__Usual.ToObject(this.GetPaneSize(new __Usual[] { 1 })), "Width"), IVarGet(__Usual.ToObject(this.Size), "Height") })), 1 });
 				this.lShowIFcPropertyWindow = false;
 			}
 			else
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { this.nPropertyPane };
-				splitWindowWithIfcPane3.ShowPane(vulcanUsual2);
+				this.ShowPane(new __Usual[] { this.nPropertyPane });
 				if (Empty(__Usual.op_Implicit(this.oIfcPropertiesWindow)))
 				{
 					// The property window is created lazily and reused on later toggles; it is
 					// refilled from the cached selection.
 					this.oIfcPropertiesWindow = this._GetIfcPropertyWindow();
 				}
-				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { __Usual.op_Implicit(this.oIfcPropertiesWindow), this.nPropertyPane };
-				splitWindowWithIfcPane4.SetPaneClient(vulcanUsual3);
+				this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oIfcPropertiesWindow), this.nPropertyPane });
 				this.lShowIFcPropertyWindow = true;
 				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
 			}
@@ -401,49 +373,36 @@ namespace Vo.ProjectLibrary
 		/// </summary>
 		public virtual bool SwitchIfcViewer()
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
 			if ((!this.lShowIFcViewer ? 1 : 0) != 0)
 			{
-				SplitWindowWithIfcPane splitWindowWithIfcPane1 = this;
-				__Usual[] vulcanUsual = new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) };
-				splitWindowWithIfcPane1.oIfcViewer = new IfcViewerWindow(vulcanUsual);
-				SplitWindowWithIfcPane splitWindowWithIfcPane2 = this;
-				__Usual[] vulcanUsual1 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane2.ShowPane(vulcanUsual1);
+				this.oIfcViewer = new IfcViewerWindow(new __Usual[] { __Usual.op_Implicit(this), __Usual.op_Implicit(this.oProject) });
+				this.ShowPane(new __Usual[] { this.nViewerPane });
 				this.lShowIFcViewer = true;
-				SplitWindowWithIfcPane splitWindowWithIfcPane3 = this;
-				__Usual[] vulcanUsual2 = new __Usual[] { __Usual.op_Implicit(this.oIfcViewer), this.nViewerPane };
-				splitWindowWithIfcPane3.SetPaneClient(vulcanUsual2);
+				this.SetPaneClient(new __Usual[] { __Usual.op_Implicit(this.oIfcViewer), this.nViewerPane });
 				this.oIfcViewer.SubscribeOnViewerSelectionChanged(new IfcViewerSelectionChanged(IfcViewerSelectionChanged));
 				this.SelectedObjectsChanged(this.aObjectsSelected, this.aIfcSelectedObjects, this, Color.Empty);
 			}
 			else
 			{
-				splitWindowWithIfcPane.DisposeIfcViewer();
-				SplitWindowWithIfcPane splitWindowWithIfcPane4 = this;
-				__Usual[] vulcanUsual3 = new __Usual[] { this.nViewerPane };
-				splitWindowWithIfcPane4.HidePane(vulcanUsual3);
+				this.DisposeIfcViewer();
+				this.HidePane(new __Usual[] { this.nViewerPane });
 				this.lShowIFcViewer = false;
 			}
 			this.NotifyShowIfcPropertiesChanged();
-			bool flag = true;
-			return flag;
+			return true;
 		}
 
 		[ClipperCallingConventionAttribute(new string[] { "oE" })]
 		public override __Usual Close(params __Usual[] a)
 		{
-			SplitWindowWithIfcPane splitWindowWithIfcPane = this;
-			__Usual __u;
-			__Usual vulcanUsual = default;
-			if (a != null && (int)a.Length > 0)
+			__Usual oE = default;
+			if (a != null && a.Length > 0)
 			{
-				vulcanUsual = a[0];
+				oE = a[0];
 			}
 			// The viewer is released before the base close so its callbacks are detached first.
-			splitWindowWithIfcPane.DisposeIfcViewer();
-			__u = base.Close(new __Usual[] { vulcanUsual });
-			return __u;
+			this.DisposeIfcViewer();
+			return base.Close(new __Usual[] { oE });
 		}
 	}
 }

@@ -24,15 +24,15 @@ namespace Vo.ProjectLibrary {
 			this.AppendItem(new __Usual[] {(__Usual) 1095});
 			// Shortcut numbers start at 1 and follow enumeration order, giving labels such as
 			// "Name\tCTRL + 1", "Name\tCTRL + 2".
-			int num2 = 1;
+			int shortcutNumber = 1;
 			System.Collections.Generic.IEnumerator<Domain.EquipmentListType> enumerator = this.oProject.RoomPreferencesManager.EquipmentListTypes.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
 					item = enumerator.Current;
-					this.aMenus.Add(this.AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), item.Name + "\tCTRL + " + RuntimeFunctions.AsString((__Usual) num2), item, true, 3));
-					num2++;
+					this.aMenus.Add(this.AppendItemFor(new __Symbol("OPENROOMARTICLEQUANTITYWINDOW"), item.Name + "\tCTRL + " + RuntimeFunctions.AsString((__Usual) shortcutNumber), item, true, 3));
+					shortcutNumber++;
 				}
 			}
 			finally
@@ -70,14 +70,14 @@ namespace Vo.ProjectLibrary {
 		{
 			// Only ids in aMenus are touched, so the call is a no-op when the project has no
 			// equipment list types.
-			int num=0;
+			int nId=0;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.DisableItem(new __Usual[] {(__Usual) num});
+					nId = enumerator.Current;
+					this.DisableItem(new __Usual[] {(__Usual) nId});
 				}
 			}
 			finally
@@ -93,14 +93,14 @@ namespace Vo.ProjectLibrary {
 		[global::Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
 		public virtual void EnableListTypeItems(params __Usual[] ptrArgList)
 		{
-			int num;
+			int nId;
 			System.Collections.Generic.IEnumerator<int> enumerator = ((System.Collections.Generic.IEnumerable<int>) this.aMenus).GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current;
-					this.EnableItem(new __Usual[] {(__Usual) num});
+					nId = enumerator.Current;
+					this.EnableItem(new __Usual[] {(__Usual) nId});
 				}
 			}
 			finally

@@ -39,8 +39,7 @@ namespace Vo.Library
     {
       get
       {
-        var obj = oEDMIQueryExecInfo;
-        return obj;
+        return oEDMIQueryExecInfo;
       }
     }
 
@@ -50,8 +49,7 @@ namespace Vo.Library
       __Array aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, true);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, true);
     }
 
     public virtual unsafe soltaDex.edmiCOM.QueryResult ExecuteQueryXmlParam(
@@ -60,7 +58,7 @@ namespace Vo.Library
       string xml,
       bool lOpenWithWriteAccess)
     {
-      long num;
+      long options;
       // Inputs longer than 10000 characters go through a temporary file; the query then gets the
       // file path as argument 1 instead of the XML text.
       if ((uint) xml.Length > 10000U)
@@ -102,34 +100,32 @@ namespace Vo.Library
           ((TextBox) errorBox).Show(new __Usual[1]{ (__Usual) 3 });
           return (soltaDex.edmiCOM.QueryResult) null;
         }
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, tempFile, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, tempFile, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
         // Success() has already shown an error box, so returning null here only tells the caller
         // to stop.
         if ((!Success() ? 1 : 0) != 0)
           return (soltaDex.edmiCOM.QueryResult) null;
         // 4096 tells ExecuteQuery that argument 1 holds a file path; the plain XML branch uses 256
         // instead. Write access adds 1024 to either.
-        num = 4096L;
+        options = 4096L;
       }
       else
       {
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, xml, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, xml, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
         if ((!Success() ? 1 : 0) != 0)
           return (soltaDex.edmiCOM.QueryResult) null;
-        num = 256L;
+        options = 256L;
       }
       if (lOpenWithWriteAccess)
-        num |= 1024L;
-      var result = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", num, "", 0L, 0L);
-      return result;
+        options |= 1024L;
+      return ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
     }
 
     public virtual string RemotePassword
     {
       get
       {
-        var obj = cRemotePassword;
-        return obj;
+        return cRemotePassword;
       }
       set
       {
@@ -169,17 +165,17 @@ namespace Vo.Library
         else if (uType == __Usual.op_Implicit(typeof(string[])))
         {
           string[] strArray = (string[]) oValue;
-          int num1 = strArray.Length;
+          int nCount = strArray.Length;
           // String arrays become positional children numbered from 1, with each entry trimmed. A
           // null entry would fail on Trim.
-          for (int index = 1; index <= num1; index = checked (index + 1))
+          for (int index = 1; index <= nCount; index = checked (index + 1))
             _AddParam((__Usual) strArray[index - 1].Trim(), checked ((uint) index), oDoc, xmlElement);
         }
         else if (uType == __Usual.op_Implicit(typeof(__Array)))
         {
           __Array dbParams = (__Array) oValue;
-          int num = (int) dbParams.Length;
-          for (int index = 1; index <= num; index = checked (index + 1))
+          int nCount = (int) dbParams.Length;
+          for (int index = 1; index <= nCount; index = checked (index + 1))
             _AddParam(dbParams.__GetElement(checked (index - 1)), checked ((uint) index), oDoc, xmlElement);
         }
         else
@@ -212,8 +208,7 @@ namespace Vo.Library
     {
       get
       {
-        var ednConnectionType = nConnectionType;
-        return ednConnectionType;
+        return nConnectionType;
       }
       set
       {
@@ -255,19 +250,19 @@ namespace Vo.Library
       }
       else
       {
-        int num1;
+        int nNotEmpty;
         // Decimal is checked only on non-empty values, so an empty usual never reaches the GetType
         // send.
         if (!Functions.Empty(uParam))
-          num1 = 1;
+          nNotEmpty = 1;
         else
-          num1 = 0;
-        int num2;
-        if (num1 != 0)
-          num2 = Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(decimal)) ? 1 : 0;
+          nNotEmpty = 0;
+        int nIsDecimal;
+        if (nNotEmpty != 0)
+          nIsDecimal = Functions.__InternalSend(uParam, "GetType") == __Usual.op_Implicit(typeof(decimal)) ? 1 : 0;
         else
-          num2 = 0;
-        if (num2 != 0)
+          nIsDecimal = 0;
+        if (nIsDecimal != 0)
         {
           name = "double-wrapper";
           cValue = XmlConvert.ToString((decimal) __Usual.ToObject(uParam));
@@ -315,16 +310,16 @@ namespace Vo.Library
         return "";
       var oDoc = new XmlDocument();
       oDoc.AppendChild((XmlNode) oDoc.CreateXmlDeclaration("1.0", "iso-8859-1", ""));
-      var xmlElement1 = oDoc.CreateElement("ex:iso_10303_28");
-      oDoc.AppendChild((XmlNode) xmlElement1);
-      var xmlElement2 = oDoc.CreateElement("ex:uos");
-      xmlElement1.AppendChild((XmlNode) xmlElement2);
+      var rootElement = oDoc.CreateElement("ex:iso_10303_28");
+      oDoc.AppendChild((XmlNode) rootElement);
+      var uosElement = oDoc.CreateElement("ex:uos");
+      rootElement.AppendChild((XmlNode) uosElement);
       string cViewEntityName1 = ((soltaDex.edmiCOM.edmiCOMapi) this.oQuery).Schema + "." + cViewEntityName;
-      _AddParamsFromSQLQuery(oQuery, oDoc, xmlElement2, 1, cViewEntityName1);
+      _AddParamsFromSQLQuery(oQuery, oDoc, uosElement, 1, cViewEntityName1);
       // Extra params continue numbering from 1, after the SQL aggregate. The session then follows
       // them.
-      uint oParent = _AddParams(aExtraParams, oDoc, xmlElement2, 1U);
-      _AddSession(oDoc, xmlElement2, oParent);
+      uint nLastAttrib = _AddParams(aExtraParams, oDoc, uosElement, 1U);
+      _AddSession(oDoc, uosElement, nLastAttrib);
       return oDoc.OuterXml;
     }
 
@@ -332,8 +327,7 @@ namespace Vo.Library
     {
       get
       {
-        var ifcConfiguration = oConfig;
-        return ifcConfiguration;
+        return oConfig;
       }
       set
       {
@@ -345,8 +339,7 @@ namespace Vo.Library
     {
       get
       {
-        var remoteQuery = oQuery;
-        return remoteQuery;
+        return oQuery;
       }
       set
       {
@@ -413,34 +406,34 @@ namespace Vo.Library
       // A failed query writes nothing, not even the aggregate, and returns 0.
       if (!oQuery.Success)
         return 0;
-      uint num1 = 1U;
-      uint num2 = checked ((uint) oQuery.FCount);
+      uint nRow = 1U;
+      uint nFieldCount = checked ((uint) oQuery.FCount);
       bool lUseViewEntity = !Functions.Empty((__Usual) cViewEntityName);
-      var xmlElement1 = oDoc.CreateElement("aggregate-wrapper");
-      xmlElement1.SetAttribute("ex:pos", "1");
-      oAddToParent.AppendChild((XmlNode) xmlElement1);
+      var aggregateElement = oDoc.CreateElement("aggregate-wrapper");
+      aggregateElement.SetAttribute("ex:pos", "1");
+      oAddToParent.AppendChild((XmlNode) aggregateElement);
       while (!oQuery.EOF)
       {
-        XmlElement xmlElement2;
+        XmlElement rowElement;
         if (lUseViewEntity)
-          xmlElement2 = oDoc.CreateElement(cViewEntityName);
+          rowElement = oDoc.CreateElement(cViewEntityName);
         else
-          xmlElement2 = oDoc.CreateElement("aggregate-wrapper");
-        xmlElement2.SetAttribute("ex:pos", Functions.AsString((__Usual) num1));
-        xmlElement1.AppendChild((XmlNode) xmlElement2);
-        for (uint num3 = 1U; num3 <= num2; num3 = checked (num3 + 1U))
+          rowElement = oDoc.CreateElement("aggregate-wrapper");
+        rowElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nRow));
+        aggregateElement.AppendChild((XmlNode) rowElement);
+        for (uint nField = 1U; nField <= nFieldCount; nField = checked (nField + 1U))
         {
           if (lUseViewEntity)
-            _AddParamByName(oQuery.FieldName(checked ((int) num3)), oQuery.FieldGetObject(checked ((int) num3)), oDoc, xmlElement2);
+            _AddParamByName(oQuery.FieldName(checked ((int) nField)), oQuery.FieldGetObject(checked ((int) nField)), oDoc, rowElement);
           else
-            _AddParam(oQuery.FieldGet(checked ((int) num3)), num3, oDoc, xmlElement2);
+            _AddParam(oQuery.FieldGet(checked ((int) nField)), nField, oDoc, rowElement);
         }
         // The query is left at EOF afterwards. Callers that need the rows again must reposition it
         // themselves.
         oQuery.Skip(1);
-        num1 = checked (num1 + 1U);
+        nRow = checked (nRow + 1U);
       }
-      return checked (num1 - 1U);
+      return checked (nRow - 1U);
     }
 
     /// <summary>
@@ -452,50 +445,50 @@ namespace Vo.Library
       if (oEDMIQueryExecInfo == null)
         global::Library.Functions.DebugOutput(new __Usual[1]{ (__Usual) "ERROR: No userinfo set - unable to add session" });
       nLastAttribIndex = checked (nLastAttribIndex + 1U);
-      var xmlElement1 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galteNix_session");
-      xmlElement1.SetAttribute("ex:pos", Functions.AsString((__Usual) nLastAttribIndex));
-      oAddToParent.AppendChild((XmlNode) xmlElement1);
-      _AddParamByName("username", oEDMIQueryExecInfo.Username, oDoc, xmlElement1);
-      _AddParamByName("firstname", oEDMIQueryExecInfo.FirstName, oDoc, xmlElement1);
-      _AddParamByName("lastname", oEDMIQueryExecInfo.LastName, oDoc, xmlElement1);
-      _AddParamByName("email", oEDMIQueryExecInfo.Email, oDoc, xmlElement1);
-      _AddParamByName("role", oEDMIQueryExecInfo.Role, oDoc, xmlElement1);
-      _AddParamByName("groupname", oEDMIQueryExecInfo.Groupname, oDoc, xmlElement1);
-      _AddParamByName("org", oEDMIQueryExecInfo.Organization, oDoc, xmlElement1);
-      _AddParamByName("galtenixVersion", Infrastructure.GaltenixInfo.GetVersion(), oDoc, xmlElement1);
-      XmlElement xmlElement2 = oDoc.CreateElement("entity_configuration");
-      xmlElement1.AppendChild((XmlNode) xmlElement2);
+      var sessionElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galteNix_session");
+      sessionElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nLastAttribIndex));
+      oAddToParent.AppendChild((XmlNode) sessionElement);
+      _AddParamByName("username", oEDMIQueryExecInfo.Username, oDoc, sessionElement);
+      _AddParamByName("firstname", oEDMIQueryExecInfo.FirstName, oDoc, sessionElement);
+      _AddParamByName("lastname", oEDMIQueryExecInfo.LastName, oDoc, sessionElement);
+      _AddParamByName("email", oEDMIQueryExecInfo.Email, oDoc, sessionElement);
+      _AddParamByName("role", oEDMIQueryExecInfo.Role, oDoc, sessionElement);
+      _AddParamByName("groupname", oEDMIQueryExecInfo.Groupname, oDoc, sessionElement);
+      _AddParamByName("org", oEDMIQueryExecInfo.Organization, oDoc, sessionElement);
+      _AddParamByName("galtenixVersion", Infrastructure.GaltenixInfo.GetVersion(), oDoc, sessionElement);
+      XmlElement entityConfigurationElement = oDoc.CreateElement("entity_configuration");
+      sessionElement.AppendChild((XmlNode) entityConfigurationElement);
       if (oConfig != null)
       {
         var attributeConfigurations = oConfig.ConfigurationAttributes;
         for (int index = 0; index < attributeConfigurations.Count; index = checked (index + 1))
         {
-          XmlElement xmlElement3 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_entity_configuration");
-          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) checked ((uint) (index + 1))));
-          xmlElement2.AppendChild((XmlNode) xmlElement3);
+          XmlElement configAttributeElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_entity_configuration");
+          configAttributeElement.SetAttribute("ex:pos", Functions.AsString((__Usual) checked ((uint) (index + 1))));
+          entityConfigurationElement.AppendChild((XmlNode) configAttributeElement);
           var cfgAttr = attributeConfigurations[index];
           // Object and attribute names are lowercased before sending. Select statements and flags
           // are sent unchanged.
-          _AddParamByName("object_name", Functions.Lower(cfgAttr.IfcObjectName), oDoc, xmlElement3);
-          _AddParamByName("attribute", Functions.Lower(cfgAttr.AttributeName), oDoc, xmlElement3);
-          _AddParamByName("edm_select", cfgAttr.SelectStatement, oDoc, xmlElement3);
-          _AddParamByName("to_galtenix", cfgAttr.CanUpdateDatabase, oDoc, xmlElement3);
+          _AddParamByName("object_name", Functions.Lower(cfgAttr.IfcObjectName), oDoc, configAttributeElement);
+          _AddParamByName("attribute", Functions.Lower(cfgAttr.AttributeName), oDoc, configAttributeElement);
+          _AddParamByName("edm_select", cfgAttr.SelectStatement, oDoc, configAttributeElement);
+          _AddParamByName("to_galtenix", cfgAttr.CanUpdateDatabase, oDoc, configAttributeElement);
         }
       }
-      XmlElement xmlElement4 = oDoc.CreateElement("options");
-      xmlElement1.AppendChild((XmlNode) xmlElement4);
+      XmlElement optionsElement = oDoc.CreateElement("options");
+      sessionElement.AppendChild((XmlNode) optionsElement);
       // The options element is always written, even when empty, so the session shape stays fixed.
       if (!Functions.Empty((__Usual) oSessionOptions))
       {
-        for (uint num2 = 1U; num2 <= Functions.ALen(oSessionOptions); num2 = checked (num2 + 1U))
+        for (uint nOption = 1U; nOption <= Functions.ALen(oSessionOptions); nOption = checked (nOption + 1U))
         {
-          XmlElement xmlElement3 = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_session_option");
-          xmlElement3.SetAttribute("ex:pos", Functions.AsString((__Usual) num2));
-          xmlElement4.AppendChild((XmlNode) xmlElement3);
-          int nElement = checked ((int) num2 - 1);
+          XmlElement optionElement = oDoc.CreateElement(((soltaDex.edmiCOM.edmiCOMapi) oQuery).Schema + ".galteNix.galtenix_session_option");
+          optionElement.SetAttribute("ex:pos", Functions.AsString((__Usual) nOption));
+          optionsElement.AppendChild((XmlNode) optionElement);
+          int nElement = checked ((int) nOption - 1);
           // Keys are lowercased, so "Mode" and "mode" reach the server as the same key.
-          _AddParamByName("key", Functions.Lower((string) oSessionOptions.__GetElement(new int[2]{ nElement, 0 })), oDoc, xmlElement3);
-          _AddParamByName("val", __Usual.ToObject(oSessionOptions.__GetElement(new int[2]{ nElement, 1 })), oDoc, xmlElement3);
+          _AddParamByName("key", Functions.Lower((string) oSessionOptions.__GetElement(new int[2]{ nElement, 0 })), oDoc, optionElement);
+          _AddParamByName("val", __Usual.ToObject(oSessionOptions.__GetElement(new int[2]{ nElement, 1 })), oDoc, optionElement);
         }
       }
       return nLastAttribIndex;
@@ -508,7 +501,7 @@ namespace Vo.Library
       bool lOpenWithWriteAccess,
       bool lAddSession)
     {
-      string oParent = "";
+      string cXmlParams = "";
       // Unlike the builders, this throws rather than returning an empty result. The message
       // includes the connection type to show which setup never assigned a query.
       if (oQuery == null)
@@ -516,18 +509,18 @@ namespace Vo.Library
       long options = 0;
       if (lOpenWithWriteAccess)
         options = 1024L;
-      int num;
+      int nHasParams;
       // Empty or NIL parameters skip the argument and the 256 flag entirely, so no session block
       // is sent either, even when lAddSession is true.
       if (!Functions.Empty((__Usual) aParams))
-        num = 1;
+        nHasParams = 1;
       else
-        num = 0;
-      if (num != 0)
+        nHasParams = 0;
+      if (nHasParams != 0)
       {
         options = options | 256L;
-        oParent = BuildXMLParamsSimple(aParams, lAddSession);
-        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, oParent, (soltaDex.EDMIVBLib.tagSdaiPrimitiveType) 4);
+        cXmlParams = BuildXMLParamsSimple(aParams, lAddSession);
+        ((soltaDex.edmiCOM.edmiCOMapi) oQuery).SetQueryArgumentString(1L, cXmlParams, soltaDex.EDMIVBLib.tagSdaiPrimitiveType.sdaiSTRING);
       }
       var oRes = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ExecuteQuery(cSchema, cFunction, "", options, "", 0L, 0L);
       // GetLastError is read straight after ExecuteQuery. Any later call on oQuery could replace
@@ -535,15 +528,15 @@ namespace Vo.Library
       if (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 0)
       {
         string message = string.Format("Error executing EDM query. Error: '{5}', ErrorText: '{0}', Query Schema: '{1}', Query Function: '{2}'. Workspace: '{3}', Model: '{4}'", (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastErrorText, (object) cSchema, (object) cFunction, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model, (object) ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError);
-        bool flag;
+        bool lConnectionLost;
         // These error codes are treated as a lost connection. When a handler is set, they go to
         // OnEdmConnectionDown and oRes is returned as is. Every other error code, and every error
         // when no handler is set, throws EdmException.
         if (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155781 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155782 && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 3155788 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11544387) && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11020 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 9447237 && (((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 9447238 && ((soltaDex.edmiCOM.edmiCOMapi) oQuery).GetLastError != 11544401)))
-          flag = false;
+          lConnectionLost = false;
         else
-          flag = true;
-        if (flag && oExceptionHandler != null)
+          lConnectionLost = true;
+        if (lConnectionLost && oExceptionHandler != null)
           oExceptionHandler.OnEdmConnectionDown("Connection with the IFC server has been lost. Please ask a support team to reboot the server if you are not able to reconnect.");
         else
           throw new Torvoza.Galtenix.Library.EdmException((soltaDex.edmiCOM.edmiCOMapi) Query, message);
@@ -681,8 +674,7 @@ namespace Vo.Library
     {
       get
       {
-        var flag = ViewerModelFileGenerationStatus == ViewerModelFileGenerationStatus.Valid;
-        return flag;
+        return ViewerModelFileGenerationStatus == ViewerModelFileGenerationStatus.Valid;
       }
     }
 
@@ -690,8 +682,7 @@ namespace Vo.Library
     {
       get
       {
-        var str = cLocalPath;
-        return str;
+        return cLocalPath;
       }
       set
       {
@@ -757,8 +748,7 @@ namespace Vo.Library
       __Array aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, false);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, aParams, lOpenWithWriteAccess, false);
     }
 
     public virtual string ConnectionString
@@ -766,17 +756,17 @@ namespace Vo.Library
       get
       {
         string configName = oConfig == null ? "NO CONFIG" : oConfig.Name;
-        string str2 = " [" + configName + "]";
-        string str1;
+        string cConfigSuffix = " [" + configName + "]";
+        string cConnection;
         if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.LOCALDB)
-          str1 = Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_FROM_FILE") + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + str2;
+          cConnection = Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_FROM_FILE") + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + cConfigSuffix;
         else if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.MODELSERVER)
-          str1 = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ServerName + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + str2;
+          cConnection = ((soltaDex.edmiCOM.edmiCOMapi) oQuery).ServerName + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Repository + "/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + cConfigSuffix;
         else if (nConnectionType == Torvoza.Galtenix.Library.EDMConnectionType.MODELSTORE)
-          str1 = "MODELSTORE/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + str2;
+          cConnection = "MODELSTORE/" + ((soltaDex.edmiCOM.edmiCOMapi) oQuery).Model + (lReadOnly ? " (RO)" : " (RW)") + cConfigSuffix;
         else
-          str1 = "";
-        return str1;
+          cConnection = "";
+        return cConnection;
       }
     }
 
@@ -846,8 +836,7 @@ namespace Vo.Library
       object[] aParams,
       bool lOpenWithWriteAccess)
     {
-      var obj = _ExecuteQuery(cSchema, cFunction, global::Library.Functions.ToVoArray(aParams), lOpenWithWriteAccess, false);
-      return obj;
+      return _ExecuteQuery(cSchema, cFunction, global::Library.Functions.ToVoArray(aParams), lOpenWithWriteAccess, false);
     }
 
     /// <summary>
@@ -905,8 +894,7 @@ namespace Vo.Library
     {
       get
       {
-        var local = cViewerModelFile;
-        return local;
+        return cViewerModelFile;
       }
     }
 
@@ -914,8 +902,7 @@ namespace Vo.Library
     {
       get
       {
-        var iexceptionHandler = oExceptionHandler;
-        return iexceptionHandler;
+        return oExceptionHandler;
       }
       set
       {
@@ -927,8 +914,7 @@ namespace Vo.Library
     {
       get
       {
-        var flag = lReadOnly;
-        return flag;
+        return lReadOnly;
       }
       set
       {
@@ -973,8 +959,7 @@ namespace Vo.Library
     {
       get
       {
-        var fileGenerationStatus = nViewerModelFileGenerationStatus;
-        return fileGenerationStatus;
+        return nViewerModelFileGenerationStatus;
       }
     }
 

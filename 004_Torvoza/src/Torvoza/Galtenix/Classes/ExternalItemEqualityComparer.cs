@@ -1,54 +1,34 @@
+using System;
 using System.Collections.Generic;
-using System.Linq;
+using Npgsql;
+using MessageBox = System.Windows.MessageBox;
+using MessageBoxImage = System.Windows.MessageBoxImage;
+using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace Torvoza.Galtenix.Classes
 {
     /// <summary>
-    /// Treats two external items as equal when every chosen attribute has equal values, and
-    /// optionally the same label.
+    /// Treats two external items as equal when their key attribute values are equal, for matching
+    /// on the key.
     /// </summary>
-    public class ExternalItemEqualityComparer<TExternalItem> : IEqualityComparer<TExternalItem> where TExternalItem : Addins.Classes.IReadOnlyExternalItem
+    public class ExternalItemEqualityComparer : IEqualityComparer<IExternalItem>
     {
-        private readonly IList<Addins.Classes.IExternalAttributeDefinition> relevantAttributes;
-        private readonly bool takeLabelIntoAccount;
-
-        public ExternalItemEqualityComparer(IEnumerable<Addins.Classes.IExternalAttributeDefinition> attributes,
-            bool takeLabelIntoAccount = false)
+        IExternalAttributeDefinition keyAttributeDefinition;
+        public ExternalItemEqualityComparer(IExternalAttributeDefinition keyAttribute)
         {
-            // Null definitions are dropped once here so neither Equals nor GetHashCode has to test
-            // for them.
-            this.relevantAttributes = attributes.IgnoreNulls().ToList();
-            this.takeLabelIntoAccount = takeLabelIntoAccount;
+            keyAttributeDefinition = keyAttribute;
         }
 
-        public IEnumerable<Addins.Classes.IExternalAttributeDefinition> RelevantAttributes
+        public bool Equals(IExternalItem x, IExternalItem y)
         {
-            get { return this.relevantAttributes; }
+            // Throws if x's key value is null. Values are compared with Equals, so boxed types
+            // must match exactly.
+            return x.GetElementValue(keyAttributeDefinition).Equals(y.GetElementValue(keyAttributeDefinition));
         }
 
-        public bool Equals(TExternalItem x, TExternalItem y)
+        public int GetHashCode(IExternalItem obj)
         {
-            return ReferenceEquals(x, y) ||
-                   (!ReferenceEquals(null, x) && !ReferenceEquals(null, y) &&
-                    this.relevantAttributes.All(a => Equals(x.GetElementValue(a), y.GetElementValue(a))) &&
-                    (!this.takeLabelIntoAccount || x.Label.Equals(y.Label)));
-        }
-
-        public int GetHashCode(TExternalItem obj)
-        {
-            // With labels counted, equal items must share a label, so hashing the label alone
-            // stays consistent with Equals.
-            if (this.takeLabelIntoAccount)
-            {
-                return obj.Label.GetHashCode();
-            }
-
-            // Null values hash as boxed 0. Distinct means two attributes with the same value hash
-            // add nothing instead of cancelling to zero under XOR. No attributes gives -1.
-            return this.relevantAttributes.Any() ?
-                this.relevantAttributes.Select(x => (obj.GetElementValue(x) ?? 0).GetHashCode())
-                .Distinct().Aggregate((accumulator, iterator) => accumulator ^ iterator)
-                : -1;
+            return obj.GetElementValue(keyAttributeDefinition).GetHashCode();
         }
     }
 }

@@ -429,13 +429,13 @@ namespace Torvoza.Galtenix.Library
                 int numberOfRows = data.GetLength(0);
                 int numberOfCols = data.GetLength(1);
 
-                string s1, s2;
+                string topLeftCell, bottomRightCell;
                 // The block runs from (offsetColumn+1, offsetRow+startRow) to (offsetColumn+cols,
                 // offsetRow+startRow+rows-1). For 3x4 data at startRow 7 with no offset, that is
                 // A7:D9.
-                s1 = ColumnAddressFromNumber(offsetColumnStart + 1) + (offsetRowStart + startRow);
-                s2 = ColumnAddressFromNumber(offsetColumnStart + numberOfCols) + (offsetRowStart + startRow + numberOfRows - 1);
-                Ex.Range xlRange = (Ex.Range)worksheet.get_Range(s1, s2);
+                topLeftCell = ColumnAddressFromNumber(offsetColumnStart + 1) + (offsetRowStart + startRow);
+                bottomRightCell = ColumnAddressFromNumber(offsetColumnStart + numberOfCols) + (offsetRowStart + startRow + numberOfRows - 1);
+                Ex.Range xlRange = (Ex.Range)worksheet.get_Range(topLeftCell, bottomRightCell);
 
                 string croppedText = Language.GetLang("LANG_WARNING_EXCEL_EXPORT_SHORTENED_TEXT") + " ";
 
@@ -937,8 +937,7 @@ namespace Torvoza.Galtenix.Library
                 Ex.Range rng = worksheet.UsedRange;
                 // UsedRange can start after A1, so its first column is added. If UsedRange is
                 // C1:E5, this returns 5.
-                int doEnd = rng.Column + rng.Columns.Count - 1;
-                return doEnd;
+                return rng.Column + rng.Columns.Count - 1;
             }
             catch (Exception ex)
             {
@@ -962,8 +961,7 @@ namespace Torvoza.Galtenix.Library
                 worksheet = (Ex._Worksheet)this.excelApp.ActiveSheet;
 
                 Ex.Range rng = worksheet.UsedRange;
-                int doEnd = rng.Row + rng.Rows.Count - 1;
-                return doEnd;
+                return rng.Row + rng.Rows.Count - 1;
             }
             catch (Exception ex)
             {
@@ -1412,8 +1410,8 @@ namespace Torvoza.Galtenix.Library
 
                 for (int i = 0; i < numberOfRows; i++)
                 {
-                    string s1 = ColumnAddressFromNumber(offsetColumnStart + column) + (offsetRowStart + startRow + i);
-                    Ex.Range xlRange = (Ex.Range)worksheet.get_Range(s1, s1);
+                    string cellAddress = ColumnAddressFromNumber(offsetColumnStart + column) + (offsetRowStart + startRow + i);
+                    Ex.Range xlRange = (Ex.Range)worksheet.get_Range(cellAddress, cellAddress);
 
                     string colorString = (string)data[i, column - 1];
                     object colorObject = ColorConverter.ConvertFromString(colorString);

@@ -48,8 +48,8 @@ public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialog
         cSQLConnection connection = oProject!.Connection;
         // The placeholders %1 and %2 are filled with the localized yes/no words, so
         // lang_count_down shows text instead of the boolean count_down.
-        string sQLEXPR = "SELECT get_rfp_field_name(rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no) as rfp_field, get_article_field_name(article_flag_no, article_group_no, article_group_element_no, article_field_no) as article_field, (CASE WHEN count_down=TRUE THEN '%1' ELSE '%2' END) AS lang_count_down, * FROM rfp_article_constraint ORDER BY id";
-        SQLQuery sqlQuery = new SQLQuery(connection, global::Library.Functions.StringMergeArray(sQLEXPR, new __Array(new __Usual[] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ANSWER_NO") })), (__Array)null, (__Usual)false);
+        string cQuery = "SELECT get_rfp_field_name(rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no) as rfp_field, get_article_field_name(article_flag_no, article_group_no, article_group_element_no, article_field_no) as article_field, (CASE WHEN count_down=TRUE THEN '%1' ELSE '%2' END) AS lang_count_down, * FROM rfp_article_constraint ORDER BY id";
+        SQLQuery sqlQuery = new SQLQuery(connection, global::Library.Functions.StringMergeArray(cQuery, new __Array(new __Usual[] { (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ANSWER_NO") })), (__Array)null, (__Usual)false);
         // The cursor stays at Pointer(5) when the query fails; it is only reset on success.
         if (!((CSQLQuery)sqlQuery!).Success)
         {
@@ -111,11 +111,11 @@ public class IntegrityRuleListWindow : ListWindow, global::Desktop.Common.Dialog
         }
         // The row id comes from the ID column of the selected item; the delete removes only that
         // one row.
-        int num = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
+        int nRuleId = (int)VulcanRTFuncs.Functions.Val((string)selectedItem!.GetText((__Usual)new __Symbol("ID")));
         cSQLConnection connection = oProject!.Connection;
-        string sQLEXPR = "DELETE FROM rfp_article_constraint WHERE id=?";
-        __Array __ArrayInitializer = new __Array(new __Usual[] { (__Usual)num });
-        SQLQuery cSQLQuery = new SQLQuery(connection, sQLEXPR, __ArrayInitializer, (__Usual)false);
+        string cQuery = "DELETE FROM rfp_article_constraint WHERE id=?";
+        __Array aParams = new __Array(new __Usual[] { (__Usual)nRuleId });
+        SQLQuery cSQLQuery = new SQLQuery(connection, cQuery, aParams, (__Usual)false);
         ((CSQLQuery)cSQLQuery)!.Close();
         // The list is reloaded from the database after the delete rather than removing the item
         // locally.

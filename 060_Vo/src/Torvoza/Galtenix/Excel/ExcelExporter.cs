@@ -56,8 +56,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.cRandomSeed;
-			return result;
+			return this.cRandomSeed;
 		}
 
 		private set
@@ -94,8 +93,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.lExporterCanNotRun;
-			return result;
+			return this.lExporterCanNotRun;
 		}
 	}
 
@@ -133,8 +131,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.oExporterType;
-			return result;
+			return this.oExporterType;
 		}
 	}
 
@@ -142,8 +139,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.aItemAttributes;
-			return result;
+			return this.aItemAttributes;
 		}
 	}
 
@@ -151,8 +147,7 @@ public abstract class ExcelExporter
 	{
 		get
 		{
-			var result = this.cItemColumnModuleName;
-			return result;
+			return this.cItemColumnModuleName;
 		}
 	}
 
@@ -309,10 +304,10 @@ public abstract class ExcelExporter
 	{
 		int nI = default(int);
 		var result = new System.Text.StringBuilder();
-		string result2;
+		string selectClause;
 		if (VulcanRTFuncs.Functions.Empty((__Usual)this.aOrderKeys))
 		{
-			result2 = string.Empty;
+			selectClause = string.Empty;
 		}
 		else
 		{
@@ -325,9 +320,9 @@ public abstract class ExcelExporter
 				result.Append(" AS order_key_");
 				result.Append(VulcanRTFuncs.Functions.AsString((__Usual)nI));
 			}
-			result2 = result.ToString();
+			selectClause = result.ToString();
 		}
-		return result2;
+		return selectClause;
 	}
 
 	protected void ConfigureExportAttributes(__Array aExportAttributes, string[] oDefaultIncludedColumns)

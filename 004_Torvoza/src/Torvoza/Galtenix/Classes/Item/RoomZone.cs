@@ -1,28 +1,57 @@
+using System.Linq;
+using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ORM;
-using Torvoza.Galtenix.ORM.Attribute;
-using System.Windows;
-using System.Windows.Markup;
-using System.Windows.Controls;
-using Infrastructure;
-using Torvoza.Galtenix.Classes;
+
+#pragma warning disable 1591
 
 namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
-    /// Row of the room_zone relation. It is editable only for users whose room rights equal Write.
+    /// One row linking a room to a zone; saving creates the zone first if its name is new.
     /// </summary>
     public class RoomZone : DbItem
     {
-        #region Properties
+        /// <summary>
+        ///     Returns if the item is editable
+        /// </summary>
         public override bool IsEditable
         {
-            get
-            {
-                return ((ProjectBase.CurrentInstance.CurrentUser.RoomRights == (int)UserRights.Write));
-            }
+            get { return ProjectBase.CurrentInstance.CurrentUser.RoomRights == AccessRights.Write; }
         }
 
-        protected override string DbRelationName { get { return "room_zone"; } }
+        #region DbItem overrides
+
+        protected override string DbRelationName
+        {
+            get { return "zone_room_map"; }
+        }
+
+        public override bool Save()
+        {
+            // Deleted rows skip zone creation and go straight to the base save.
+            if (!IsDeleted)
+            {
+                //Get zone attribute to validate
+                var zoneAttrib = Attributes.First(a => a.Definition is ZoneValueAttributeDefinition);
+                var zones = ((ZoneValueAttributeDefinition) zoneAttrib.Definition).Zones;
+                // The zone is inserted before the row is saved so that the row can refer to it.
+                if (!zones.Contains(zoneAttrib.StrValue))
+                {
+                    CSQLQuery.ExecuteNoneQuery("INSERT INTO zone (zone_type, name) VALUES (:type, :name)",
+                        new System.Collections.Generic.Dictionary<string, object>
+                        {
+                            {"type", ((ZoneValueAttributeDefinition) zoneAttrib.Definition).Label},
+                            {"name", zoneAttrib.StrValue}
+                        }, ErrorHandling.UI);
+
+                    // Updates the shared zone list in memory so a second save with the same name
+                    // does not insert it again.
+                    zones.Add(zoneAttrib.StrValue);
+                }
+            }
+
+            return base.Save();
+        }
         #endregion
     }
 }
