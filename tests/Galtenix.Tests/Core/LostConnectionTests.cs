@@ -6,7 +6,7 @@ using Npgsql;
 using Torvoza.Galtenix.Library;
 using Xunit;
 
-namespace Galtenix.Tests.Core2
+namespace Galtenix.Tests.Core
 {
     /// <summary>
     /// The add-ins' error handlers tell a lost database connection ("log in again") from a

@@ -11,7 +11,7 @@ using Ninject;
 using Torvoza.Galtenix.Configuration;
 using Xunit;
 
-namespace Galtenix.Tests.Core2
+namespace Galtenix.Tests.Core
 {
     /// <summary>
     /// The desktop lists as the client and the plug-ins join them: their containers load 004's

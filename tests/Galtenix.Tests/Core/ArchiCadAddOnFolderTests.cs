@@ -5,7 +5,7 @@ using Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts;
 using Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts.localization;
 using Xunit;
 
-namespace Galtenix.Tests.Core2
+namespace Galtenix.Tests.Core
 {
     /// <summary>
     /// Install the ArchiCAD add-on: where the installer copies an instance's add-on files. The
