@@ -314,7 +314,7 @@ lSetStatus = true;
                 /// </summary>
                 public override bool Load(Vo.Library.SQLQuery oQuery)
         {
-            return default(bool);
+            return false;
         }
     }
 }

@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get 
 			{
-				return (LevelItemFactory) null;
+				return null;
 			}
 		}
 		public override string Label

@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
 		public virtual Vulcan.__Usual CanSeeEquipmentType(SQLQuery oQuery)
 		{
-			return (__Usual)(true);
+			return true;
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
