@@ -342,13 +342,10 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders
             #endregion status
 
             DisplayablePropertiesGroup measuresGroup = new DisplayablePropertiesGroup(Languages.Language.GetLang("LANG_SQMS_AND_MEASURES"));
-            roomPropertyMapper = mapper;
 
-            measuresGroup.AddRow(roomPropertyMapper.GetProperty(x => x.ProgramArea));
-            roomPropertyMapper = mapper;
-            measuresGroup.AddRow(roomPropertyMapper.GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
-            roomPropertyMapper = mapper;
-            measuresGroup.AddRow(roomPropertyMapper.GetProperty(x => x.DesignedArea));
+            measuresGroup.AddRow(mapper.GetProperty(x => x.ProgramArea));
+            measuresGroup.AddRow(mapper.GetPropertyRecursiveById(RoomPropertyMapperIds.ProgrammedGrossArea));
+            measuresGroup.AddRow(mapper.GetProperty(x => x.DesignedArea));
             measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_height"));
             measuresGroup.AddRow(mapper.GetPropertyRecursiveById("treatment_circumference"));
 
