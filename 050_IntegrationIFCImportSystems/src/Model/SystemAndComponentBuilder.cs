@@ -182,7 +182,7 @@ namespace Integration.IFCImport.Systems.Model
         /// </summary>
         internal IList<ComponentViewModel> BuildExistingComponentsFromComponentViewModels(IEnumerable<ComponentViewModel> components)
         {
-            List<ComponentViewModel> sorted = new List<ComponentViewModel>();
+            List<ComponentViewModel> result = new List<ComponentViewModel>();
             // Maps stored component id to the view model that owns it, so every stored component
             // is represented once across the whole input.
             Dictionary<int, ComponentViewModel> existingComponentVMs = new Dictionary<int, ComponentViewModel>();
@@ -192,7 +192,7 @@ namespace Integration.IFCImport.Systems.Model
                 if (existingIds.Count == 0)
                 {
                     component.LoadNameFromInstance();
-                    sorted.Add(component);
+                    result.Add(component);
                     continue;
                 }
                 if (existingIds.Count == 1 && component.ImportInstances.All(i => componentLoader.GetExistingComponentId(i.Instance).HasValue))
@@ -216,7 +216,7 @@ namespace Integration.IFCImport.Systems.Model
                     component.ImportOccurrence = importOccurrence;
                     component.IsNotAlreadyImported = false;
                     component.IsIncluded = true;
-                    sorted.Add(component);
+                    result.Add(component);
                     continue;
                 }
                 // Instances of one grouped component point at different stored components; each
@@ -247,7 +247,7 @@ namespace Integration.IFCImport.Systems.Model
                         existingComponentVMs[compId] = newInstanceComponentVM;
                         newInstanceComponentVM.IsIncluded = true;
                         newInstanceComponentVM.IsNotAlreadyImported = false;
-                        sorted.Add(newInstanceComponentVM);
+                        result.Add(newInstanceComponentVM);
                     }
                     else if (newComponentVm == null)
                     {
@@ -262,10 +262,10 @@ namespace Integration.IFCImport.Systems.Model
                 // Added only when at least one instance had no stored match.
                 if (newComponentVm != null)
                 {
-                    sorted.Add(newComponentVm);
+                    result.Add(newComponentVm);
                 }
             }
-            return sorted;
+            return result;
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
 
             // The template resolver expects TemplateOccurrenceContainer items, and occurrenceResolver
             // expects OccurrenceSyncItem. Giving either the wrong kind makes its cast throw.
-            var dummyResolver = Resolver.Dummy<IAmPlannedOccurrence, TemplateOccurrence>(x => ((TemplateOccurrenceContainer)x).Source);
+            var templateResolver = Resolver.Dummy<IAmPlannedOccurrence, TemplateOccurrence>(x => ((TemplateOccurrenceContainer)x).Source);
             SqlExecuter sqlExecutor = new SqlExecuter(ErrorHandling.Dialog);
 
             var persisterOccurrence = new DbItemPersister<Occurrence>(sqlExecutor);
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands {
                 serviceEquipmentList,
                 persisterTemplate,
                 mapperTemplate,
-                dummyResolver,
+                templateResolver,
                 user,
                 filter,
                 getTemplateConfig
