@@ -77,14 +77,16 @@ namespace ModelStoreUpload
                 Arguments arguments = new Arguments(args);
 
                 string username = arguments["username"];
-                string password = arguments["password"];
+                // Without --password the password is the first line of standard input, as the
+                // Revit plug-in hands it over; from a console (input not redirected) none is read.
+                string password = arguments["password"] ?? (Console.IsInputRedirected ? new StreamReader(Console.OpenStandardInput(), System.Text.Encoding.UTF8).ReadLine() : null);
                 string server = arguments["server"];
                 string database = arguments["database"];
 
                 string filepattern = arguments["files"];
                 
                 // Arguments returns null for anything not given, so every one of these must be
-                // passed with a value.
+                // passed with a value (the password also on standard input).
                 if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password) || string.IsNullOrEmpty(server) || string.IsNullOrEmpty(username) || string.IsNullOrEmpty(database))
                 {
                     PrintUsage();
@@ -199,7 +201,7 @@ namespace ModelStoreUpload
 
             Console.WriteLine("Usage:");
             Console.WriteLine("\t  --username=[username to galteNix]");
-            Console.WriteLine("\t  --password=[password to galteNix]");
+            Console.WriteLine("\t  --password=[password to galteNix] (left out: read as the first line of standard input)");
             Console.WriteLine("\t  --server=[galteNix server address]");
             Console.WriteLine("\t  --database=[galteNix database]");
             Console.WriteLine("\t  --files=[file or file pattern to upload]");

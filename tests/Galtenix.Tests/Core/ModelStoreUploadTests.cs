@@ -13,15 +13,20 @@ namespace Galtenix.Tests.Core
     {
         // The tool runs as the program it is, in its own process (Main names ProjectBase, whose WPF image
         // field Mono can't load: in the test process that failed type load would stay for later tests).
-        private static int Run(string[] args, out string errors)
+        private static int Run(string[] args, out string errors, string input = null)
         {
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ModelStoreUpload.exe");
             var quoted = string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\""));
             var mono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + quoted : quoted)
-                { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
+                { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true, RedirectStandardInput = input != null };
             using (var process = Process.Start(start))
             {
+                if (input != null)
+                {
+                    process.StandardInput.Write(input);
+                    process.StandardInput.Close();
+                }
                 _ = process.StandardOutput.ReadToEndAsync();
                 errors = process.StandardError.ReadToEnd();
                 process.WaitForExit();
@@ -34,6 +39,21 @@ namespace Galtenix.Tests.Core
         {
             Assert.Equal(1, Run(new[] { "--username=kari", "--password=secret", "--server=localhost", "--files=*.ifc" }, out var errors));
             Assert.Equal("Wrong parameters", errors.Trim());
+        }
+
+        // The Revit plug-in hands the password over standard input, not on the command line.
+        [Fact]
+        public void Upload_takes_the_password_from_standard_input_when_no_password_argument_is_given()
+        {
+            var args = new[] { "--username=kari", "--server=localhost", "--database=galtenix", "--files=*.ifc" };
+            Assert.Equal(1, Run(args, out var errors, string.Empty));
+            Assert.Equal("Wrong parameters", errors.Trim());
+
+            // With the password there the parameters are complete: it goes on to its log-in, which can't run
+            // under Mono (see README), and fails there instead.
+            Assert.Equal(1, Run(args, out errors, "secret" + Environment.NewLine));
+            Assert.DoesNotContain("Wrong parameters", errors);
+            Assert.StartsWith(Type.GetType("Mono.Runtime") != null ? "Unknown Error" : "Error login to modelserver", errors.Trim());
         }
 
         [Fact]

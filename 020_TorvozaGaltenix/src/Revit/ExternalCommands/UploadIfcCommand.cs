@@ -128,9 +128,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             // Each value is escaped by QuoteArgumentValue and then wrapped in quotes, so values
             // with spaces or quotes reach the helper as single arguments.
             string login = string.Format(
-                "--username=\"{0}\" --password=\"{1}\" --server=\"{2}\" --database=\"{3}\" --files=\"{4}\"",
+                "--username=\"{0}\" --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
                 QuoteArgumentValue(ProjectBase.CurrentInstance.CurrentUser.UserName),
-                QuoteArgumentValue(Infrastructure.Helpers.PasswordHelper.ConvertToUnsecureString(ProjectBase.CurrentInstance.CurrentUser.Password)),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.ServerName),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.DatabaseName),
                 QuoteArgumentValue(ifcFilePath));
@@ -149,6 +148,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 WorkingDirectory = assemblyPath,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 Arguments = login,
+                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
@@ -159,6 +159,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             using (Process p = process)
             {
                 p.Start();
+                // The password goes to the helper's standard input, not its command line, which
+                // other processes on the machine can read.
+                using (StreamWriter input = new StreamWriter(p.StandardInput.BaseStream, new System.Text.UTF8Encoding(false)))
+                {
+                    input.WriteLine(Infrastructure.Helpers.PasswordHelper.ConvertToUnsecureString(ProjectBase.CurrentInstance.CurrentUser.Password));
+                }
                 // Stderr is read in the background while stdout is read to the end, so neither
                 // pipe can fill up and block the helper.
                 var errorTask = p.StandardError.ReadToEndAsync();
