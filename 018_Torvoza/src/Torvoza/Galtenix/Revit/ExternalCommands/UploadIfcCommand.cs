@@ -144,9 +144,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             transaction.Commit();
 
             // Every value is escaped and wrapped in double quotes, so spaces or quotes in a
-            // password or path stay inside one argument.
-            string arguments = string.Format("--username=\"{0}\" --password=\"{1}\" --server=\"{2}\" --database=\"{3}\" --files=\"{4}\"",
-                      EscapeArgument(ProjectBase.CurrentInstance.CurrentUser.UserName), EscapeArgument(ProjectBase.CurrentInstance.CurrentUser.Password), EscapeArgument(ProjectBase.CurrentInstance.ServerName), EscapeArgument(ProjectBase.CurrentInstance.DatabaseName), EscapeArgument(filePath));
+            // name or path stay inside one argument.
+            string arguments = string.Format("--username=\"{0}\" --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
+                      EscapeArgument(ProjectBase.CurrentInstance.CurrentUser.UserName), EscapeArgument(ProjectBase.CurrentInstance.ServerName), EscapeArgument(ProjectBase.CurrentInstance.DatabaseName), EscapeArgument(filePath));
 
             progressDialog.SetProgressText(Language.Language.GetLang("LANG_UPLOADING_TO_MODEL_SERVER"));
 
@@ -163,6 +163,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 WorkingDirectory = path,
                 WindowStyle = ProcessWindowStyle.Hidden,
                 Arguments = arguments,
+                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
@@ -172,6 +173,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             using (itemSyncProcess)
             {
                 itemSyncProcess.Start();
+
+                // The password goes to the uploader's standard input, not its command line, which
+                // other local processes can read.
+                using (StreamWriter input = new StreamWriter(itemSyncProcess.StandardInput.BaseStream, new UTF8Encoding(false)))
+                {
+                    input.WriteLine(ProjectBase.CurrentInstance.CurrentUser.Password);
+                }
 
                 // Both streams are redirected, so they must be drained or the child can block on a
                 // full pipe; the wait loop below only runs after both reads reach end of stream.
