@@ -55,8 +55,8 @@ namespace Desktop.Articles.ViewModels.Rows
             {
                 var row = new HierarchicalSubArticleRowViewModel { Item = sub, Depth = this.GetDepthValueForItem(sub), SortString = this.GetSortString(sub) };
                 // Rows deeper than the first level are always read-only; first-level rows are
-                // read-only when the sub's user permission is Edit or higher.
-                sub.IsReadOnly = row.Depth > 1 || sub.Sub.UserPermission >= PermissionLevel.Edit;
+                // read-only when the sub's user permission is below Edit (a level above it).
+                sub.IsReadOnly = row.Depth > 1 || sub.Sub.UserPermission > PermissionLevel.Edit;
 
                 resultList.Add(row);
             }
