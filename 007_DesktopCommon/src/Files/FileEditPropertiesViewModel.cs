@@ -80,8 +80,8 @@ public class FileEditPropertiesViewModel
             // Handlers of the old pane are removed before it is replaced, so the old view model
             // stops receiving scope events.
             Scope.RemoveAllHandlersFor(PropertyPane);
-            PropertyPane = fileViewModelFactory.Create(files.First(), DialogContext.Pane);
             module.Views.RemoveHandlersFor(PropertyPane);
+            PropertyPane = fileViewModelFactory.Create(files.First(), DialogContext.Pane);
         }
         else
         {
