@@ -68,9 +68,8 @@ namespace Torvoza.Galtenix.Configuration
             // 013 CreateOccurrenceService's lookup of the item an occurrence is made for by id (010's create-occurrence commands).
             Bind<ResolveItemIdToObject>().ToMethod(c => new ResolveItemIdToObject(id => c.Kernel.Get<IDbItemBuilder<Domain.Article>>().GetItem(id)));
 
-            // Conditional binding: it wins over the general persister binding only when the target
-            // is exactly an IImporterService<>.
-            Bind(typeof(IDbItemPersister<>)).To(typeof(IImportPersister<>)).WhenInjectedExactlyInto(typeof(IImporterService<>));
+            // The persister the importer service (ImporterService<>) takes: the import persister.
+            Bind(typeof(IImportPersister<>)).To(typeof(ImportPersister<>));
         }
 
         private static IDbItemMapper CreateItemMapper(IContext context)
