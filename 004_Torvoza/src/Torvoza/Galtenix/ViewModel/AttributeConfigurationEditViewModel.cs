@@ -665,11 +665,11 @@ namespace Torvoza.Galtenix.ViewModel
 
 		private void OnTreeStructureSelectionChanged(ILabeledItem newSelection)
 		{
-			// Selecting a group or clearing the selection resets the model attribute selection,
-			// while the database attribute selection is left unchanged.
+			// Selecting a group or clearing the selection resets the database attribute selection,
+			// while the model attribute selection is left unchanged.
 			if (newSelection == null || newSelection is IAttributeGroup)
 			{
-				SelectedExternalAttributeNotLinked = null;
+				SelectedGaltenixAttributesNotLinked = null;
 			}
 			else
 			{
