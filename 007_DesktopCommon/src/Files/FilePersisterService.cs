@@ -145,14 +145,16 @@ namespace Desktop.Common.Files {
 		}
 
 		/// <summary>
-		/// Deletes the row from the old type's table, then inserts the same id into the new one;
-		/// either step failing throws.
+		/// Deletes the row from the old type's table, then inserts the same id into the new one, in
+		/// one transaction; either step failing rolls the move back and throws.
 		/// </summary>
 		private File RawSQLMoveFile()
 		{
 			var oldTable = GetTableNameFor(File.GetType());
+			executer.BeginTransaction();
 			if(!executer.Query("DELETE FROM " + oldTable + " WHERE fileid = :fileId").Arg("fileId", File.Id).ExecuteNonQuery())
 			{
+				executer.Rollback();
 				throw new GaltenixException(string.Format("Deleting file with Id {0} from table {1} failed.", File.Id, oldTable));
 			}
 
@@ -167,8 +169,10 @@ namespace Desktop.Common.Files {
 				.Arg("revision", File.Revision)
 				.ExecuteNonQuery())
 			{
+				executer.Rollback();
 				throw new GaltenixException(string.Format("Inserting file with current Id {0} into table {1} failed.", File.Id, newTable));
 			}
+			executer.Commit();
 
 			// Reloaded so the returned object is of the new type.
 			var file = ReloadFile(File.Id);

@@ -112,6 +112,7 @@ namespace Galtenix.Tests.Infrastructure
     internal sealed class NpgsqlTestExecuter : ISqlExecuter, ISqlServerInfo
     {
         private readonly NpgsqlConnection connection;
+        private NpgsqlTransaction transaction;
 
         public NpgsqlTestExecuter(NpgsqlConnection connection)
         {
@@ -163,14 +164,19 @@ namespace Galtenix.Tests.Infrastructure
         public bool ExecuteStoredProcedure(string command, IReadOnlyDictionary<string, object> parameters) =>
             ExecuteNonQuery(command, parameters);
 
-        public IDbTransaction BeginTransaction() => connection.BeginTransaction();
+        public IDbTransaction BeginTransaction() => transaction = connection.BeginTransaction();
 
+        // As 004's executer (its cSQLConnection): the last transaction begun, unless it has ended.
         public void Commit()
         {
+            if (transaction?.Connection != null)
+                transaction.Commit();
         }
 
         public void Rollback()
         {
+            if (transaction?.Connection != null)
+                transaction.Rollback();
         }
 
         private NpgsqlCommand Command(string sql, IReadOnlyDictionary<string, object> parameters)
