@@ -164,7 +164,10 @@ namespace SYVARO.Files.ViewModels.Dialog
         private File RawSQLMoveFile()
         {
             // Moving means deleting the row from the old type's table and inserting it into the
-            // new one under the same file id, then reloading it as the new type.
+            // new one under the same file id, in one transaction, then reloading it as the new
+            // type. A failed insert rolls the delete back and throws.
+            var connection = Torvoza.Galtenix.SQL.cSQLConnection.Current;
+            connection.BeginTransaction();
             CSQLQuery.ExecuteNoneQuery("DELETE FROM " + GetTableNameFor(File.GetType()) + " WHERE fileid = ?", File.Id);
 
             var tablename = GetTableNameFor(fileData.CurrentFileType);
@@ -184,8 +187,13 @@ namespace SYVARO.Files.ViewModels.Dialog
             var data = new object[]{File.Id, File.Name, File.Type, File.Size, File.Size, File.Revision}.ToList();
             // Column names are built into the SQL text but values go in as ? parameters, one per
             // column.
-            CSQLQuery.ExecuteNoneQuery(string.Format("INSERT INTO {0}({1}) VALUES ({2})", tablename, values,
-                data.Select(x => "?").Aggregate((s1, s2) => s1 + ", " + s2)), data.ToArray());
+            if (!CSQLQuery.ExecuteNoneQuery(string.Format("INSERT INTO {0}({1}) VALUES ({2})", tablename, values,
+                data.Select(x => "?").Aggregate((s1, s2) => s1 + ", " + s2)), data.ToArray()))
+            {
+                connection.Rollback();
+                throw new InvalidDataException(string.Format("Inserting file with Id {0} into table {1} failed.", File.Id, tablename));
+            }
+            connection.Commit();
 
             return ReloadFile(File.Id);
         }
