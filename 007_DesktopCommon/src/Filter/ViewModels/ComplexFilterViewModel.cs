@@ -103,9 +103,6 @@ namespace Desktop.Common.Filter.ViewModels
         {
           subFactory
         }, true);
-      // The joiner is set before the groups are rebuilt, so the preview it creates reflects the
-      // loaded joiner.
-      this.ChangeAndOr(subFactory.IsAndGroup);
       this.Groups.Clear();
       foreach (IFilterFactory groupFactory in subFactory.SubFactories)
       {
@@ -114,6 +111,9 @@ namespace Desktop.Common.Filter.ViewModels
         rootViewModel.SetDbFilterFactory(groupFactory as CompositeDbFilterFactory);
         this.AddGroup(rootViewModel);
       }
+      // The joiner is set after the groups are rebuilt, so the preview it creates shows the
+      // loaded groups and joiner, and Change reports the loaded filter.
+      this.ChangeAndOr(subFactory.IsAndGroup);
     }
 
     private void AddNewRootGroup()

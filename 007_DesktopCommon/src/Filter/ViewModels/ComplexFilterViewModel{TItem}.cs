@@ -115,8 +115,6 @@ namespace Desktop.Common.Filter.ViewModels
 					true);
 			}
 
-			this.ChangeAndOr(composite.IsAndGroup);
-
 			this.Groups.Clear();
 			foreach (var subFactory in composite.SubFactories)
 			{
@@ -128,6 +126,9 @@ namespace Desktop.Common.Filter.ViewModels
 				newGroup.SetDbFilterFactory(subFactory as CompositeDbFilterFactory);
 				this.AddGroup(newGroup);
 			}
+
+			// Set after the groups are rebuilt, so the preview it creates shows the loaded groups.
+			this.ChangeAndOr(composite.IsAndGroup);
 		}
 
 		private void AddNewRootGroup()
