@@ -305,8 +305,8 @@ namespace Desktop.Common.Files
 
 		bool ValidateRequiredLinks()
 		{
-			// Without links CurrentFileType is the unassigned type, so such a file is invalid; a
-			// responsibility file with no list entries is therefore also invalid.
+			// Without links CurrentFileType is the unassigned type, ResponsibilityFile, so such a
+			// file, a responsibility file among them, is valid and is kept as unassigned.
 			return
 				new SimpleTypeSwitch<bool>()
 					.Case<ArticleFile>(() => Articles.Any())
