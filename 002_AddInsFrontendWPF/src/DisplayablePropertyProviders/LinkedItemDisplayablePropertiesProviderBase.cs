@@ -214,12 +214,12 @@ namespace AddIns.Frontend.WPF.DisplayablePropertyProviders {
 
                     foreach (var row in matchingRows) {
                         IDisplayablePropertiesRow customRow = null;
-                        // For any other direction customRow stays null, and the matching row is
-                        // replaced by null.
+                        // A row is left as it is for any other direction.
                         switch (element.Direction) {
                             case AttributeConfigurationElementDirection.Key: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateKeyIcon()); break;
                             case AttributeConfigurationElementDirection.ToGaltenix: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateToGaltenixIcon(element.ExternalAttributeLabel)); break;
                             case AttributeConfigurationElementDirection.ToExternalApplication: customRow = row.WithCustomContent(syncDirectionIconFactory.CreateToExternalIcon(element.ExternalAttributeLabel)); break;
+                            default: continue;
                         }
 
                         // A row is replaced in every group sharing a field id with it, not only
