@@ -44,9 +44,9 @@ namespace Torvoza.Galtenix.Classes {
             nRow = 1u;
             while (!oQuery.EOF) {
                 DynamicFieldData oData = Create(oQuery);
-                // The parts are joined with no separator, so different numbers can give the same
-                // key; the later row then overwrites the earlier one.
-                cKey = string.Concat(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName(cItemIdAttribute)), oData.FlagNo, oData.GroupNo, oData.GroupElementNo, oData.FieldNo);
+                // The parts are joined with "/" between them, so different numbers give different
+                // keys.
+                cKey = string.Concat(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName(cItemIdAttribute)), "/", oData.FlagNo, "/", oData.GroupNo, "/", oData.GroupElementNo, "/", oData.FieldNo);
                 oHash.AddKeyValuePair((uint)VulcanRTFuncs.Functions.String2Symbol(cKey), nRow);
                 // Row numbers start at 1 because FindValue returns 0 for a missing key.
                 aData.__SetElement(__Usual.op_Implicit(oData), checked((int)nRow - 1));
@@ -75,8 +75,8 @@ namespace Torvoza.Galtenix.Classes {
             }
 
             // cFieldId must already be the flag, group, element and field numbers joined in the
-            // order Build uses.
-            cKey = VulcanRTFuncs.Functions.AsString(((DBRecord)oForItem).ID) + cFieldId;
+            // order and with the separator Build uses.
+            cKey = VulcanRTFuncs.Functions.AsString(((DBRecord)oForItem).ID) + "/" + cFieldId;
             nIndex = oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(cKey));
             if (nIndex != 0u) {
                 DynamicFieldData oData = (DynamicFieldData)__Usual.ToObject(aData.__GetElement(checked((int)nIndex - 1)));
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Classes {
             uint nIndex;
             string cKey = "";
 
-            cKey = VulcanRTFuncs.Functions.AsString(nId) + cFieldId;
+            cKey = VulcanRTFuncs.Functions.AsString(nId) + "/" + cFieldId;
             nIndex = oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(cKey));
             if (nIndex != 0u) {
                 DynamicFieldData oData = (DynamicFieldData)__Usual.ToObject(aData.__GetElement(checked((int)nIndex - 1)));
@@ -109,7 +109,7 @@ namespace Torvoza.Galtenix.Classes {
             uint nIndex;
             string cKey = "";
 
-            cKey = VulcanRTFuncs.Functions.AsString(((DBRecord)oForItem).ID) + cFieldId;
+            cKey = VulcanRTFuncs.Functions.AsString(((DBRecord)oForItem).ID) + "/" + cFieldId;
             nIndex = oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(cKey));
 
             return nIndex != 0u;

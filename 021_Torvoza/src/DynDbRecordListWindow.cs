@@ -77,9 +77,9 @@ public class DynDbRecordListWindow : DBRecordListWindow2
 		for (nI = 1; nI <= nLen; nI += 1)
 		{
 			oCache = (FieldCache) __Usual.ToObject(aDynFieldColums[(int) nI - 1]);
-			// The argument joins the flag, group, group element and field numbers with no
-			// separator. For example, 1, 2, 3 and 4 give "1234".
-			AddMethodColumn(oCache.GroupElement.Label, new __Symbol("GETDYNDATA"), (__Usual) string.Concat(oCache.FlagNo, oCache.GroupNo, oCache.GroupElementNo, oCache.FieldNo), 10, FieldDataTypeHelper.GetFieldDatabaseValue(oCache.Type), 3);
+			// The argument joins the flag, group, group element and field numbers with "/", as
+			// ListWindowFieldDataManager.Build does. For example, 1, 2, 3 and 4 give "1/2/3/4".
+			AddMethodColumn(oCache.GroupElement.Label, new __Symbol("GETDYNDATA"), (__Usual) string.Concat(oCache.FlagNo, "/", oCache.GroupNo, "/", oCache.GroupElementNo, "/", oCache.FieldNo), 10, FieldDataTypeHelper.GetFieldDatabaseValue(oCache.Type), 3);
 		}
 		base.BuildListView();
 		return;
