@@ -23,11 +23,13 @@ namespace Torvoza.Galtenix.Classes
 			string cQuery1 = "";
 			string cQuery2 = "";
 			int nLimitToSysClass = 0;			
+			int nLimitToFileFolder = 0;
 
 			if (!Functions.Empty(Vulcan.__Usual.op_Implicit(oCreateItemsForLI)))
 			{
 				cLimitToContract = oCreateItemsForLI.LimitToContract;
 				nLimitToSysClass = oCreateItemsForLI.LimitToSystemClassification;
+				nLimitToFileFolder = oCreateItemsForLI.LimitToFileFolder;
 			}
 
 			cExtraSelect = "SELECT cc.classification, cc.classification || ' - ' || cc.name as name, 'comp' as type, 0 as classification_id,  count(file_count.item_id) as counts_with_file, count(*) as counts FROM tdb_component_classification cc JOIN tdb_component comp USING (classification)JOIN tdb_system sys ON (comp.system = sys.id) ";
@@ -57,7 +59,7 @@ namespace Torvoza.Galtenix.Classes
 			// aExtraParams first for that reason.
 			cExtraSelect += @" LEFT JOIN tdb_component_file_count(?, ?) file_count ON (file_count.item_id = comp.id) ";
 			Functions.AAdd(aExtraParams, oProject.Number);
-			Functions.AAdd(aExtraParams, oCreateItemsForLI.LimitToFileFolder);
+			Functions.AAdd(aExtraParams, nLimitToFileFolder);
 
 			if (!Functions.Empty(cLimitToContract))
 			{
@@ -89,7 +91,7 @@ namespace Torvoza.Galtenix.Classes
 			// The system part starts with its file-count placeholders in the FROM clause, then the
 			// project id for its WHERE clause.
 			Functions.AAdd(aExtraParams, oProject.Number);
-			Functions.AAdd(aExtraParams, oCreateItemsForLI.LimitToFileFolder);
+			Functions.AAdd(aExtraParams, nLimitToFileFolder);
 
 			Functions.AAdd(aExtraParams, oProject.Number);
 
