@@ -6,7 +6,12 @@ using static VulcanRTFuncs.Functions;
 using static VulcanRTFuncs.Functions;
 public class ListWindowComponentFieldDataManager : ListWindowFieldDataManager
 {
-	public ListWindowComponentFieldDataManager(params Vulcan.__Usual[] args) : base(args) { }
+	public ListWindowComponentFieldDataManager(params Vulcan.__Usual[] args) : base(args)
+	{
+		// The unique and standard component managers that Get hands each component to.
+		oUniqueManager = (ListWindowUniqueComponentFieldDataManager) __Usual.ToObject(args[1]);
+		oStdManager = (ListWindowStandardComponentFieldDataManager) __Usual.ToObject(args[2]);
+	}
 	protected ListWindowUniqueComponentFieldDataManager oUniqueManager;
 	protected ListWindowStandardComponentFieldDataManager oStdManager;
 	public override DynamicFieldData Create(SQLQuery oIn)

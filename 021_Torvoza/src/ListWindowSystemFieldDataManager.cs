@@ -4,7 +4,11 @@ using static VulcanRTFuncs.Functions;
 using Vo.ProjectLibrary;
 public class ListWindowSystemFieldDataManager : ListWindowFieldDataManager
 {
-	public ListWindowSystemFieldDataManager(params Vulcan.__Usual[] args) : base(args) { }
+	public ListWindowSystemFieldDataManager(params Vulcan.__Usual[] args) : base(args)
+	{
+		// The id column of the rows Build keys them by, as Create reads it.
+		cItemIdAttribute = "system_id";
+	}
 	public override DynamicFieldData Create(SQLQuery oIn)
 	{
 		Torvoza.Galtenix.Classes.DynamicFieldData oFieldData;
