@@ -55,7 +55,7 @@ namespace Desktop.Articles.ViewModels.Rows
             {
                 var row = new HierarchicalSubArticleRowViewModel { Item = sub, Depth = this.GetDepthValueForItem(sub), SortString = this.GetSortString(sub) };
                 // Rows deeper than the first level are always read-only; first-level rows are
-                // read-only when the sub's user permission is below Edit (a level above it).
+                // read-only when the sub's user permission is more limited than Edit (a higher number).
                 sub.IsReadOnly = row.Depth > 1 || sub.Sub.UserPermission > PermissionLevel.Edit;
 
                 resultList.Add(row);

@@ -127,7 +127,7 @@ namespace Desktop.Common.Filter.ViewModels
 				this.AddGroup(newGroup);
 			}
 
-			// Set after the groups are rebuilt, so the preview it creates shows the loaded groups.
+			// Set after the groups are rebuilt, so the Change it fires reports the loaded groups.
 			this.ChangeAndOr(composite.IsAndGroup);
 		}
 

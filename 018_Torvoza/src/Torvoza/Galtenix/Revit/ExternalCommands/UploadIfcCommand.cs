@@ -178,7 +178,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 // other local processes can read.
                 using (StreamWriter input = new StreamWriter(itemSyncProcess.StandardInput.BaseStream, new UTF8Encoding(false)))
                 {
-                    input.WriteLine(ProjectBase.CurrentInstance.CurrentUser.Password);
+                    input.WriteLine(Infrastructure.Helpers.PasswordHelper.ConvertToUnsecureString(ProjectBase.CurrentInstance.CurrentUser.Password));
                 }
 
                 // Both streams are redirected, so they must be drained or the child can block on a
