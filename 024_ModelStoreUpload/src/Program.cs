@@ -77,16 +77,18 @@ namespace ModelStoreUpload
                 Arguments arguments = new Arguments(args);
 
                 string username = arguments["username"];
-                // Without --password the password is the first line of standard input, as the
-                // Revit plug-in hands it over; from a console (input not redirected) none is read.
-                string password = arguments["password"] ?? (Console.IsInputRedirected ? new StreamReader(Console.OpenStandardInput(), System.Text.Encoding.UTF8).ReadLine() : null);
+                string password = arguments["password"];
+                // --password=- reads the password as the first line of standard input, as the Revit
+                // plug-in hands it over.
+                if (password == "-")
+                    password = new StreamReader(Console.OpenStandardInput(), System.Text.Encoding.UTF8).ReadLine();
                 string server = arguments["server"];
                 string database = arguments["database"];
 
                 string filepattern = arguments["files"];
                 
                 // Arguments returns null for anything not given, so every one of these must be
-                // passed with a value (the password also on standard input).
+                // passed with a value.
                 if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password) || string.IsNullOrEmpty(server) || string.IsNullOrEmpty(username) || string.IsNullOrEmpty(database))
                 {
                     PrintUsage();
@@ -201,7 +203,7 @@ namespace ModelStoreUpload
 
             Console.WriteLine("Usage:");
             Console.WriteLine("\t  --username=[username to galteNix]");
-            Console.WriteLine("\t  --password=[password to galteNix] (left out: read as the first line of standard input)");
+            Console.WriteLine("\t  --password=[password to galteNix] (- reads it as the first line of standard input)");
             Console.WriteLine("\t  --server=[galteNix server address]");
             Console.WriteLine("\t  --database=[galteNix database]");
             Console.WriteLine("\t  --files=[file or file pattern to upload]");

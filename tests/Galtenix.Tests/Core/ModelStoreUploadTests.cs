@@ -41,12 +41,15 @@ namespace Galtenix.Tests.Core
 
         // The Revit plug-in hands the password over standard input, not on the command line.
         [Fact]
-        public void Upload_takes_the_password_from_standard_input_when_no_password_argument_is_given()
+        public void Upload_takes_the_password_from_standard_input_when_the_password_argument_is_a_dash()
         {
-            var args = new[] { "--username=kari", "--server=localhost", "--database=galtenix", "--files=*.ifc" };
+            var args = new[] { "--username=kari", "--password=-", "--server=localhost", "--database=galtenix", "--files=*.ifc" };
+            Assert.Equal(1, Run(args, out var errors, string.Empty));
+            Assert.Equal("Wrong parameters", errors.Trim());
+
             // With the password there the parameters are complete: it goes on to its log-in, which can't run
             // under Mono (see README), and fails there instead.
-            Assert.Equal(1, Run(args, out var errors, "secret" + Environment.NewLine));
+            Assert.Equal(1, Run(args, out errors, "secret" + Environment.NewLine));
             Assert.DoesNotContain("Wrong parameters", errors);
             Assert.StartsWith(Type.GetType("Mono.Runtime") != null ? "Unknown Error" : "Error login to modelserver", errors.Trim());
         }

@@ -128,7 +128,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
             // Each value is escaped by QuoteArgumentValue and then wrapped in quotes, so values
             // with spaces or quotes reach the helper as single arguments.
             string login = string.Format(
-                "--username=\"{0}\" --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
+                "--username=\"{0}\" --password=- --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
                 QuoteArgumentValue(ProjectBase.CurrentInstance.CurrentUser.UserName),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.ServerName),
                 QuoteArgumentValue(ProjectBase.CurrentInstance.DatabaseName),

@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
             // Every value is escaped and wrapped in double quotes, so spaces or quotes in a
             // name or path stay inside one argument.
-            string arguments = string.Format("--username=\"{0}\" --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
+            string arguments = string.Format("--username=\"{0}\" --password=- --server=\"{1}\" --database=\"{2}\" --files=\"{3}\"",
                       EscapeArgument(ProjectBase.CurrentInstance.CurrentUser.UserName), EscapeArgument(ProjectBase.CurrentInstance.ServerName), EscapeArgument(ProjectBase.CurrentInstance.DatabaseName), EscapeArgument(filePath));
 
             progressDialog.SetProgressText(Language.Language.GetLang("LANG_UPLOADING_TO_MODEL_SERVER"));
