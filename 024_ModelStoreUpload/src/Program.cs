@@ -78,6 +78,10 @@ namespace ModelStoreUpload
 
                 string username = arguments["username"];
                 string password = arguments["password"];
+                // --password=- reads the password as the first line of standard input, as the Revit
+                // plug-in hands it over.
+                if (password == "-")
+                    password = new StreamReader(Console.OpenStandardInput(), System.Text.Encoding.UTF8).ReadLine();
                 string server = arguments["server"];
                 string database = arguments["database"];
 
@@ -199,7 +203,7 @@ namespace ModelStoreUpload
 
             Console.WriteLine("Usage:");
             Console.WriteLine("\t  --username=[username to galteNix]");
-            Console.WriteLine("\t  --password=[password to galteNix]");
+            Console.WriteLine("\t  --password=[password to galteNix] (- reads it as the first line of standard input)");
             Console.WriteLine("\t  --server=[galteNix server address]");
             Console.WriteLine("\t  --database=[galteNix database]");
             Console.WriteLine("\t  --files=[file or file pattern to upload]");
