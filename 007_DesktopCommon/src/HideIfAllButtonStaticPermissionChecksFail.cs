@@ -41,6 +41,7 @@ namespace Desktop.Common
             // the constructor.
             ObservableCollection<ToolbarButtonViewModel> buttons = (ObservableCollection<ToolbarButtonViewModel>)sender;
             IsVisible = GetIsVisible(buttons);
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
     }
 }

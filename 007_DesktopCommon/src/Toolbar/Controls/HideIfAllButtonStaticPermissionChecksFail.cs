@@ -37,6 +37,7 @@ namespace Desktop.Common.Toolbar.Controls
             // collections.
             var buttons = (ObservableCollection<ToolbarButtonViewModel>)sender;
             IsVisible = GetIsVisible(buttons);
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
     }
 }
