@@ -51,8 +51,8 @@ namespace Desktop.Common.Products.Commands
         {
             var products = this.Scope.For<Product>().Selection.Get();
             // The delete is refused for the whole selection if any product belongs to a tender and
-            // the user's tender rights are above ReadOnly. Nothing is deleted in that case.
-            if (products.Any(p => p.TenderId != null) && this.user.TenderRights > PermissionLevel.ReadOnly)
+            // the user's tender rights are above Limited (read-only or none). Nothing is deleted in that case.
+            if (products.Any(p => p.TenderId != null) && this.user.TenderRights > PermissionLevel.Limited)
             {
                 MessageBox.Show(Language.GetLang("LANG_CANT_DELETE_PRODUCT_IN_TENDER"), 
                     Language.GetLang("LANG_ERROR"), 
