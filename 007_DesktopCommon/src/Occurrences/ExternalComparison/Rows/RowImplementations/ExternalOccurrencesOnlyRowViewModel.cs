@@ -46,8 +46,8 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows.RowImplementations
                               OccurrenceMatchResultType = OccurrenceMatchResultType.OnlyModelInstances
                           };
 
-            // The configuration is chosen to go with the perspective: article attributes for
-            // Articles, room attributes for Rooms. Any other module type throws.
+            // The configuration is chosen to go with the row's item: room attributes in the
+            // Articles perspective, article attributes in Rooms. Any other module type throws.
             switch (perspectiveType)
             {
                 case ModuleType.Articles:
@@ -56,14 +56,14 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows.RowImplementations
                     // whatever those properties hold.
                     GaltenixItem = PlannedRoom;
                     ExternalItem = ExternalRoom;
-                    Configuration = articleConfiguration;
+                    Configuration = roomConfiguration;
                     break;
                 }
                 case ModuleType.Rooms:
                 {
                     GaltenixItem = PlannedArticle;
                     ExternalItem = ExternalArticle;
-                    Configuration = roomConfiguration;
+                    Configuration = articleConfiguration;
                     break;
                 }
                 default:
@@ -77,11 +77,11 @@ namespace Desktop.Common.Occurrences.ExternalComparison.Rows.RowImplementations
         /// </summary>
         public override object GetValue(AttributeDefinition definition)
         {
-            // With a null Configuration or no matching element, the result is an empty string, not
-            // null.
+            // With a null Configuration, no matching element or no external item (instances outside
+            // any room in the Articles perspective), the result is an empty string, not null.
             var configuration = Configuration?.Elements.FirstOrDefault(e => e.GaltenixAttributeDefinition.Equals(definition));
 
-            if (configuration != null)
+            if (configuration != null && ExternalItem != null)
             {
                 return ExternalItem.GetElementValue(configuration.ExternalAttributeDefinition).Value;
             }
