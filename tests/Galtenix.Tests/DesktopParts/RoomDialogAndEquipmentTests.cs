@@ -135,5 +135,44 @@ namespace Galtenix.Tests.DesktopParts
                 Assert.False(command.CanExecute(null));
             }
         }
+
+        // "Open data sheet" on an occurrence read without its room (only the room id) still hands
+        // the dialog the occurrence's room, as "open equipment list" does.
+        [Fact]
+        public void Open_data_sheet_on_an_occurrence_read_without_its_room_asks_for_that_room()
+        {
+            using (var kernel = new DomainServiceKernel())
+            {
+                var floor = kernel.Save(new RoomLevel { ProjectId = "1", Number = "1", Name = "Floor" });
+                var office = kernel.Save(new Room { RoomLevelId = floor.Id, Number = "101", Name = "Office" });
+                var saved = kernel.Save(new Occurrence { ProjectId = "1", ArticleId = kernel.Save(new Article { Name = "Chair" }).Id, Quantity = 1 });
+                kernel.Run($"UPDATE occurrence SET room_id = {office.Id} WHERE occurrence_id = {saved.Id}");
+                var occurrence = kernel.Get<IDbItemBuilder<Occurrence>>().GetItem(saved.Id);
+                Assert.Null(occurrence.Room);
+                var user = new User("postgres", 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, true, false, new System.Security.SecureString(),
+                    new UserDataReader(kernel.Get<ISqlExecuter>()), null);
+                var scope = new global::Frontend.Infrastructure.Notification.Mediator("occurrences");
+                var command = new global::Desktop.Common.Occurrences.Commands.OpenRdsCommand(scope, user,
+                    (DbItemBuilder<Occurrence>)kernel.Get<IDbItemBuilder<Occurrence>>(), (DbItemBuilder<TemplateOccurrence>)kernel.Get<IDbItemBuilder<TemplateOccurrence>>());
+                scope.For<Occurrence>().Selection.Set(new[] { occurrence });
+                scope.Focus.Set<RoomDialogAndEquipmentTests, Occurrence>();
+
+                global::Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.SubscribeTo<global::Desktop.Common.Events.RequestRoomDialog<Room>>(OnRoomDialog);
+                try
+                {
+                    command.Execute(null);
+                }
+                finally
+                {
+                    global::Frontend.Infrastructure.Notification.Messenger.GlobalMessenger.UnsubscribeFrom<global::Desktop.Common.Events.RequestRoomDialog<Room>>(this);
+                }
+
+                Assert.Equal(office.Id, requestedRoom?.Id);
+            }
+        }
+
+        private Room requestedRoom;
+
+        private void OnRoomDialog(global::Desktop.Common.Events.RequestRoomDialog<Room> request) => requestedRoom = request.Room;
     }
 }

@@ -6,6 +6,7 @@ using Desktop.Common.Events;
 using Domain;
 using Frontend.Infrastructure.Notification;
 using static Frontend.Infrastructure.Notification.Messenger;
+using Infrastructure.ORM;
 using Languages;
 
 namespace Desktop.Common.Occurrences.Commands
@@ -17,10 +18,14 @@ namespace Desktop.Common.Occurrences.Commands
     public class OpenRdsCommand : DesktopCommand
     {
         private readonly IUserPermission permission;
+        private readonly DbItemBuilder<Domain.Occurrence> occurrenceBuilder;
+        private readonly DbItemBuilder<TemplateOccurrence> templateOccurrenceBuilder;
 
-        public OpenRdsCommand(Mediator scope, IUserPermission permission) : base(scope)
+        public OpenRdsCommand(Mediator scope, IUserPermission permission, DbItemBuilder<Domain.Occurrence> occurrenceBuilder, DbItemBuilder<TemplateOccurrence> templateOccurrenceBuilder) : base(scope)
         {
             this.permission = permission;
+            this.occurrenceBuilder = occurrenceBuilder;
+            this.templateOccurrenceBuilder = templateOccurrenceBuilder;
             // Availability depends on both selections and on which entity type has focus, so all
             // three must trigger a refresh.
             RefreshCanExecuteWhenSelectionChange<Domain.Occurrence>();
@@ -42,11 +47,23 @@ namespace Desktop.Common.Occurrences.Commands
                 // Single() throws unless exactly one item is selected; HasValidSelection
                 // guarantees that before execution is allowed.
                 var selectedDbItem = Scope.For<Domain.Occurrence>().Selection.Get().Single();
+                // The Room navigation property may not be loaded even when RoomId is set;
+                // reloading with it included avoids passing a null room to the dialog.
+                if (selectedDbItem.Room == null)
+                {
+                    occurrenceBuilder.Including(x => x.Room).Reload(selectedDbItem);
+                }
+
                 GlobalMessenger.Publish(new RequestRoomDialog<Room>(selectedDbItem.Room, Enumerable.Empty<Room>(), RoomDialogTabType.RDS, 0));
             }
             else if (Scope.Focus.GetFocusedEntityType() == typeof(TemplateOccurrence))
             {
                 var selectedDbItem = Scope.For<TemplateOccurrence>().Selection.Get().Single();
+                if (selectedDbItem.RoomTemplate == null)
+                {
+                    templateOccurrenceBuilder.Including(x => x.RoomTemplate).Reload(selectedDbItem);
+                }
+
                 GlobalMessenger.Publish(new RequestRoomDialog<RoomTemplate>(selectedDbItem.RoomTemplate, Enumerable.Empty<RoomTemplate>(), RoomDialogTabType.RDS, 0));
             }
         }
