@@ -111,9 +111,9 @@ namespace Desktop.Reports
         {
             if (IsShowRestoreButton)
             {
-                // Restore acts on the print options even though the button only shows on the
-                // parameter page.
-                ContentVm.PdfReportOptionViewModel.Restore();
+                // Selecting the report again rebuilds the parameter fields from the report's saved
+                // values (a built-in report's defaults) and restores its print options.
+                ContentVm.Scope.For<Report>().Selection.Set(ContentVm.Scope.For<Report>().Selection.Get());
             }
         }
     }
