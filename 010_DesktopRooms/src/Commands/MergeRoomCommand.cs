@@ -54,9 +54,8 @@ namespace Desktop.Rooms.Commands
 
         protected override void ExecuteCore(object parameter)
         {
-            // Single throws if the selection holds more than one room, for example one live room
-            // plus a deleted one.
-            var source = Scope.For<Room>().Selection.Get().Single();
+            // Deleted rooms in the selection are passed over, as CanExecuteCore does not count them.
+            var source = Scope.For<Room>().Selection.Get().Single(r => !r.Deleted);
 
             // The selected room is passed to the dialog options, and a null result (cancel) stops
             // the merge.
