@@ -553,10 +553,9 @@ namespace Torvoza.Galtenix
             this.oArticle.TenderLevelText = (string)this.oDCF_tender.TextValue;
             this.oArticle.ToBeDrawn = ((bool)this.oDCF_to_be_drawn.Value);
             this.oArticle._BimID = ((string)this.oDCF_bimid.TextValue);
-            // Index assumes the combo box still lines up with WritableResponsibilities. If
-            // FillResponsibility inserted an unwritable entry at position 1, the positions are
-            // shifted by one.
-            this.oArticle.Responsibility = this.oProject.User.WritableResponsibilitiesWithNamesForArticles[((int)(this.oDCF_responsibility.CurrentItemNo - 1))].Item1;
+            // The chosen entry's value is its code, also for the unwritable entry that
+            // FillResponsibility may have inserted at position 1.
+            this.oArticle.Responsibility = (string)this.oDCF_responsibility.GetItemValue(this.oDCF_responsibility.CurrentItemNo);
             {
                 Vulcan.__Array BudgetGroups = this.oArticleManager.BudgetGroups;
                 // Position 1 is the "not chosen" entry added in FillResponsibility.
