@@ -210,6 +210,8 @@ public abstract class AbstractRoomArticleQuantityWindow : ArticleQuantityWindow,
                 oMenu.DisableItem(IDM_PROJECT_QUANTITY_DELETE);
                 oMenu.DisableItem(IDM_PROJECT_QUANTITY_SELECT_OCCURRENCES);
                 oMenu.DisableItem(IDM_PROJECT_QUANTITY_SPLIT);
+                oMenu.DisableItem(IDM_PROJECT_QUANTITY_SHOWLOG);
+                oMenu.DisableItem(IDM_PROJECT_QUANTITY_SELECT_ALL);
                 if (oRoom is Torvoza.Galtenix.Classes.Room)
                 {
                     // Splitting is offered only for a real Room whose RFPType is above zero, never

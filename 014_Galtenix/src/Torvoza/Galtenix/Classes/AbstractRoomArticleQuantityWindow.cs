@@ -327,6 +327,8 @@ namespace Torvoza.Galtenix.Classes
                         oMenu.DisableItem(1080);
                         oMenu.DisableItem(1381);
                         oMenu.DisableItem(1111);
+                        oMenu.DisableItem(1069);
+                        oMenu.DisableItem(1097);
                         if (o.IsInstanceOf("ROOM"))
                             if (((Room)o).RFPType > 0)
                                 oMenu.EnableItem(1111);
