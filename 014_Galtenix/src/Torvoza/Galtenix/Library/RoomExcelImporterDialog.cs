@@ -319,19 +319,18 @@ namespace Torvoza.Galtenix.Library
 							}
 						}
 
+						// Templates are linked to each room that the row makes.
+						if (oTemplateRdsAttribute.IncludeInImport == true)
+						{
+							this.CheckTemplateRdsAttribute(oRoom, aRowData, (MsgLoggerShowsMessagesBase)oLogger);
+						}
+
+						this.CheckTemplateItemListAttributes(oRoom, aRowData, (MsgLoggerShowsMessagesBase)oLogger);
+
 						nCurrentId++;
 					} // for end
 
 					((MsgLoggerBase)oLogger).IncreaseAffectedRows(iQuantity);
-
-					// Templates are linked only to oRoom, the last room made in the loop. Earlier
-					// copies of a quantity row get no requirement or equipment template.
-					if (oTemplateRdsAttribute.IncludeInImport == true)
-					{
-						this.CheckTemplateRdsAttribute(oRoom, aRowData, (MsgLoggerShowsMessagesBase)oLogger);
-					}
-
-					this.CheckTemplateItemListAttributes(oRoom, aRowData, (MsgLoggerShowsMessagesBase)oLogger);
 
 					result = true;
 				}
