@@ -42,6 +42,15 @@ namespace Galtenix.Tests.Domain
             Assert.Equal("equipment_status_short_3", EquipmentListStatusShortHelper.FormatStringId(3));
         }
 
+        // A room data sheet's description field is named in text, as its settings page names it.
+        [Fact]
+        public void A_description_field_takes_a_text_name()
+        {
+            var name = new RoomTemplateCoreFieldMapper().GetProperty(f => f.Name);
+
+            Assert.True(name.CanAssignData("Walls", out _));
+        }
+
         // The rights checks behind every command and read-only rule: lower levels grant more.
         [Fact]
         public void Permission_levels_grant_write_limited_and_read_rights_in_order()
