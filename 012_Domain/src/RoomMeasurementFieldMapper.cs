@@ -14,7 +14,7 @@ namespace Domain
             this.Value("id").BindTo(x => x.Id).WithAttributeType(new AttributeType(AttributeDataType.WholeNumber)).AsReturning().AsReadOnly().NotNullable();
             // The name is user-stored text, and the rest of the labels come from language
             // constants.
-            this.Value("name").BindTo(x => x.Name).WithLabelConstant("LANG_NAME").WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.WholeNumber));
+            this.Value("name").BindTo(x => x.Name).WithLabelConstant("LANG_NAME").WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.Text));
             this.Value("position").BindTo(x => x.Position).WithLabelConstant("LANG_POSITION");
             this.Value("read_only").BindTo(x => x.IsReadOnly).WithLabelConstant("LANG_READ_ONLY");
             this.Value("data_type").BindTo(x => x.DataType).WithLabelConstant("LANG_DATA_TYPE");

@@ -9,8 +9,8 @@ namespace Domain
             : base("room_name_description")
         {
             // Both columns are marked as user-stored.
-            this.Value("name").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.WholeNumber));
-            this.Value("description").BindTo(x => x.Description).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.WholeNumber));
+            this.Value("name").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.Text));
+            this.Value("description").BindTo(x => x.Description).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.Text));
         }
     }
 }

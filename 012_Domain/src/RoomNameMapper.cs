@@ -9,7 +9,7 @@ namespace Domain
             : base("room_name")
         {
             // The name column is marked as user-stored.
-            this.Value("name").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.WholeNumber));
+            this.Value("name").BindTo(x => x.Name).WithAttributeType(new AttributeType(AttributeStorageType.User, AttributeDataType.Text));
         }
     }
 }
