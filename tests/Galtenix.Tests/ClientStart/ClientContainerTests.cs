@@ -67,6 +67,13 @@ namespace Galtenix.Tests.ClientStart
             }
         }
 
+        [Fact]
+        public void A_perspective_without_a_filter_group_provider_of_its_own_gets_an_empty_one()
+        {
+            var kernel = new StandardKernel(new client::Galtenix.Client.Configuration.DesktopCommonNinjectModule());
+            Assert.Empty(kernel.Get<global::Domain.Services.FilterConditions.Providers.IPerspectiveFilterGroupProvider>().GetFilterConditions());
+        }
+
         /// <summary>
         /// The kernel, made with no FuncModule, injects Func and Lazy (BootStrapper.Run's mapper registrations
         /// take three Func) and binds what the jobs take; where the class takes the logged-in project its binding is read.

@@ -70,9 +70,9 @@ namespace Galtenix.Client.Configuration
 
             Bind<IClassificationTreeWidgetBoldManager>().To<SystemClassificationTreeWidgetBoldManager>().WhenInPerspective(ModuleType.System);
 
-            // Open generic binding; the type argument is closed from the requested service when
-            // resolved.
-            Bind<IPerspectiveFilterGroupProvider>().To(typeof(EmptyFilterGroupProvider<>));
+            // Perspectives without a provider of their own get one with no conditions; the
+            // service is not generic, so the provider is closed here (its entity type is not read).
+            Bind<IPerspectiveFilterGroupProvider>().To<EmptyFilterGroupProvider<object>>();
             // ModuleType itself is injectable, derived from the resolution context with the same
             // lookup order as GetCurrentPerspective.
             Bind<ModuleType>().ToMethod(context => context.Kernel.Get<IPerspectiveNinjectHelper>().GetPerspectiveFromContext(context));
