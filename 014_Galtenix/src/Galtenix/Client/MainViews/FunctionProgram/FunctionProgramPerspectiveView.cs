@@ -44,6 +44,6 @@ namespace Galtenix.Client.MainViews.FunctionProgram
         public SidebarOverlapBehavior OverlapBehavior { get; }
         public Type ViewConfigurationType { get; }
         public Key KeybindingKey { get { return configuration.KeybindingKey; } }
-        public ModifierKeys KeybindingModifiers { get; }
+        public ModifierKeys KeybindingModifiers { get { return configuration.KeybindingModifierKeys; } }
     }
 }
