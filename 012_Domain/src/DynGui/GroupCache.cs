@@ -121,8 +121,8 @@ namespace Domain.DynGui
 
             set
             {
-                // Unlike the other setters, this clears HasChanged when the value is unchanged,
-                // discarding earlier pending changes.
+                // An unchanged value marks no change; HasChanged ignores false, so earlier
+                // pending changes stay.
                 HasChanged = frame != value;
                 frame = value;
             }
