@@ -44,9 +44,8 @@ namespace Domain
 				.WithNeverIncludeGroupPrefix()
 				.WithAttributeGroupConstant("LANG_CONNECTIONS");
 
-			// True when the equipment has data rows whose field the linked article also defines,
-			// matched on flag, group, element and field numbers; the left join keeps fields the
-			// article lacks.
+			// True when the equipment has any data row: a save keeps only the values that differ
+			// from the linked article's (the left join keeps fields the article lacks).
 			SpecificationStatusProperty = new DbContextSelectAttributeDefinition(
 				Language.Get("LANG_SPESIFICATION"),
 				DbMapper.RelationName,
