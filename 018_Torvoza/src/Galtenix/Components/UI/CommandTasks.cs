@@ -173,6 +173,9 @@ namespace Galtenix.Components.UI
 
         public void SetTaskFinished()
         {
+            // The host reports to the batch, the owner each task was queued with, after its last
+            // task; every task has run then, so each is finished too.
+            commands.ForEach(c => c.SetTaskFinished());
             OnIsExecutingChanged(this, EventArgs.Empty);
         }
     }
