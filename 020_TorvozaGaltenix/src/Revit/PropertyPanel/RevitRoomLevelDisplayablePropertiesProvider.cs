@@ -94,9 +94,10 @@ namespace Torvoza.Galtenix.Revit.PropertyPanel
             // syncs in the directions that permission allows.
             bool success = syncer.SyncItemData(this.Item, this.ExternalItem, this.userPermission.RoomRights.HasWritePermission(), false, false);
             // The database item is persisted only with write permission and when no element syncs
-            // from the database to Revit. Short-circuiting skips the persist after a failed sync.
+            // from Revit to the database (the sync has saved it then). Short-circuiting skips the
+            // persist after a failed sync.
             if(this.userPermission.RoomRights.HasWritePermission())
-                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.ToExternalApplication))
+                if(!this.Config.Elements.Any(x=>x.Direction == AttributeConfigurationElementDirection.ToGaltenix))
                     success = success && this.persister.Save(this.Item);
             return success;
         }
