@@ -468,8 +468,8 @@ namespace Torvoza.Galtenix.Revit
             }
             else
             {
-                WpfUtil.Show(window, vm, modal: true);
                 vm.LoginCompleteEvent += (sender, args) => { CompleteLogin(vm); };
+                WpfUtil.Show(window, vm, modal: true);
                 return false;
             }
         }
