@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 t.Start();
 
                 // Change tracking is suppressed while the link writes to the model, and re-enabled
-                // only after the commit.
+                // after the commit, or after the rollback when the link or the commit throws.
                 GaltenixRevitPlugin.Plugin.TrackChangesSuppressed = true;
                 var failureOptions = t.GetFailureHandlingOptions();
                 // The preprocessor is attached before LinkRoom runs so failures raised by this
@@ -73,10 +73,18 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 failureOptions.SetFailuresPreprocessor(new DuplicateNumerWarningSwallower());
                 t.SetFailureHandlingOptions(failureOptions);
 
-                LinkRoom(false, newGaltenixItem, data);
+                try
+                {
+                    LinkRoom(false, newGaltenixItem, data);
 
-                RevitUtils.CommitWithChecks(t, data.Document);
-                GaltenixRevitPlugin.Plugin.TrackChangesSuppressed = false;
+                    RevitUtils.CommitWithChecks(t, data.Document);
+                }
+                finally
+                {
+                    // Disposing a transaction that is still started rolls it back.
+                    t.Dispose();
+                    GaltenixRevitPlugin.Plugin.TrackChangesSuppressed = false;
+                }
                 
                 // The list is refreshed after the commit so it reflects the committed link state.
                 RefreshCurrentList(data);
