@@ -251,11 +251,11 @@ namespace EvmeTro
         public static extern unsafe void DIBLightness(void* pWinBmp, int iLightness);
         
         /// <summary>
-        /// This declaration shares the FabDIBSaveAsJPEGEx entry point with DIBSaveAsJPEGEx but adds
-        /// two uint arguments. Keep the EntryPoint string and the argument list in line with
-        /// whatever the native export actually accepts.
+        /// This declaration binds its own FabDIBSaveAsJPEGEx2 export, which takes the two uint
+        /// arguments that DIBSaveAsJPEGEx's three-argument export lacks. Keep the EntryPoint string
+        /// and the argument list in line with whatever the native export actually accepts.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBSaveAsJPEGEx", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
+        [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBSaveAsJPEGEx2", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]
         public static extern unsafe void DIBSaveAsJPEGEx2(void* pWinBmp, [ActualType(typeof(__Psz))] IntPtr pszFName, ushort wQuality, uint uiX, uint uiY);
         
         [System.Runtime.InteropServices.DllImport("fabpaint.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, EntryPoint = "FabDIBStretchExDC", ExactSpelling = true, SetLastError = true),  System.Security.SuppressUnmanagedCodeSecurity()]

@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.InteropServices;
 using EvmeTro.Controls;
 using Xunit;
 
@@ -18,6 +20,15 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal(1.0, c.RealZoomFor(0));
 			Assert.Equal(2.0, c.RealZoomFor(2));
 			Assert.Equal(0.25, c.RealZoomFor(-4));
+		}
+
+		// The paint library's (030) five-argument JPEG save must reach its own export: the
+		// three-argument one would ignore the two extra values and leave the stack unbalanced.
+		[Fact]
+		public void The_five_argument_jpeg_save_binds_its_own_export()
+		{
+			var import = typeof(EvmeTro.Functions).GetMethod("DIBSaveAsJPEGEx2").GetCustomAttribute<DllImportAttribute>();
+			Assert.Equal("FabDIBSaveAsJPEGEx2", import.EntryPoint);
 		}
 	}
 }
