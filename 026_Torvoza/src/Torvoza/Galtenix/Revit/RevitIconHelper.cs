@@ -20,8 +20,8 @@ namespace Torvoza.Galtenix.Revit
         /// </summary>
         public ImageSource GetIcon(String iconName, String overlayName)
         {
-            // A size of 0 by 0 is passed straight into RenderViewBoxToBitmap.
-            return CombineIcons(iconName, overlayName, 0, 0);
+            // Rendered at the large size, 32 by 32; a bitmap needs a size above zero.
+            return CombineIcons(iconName, overlayName, 32, 32);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Revit
         /// </summary>
         public ImageSource GetIcon(String iconName)
         {
-            return GetIcon(iconName, string.Empty, 0, 0);
+            return GetIcon(iconName, string.Empty, 32, 32);
         }
 
         /// <summary>
