@@ -83,8 +83,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<Lazy<IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
 
-            DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Keeps the current configuration if the dialog closes without a selected room configuration.
+            // Keeps the current configuration if the dialog closes without OK or without a selected room configuration.
+            if (DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true)
+                return;
             var selected = viewModel.RoomAttributeConfigs.SelectedConfiguration;
             if (selected == null)
                 return;

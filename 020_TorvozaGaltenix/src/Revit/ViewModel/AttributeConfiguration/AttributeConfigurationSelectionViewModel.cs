@@ -216,9 +216,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 
         public void SaveAndClose(object param)
         {
-            // The dialog always closes. The selections are persisted only while CanSaveSettings is
-            // true.
+            // The dialog always closes, with a true dialog result. The selections are persisted only
+            // while CanSaveSettings is true.
             if (CanSaveSettings) SaveConfigs();
+            DialogResult = true;
             Close();
         }
 

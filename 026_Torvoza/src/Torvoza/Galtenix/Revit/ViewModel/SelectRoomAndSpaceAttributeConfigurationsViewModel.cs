@@ -112,9 +112,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
             // The owner is taken from OwnerViewModel; if it has not been set, the dialog is shown
             // without an owner.
-            Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Reads the selection after the dialog closes, whatever way it was closed; the room
-            // setup is replaced by what the dialog has selected at that point.
+            // A dialog closed without OK keeps the current room setup; after OK it is replaced by
+            // what the dialog has selected, or kept when nothing is selected.
+            if (Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true)
+                return;
             RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? RoomAttributeConfiguration;
             OnPropertyChanged("RoomAttributeConfigurationName");
 
@@ -132,9 +133,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 ProjectBase.CurrentInstance.CurrentUser,
                 Container.Instance.Get<System.Lazy<IAttributeConfigurationEditViewModelFactory>>(), ProjectBase.CurrentInstance.Cache);
 
-            Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Reads the selection after the dialog closes, whatever way it was closed; the space
-            // setup is replaced by what the dialog has selected at that point.
+            // A dialog closed without OK keeps the current space setup; after OK it is replaced by
+            // what the dialog has selected, or kept when nothing is selected.
+            if (Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true)
+                return;
             SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? SpaceAttributeConfiguration;
             OnPropertyChanged("SpaceAttributeConfigurationName");
 

@@ -68,9 +68,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<System.Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
 
-            Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Reads the selection after the dialog closes, whatever way it was closed; the room
-            // setup is replaced by what the dialog has selected at that point.
+            // A dialog closed without OK keeps the current room setup; after OK it is replaced by
+            // what the dialog has selected, or kept when nothing is selected.
+            if (Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true)
+                return;
             RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration?.Configuration ?? RoomAttributeConfiguration;
             OnPropertyChanged("RoomAttributeConfigurationName");
         }

@@ -69,9 +69,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 ProjectBase.CurrentInstance.CurrentUser,
                 Container.Instance.Get<Lazy<Torvoza.Galtenix.ViewModel.IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
-            // Blocks until the selection window closes; the configuration is read only after that.
-            Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, attributeConfigurationSelectionVM);
-            if (attributeConfigurationSelectionVM.SpaceAttributeConfigs.SelectedConfiguration == null)
+            // Blocks until the selection window closes; the configuration is read only after that,
+            // and only when the dialog was closed with OK.
+            if (Frontend.WPF.Dialogs.DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, attributeConfigurationSelectionVM) != true
+                || attributeConfigurationSelectionVM.SpaceAttributeConfigs.SelectedConfiguration == null)
             {
                 return;
             }

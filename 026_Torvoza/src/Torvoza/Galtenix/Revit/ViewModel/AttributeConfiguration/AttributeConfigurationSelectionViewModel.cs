@@ -285,12 +285,14 @@ namespace Torvoza.Galtenix.Revit.ViewModel.AttributeConfiguration
 
         public void SaveAndClose(object param)
         {
-            // Close always runs, so cancelling a save still dismisses the dialog.
+            // Close always runs, so cancelling a save still dismisses the dialog. The dialog
+            // result tells OK from a dialog closed another way.
             if (CanSaveSettings)
             {
                 SaveConfigs();
             }
 
+            DialogResult = true;
             Close();
         }
 
