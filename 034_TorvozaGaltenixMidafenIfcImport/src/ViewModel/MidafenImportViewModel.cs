@@ -593,16 +593,16 @@ namespace Torvoza.Galtenix.Midafen.IfcImport.ViewModel
 		{
 			switch (status)
 			{
-				case ViewerModelFileGenerationStatus.Updated:
-					// With a file connection, the viewer model is closed once regeneration
-					// finishes; an Updating status loads the target model instead.
+				case ViewerModelFileGenerationStatus.Updating:
+					// With a file connection, the viewer model is closed while its file is
+					// regenerated; an Updated status loads the new model.
 					if (project.EDM.ConnectionType == EDMConnectionType.File)
 					{
 						viewer.CloseOmxModel();
 					}
 					break;
 
-				case ViewerModelFileGenerationStatus.Updating:
+				case ViewerModelFileGenerationStatus.Updated:
 					viewer.SetTargetModel(project.EDM.ViewerModelPath);
 					break;
 
