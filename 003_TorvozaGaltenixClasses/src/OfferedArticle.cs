@@ -716,6 +716,8 @@ public virtual PriceCorrection AddPriceCorrection(params global::Vulcan.__Usual[
 			while (!oQuery.EOF && oQuery.FieldGetByName("offered_article_id") == (__Usual)this.nID)
 			{
 				oRecord = new EvaluationMatrixRecord(__Usual.op_Implicit((object)this), oQuery.FieldGetByName("criteria"), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("weight")), (__Usual)global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("value")), (__Usual)global::Library.Functions.FromDBToString(oQuery.FieldGetByName("comment")), this.oProject);
+				// A criterion with a stored row is not new, so saving it updates that row instead of adding a second one.
+				oRecord.IsNew = VulcanRTFuncs.Functions.IsNil(oQuery.FieldGetByName("value")) && VulcanRTFuncs.Functions.IsNil(oQuery.FieldGetByName("comment"));
 
 				VulcanRTFuncs.Functions.AAdd(this.aEvaluationMatrix, __Usual.op_Implicit((object)oRecord));
 

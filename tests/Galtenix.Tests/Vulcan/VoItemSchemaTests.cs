@@ -97,6 +97,24 @@ namespace Galtenix.Tests.Vulcan
         }
 
         [Fact]
+        public void An_offered_articles_stored_evaluation_loads_as_a_saved_record()
+        {
+            WithDatabase(vo =>
+            {
+                // TenderArticle._LoadEvaluationMatrixValues' rows read by OfferedArticle.LoadEvaluationMatrixValues: a criterion
+                // with a stored row is no new record, or its Save would insert that row a second time.
+                var sql = CompiledCode.Strings("CsLibrary", "Torvoza.Galtenix.Classes.TenderArticle", "_LoadEvaluationMatrixValues", (m, il, i) => true).First(t => t.StartsWith("SELECT tem.criteria"));
+                var query = new Vo.Library.SQLQuery(vo, sql, new global::Vulcan.__Array(new global::Vulcan.__Usual[] { 60, 10 }), false);
+                var offered = (Torvoza.Galtenix.Classes.OfferedArticle)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Torvoza.Galtenix.Classes.OfferedArticle));
+                offered.ID = 70;
+                offered.LoadEvaluationMatrixValues(query);
+                var records = Enumerable.Range(0, 2).Select(i => (Torvoza.Galtenix.Classes.EvaluationMatrixRecord)global::Vulcan.__Usual.ToObject(offered.EvaluationMatrix.__GetElement(i)));
+                Assert.Equal(new[] { ("Price", true), ("Quality", false) }, records.Select(r => (r.Name, r.IsNew)));
+            }, "INSERT INTO tender_article_evaluation_matrix_criteria (tender_id, article_id, criteria, weight) VALUES (10, 60, 'Quality', 0.6), (10, 60, 'Price', 0.4);" +
+               "INSERT INTO evaluation_matrix (offered_article, article_id, tender_id, criteria, value, comment) VALUES (70, 60, 10, 'Quality', 4, '');");
+        }
+
+        [Fact]
         public void An_items_sub_items_are_listed_with_their_nkkn_group()
         {
             WithDatabase(vo =>
