@@ -441,7 +441,7 @@ public class RFPWindow : RoomDynamicTabWindow
     public virtual void SetToolbarEquipmentRights(params __Usual[] args)
     {
         // With a dropdown menu (more than one list type) each type is switched separately; with a
-        // single list type only the plain toolbar button is disabled when not allowed.
+        // single list type the plain toolbar button is enabled or disabled the same way.
         if (!Empty(oEqCM))
         {
             foreach (EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
@@ -462,10 +462,14 @@ public class RFPWindow : RoomDynamicTabWindow
             // Only the first list type counts here, matching the single button that opens it in
             // MenuCommand.
             oListType = oProject.RoomPreferencesManager.EquipmentListTypes[0];
+            _ToolbarWithIcons oTB = (_ToolbarWithIcons)__Usual.ToObject(ToolBar);
             if (!(bool)EnableEquipmentForListType(this.Room, oListType))
             {
-                _ToolbarWithIcons oTB = (_ToolbarWithIcons)__Usual.ToObject(ToolBar);
                 oTB.DisableItem((__Usual)nOpenEquipmentId);
+            }
+            else
+            {
+                oTB.EnableItem((__Usual)nOpenEquipmentId);
             }
         }
     }

@@ -376,7 +376,7 @@ namespace galteNix {
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
         public virtual void SetToolbarEquipmentRights(params Vulcan.__Usual[] a) {
             // oEqCM exists only when there are two or more list types. With exactly one, the
-            // single toolbar button is disabled directly. It is never re-enabled here.
+            // single toolbar button is enabled or disabled directly.
             if ((VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit(oEqCM)) == false)) {
                 foreach (Domain.EquipmentListType tyELT in oProject.RoomPreferencesManager.EquipmentListTypes) {
                     if (Vulcan.__Usual.op_Implicit(EnableEquipmentForListType(Room, tyELT))) {
@@ -390,9 +390,12 @@ namespace galteNix {
             else {
                 if ((oProject.RoomPreferencesManager.EquipmentListTypes.Count > 0)) {
                     Domain.EquipmentListType tyELT = oProject.RoomPreferencesManager.EquipmentListTypes[0];
+                    Vo.ProjectLibrary._ToolbarWithIcons tb = ((Vo.ProjectLibrary._ToolbarWithIcons)(Vulcan.__Usual.ToObject(this.ToolBar)));
                     if ((Vulcan.__Usual.op_Implicit(EnableEquipmentForListType(Room, tyELT)) == false)) {
-                        Vo.ProjectLibrary._ToolbarWithIcons tb = ((Vo.ProjectLibrary._ToolbarWithIcons)(Vulcan.__Usual.ToObject(this.ToolBar)));
                         tb.DisableItem(this.nOpenEquipmentId);
+                    }
+                    else {
+                        tb.EnableItem(this.nOpenEquipmentId);
                     }
                 }
             }
