@@ -313,9 +313,9 @@ public class ReportTreeWindow : LevelItemTreeWindow
 
             lFirstRight = true;
         }
-        // For saved configurations, consignation rights unlock the agreement, offer and order
-        // types. The tender term above adds only the tender type.
-        if ((int)oUser.ConsignationRights < 4){
+        // For saved configurations, tender rights unlock the agreement, offer and order types too,
+        // as they do the static exports.
+        if ((int)oUser.TenderRights < 4){
             if (lFirstRight) cWhere = cWhere + " OR ";   
             cWhere = cWhere + "type = '" + ExportType.TYPE_AGREEMENT.ToString() + "' OR "
                                              + "type = '" + ExportType.TYPE_OFFER.ToString() + "' OR "

@@ -301,7 +301,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Tda.ToString() + "'";
             firstAdded = true;
         }
-        if (oUser.ConsignationRights < PermissionLevel.None)
+        if (oUser.TenderRights < PermissionLevel.None)
         {
             if (firstAdded) sqlFilterEx = sqlFilterEx + " OR ";
             sqlFilterEx = sqlFilterEx + "type = '" + ExportType.Purchase.ToString() + "' OR type = '" +
