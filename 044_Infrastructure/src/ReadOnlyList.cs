@@ -32,9 +32,9 @@ namespace Infrastructure
     [System.Diagnostics.DebuggerDisplay("Count = {Count}")]
     public class ReadOnlyList<T> : IReadOnlyList<T>
     {
-        public static ReadOnlyList<T> Empty { get; } = new ReadOnlyList<T>();
-
         private static readonly T[] EmptyArray = new T[0];
+
+        public static ReadOnlyList<T> Empty { get; } = new ReadOnlyList<T>();
 
         private readonly IReadOnlyList<T> items;
 
