@@ -261,9 +261,9 @@ namespace Frontend.Controls.WPF.GridListView
         private int CompareByColumnValue(TVm originalVmX, TVm originalVmY)
         {
             /* BlockNameViewModel.MethodName will be null, which will crash as it cant be invoked */
-            if (columnDefinition.MethodParameter == null)
+            if (string.IsNullOrEmpty(columnDefinition.MethodName))
             {
-                // Columns without a method parameter are never compared by value. Their rows fall
+                // Columns without a method name are never compared by value. Their rows fall
                 // through to the row id tiebreak.
                 return 0;
             }
