@@ -163,9 +163,9 @@ namespace Frontend.Controls.WPF.RichTextControl
         {
             get
             {
-                // The fragment is XML-encoded with XmlEncode before it is wrapped. The returned
-                // string is therefore the body content as encoded markup inside a literal
-                // html/body wrapper.
+                // XmlEncode only rewrites entity references as numeric ones (&nbsp; -> &#160;); tags
+                // pass unchanged, so the returned string is the fragment's markup inside an
+                // html/body wrapper, which the setter imports back as formatted text.
                 var html = Provider.Export(RichTextBox.Document);
                 return "<html><body>{0}</body></html>".FormatWith(html.XmlEncode());
             }
