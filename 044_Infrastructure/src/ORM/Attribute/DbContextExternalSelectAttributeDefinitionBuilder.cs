@@ -185,8 +185,8 @@ namespace Infrastructure.ORM.Attribute
         definition.OverridePublicId(this.publicId);
       if (this.NumberOfDigits.HasValue)
         definition.NumberOfDigits = this.NumberOfDigits.Value;
-      // The configured DecimalPrecision value itself is never copied. Having one only makes
-      // Precision follow the attribute type's precision.
+      // Build's AssertBuilder has already put the configured DecimalPrecision into the attribute
+      // type, so Precision takes it from there.
       if (this.DecimalPrecision.HasValue && definition.Precision != definition.AttributeType.DecimalPrecision)
         definition.Precision = definition.AttributeType.DecimalPrecision;
       return definition;

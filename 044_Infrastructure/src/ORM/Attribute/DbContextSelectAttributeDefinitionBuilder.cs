@@ -169,8 +169,8 @@ namespace Infrastructure.ORM.Attribute
         definition.OverridePublicId(this.publicId);
       if (this.NumberOfDigits.HasValue)
         definition.NumberOfDigits = this.NumberOfDigits.Value;
-      // The configured value is not copied; only its presence makes Precision follow the attribute
-      // type.
+      // Build's AssertBuilder has already put the configured value into the attribute type, so
+      // Precision takes it from there.
       if (this.DecimalPrecision.HasValue && definition.Precision != definition.AttributeType.DecimalPrecision)
         definition.Precision = definition.AttributeType.DecimalPrecision;
       return definition;

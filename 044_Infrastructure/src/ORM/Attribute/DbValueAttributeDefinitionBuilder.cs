@@ -294,8 +294,8 @@ namespace Infrastructure.ORM.Attribute
                 definition.NumberOfDigits = NumberOfDigits.Value;
             }
 
-            // The precision set here is only a trigger; the value written is the attribute type's
-            // precision, not DecimalPrecision.
+            // Build's AssertBuilder has already put DecimalPrecision into the attribute type, so
+            // Precision takes the configured value from there.
             if (DecimalPrecision != null && definition.Precision != definition.AttributeType.DecimalPrecision)
             {
                 definition.Precision = definition.AttributeType.DecimalPrecision;
