@@ -32,9 +32,10 @@ namespace Torvoza.Edm.IfcClasses
         {
             base.LoadValues(row);
             Transparency = (IfcNormalisedRatioMeasure)row.Field<decimal?>("Transparency");
-            // SpecularHighlight is read directly as the select type, so the column must already
-            // hold that type or Field<T> throws.
-            SpecularHighlight = row.Field<IfcSpecularHighlightSelect>("SpecularHighlight");
+            // The column holds the number only, not which select member it was; it is kept as the
+            // exponent, and a missing value leaves SpecularHighlight null.
+            var specularHighlight = row.Field<decimal?>("SpecularHighlight");
+            SpecularHighlight = specularHighlight.HasValue ? (IfcSpecularExponent)specularHighlight : (IfcSpecularHighlightSelect)null;
             var enumReflectanceMethod = row.Field<string>("ReflectanceMethod");
             // A missing reflectance method keeps the enum default.
             if (!string.IsNullOrEmpty(enumReflectanceMethod))

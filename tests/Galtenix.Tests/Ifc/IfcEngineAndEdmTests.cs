@@ -78,6 +78,23 @@ namespace Galtenix.Tests.Ifc
         }
 
         [Fact]
+        public void Edm_rendering_style_loads_its_specular_highlight_number()
+        {
+            var table = new DataTable();
+            table.Columns.Add("SurfaceColour", typeof(int));
+            table.Columns.Add("Transparency", typeof(decimal));
+            table.Columns.Add("SpecularHighlight", typeof(decimal));
+            table.Columns.Add("ReflectanceMethod", typeof(string));
+            table.Rows.Add(DBNull.Value, 0.5m, 10m, "PHONG");
+            var rendering = new IfcSurfaceStyleRendering { InstanceId = 8, ObjectStore = EdmStore.GetInstance(new RemoteQuery()) };
+
+            rendering.Load(table.Rows[0]);
+
+            Assert.True(rendering.IsLoaded);
+            Assert.Equal(10m, (decimal?)Assert.IsType<IfcSpecularExponent>(rendering.SpecularHighlight));
+        }
+
+        [Fact]
         public void Edm_value_aggregates_take_the_first_column_of_each_row()
         {
             var table = new DataTable();
