@@ -1111,7 +1111,7 @@ namespace Vo.ProjectLibrary {
 					aDraw.Add(cOldValue);
 				}
 				if(Functions.Empty (aDraw)) {
-					return;
+					continue;
 				}
 				String cField = Functions.StrTran(oField.GroupElement.Group.Flag.Label + " - " + oField.FieldGroupName, ":", "");
 				var oDiag = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Languages.Language.GetLang("LANG_FIELD") + ":  " + cField, __Usual.op_Implicit(oDrawer), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, true);
