@@ -1083,6 +1083,7 @@ namespace Vo.ProjectLibrary {
 					continue;
 				}
 
+				aEnums = null;
 				DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oProp));
 				__Array aDraw = new __Array();
 				foreach(System.Object oOldValue in oField.OldDataEnum) {
@@ -1094,7 +1095,7 @@ namespace Vo.ProjectLibrary {
 					if(Functions.AScan(global::Library.Functions.ToVoArray (oField.DataEnum), new StringMatchCodeblock(cOldValue)) != 0u) {
 						continue;
 					}
-					// The choice list is built once per call from the options at that time. A
+					// The choice list is built once per field from its options at that time. A
 					// blank entry is added if there is none, so "no value" can be chosen.
 					if(aEnums == null) {
 						aEnums = global::Library.Functions.ToVoArray (Infrastructure.Utils.CloneObjectArray(oField.DataEnum));
