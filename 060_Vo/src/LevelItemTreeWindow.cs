@@ -122,7 +122,7 @@ public class LevelItemTreeWindow : TreeWindow
         UInt32 item;
         __Array by;
         SQLQuery oSQL;
-        __Array aExtraParams = oFactory.ExtraParams;
+        __Array aExtraParams = VulcanRTFuncs.Functions.ACloneShallow(oFactory.ExtraParams);
         if (oFactory.lProjectIDParam)
         {
             // The array grows by one slot and the contents shift right, so the project number

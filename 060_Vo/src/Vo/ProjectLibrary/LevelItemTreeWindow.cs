@@ -178,11 +178,11 @@ namespace Vo.ProjectLibrary
         {
             Torvoza.Galtenix.Classes.LevelItem oParentItem = null;
             bool result;
-            __Array aParams = oFactory.ExtraParams;
+            __Array aParams = ACloneShallow(oFactory.ExtraParams);
             // The project number is inserted as the first query parameter, ahead of the extra
             // params. The factory's own project is preferred, and this window's project is the
-            // fallback. aParams is the factory's own ExtraParams array, so the insert also changes
-            // that array in place.
+            // fallback. aParams is a copy of the factory's ExtraParams, so a rebuild of the tree
+            // starts again from the factory's own params.
             if (oFactory.lProjectIDParam)
             {
                 ASize(aParams, ALen(aParams) + 1);
