@@ -279,7 +279,9 @@ namespace Vulcan.VO
 
 	public class ComboBox : ListBox
 	{
-		public ComboBox(params __Usual[] args) : base(args) { }
+		public ComboBox(params __Usual[] args) : base(args) { ComboType = Arg(args, 4); }
+		/// <summary>The kind the code made it as (VO's kComboType: 1 simple, 2 drop-down with an edit, 3 drop-down list).</summary>
+		public __Usual ComboType { get; }
 		public override __Usual CurrentText { get; set; } = "";
 	}
 

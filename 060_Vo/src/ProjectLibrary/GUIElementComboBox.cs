@@ -184,15 +184,15 @@ namespace ProjectLibrary
         {
             Vulcan.VO.ComboBox oCombo;
             int nStyle;
-            // Types 6 and 7 use style 1 and types 4 and 5 use style 2; the constructor narrows
-            // nType to these four values.
+            // Types 6 and 7 use style 2 (drop-down with an edit) and types 4 and 5 use style 3
+            // (drop-down list); the constructor narrows nType to these four values.
             if ((this.nType == 6) || (this.nType == 7))
             {
-                nStyle = 1;
+                nStyle = 2;
             }
             else
             {
-                nStyle = 2;
+                nStyle = 3;
             }
 
             // The combo box is placed 50 above the text box and made 50 taller, so both share the

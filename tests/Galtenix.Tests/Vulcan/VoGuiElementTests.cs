@@ -50,5 +50,14 @@ namespace Galtenix.Tests.Vulcan
 			// Type 3 draws only the button: no edit box is made for it.
 			Assert.False(new GUIElementButton("SELECT", 3, "...").HasChanged);
 		}
+
+		[Fact]
+		public void A_plain_combo_box_lets_the_user_only_pick_from_its_list()
+		{
+			// Kind 4, a combo box whose value must be one of its items: drawn as a drop-down list (3), not with an edit (2).
+			var combo = new GUIElementComboBox(new __Array(new __Usual[] { "A", "B" }), 4);
+			combo.Draw(new Window(), new Point(0, 100));
+			Assert.Equal(3, (int)((ComboBox)combo.Control).ComboType);
+		}
 	}
 }

@@ -187,12 +187,13 @@ namespace Vo.ProjectLibrary
             ComboBox    oComboBox;
             Int32       nStyle;
 
-            // Style 1 for the kinds that accept typed values, 2 for the pick-only kinds.
+            // Style 2 (drop-down with an edit) for the kinds that accept typed values, 3 (drop-down
+            // list) for the pick-only kinds.
             if (this.nType == _GUIDefine.DB_COMBOBOX_DROPDOWN || 
                 this.nType == _GUIDefine.DB_COMBONUMERIC)
-            { nStyle = 1; }
-            else
             { nStyle = 2; }
+            else
+            { nStyle = 3; }
 
             // Combobox and Listbox ditto le issue with the border around the selected item since windows did 
             // cut off a pixel in the top of it so the highlighted border wasnt fully displayed.
