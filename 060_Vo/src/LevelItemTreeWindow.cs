@@ -17,8 +17,8 @@ public class LevelItemTreeWindow : TreeWindow
     protected Project oProject;
     protected __Array aBuildFactories;
     protected LevelItem oTopLevelItem;
-    private __Array aAddedLevelItems;
-    private __Array aRestLevelItems;
+    private __Array aAddedLevelItems = new __Array();
+    private __Array aRestLevelItems = new __Array();
     protected bool lUseEditMode;
     protected bool lEdit;
     protected int nItemId;

@@ -25,8 +25,8 @@ namespace Vo.ProjectLibrary
         protected Torvoza.Galtenix.Classes.Project oProject;
         protected __Array aBuildFactories;
         protected Torvoza.Galtenix.Classes.LevelItem oTopLevelItem;
-        private __Array aAddedLevelItems;
-        private __Array aRestLevelItems;
+        private __Array aAddedLevelItems = new __Array();
+        private __Array aRestLevelItems = new __Array();
         /// <summary>
         /// TRUE if user is allowed to edit the tree using the 'F2', 'Del' and 'Insert' keys
         /// </summary>
