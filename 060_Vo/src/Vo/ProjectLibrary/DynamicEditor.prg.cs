@@ -194,9 +194,9 @@ namespace Vo.ProjectLibrary {
 		}
 
 		/// <summary>
-		/// Adds an element to the selected group with three fields: a dropdown, a percentage
-		/// numeric field (default 100), and a read-only numeric field with two decimals. Only a
-		/// group can take it.
+		/// Adds an element to the selected group with three fields: a check box, a percentage
+		/// numeric field (default 100) that the check box enables, and a read-only numeric field
+		/// with two decimals. Only a group can take it.
 		/// </summary>
 		public virtual void AddSurfaceTreatmentGE() {
 			DynDataCache oDataCache = default(DynDataCache);
@@ -222,6 +222,7 @@ namespace Vo.ProjectLibrary {
 			this.ConfigureNewChild(oFieldCache);
 			oFieldCache.Position = 1;
 			oFieldCache.Type = Infrastructure.FieldDataType.Logic;
+			FieldCache oFieldCheck = oFieldCache;
 			oFieldArea = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldArea);
 			oFieldArea.Position = 2;
@@ -241,9 +242,9 @@ namespace Vo.ProjectLibrary {
 			// The link to the controlling field is assigned between two saves. The second save
 			// stores the link.
 			this.TabEditorSaveCache();
-			// The link key is the field, element and group number of the dropdown at position 3.
+			// The link key is the field, element and group number of the check box at position 1.
 			// It is assigned to the percentage field.
-			oFieldArea.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
+			oFieldArea.EnabledDisabledBy = new string[] { oFieldCheck.FieldNo, oFieldCheck.GroupElement.GroupElementNo, oFieldCheck.GroupElement.Group.GroupNo };
 			this.TabEditorSaveCache();
 			this.RefreshTreeView();
 			// The tree is renumbered, so the new element and its group are found again by object
