@@ -109,11 +109,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<Lazy<IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
 
-            DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-
-            // The dialog's selection is taken however it was closed; without a selected
+            // The dialog's selection is taken only after OK; without OK or a selected
             // configuration the current choice is kept.
-            if (viewModel.RoomAttributeConfigs.SelectedConfiguration == null)
+            if (DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true
+                || viewModel.RoomAttributeConfigs.SelectedConfiguration == null)
                 return;
             RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
             // The name property is computed, so it has to be notified by hand after the backing
@@ -133,10 +132,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 Container.Instance.Get<Lazy<IAttributeConfigurationEditViewModelFactory>>(),
                 ProjectBase.CurrentInstance.Cache);
 
-            DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-
-            // Same handling as the room branch: the current choice is kept without a selection.
-            if (viewModel.SpaceAttributeConfigs?.SelectedConfiguration == null)
+            // Same handling as the room branch: the current choice is kept without OK or a selection.
+            if (DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel) != true
+                || viewModel.SpaceAttributeConfigs?.SelectedConfiguration == null)
                 return;
             SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
             OnPropertyChanged("SpaceAttributeConfigurationName");

@@ -83,10 +83,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 		{
 			var viewModel = new AttributeConfigurationSelectionViewModel(this.commandData, ShowConfigOptions.ShowSpaceAttributeConfigs, Container.Instance.Get<IAttributeConfigurationGrouper>(),
 				Container.Instance.Get<ICategorySelectionRegistryPersister>(), Container.Instance.Get<IAttributeConfigurationFactory>(), ProjectBase.CurrentInstance.CurrentUser, Container.Instance.Get<Lazy<IAttributeConfigurationEditViewModelFactory>>(), ProjectBase.CurrentInstance.Cache);
-			DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this.OwnerViewModel, viewModel);
-
-			// This is read after the modal dialog closes, whether it was confirmed or not, so it
-			// takes the last highlighted configuration.
+			// A dialog closed without OK keeps the current configuration; after OK the highlighted
+			// configuration is taken.
+			if (DialogServiceBase.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(this.OwnerViewModel, viewModel) != true)
+				return;
 			this.SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration?.Configuration ?? this.SpaceAttributeConfiguration;
 			// The name is computed and has no setter of its own, so the view must be told to
 			// refresh it by hand.
