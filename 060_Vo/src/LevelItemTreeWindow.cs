@@ -17,8 +17,8 @@ public class LevelItemTreeWindow : TreeWindow
     protected Project oProject;
     protected __Array aBuildFactories;
     protected LevelItem oTopLevelItem;
-    private __Array aAddedLevelItems;
-    private __Array aRestLevelItems;
+    private __Array aAddedLevelItems = new __Array();
+    private __Array aRestLevelItems = new __Array();
     protected bool lUseEditMode;
     protected bool lEdit;
     protected int nItemId;
@@ -122,7 +122,7 @@ public class LevelItemTreeWindow : TreeWindow
         UInt32 item;
         __Array by;
         SQLQuery oSQL;
-        __Array aExtraParams = oFactory.ExtraParams;
+        __Array aExtraParams = VulcanRTFuncs.Functions.ACloneShallow(oFactory.ExtraParams);
         if (oFactory.lProjectIDParam)
         {
             // The array grows by one slot and the contents shift right, so the project number

@@ -194,9 +194,9 @@ namespace Vo.ProjectLibrary {
 		}
 
 		/// <summary>
-		/// Adds an element to the selected group with three fields: a dropdown, a percentage
-		/// numeric field (default 100), and a read-only numeric field with two decimals. Only a
-		/// group can take it.
+		/// Adds an element to the selected group with three fields: a check box, a percentage
+		/// numeric field (default 100) that the check box enables, and a read-only numeric field
+		/// with two decimals. Only a group can take it.
 		/// </summary>
 		public virtual void AddSurfaceTreatmentGE() {
 			DynDataCache oDataCache = default(DynDataCache);
@@ -222,6 +222,7 @@ namespace Vo.ProjectLibrary {
 			this.ConfigureNewChild(oFieldCache);
 			oFieldCache.Position = 1;
 			oFieldCache.Type = Infrastructure.FieldDataType.Logic;
+			FieldCache oFieldCheck = oFieldCache;
 			oFieldArea = oGroupEl.CreateField();
 			this.ConfigureNewChild(oFieldArea);
 			oFieldArea.Position = 2;
@@ -241,9 +242,9 @@ namespace Vo.ProjectLibrary {
 			// The link to the controlling field is assigned between two saves. The second save
 			// stores the link.
 			this.TabEditorSaveCache();
-			// The link key is the field, element and group number of the dropdown at position 3.
+			// The link key is the field, element and group number of the check box at position 1.
 			// It is assigned to the percentage field.
-			oFieldArea.EnabledDisabledBy = new string[] { oFieldCache.FieldNo, oFieldCache.GroupElement.GroupElementNo, oFieldCache.GroupElement.Group.GroupNo };
+			oFieldArea.EnabledDisabledBy = new string[] { oFieldCheck.FieldNo, oFieldCheck.GroupElement.GroupElementNo, oFieldCheck.GroupElement.Group.GroupNo };
 			this.TabEditorSaveCache();
 			this.RefreshTreeView();
 			// The tree is renumbered, so the new element and its group are found again by object
@@ -1083,6 +1084,7 @@ namespace Vo.ProjectLibrary {
 					continue;
 				}
 
+				aEnums = null;
 				DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(__Usual.op_Implicit(oProp));
 				__Array aDraw = new __Array();
 				foreach(System.Object oOldValue in oField.OldDataEnum) {
@@ -1094,7 +1096,7 @@ namespace Vo.ProjectLibrary {
 					if(Functions.AScan(global::Library.Functions.ToVoArray (oField.DataEnum), new StringMatchCodeblock(cOldValue)) != 0u) {
 						continue;
 					}
-					// The choice list is built once per call from the options at that time. A
+					// The choice list is built once per field from its options at that time. A
 					// blank entry is added if there is none, so "no value" can be chosen.
 					if(aEnums == null) {
 						aEnums = global::Library.Functions.ToVoArray (Infrastructure.Utils.CloneObjectArray(oField.DataEnum));
@@ -1111,7 +1113,7 @@ namespace Vo.ProjectLibrary {
 					aDraw.Add(cOldValue);
 				}
 				if(Functions.Empty (aDraw)) {
-					return;
+					continue;
 				}
 				String cField = Functions.StrTran(oField.GroupElement.Group.Flag.Label + " - " + oField.FieldGroupName, ":", "");
 				var oDiag = new DynamicGUIDialog(__Usual.op_Implicit(this), 1, Languages.Language.GetLang("LANG_FIELD") + ":  " + cField, __Usual.op_Implicit(oDrawer), __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, true);
