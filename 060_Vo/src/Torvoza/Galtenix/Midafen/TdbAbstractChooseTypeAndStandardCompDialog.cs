@@ -97,12 +97,14 @@ namespace Torvoza.Galtenix.Midafen
 			if (!oStandardComponent.Load(SQL))
 			{
 				new ErrorBox(__Usual._NIL,"ERROR: Unable to load component. ").Show();
+				SQL.Close();
 				aRet=aResult;
 				return aRet;
 			}
 			AAdd(aResult,__Usual.op_Implicit(oStandardComponent));
 			SQL.Skip(1);
 		}
+		SQL.Close();
 		aRet=aResult;
 		
 		return aRet;
