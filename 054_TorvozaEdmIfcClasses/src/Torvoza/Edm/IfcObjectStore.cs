@@ -177,7 +177,7 @@ namespace Torvoza.Edm
 
         /// <summary>
         /// On a cache miss this always queries the server, because the class is only known from the
-        /// row's Type.
+        /// row's Type; a cached object that is not loaded yet is fetched too.
         /// </summary>
         internal IEdmInstance Get(int instanceID)
         {
@@ -195,6 +195,10 @@ namespace Torvoza.Edm
                 // The object is added to the cache before Load, so references back to it during
                 // loading find this object.
                 obj.Load(row);
+            }
+            if (!obj.IsLoaded)
+            {
+                LoadObject(obj);
             }
             return obj;
         }
