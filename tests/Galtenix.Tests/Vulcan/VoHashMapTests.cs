@@ -25,5 +25,15 @@ namespace Galtenix.Tests.Vulcan
 			Assert.Equal(1u, globalMap.Size);
 			Assert.True(map.ContainsKey(8u) && globalMap.ContainsKey(8u));
 		}
+
+		[Fact]
+		public void A_key_put_again_after_its_remove_gives_the_new_value()
+		{
+			var map = new global::Vo.Library.HashMap();
+			map.Put(7u, "seven");
+			map.Remove(7u);
+			map.Put(7u, "again");
+			Assert.Equal("again", (string)map.Get(7u));
+		}
 	}
 }

@@ -129,10 +129,22 @@ namespace Vo.Library
 			{
 				return;
 			}
-			// Remove only clears the slot; its space is freed by the next rebuild. The table entry
-			// stays in place until then.
+			// Remove only clears the slot; its space is freed by the next rebuild.
 			this.aValues[(int)nCurPos - 1] = __Usual._NIL;
 			this.aKeys[(int)nCurPos - 1] = __Usual._NIL;
+			// The table is set up again from the remaining slots, with the same capacity, so the
+			// removed key is no longer found and a key put again is found in its new slot.
+			HashTable oNewHashTable = new HashTable();
+			oNewHashTable.Setup(this.oHashTable.Size, 1u);
+			for (uint i = 1u; i <= this.aKeys.ALen(); i++)
+			{
+				if ((Empty(this.aValues.__GetElement((int)i - 1))) && (Empty(this.aKeys.__GetElement((int)i - 1))))
+				{
+					continue;
+				}
+				oNewHashTable.AddKeyValuePair((uint)this.aKeys[(int)i - 1], i);
+			}
+			this.oHashTable = oNewHashTable;
 			this.nSize = this.nSize - 1u;
 		}
 
