@@ -15,10 +15,10 @@ namespace Torvoza.Galtenix.DynGui
 		public EnableDisablesByHandler(FlagDrawerResult result)
 		{
 			elements = result.GuiElements;
-			// Key is FieldNo, GroupElementNo and GroupNo concatenated without separators, so
-			// 1,12,3 and 11,2,3 both give "1123"; ToDictionary throws on such a collision.
+			// Key is FieldNo, GroupElementNo and GroupNo joined with "|", so 1,12,3 and 11,2,3 stay
+			// apart.
 			elementMap = elements.GroupBy(e => e.Field)
-				.ToDictionary(g => "{0}{1}{2}".FormatWith(g.Key.FieldNo, g.Key.GroupElementNo, g.Key.GroupNo), g => g.ToList());
+				.ToDictionary(g => "{0}|{1}|{2}".FormatWith(g.Key.FieldNo, g.Key.GroupElementNo, g.Key.GroupNo), g => g.ToList());
 		}
 
 		public void Attach()
@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.DynGui
 			{
 				// DisabledBy joined the same way must match a map key; fields with no match or no
 				// checkbox there stay enabled.
-				var key = ListExtensions.Join<string>(element.Field.DisabledBy, string.Empty);
+				var key = ListExtensions.Join<string>(element.Field.DisabledBy, "|");
 				if (string.IsNullOrEmpty(key) || !elementMap.ContainsKey(key)) continue;
 				var logicElement = elementMap[key].FirstOrDefault(e => e is GuiElementLogic);
 				if (logicElement == null) continue;
