@@ -40,6 +40,7 @@ namespace Desktop.Common
             // constructor.
             ObservableCollection<IToolbarGroupViewModel> buttons = (ObservableCollection<IToolbarGroupViewModel>)sender;
             IsVisible = GetIsVisible(buttons);
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
     }
 }

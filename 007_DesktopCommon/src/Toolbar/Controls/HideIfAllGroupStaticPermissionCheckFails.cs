@@ -14,7 +14,7 @@ namespace Desktop.Common.Toolbar.Controls
     {
         public HideIfAllGroupStaticPermissionCheckFails(ToolbarTabViewModel tab)
         {
-            // Only additions and removals trigger a recompute, not changes inside a group.
+            // Only additions and removals trigger a recompute (and notify), not changes inside a group.
             tab.Groups.CollectionChanged += GroupsOnCollectionChanged;
             VisibilityRuleChanged = new WeakEvent<ObjectVisibility>();
             IsVisible = GetIsVisible(tab.Groups);
@@ -33,6 +33,7 @@ namespace Desktop.Common.Toolbar.Controls
         {
             var buttons = (ObservableCollection<ToolbarGroupViewModel>)sender;
             IsVisible = GetIsVisible(buttons);
+            VisibilityRuleChanged.Fire(IsVisible ? ObjectVisibility.Visible : ObjectVisibility.Collapsed);
         }
     }
 }
