@@ -14,7 +14,7 @@ namespace Desktop.Reports.ButtonValues
     public class RoomListColumnsButtonValue : ButtonValue
     {
         private RoomListColumnsButtonValue(IEnumerable<IReportField> reportFields, string xslTemplate)
-            : base(ReportCommands.ChooseRoomGroupType)
+            : base(ReportCommands.ChooseRoomListColumns)
         {
             ReportFields = reportFields;
             XslTemplate = xslTemplate;

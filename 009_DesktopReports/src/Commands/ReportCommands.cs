@@ -59,9 +59,6 @@ namespace Desktop.Reports.Commands
 
         public const string ChooseRoomGroup = "ChooseZones";
 
-        /// <summary>
-        /// Used both by zone type buttons and by room list column buttons.
-        /// </summary>
         public const string ChooseRoomGroupType = "ChooseZoneType";
 
         public const string ChooseRoomListColumns = "SelectRoomListColumns";
