@@ -29,6 +29,7 @@ namespace Desktop.Rooms.Commands
         {
             this.builder = builder;
             this.equipmentListType = equipmentListType;
+            RefreshCanExecuteWhenSelectionChange<Room>();
         }
 
         protected override IEnumerable<IStaticPermissionCheck> GetMinimumPermissions()

@@ -136,6 +136,21 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
+        // "Open room template" in a room's equipment list menu is told when the room selection
+        // changes, as the other entries of that menu are, so its enabled state follows the rooms.
+        [Fact]
+        public void Open_equipment_list_template_is_refreshed_when_the_rooms_change()
+        {
+            var scope = new global::Frontend.Infrastructure.Notification.Mediator("rooms");
+            var command = new OpenEquipmentListTemplateFromRoomCommand(scope, null, new EquipmentListType { Id = 1, Name = "FF&E" });
+            var told = 0;
+            command.CanExecuteChanged += (s, e) => told++;
+
+            scope.For<Room>().Selection.Set(new[] { new Room() });
+
+            Assert.True(told > 0);
+        }
+
         // "Open data sheet" on an occurrence read without its room (only the room id) still hands
         // the dialog the occurrence's room, as "open equipment list" does.
         [Fact]
