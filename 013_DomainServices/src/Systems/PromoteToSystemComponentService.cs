@@ -46,12 +46,11 @@ namespace Domain.Services.Systems
             // The previous lead becomes an ordinary member and gets this system as primary, so it
             // stays attached to the system.
             oldSystemComponent.MemberOfSystems.Add(system);
+            primarySystemService.SetPrimarySystem(oldSystemComponent, system);
             if (persisterOccurrence.Save(oldSystemComponent) == false)
             {
                 return false;
             }
-
-            primarySystemService.SetPrimarySystem(oldSystemComponent, system);
 
             return true;
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Domain;
 using Domain.Services;
@@ -546,6 +547,39 @@ namespace Galtenix.Tests.Domain
             Assert.True(permissions.CanEditExport(Export("planner", "Room"), admin, admin));
             adminsExport.IsNew = true;
             Assert.True(permissions.CanEditExport(adminsExport, planner, planner));
+        }
+
+        // Promoting an occurrence in a system that has a lead component: the previous lead is saved
+        // with this system as its primary system.
+        [Fact]
+        public void Promoting_saves_the_previous_lead_with_its_primary_system()
+        {
+            var system = new global::Domain.System { Id = 7 };
+            var oldLead = new Occurrence { Id = 1, MemberOfSystems = new List<global::Domain.System>() };
+            var newLead = new Occurrence { Id = 2, MemberOfSystems = new List<global::Domain.System> { system } };
+            system.SystemComponent = oldLead;
+            var primary = new PrimaryRecorder();
+            var occurrences = new SavedRecorder<Occurrence>(o => o == oldLead && primary.Set.Contains(o));
+
+            Assert.True(new PromoteToSystemComponentService(new SavedRecorder<global::Domain.System>(s => false), occurrences, primary).Promote(newLead, system));
+            Assert.Same(newLead, system.SystemComponent);
+            Assert.True(occurrences.SawWanted);
+        }
+
+        private sealed class PrimaryRecorder : IPrimarySystemService
+        {
+            public readonly List<Occurrence> Set = new List<Occurrence>();
+            public bool SetPrimarySystem(Occurrence occurrence, global::Domain.System system) { Set.Add(occurrence); return true; }
+        }
+
+        private sealed class SavedRecorder<T> : IDbItemPersister<T> where T : DbParametricItem
+        {
+            private readonly System.Func<T, bool> wanted;
+            public bool SawWanted;
+            public SavedRecorder(System.Func<T, bool> wanted) { this.wanted = wanted; }
+            public bool Delete(T item) => true;
+            public bool Save(IEnumerable<T> items) => true;
+            public bool Save(T item) { SawWanted |= wanted(item); return true; }
         }
 
         private sealed class SessionState : IChangeListServiceState
