@@ -337,7 +337,7 @@ public class ArticleWindow : DynamicTabWindow
         }
         // The base load must succeed before the core window, caption and toolbars are filled, so a
         // failed load leaves them showing the previous article.
-        if (!base.Load(oItem, lSavingFirst, lForceReload))
+        if (!base.Load(this.oArticle, lSavingFirst, lForceReload))
         {
             return false;
         }
