@@ -226,11 +226,12 @@ namespace Torvoza.Galtenix.Revit.Updater
                     }
                     break;
                 case TaskDialogResult.CommandLink1:
-                    // For an area, the data is synced from the remaining related areas before this
-                    // one is deleted, instead of clearing the item's values.
+                    // For an area, the data is synced from the remaining related areas (the list holds
+                    // this one too, so it is left out) before this one is deleted, instead of clearing
+                    // the item's values.
                     if (updatedElement.CurrentElement.RevitElement is Area)
                     {
-                        syncManager.SyncItemData(updatedElement.Item, null, updatedElement.SpatialElements, true, false, false);
+                        syncManager.SyncItemData(updatedElement.Item, null, updatedElement.SpatialElements.Where(x => x != updatedElement.CurrentElement), true, false, false);
                     }
                     else
                     {
