@@ -390,12 +390,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 TaskDialog.Show(Language.GetLang("LANG_SYMBOL_WAS_NOT_FOUND_TITLE"), Language.GetLang("LANG_SYMBOL_WAS_NOT_FOUND_INSTRUCTION"));
                 return;
             }
-            // A symbol has to be active before instances of it can be created.
-            if (!symbol.IsActive)
-            {
-                symbol.Activate();
-            }
-
             var inModelRoom = document.GetElement(roomUniqueId) as SpatialElement;
             if (inModelRoom == null)
             {
@@ -410,6 +404,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             {
                 TaskDialog.Show(Language.GetLang("LANG_UNABLE_TO_START_TRANSACTION_TITLE"), Language.GetLang("LANG_UNABLE_TO_START_A_TRANSACTION_ADDING_INSTRUCTION"));
                 return;
+            }
+
+            // A symbol has to be active before instances of it can be created; activating changes
+            // the document, so it runs inside the transaction.
+            if (!symbol.IsActive)
+            {
+                symbol.Activate();
             }
 
             // The instance is hosted on the room's level, which the Z = 0 point is taken relative

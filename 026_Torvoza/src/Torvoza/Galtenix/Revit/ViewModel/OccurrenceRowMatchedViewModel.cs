@@ -357,8 +357,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 TaskDialog.Show(Language.GetLang("LANG_SYMBOL_WAS_NOT_FOUND_TITLE"), Language.GetLang("LANG_SYMBOL_WAS_NOT_FOUND_INSTRUCTION"));
                 return;
             }
-            // Revit requires a family symbol to be active before instances of it can be created.
-            if (!instance.IsActive) instance.Activate();
             var spatialElementInModel = doc.GetElement(roomUniqueId) as SpatialElement;
             if (spatialElementInModel == null)
             {
@@ -371,6 +369,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 TaskDialog.Show(Language.GetLang("LANG_UNABLE_TO_START_TRANSACTION_TITLE"), Language.GetLang("LANG_UNABLE_TO_START_A_TRANSACTION_ADDING_INSTRUCTION"));
                 return;
             }
+            // Revit requires a family symbol to be active before instances of it can be created;
+            // activating changes the document, so it runs inside the transaction.
+            if (!instance.IsActive) instance.Activate();
             // The level comes from the room, so new instances sit on the room's own level.
             var level = (Level)data.Document.GetElement(spatialElementInModel.LevelId);
             var insertingPoint = CalculateInsertingPoint(spatialElementInModel);
