@@ -20,11 +20,11 @@ namespace Torvoza.Galtenix.Revit.Classes
         }
 
         /// <summary>
-        /// The bool goes to the base as isInLinkedDocument, not storeElement, even though the
-        /// parameter is named storeElement.
+        /// The bool goes to the base as storeElement: the element is kept instead of being looked up
+        /// again by unique id.
         /// </summary>
         public RevitElementType([NotNull] Element element, bool storeElement)
-            : base(element, storeElement)
+            : base(element, storeElement: storeElement)
         {
         }
 
