@@ -74,6 +74,8 @@ namespace Desktop.Common.Files
         private File file;
         private Editable<string> fileName;
         private Editable<string> fileDescription;
+        // Set by DoSaveFile once the file is stored and saved to the database.
+        private bool saved;
 
         /// <summary>
         /// The "will be converted" notice applies to a typed file that has no related entities
@@ -1564,6 +1566,7 @@ namespace Desktop.Common.Files
             // The edited name is passed through the file-system name helper before it reaches
             // FileData, so the stored name is the one the helper returns and not the raw input.
             this.FileData.Name = FileSystemHelper.GetValidFileName(FileName.Current);
+            this.saved = false;
 
             // DoSaveFile runs on the commit task's worker. Preparing the file is marshalled to the
             // UI thread at Send priority, and it may replace the file instance that everything
@@ -1576,21 +1579,26 @@ namespace Desktop.Common.Files
             var fileIsNew = file.IsNew;
             var persister = this.filePersisterServiceFactory.GetFor(this.file, FileData);
             // The database row is written only when storing the content succeeded. A false result
-            // leaves the database untouched, and OnSaveFileComplete still runs afterwards.
+            // leaves the database untouched, and OnSaveFileComplete then keeps the user's edits.
             if (persister.SaveFileToStorage(this.FileProgress))
             {
                 // The database save and the panel refresh touch UI-bound state, so they go back to
                 // the UI thread synchronously.
                 threadMarshaller.MarshallMethod(() => SaveAndRefreshUi(fileIsNew, persister), DispatcherPriority.Send);
+                this.saved = true;
             }
         }
 
         private void OnSaveFileComplete()
         {
-            // This runs after DoSaveFile whether or not the storage save succeeded. Reload
-            // rebuilds every Editable and resets each list's change state, so IsDirty turns false
-            // relative to the current file.
+            // This runs after DoSaveFile whether or not the save succeeded; a failed one leaves
+            // the edits in place. Reload rebuilds every Editable and resets each list's change
+            // state, so IsDirty turns false relative to the current file.
             this.FileProgress.Stop();
+            if (!this.saved)
+            {
+                return;
+            }
             this.Reload(this.file);
             scope.For<File>().Edit.FireAfter(this.file);
 

@@ -68,6 +68,8 @@ namespace SYVARO.Files.ViewModels.Dialog
         private File file;
         private Editable<string> fileName;
         private Editable<string> fileDescription;
+        // Set by the commit's first stage once the file is stored and saved to the database.
+        private bool saved;
         public WeakEvent CloseDialog = new WeakEvent();
         public WeakEvent CancelDialog = new WeakEvent();
 
@@ -130,11 +132,12 @@ namespace SYVARO.Files.ViewModels.Dialog
 
             // Saving runs in two stages. The first delegate prepares the file, writes it to
             // storage and then hands the database save to the UI thread. The second delegate runs
-            // after that and reloads the dialog, announces the edit and closes a modal dialog.
-            // Both are built around View.Dispatcher.
+            // after that and, when the save went through, reloads the dialog, announces the edit
+            // and closes a modal dialog. Both are built around View.Dispatcher.
             CommitTask = new AsyncHelper<object>(
                 arg =>
                                     {
+                                        this.saved = false;
                                         // ensure file is from DB (to get the ID)
                                         threadMarshaller.MarshallMethod(() => { this.file = FileService.PrepareSaveFile(this.file, FileData); }, System.Windows.Threading.DispatcherPriority.Send);
                                         // Description and name are copied from the editors into
@@ -156,10 +159,13 @@ namespace SYVARO.Files.ViewModels.Dialog
                                         //save and reload items on the UI thread
                                         //this is an inexpensive DB load!
                                         threadMarshaller.MarshallMethod(() => SaveAndRefreshUi(fileIsNew, persister), System.Windows.Threading.DispatcherPriority.Send);
+                                        this.saved = true;
                                     },
                                 () =>
                                     {
                                            FileProgress.Stop();
+                                        // A failed save keeps the dialog open with the user's edits.
+                                        if (!this.saved) return;
 
                                         // Reload the oldFile after save, otherwise the diffs are calculated from the file on disk and we lose changes.
                                         this.Reload(this.file);
