@@ -303,6 +303,8 @@ namespace Infrastructure.ORM {
                         return true;
                     }
                 }
+                // All candidates failed: the chain goes back to what it was before them.
+                result.SetContexts(oldContexts);
             }
 
             if (fromMapper.TryGetRelationPropertyById(stringId, out var relationAttr)) {

@@ -3,6 +3,7 @@ using Infrastructure;
 using Infrastructure.ORM;
 using Infrastructure.ORM.Attribute;
 using Infrastructure.ORM.Persistence;
+using Infrastructure.ORM.Property.Mapper;
 using Xunit;
 
 namespace Galtenix.Tests.Infrastructure
@@ -175,6 +176,20 @@ namespace Galtenix.Tests.Infrastructure
             var loaded = Builder.Get().ToList();
             loaded.ForEach(x => x.Symbol = null);
             Assert.False(batch.Save(loaded));
+        }
+
+        [Fact]
+        public void A_relation_attribute_found_at_the_top_level_has_no_context_of_the_relation_searched_before_it()
+        {
+            var mappers = ItemPropertyMapperFactory.CreateNew();
+            new global::Domain.DomainPropertyMapperRegistration().RegisterWithItemPropertyMapperFactory(mappers);
+            var firms = mappers.Get<global::Domain.Firm>();
+            var parent = firms.GetPropertyForRelation(x => x.ParentFirm);
+
+            // The parent relation's mapper is searched first (the id starts with its alias) and holds no such id.
+            Assert.True(firms.TryGetPropertyWithContextDescriptionRecursiveById(parent.StringId, out var found));
+            Assert.Equal(parent.StringId, found.AttributeDefinition.StringId);
+            Assert.Empty(found.Contexts);
         }
     }
 }
