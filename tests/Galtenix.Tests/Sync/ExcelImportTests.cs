@@ -110,6 +110,35 @@ namespace Galtenix.Tests.Sync
             Assert.Equal(Firm("supplier_id", "Holding"), Firm("parent_id", "Acme"));
         }
 
+        // An occurrence row (import by classification number) whose named article is one of the
+        // classification's articles, with product columns: the product is looked up for that article.
+        [Fact]
+        public void A_new_occurrence_keeping_its_allowed_article_gets_the_product_the_row_names()
+        {
+            var options = new Integration.Concepts.Import.OccurrenceImporter.ComponentOccurrenceOptions
+            {
+                AllowedArticles = new[] { new Article { Id = 5 } }, HasProduct = true, ProductName = "Lamp 60"
+            };
+            var products = new Products();
+            var component = new Occurrence { Article = new Article { Id = 5 }, ArticleId = 5 };
+            var system = new Occurrence { Article = new Article { Id = 5 }, ArticleId = 5 };
+
+            Assert.True(new Integration.Concepts.Import.OccurrenceImporter.ComponentOccurrenceByClassificationToSaveValidator(options, null, products)
+                .ValidateItemToSave(component, null, new ImportLogger()));
+            Assert.True(new Integration.Concepts.Import.OccurrenceImporter.SystemComponentOccurrenceByClassificationToSaveValidator(options, null, products)
+                .ValidateItemToSave(system, null, new ImportLogger()));
+
+            Assert.Equal(new int?[] { 9, 9 }, new[] { component.ProductId, system.ProductId });
+            Assert.Equal(5, component.ArticleId);
+        }
+
+        private sealed class Products : global::Domain.Services.Products.IProductCreateService
+        {
+            public Product FindProductBy(string name, string number, string supplier, string manufacturer, int articleId) =>
+                name == "Lamp 60" && articleId == 5 ? new Product { Id = 9, Name = name, ArticleId = articleId } : null;
+            public Product CreateWithSupplierAndManufacturer(Product product, string supplierName, string manufacturerName) => throw new InvalidOperationException();
+        }
+
         /// <summary>The importing user; only the firm rights matter to the company import.</summary>
         private sealed class FirmUser : IUserPermission
         {

@@ -67,39 +67,39 @@ namespace Integration.Concepts.Import.OccurrenceImporter
                             dataContext);
                         return false;
                     }
+                }
 
-                    // Product handling runs only after an article was assigned here, because the
-                    // product lookup and the new product both use itemToSave.ArticleId.
-                    if (options.HasProduct)
+                // Product handling runs after the article was kept or assigned above, because the
+                // product lookup and the new product both use itemToSave.ArticleId.
+                if (options.HasProduct)
+                {
+                    // Empty strings are turned into null so they are passed on as null to the
+                    // lookup and to the new product.
+                    if (string.IsNullOrEmpty(options.ProductName))
+                        options.ProductName = null;
+                    if (string.IsNullOrEmpty(options.ProductNumber))
+                        options.ProductNumber = null;
+
+                    var product = productService.FindProductBy(options.ProductName, options.ProductNumber, options.ProductSupplier, options.ProductManufacturer, itemToSave.ArticleId);
+
+                    if (product == null)
                     {
-                        // Empty strings are turned into null so they are passed on as null to the
-                        // lookup and to the new product.
-                        if (string.IsNullOrEmpty(options.ProductName))
-                            options.ProductName = null;
-                        if (string.IsNullOrEmpty(options.ProductNumber))
-                            options.ProductNumber = null;
-
-                        var product = productService.FindProductBy(options.ProductName, options.ProductNumber, options.ProductSupplier, options.ProductManufacturer, itemToSave.ArticleId);
-
-                        if (product == null)
+                        var newProduct = new Product
                         {
-                            var newProduct = new Product
-                            {
-                                Name = options.ProductName,
-                                Number = options.ProductNumber,
-                                ArticleId = itemToSave.ArticleId
-                            };
+                            Name = options.ProductName,
+                            Number = options.ProductNumber,
+                            ArticleId = itemToSave.ArticleId
+                        };
 
-                            // Supplier and manufacturer are given by name alongside the product
-                            // when no matching product was found.
-                            product = productService.CreateWithSupplierAndManufacturer(newProduct,
-                                options.ProductSupplier,
-                                options.ProductManufacturer);
-                        }
-
-                        itemToSave.ProductId = product.Id;
-                        itemToSave.Product = product;
+                        // Supplier and manufacturer are given by name alongside the product
+                        // when no matching product was found.
+                        product = productService.CreateWithSupplierAndManufacturer(newProduct,
+                            options.ProductSupplier,
+                            options.ProductManufacturer);
                     }
+
+                    itemToSave.ProductId = product.Id;
+                    itemToSave.Product = product;
                 }
             }
 

@@ -39,13 +39,12 @@ namespace Integration.Concepts.Import.OccurrenceImporter
 
                 var allowedArticles = this.options.AllowedArticles.Select(x => x.Id).ToList();
 
-                // If the matched article is one of the allowed articles, no need to do anything more,
-                // just leave the found article for import
                 if (allowedArticles.Contains(itemToSave.ArticleId))
-                    return true;
-
+                {
+                    // The matched article is one of the allowed articles and is left for import.
+                }
                 // Otherwise the first allowed article replaces whatever article was matched.
-                if (allowedArticles.Any())
+                else if (allowedArticles.Any())
                 {
                     itemToSave.Article = new Article { Id = allowedArticles.First() };
                     itemToSave.ArticleId = allowedArticles.First();
