@@ -273,7 +273,7 @@ public override LevelItem BuildLevelTree(params __Usual[] p)
         if (IsInstanceOf(oRoom, "ROOM"))
         {
             Messenger.GlobalMessenger.Publish(new RequestRoomDialogById<Domain.Room>(oRoom.ID, (IEnumerable<int>)null,
-                                                                            RoomDialogTabType.Article, oListType.Id, (IEnumerable<int>)null));
+                                                                            RoomDialogTabType.EquipmentList, oListType.Id, (IEnumerable<int>)null));
         }
         else if (IsInstanceOf(oRoom, "STANDARDROOM"))
         {
@@ -1543,7 +1543,7 @@ public override LevelItem BuildLevelTree(params __Usual[] p)
             return;
         }
 
-        var message = new RequestRoomDialogById<Domain.Room>(oRoom.ID, (IEnumerable<int>)null, RoomDialogTabType.RFP, 0, (IEnumerable<int>)null);
+        var message = new RequestRoomDialogById<Domain.Room>(oRoom.ID, (IEnumerable<int>)null, RoomDialogTabType.RDS, 0, (IEnumerable<int>)null);
 
         Messenger.GlobalMessenger.Publish(message);
 

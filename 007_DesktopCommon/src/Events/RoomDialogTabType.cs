@@ -12,17 +12,9 @@ namespace Desktop.Common.Events
 		Finishes,
 		EquipmentList,
 
-		// The names the callers in other parts give the same tabs.
-		Rds = RDS,
-		RFP = RDS,
-		Core = RoomCore,
-		EquipmentLists = EquipmentList,
-		Equipmentlist = EquipmentList,
-		// The planner's room requirements are the data sheet.
-		DynamicRequirements = RDS,
-		// An equipment list tab, picked by the request's list type id (the room dialog's URI
-		// helper reads an Equipment tab as a RoomEquipmentListWrapper).
-		Equipment = EquipmentList,
-		Article = EquipmentList
+		// The name the callers in other parts give the same tab. The data sheet and equipment list
+		// tabs have one name each: the room dialog's URI helper writes the tab's name into the
+		// link, which the room URI handlers read back as "rds" or "equipmentlist".
+		Core = RoomCore
 	}
 }

@@ -60,7 +60,7 @@ namespace Desktop.Rooms.Commands
             var dialogRequest = new RequestRoomDialog<TRoom>(
                 room,
                 allOpenRooms,
-                RoomDialogTabType.Equipment);
+                RoomDialogTabType.EquipmentList);
             Messenger.GlobalMessenger.Publish(dialogRequest);
         }
 

@@ -57,7 +57,7 @@ namespace Desktop.Rooms.Commands
             var dialogRequest = new RequestRoomDialog<Room>(
                 room,
                 allOpenRooms,
-                RoomDialogTabType.Equipment);
+                RoomDialogTabType.EquipmentList);
             Messenger.GlobalMessenger.Publish(dialogRequest);
         }
 

@@ -165,7 +165,7 @@ namespace Desktop.Rooms.IntegrityRules
             }
             // Requests the room dialog on its room data sheet tab through the global messenger,
             // instead of opening it here.
-            GlobalMessenger.Publish(new RequestRoomDialogById<Room>(this.SelectedResultVm.RoomId, dialogType: RoomDialogTabType.Rds));
+            GlobalMessenger.Publish(new RequestRoomDialogById<Room>(this.SelectedResultVm.RoomId, dialogType: RoomDialogTabType.RDS));
         }
 
         private void OnOpenItemDialog(object param)
@@ -198,7 +198,7 @@ namespace Desktop.Rooms.IntegrityRules
 
             // Opens the room dialog on the equipment lists tab, with the found list as the
             // secondary item.
-            GlobalMessenger.Publish(new RequestRoomDialogById<Room>(this.SelectedResultVm.RoomId, dialogType: RoomDialogTabType.EquipmentLists, secondaryItemId: firstEquipmentListContainingArticleId));
+            GlobalMessenger.Publish(new RequestRoomDialogById<Room>(this.SelectedResultVm.RoomId, dialogType: RoomDialogTabType.EquipmentList, secondaryItemId: firstEquipmentListContainingArticleId));
         }
     }
 }

@@ -32,12 +32,12 @@ namespace Desktop.Rooms.RoomDialog
             roomUri.Append($"/{roomDialogVm.SelectedTab.TabType}");
 
             // Equipment tabs also need the list id to identify which equipment list is shown, for
-            // example "/Equipment/id/42".
+            // example "/EquipmentList/42", as the room URI handlers read it.
             if (roomDialogVm.SelectedTab.TabType == RoomDialogTabType.EquipmentList)
             {
                 // Assumes that an Equipment tab is always a RoomEquipmentListWrapper. The cast
                 // throws otherwise.
-                roomUri.Append($"/id/{((RoomEquipmentListWrapper)roomDialogVm.SelectedTab).EquipmentListId}");
+                roomUri.Append($"/{((RoomEquipmentListWrapper)roomDialogVm.SelectedTab).EquipmentListId}");
             }
         }
     }

@@ -11,7 +11,7 @@ namespace Desktop.Rooms.RoomDialog
     public class RoomEquipmentListWrapper : TabWrapperBase<CreateOrShowEquipmentListViewModel>, IEquipmentListTab
     {
         public RoomEquipmentListWrapper(EquipmentListType equipmentListType, CreateOrShowEquipmentListViewModel viewModel)
-            : base(equipmentListType.Name, RoomDialogTabType.Equipmentlist, viewModel)
+            : base(equipmentListType.Name, RoomDialogTabType.EquipmentList, viewModel)
         {
             EquipmentListType = equipmentListType;
             EquipmentListId = equipmentListType.Id;

@@ -67,7 +67,7 @@ namespace Desktop.Rooms.RoomDialog
                 {
                     if (i.TabType == SelectedTab.TabType)
                     {
-                        if (SelectedTab.TabType == RoomDialogTabType.Equipmentlist)
+                        if (SelectedTab.TabType == RoomDialogTabType.EquipmentList)
                         {
                             // Equipment list tabs share one tab type, so the list id tells them
                             // apart.

@@ -24,7 +24,7 @@ namespace Desktop.Rooms.RoomDialog
 
         public INotifyPropertyChanged ViewModel => viewModel;
         
-        public RoomDialogTabType TabType => RoomDialogTabType.Equipmentlist;
+        public RoomDialogTabType TabType => RoomDialogTabType.EquipmentList;
         
         public string Header { get; }
         

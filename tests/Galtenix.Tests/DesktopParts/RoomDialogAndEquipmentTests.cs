@@ -186,6 +186,14 @@ namespace Galtenix.Tests.DesktopParts
             }
         }
 
+        // A room link carries the open tab's name, which the room handler reads back (case aside).
+        [Fact]
+        public void A_room_link_names_the_data_sheet_and_equipment_list_tabs_as_the_room_handler_reads_them()
+        {
+            Assert.Equal(global::Desktop.Common.Uri.UriHandlerBase<Room>.RDS, global::Desktop.Common.Events.RoomDialogTabType.RDS.ToString().ToLowerInvariant());
+            Assert.Equal(global::Desktop.Common.Uri.UriHandlerBase<Room>.EquipmentList, global::Desktop.Common.Events.RoomDialogTabType.EquipmentList.ToString().ToLowerInvariant());
+        }
+
         private Room requestedRoom;
 
         private void OnRoomDialog(global::Desktop.Common.Events.RequestRoomDialog<Room> request) => requestedRoom = request.Room;

@@ -194,7 +194,7 @@ namespace MindFusion.Diagramming.Wpf
                     new RequestRoomDialog<Domain.Room>(
                         room,
                         new Domain.Room[]{},
-                        RoomDialogTabType.DynamicRequirements,
+                        RoomDialogTabType.RDS,
                         0,
                         null));
             }
