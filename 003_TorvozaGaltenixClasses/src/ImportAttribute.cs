@@ -172,6 +172,16 @@ namespace Torvoza.Galtenix.Classes
 			return lIsNumeric;
 		}
 
+		/// <summary>
+		/// Parses text that IsStringNumeric accepted. Digits with one '.' between them are read with
+		/// '.' as the decimal separator, as the numeric import column reads them; other text follows
+		/// the current culture.
+		/// </summary>
+		protected double ParseNumericString(string cValue)
+		{
+			return double.Parse(cValue, global::System.Text.RegularExpressions.Regex.IsMatch(cValue, @"^\d+\.\d+$") ? global::System.Globalization.CultureInfo.InvariantCulture : global::System.Globalization.CultureInfo.CurrentCulture);
+		}
+
 		public virtual bool IsError
 		{
 			get

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
 			// Numeric strings are converted so text cells holding numbers are accepted.
 			if (VulcanRTFuncs.Functions.IsString(uArea) && this.IsStringNumeric((string)uArea))
 			{
-				uArea = double.Parse((string)uArea, System.Text.RegularExpressions.Regex.IsMatch((string)uArea, @"^\d+\.\d+$") ? System.Globalization.CultureInfo.InvariantCulture : System.Globalization.CultureInfo.CurrentCulture);
+				uArea = this.ParseNumericString((string)uArea);
 			}
             if (VulcanRTFuncs.Functions.IsNumeric(uArea))
             {

@@ -24,11 +24,10 @@ namespace Torvoza.Galtenix.Classes {
 			if (IsNil(uWorkValue)) {
 				uWorkValue = 0;
 			}
-			// Numeric strings are parsed with double.Parse, which follows the current culture's
-			// decimal separator; digits with one '.' between them are read with '.' as the decimal
-			// separator, as the numeric import column reads them.
+			// Numeric strings are parsed by ParseNumericString: the current culture's decimal
+			// separator, or '.' between digits, as the numeric import column reads them.
 			if (IsString(uWorkValue) && IsStringNumeric((string) uWorkValue)) {
-				uWorkValue = double.Parse((string) uWorkValue, System.Text.RegularExpressions.Regex.IsMatch((string) uWorkValue, @"^\d+\.\d+$") ? System.Globalization.CultureInfo.InvariantCulture : System.Globalization.CultureInfo.CurrentCulture);
+				uWorkValue = ParseNumericString((string) uWorkValue);
 			}
 			if (!IsNumeric(uWorkValue)) {
 				oLogger.LogErrCol(this, Languages.Language.GetLang("LANG_ISNOTNUMERIC") + ": " + AsString(uWorkValue));
